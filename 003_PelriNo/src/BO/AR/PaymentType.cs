@@ -1,0 +1,11 @@
+namespace PelriNo.BO.AR
+{
+    /// <summary>
+    /// Tells apart the two payment kinds, BizPay and ManualPay.
+    /// </summary>
+    public enum PaymentType
+    {
+        BizPay,
+        ManualPay
+    }
+}

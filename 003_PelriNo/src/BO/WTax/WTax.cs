@@ -1,0 +1,31 @@
+using PelriNo.BO.Maint;
+using DevExpress.ExpressApp.DC;
+
+namespace PelriNo.BO.WTax
+{
+    /// <summary>
+    /// The numbers match WTaxType, where 1 is payable and 2 is creditable, though the member order
+    /// is reversed.
+    /// </summary>
+    public enum WTaxPresetAccountType
+    {
+        [XafDisplayName("W/Tax Creditable")] WTaxCreditable = 1,
+        [XafDisplayName("W/Tax Payable")] WTaxPayable = 2,
+    }
+
+    public interface IDefaultWTaxCode
+    {
+        WTaxCodes DefaultWTaxCode { get; }
+    }
+
+    public interface IDefaultWVatCode
+    {
+        WTaxCodes DefaultWVatCode { get; }
+    }
+
+    public enum WTaxType
+    {
+        Payable = 1,
+        Creditable = 2,
+    }
+}

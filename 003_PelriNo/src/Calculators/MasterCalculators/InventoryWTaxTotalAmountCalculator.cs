@@ -1,0 +1,8 @@
+namespace PelriNo.Calculators.MasterCalculators {
+    /// <summary>
+    /// Total of the detail WTaxAmount values.
+    /// </summary>
+    public class InventoryWTaxTotalAmountCalculator : InventoryTotalAmountCalculatorBase {
+        public InventoryWTaxTotalAmountCalculator() : base("WTaxAmount") { }
+    }
+}

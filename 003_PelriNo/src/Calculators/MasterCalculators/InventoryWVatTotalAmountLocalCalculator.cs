@@ -1,0 +1,8 @@
+namespace PelriNo.Calculators.MasterCalculators {
+    /// <summary>
+    /// Total of the detail WVatAmountLocal values.
+    /// </summary>
+    public class InventoryWVatTotalAmountLocalCalculator : InventoryTotalAmountCalculatorBase {
+        public InventoryWVatTotalAmountLocalCalculator() : base("WVatAmountLocal") { }
+    }
+}

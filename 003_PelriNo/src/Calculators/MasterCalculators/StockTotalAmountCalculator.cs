@@ -1,0 +1,25 @@
+using DevExpress.ExpressApp.DC;
+using PelriNo.BO;
+using DevExpress.Xpo;
+using PelriNo.Interfaces;
+using PelriNo.Common;
+
+namespace PelriNo.Calculators.MasterCalculators
+{
+    /// <summary>
+    /// Sums Amount across the collection of stock transaction items.
+    /// </summary>
+    public class StockTotalAmountCalculator : SumCalculator
+    {
+        private const string sumField = nameof(IStockTransactionItem.Amount);
+        public StockTotalAmountCalculator() : base(sumField)
+        {
+
+        }
+              
+        protected override IMemberInfo GetSumCollectionMember()
+        {
+            return FindCollectionMemberByType(typeof(IStockTransactionItem));
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace PelriNo.Enums
+{
+    /// <summary>
+    /// Whether a database compatibility mismatch warns or errors.
+    /// </summary>
+    public enum DatabaseCompatibilityStrategy
+    {
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,11 @@
+namespace PelriNo.Enums
+{
+    /// <summary>
+    /// Which price to take when two prices are candidates.
+    /// </summary>
+    public enum PreferredPrice
+    {
+        LowerPrice,
+        HigherPrice
+    }
+}

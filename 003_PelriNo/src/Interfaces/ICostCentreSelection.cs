@@ -1,0 +1,9 @@
+using PelriNo.Enums;
+
+namespace PelriNo.Interfaces
+{
+    public interface ICostCentreSelection
+    {
+        CostCentreTypes CostCentreType { get; }
+    }
+}

@@ -1,0 +1,29 @@
+using System.Windows.Forms;
+using System.IO;
+
+using PelriNo.GL.Controllers;
+
+namespace PelriNo.GL.Win.Controllers
+{
+    public class WinImportFromSysaVelPayrollController: ImportFromSysaVelPayrollController
+    {
+        /// <summary>
+        /// Returns null when the user cancels; otherwise an open stream on the chosen file, which
+        /// the caller must dispose. Disposing the dialog does not close the returned stream.
+        /// </summary>
+        protected override Stream GetFileStream()
+        {
+            OpenFileDialog ofd = new OpenFileDialog();
+            ofd.Filter = "SysaVel Payrol Xml File|*.xml";
+            using (OpenFileDialog dlg = ofd)
+            {
+                if (dlg.ShowDialog() == DialogResult.OK)
+                {
+                    return (Stream)new FileStream(dlg.FileName, FileMode.Open);
+                }
+                return null;
+            }
+
+        }
+    }
+}

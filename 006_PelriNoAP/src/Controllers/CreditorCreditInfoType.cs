@@ -1,0 +1,7 @@
+namespace PelriNo.AP.Controllers
+{
+    public enum CreditorCreditInfoType
+    {
+        Business, Company
+    }
+}
