@@ -1,0 +1,321 @@
+// Stand-in for the vendor's object layer (DevExpress.Xpo): the persistent object base classes, their
+// property storage, change notification and life cycle.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using DevExpress.Data.Filtering;
+using DevExpress.Data.Filtering.Helpers;
+using DevExpress.Xpo.Helpers;
+using DevExpress.Xpo.Metadata;
+
+namespace DevExpress.Xpo
+{
+    public interface IXPSimpleObject
+    {
+        Session Session { get; }
+        XPClassInfo ClassInfo { get; }
+    }
+
+    public interface IXPInvalidateableObject
+    {
+        bool IsInvalidated { get; }
+    }
+
+    public class ObjectChangeEventArgs : EventArgs
+    {
+        public ObjectChangeEventArgs(Session session, object obj, ObjectChangeReason reason, string propertyName, object oldValue, object newValue)
+        {
+            Session = session; Object = obj; Reason = reason; PropertyName = propertyName; OldValue = oldValue; NewValue = newValue;
+        }
+        public ObjectChangeEventArgs(object obj, string propertyName, object oldValue, object newValue)
+            : this(null, obj, ObjectChangeReason.PropertyChanged, propertyName, oldValue, newValue) { }
+        public Session Session { get; }
+        public object Object { get; }
+        public ObjectChangeReason Reason { get; }
+        public string PropertyName { get; }
+        public object OldValue { get; }
+        public object NewValue { get; }
+    }
+
+    public enum ObjectChangeReason { PropertyChanged, Reset, BeginEdit, EndEdit, CancelEdit, Delete, Saving, Saved }
+
+    public delegate void ObjectChangeEventHandler(object sender, ObjectChangeEventArgs e);
+
+    public abstract class PersistentBase : IXPSimpleObject, IXPClassInfoProvider, IXPInvalidateableObject, INotifyPropertyChanged
+    {
+        internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        internal Dictionary<string, object> snapshot = new Dictionary<string, object>();
+        internal readonly Dictionary<string, XPBaseCollection> collections = new Dictionary<string, XPBaseCollection>();
+        internal long loadedVersion;
+        internal bool isNew;
+        internal int loadingCount;
+        internal bool isSaving;
+        internal bool isDeleted;
+        internal bool isInvalidated;
+        Session session;
+
+        protected PersistentBase() : this(null) { }
+
+        protected PersistentBase(Session session)
+        {
+            this.session = session ?? Session.DefaultSession;
+            if (this.session.TakeLoadingObject(this)) return;
+            this.session.RegisterNew(this);
+            AfterConstruction();
+        }
+
+        [Browsable(false), NonPersistent]
+        public Session Session => session;
+
+        [Browsable(false), NonPersistent]
+        public XPClassInfo ClassInfo => session.GetClassInfo(GetType());
+
+        [Browsable(false), NonPersistent]
+        public bool IsLoading => loadingCount > 0;
+
+        [Browsable(false), NonPersistent]
+        public bool IsSaving => isSaving;
+
+        [Browsable(false), NonPersistent]
+        public bool IsDeleted => isDeleted;
+
+        [Browsable(false), NonPersistent]
+        public bool IsInvalidated => isInvalidated;
+
+        [Browsable(false), NonPersistent]
+        public object This => this;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+        public event ObjectChangeEventHandler Changed;
+
+        public virtual void AfterConstruction() { }
+        protected virtual void OnLoading() { }
+        protected virtual void OnLoaded() { }
+        protected virtual void OnSaving() { }
+        protected virtual void OnSaved() { }
+        protected virtual void OnDeleting() { }
+        protected virtual void OnDeleted() { }
+
+        internal void CallOnLoading() => OnLoading();
+        internal void CallOnLoaded() => OnLoaded();
+        internal void CallOnSaving() => OnSaving();
+        internal void CallOnSaved() => OnSaved();
+        internal void CallOnDeleting() => OnDeleting();
+        internal void CallOnDeleted() => OnDeleted();
+
+        /// <summary>Raises the change: marks the object to save and tells PropertyChanged and Changed listeners.</summary>
+        protected virtual void OnChanged(string propertyName, object oldValue, object newValue)
+        {
+            if (IsLoading) return;
+            session.MarkChanged(this);
+            TriggerObjectChanged(new ObjectChangeEventArgs(session, this, ObjectChangeReason.PropertyChanged, propertyName, oldValue, newValue));
+            RaisePropertyChangedEvent(propertyName);
+        }
+
+        protected void OnChanged(string propertyName) => OnChanged(propertyName, null, null);
+
+        protected void OnChanged() => OnChanged(string.Empty, null, null);
+
+        protected virtual void TriggerObjectChanged(ObjectChangeEventArgs args)
+        {
+            Changed?.Invoke(this, args);
+            session.RaiseObjectChanged(this, args);
+        }
+
+        protected virtual void RaisePropertyChangedEvent(string propertyName) =>
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+
+        /// <summary>Sets a field of a property; a change raises OnChanged (not while loading) and keeps associations in step.</summary>
+        protected bool SetPropertyValue<T>(string propertyName, ref T propertyValueHolder, T newValue)
+        {
+            T old = propertyValueHolder;
+            if (EqualityComparer<T>.Default.Equals(old, newValue)) return false;
+            propertyValueHolder = newValue;
+            AfterValueSet(propertyName, old, newValue);
+            return true;
+        }
+
+        protected bool SetPropertyValue<T>(string propertyName, T newValue) => SetPropertyValue(propertyName, (object)newValue);
+
+        protected bool SetPropertyValue(string propertyName, object newValue)
+        {
+            values.TryGetValue(propertyName, out object old);
+            if (Equals(old, newValue)) return false;
+            values[propertyName] = newValue;
+            AfterValueSet(propertyName, old, newValue);
+            return true;
+        }
+
+        void AfterValueSet(string propertyName, object old, object newValue)
+        {
+            if (IsLoading) return;
+            if (old is PersistentBase || newValue is PersistentBase)
+                session.ReferenceChanged(this, propertyName, old as PersistentBase, newValue as PersistentBase);
+            OnChanged(propertyName, old, newValue);
+            session.MarkChanged(this);
+        }
+
+        protected object GetPropertyValue(string propertyName)
+        {
+            values.TryGetValue(propertyName, out object value);
+            return value;
+        }
+
+        protected T GetPropertyValue<T>(string propertyName)
+        {
+            object value = GetPropertyValue(propertyName);
+            return value == null ? default(T) : (T)ValueConvert.To(value, typeof(T));
+        }
+
+        protected T GetDelayedPropertyValue<T>(string propertyName) => GetPropertyValue<T>(propertyName);
+        protected object GetDelayedPropertyValue(string propertyName) => GetPropertyValue(propertyName);
+        protected bool SetDelayedPropertyValue<T>(string propertyName, T newValue) => SetPropertyValue(propertyName, (object)newValue);
+        protected bool SetDelayedPropertyValue(string propertyName, object newValue) => SetPropertyValue(propertyName, newValue);
+
+        /// <summary>The value of a member (a property path, an alias, a field) of this object.</summary>
+        public object GetMemberValue(string propertyName)
+        {
+            XPMemberInfo member = ClassInfo.FindMember(propertyName);
+            if (member != null && member.Owner.ClassType.IsAssignableFrom(GetType()) && propertyName.IndexOf('.') < 0)
+                return member.GetValue(this);
+            if (propertyName.IndexOf('.') >= 0)
+            {
+                object current = this;
+                foreach (string part in propertyName.Split('.'))
+                {
+                    if (current == null) return null;
+                    current = XpoEvaluatorContextDescriptor.Instance.GetPropertyValue(current, part);
+                }
+                return current;
+            }
+            return EvaluatorContextDescriptorDefault.ReadMember(this, propertyName);
+        }
+
+        public void SetMemberValue(string propertyName, object newValue)
+        {
+            XPMemberInfo member = ClassInfo.FindMember(propertyName);
+            if (member == null) throw new DevExpress.Xpo.DB.Exceptions.PropertyMissingException(GetType().FullName, propertyName);
+            member.SetValue(this, newValue);
+        }
+
+        /// <summary>The value of the PersistentAlias expression of a property.</summary>
+        protected object EvaluateAlias(string propertyName)
+        {
+            XPMemberInfo member = ClassInfo.GetMember(propertyName);
+            string alias = member.AliasExpression ?? throw new InvalidOperationException("'" + propertyName + "' has no PersistentAlias.");
+            return Evaluate(CriteriaCache.Parse(alias));
+        }
+
+        public object Evaluate(CriteriaOperator expression) =>
+            new ExpressionEvaluator(ClassInfo.GetEvaluatorContextDescriptor(), expression, session.CaseSensitive, session.Dictionary.CustomFunctionOperators).Evaluate(this);
+
+        public object Evaluate(string expression) => Evaluate(CriteriaOperator.Parse(expression));
+
+        protected XPCollection<T> GetCollection<T>(string propertyName) where T : class
+        {
+            if (collections.TryGetValue(propertyName, out XPBaseCollection existing)) return (XPCollection<T>)existing;
+            var collection = new XPCollection<T>(session, this, ClassInfo.GetMember(propertyName));
+            collections[propertyName] = collection;
+            return collection;
+        }
+
+        protected XPCollection GetCollection(string propertyName)
+        {
+            if (collections.TryGetValue(propertyName, out XPBaseCollection existing)) return (XPCollection)existing;
+            XPCollection collection = CreateCollection(ClassInfo.GetMember(propertyName));
+            collections[propertyName] = collection;
+            return collection;
+        }
+
+        protected virtual XPCollection CreateCollection(XPMemberInfo property) => new XPCollection(session, this, property);
+
+        public virtual void Save() => session.Save(this);
+
+        public virtual void Delete() => session.Delete(this);
+
+        public void Reload() => session.Reload(this);
+    }
+
+    public abstract class XPBaseObject : PersistentBase, IEditableObject
+    {
+        protected XPBaseObject() { }
+        protected XPBaseObject(Session session) : base(session) { }
+
+        void IEditableObject.BeginEdit() { }
+        void IEditableObject.EndEdit() { }
+        void IEditableObject.CancelEdit() { }
+    }
+
+    public abstract class XPCustomObject : XPBaseObject
+    {
+        protected XPCustomObject() { }
+        protected XPCustomObject(Session session) : base(session) { }
+    }
+
+    public abstract class XPLiteObject : XPBaseObject
+    {
+        protected XPLiteObject() { }
+        protected XPLiteObject(Session session) : base(session) { }
+    }
+
+    /// <summary>A persistent object with an auto-generated int key, Oid.</summary>
+    public abstract class XPObject : XPCustomObject
+    {
+        int oid = -1;
+        protected XPObject() { }
+        protected XPObject(Session session) : base(session) { }
+
+        [Key(true), Persistent("OID")]
+        public int Oid
+        {
+            get => oid;
+            set => SetPropertyValue(nameof(Oid), ref oid, value);
+        }
+    }
+
+    internal static class CriteriaCache
+    {
+        static readonly Dictionary<string, CriteriaOperator> cache = new Dictionary<string, CriteriaOperator>();
+        public static CriteriaOperator Parse(string text)
+        {
+            lock (cache)
+            {
+                if (!cache.TryGetValue(text, out CriteriaOperator op)) cache[text] = op = CriteriaOperator.Parse(text);
+                return op;
+            }
+        }
+    }
+}
+
+namespace DevExpress.Xpo.Helpers
+{
+    public interface IXPClassInfoProvider
+    {
+        Metadata.XPClassInfo ClassInfo { get; }
+    }
+
+    /// <summary>Reads members of persistent objects (aliases, fields, references) for the evaluator, and joins other classes through the object's session.</summary>
+    public class XpoEvaluatorContextDescriptor : EvaluatorContextDescriptor
+    {
+        public static readonly XpoEvaluatorContextDescriptor Instance = new XpoEvaluatorContextDescriptor();
+
+        public override object GetPropertyValue(object source, string memberName)
+        {
+            if (source is PersistentBase pb)
+            {
+                if (string.Equals(memberName, "This", StringComparison.OrdinalIgnoreCase)) return source;
+                XPMemberInfo member = pb.ClassInfo.FindMember(memberName);
+                if (member != null && member.Owner.ClassType.IsInstanceOfType(source)) return member.GetValue(source);
+            }
+            return EvaluatorContextDescriptorDefault.ReadMember(source, memberName);
+        }
+
+        public override System.Collections.IEnumerable GetQueryContexts(object source, string queryTypeName)
+        {
+            Session session = (source as IXPSimpleObject)?.Session ?? throw new InvalidOperationException("A join needs a persistent object.");
+            XPClassInfo info = session.Dictionary.FindClassByName(queryTypeName) ?? throw new InvalidOperationException("Unknown class " + queryTypeName);
+            return session.GetObjects(info, null, null, 0, false, true, true);
+        }
+    }
+}

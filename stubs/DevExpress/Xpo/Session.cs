@@ -1,0 +1,848 @@
+// Stand-in for the vendor's object layer (DevExpress.Xpo): Session and UnitOfWork over the in-memory
+// store: identity map, change tracking, commit and rollback, queries, keys and associations.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using DevExpress.Data.Filtering;
+using DevExpress.Data.Filtering.Helpers;
+using DevExpress.Xpo.DB;
+using DevExpress.Xpo.Metadata;
+using DevExpress.Xpo.DB.Helpers;
+
+namespace DevExpress.Xpo
+{
+    public enum PersistentCriteriaEvaluationBehavior { BeforeTransaction, InTransaction }
+
+    public class SessionManipulationEventArgs : EventArgs
+    {
+        public SessionManipulationEventArgs(Session session) { Session = session; }
+        public Session Session { get; }
+    }
+
+    public delegate void SessionManipulationEventHandler(object sender, SessionManipulationEventArgs e);
+
+    public class SessionOperationFailEventArgs : EventArgs
+    {
+        public SessionOperationFailEventArgs(Exception exception) { Exception = exception; }
+        public Exception Exception { get; }
+        public bool Handled { get; set; }
+    }
+
+    public delegate void SessionOperationFailEventHandler(object sender, SessionOperationFailEventArgs e);
+
+    /// <summary>The record of a class in the store's XPObjectType table.</summary>
+    public class XPObjectType
+    {
+        internal XPObjectType(int oid, string typeName, string assemblyName) { Oid = oid; TypeName = typeName; AssemblyName = assemblyName; }
+        public int Oid { get; }
+        public string TypeName { get; }
+        public string AssemblyName { get; }
+    }
+
+    public class Session : Component
+    {
+        static Session defaultSession;
+        readonly Dictionary<string, Dictionary<object, PersistentBase>> identityMap = new Dictionary<string, Dictionary<object, PersistentBase>>(StringComparer.OrdinalIgnoreCase);
+        readonly List<PersistentBase> toSave = new List<PersistentBase>();
+        readonly HashSet<PersistentBase> toSaveSet = new HashSet<PersistentBase>();
+        readonly List<PersistentBase> toDelete = new List<PersistentBase>();
+        readonly HashSet<PersistentBase> newObjects = new HashSet<PersistentBase>();
+        Type loadingType;
+        bool explicitTransaction;
+
+        public Session() : this(XpoDefault.DataLayer) { }
+        public Session(IDataLayer layer, params IDisposable[] disposeOnDisconnect)
+        {
+            DataLayer = layer ?? XpoDefault.DataLayer;
+        }
+        public Session(XPDictionary dictionary) : this(XpoDefault.DataLayer) { }
+
+        public static Session DefaultSession
+        {
+            get => defaultSession ?? (defaultSession = new Session());
+            set => defaultSession = value;
+        }
+
+        public IDataLayer DataLayer { get; }
+        public XPDictionary Dictionary => DataLayer.Dictionary;
+        public System.Data.IDbConnection Connection => DataLayer.Connection;
+        public string ConnectionString => (DataLayer.ConnectionProvider as InMemoryDataStore)?.ConnectionString;
+        public IDataStore ConnectionProvider => DataLayer.ConnectionProvider;
+        public bool CaseSensitive { get; set; }
+        public bool IsObjectsSaving { get; private set; }
+        public bool IsObjectsLoading => loadingType != null;
+        public LockingOption LockingOption { get; set; }
+        public OptimisticLockingReadBehavior OptimisticLockingReadBehavior { get; set; }
+        public virtual bool InTransaction => explicitTransaction;
+        public bool IsConnected => true;
+
+        internal InMemoryDataStore Store => (DataLayer as BaseDataLayer)?.Store
+            ?? (DataLayer as Helpers.DataLayerWrapperS18452 != null ? (InMemoryDataStore)DataLayer.ConnectionProvider : null)
+            ?? DataLayer.ConnectionProvider as InMemoryDataStore
+            ?? throw new NotSupportedException("Only the in-memory data store is available here.");
+
+        /// <summary>Changes are tracked (and written on commit) in a unit of work or an explicit transaction.</summary>
+        internal virtual bool TracksChanges => explicitTransaction;
+
+        public event SessionManipulationEventHandler BeforeCommitTransaction;
+        public event SessionManipulationEventHandler AfterCommitTransaction;
+        public event SessionManipulationEventHandler AfterRollbackTransaction;
+        public event SessionOperationFailEventHandler FailedCommitTransaction;
+        public event ObjectChangeEventHandler ObjectChanged;
+
+        internal void RaiseObjectChanged(object obj, ObjectChangeEventArgs args) => ObjectChanged?.Invoke(obj, args);
+
+        #region metadata and keys
+
+        public XPClassInfo GetClassInfo(Type classType) => Dictionary.GetClassInfo(classType);
+        public XPClassInfo GetClassInfo(object theObject) => theObject is Type t ? GetClassInfo(t) : Dictionary.GetClassInfo(theObject.GetType());
+        public XPClassInfo GetClassInfo<T>() => GetClassInfo(typeof(T));
+        public XPClassInfo GetClassInfo(string assemblyName, string className) => Dictionary.GetClassInfo(assemblyName, className);
+
+        public object GetKeyValue(object theObject)
+        {
+            if (theObject == null) return null;
+            return GetClassInfo(theObject).KeyProperty?.GetValue(theObject);
+        }
+
+        public void SetKeyValue(object theObject, object key) => GetClassInfo(theObject).KeyProperty.SetValue(theObject, key);
+
+        /// <summary>The XPObjectType record of a class, added to the store's XPObjectType table when first asked.</summary>
+        public XPObjectType GetObjectType(XPClassInfo classInfo)
+        {
+            InMemoryDataStore store = Store;
+            lock (store.SyncRoot)
+            {
+                StoreTable table = store.GetTable("XPObjectType", true);
+                table.KeyColumn = "OID";
+                StoreRow row = table.Rows.FirstOrDefault(r => string.Equals(r["TypeName"] as string, classInfo.FullName, StringComparison.Ordinal));
+                if (row == null)
+                {
+                    long oid = table.NextNumber();
+                    table.UseNumber(oid);
+                    row = new StoreRow { Version = store.NextVersion() };
+                    row["OID"] = (int)oid;
+                    row["TypeName"] = classInfo.FullName;
+                    row["AssemblyName"] = classInfo.AssemblyName;
+                    table.Put(oid, row);
+                }
+                return new XPObjectType(Convert.ToInt32(row["OID"]), (string)row["TypeName"], (string)row["AssemblyName"]);
+            }
+        }
+
+        public XPObjectType GetObjectType(object theObject) => GetObjectType(GetClassInfo(theObject));
+
+        #endregion
+
+        #region object state
+
+        public bool IsNewObject(object theObject) => theObject is PersistentBase pb && pb.isNew;
+        public bool IsObjectToSave(object theObject) => theObject is PersistentBase pb && toSaveSet.Contains(pb);
+        public bool IsObjectToSave(object theObject, bool includeParent) => IsObjectToSave(theObject);
+        public bool IsObjectToDelete(object theObject) => theObject is PersistentBase pb && toDelete.Contains(pb);
+        public bool IsObjectToDelete(object theObject, bool includeParent) => IsObjectToDelete(theObject);
+        public bool IsObjectMarkedDeleted(object theObject) => theObject is PersistentBase pb && pb.isDeleted;
+        public bool IsObjectFetching(object theObject) => theObject is PersistentBase pb && pb.IsLoading;
+
+        public ICollection GetObjectsToSave() => toSave.Where(o => !o.isDeleted).ToList();
+        public ICollection GetObjectsToSave(bool includeParent) => GetObjectsToSave();
+        public ICollection GetObjectsToDelete() => toDelete.ToList();
+        public ICollection GetObjectsToDelete(bool includeParent) => GetObjectsToDelete();
+
+        internal bool TakeLoadingObject(PersistentBase obj)
+        {
+            if (loadingType == null || loadingType != obj.GetType()) return false;
+            loadingType = null;
+            obj.loadingCount = 1;
+            return true;
+        }
+
+        internal void RegisterNew(PersistentBase obj)
+        {
+            obj.isNew = true;
+            newObjects.Add(obj);
+            if (TracksChanges) AddToSave(obj);
+        }
+
+        void AddToSave(PersistentBase obj)
+        {
+            if (toSaveSet.Add(obj)) toSave.Add(obj);
+        }
+
+        internal void MarkChanged(PersistentBase obj)
+        {
+            if (obj.IsLoading || obj.isDeleted) return;
+            if (TracksChanges) AddToSave(obj);
+        }
+
+        internal bool IsMemberModified(PersistentBase obj, XPMemberInfo member)
+        {
+            if (obj.isNew) return true;
+            obj.snapshot.TryGetValue(member.Name, out object stored);
+            return !Equals(StorageValue(obj, member), stored);
+        }
+
+        #endregion
+
+        #region transactions
+
+        public void BeginTransaction() => explicitTransaction = true;
+
+        public virtual void CommitTransaction()
+        {
+            FlushChanges();
+            explicitTransaction = false;
+        }
+
+        public virtual void RollbackTransaction()
+        {
+            DropChanges();
+            explicitTransaction = false;
+            AfterRollbackTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
+        }
+
+        /// <summary>Forgets the changes not written: new objects are dropped, changed and deleted ones read back from the store.</summary>
+        public virtual void DropChanges()
+        {
+            var changed = toSave.Concat(toDelete).Where(o => !o.isNew).Distinct().ToList();
+            foreach (PersistentBase o in newObjects.ToList()) { o.isInvalidated = true; o.isDeleted = true; }
+            newObjects.Clear();
+            toSave.Clear(); toSaveSet.Clear(); toDelete.Clear();
+            foreach (PersistentBase o in changed)
+            {
+                o.isDeleted = false;
+                Reload(o);
+            }
+        }
+
+        public void Save(object theObject)
+        {
+            if (!(theObject is PersistentBase pb) || pb.isDeleted) return;
+            AddToSave(pb);
+            if (!TracksChanges) FlushChanges();
+        }
+
+        public void Save(ICollection objects)
+        {
+            foreach (object o in objects.Cast<object>().ToList()) if (o is PersistentBase pb && !pb.isDeleted) AddToSave(pb);
+            if (!TracksChanges) FlushChanges();
+        }
+
+        public void Delete(object theObject)
+        {
+            if (!(theObject is PersistentBase pb))
+            {
+                if (theObject is ICollection many) Delete(many);
+                return;
+            }
+            if (pb.isDeleted) return;
+            pb.CallOnDeleting();
+            pb.isDeleted = true;
+            XPClassInfo info = GetClassInfo(pb);
+            foreach (XPMemberInfo m in info.Members)
+            {
+                if (m.IsAssociationList)
+                {
+                    XPBaseCollection coll = CollectionOf(pb, m);
+                    var items = coll.Cast<object>().ToList();
+                    if (m.IsAggregated) foreach (object item in items) Delete(item);
+                    else if (!m.IsManyToMany)
+                    {
+                        XPMemberInfo back = m.GetAssociatedMember();
+                        if (back != null) foreach (object item in items) if (item is PersistentBase child && !child.isDeleted) back.SetValue(child, null);
+                    }
+                    else coll.ClearLinks();
+                }
+                else if (m.IsAggregated && m.ReferenceType != null && m.GetValue(pb) is PersistentBase owned) Delete(owned);
+                else if (m.IsAssociation && m.ReferenceType != null && m.GetValue(pb) is PersistentBase parent)
+                    RemoveFromLoadedCollection(parent, m, pb);
+            }
+            toSaveSet.Remove(pb); toSave.Remove(pb);
+            if (pb.isNew) newObjects.Remove(pb);
+            else if (!toDelete.Contains(pb)) toDelete.Add(pb);
+            pb.CallOnDeleted();
+            if (!TracksChanges) FlushChanges();
+        }
+
+        public void Delete(ICollection objects)
+        {
+            if (objects == null) return;
+            foreach (object o in objects.Cast<object>().ToList()) Delete(o);
+        }
+
+        /// <summary>Writes the objects to save and to delete to the store: OnSaving, keys, rows, OnSaved.</summary>
+        internal void FlushChanges()
+        {
+            if (IsObjectsSaving) return;
+            IsObjectsSaving = true;
+            try
+            {
+                BeforeCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
+                var processed = new HashSet<PersistentBase>();
+                var saving = new List<PersistentBase>();
+                while (true)
+                {
+                    var pending = toSave.Where(o => !processed.Contains(o) && !o.isDeleted).ToList();
+                    if (pending.Count == 0) break;
+                    foreach (PersistentBase o in pending)
+                    {
+                        processed.Add(o);
+                        if (o.isDeleted) continue;
+                        o.isSaving = true;
+                        try { o.CallOnSaving(); }
+                        finally { o.isSaving = false; }
+                        saving.Add(o);
+                    }
+                }
+                saving.RemoveAll(o => o.isDeleted);
+                var deleting = toDelete.ToList();
+                InMemoryDataStore store = Store;
+                lock (store.SyncRoot)
+                {
+                    foreach (PersistentBase o in saving) AssignKey(o, store);
+                    foreach (PersistentBase o in saving) WriteRows(o, store);
+                    foreach (PersistentBase o in saving) WriteLinks(o, store);
+                    foreach (PersistentBase o in deleting) RemoveRows(o, store);
+                }
+                foreach (PersistentBase o in saving)
+                {
+                    toSaveSet.Remove(o); toSave.Remove(o);
+                    newObjects.Remove(o);
+                    o.isNew = false;
+                    Register(o);
+                }
+                foreach (PersistentBase o in deleting)
+                {
+                    toDelete.Remove(o);
+                    Unregister(o);
+                }
+                foreach (PersistentBase o in saving)
+                {
+                    o.isSaving = true;
+                    try { o.CallOnSaved(); }
+                    finally { o.isSaving = false; }
+                }
+                IsObjectsSaving = false;
+                AfterCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
+            }
+            catch (Exception e)
+            {
+                IsObjectsSaving = false;
+                var args = new SessionOperationFailEventArgs(e);
+                FailedCommitTransaction?.Invoke(this, args);
+                if (!args.Handled) throw;
+            }
+            finally { IsObjectsSaving = false; }
+        }
+
+        #endregion
+
+        #region rows
+
+        void AssignKey(PersistentBase o, InMemoryDataStore store)
+        {
+            XPClassInfo info = GetClassInfo(o);
+            XPMemberInfo key = info.KeyProperty;
+            if (key == null) throw new InvalidOperationException("The class " + info.FullName + " has no key.");
+            object value = key.GetValue(o);
+            Type kt = Nullable.GetUnderlyingType(key.MemberType) ?? key.MemberType;
+            if (kt == typeof(Guid))
+            {
+                if ((value == null || (Guid)value == Guid.Empty) && key.IsAutoGenerate) key.SetValue(o, Guid.NewGuid());
+            }
+            else if (kt == typeof(int) || kt == typeof(long) || kt == typeof(short))
+            {
+                long n = value == null ? 0 : Convert.ToInt64(value);
+                StoreTable table = store.GetTable(info.Table, true);
+                table.KeyColumn = key.MappingField;
+                if (o.isNew && n <= 0 && (key.IsAutoGenerate || n < 0))
+                {
+                    n = table.NextNumber();
+                    table.UseNumber(n);
+                    key.SetValue(o, Convert.ChangeType(n, kt));
+                }
+                else table.UseNumber(n);
+            }
+        }
+
+        /// <summary>The value of a member as a row stores it: a reference by its key, a converted value by its storage form.</summary>
+        internal object StorageValue(PersistentBase o, XPMemberInfo m)
+        {
+            object value = m.GetValue(o);
+            if (m.ReferenceType != null) return value == null ? null : GetKeyValue(value);
+            ValueConverter converter = m.Converter;
+            if (converter != null) value = converter.ConvertToStorageType(value);
+            if (value is Enum) value = Convert.ChangeType(value, Enum.GetUnderlyingType(value.GetType()));
+            return value;
+        }
+
+        void WriteRows(PersistentBase o, InMemoryDataStore store)
+        {
+            XPClassInfo info = GetClassInfo(o);
+            XPMemberInfo key = info.KeyProperty;
+            object keyValue = key.GetValue(o);
+            var rows = new Dictionary<string, StoreRow>(StringComparer.OrdinalIgnoreCase);
+            long version = store.NextVersion();
+            foreach (string tableName in info.Tables)
+            {
+                var row = new StoreRow { ObjectType = info.ClassType, Version = version };
+                row[key.MappingField] = keyValue;
+                rows[tableName] = row;
+            }
+            var snapshot = new Dictionary<string, object>();
+            foreach (KeyValuePair<XPMemberInfo, string> entry in info.StorageMap)
+            {
+                object value = StorageValue(o, entry.Key);
+                rows[entry.Value][entry.Key.MappingField] = value;
+                snapshot[entry.Key.Name] = value;
+            }
+            string root = info.Table;
+            if (!rows[root].Values.ContainsKey("ObjectType"))
+                rows[root]["ObjectType"] = GetObjectType(info).Oid;
+            foreach (KeyValuePair<string, StoreRow> entry in rows)
+            {
+                StoreTable table = store.GetTable(entry.Key, true);
+                table.KeyColumn = key.MappingField;
+                table.Put(keyValue, entry.Value);
+            }
+            o.snapshot = snapshot;
+            o.loadedVersion = version;
+        }
+
+        void RemoveRows(PersistentBase o, InMemoryDataStore store)
+        {
+            XPClassInfo info = GetClassInfo(o);
+            object keyValue = GetKeyValue(o);
+            foreach (string tableName in info.Tables) store.GetTable(tableName, false)?.Remove(keyValue);
+        }
+
+        /// <summary>Many-to-many links are rows of an intermediate table: one column per side, named after the other side's collection.</summary>
+        static string LinkTable(XPMemberInfo m, XPMemberInfo other, out bool mineFirst)
+        {
+            string a = m.Owner.ClassName + m.Name, b = other.Owner.ClassName + other.Name;
+            mineFirst = string.CompareOrdinal(a, b) <= 0;
+            return mineFirst ? a + "_" + b : b + "_" + a;
+        }
+
+        void WriteLinks(PersistentBase o, InMemoryDataStore store)
+        {
+            foreach (KeyValuePair<string, XPBaseCollection> entry in o.collections)
+            {
+                XPMemberInfo m = entry.Value.OwnerMember;
+                if (m == null || !m.IsManyToMany || !entry.Value.IsLoaded) continue;
+                XPMemberInfo other = m.GetAssociatedMember();
+                StoreTable table = store.GetTable(LinkTable(m, other, out _), true);
+                object myKey = StoreTable.NormalizeKey(GetKeyValue(o));
+                table.Rows.RemoveAll(r => Equals(StoreTable.NormalizeKey(r[other.Name]), myKey));
+                foreach (object item in entry.Value)
+                {
+                    object itemKey = GetKeyValue(item);
+                    var row = new StoreRow { Version = store.NextVersion() };
+                    row[other.Name] = GetKeyValue(o);
+                    row[m.Name] = itemKey;
+                    table.Rows.RemoveAll(r => Equals(StoreTable.NormalizeKey(r[m.Name]), StoreTable.NormalizeKey(itemKey)) && Equals(StoreTable.NormalizeKey(r[other.Name]), myKey));
+                    table.Rows.Add(row);
+                }
+            }
+        }
+
+        internal IEnumerable<object> LinkedKeys(PersistentBase owner, XPMemberInfo m)
+        {
+            XPMemberInfo other = m.GetAssociatedMember();
+            InMemoryDataStore store = Store;
+            lock (store.SyncRoot)
+            {
+                StoreTable table = store.GetTable(LinkTable(m, other, out _), false);
+                if (table == null) return new object[0];
+                object myKey = StoreTable.NormalizeKey(GetKeyValue(owner));
+                return table.Rows.Where(r => Equals(StoreTable.NormalizeKey(r[other.Name]), myKey)).Select(r => r[m.Name]).ToList();
+            }
+        }
+
+        void Register(PersistentBase o)
+        {
+            XPClassInfo info = GetClassInfo(o);
+            object key = StoreTable.NormalizeKey(GetKeyValue(o));
+            if (key == null || info.Table == null) return;
+            if (!identityMap.TryGetValue(info.Table, out var map)) identityMap[info.Table] = map = new Dictionary<object, PersistentBase>();
+            map[key] = o;
+        }
+
+        void Unregister(PersistentBase o)
+        {
+            XPClassInfo info = GetClassInfo(o);
+            object key = StoreTable.NormalizeKey(GetKeyValue(o));
+            if (key != null && info.Table != null && identityMap.TryGetValue(info.Table, out var map)) map.Remove(key);
+        }
+
+        PersistentBase FromMap(string table, object key)
+        {
+            key = StoreTable.NormalizeKey(key);
+            return key != null && identityMap.TryGetValue(table, out var map) && map.TryGetValue(key, out PersistentBase o) ? o : null;
+        }
+
+        /// <summary>The session's instance for a stored row, made (or refreshed when unchanged here) from the row.</summary>
+        PersistentBase Materialize(XPClassInfo info, StoreRow rootRow, InMemoryDataStore store)
+        {
+            XPClassInfo actual = info;
+            if (rootRow.ObjectType != null && rootRow.ObjectType != info.ClassType && info.ClassType.IsAssignableFrom(rootRow.ObjectType))
+                actual = GetClassInfo(rootRow.ObjectType);
+            else if (rootRow.ObjectType != null && !info.ClassType.IsAssignableFrom(rootRow.ObjectType)) return null;
+            XPMemberInfo key = actual.KeyProperty;
+            if (key == null) return null;
+            object keyValue = rootRow[key.MappingField];
+            PersistentBase existing = FromMap(info.Table, keyValue);
+            if (existing != null)
+            {
+                if (existing.loadedVersion != rootRow.Version && !toSaveSet.Contains(existing) && !existing.isDeleted)
+                    Fill(existing, actual, keyValue, store);
+                return existing;
+            }
+            if (actual.ClassType.IsAbstract) return null;
+            PersistentBase created;
+            loadingType = actual.ClassType;
+            try { created = (PersistentBase)Activator.CreateInstance(actual.ClassType, this); }
+            catch (System.Reflection.TargetInvocationException e) { throw e.InnerException ?? e; }
+            finally { loadingType = null; }
+            created.isNew = false;
+            try
+            {
+                key.SetValue(created, keyValue);
+                Register(created);
+                Fill(created, actual, keyValue, store);
+            }
+            finally { created.loadingCount = 0; }
+            return created;
+        }
+
+        void Fill(PersistentBase o, XPClassInfo info, object keyValue, InMemoryDataStore store)
+        {
+            var rows = new Dictionary<string, StoreRow>(StringComparer.OrdinalIgnoreCase);
+            lock (store.SyncRoot)
+                foreach (string t in info.Tables) rows[t] = store.GetTable(t, false)?.Find(keyValue);
+            StoreRow root = rows[info.Table];
+            if (root == null) return;
+            o.loadingCount++;
+            try
+            {
+                o.CallOnLoading();
+                var snapshot = new Dictionary<string, object>();
+                foreach (KeyValuePair<XPMemberInfo, string> entry in info.StorageMap)
+                {
+                    StoreRow row = rows[entry.Value];
+                    if (row == null || !row.Values.TryGetValue(entry.Key.MappingField, out object stored)) continue;
+                    snapshot[entry.Key.Name] = stored;
+                    object value = stored;
+                    XPMemberInfo m = entry.Key;
+                    if (m.ReferenceType != null) value = stored == null ? null : GetObjectByKey(m.ReferenceType, stored);
+                    else if (m.Converter != null) value = m.Converter.ConvertFromStorageType(stored);
+                    m.SetValue(o, value);
+                }
+                o.snapshot = snapshot;
+                o.loadedVersion = root.Version;
+                foreach (XPBaseCollection c in o.collections.Values) c.Invalidate();
+                o.CallOnLoaded();
+            }
+            finally { o.loadingCount--; }
+        }
+
+        #endregion
+
+        #region queries
+
+        /// <summary>Every object of a class (and its subclasses) that the store holds, as this session's instances.</summary>
+        IEnumerable<PersistentBase> LoadAll(XPClassInfo info)
+        {
+            string table = info.Table;
+            if (table == null) return Enumerable.Empty<PersistentBase>();
+            InMemoryDataStore store = Store;
+            List<StoreRow> rows;
+            lock (store.SyncRoot) rows = store.GetTable(table, false)?.Rows.ToList() ?? new List<StoreRow>();
+            var result = new List<PersistentBase>();
+            foreach (StoreRow row in rows)
+            {
+                if (row.ObjectType != null && !info.ClassType.IsAssignableFrom(row.ObjectType)) continue;
+                if (row.ObjectType == null && !IsOwnRow(info, row)) continue;
+                PersistentBase o = Materialize(info, row, store);
+                if (o != null && info.ClassType.IsInstanceOfType(o)) result.Add(o);
+            }
+            return result;
+        }
+
+        /// <summary>A row that direct SQL added belongs to the class its ObjectType column names, or to the table's class.</summary>
+        bool IsOwnRow(XPClassInfo info, StoreRow row) => true;
+
+        /// <summary>Objects of a class matching the criteria: from the store, or (in transaction) as this session has them.</summary>
+        public ICollection GetObjects(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int topSelectedRecords, bool selectDeleted, bool force)
+            => GetObjects(classInfo, criteria, sorting, topSelectedRecords, selectDeleted, force, false);
+
+        internal List<object> GetObjects(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int top, bool selectDeleted, bool force, bool inTransaction)
+        {
+            IEnumerable<PersistentBase> candidates = LoadAll(classInfo);
+            if (inTransaction)
+                candidates = candidates.Where(o => !o.isDeleted).Concat(newObjects.Where(o => !o.isDeleted && classInfo.ClassType.IsInstanceOfType(o)));
+            else
+                candidates = candidates.Where(o => !o.isInvalidated);
+            IEnumerable<object> result = candidates.Distinct();
+            if (!ReferenceEquals(criteria, null))
+            {
+                var evaluator = new ExpressionEvaluator(classInfo.GetEvaluatorContextDescriptor(), criteria, CaseSensitive, Dictionary.CustomFunctionOperators);
+                result = result.Where(evaluator.Fit);
+            }
+            List<object> list = Sort(result, sorting, classInfo);
+            if (top > 0 && list.Count > top) list = list.Take(top).ToList();
+            return list;
+        }
+
+        internal List<object> Sort(IEnumerable<object> items, SortingCollection sorting, XPClassInfo classInfo)
+        {
+            var list = items.ToList();
+            if (sorting == null || sorting.Count == 0) return list;
+            var evaluators = sorting.Cast<SortProperty>().Select(s => (s, new ExpressionEvaluator(classInfo.GetEvaluatorContextDescriptor(), s.Property, CaseSensitive, Dictionary.CustomFunctionOperators))).ToList();
+            list.Sort((a, b) =>
+            {
+                foreach (var (s, e) in evaluators)
+                {
+                    object va = e.Evaluate(a), vb = e.Evaluate(b);
+                    int c = ValueComparer.Compare(va, vb);
+                    if (c != 0) return s.Direction == SortingDirection.Descending ? -c : c;
+                }
+                return 0;
+            });
+            return list;
+        }
+
+        public ICollection GetObjects(Type classType, CriteriaOperator criteria, SortingCollection sorting, int topSelectedRecords, bool selectDeleted, bool force)
+            => GetObjects(GetClassInfo(classType), criteria, sorting, topSelectedRecords, selectDeleted, force);
+
+        public ICollection<T> GetObjects<T>(CriteriaOperator criteria) => GetObjects(GetClassInfo(typeof(T)), criteria, null, 0, false, false, false).Cast<T>().ToList();
+
+        public object FindObject(Type classType, CriteriaOperator criteria) => FindObject(PersistentCriteriaEvaluationBehavior.BeforeTransaction, classType, criteria);
+        public object FindObject(Type classType, CriteriaOperator criteria, bool selectDeleted) => FindObject(classType, criteria);
+        public object FindObject(XPClassInfo classInfo, CriteriaOperator criteria) => FindObject(classInfo.ClassType, criteria);
+        public object FindObject(PersistentCriteriaEvaluationBehavior behavior, Type classType, CriteriaOperator criteria) =>
+            GetObjects(GetClassInfo(classType), criteria, null, 1, false, false, behavior == PersistentCriteriaEvaluationBehavior.InTransaction).FirstOrDefault();
+        public object FindObject(PersistentCriteriaEvaluationBehavior behavior, Type classType, CriteriaOperator criteria, bool selectDeleted) => FindObject(behavior, classType, criteria);
+        public T FindObject<T>(CriteriaOperator criteria) => (T)FindObject(typeof(T), criteria);
+        public T FindObject<T>(CriteriaOperator criteria, bool selectDeleted) => (T)FindObject(typeof(T), criteria);
+        public T FindObject<T>(PersistentCriteriaEvaluationBehavior behavior, CriteriaOperator criteria) => (T)FindObject(behavior, typeof(T), criteria);
+        public T FindObject<T>(PersistentCriteriaEvaluationBehavior behavior, CriteriaOperator criteria, bool selectDeleted) => (T)FindObject(behavior, typeof(T), criteria);
+
+        /// <summary>The object of a class with a key: this session's instance, a new object of the session, or one read from the store.</summary>
+        public object GetObjectByKey(XPClassInfo classInfo, object id) => GetObjectByKey(classInfo, id, false);
+
+        public object GetObjectByKey(XPClassInfo classInfo, object id, bool alwaysGetFromDb)
+        {
+            if (id == null || classInfo.Table == null) return null;
+            if (id is PersistentBase pb) id = GetKeyValue(pb);
+            PersistentBase inMap = FromMap(classInfo.Table, id);
+            if (inMap != null && !alwaysGetFromDb) return classInfo.ClassType.IsInstanceOfType(inMap) && !inMap.isInvalidated ? inMap : null;
+            object nk = StoreTable.NormalizeKey(id);
+            foreach (PersistentBase n in newObjects)
+                if (classInfo.ClassType.IsInstanceOfType(n) && Equals(StoreTable.NormalizeKey(GetKeyValue(n)), nk)) return n;
+            InMemoryDataStore store = Store;
+            StoreRow row;
+            lock (store.SyncRoot) row = store.GetTable(classInfo.Table, false)?.Find(id);
+            if (row == null) return null;
+            PersistentBase o = Materialize(classInfo, row, store);
+            if (o != null && alwaysGetFromDb && !toSaveSet.Contains(o)) Fill(o, GetClassInfo(o), GetKeyValue(o), store);
+            return o != null && classInfo.ClassType.IsInstanceOfType(o) ? o : null;
+        }
+
+        public object GetObjectByKey(Type classType, object id) => GetObjectByKey(GetClassInfo(classType), id, false);
+        public object GetObjectByKey(Type classType, object id, bool alwaysGetFromDb) => GetObjectByKey(GetClassInfo(classType), id, alwaysGetFromDb);
+        public T GetObjectByKey<T>(object id) => (T)GetObjectByKey(typeof(T), id);
+        public T GetObjectByKey<T>(object id, bool alwaysGetFromDb) => (T)GetObjectByKey(typeof(T), id, alwaysGetFromDb);
+
+        /// <summary>Reads the object back from the store (its changes here are lost).</summary>
+        public object Reload(object theObject) => Reload(theObject, false);
+
+        public object Reload(object theObject, bool forceAggregatesReload)
+        {
+            if (!(theObject is PersistentBase pb) || pb.isNew) return theObject;
+            toSaveSet.Remove(pb); toSave.Remove(pb);
+            XPClassInfo info = GetClassInfo(pb);
+            Fill(pb, info, GetKeyValue(pb), Store);
+            return theObject;
+        }
+
+        /// <summary>An expression (aggregate or plain) evaluated over the objects of a class matching the criteria.</summary>
+        public object Evaluate(XPClassInfo classInfo, CriteriaOperator expression, CriteriaOperator criteria)
+        {
+            var objects = GetObjects(classInfo, criteria, null, 0, false, false, false);
+            CriteriaOperator top = expression is AggregateOperand a && a.IsTopLevel ? expression : new AggregateOperand(null, expression, Aggregate.Single, null);
+            return new Helpers.TopLevelAggregate(classInfo, top, CaseSensitive, Dictionary.CustomFunctionOperators).Evaluate(objects);
+        }
+
+        public object Evaluate(Type classType, CriteriaOperator expression, CriteriaOperator criteria) => Evaluate(GetClassInfo(classType), expression, criteria);
+        public object Evaluate<T>(CriteriaOperator expression, CriteriaOperator criteria) => Evaluate(typeof(T), expression, criteria);
+        public object EvaluateInTransaction(XPClassInfo classInfo, CriteriaOperator expression, CriteriaOperator criteria)
+        {
+            var objects = GetObjects(classInfo, criteria, null, 0, false, false, true);
+            CriteriaOperator top = expression is AggregateOperand a && a.IsTopLevel ? expression : new AggregateOperand(null, expression, Aggregate.Single, null);
+            return new Helpers.TopLevelAggregate(classInfo, top, CaseSensitive, Dictionary.CustomFunctionOperators).Evaluate(objects);
+        }
+
+        /// <summary>The objects (in this session) whose references point at the object.</summary>
+        public IList CollectReferencingObjects(object target, PersistentCriteriaEvaluationBehavior behavior, bool selectDeleted)
+        {
+            var result = new List<object>();
+            if (!(target is PersistentBase)) return result;
+            foreach (XPClassInfo info in AllPersistentClasses())
+            {
+                var refs = info.Members.Where(m => m.IsPersistent && m.ReferenceType != null && m.MemberType.IsInstanceOfType(target)).ToList();
+                if (refs.Count == 0 || info.Table == null) continue;
+                foreach (object o in GetObjects(info, null, null, 0, false, false, behavior == PersistentCriteriaEvaluationBehavior.InTransaction))
+                    if (refs.Any(m => ReferenceEquals(m.GetValue(o), target)) && !result.Contains(o)) result.Add(o);
+            }
+            return result;
+        }
+
+        public IList CollectReferencingObjects(object target) => CollectReferencingObjects(target, PersistentCriteriaEvaluationBehavior.BeforeTransaction, false);
+
+        IEnumerable<XPClassInfo> AllPersistentClasses()
+        {
+            var types = new HashSet<Type>();
+            lock (Store.SyncRoot)
+                foreach (string t in Store.TableNames)
+                    foreach (StoreRow r in Store.GetTable(t, false).Rows)
+                        if (r.ObjectType != null) types.Add(r.ObjectType);
+            foreach (PersistentBase n in newObjects) types.Add(n.GetType());
+            return types.Select(GetClassInfo).Where(c => c.IsPersistent);
+        }
+
+        #endregion
+
+        #region associations
+
+        internal XPBaseCollection CollectionOf(PersistentBase owner, XPMemberInfo member)
+        {
+            if (owner.collections.TryGetValue(member.Name, out XPBaseCollection c)) return c;
+            object value = member.GetValue(owner);
+            if (value is XPBaseCollection xc) return xc;
+            c = new XPCollection(this, owner, member);
+            owner.collections[member.Name] = c;
+            return c;
+        }
+
+        /// <summary>Keeps the collection on the other side of an association in step with a changed reference.</summary>
+        internal void ReferenceChanged(PersistentBase obj, string propertyName, PersistentBase oldOwner, PersistentBase newOwner)
+        {
+            XPMemberInfo m = GetClassInfo(obj).FindMember(propertyName);
+            if (m == null || !m.IsAssociation || m.IsAssociationList) return;
+            if (oldOwner != null) RemoveFromLoadedCollection(oldOwner, m, obj);
+            XPMemberInfo back = m.GetAssociatedMember();
+            if (newOwner != null && back != null && newOwner.collections.TryGetValue(back.Name, out XPBaseCollection c) && c.IsLoaded)
+                c.AddSilently(obj);
+        }
+
+        void RemoveFromLoadedCollection(PersistentBase owner, XPMemberInfo referenceMember, PersistentBase obj)
+        {
+            XPMemberInfo back = referenceMember.GetAssociatedMember();
+            if (back != null && owner.collections.TryGetValue(back.Name, out XPBaseCollection c) && c.IsLoaded) c.RemoveSilently(obj);
+        }
+
+        #endregion
+
+        #region direct SQL
+
+        public object ExecuteScalar(string sql) => Sql.Answer(this).Scalar(sql, null, null);
+        public object ExecuteScalar(string sql, params object[] parameterValues) => Sql.Answer(this).Scalar(sql, null, parameterValues);
+        public object ExecuteScalar(string sql, string[] parameterNames, object[] parameterValues) => Sql.Answer(this).Scalar(sql, parameterNames, parameterValues);
+        public object ExecuteScalar(string sql, QueryParameterCollection parameters) => Sql.Answer(this).Scalar(sql, null, parameters?.Select(p => p.Value).ToArray());
+
+        public int ExecuteNonQuery(string sql) => Sql.Answer(this).NonQuery(sql, null, null);
+        public int ExecuteNonQuery(string sql, params object[] parameterValues) => Sql.Answer(this).NonQuery(sql, null, parameterValues);
+        public int ExecuteNonQuery(string sql, string[] parameterNames, object[] parameterValues) => Sql.Answer(this).NonQuery(sql, parameterNames, parameterValues);
+        public int ExecuteNonQuery(string sql, QueryParameterCollection parameters) => Sql.Answer(this).NonQuery(sql, null, parameters?.Select(p => p.Value).ToArray());
+
+        public SelectedData ExecuteQuery(string sql) => Sql.Answer(this).Query(sql, null, null);
+        public SelectedData ExecuteQuery(string sql, params object[] parameterValues) => Sql.Answer(this).Query(sql, null, parameterValues);
+        public SelectedData ExecuteQuery(string sql, string[] parameterNames, object[] parameterValues) => Sql.Answer(this).Query(sql, parameterNames, parameterValues);
+        public SelectedData ExecuteQuery(string sql, QueryParameterCollection parameters) => Sql.Answer(this).Query(sql, null, parameters?.Select(p => p.Value).ToArray());
+        public SelectedData ExecuteQueryWithMetadata(string sql) => Sql.Answer(this).Query(sql, null, null, true);
+
+        public SelectedData ExecuteSproc(string sprocName, params OperandValue[] parameters) => Sql.Answer(this).Sproc(sprocName, parameters);
+        public SelectedData ExecuteSproc(string sprocName, QueryParameterCollection parameters) => Sql.Answer(this).Sproc(sprocName, parameters?.ToArray());
+
+        public ICollection<T> GetObjectsFromQuery<T>(string sql) => Sql.Answer(this).Objects<T>(null, sql, null, null);
+        public ICollection<T> GetObjectsFromQuery<T>(string sql, params object[] parameterValues) => Sql.Answer(this).Objects<T>(null, sql, null, parameterValues);
+        public ICollection<T> GetObjectsFromQuery<T>(string sql, string[] parameterNames, object[] parameterValues) => Sql.Answer(this).Objects<T>(null, sql, parameterNames, parameterValues);
+        public ICollection<T> GetObjectsFromQuery<T>(string sql, QueryParameterCollection parameters) => Sql.Answer(this).Objects<T>(null, sql, null, parameters?.Select(p => p.Value).ToArray());
+        public ICollection<T> GetObjectsFromQuery<T>(LoadDataMemberOrderItem[] members, string sql, string[] parameterNames, object[] parameterValues) => Sql.Answer(this).Objects<T>(members, sql, parameterNames, parameterValues);
+        public ICollection<T> GetObjectsFromSproc<T>(string sprocName, params OperandValue[] parameters) => Sql.Answer(this).ObjectsFromSproc<T>(sprocName, parameters);
+
+        #endregion
+
+        public virtual void Disconnect() { }
+
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+        }
+    }
+
+    public enum LockingOption { None, Optimistic }
+    public enum OptimisticLockingReadBehavior { Default, Ignore, ReloadObject, Mixed, ThrowException, MergeCollisionIgnore, MergeCollisionThrowException, MergeCollisionReload }
+
+    /// <summary>Which member of a query's object a result column fills.</summary>
+    public class LoadDataMemberOrderItem
+    {
+        public LoadDataMemberOrderItem(int indexInResultSet, string classMemberName) { IndexInResultSet = indexInResultSet; ClassMemberName = classMemberName; }
+        public int IndexInResultSet { get; }
+        public string ClassMemberName { get; }
+    }
+
+    /// <summary>A session whose changes are written on CommitChanges.</summary>
+    public class UnitOfWork : Session
+    {
+        public UnitOfWork() { }
+        public UnitOfWork(IDataLayer layer, params IDisposable[] disposeOnDisconnect) : base(layer, disposeOnDisconnect) { }
+        public UnitOfWork(XPDictionary dictionary) : base(dictionary) { }
+
+        internal override bool TracksChanges => true;
+        public override bool InTransaction => true;
+
+        public void CommitChanges() => FlushChanges();
+        public override void CommitTransaction() => FlushChanges();
+        public override void RollbackTransaction() => DropChanges();
+    }
+
+    public class NestedUnitOfWork : UnitOfWork
+    {
+        NestedUnitOfWork(Session parent) : base(parent.DataLayer) { Parent = parent; }
+        public Session Parent { get; }
+    }
+
+    internal static class ValueComparer
+    {
+        static readonly ExpressionEvaluator comparer = new ExpressionEvaluator(null, null);
+        public static int Compare(object a, object b) => comparer.Compare(a, b);
+    }
+}
+
+namespace DevExpress.Xpo.Helpers
+{
+    /// <summary>Evaluates a top-level aggregate over a set of objects.</summary>
+    internal sealed class TopLevelAggregate
+    {
+        readonly XPClassInfo classInfo;
+        readonly AggregateOperand aggregate;
+        readonly bool caseSensitive;
+        readonly ICollection<ICustomFunctionOperator> functions;
+
+        public TopLevelAggregate(XPClassInfo classInfo, CriteriaOperator aggregate, bool caseSensitive, ICollection<ICustomFunctionOperator> functions)
+        {
+            this.classInfo = classInfo; this.aggregate = (AggregateOperand)aggregate; this.caseSensitive = caseSensitive; this.functions = functions;
+        }
+
+        public object Evaluate(IEnumerable objects)
+        {
+            var evaluator = new ExpressionEvaluator(classInfo.GetEvaluatorContextDescriptor(),
+                new AggregateOperand(new OperandProperty("Items"), aggregate.AggregatedExpression, aggregate.AggregateType, aggregate.Condition), caseSensitive, functions);
+            return evaluator.Evaluate(new Dictionary<string, object> { { "Items", objects } });
+        }
+    }
+}

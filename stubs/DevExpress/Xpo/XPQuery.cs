@@ -1,0 +1,137 @@
+// Stand-in for the vendor's object layer (DevExpress.Xpo): LINQ over a session's persistent objects
+// (XPQuery<T>), run as LINQ to objects over the objects the session reads when the query runs.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
+
+namespace DevExpress.Xpo
+{
+    public class XPQuery<T> : IOrderedQueryable<T>
+    {
+        public XPQuery(Session session) : this(session, false) { }
+        public XPQuery(Session session, bool inTransaction)
+        {
+            Session = session;
+            InTransaction = inTransaction;
+            Expression = Expression.Constant(this);
+            Provider = new XPQueryProvider(this);
+        }
+        public XPQuery(IDataLayer dataLayer) : this(new Session(dataLayer)) { }
+
+        public Session Session { get; }
+        public bool InTransaction { get; }
+        public Type ElementType => typeof(T);
+        public Expression Expression { get; }
+        public IQueryProvider Provider { get; }
+
+        /// <summary>The objects the query runs over, read now.</summary>
+        internal IEnumerable<T> Source() =>
+            Session.GetObjects(Session.GetClassInfo(typeof(T)), null, null, 0, false, false, InTransaction).Cast<T>();
+
+        public IEnumerator<T> GetEnumerator() => Source().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>Runs a query expression over XPQuery roots by putting the objects in their place.</summary>
+    internal sealed class XPQueryProvider : IQueryProvider
+    {
+        readonly object root;
+        public XPQueryProvider(object root) { this.root = root; }
+
+        public IQueryable CreateQuery(Expression expression)
+        {
+            Type element = ElementTypeOf(expression.Type);
+            return (IQueryable)Activator.CreateInstance(typeof(XPQueryPart<>).MakeGenericType(element), this, expression);
+        }
+
+        public IQueryable<TElement> CreateQuery<TElement>(Expression expression) => new XPQueryPart<TElement>(this, expression);
+
+        public object Execute(Expression expression) => Compile(expression).DynamicInvoke();
+
+        public TResult Execute<TResult>(Expression expression) => (TResult)Compile(expression).DynamicInvoke();
+
+        internal IEnumerable<TElement> Run<TElement>(Expression expression) => (IEnumerable<TElement>)Compile(expression).DynamicInvoke();
+
+        static Delegate Compile(Expression expression)
+        {
+            Expression body = new RootReplacer().Visit(expression);
+            body = new NullSafeMembers().Visit(body);
+            return Expression.Lambda(body).Compile();
+        }
+
+        static Type ElementTypeOf(Type seqType)
+        {
+            Type ienum = seqType.IsGenericType && seqType.GetGenericTypeDefinition() == typeof(IEnumerable<>) ? seqType
+                : seqType.GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>));
+            return ienum?.GetGenericArguments()[0] ?? seqType;
+        }
+
+        /// <summary>Puts each XPQuery root's current objects (as LINQ to objects) in the expression.</summary>
+        sealed class RootReplacer : ExpressionVisitor
+        {
+            protected override Expression VisitConstant(ConstantExpression node)
+            {
+                if (node.Value != null && node.Value.GetType().IsGenericType && node.Value.GetType().GetGenericTypeDefinition() == typeof(XPQuery<>))
+                {
+                    Type element = node.Value.GetType().GetGenericArguments()[0];
+                    MethodInfo source = node.Value.GetType().GetMethod("Source", BindingFlags.Instance | BindingFlags.NonPublic);
+                    object items = source.Invoke(node.Value, null);
+                    MethodInfo toList = typeof(Enumerable).GetMethod("ToList").MakeGenericMethod(element);
+                    object list = toList.Invoke(null, new[] { items });
+                    MethodInfo asQueryable = typeof(Queryable).GetMethods().First(m => m.Name == "AsQueryable" && m.IsGenericMethod).MakeGenericMethod(element);
+                    return Expression.Constant(asQueryable.Invoke(null, new[] { list }), typeof(IQueryable<>).MakeGenericType(element));
+                }
+                return base.VisitConstant(node);
+            }
+
+            protected override Expression VisitMethodCall(MethodCallExpression node)
+            {
+                // Queryable calls over replaced roots run as LINQ to objects
+                Expression visited = base.VisitMethodCall(node);
+                return visited;
+            }
+        }
+
+        /// <summary>Member access through a null reference gives the member type's default, as a query on the store would.</summary>
+        sealed class NullSafeMembers : ExpressionVisitor
+        {
+            protected override Expression VisitMember(MemberExpression node)
+            {
+                Expression inner = Visit(node.Expression);
+                if (inner == null || inner.Type.IsValueType || inner is ConstantExpression || inner is ParameterExpression && false)
+                    return node.Update(inner);
+                if (!typeof(IXPSimpleObject).IsAssignableFrom(inner.Type) || inner is ParameterExpression)
+                    return node.Update(inner);
+                Type resultType = node.Type;
+                ParameterExpression temp = Expression.Variable(inner.Type);
+                Expression access = node.Update(temp);
+                Expression fallback = Expression.Default(resultType);
+                return Expression.Block(resultType, new[] { temp },
+                    Expression.Assign(temp, inner),
+                    Expression.Condition(Expression.Equal(temp, Expression.Constant(null, inner.Type)), fallback, access, resultType));
+            }
+
+            protected override Expression VisitLambda<TDelegate>(Expression<TDelegate> node) => base.VisitLambda(node);
+        }
+    }
+
+    internal sealed class XPQueryPart<T> : IOrderedQueryable<T>
+    {
+        readonly XPQueryProvider provider;
+        public XPQueryPart(XPQueryProvider provider, Expression expression) { this.provider = provider; Expression = expression; }
+        public Type ElementType => typeof(T);
+        public Expression Expression { get; }
+        public IQueryProvider Provider => provider;
+        public IEnumerator<T> GetEnumerator() => provider.Run<T>(Expression).GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public static class XPQueryExtensions
+    {
+        public static XPQuery<T> Query<T>(this Session session) => new XPQuery<T>(session);
+        public static XPQuery<T> QueryInTransaction<T>(this Session session) => new XPQuery<T>(session, true);
+    }
+}
