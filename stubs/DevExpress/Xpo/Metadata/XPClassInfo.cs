@@ -272,7 +272,7 @@ namespace DevExpress.Xpo.Metadata
 
         public object CreateObject(Session session) => CreateNewObject(session);
 
-        public EvaluatorContextDescriptor GetEvaluatorContextDescriptor() => Helpers.XpoEvaluatorContextDescriptor.Instance;
+        public EvaluatorContextDescriptor GetEvaluatorContextDescriptor() => DevExpress.Xpo.Helpers.XpoEvaluatorContextDescriptor.Instance;
 
         public object GetId(object theObject) => KeyProperty?.GetValue(theObject);
     }
