@@ -42,7 +42,7 @@ namespace DevExpress.Xpo
 
     public delegate void ObjectChangeEventHandler(object sender, ObjectChangeEventArgs e);
 
-    public abstract class PersistentBase : IXPSimpleObject, IXPClassInfoProvider, IXPInvalidateableObject, INotifyPropertyChanged
+    public abstract class PersistentBase : IXPSimpleObject, IXPClassInfoProvider, ISessionProvider, IXPInvalidateableObject, INotifyPropertyChanged
     {
         internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
         internal Dictionary<string, object> snapshot = new Dictionary<string, object>();
@@ -138,6 +138,9 @@ namespace DevExpress.Xpo
 
         protected bool SetPropertyValue<T>(string propertyName, T newValue) => SetPropertyValue(propertyName, (object)newValue);
 
+        /// <summary>Sets the value of the calling property (its name is given by the compiler).</summary>
+        protected bool SetPropertyValue<T>(T newValue, [CallerMemberName] object propertyName = null) => SetPropertyValue((string)propertyName, (object)newValue);
+
         protected bool SetPropertyValue(string propertyName, object newValue)
         {
             values.TryGetValue(propertyName, out object old);
@@ -162,7 +165,7 @@ namespace DevExpress.Xpo
             return value;
         }
 
-        protected T GetPropertyValue<T>(string propertyName)
+        protected T GetPropertyValue<T>([CallerMemberName] string propertyName = null)
         {
             object value = GetPropertyValue(propertyName);
             return value == null ? default(T) : (T)ValueConvert.To(value, typeof(T));
@@ -200,7 +203,7 @@ namespace DevExpress.Xpo
         }
 
         /// <summary>The value of the PersistentAlias expression of a property.</summary>
-        protected object EvaluateAlias(string propertyName)
+        protected object EvaluateAlias([CallerMemberName] string propertyName = null)
         {
             XPMemberInfo member = ClassInfo.GetMember(propertyName);
             string alias = member.AliasExpression ?? throw new InvalidOperationException("'" + propertyName + "' has no PersistentAlias.");
@@ -212,7 +215,7 @@ namespace DevExpress.Xpo
 
         public object Evaluate(string expression) => Evaluate(CriteriaOperator.Parse(expression));
 
-        protected XPCollection<T> GetCollection<T>(string propertyName) where T : class
+        protected XPCollection<T> GetCollection<T>([CallerMemberName] string propertyName = null) where T : class
         {
             if (collections.TryGetValue(propertyName, out XPBaseCollection existing)) return (XPCollection<T>)existing;
             var collection = new XPCollection<T>(session, this, ClassInfo.GetMember(propertyName));
@@ -293,6 +296,11 @@ namespace DevExpress.Xpo.Helpers
     public interface IXPClassInfoProvider
     {
         Metadata.XPClassInfo ClassInfo { get; }
+    }
+
+    public interface ISessionProvider
+    {
+        Session Session { get; }
     }
 
     /// <summary>Reads members of persistent objects (aliases, fields, references) for the evaluator, and joins other classes through the object's session.</summary>

@@ -767,14 +767,18 @@ namespace DevExpress.Xpo
         public SelectedData ExecuteSproc(string sprocName, params OperandValue[] parameters) => Sql.Answer(this).Sproc(sprocName, parameters);
         public SelectedData ExecuteSproc(string sprocName, QueryParameterCollection parameters) => Sql.Answer(this).Sproc(sprocName, parameters?.ToArray());
 
-        public ICollection<T> GetObjectsFromQuery<T>(string sql) => Sql.Answer(this).Objects<T>(null, sql, null, null);
-        public ICollection<T> GetObjectsFromQuery<T>(string sql, params object[] parameterValues) => Sql.Answer(this).Objects<T>(null, sql, null, parameterValues);
-        public ICollection<T> GetObjectsFromQuery<T>(string sql, string[] parameterNames, object[] parameterValues) => Sql.Answer(this).Objects<T>(null, sql, parameterNames, parameterValues);
-        public ICollection<T> GetObjectsFromQuery<T>(string sql, QueryParameterCollection parameters) => Sql.Answer(this).Objects<T>(null, sql, null, parameters?.Select(p => p.Value).ToArray());
-        public ICollection<T> GetObjectsFromQuery<T>(LoadDataMemberOrderItem[] members, string sql, string[] parameterNames, object[] parameterValues) => Sql.Answer(this).Objects<T>(members, sql, parameterNames, parameterValues);
+        public ICollection<T> GetObjectsFromQuery<T>(string q) => Sql.Answer(this).Objects<T>(null, q, null, null);
+        public ICollection<T> GetObjectsFromQuery<T>(string q, params object[] parameterValues) => Sql.Answer(this).Objects<T>(null, q, null, parameterValues);
+        public ICollection<T> GetObjectsFromQuery<T>(string q, string[] parameterNames, object[] parameterValues) => Sql.Answer(this).Objects<T>(null, q, parameterNames, parameterValues);
+        public ICollection<T> GetObjectsFromQuery<T>(string q, QueryParameterCollection parameters) => Sql.Answer(this).Objects<T>(null, q, null, parameters?.Select(p => p.Value).ToArray());
+        /// <summary>Objects from a query whose result columns fill the given members in order.</summary>
+        public ICollection<T> GetObjectsFromQuery<T>(IList<XPMemberInfo> members, string q, string[] parameterNames, object[] parameterValues) => Sql.Answer(this).Objects<T>(members, q, parameterNames, parameterValues);
         public ICollection<T> GetObjectsFromSproc<T>(string sprocName, params OperandValue[] parameters) => Sql.Answer(this).ObjectsFromSproc<T>(sprocName, parameters);
 
         #endregion
+
+        public XPQuery<T> Query<T>() => new XPQuery<T>(this);
+        public XPQuery<T> QueryInTransaction<T>() => new XPQuery<T>(this, true);
 
         public virtual void Disconnect() { }
 
@@ -786,14 +790,6 @@ namespace DevExpress.Xpo
 
     public enum LockingOption { None, Optimistic }
     public enum OptimisticLockingReadBehavior { Default, Ignore, ReloadObject, Mixed, ThrowException, MergeCollisionIgnore, MergeCollisionThrowException, MergeCollisionReload }
-
-    /// <summary>Which member of a query's object a result column fills.</summary>
-    public class LoadDataMemberOrderItem
-    {
-        public LoadDataMemberOrderItem(int indexInResultSet, string classMemberName) { IndexInResultSet = indexInResultSet; ClassMemberName = classMemberName; }
-        public int IndexInResultSet { get; }
-        public string ClassMemberName { get; }
-    }
 
     /// <summary>A session whose changes are written on CommitChanges.</summary>
     public class UnitOfWork : Session

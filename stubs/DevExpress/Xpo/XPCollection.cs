@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Helpers;
@@ -39,7 +40,7 @@ namespace DevExpress.Xpo
     public delegate void XPCollectionChangedEventHandler(object sender, XPCollectionChangedEventArgs e);
 
     /// <summary>The objects of a class: by criteria (loaded on first use) or those an owner's association holds.</summary>
-    public abstract class XPBaseCollection : IList
+    public abstract class XPBaseCollection : IList, IBindingList
     {
         List<object> items;
         CriteriaOperator criteria;
@@ -90,7 +91,35 @@ namespace DevExpress.Xpo
 
         public event XPCollectionChangedEventHandler CollectionChanged;
 
-        protected virtual void OnCollectionChanged(XPCollectionChangedEventArgs args) => CollectionChanged?.Invoke(this, args);
+        protected virtual void OnCollectionChanged(XPCollectionChangedEventArgs args)
+        {
+            CollectionChanged?.Invoke(this, args);
+            if (args.CollectionChangedType == XPCollectionChangedType.AfterAdd || args.CollectionChangedType == XPCollectionChangedType.AfterRemove)
+                ListChanged?.Invoke(this, new ListChangedEventArgs(ListChangedType.Reset, -1));
+        }
+
+        public event ListChangedEventHandler ListChanged;
+        bool IBindingList.AllowNew => true;
+        bool IBindingList.AllowEdit => true;
+        bool IBindingList.AllowRemove => true;
+        bool IBindingList.SupportsChangeNotification => true;
+        bool IBindingList.SupportsSearching => false;
+        bool IBindingList.SupportsSorting => false;
+        bool IBindingList.IsSorted => Sorting.Count > 0;
+        PropertyDescriptor IBindingList.SortProperty => null;
+        ListSortDirection IBindingList.SortDirection => ListSortDirection.Ascending;
+        object IBindingList.AddNew()
+        {
+            object created = ObjectClassInfo.CreateNewObject(Session);
+            BaseAdd(created);
+            return created;
+        }
+        void IBindingList.AddIndex(PropertyDescriptor property) { }
+        void IBindingList.ApplySort(PropertyDescriptor property, ListSortDirection direction) =>
+            Sorting = new SortingCollection(new SortProperty(property.Name, direction == ListSortDirection.Ascending ? SortingDirection.Ascending : SortingDirection.Descending));
+        int IBindingList.Find(PropertyDescriptor property, object key) => -1;
+        void IBindingList.RemoveIndex(PropertyDescriptor property) { }
+        void IBindingList.RemoveSort() => Sorting = new SortingCollection();
 
         List<object> Items
         {

@@ -49,12 +49,6 @@ namespace DevExpress.Data.Filtering
             return sb;
         }
 
-        public static implicit operator CriteriaOperator(string value) => new OperandValue(value);
-        public static implicit operator CriteriaOperator(int value) => new OperandValue(value);
-        public static implicit operator CriteriaOperator(decimal value) => new OperandValue(value);
-        public static implicit operator CriteriaOperator(bool value) => new OperandValue(value);
-        public static implicit operator CriteriaOperator(Guid value) => new OperandValue(value);
-        public static implicit operator CriteriaOperator(DateTime value) => new OperandValue(value);
 
         public static CriteriaOperator operator &(CriteriaOperator left, CriteriaOperator right) => And(left, right);
         public static CriteriaOperator operator |(CriteriaOperator left, CriteriaOperator right) => Or(left, right);

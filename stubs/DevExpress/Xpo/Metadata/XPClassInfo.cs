@@ -180,7 +180,8 @@ namespace DevExpress.Xpo.Metadata
 
         public bool IsAssignableTo(XPClassInfo other) => other != null && other.ClassType.IsAssignableFrom(ClassType);
 
-        internal List<XPMemberInfo> OwnMembers
+        /// <summary>The members that this class itself declares.</summary>
+        public List<XPMemberInfo> OwnMembers
         {
             get
             {
@@ -232,7 +233,6 @@ namespace DevExpress.Xpo.Metadata
         public IEnumerable<XPMemberInfo> ObjectProperties => Members.Where(m => m.ReferenceType != null && m.IsPersistent);
         public IEnumerable<XPMemberInfo> CollectionProperties => Members.Where(m => m.IsAssociationList);
         public IEnumerable<XPMemberInfo> AssociationListProperties => Members.Where(m => m.IsAssociationList);
-        public IEnumerable<XPMemberInfo> OwnMembersPublic => OwnMembers;
 
         public XPMemberInfo FindMember(string memberName)
         {

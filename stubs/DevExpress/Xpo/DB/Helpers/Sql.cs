@@ -22,7 +22,7 @@ namespace DevExpress.Xpo.DB.Helpers
         public int NonQuery(string sql, string[] names, object[] values) => throw Refuse(sql);
         public SelectedData Query(string sql, string[] names, object[] values, bool withMetadata = false) => throw Refuse(sql);
         public SelectedData Sproc(string name, OperandValue[] parameters) => throw Refuse("EXEC " + name);
-        public ICollection<T> Objects<T>(LoadDataMemberOrderItem[] members, string sql, string[] names, object[] values) => throw Refuse(sql);
+        public ICollection<T> Objects<T>(IList<DevExpress.Xpo.Metadata.XPMemberInfo> members, string sql, string[] names, object[] values) => throw Refuse(sql);
         public ICollection<T> ObjectsFromSproc<T>(string name, OperandValue[] parameters) => throw Refuse("EXEC " + name);
     }
 }
