@@ -200,8 +200,12 @@ namespace DevExpress.Xpo
                 if (OwnerMember.IsManyToMany)
                 {
                     XPMemberInfo back = OwnerMember.GetAssociatedMember();
-                    if (newObject is PersistentBase other && other.collections.TryGetValue(back.Name, out XPBaseCollection otherSide) && otherSide.IsLoaded)
+                    if (newObject is PersistentBase other)
+                    {
+                        XPBaseCollection otherSide = Session.CollectionOf(other, back);
+                        otherSide.Load();
                         otherSide.AddSilently(Owner);
+                    }
                     Session.MarkChanged(Owner);
                     if (newObject is PersistentBase pb) Session.MarkChanged(pb);
                 }
@@ -225,8 +229,12 @@ namespace DevExpress.Xpo
                 XPMemberInfo back = OwnerMember.GetAssociatedMember();
                 if (OwnerMember.IsManyToMany)
                 {
-                    if (theObject is PersistentBase other && other.collections.TryGetValue(back.Name, out XPBaseCollection otherSide) && otherSide.IsLoaded)
+                    if (theObject is PersistentBase other)
+                    {
+                        XPBaseCollection otherSide = Session.CollectionOf(other, back);
+                        otherSide.Load();
                         otherSide.RemoveSilently(Owner);
+                    }
                     Session.MarkChanged(Owner);
                     if (theObject is PersistentBase pb) Session.MarkChanged(pb);
                 }
@@ -330,7 +338,11 @@ namespace DevExpress.Xpo
         public void Clear() => ((IList)this).Clear();
         public void CopyTo(T[] array, int arrayIndex) { foreach (T o in this) array[arrayIndex++] = o; }
         bool ICollection<T>.IsReadOnly => false;
-        public new IEnumerator<T> GetEnumerator() => ((IEnumerable)this).Cast<T>().ToList().GetEnumerator();
+        public new IEnumerator<T> GetEnumerator()
+        {
+            IEnumerator e = base.GetEnumerator();
+            while (e.MoveNext()) yield return (T)e.Current;
+        }
         IEnumerator IEnumerable.GetEnumerator() => base.GetEnumerator();
         public T Lookup(object key) => (T)Session.GetObjectByKey(ObjectClassInfo, key);
     }
