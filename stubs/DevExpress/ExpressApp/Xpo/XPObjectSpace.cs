@@ -1,0 +1,248 @@
+// Stand-in for the vendor's application framework (DevExpress.ExpressApp.Xpo): the object space over
+// a unit of work of the object layer, and the provider that creates it over one data layer.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Linq;
+using DevExpress.Data.Filtering;
+using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
+
+namespace DevExpress.ExpressApp.Xpo
+{
+    public class XPObjectSpace : IObjectSpace
+    {
+        static readonly List<WeakReference<XPObjectSpace>> all = new List<WeakReference<XPObjectSpace>>();
+        readonly List<object> modifiedNonPersistent = new List<object>();
+        bool isModified;
+
+        public XPObjectSpace(UnitOfWork session)
+        {
+            Session = session;
+            Session.ObjectChanged += Session_ObjectChanged;
+            lock (all) { all.RemoveAll(w => !w.TryGetTarget(out _)); all.Add(new WeakReference<XPObjectSpace>(this)); }
+        }
+
+        public UnitOfWork Session { get; }
+        public object Owner { get; set; }
+        public bool IsDisposed { get; private set; }
+        public bool NonPersistentChangesEnabled { get; set; }
+
+        /// <summary>The store's connection when the data layer has one (direct SQL goes through the session).</summary>
+        public IDbConnection Connection => Session.DataLayer?.Connection;
+
+        public bool IsModified => isModified || Session.GetObjectsToSave().Cast<object>().Any() || Session.GetObjectsToDelete().Cast<object>().Any();
+
+        public IList ModifiedObjects => Session.GetObjectsToSave().Cast<object>().Concat(Session.GetObjectsToDelete().Cast<object>()).Concat(modifiedNonPersistent).Distinct().ToList();
+
+        public event EventHandler<ObjectChangedEventArgs> ObjectChanged;
+        public event EventHandler<CancelEventArgs> Committing;
+        public event EventHandler Committed;
+        public event EventHandler<ObjectManipulatingEventArgs> ObjectSaving;
+        public event EventHandler<ObjectManipulatingEventArgs> ObjectSaved;
+        public event EventHandler<ObjectsManipulatingEventArgs> ObjectDeleting;
+        public event EventHandler<CancelEventArgs> Refreshing;
+        public event EventHandler Reloaded;
+        public event EventHandler<CancelEventArgs> RollingBack;
+        public event EventHandler<HandledEventArgs> CustomCommitChanges;
+        public event EventHandler<HandledEventArgs> CustomRollBack;
+        public event EventHandler<HandledEventArgs> CustomRefresh;
+        public event EventHandler Disposed;
+
+        /// <summary>The object space whose session holds the object.</summary>
+        public static IObjectSpace FindObjectSpaceByObject(object obj)
+        {
+            Session session = (obj as IXPSimpleObject)?.Session;
+            if (session == null) return null;
+            lock (all)
+                foreach (var reference in all)
+                    if (reference.TryGetTarget(out XPObjectSpace space) && !space.IsDisposed && space.Session == session) return space;
+            return null;
+        }
+
+        void Session_ObjectChanged(object sender, ObjectChangeEventArgs e)
+        {
+            if (e.Reason != ObjectChangeReason.PropertyChanged || Session.IsObjectsSaving) return;
+            isModified = true;
+            ObjectChanged?.Invoke(this, new ObjectChangedEventArgs(e.Object, e.PropertyName, e.OldValue, e.NewValue));
+        }
+
+        public object CreateObject(Type type)
+        {
+            object obj = XafTypesInfo.Instance.FindTypeInfo(type).IsPersistent
+                ? Activator.CreateInstance(type, Session)
+                : Activator.CreateInstance(type);
+            isModified = true;
+            return obj;
+        }
+
+        public T CreateObject<T>() => (T)CreateObject(typeof(T));
+
+        /// <summary>The same object as this object space's instance (by key), or the object itself when it is not persistent.</summary>
+        public object GetObject(object obj)
+        {
+            if (!(obj is IXPSimpleObject provider) || provider.Session == Session) return obj;
+            if (provider.Session.IsNewObject(obj)) return obj;
+            return Session.GetObjectByKey(obj.GetType(), provider.Session.GetKeyValue(obj));
+        }
+
+        public T GetObject<T>(T obj) => (T)GetObject((object)obj);
+
+        public object GetObjectByKey(Type type, object key) => key == null ? null : Session.GetObjectByKey(type, key);
+
+        public T GetObjectByKey<T>(object key) => (T)GetObjectByKey(typeof(T), key);
+
+        public object GetKeyValue(object obj) => obj == null ? null : Session.GetKeyValue(obj);
+
+        /// <summary>A key from its text, converted to the type of the class's key member.</summary>
+        public object GetObjectKey(Type type, string keyText)
+        {
+            Type keyType = Session.GetClassInfo(type).KeyProperty.MemberType;
+            if (keyType == typeof(Guid)) return new Guid(keyText);
+            return Convert.ChangeType(keyText, keyType);
+        }
+
+        public object FindObject(Type type, CriteriaOperator criteria) => FindObject(type, criteria, false);
+
+        /// <summary>Finds an object by criteria; inTransaction also looks at the unsaved objects of this object space.</summary>
+        public object FindObject(Type type, CriteriaOperator criteria, bool inTransaction) =>
+            Session.FindObject(inTransaction ? PersistentCriteriaEvaluationBehavior.InTransaction : PersistentCriteriaEvaluationBehavior.BeforeTransaction, type, criteria);
+
+        public T FindObject<T>(CriteriaOperator criteria) => (T)FindObject(typeof(T), criteria);
+
+        public T FindObject<T>(CriteriaOperator criteria, bool inTransaction) => (T)FindObject(typeof(T), criteria, inTransaction);
+
+        public IList GetObjects(Type type) => GetObjects(type, null);
+
+        public IList GetObjects(Type type, CriteriaOperator criteria) =>
+            new XPCollection(PersistentCriteriaEvaluationBehavior.InTransaction, Session, type, criteria).Cast<object>().ToList();
+
+        public IList<T> GetObjects<T>() => GetObjects<T>(null);
+
+        public IList<T> GetObjects<T>(CriteriaOperator criteria) => GetObjects(typeof(T), criteria).Cast<T>().ToList();
+
+        public void Delete(object obj)
+        {
+            IList objects = obj as IList ?? new[] { obj };
+            ObjectDeleting?.Invoke(this, new ObjectsManipulatingEventArgs(objects));
+            foreach (object o in objects.Cast<object>().ToList()) Session.Delete(o);
+            isModified = true;
+        }
+
+        public void SetModified(object obj)
+        {
+            isModified = true;
+            if (obj != null && !(obj is IXPSimpleObject) && !modifiedNonPersistent.Contains(obj)) modifiedNonPersistent.Add(obj);
+            if (obj is IXPSimpleObject && !Session.IsObjectToSave(obj)) Session.Save(obj);
+        }
+
+        public void RemoveFromModifiedObjects(object obj)
+        {
+            modifiedNonPersistent.Remove(obj);
+        }
+
+        public bool IsNewObject(object obj) => obj is IXPSimpleObject && Session.IsNewObject(obj);
+        public bool IsObjectToSave(object obj) => obj is IXPSimpleObject && Session.IsObjectToSave(obj);
+        public bool IsObjectToDelete(object obj) => obj is IXPSimpleObject && Session.IsObjectToDelete(obj);
+        public bool IsDeletedObject(object obj) => obj is IXPSimpleObject && Session.IsObjectMarkedDeleted(obj);
+        public bool IsDisposedObject(object obj) => (obj as IXPInvalidateableObject)?.IsInvalidated == true;
+        public IEnumerable GetObjectsToSave(bool includeParent) => Session.GetObjectsToSave().Cast<object>().ToList();
+        public IEnumerable GetObjectsToDelete(bool includeParent) => Session.GetObjectsToDelete().Cast<object>().ToList();
+
+        public object ReloadObject(object obj)
+        {
+            Session.Reload(obj);
+            return obj;
+        }
+
+        /// <summary>Committing first (where validation stops a bad commit), then each object's saving, the unit of work's commit, Committed.</summary>
+        public void CommitChanges()
+        {
+            var committing = new CancelEventArgs();
+            Committing?.Invoke(this, committing);
+            if (committing.Cancel) return;
+            var custom = new HandledEventArgs();
+            CustomCommitChanges?.Invoke(this, custom);
+            if (!custom.Handled)
+            {
+                List<object> saving = Session.GetObjectsToSave().Cast<object>().ToList();
+                foreach (object obj in saving) ObjectSaving?.Invoke(this, new ObjectManipulatingEventArgs(obj));
+                Session.CommitChanges();
+                foreach (object obj in saving) ObjectSaved?.Invoke(this, new ObjectManipulatingEventArgs(obj));
+            }
+            isModified = false;
+            modifiedNonPersistent.Clear();
+            Committed?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void Rollback()
+        {
+            var rolling = new CancelEventArgs();
+            RollingBack?.Invoke(this, rolling);
+            if (rolling.Cancel) return;
+            var custom = new HandledEventArgs();
+            CustomRollBack?.Invoke(this, custom);
+            if (!custom.Handled) Session.DropChanges();
+            isModified = false;
+            modifiedNonPersistent.Clear();
+            Reloaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>Drops the changes and reloads the objects from the store.</summary>
+        public void Refresh()
+        {
+            var refreshing = new CancelEventArgs();
+            Refreshing?.Invoke(this, refreshing);
+            if (refreshing.Cancel) return;
+            var custom = new HandledEventArgs();
+            CustomRefresh?.Invoke(this, custom);
+            if (!custom.Handled)
+            {
+                List<object> loaded = Session.GetObjectsToSave().Cast<object>().Where(o => !Session.IsNewObject(o)).ToList();
+                Session.DropChanges();
+                foreach (object obj in loaded) Session.Reload(obj);
+            }
+            isModified = false;
+            modifiedNonPersistent.Clear();
+            Reloaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>A further object space over the same store (its commit is seen here after a refresh).</summary>
+        public IObjectSpace CreateNestedObjectSpace() => new XPObjectSpace(new UnitOfWork(Session.DataLayer));
+
+        public void Dispose()
+        {
+            if (IsDisposed) return;
+            IsDisposed = true;
+            Session.ObjectChanged -= Session_ObjectChanged;
+            Session.Dispose();
+            Disposed?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    /// <summary>Creates object spaces over one data layer; an in-memory store unless a data layer is given.</summary>
+    public class XPObjectSpaceProvider : IObjectSpaceProvider
+    {
+        public XPObjectSpaceProvider(IDataLayer dataLayer) { DataLayer = dataLayer; }
+
+        public XPObjectSpaceProvider(IDataStore dataStore) : this(new SimpleDataLayer(dataStore)) { }
+
+        public IDataLayer DataLayer { get; }
+
+        public static XPObjectSpaceProvider CreateInMemory(string connectionString) =>
+            new XPObjectSpaceProvider(new InMemoryDataStore(AutoCreateOption.DatabaseAndSchema));
+
+        public IObjectSpace CreateObjectSpace() => new XPObjectSpace(new UnitOfWork(DataLayer));
+
+        public IObjectSpace CreateUpdatingObjectSpace(bool allowUpdateSchema) => CreateObjectSpace();
+
+        /// <summary>Makes the data layer's dictionary know the classes (their tables are created as the store is written).</summary>
+        public void UpdateSchema(IEnumerable<Type> types)
+        {
+            foreach (Type type in types.Where(t => XafTypesInfo.Instance.FindTypeInfo(t).IsPersistent && !t.IsAbstract))
+                DataLayer.Dictionary.GetClassInfo(type);
+        }
+    }
+}
