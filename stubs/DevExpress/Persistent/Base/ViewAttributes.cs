@@ -177,3 +177,24 @@ namespace DevExpress.Persistent.Base
         public string FileDataPropertyName { get; }
     }
 }
+
+namespace DevExpress.Persistent.Base
+{
+    /// <summary>A file type that the file dialog of a file data member offers.</summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property, AllowMultiple = true, Inherited = true)]
+    public class FileTypeFilterAttribute : Attribute
+    {
+        public FileTypeFilterAttribute(string filterID, int index, params string[] extensions) : this(filterID, filterID, index, extensions) { }
+        public FileTypeFilterAttribute(string filterID, string filterCaption, int index, params string[] extensions)
+        {
+            FilterID = filterID;
+            FilterCaption = filterCaption;
+            Index = index;
+            Extensions = extensions;
+        }
+        public string FilterID { get; }
+        public string FilterCaption { get; }
+        public int Index { get; }
+        public string[] Extensions { get; }
+    }
+}
