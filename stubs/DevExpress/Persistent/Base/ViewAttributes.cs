@@ -134,7 +134,7 @@ namespace DevExpress.Persistent.Base
 
     public enum ExpandObjectMembers { Never, Always, InListView, InDetailView }
 
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
     public class ExpandObjectMembersAttribute : Attribute
     {
         public ExpandObjectMembersAttribute(ExpandObjectMembers expandingMode) { ExpandingMode = expandingMode; }
