@@ -1,0 +1,559 @@
+// Stand-in for the vendor's editors (DevExpress.XtraEditors): each editor is a thin subclass of the
+// nearest Windows Forms control, with the value (EditValue) and settings (Properties) the program's
+// forms and property editors use.
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.Utils;
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Repository;
+
+namespace DevExpress.XtraEditors
+{
+    /// <summary>What every editor has: a value, its settings and a change event.</summary>
+    public interface BaseEdit
+    {
+        object EditValue { get; set; }
+        RepositoryItem Properties { get; }
+        bool IsModified { get; set; }
+        event EventHandler EditValueChanged;
+    }
+
+    /// <summary>Shared value handling of the editors: the Changing/Changed events and read-only state.</summary>
+    internal static class EditHelper
+    {
+        public static bool TryChange(Control edit, RepositoryItem properties, ChangingEventHandler changing, object oldValue, object newValue)
+        {
+            if (Equals(oldValue, newValue)) return false;
+            var e = new ChangingEventArgs(oldValue, newValue);
+            changing?.Invoke(edit, e);
+            return !e.Cancel && properties.RaiseEditValueChanging(edit, oldValue, newValue);
+        }
+    }
+
+    /// <summary>A text editor over a TextBox.</summary>
+    public class TextEdit : TextBox, BaseEdit, ISupportInitialize
+    {
+        object editValue;
+        bool setting;
+        public TextEdit()
+        {
+            Properties = CreateProperties();
+            Properties.Changed += (s, e) => base.ReadOnly = Properties.ReadOnly;
+        }
+        protected virtual RepositoryItemTextEdit CreateProperties() => new RepositoryItemTextEdit();
+        public RepositoryItemTextEdit Properties { get; }
+        RepositoryItem BaseEdit.Properties => Properties;
+        public object StyleController { get; set; }
+        public bool EnterMoveNextControl { get; set; }
+        public bool IsModified { get; set; }
+        public virtual object EditValue
+        {
+            get => editValue;
+            set
+            {
+                if (Equals(editValue, value)) { ShowText(); return; }
+                object old = editValue;
+                editValue = value;
+                ShowText();
+                OnEditValueChanged();
+            }
+        }
+        public object OldEditValue { get; private set; }
+        public event EventHandler EditValueChanged;
+        public event ChangingEventHandler EditValueChanging;
+
+        protected void ShowText()
+        {
+            setting = true;
+            try { base.Text = Focused ? FormatValue(editValue, Properties.EditFormat) : Properties.GetDisplayText(editValue); }
+            finally { setting = false; }
+        }
+        static string FormatValue(object value, FormatInfo format) =>
+            string.IsNullOrEmpty(format.FormatString) ? Convert.ToString(value) : format.GetDisplayText(value);
+
+        protected virtual void OnEditValueChanged()
+        {
+            Properties.RaiseEditValueChanged(this);
+            EditValueChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            if (setting) return;
+            object value = ParseText(Text);
+            if (!EditHelper.TryChange(this, Properties, EditValueChanging, editValue, value)) return;
+            OldEditValue = editValue;
+            editValue = value;
+            IsModified = true;
+            OnEditValueChanged();
+        }
+
+        /// <summary>Turns typed text into a value of the current value's type where it can.</summary>
+        protected virtual object ParseText(string text)
+        {
+            if (editValue == null || editValue is string) return text;
+            try { return Convert.ChangeType(text, editValue.GetType()); } catch { return text; }
+        }
+
+        protected override void OnEnter(EventArgs e) { base.OnEnter(e); ShowText(); }
+        protected override void OnLeave(EventArgs e) { base.OnLeave(e); ShowText(); }
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (EnterMoveNextControl && e.KeyCode == Keys.Enter) Parent?.SelectNextControl(this, true, true, true, true);
+        }
+
+        public void BeginInit() { }
+        public void EndInit() { ShowText(); }
+    }
+
+    /// <summary>A text editor with buttons: the stand-in raises ButtonClick for its first button on a double click or F4.</summary>
+    public class ButtonEdit : TextEdit
+    {
+        protected override RepositoryItemTextEdit CreateProperties() => new RepositoryItemButtonEdit();
+        public new RepositoryItemButtonEdit Properties => (RepositoryItemButtonEdit)base.Properties;
+        public event ButtonPressedEventHandler ButtonClick;
+        protected void PerformClick(EditorButton button)
+        {
+            if (button == null || !button.Enabled) return;
+            Properties.RaiseButtonClick(this, button);
+            ButtonClick?.Invoke(this, new ButtonPressedEventArgs(button));
+        }
+        protected override void OnDoubleClick(EventArgs e) { base.OnDoubleClick(e); PerformClick(Properties.Buttons.FirstOrDefault()); }
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (e.KeyCode == Keys.F4) PerformClick(Properties.Buttons.FirstOrDefault());
+        }
+    }
+
+    public class MemoEdit : TextEdit
+    {
+        public MemoEdit() { Multiline = true; ScrollBars = ScrollBars.Vertical; }
+        protected override RepositoryItemTextEdit CreateProperties() => new RepositoryItemMemoEdit();
+    }
+
+    public class CalcEdit : ButtonEdit
+    {
+        protected override RepositoryItemTextEdit CreateProperties() => new RepositoryItemCalcEdit();
+        public new RepositoryItemCalcEdit Properties => (RepositoryItemCalcEdit)base.Properties;
+        public decimal Value { get => Convert.ToDecimal(EditValue ?? 0m); set => EditValue = value; }
+        protected override object ParseText(string text) => decimal.TryParse(text, out decimal d) ? d : 0m;
+    }
+
+    public class HyperLinkEdit : ButtonEdit
+    {
+        protected override RepositoryItemTextEdit CreateProperties() => new RepositoryItemHyperLinkEdit();
+        public new RepositoryItemHyperLinkEdit Properties => (RepositoryItemHyperLinkEdit)base.Properties;
+        public event OpenLinkEventHandler OpenLink;
+        protected override void OnDoubleClick(EventArgs e)
+        {
+            var args = new OpenLinkEventArgs(EditValue);
+            Properties.RaiseOpenLink(this, args);
+            OpenLink?.Invoke(this, args);
+        }
+    }
+
+    /// <summary>A number editor over a NumericUpDown.</summary>
+    public class SpinEdit : NumericUpDown, BaseEdit
+    {
+        bool setting;
+        public SpinEdit()
+        {
+            Maximum = decimal.MaxValue; Minimum = decimal.MinValue; DecimalPlaces = 2; ThousandsSeparator = true;
+            Properties.Changed += (s, e) => ReadOnly = Properties.ReadOnly;
+        }
+        public RepositoryItemSpinEdit Properties { get; } = new RepositoryItemSpinEdit();
+        RepositoryItem BaseEdit.Properties => Properties;
+        public object StyleController { get; set; }
+        public bool EnterMoveNextControl { get; set; }
+        public bool IsModified { get; set; }
+        public object EditValue
+        {
+            get => Value;
+            set
+            {
+                decimal d = value == null || value == DBNull.Value ? 0m : Convert.ToDecimal(value);
+                setting = true;
+                try { Value = Math.Max(Minimum, Math.Min(Maximum, d)); } finally { setting = false; }
+                OnEditValueChanged();
+            }
+        }
+        public event EventHandler EditValueChanged;
+        public event ChangingEventHandler EditValueChanging;
+        void OnEditValueChanged()
+        {
+            Properties.RaiseEditValueChanged(this);
+            EditValueChanged?.Invoke(this, EventArgs.Empty);
+        }
+        protected override void OnValueChanged(EventArgs e)
+        {
+            base.OnValueChanged(e);
+            if (setting) return;
+            IsModified = true;
+            OnEditValueChanged();
+        }
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
+            if (Properties.MaxValue != 0 || Properties.MinValue != 0) { Minimum = Properties.MinValue; Maximum = Properties.MaxValue; }
+            Increment = Properties.Increment;
+            if (!Properties.IsFloatValue) DecimalPlaces = 0;
+        }
+    }
+
+    /// <summary>A check box editor over a CheckBox.</summary>
+    public class CheckEdit : CheckBox, BaseEdit, ISupportInitialize
+    {
+        public CheckEdit() { Properties.Changed += (s, e) => AutoCheck = !Properties.ReadOnly; }
+        public RepositoryItemCheckEdit Properties { get; } = new RepositoryItemCheckEdit();
+        RepositoryItem BaseEdit.Properties => Properties;
+        public object StyleController { get; set; }
+        public bool EnterMoveNextControl { get; set; }
+        public bool IsModified { get; set; }
+        public object EditValue
+        {
+            get => Checked;
+            set => Checked = value is bool b ? b : value != null && value != DBNull.Value && Convert.ToBoolean(value);
+        }
+        public event EventHandler EditValueChanged;
+        protected override void OnCheckedChanged(EventArgs e)
+        {
+            base.OnCheckedChanged(e);
+            IsModified = true;
+            Properties.RaiseEditValueChanged(this);
+            EditValueChanged?.Invoke(this, EventArgs.Empty);
+        }
+        public void BeginInit() { }
+        public void EndInit() { if (!string.IsNullOrEmpty(Properties.Caption)) Text = Properties.Caption; }
+    }
+
+    /// <summary>A date editor over a DateTimePicker; an empty value shows unchecked.</summary>
+    public class DateEdit : DateTimePicker, BaseEdit, ISupportInitialize
+    {
+        bool setting;
+        object editValue;
+        public DateEdit()
+        {
+            Format = DateTimePickerFormat.Short; ShowCheckBox = true; Checked = false;
+            Properties.Changed += (s, e) => Enabled = !Properties.ReadOnly;
+        }
+        public RepositoryItemDateEdit Properties { get; } = new RepositoryItemDateEdit();
+        RepositoryItem BaseEdit.Properties => Properties;
+        public object StyleController { get; set; }
+        public bool EnterMoveNextControl { get; set; }
+        public bool IsModified { get; set; }
+        public DateTime DateTime { get => editValue is DateTime d ? d : DateTime.MinValue; set => EditValue = value; }
+        public object EditValue
+        {
+            get => editValue;
+            set
+            {
+                object old = editValue;
+                editValue = value is DateTime || value == null ? value : value == DBNull.Value ? null : (object)Convert.ToDateTime(value);
+                setting = true;
+                try
+                {
+                    if (editValue is DateTime d && d >= MinDate && d <= MaxDate) { Value = d; Checked = true; }
+                    else Checked = false;
+                }
+                finally { setting = false; }
+                if (!Equals(old, editValue)) OnEditValueChanged();
+            }
+        }
+        public event EventHandler EditValueChanged;
+        public event ChangingEventHandler EditValueChanging;
+        void OnEditValueChanged()
+        {
+            Properties.RaiseEditValueChanged(this);
+            EditValueChanged?.Invoke(this, EventArgs.Empty);
+        }
+        protected override void OnValueChanged(EventArgs e)
+        {
+            base.OnValueChanged(e);
+            if (setting) return;
+            object value = Checked ? (object)Value.Date : null;
+            if (!EditHelper.TryChange(this, Properties, EditValueChanging, editValue, value)) return;
+            editValue = value;
+            IsModified = true;
+            OnEditValueChanged();
+        }
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    /// <summary>A list editor over a ComboBox.</summary>
+    public class ComboBoxEdit : ComboBox, BaseEdit, ISupportInitialize
+    {
+        public ComboBoxEdit()
+        {
+            Properties = CreateProperties();
+            Properties.Changed += (s, e) => Enabled = !Properties.ReadOnly;
+        }
+        protected virtual RepositoryItemComboBox CreateProperties() => new RepositoryItemComboBox();
+        public RepositoryItemComboBox Properties { get; }
+        RepositoryItem BaseEdit.Properties => Properties;
+        public object StyleController { get; set; }
+        public bool EnterMoveNextControl { get; set; }
+        public bool IsModified { get; set; }
+        bool setting;
+        public virtual object EditValue
+        {
+            get => SelectedItem ?? (string.IsNullOrEmpty(Text) ? null : Text);
+            set
+            {
+                setting = true;
+                try
+                {
+                    Fill();
+                    SelectedItem = value;
+                    if (value != null && SelectedItem == null) Text = value.ToString();
+                }
+                finally { setting = false; }
+                OnEditValueChanged();
+            }
+        }
+        public event EventHandler EditValueChanged;
+        public event ChangingEventHandler EditValueChanging;
+        protected void OnEditValueChanged()
+        {
+            Properties.RaiseEditValueChanged(this);
+            EditValueChanged?.Invoke(this, EventArgs.Empty);
+        }
+        protected virtual void Fill()
+        {
+            if (Items.Count == Properties.Items.Count) return;
+            Items.Clear();
+            foreach (object item in Properties.Items) Items.Add(item);
+        }
+        protected override void OnDropDown(EventArgs e) { Fill(); base.OnDropDown(e); }
+        protected override void OnSelectedIndexChanged(EventArgs e)
+        {
+            base.OnSelectedIndexChanged(e);
+            if (setting) return;
+            IsModified = true;
+            OnEditValueChanged();
+        }
+        public void BeginInit() { }
+        public void EndInit() { Fill(); }
+    }
+
+    public class MRUEdit : ComboBoxEdit
+    {
+        protected override RepositoryItemComboBox CreateProperties() => new RepositoryItemMRUEdit();
+        public new RepositoryItemMRUEdit Properties => (RepositoryItemMRUEdit)base.Properties;
+    }
+
+    /// <summary>A lookup editor over a ComboBox bound to Properties.DataSource (DisplayMember/ValueMember).</summary>
+    public class LookUpEdit : ComboBox, BaseEdit, ISupportInitialize
+    {
+        object editValue;
+        bool setting;
+        public LookUpEdit()
+        {
+            PropertiesBase = CreateProperties();
+            DropDownStyle = ComboBoxStyle.DropDownList;
+            PropertiesBase.Changed += (s, e) => Enabled = !PropertiesBase.ReadOnly;
+        }
+        protected virtual RepositoryItemLookUpEditBase CreateProperties() => new RepositoryItemLookUpEdit();
+        public RepositoryItemLookUpEdit Properties => (RepositoryItemLookUpEdit)PropertiesBase;
+        protected RepositoryItemLookUpEditBase PropertiesBase { get; private set; }
+        RepositoryItem BaseEdit.Properties => PropertiesBase;
+        public object StyleController { get; set; }
+        public bool EnterMoveNextControl { get; set; }
+        public bool IsModified { get; set; }
+        object boundSource;
+
+        void Bind()
+        {
+            if (ReferenceEquals(boundSource, PropertiesBase.DataSource) && boundSource != null) return;
+            boundSource = PropertiesBase.DataSource;
+            setting = true;
+            try
+            {
+                DataSource = null;
+                if (boundSource == null) return;
+                DisplayMember = PropertiesBase.DisplayMember;
+                ValueMember = PropertiesBase.ValueMember;
+                DataSource = boundSource is IList || boundSource is IListSource ? boundSource : ((IEnumerable)boundSource).Cast<object>().ToList();
+                ShowValue();
+            }
+            finally { setting = false; }
+        }
+        void ShowValue()
+        {
+            if (DataSource == null) return;
+            setting = true;
+            try
+            {
+                if (editValue == null) SelectedIndex = -1;
+                else if (!string.IsNullOrEmpty(ValueMember)) SelectedValue = editValue;
+                else SelectedItem = editValue;
+            }
+            catch (Exception) { SelectedIndex = -1; }
+            finally { setting = false; }
+        }
+        public object EditValue
+        {
+            get => editValue;
+            set
+            {
+                object old = editValue;
+                editValue = value == DBNull.Value ? null : value;
+                Bind();
+                ShowValue();
+                if (!Equals(old, editValue)) OnEditValueChanged();
+            }
+        }
+        /// <summary>The data row of the current value.</summary>
+        public object GetSelectedDataRow() => SelectedItem;
+        public object GetColumnValue(string fieldName)
+        {
+            object row = SelectedItem;
+            return row == null ? null : TypeDescriptor.GetProperties(row)[fieldName]?.GetValue(row);
+        }
+        public event EventHandler EditValueChanged;
+        public event ChangingEventHandler EditValueChanging;
+        void OnEditValueChanged()
+        {
+            PropertiesBase.RaiseEditValueChanged(this);
+            EditValueChanged?.Invoke(this, EventArgs.Empty);
+        }
+        protected override void OnDropDown(EventArgs e) { Bind(); base.OnDropDown(e); }
+        protected override void OnCreateControl() { base.OnCreateControl(); Bind(); }
+        protected override void OnSelectedIndexChanged(EventArgs e)
+        {
+            base.OnSelectedIndexChanged(e);
+            if (setting || DataSource == null) return;
+            object value = string.IsNullOrEmpty(ValueMember) ? SelectedItem : SelectedValue;
+            if (!EditHelper.TryChange(this, PropertiesBase, EditValueChanging, editValue, value)) { ShowValue(); return; }
+            editValue = value;
+            IsModified = true;
+            OnEditValueChanged();
+        }
+        public void BeginInit() { }
+        public void EndInit() { Bind(); }
+    }
+
+    /// <summary>A choice of values shown as radio buttons on a panel.</summary>
+    public class RadioGroup : Panel, BaseEdit, ISupportInitialize
+    {
+        object editValue;
+        bool building;
+        public RadioGroup()
+        {
+            Properties.Items.CollectionChanged += (s, e) => Build();
+            Properties.Changed += (s, e) => { foreach (Control c in Controls) c.Enabled = !Properties.ReadOnly; };
+        }
+        public RepositoryItemRadioGroup Properties { get; } = new RepositoryItemRadioGroup();
+        RepositoryItem BaseEdit.Properties => Properties;
+        public object StyleController { get; set; }
+        public bool EnterMoveNextControl { get; set; }
+        public bool IsModified { get; set; }
+        public object EditValue
+        {
+            get => editValue;
+            set
+            {
+                object old = editValue;
+                editValue = value;
+                Check();
+                if (!Equals(old, value)) OnEditValueChanged();
+            }
+        }
+        public int SelectedIndex
+        {
+            get => Properties.Items.GetItemIndexByValue(editValue);
+            set => EditValue = value >= 0 && value < Properties.Items.Count ? Properties.Items[value].Value : null;
+        }
+        public event EventHandler EditValueChanged;
+        public event EventHandler SelectedIndexChanged;
+        void OnEditValueChanged()
+        {
+            Properties.RaiseEditValueChanged(this);
+            EditValueChanged?.Invoke(this, EventArgs.Empty);
+            SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
+        }
+        void Build()
+        {
+            building = true;
+            Controls.Clear();
+            int x = 4;
+            foreach (RadioGroupItem item in Properties.Items)
+            {
+                var button = new RadioButton { Text = item.Description, Tag = item, AutoSize = true, Location = new Point(x, 2), Enabled = item.Enabled && !Properties.ReadOnly };
+                button.CheckedChanged += (s, e) =>
+                {
+                    if (building || !button.Checked) return;
+                    object old = editValue;
+                    editValue = ((RadioGroupItem)button.Tag).Value;
+                    IsModified = true;
+                    if (!Equals(old, editValue)) OnEditValueChanged();
+                };
+                Controls.Add(button);
+                x += button.PreferredSize.Width + 8;
+            }
+            building = false;
+            Check();
+        }
+        void Check()
+        {
+            building = true;
+            foreach (RadioButton b in Controls.OfType<RadioButton>()) b.Checked = Equals(((RadioGroupItem)b.Tag).Value, editValue);
+            building = false;
+        }
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    /// <summary>A label over a Label.</summary>
+    public class LabelControl : Label
+    {
+        public LabelControl() { AutoSize = true; }
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+        public object StyleController { get; set; }
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
+            if (Appearance.Options.UseForeColor || !Appearance.ForeColor.IsEmpty) ForeColor = Appearance.ForeColor;
+            if (Appearance.Font != null) Font = Appearance.Font;
+        }
+    }
+
+    public class SimpleButton : Button
+    {
+        public object StyleController { get; set; }
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+    }
+
+    public class PanelControl : Panel, ISupportInitialize
+    {
+        public BorderStyles BorderStyle { get; set; }
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public class GroupControl : GroupBox, ISupportInitialize
+    {
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public class XtraForm : Form { }
+    public class XtraUserControl : UserControl { }
+
+    /// <summary>Message boxes, shown as Windows Forms message boxes.</summary>
+    public static class XtraMessageBox
+    {
+        public static DialogResult Show(string text) => MessageBox.Show(text);
+        public static DialogResult Show(string text, string caption) => MessageBox.Show(text, caption);
+        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons) => MessageBox.Show(text, caption, buttons);
+        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) => MessageBox.Show(text, caption, buttons, icon);
+        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) => MessageBox.Show(owner, text, caption, buttons, icon);
+    }
+}
