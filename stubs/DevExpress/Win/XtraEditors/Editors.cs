@@ -203,7 +203,9 @@ namespace DevExpress.XtraEditors
             base.OnCreateControl();
             if (Properties.MaxValue != 0 || Properties.MinValue != 0) { Minimum = Properties.MinValue; Maximum = Properties.MaxValue; }
             Increment = Properties.Increment;
-            if (!Properties.IsFloatValue) DecimalPlaces = 0;
+            string mask = Properties.Mask.EditMask ?? "";
+            if (!Properties.IsFloatValue || mask == "d" || mask == "D") DecimalPlaces = 0;
+            else if (mask.Length > 1 && "nNfF".IndexOf(mask[0]) >= 0 && int.TryParse(mask.Substring(1), out int places)) DecimalPlaces = places;
         }
     }
 
@@ -479,14 +481,21 @@ namespace DevExpress.XtraEditors
             EditValueChanged?.Invoke(this, EventArgs.Empty);
             SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
         }
+        /// <summary>One radio button a choice, in equal columns (or Properties.Columns of them).</summary>
         void Build()
         {
             building = true;
             Controls.Clear();
-            int x = 4;
+            int count = Math.Max(1, Properties.Columns > 0 ? Properties.Columns : Properties.Items.Count);
+            int width = Math.Max(40, (ClientSize.Width - 4) / count), index = 0;
             foreach (RadioGroupItem item in Properties.Items)
             {
-                var button = new RadioButton { Text = item.Description, Tag = item, AutoSize = true, Location = new Point(x, 2), Enabled = item.Enabled && !Properties.ReadOnly };
+                var button = new RadioButton
+                {
+                    Text = item.Description, Tag = item, Width = width - 4, Height = 22, Enabled = item.Enabled && !Properties.ReadOnly,
+                    Location = new Point(2 + index % count * width, 2 + index / count * 22),
+                };
+                index++;
                 button.CheckedChanged += (s, e) =>
                 {
                     if (building || !button.Checked) return;
@@ -496,7 +505,6 @@ namespace DevExpress.XtraEditors
                     if (!Equals(old, editValue)) OnEditValueChanged();
                 };
                 Controls.Add(button);
-                x += button.PreferredSize.Width + 8;
             }
             building = false;
             Check();
@@ -507,6 +515,7 @@ namespace DevExpress.XtraEditors
             foreach (RadioButton b in Controls.OfType<RadioButton>()) b.Checked = Equals(((RadioGroupItem)b.Tag).Value, editValue);
             building = false;
         }
+        protected override void OnSizeChanged(EventArgs e) { base.OnSizeChanged(e); if (Properties.Items.Count > 0) Build(); }
         public void BeginInit() { }
         public void EndInit() { }
     }

@@ -229,7 +229,7 @@ namespace DevExpress.XtraLayout
             {
                 Control control = item.Control;
                 if (control == null || !item.TextVisible || string.IsNullOrEmpty(item.Text) || item.CaptionLabel != null || control.Parent != this) continue;
-                int width = item.TextSize.Width > 0 ? item.TextSize.Width : TextRenderer.MeasureText(item.Text, Font).Width;
+                int width = Math.Max(item.TextSize.Width, TextRenderer.MeasureText(item.Text, Font).Width + 4);
                 var label = new Label { Text = item.Text, AutoSize = false, Width = width, Height = Math.Max(16, item.TextSize.Height), TextAlign = ContentAlignment.MiddleLeft };
                 if (item.TextLocation == Locations.Top) label.Location = new Point(control.Left, control.Top - label.Height);
                 else if (item.TextLocation == Locations.Right) label.Location = new Point(control.Right + item.TextToControlDistance, control.Top);
@@ -240,7 +240,7 @@ namespace DevExpress.XtraLayout
             foreach (TabbedControlGroup tabs in Items.OfType<TabbedControlGroup>())
             {
                 if (tabs.Header != null || tabs.TabPages.Count == 0) continue;
-                var header = new FlowLayoutPanel { AutoSize = true, Location = TabHeaderLocation(tabs), WrapContents = false };
+                var header = new FlowLayoutPanel { AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, Location = TabHeaderLocation(tabs), WrapContents = false };
                 foreach (LayoutControlGroup page in tabs.TabPages)
                 {
                     var button = new RadioButton { Text = page.Text, Appearance = Appearance.Button, AutoSize = true, Checked = page == tabs.SelectedTabPage, Tag = page };
@@ -249,16 +249,17 @@ namespace DevExpress.XtraLayout
                 }
                 tabs.Header = header;
                 Controls.Add(header);
+                header.BringToFront();
             }
         }
 
-        /// <summary>Places a tab header above the topmost control of the tabbed group's pages.</summary>
+        /// <summary>Places a tab header just above the topmost control of the selected page.</summary>
         Point TabHeaderLocation(TabbedControlGroup tabs)
         {
-            Control[] controls = tabs.AllItems().OfType<LayoutControlItem>().Select(i => i.Control).Where(c => c != null && c.Parent == this).ToArray();
+            Control[] controls = (tabs.SelectedTabPage?.AllItems() ?? Enumerable.Empty<BaseLayoutItem>()).OfType<LayoutControlItem>()
+                .Select(i => i.Control).Where(c => c != null && c.Parent == this).ToArray();
             if (controls.Length == 0) return new Point(tabs.Location.X, tabs.Location.Y);
-            int top = controls.Min(c => c.Top), left = controls.Min(c => c.Left);
-            return new Point(Math.Max(0, left - 100), Math.Max(0, top - 28));
+            return new Point(Math.Max(0, controls.Min(c => c.Left) - 20), Math.Max(0, controls.Min(c => c.Top) - 30));
         }
 
         /// <summary>Shows the controls of visible items (and selected tab pages) only.</summary>
