@@ -322,7 +322,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 foreach (GridColumn column in Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex))
                 {
                     Type type = properties == null ? null : FindProperty(properties, column.FieldName)?.PropertyType;
-                    DataGridViewColumn gridColumn = type == typeof(bool) || type == typeof(bool?) || column.ColumnEdit is RepositoryItemCheckEdit
+                    DataGridViewColumn gridColumn = type == typeof(bool) || type == typeof(bool?) || column.ColumnEdit is RepositoryItemCheckEdit || column.UnboundType == DevExpress.Data.UnboundColumnType.Boolean
                         ? new DataGridViewCheckBoxColumn() : (DataGridViewColumn)new DataGridViewTextBoxColumn();
                     gridColumn.Name = column.Name ?? column.FieldName;
                     gridColumn.HeaderText = column.Caption;
@@ -369,7 +369,13 @@ namespace DevExpress.XtraGrid.Views.Grid
         public int GetVisibleIndex(int rowHandle) => rowHandle;
         public bool IsLastVisibleRow => FocusedRowHandle == RowCount - 1;
 
-        public object GetRowCellValue(int rowHandle, GridColumn column) => GetValue(GetRow(rowHandle), column?.FieldName);
+        public object GetRowCellValue(int rowHandle, GridColumn column) =>
+            string.IsNullOrEmpty(column?.UnboundExpression) ? GetValue(GetRow(rowHandle), column?.FieldName) : Unbound(GetRow(rowHandle), column);
+
+        /// <summary>The value of an unbound column: its expression evaluated on the row.</summary>
+        static object Unbound(object row, GridColumn column) => row == null ? null
+            : new DevExpress.Data.Filtering.Helpers.ExpressionEvaluator(DevExpress.Data.Filtering.Helpers.EvaluatorContextDescriptorDefault.Instance,
+                DevExpress.Data.Filtering.CriteriaOperator.Parse(column.UnboundExpression)).Evaluate(row);
         public object GetRowCellValue(int rowHandle, string fieldName) => GetValue(GetRow(rowHandle), fieldName);
         public object GetFocusedRowCellValue(GridColumn column) => GetRowCellValue(FocusedRowHandle, column);
         public object GetFocusedRowCellValue(string fieldName) => GetRowCellValue(FocusedRowHandle, fieldName);

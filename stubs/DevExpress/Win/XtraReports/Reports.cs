@@ -11,6 +11,8 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
+using DevExpress.Data.Filtering;
+using DevExpress.Data.Filtering.Helpers;
 
 namespace DevExpress.XtraReports.UI
 {
@@ -160,17 +162,10 @@ namespace DevExpress.XtraReports.UI
         }
     }
 
-    /// <summary>Evaluates a report's filter against a row through the object layer's criteria evaluator, when one is loaded.</summary>
+    /// <summary>Evaluates a report's filter against a row with the object layer's criteria evaluator.</summary>
     internal static class ReportFilter
     {
-        public static bool Fits(object row, string filter)
-        {
-            Type criteria = Type.GetType("DevExpress.Data.Filtering.CriteriaOperator, DevExpress");
-            Type evaluator = Type.GetType("DevExpress.Data.Filtering.Helpers.ExpressionEvaluator, DevExpress");
-            if (criteria == null || evaluator == null) return true;
-            object op = criteria.GetMethod("Parse", new[] { typeof(string), typeof(object[]) })?.Invoke(null, new object[] { filter, new object[0] });
-            object instance = Activator.CreateInstance(evaluator, TypeDescriptor.GetProperties(row), op);
-            return Equals(evaluator.GetMethod("Fit", new[] { typeof(object) })?.Invoke(instance, new[] { row }), true);
-        }
+        public static bool Fits(object row, string filter) =>
+            new ExpressionEvaluator(EvaluatorContextDescriptorDefault.Instance, CriteriaOperator.Parse(filter)).Fit(row);
     }
 }
