@@ -3,7 +3,6 @@
 // directive compiles.
 namespace DevExpress.XtraBars.Docking2010 { internal static class NamespaceAnchor { } }
 namespace DevExpress.XtraBars.Docking { internal static class NamespaceAnchor { } }
-namespace DevExpress.XtraEditors.Drawing { internal static class NamespaceAnchor { } }
 namespace DevExpress.XtraEditors.DXErrorProvider { internal static class NamespaceAnchor { } }
 namespace DevExpress.Utils.Win { internal static class NamespaceAnchor { } }
 namespace DevExpress.XtraReports { internal static class NamespaceAnchor { } }

@@ -36,6 +36,7 @@ namespace DevExpress.XtraEditors.Controls
             Shortcut = shortcut; ToolTip = toolTip; Tag = tag;
         }
         public ButtonPredefines Kind { get; set; }
+        public int Index { get; internal set; }
         public string Caption { get; set; } = "";
         public int Width { get; set; } = -1;
         public bool Enabled { get; set; } = true;
@@ -46,9 +47,22 @@ namespace DevExpress.XtraEditors.Controls
         public object Tag { get; set; }
     }
 
+    /// <summary>An editor's buttons; the default button an editor starts with gives way to the buttons a designer adds.</summary>
     public class EditorButtonCollection : Collection<EditorButton>
     {
-        public void AddRange(EditorButton[] buttons) { foreach (EditorButton b in buttons) Add(b); }
+        bool onlyDefault;
+        internal void AddDefault(EditorButton button) { Add(button); onlyDefault = true; }
+        public void AddRange(EditorButton[] buttons)
+        {
+            if (onlyDefault) Clear();
+            foreach (EditorButton b in buttons) Add(b);
+        }
+        protected override void InsertItem(int index, EditorButton item)
+        {
+            onlyDefault = false;
+            base.InsertItem(index, item);
+            for (int i = 0; i < Count; i++) this[i].Index = i;
+        }
     }
 
     public class ButtonPressedEventArgs : EventArgs
@@ -139,7 +153,7 @@ namespace DevExpress.XtraEditors.Controls
     public class ComboBoxItemCollection : Collection<object>
     {
         public event EventHandler CollectionChanged;
-        public void AddRange(object[] items) { foreach (object i in items) Add(i); }
+        public void AddRange(System.Collections.ICollection items) { foreach (object i in items) Add(i); }
         protected override void InsertItem(int index, object item) { base.InsertItem(index, item); CollectionChanged?.Invoke(this, EventArgs.Empty); }
         protected override void RemoveItem(int index) { base.RemoveItem(index); CollectionChanged?.Invoke(this, EventArgs.Empty); }
         protected override void ClearItems() { base.ClearItems(); CollectionChanged?.Invoke(this, EventArgs.Empty); }
@@ -157,5 +171,15 @@ namespace DevExpress.XtraEditors.Mask
         public string EditMask { get; set; } = "";
         public bool UseMaskAsDisplayFormat { get; set; }
         public bool BeepOnError { get; set; }
+    }
+}
+
+namespace DevExpress.XtraEditors.Drawing
+{
+    /// <summary>The button an editor's click handling is about.</summary>
+    public class EditorButtonObjectInfoArgs : EventArgs
+    {
+        public EditorButtonObjectInfoArgs(DevExpress.XtraEditors.Controls.EditorButton button) { Button = button; }
+        public DevExpress.XtraEditors.Controls.EditorButton Button { get; }
     }
 }

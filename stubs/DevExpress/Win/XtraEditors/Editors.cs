@@ -112,24 +112,43 @@ namespace DevExpress.XtraEditors
         public void EndInit() { ShowText(); }
     }
 
-    /// <summary>A text editor with buttons: the stand-in raises ButtonClick for its first button on a double click or F4.</summary>
+    /// <summary>Clicks of an editor's buttons: F4 or a double click presses the first button, and a right click lists them all.</summary>
+    internal static class EditorButtons
+    {
+        public static void Attach(Control edit, RepositoryItemButtonEdit properties, Action<EditorButton> click)
+        {
+            EditorButton First() => properties.Buttons.FirstOrDefault(b => b.Visible && b.Enabled);
+            edit.KeyDown += (s, e) => { if (e.KeyCode == Keys.F4 && First() != null) click(First()); };
+            edit.DoubleClick += (s, e) => { if (First() != null) click(First()); };
+            var menu = new ContextMenuStrip();
+            menu.Opening += (s, e) =>
+            {
+                menu.Items.Clear();
+                foreach (EditorButton b in properties.Buttons.Where(b => b.Visible))
+                {
+                    EditorButton button = b;
+                    string text = !string.IsNullOrEmpty(b.Caption) ? b.Caption : !string.IsNullOrEmpty(b.ToolTip) ? b.ToolTip : b.Kind.ToString();
+                    menu.Items.Add(new ToolStripMenuItem(text, null, (o, a) => click(button)) { Enabled = b.Enabled });
+                }
+                e.Cancel = menu.Items.Count == 0;
+            };
+            edit.ContextMenuStrip = menu;
+        }
+    }
+
+    /// <summary>A text editor with buttons (see EditorButtons for how they are pressed).</summary>
     public class ButtonEdit : TextEdit
     {
+        public ButtonEdit() { EditorButtons.Attach(this, Properties, b => OnClickButton(new Drawing.EditorButtonObjectInfoArgs(b))); }
         protected override RepositoryItemTextEdit CreateProperties() => new RepositoryItemButtonEdit();
         public new RepositoryItemButtonEdit Properties => (RepositoryItemButtonEdit)base.Properties;
         public event ButtonPressedEventHandler ButtonClick;
-        protected void PerformClick(EditorButton button)
+        protected virtual void OnClickButton(Drawing.EditorButtonObjectInfoArgs buttonInfo)
         {
-            if (button == null || !button.Enabled) return;
-            Properties.RaiseButtonClick(this, button);
-            ButtonClick?.Invoke(this, new ButtonPressedEventArgs(button));
+            Properties.RaiseButtonClick(this, buttonInfo.Button);
+            ButtonClick?.Invoke(this, new ButtonPressedEventArgs(buttonInfo.Button));
         }
-        protected override void OnDoubleClick(EventArgs e) { base.OnDoubleClick(e); PerformClick(Properties.Buttons.FirstOrDefault()); }
-        protected override void OnKeyDown(KeyEventArgs e)
-        {
-            base.OnKeyDown(e);
-            if (e.KeyCode == Keys.F4) PerformClick(Properties.Buttons.FirstOrDefault());
-        }
+        public void PerformClick(EditorButton button) { if (button != null && button.Enabled) OnClickButton(new Drawing.EditorButtonObjectInfoArgs(button)); }
     }
 
     public class MemoEdit : TextEdit
@@ -299,6 +318,14 @@ namespace DevExpress.XtraEditors
         }
         protected virtual RepositoryItemComboBox CreateProperties() => new RepositoryItemComboBox();
         public RepositoryItemComboBox Properties { get; }
+        public event ButtonPressedEventHandler ButtonClick;
+
+        /// <summary>A button pressed: the first is the drop-down (opening the list), the others come from the right-click list.</summary>
+        protected virtual void OnClickButton(Drawing.EditorButtonObjectInfoArgs buttonInfo)
+        {
+            Properties.RaiseButtonClick(this, buttonInfo.Button);
+            ButtonClick?.Invoke(this, new ButtonPressedEventArgs(buttonInfo.Button));
+        }
         RepositoryItem BaseEdit.Properties => Properties;
         public object StyleController { get; set; }
         public bool EnterMoveNextControl { get; set; }
@@ -329,17 +356,35 @@ namespace DevExpress.XtraEditors
         }
         protected virtual void Fill()
         {
-            if (Items.Count == Properties.Items.Count) return;
+            if (Items.Cast<object>().SequenceEqual(Properties.Items)) return;
             Items.Clear();
             foreach (object item in Properties.Items) Items.Add(item);
         }
-        protected override void OnDropDown(EventArgs e) { Fill(); base.OnDropDown(e); }
+        protected override void OnDropDown(EventArgs e)
+        {
+            if (Properties.Buttons.Count > 0) OnClickButton(new Drawing.EditorButtonObjectInfoArgs(Properties.Buttons[0]));
+            Fill();
+            base.OnDropDown(e);
+        }
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
             base.OnSelectedIndexChanged(e);
             if (setting) return;
             IsModified = true;
             OnEditValueChanged();
+        }
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            if (setting || SelectedIndex >= 0) return;
+            IsModified = true;
+            OnEditValueChanged();
+        }
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
+            if (Properties.MaxLength > 0) MaxLength = Properties.MaxLength;
+            EditorButtons.Attach(this, Properties, b => { if (b.Index > 0) OnClickButton(new Drawing.EditorButtonObjectInfoArgs(b)); else DroppedDown = true; });
         }
         public void BeginInit() { }
         public void EndInit() { Fill(); }

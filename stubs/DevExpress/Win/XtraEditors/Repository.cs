@@ -92,7 +92,11 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemDateEdit : RepositoryItemButtonEdit
     {
-        public RepositoryItemDateEdit() { DisplayFormat.FormatType = FormatType.DateTime; DisplayFormat.FormatString = "d"; }
+        public RepositoryItemDateEdit()
+        {
+            DisplayFormat.FormatType = FormatType.DateTime; DisplayFormat.FormatString = "d";
+            Buttons.AddDefault(new EditorButton(ButtonPredefines.Combo));
+        }
         public RepositoryItemButtonEdit CalendarTimeProperties { get; } = new RepositoryItemButtonEdit();
         public RepositoryItemButtonEdit VistaTimeProperties { get; } = new RepositoryItemButtonEdit();
         public VistaCalendarViewStyle VistaCalendarViewStyle { get; set; }
@@ -102,17 +106,17 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemComboBox : RepositoryItemButtonEdit
     {
+        public RepositoryItemComboBox() { Buttons.AddDefault(new EditorButton(ButtonPredefines.Combo)); }
         public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
     }
 
     public class RepositoryItemLookUpEditBase : RepositoryItemButtonEdit
     {
+        public RepositoryItemLookUpEditBase() { Buttons.AddDefault(new EditorButton(ButtonPredefines.Combo)); }
         public object DataSource { get; set; }
         public string DisplayMember { get; set; } = "";
         public string ValueMember { get; set; } = "";
         public int DropDownRows { get; set; } = 7;
-        internal event EventHandler DataChanged;
-        internal void OnDataChanged() => DataChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public class RepositoryItemLookUpEdit : RepositoryItemLookUpEditBase
