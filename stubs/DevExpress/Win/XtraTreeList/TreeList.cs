@@ -222,7 +222,7 @@ namespace DevExpress.XtraTreeList
         }
 
         /// <summary>Rebuilds the nodes from the data source: a row whose parent key matches no row is a root.</summary>
-        void Reload()
+        protected void Reload()
         {
             if (locks > 0) return;
             object focusedKey = FocusedNode == null ? null : FocusedNode.KeyValue;
@@ -234,6 +234,7 @@ namespace DevExpress.XtraTreeList
                 IEnumerable rows = dataSource is IListSource ls ? ls.GetList() : dataSource as IEnumerable;
                 if (rows == null) return;
                 if (Columns.Count == 0 && OptionsBehavior.AutoPopulateColumns) PopulateColumns(rows);
+                if (BuildNodes(rows)) return;
                 var nodes = rows.Cast<object>().Select(r => CreateNode(r)).ToList();
                 var byKey = new Dictionary<object, TreeListNode>();
                 if (keyFieldName.Length > 0)
@@ -245,10 +246,13 @@ namespace DevExpress.XtraTreeList
                     if (parentKey != null && byKey.TryGetValue(parentKey, out TreeListNode parent) && parent != n) parent.Nodes.Add(n);
                     else Nodes.Add(n);
                 }
+            }
+            finally
+            {
                 foreach (TreeListNode n in AllNodes()) RefreshNode(n);
                 if (focusedKey != null) FocusedNode = FindNodeByKeyID(focusedKey);
+                EndUpdate();
             }
-            finally { EndUpdate(); }
         }
 
         void PopulateColumns(IEnumerable rows)
@@ -261,6 +265,10 @@ namespace DevExpress.XtraTreeList
         }
 
         protected virtual TreeListNode CreateNode(object row) => new TreeListNode(this, row, nextId++);
+        protected TreeListNode CreateNextNode(object row) => CreateNode(row);
+        /// <summary>Builds the nodes another way than by key fields; true when it did.</summary>
+        protected virtual bool BuildNodes(IEnumerable rows) => false;
+        protected bool IsLocked => locks > 0;
 
         internal static object Normalize(object value) => value == null || value == DBNull.Value ? null : value is IConvertible && !(value is string) && !(value is Enum) && !(value is DateTime) && !(value is bool) ? (object)Convert.ToDecimal(value) : value;
 
@@ -464,6 +472,7 @@ namespace DevExpress.XtraTreeList.Nodes
         public TreeListNode FirstNode => Count > 0 ? this[0] : null;
         public TreeListNode LastNode => Count > 0 ? this[Count - 1] : null;
         internal void Add(TreeListNode node) => nodes.Add(node);
+        internal void Clear() => nodes.Clear();
         public IEnumerator<TreeListNode> GetEnumerator() => nodes.Cast<TreeListNode>().ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
