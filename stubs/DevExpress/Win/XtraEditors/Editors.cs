@@ -100,7 +100,7 @@ namespace DevExpress.XtraEditors
             try { return Convert.ChangeType(text, editValue.GetType()); } catch { return text; }
         }
 
-        protected override void OnEnter(EventArgs e) { base.OnEnter(e); ShowText(); }
+        protected override void OnEnter(EventArgs e) { base.OnEnter(e); Properties.RaiseEnter(this); ShowText(); }
         protected override void OnLeave(EventArgs e) { base.OnLeave(e); ShowText(); }
         protected override void OnKeyDown(KeyEventArgs e)
         {
@@ -149,6 +149,7 @@ namespace DevExpress.XtraEditors
             ButtonClick?.Invoke(this, new ButtonPressedEventArgs(buttonInfo.Button));
         }
         public void PerformClick(EditorButton button) { if (button != null && button.Enabled) OnClickButton(new Drawing.EditorButtonObjectInfoArgs(button)); }
+        protected override void OnMouseUp(MouseEventArgs e) { base.OnMouseUp(e); Properties.RaiseMouseUp(this, e); }
     }
 
     public class MemoEdit : TextEdit
@@ -318,6 +319,7 @@ namespace DevExpress.XtraEditors
         }
         protected virtual RepositoryItemComboBox CreateProperties() => new RepositoryItemComboBox();
         public RepositoryItemComboBox Properties { get; }
+        public BorderStyles BorderStyle { get; set; }
         public event ButtonPressedEventHandler ButtonClick;
 
         /// <summary>A button pressed: the first is the drop-down (opening the list), the others come from the right-click list.</summary>

@@ -29,7 +29,9 @@ namespace DevExpress.XtraEditors.Repository
         public event CustomDisplayTextEventHandler CustomDisplayText;
         public event ChangingEventHandler EditValueChanging;
         public event EventHandler EditValueChanged;
+        public event EventHandler Enter;
         internal event EventHandler Changed;
+        internal void RaiseEnter(object sender) => Enter?.Invoke(sender, EventArgs.Empty);
 
         /// <summary>The text an editor or a grid cell shows for a value.</summary>
         public virtual string GetDisplayText(object value)
@@ -71,13 +73,16 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemMemoEdit : RepositoryItemTextEdit { }
 
+    /// <summary>A button editor's settings; it starts with one (ellipsis) button.</summary>
     public class RepositoryItemButtonEdit : RepositoryItemTextEdit
     {
+        public RepositoryItemButtonEdit() { Buttons.AddDefault(new EditorButton(ButtonPredefines.Ellipsis)); }
         public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
         public TextEditStyles TextEditStyle { get; set; }
         public event ButtonPressedEventHandler ButtonClick;
         public event System.Windows.Forms.MouseEventHandler MouseUp;
         internal void RaiseButtonClick(object sender, EditorButton button) => ButtonClick?.Invoke(sender, new ButtonPressedEventArgs(button));
+        internal void RaiseMouseUp(object sender, System.Windows.Forms.MouseEventArgs e) => MouseUp?.Invoke(sender, e);
     }
 
     public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
@@ -95,7 +100,7 @@ namespace DevExpress.XtraEditors.Repository
         public RepositoryItemDateEdit()
         {
             DisplayFormat.FormatType = FormatType.DateTime; DisplayFormat.FormatString = "d";
-            Buttons.AddDefault(new EditorButton(ButtonPredefines.Combo));
+            Buttons[0].Kind = ButtonPredefines.Combo;
         }
         public RepositoryItemButtonEdit CalendarTimeProperties { get; } = new RepositoryItemButtonEdit();
         public RepositoryItemButtonEdit VistaTimeProperties { get; } = new RepositoryItemButtonEdit();
@@ -106,13 +111,13 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemComboBox : RepositoryItemButtonEdit
     {
-        public RepositoryItemComboBox() { Buttons.AddDefault(new EditorButton(ButtonPredefines.Combo)); }
+        public RepositoryItemComboBox() { Buttons[0].Kind = ButtonPredefines.Combo; }
         public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
     }
 
     public class RepositoryItemLookUpEditBase : RepositoryItemButtonEdit
     {
-        public RepositoryItemLookUpEditBase() { Buttons.AddDefault(new EditorButton(ButtonPredefines.Combo)); }
+        public RepositoryItemLookUpEditBase() { Buttons[0].Kind = ButtonPredefines.Combo; }
         public object DataSource { get; set; }
         public string DisplayMember { get; set; } = "";
         public string ValueMember { get; set; } = "";
