@@ -87,8 +87,9 @@ namespace DevExpress.ExpressApp
         public void SetTemplate(IFrameTemplate template)
         {
             Template = template;
-            TemplateChanged?.Invoke(this, EventArgs.Empty);
             template?.SetView(View);
+            if (template != null) Application?.OnCustomizeTemplate(this);
+            TemplateChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public virtual void Dispose()

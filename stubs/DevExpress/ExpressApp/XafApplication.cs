@@ -117,10 +117,7 @@ namespace DevExpress.ExpressApp
         {
             var all = CreateControllers();
             if (controllers != null) all.AddRange(controllers);
-            var window = new Window(this, context, all, isMain, true);
-            var args = new CustomizeTemplateEventArgs(window, context);
-            CustomizeTemplate?.Invoke(this, args);
-            return window;
+            return new Window(this, context, all, isMain, true);
         }
 
         public virtual Frame CreateFrame(TemplateContext context) => new Frame(this, context, CreateControllers().ToArray());
@@ -189,6 +186,9 @@ namespace DevExpress.ExpressApp
             return CreateDetailView(objectSpace, obj, true);
         }
 
+        /// <summary>Lets handlers customize a frame's template once the UI host has set it.</summary>
+        internal void OnCustomizeTemplate(Frame frame) => CustomizeTemplate?.Invoke(this, new CustomizeTemplateEventArgs(frame, frame.Context));
+
         /// <summary>Reports progress of a long step; the UI host shows it.</summary>
         public virtual void UpdateStatus(string context, string title, string message) { }
     }
@@ -205,7 +205,7 @@ namespace DevExpress.ExpressApp
         public CustomizeTemplateEventArgs(Frame frame, TemplateContext context) { Frame = frame; Context = context; }
         public Frame Frame { get; }
         public TemplateContext Context { get; }
-        public object Template => Frame.Template;
+        public Templates.IFrameTemplate Template => Frame.Template;
     }
 
     public class ObjectSpaceCreatedEventArgs : EventArgs

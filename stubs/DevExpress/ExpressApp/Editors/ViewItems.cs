@@ -153,7 +153,7 @@ namespace DevExpress.ExpressApp.Editors
         {
             if (inReadValue) return;
             ControlValueChanged?.Invoke(this, EventArgs.Empty);
-            if (View?.RaiseObjectChangedOnControlValueChanged == true || View != null) WriteValue();
+            if (View != null) WriteValue();
         }
 
         protected override void OnControlCreated()
