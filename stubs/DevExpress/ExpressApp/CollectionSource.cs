@@ -51,8 +51,7 @@ namespace DevExpress.ExpressApp
         }
 
         /// <summary>All keyed criteria joined with And.</summary>
-        protected CriteriaOperator GetTotalCriteria() =>
-            Criteria.Values.Where(c => !ReferenceEquals(c, null)).Aggregate((CriteriaOperator)null, (all, c) => ReferenceEquals(all, null) ? c : CriteriaOperator.And(all, c));
+        protected CriteriaOperator GetTotalCriteria() => CriteriaOperator.And(Criteria.Values);
     }
 
     public class CriteriaDictionary : Dictionary<string, CriteriaOperator>

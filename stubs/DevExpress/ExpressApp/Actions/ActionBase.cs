@@ -32,8 +32,6 @@ namespace DevExpress.ExpressApp.Actions
             owner?.Actions.Add(this);
         }
 
-        protected ActionBase(IContainer container) { container?.Add(this); }
-
         public string Id { get; set; }
         public string Caption { get; set; }
         public string Category { get; set; }

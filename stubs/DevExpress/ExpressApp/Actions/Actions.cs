@@ -23,8 +23,6 @@ namespace DevExpress.ExpressApp.Actions
     public class SimpleAction : ActionBase
     {
         public SimpleAction(Controller owner, string id, object category) : base(owner, id, category) { }
-        public SimpleAction(IContainer container) : base(container) { }
-        public SimpleAction() : base(null) { }
 
         public event SimpleActionExecuteEventHandler Execute;
 
@@ -37,8 +35,7 @@ namespace DevExpress.ExpressApp.Actions
     public class ChoiceActionItem
     {
         public ChoiceActionItem() { }
-        public ChoiceActionItem(string caption, object data) : this(caption, caption, data) { }
-        public ChoiceActionItem(string id, string caption, object data) { Id = id; Caption = caption; Data = data; }
+        public ChoiceActionItem(string caption, object data) { Id = caption; Caption = caption; Data = data; }
 
         public string Id { get; set; }
         public string Caption { get; set; }
@@ -59,7 +56,6 @@ namespace DevExpress.ExpressApp.Actions
     public abstract class ChoiceActionBase : ActionBase
     {
         protected ChoiceActionBase(Controller owner, string id, object category) : base(owner, id, category) { }
-        protected ChoiceActionBase(IContainer container) : base(container) { }
 
         public ChoiceActionItemCollection Items { get; } = new ChoiceActionItemCollection();
     }
@@ -75,7 +71,6 @@ namespace DevExpress.ExpressApp.Actions
         ChoiceActionItem selectedItem;
 
         public SingleChoiceAction(Controller owner, string id, object category) : base(owner, id, category) { }
-        public SingleChoiceAction(IContainer container) : base(container) { }
 
         public SingleChoiceActionItemType ItemType { get; set; }
         public bool ShowItemsOnClick { get; set; }
@@ -112,7 +107,6 @@ namespace DevExpress.ExpressApp.Actions
     public class ParametrizedAction : ActionBase
     {
         public ParametrizedAction(Controller owner, string id, object category, Type valueType) : base(owner, id, category) { ValueType = valueType; }
-        public ParametrizedAction(IContainer container) : base(container) { }
 
         public Type ValueType { get; set; }
         public object Value { get; set; }
@@ -154,7 +148,6 @@ namespace DevExpress.ExpressApp.Actions
     public class PopupWindowShowAction : ActionBase
     {
         public PopupWindowShowAction(Controller owner, string id, object category) : base(owner, id, category) { }
-        public PopupWindowShowAction(IContainer container) : base(container) { }
 
         public string AcceptButtonCaption { get; set; }
         public string CancelButtonCaption { get; set; }

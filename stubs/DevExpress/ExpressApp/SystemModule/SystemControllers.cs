@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp.Actions;
 
 namespace DevExpress.ExpressApp.SystemModule
@@ -213,15 +214,26 @@ namespace DevExpress.ExpressApp.SystemModule
         public SimpleAction RefreshAction { get; }
     }
 
-    /// <summary>The filters of a list view.</summary>
+    /// <summary>The full-text search of a list view: keeps the objects whose shown text members contain the text.</summary>
     public class FilterController : ViewController<ListView>
     {
+        const string CriteriaKey = "FullTextSearch";
+
         public FilterController()
         {
             FullTextFilterAction = new ParametrizedAction(this, "FullTextSearch", "FullTextSearch", typeof(string)) { Caption = "Search" };
+            FullTextFilterAction.Execute += (s, e) => Search(e.ParameterCurrentValue as string);
         }
 
         public ParametrizedAction FullTextFilterAction { get; }
+
+        void Search(string text)
+        {
+            if (string.IsNullOrEmpty(text)) { View.CollectionSource.Criteria.Remove(CriteriaKey); return; }
+            var conditions = View.Model.Columns.Where(c => (c.Index ?? 0) >= 0 && c.MemberInfo.MemberType == typeof(string))
+                .Select(c => (CriteriaOperator)new FunctionOperator(FunctionOperatorType.Contains, new OperandProperty(c.PropertyName), new OperandValue(text)));
+            View.CollectionSource.Criteria[CriteriaKey] = CriteriaOperator.Or(conditions.ToArray());
+        }
     }
 
     public class CustomProcessListViewSelectedItemEventArgs : HandledEventArgs
