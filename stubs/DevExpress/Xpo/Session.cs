@@ -777,8 +777,8 @@ namespace DevExpress.Xpo
 
         #endregion
 
-        public XPQuery<T> Query<T>() => new XPQuery<T>(this);
-        public XPQuery<T> QueryInTransaction<T>() => new XPQuery<T>(this, true);
+        public IQueryable<T> Query<T>() => new XPQuery<T>(this);
+        public IQueryable<T> QueryInTransaction<T>() => new XPQuery<T>(this, true);
 
         public virtual void Disconnect() { }
 

@@ -131,7 +131,7 @@ namespace DevExpress.Xpo
 
     public static class XPQueryExtensions
     {
-        public static XPQuery<T> Query<T>(this Session session) => new XPQuery<T>(session);
-        public static XPQuery<T> QueryInTransaction<T>(this Session session) => new XPQuery<T>(session, true);
+        public static IQueryable<T> Query<T>(this Session session) => new XPQuery<T>(session);
+        public static IQueryable<T> QueryInTransaction<T>(this Session session) => new XPQuery<T>(session, true);
     }
 }
