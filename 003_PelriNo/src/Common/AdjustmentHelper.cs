@@ -4,7 +4,7 @@ namespace PelriNo.Common
 {
     public static class AdjustmentHelper
     {
-        public static decimal RoundUp(decimal value, int decimals = 2, MidpointRounding mode = MidpointRounding.AwayFromZero)
+        public static decimal RoundUp(this decimal value, int decimals = 2, MidpointRounding mode = MidpointRounding.AwayFromZero)
         {
             return Math.Round(value, decimals, mode);
         }

@@ -1,0 +1,55 @@
+namespace PelriNo.Sys
+{
+    /// <summary>
+    /// Licensed modules of the third module set (see ModuleValue).
+    /// </summary>
+    public enum ModuleValue3
+    {
+        AccessRight = 1,
+        AGING = 2,
+        BoxNo = 3,
+        CashFlowForecast = 4,
+        CashFlowForecastAdvisor = 5,
+        CitemPrice = 6,
+        CNY = 7,
+        CommissionOnFixed = 8,
+        DebtorPricingRules = 9,
+        DMS = 10,
+        EnableStockAging = 11,
+        ExpertForecastAdvisor = 12,
+        ExpiryDate = 13,
+        Extra = 14,
+        FGStock = 15,
+        FinancialAdvisor = 16,
+        FixedCommission = 17,
+        Forecasting = 18,
+        FP = 19,
+        IsStock = 20,
+        ItemPackingUOM = 21,
+        Leasing = 22,
+        Maintenance = 23,
+        OtherVersion = 24,
+        OtherVersion2 = 25,
+        Packing = 26,
+        PackingUOM = 27,
+        POS = 28,
+        POSService = 29,
+        ProductionOrCollab = 30,
+        QueslyBaseConversionFeaturesV2002 = 31,
+        RDD = 32,
+        Sales = 33,
+        SalesMan = 34,
+        ShowStockPacking = 35,
+        Stock = 36,
+        StockAging = 37,
+        StockBinningDIPA = 38,
+        StockModifyDateAndBatchNoV2002 = 39,
+        StockProperty4 = 40,
+        StockSubcode = 41,
+        StockSubCode = 42,
+        StockTransactions = 43,
+        SysaVelBusinessSuites = 44,
+        TABLETONTRACK = 45,
+        UomPackingDisplay = 46
+    }
+}
