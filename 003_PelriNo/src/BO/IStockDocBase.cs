@@ -1,0 +1,8 @@
+namespace PelriNo.BO
+{
+    /// <summary>
+    /// Document that posts stock movements.
+    /// </summary>
+    public interface IStockDocBase : IBaseObject, IDocDate, ISupportStockPosting
+    {}
+}

@@ -1,0 +1,8 @@
+namespace PelriNo.BO
+{
+    /// <summary>
+    /// Object that refers to a stock item.
+    /// </summary>
+    public interface IStockItemBase
+    {}
+}

@@ -1,0 +1,8 @@
+namespace PelriNo.Common
+{
+    /// <summary>
+    /// Document whose lines carry serial numbers.
+    /// </summary>
+    public interface ISerialNumberDoc
+    {}
+}

@@ -1,0 +1,8 @@
+namespace PelriNo.Common
+{
+    /// <summary>
+    /// Line that takes serial-numbered stock out.
+    /// </summary>
+    public interface ISerialNumberStockOut
+    {}
+}

@@ -1,0 +1,8 @@
+namespace PelriNo.Common
+{
+    /// <summary>
+    /// Transfer line that moves serial-numbered stock between locations.
+    /// </summary>
+    public interface ISerialNumberStockTransferDetail
+    {}
+}

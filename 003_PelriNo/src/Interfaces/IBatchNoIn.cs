@@ -1,0 +1,8 @@
+namespace PelriNo.Interfaces
+{
+    /// <summary>
+    /// Line that brings stock in under a batch number.
+    /// </summary>
+    public interface IBatchNoIn
+    {}
+}

@@ -1,0 +1,8 @@
+namespace PelriNo.Interfaces
+{
+    /// <summary>
+    /// Document of the purchase module.
+    /// </summary>
+    public interface IIsPurchaseType
+    {}
+}

@@ -1,0 +1,8 @@
+namespace PelriNo.Interfaces
+{
+    /// <summary>
+    /// Document of the sales module.
+    /// </summary>
+    public interface IIsSalesType
+    {}
+}

@@ -1,0 +1,8 @@
+namespace PelriNo.Interfaces
+{
+    /// <summary>
+    /// Stock document whose lines can hold bundled items.
+    /// </summary>
+    public interface IStockBundleMasterObject
+    {}
+}

@@ -1,0 +1,8 @@
+namespace PelriNo.Interfaces
+{
+    /// <summary>
+    /// Document that takes a project on its header.
+    /// </summary>
+    public interface ISupportProjectHeader
+    {}
+}

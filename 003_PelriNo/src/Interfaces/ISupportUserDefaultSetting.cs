@@ -1,0 +1,8 @@
+namespace PelriNo.Interfaces
+{
+    /// <summary>
+    /// Document that takes the user's default settings when created.
+    /// </summary>
+    public interface ISupportUserDefaultSetting
+    {}
+}

@@ -1,0 +1,9 @@
+namespace PelriNo.Sys.Common
+{
+    /// <summary>
+    /// Old and new value of one audited field.
+    /// </summary>
+    public interface IAuditDetail
+    {
+    }
+}
