@@ -8,6 +8,5 @@ namespace PelriNo.Sys
     [AttributeUsage(AttributeTargets.All)]
     public class NonAuditableAttribute : Attribute
     {
-
     }
 }

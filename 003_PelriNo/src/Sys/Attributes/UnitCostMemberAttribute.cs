@@ -8,6 +8,5 @@ namespace PelriNo.Sys.Attributes
     [AttributeUsage(AttributeTargets.All)]
     public class UnitCostMemberAttribute : Attribute
     {
-
     }
 }
