@@ -16,7 +16,7 @@ namespace PelriNo.ValidationRules
         /// <summary>
         /// Tables left out of the in-use check.
         /// </summary>
-        string ExcludeTables { get; }
+        string ExcludeTables { get; set; }
         /// <summary>
         /// Hidden; filled during the check and shown in the message.
         /// </summary>

@@ -6,16 +6,6 @@ using System;
 
 namespace PelriNo.ValidationRules
 {
-    /// <summary>
-    /// Adds the name of a system option that decides whether a failed criteria actually blocks the
-    /// save.
-    /// </summary>
-    public interface IRuleCriteriaBySystemOptionProperties : IRuleCriteriaProperties
-    {
-        String SystemOption { get; set; }
-        Boolean DefaultOption { get; set; }
-    }
-
     public class RuleCriteriaBySystemOptionProperties : RuleCriteriaProperties, IRuleCriteriaBySystemOptionProperties
     {
         public string SystemOption { get; set; }

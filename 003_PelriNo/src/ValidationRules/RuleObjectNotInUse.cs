@@ -11,20 +11,6 @@ using System.ComponentModel;
 
 namespace PelriNo.ValidationRules;
 
-/// <summary>
-/// Properties for the delete-time rule that fails when other records still reference the target
-/// object.
-/// </summary>
-public interface IRuleObjectNotInUseProperties : IRuleBaseProperties {
-    string MessageTemplateFailed { get; set; }
-    string ExcludeTables { get; set; }
-    /// <summary>
-    /// Filled in during validation with a readable name of the referencing table, so the failure
-    /// message can name it.
-    /// </summary>
-    string InUseBy { get; set; }
-}
-
 public class RuleObjectNotInUseProperties : RuleBaseProperties, IRuleObjectNotInUseProperties {
     [Browsable(false)]
     public string InUseBy { get; set; }
