@@ -7,6 +7,7 @@ using DevExpress.Persistent.BaseImpl;
 using System.ComponentModel;
 using DevExpress.ExpressApp.ConditionalAppearance;
 using DevExpress.ExpressApp.Editors;
+using PelriNo.BO.GST;
 
 namespace PelriNo.BO.Maint
 {
