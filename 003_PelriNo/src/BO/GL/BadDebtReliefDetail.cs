@@ -629,7 +629,7 @@ namespace PelriNo.BO.GL
             }
         }
 
-        PelriNo.BO.Others.Department IAccountDetailItem.Department
+        PelriNo.BO.Department IAccountDetailItem.Department
         {
             get
             {
@@ -638,7 +638,7 @@ namespace PelriNo.BO.GL
             }
         }
 
-        PelriNo.BO.Others.CostCentre IAccountDetailItem.CostCentre
+        PelriNo.BO.CostCentre IAccountDetailItem.CostCentre
         {
             get
             {

@@ -1166,11 +1166,11 @@ namespace PelriNo.BO.GL
 			}
 		}
 
-		PelriNo.BO.Maint.Department fDepartment;
+		PelriNo.BO.Department fDepartment;
         [Persistent("DepartmentId")]
         [VisibleInListView(false), VisibleInDetailView(false)]
         [Browsable(false)]
-        public PelriNo.BO.Maint.Department Department
+        public PelriNo.BO.Department Department
 		{
 			get
 			{
@@ -1178,17 +1178,17 @@ namespace PelriNo.BO.GL
 			}
 			set
 			{
-				SetPropertyValue<PelriNo.BO.Maint.Department>(nameof(Department), ref fDepartment, value);
+				SetPropertyValue<PelriNo.BO.Department>(nameof(Department), ref fDepartment, value);
 			}
 		}
 
-		PelriNo.BO.Maint.CostCentre fCostCentre;
+		PelriNo.BO.CostCentre fCostCentre;
         [Persistent("CostCentreId")]
         [VisibleInListView(false),VisibleInDetailView(false)]
         [ExcelTemplateMember]
         [RuleCompulsorySelectCostCentre(TargetCriteria ="IsAPPayment")]
         [DataSourceCriteria("IsActive = True")]
-        public PelriNo.BO.Maint.CostCentre CostCentre
+        public PelriNo.BO.CostCentre CostCentre
 		{
 			get
 			{

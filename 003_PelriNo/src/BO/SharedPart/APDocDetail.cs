@@ -536,7 +536,7 @@ namespace PelriNo.BO.SharedPart
         Project IDetailProject.Project { get => Project; set => Project = value; }
         IMasterProject IDetailProject.MasterObject => MasterObject;
 
-        PelriNo.BO.Others.CostCentre IDetailCostCentre.CostCentre
+        PelriNo.BO.CostCentre IDetailCostCentre.CostCentre
         {
             get { return CostCentre; }
             set { CostCentre = value; }
