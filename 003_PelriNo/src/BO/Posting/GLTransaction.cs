@@ -162,8 +162,8 @@ namespace PelriNo.BO.Posting
             if (item.GLAccount == null) { throw new Exception("GLTransaction::GLAccount must not be null."); }
             // Credits are negated here so that a negative input on a credit flips to the debit
             // side once the sign test runs.
-            amount = (docDRCR == DRCR.Debit) ? amount : -amount;
-            amountLocal = (docDRCR == DRCR.Debit) ? amountLocal : -amountLocal;
+            amount = (docDRCR == DRCR.DR) ? amount : -amount;
+            amountLocal = (docDRCR == DRCR.DR) ? amountLocal : -amountLocal;
             // The foreign amount follows the side chosen by the local amount, even if its own sign
             // differs.
             if (amountLocal >= 0)

@@ -40,7 +40,7 @@ using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 [UserDefaultValue(nameof(CostCentre), nameof(CostCentre))]
 [Appearance("HighlightCancelledSalesObject", TargetItems = "*", FontColor = "Red", Criteria = "IsCancelled = True")]
 [Appearance("SalesBaseObject_FixedCommissionInfo_Disabled", TargetItems="FixedCommissionInfo.AdvanceCommission;FixedCommissionInfo.AmortizedMonths", Enabled = false, Criteria = "IsNull(SalesPerson) Or SalesPerson.IsFixedCommissionEnabled = False OR (Not IsNull(FixedCommissionInfo) And FixedCommissionInfo.TotalContractPrice = 0)")]
-[CopyAlias(nameof(StkDocHeader))]
+[CopyAlias("StkDocHeader")]
 [CopyMemberAlias(nameof(Address1), "S_Address1")]
 [CopyMemberAlias(nameof(Address2), "S_Address2")]
 [CopyMemberAlias(nameof(Address3), "S_Address3")]

@@ -41,7 +41,7 @@ namespace PelriNo.BO.Stock
     [Appearance("HighlightCancelledSINObject", TargetItems = "*",
         Criteria = "IsCancelled = True",
         FontColor = "Red")]
-    [CopyAlias(nameof(TableType.StkDocHeader))]
+    [CopyAlias("StkDocHeader")]
     [OnlineVideo(typeof(StockIns))]
     public class StockIns : XPBaseObject, IStockDocBase, IDocDate, ISupportStockPosting, IObjectStatus, IUserDefineField,
         IMultiLocation, ISupportProject, ISupportCostCentre, ICancellable, IMasterObject, IMasterProject, IMasterCostCentre,
