@@ -82,7 +82,7 @@ namespace PelriNo.Helpers
 					{
 						var tItem = (JournalDetail)detailItem;
 						var items = new List<IWTax>() { wTaxItem };
-						var wtaxType = tItem.IsCreditable ? WTaxType.PH_Receivable : WTaxType.PH_Payable;
+						var wtaxType = tItem.IsCreditable ? WTaxType.Creditable : WTaxType.Payable;
 						var hasCrForeign =  tItem.CreditForeign > 0m;
 						returnItems.AddRange(GLPostingHelper.GetWTaxPostingItems(session, doc, wtaxType, items,hasCrForeign));
 					}

@@ -49,7 +49,7 @@ namespace PelriNo.Helpers
             decimal itemAmt, itemAmtLocal, subtotal = 0, tsubtotalLocal = 0;
             int seq = 1;
 
-            var svcTax = session.Query<TaxCodes>().Where(o => (int)o.TaxDescription == (int)Common.TaxDescription.SST && o.IsActive && o.TaxRate > 0).FirstOrDefault();
+            var svcTax = session.Query<TaxCodes>().Where(o => (int)o.TaxDescription == (int)Common.TaxDescription.SVT && o.IsActive && o.TaxRate > 0).FirstOrDefault();
 
             foreach (var item in receipt.ARMatch.KnockoffItems.Where(o => o.Match))
             {
@@ -617,7 +617,7 @@ namespace PelriNo.Helpers
             decimal itemAmt, itemAmtLocal, subtotal = 0, tsubtotalLocal = 0;
             int seq = 1;
 
-            var svcTax = session.Query<TaxCodes>().Where(o => (int)o.TaxDescription == (int)Common.TaxDescription.SST && o.IsActive && o.TaxRate > 0).FirstOrDefault();
+            var svcTax = session.Query<TaxCodes>().Where(o => (int)o.TaxDescription == (int)Common.TaxDescription.SVT && o.IsActive && o.TaxRate > 0).FirstOrDefault();
 
             foreach (var item in receipt.ARMatch.KnockoffItems.Where(o => o.Match))
             {

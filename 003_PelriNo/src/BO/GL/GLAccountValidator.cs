@@ -23,14 +23,14 @@ namespace PelriNo.BO.GL
         {
             var isParentRoot = parentAccount.ParentId == null || parentAccount.ParentId == Guid.Empty;
 
-            // Under a root, a NIL-coded child is always accepted, and so is an account placed
+            // Under a root, a NONE-coded child is always accepted, and so is an account placed
             // under its own AccountId.
-            if (isParentRoot && (childAccount.SACode == Common.SAType.NIL || childAccount.AccountId == parentAccount.AccountId))
+            if (isParentRoot && (childAccount.SACode == Common.SAType.NONE || childAccount.AccountId == parentAccount.AccountId))
                 return true;
 
-            // A NIL, OST or CST child under a non-root NIL parent is accepted only when the
+            // A NONE, OST or CST child under a non-root NONE parent is accepted only when the
             // grandparent is MAC-coded.
-            if (!isParentRoot && parentAccount.SACode == Common.SAType.NIL && (!(childAccount.SACode != Common.SAType.NIL && childAccount.SACode != Common.SAType.OST) || childAccount.SACode == Common.SAType.CST))
+            if (!isParentRoot && parentAccount.SACode == Common.SAType.NONE && (!(childAccount.SACode != Common.SAType.NONE && childAccount.SACode != Common.SAType.OST) || childAccount.SACode == Common.SAType.CST))
             {
                 var grandParentAccount = _objectSpace.GetObjectByKey<GLAccount>(parentAccount.ParentId);
 

@@ -162,22 +162,22 @@ namespace PelriNo.BO.GST
                 }
                 // NONE leaves any existing Description as it is. Every other value replaces it
                 // with the helper's default text, even if the user typed their own.
-                if (this.TaxDescription != TaxDescription.NONE)
+                if (this.TaxDescription != TaxDescription.NA)
                     this.Description = TaxCodeDescriptionHelper.GetDefaultDescription(this.TaxDescription);
             }
             else if (propertyName == nameof(TaxDescriptionPH))
             {
-                if (this.TaxDescriptionPH != TaxDescriptionPH.NONE)
+                if (this.TaxDescriptionPH != TaxDescriptionPH.NA)
                     this.Description = TaxCodeDescriptionHelper.GetDefaultDescription(this.TaxDescriptionPH);
             }
             else if (propertyName == nameof(TaxDescriptionIN))
             {
-                if (this.TaxDescriptionIN != TaxDescriptionIN.NONE)
+                if (this.TaxDescriptionIN != TaxDescriptionIN.NA)
                     this.Description = TaxCodeDescriptionHelper.GetDefaultDescription(this.TaxDescriptionIN);
             }
             else if (propertyName == nameof(TaxDescriptionLK))
             {
-                if (this.TaxDescriptionLK != TaxDescriptionLK.NONE)
+                if (this.TaxDescriptionLK != TaxDescriptionLK.NA)
                     this.Description = TaxCodeDescriptionHelper.GetDefaultDescription(this.TaxDescriptionLK);
             }
             else if (propertyName == nameof(UseSGST))
