@@ -61,6 +61,8 @@ namespace PelriNo.Common
         Purchase = 12,
         Stocks = 13,
         DeferredVAT = 14,
+        Forex_Gain_or_Loss_ = ForexGL,
+        ObpTransaction = OB,
     }
     #endregion
 

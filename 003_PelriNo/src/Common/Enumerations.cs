@@ -38,6 +38,21 @@ namespace PelriNo.Common
         FinanceChargeAccount = 39,
         UnrealisedForexGainGL = 40,
         UnrealisedForexLossGL = 41,
+        None = NONE,
+        SalesAccount = 42,
+        SalesDiscountAccount = 43,
+        PurchaseTaxCode = 44,
+        SalesTaxCode = 45,
+        CashSalesPayment = 46,
+        CashPurchasePayment = 47,
+        SalesTaxAccount = 48,
+        SalesRounding = 49,
+        SalesRoundingCurrencyAdjustment = 50,
+        PurchaseRounding = 51,
+        PurchaseRoundingCurrencyAdjustment = 52,
+        PaymentAdjustmentByDescription = 53,
+        ReceiptAdjustmentByDescription = 54,
+        UseDefaultSalesAgent = 55,
     }
     /// <summary>
     /// DR: Debit
@@ -56,19 +71,25 @@ namespace PelriNo.Common
         ByPercentage,
         [XafDisplayName("Value & %")]
         ByValueAndPercentage,
+        Subtractive = 2,
+        Value = 3,
     }
     public enum ForexPostingStrategy
     {
         [XafDisplayName("Detailed Posting")]
         Detailed,
         [XafDisplayName("Group Posting")]
-        Group
+        Group,
+        AlwaysExchangeRateVariance = 2,
+        WriteOffForex = 3,
     }
     public enum GLAccountType
     {
         Leaf,
         Parent,
-        Both
+        Both,
+        None = 3,
+        Asset = 4,
     }
     public enum Gender
     {
@@ -136,7 +157,8 @@ namespace PelriNo.Common
         [XafDisplayName("Mark As Received")]
         MarkAsReceived,
         [XafDisplayName("Do Not Mark As Received")]
-        DoNotMarkAsReceived
+        DoNotMarkAsReceived,
+        No = 3,
     }
     public enum MonthDayViewType
     {
@@ -183,19 +205,22 @@ namespace PelriNo.Common
         Block,
         Warning,
         NeedPassword,
+        Hide = 4,
     }
     public enum NegativeStockControlQuantity
     {
         [XafDisplayName("On Hand")]
         OnHand,
-        Available
+        Available,
+        EnteredQuantity = 2,
     }
     public enum NegativeStockControlStrategy
     {
         [XafDisplayName("By Stock Location")]
         ByLocation,
         [XafDisplayName("By Stock")]
-        ByStock
+        ByStock,
+        Terminate = 2,
     }
 
     public enum ObjectStatus
@@ -277,6 +302,7 @@ namespace PelriNo.Common
         PayTo,
         [XafDisplayName("Header Description")]
         PVHeaderDesc,
+        HeaderOnly = 3,
     }
     public enum PeriodType
     {
@@ -290,7 +316,8 @@ namespace PelriNo.Common
         [XafDisplayName("Post Description to GL")]
         PostToGL,
         [XafDisplayName("Do Not Post Description to GL")]
-        NoPostToGL
+        NoPostToGL,
+        OverwriteAll = 3,
     }
     public enum RVDetailDescription
     {
@@ -300,6 +327,7 @@ namespace PelriNo.Common
         ReceiveFrom,
         [XafDisplayName("Header Description")]
         RVHeaderDesc,
+        Header = 3,
     }
     public enum ReportingStandards
     {
@@ -311,6 +339,7 @@ namespace PelriNo.Common
         /// </summary>
         [XafDisplayName("Use International Financial Reporting Standards (IFRS)")]
         UseMPERS,
+        None = 2,
     }
     public enum ReportingStandardsMY
     {
@@ -319,7 +348,8 @@ namespace PelriNo.Common
         [XafDisplayName("Use Malaysian Private Entities Reporting Standards (MPERS)")]
         UseMPERS,
         [XafDisplayName("Use Malaysia Financial Reporting Standards (MFRS)")]
-        UseMFRS
+        UseMFRS,
+        None = 3,
     }
     public enum SAType
     {
@@ -356,6 +386,30 @@ namespace PelriNo.Common
         AR,
         [XafDisplayName("Deposit Account")]
         DP,
+        None = NONE,
+        APL = 17,
+        ARAdvance = 18,
+        ARAllowance = 19,
+        Bank = 20,
+        BankAccount = 21,
+        CC_PF = 22,
+        CL = 23,
+        CNA = 24,
+        Cheque = 25,
+        CurrentYearEarning = 26,
+        Expenditure = 27,
+        Income = 28,
+        NCL = 29,
+        PROJECT = 30,
+        Payment = 31,
+        Profit = 32,
+        RealisedGL = 33,
+        Receipt = 34,
+        RetainedEarning = 35,
+        Stock = 36,
+        TradeCreditor = 37,
+        TradeDebtor = 38,
+        TransactableParentAccount = 39,
     }
     public enum SRTaxClass
     {
@@ -616,6 +670,75 @@ namespace PelriNo.Common
         FinanceCharge,
         [XafDisplayName("Statement of Account")]
         StatementOfAccount,
+        AccountTypeParent = 151,
+        Assembly1 = 152,
+        AutoRecurringJournal = 153,
+        Bank = 154,
+        BankAccount = 155,
+        BankAccountSetting = 156,
+        BankPaymentCM = 157,
+        BankReceiptCM = 158,
+        CashPaymentCM = 159,
+        CashPurchaseCM = 160,
+        CashPurchaseRefundCM = 161,
+        CashReceiptCM = 162,
+        CashSalesCM = 163,
+        CashSalesRefundCM = 164,
+        CreditCardPaymentCM = 165,
+        CreditCardPaymentCM1 = 166,
+        CreditorCreditNoteCM = 167,
+        CreditorCreditNoteCM1 = 168,
+        CreditorDebitNoteCM = 169,
+        CreditorDebitNoteCM1 = 170,
+        Currency = 171,
+        CustomerCreditNote = 172,
+        CustomerInvoice = 173,
+        CustomerRefund = 174,
+        DebtorCreditNoteCM = 175,
+        DebtorCreditNoteCM1 = 176,
+        DebtorDebitNoteCM = 177,
+        DebtorDebitNoteCM1 = 178,
+        DeliveryOrder = 179,
+        Dismantle = 180,
+        EquityProject = 181,
+        ExpenseClaimSubLedger = 182,
+        GLAccount = 183,
+        GLBankAccount = 184,
+        GLCurrency = 185,
+        GeneralJournalCM = 186,
+        InterTransfer = 187,
+        Journal = 188,
+        MemberType = 189,
+        MeterBilling = 190,
+        MeterReading = 191,
+        MiscellaneousCM = 192,
+        PaymentSubLedger = 193,
+        PostDatedChequeJournal = 194,
+        Production = 195,
+        PurchaseDebitNoteCM = 196,
+        PurchaseInvoiceCM = 197,
+        PurchaseOrder = 198,
+        PurchaseReceival = 199,
+        PurchaseRequest = 200,
+        PurchaseReturn = 201,
+        ReceiptSubLedger = 202,
+        Refund = 203,
+        SalesCreditNoteCM = 204,
+        SalesInvoiceCM = 205,
+        SalesOrder = 206,
+        SalesQuotation = 207,
+        StockAdjustment = 208,
+        StockIssue = 209,
+        StockReceive = 210,
+        StockTransferIn = 211,
+        StockTransferOut = 212,
+        SupplierDebitNote = 213,
+        SupplierInvoice = 214,
+        SupplierRefund = 215,
+        TaxCode = 216,
+        currency = 217,
+        glspact = 218,
+        tblGLAccountMaster = 219,
     }
     /// <summary>
     /// Each sub-enum (TXTaxClass, ISTaxClass, IMSTaxClass, SRTaxClass, IMTaxClass) uses the same
@@ -642,6 +765,7 @@ namespace PelriNo.Common
         MarginScheme = 7,
         [Description("Imported Goods Removed")]
         ImportedGoods = 8,
+        ImportedService = ImportedServices,
     }
 
 }

@@ -42,6 +42,12 @@ namespace PelriNo.Common
         BLL = 16,
         [XafDisplayName("OTHER LIABILITIES")]
         BOL = 17,
+        Asset = 18,
+        Equity = 19,
+        Expense = 20,
+        FixedAssets = 21,
+        Liability = 22,
+        LongTermLiability = 23,
     }
 
     /// <summary>
@@ -88,6 +94,7 @@ namespace PelriNo.Common
         [XafDisplayName("Weighted Average")] WA = 1,
         [XafDisplayName("Fixed Cost")] FC = 2,
         [XafDisplayName("First In First Out")] FIFO = 3,
+        MovingAverage = WA,
     }
 
     /// <summary>
@@ -109,5 +116,7 @@ namespace PelriNo.Common
         Purchases = 3,
         LandingCost = 4,
         VAT = 5,
+        Accounts = 6,
+        Others = 7,
     }
 }

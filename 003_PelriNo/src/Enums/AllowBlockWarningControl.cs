@@ -5,6 +5,8 @@ namespace PelriNo.Enums
     /// </summary>
     public enum AllowBlockWarningControl
     {
-        Allow, Block, Warning
+        Allow, Block, Warning,
+        Undefined = Allow,
+        HardBlock = Block,
     }
 }

@@ -6,6 +6,7 @@ namespace PelriNo.Enums
     public enum DatabaseCompatibilityStrategy
     {
         Warning,
-        Error
+        Error,
+        None = 2,
     }
 }

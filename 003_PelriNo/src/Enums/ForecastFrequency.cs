@@ -18,5 +18,6 @@ namespace PelriNo.Enums
         [XafDisplayName("Half-Yearly")]
         HalfYearly,
         Yearly,
+        Single = 8,
     }
 }

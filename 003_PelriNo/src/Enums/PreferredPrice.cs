@@ -6,6 +6,7 @@ namespace PelriNo.Enums
     public enum PreferredPrice
     {
         LowerPrice,
-        HigherPrice
+        HigherPrice,
+        Min = LowerPrice,
     }
 }

@@ -5,6 +5,7 @@ namespace PelriNo.Enums
     /// </summary>
     public enum ReportDateTimeStampLocation
     {
-        Header,Footer
+        Header,Footer,
+        Right = 2,
     }
 }

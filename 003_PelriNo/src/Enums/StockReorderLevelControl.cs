@@ -5,6 +5,7 @@ namespace PelriNo.Enums
     /// </summary>
     public enum StockReorderLevelControl
     {
-        Allow,Block,Warning,NeedPassword
+        Allow,Block,Warning,NeedPassword,
+        None = 4,
     }
 }

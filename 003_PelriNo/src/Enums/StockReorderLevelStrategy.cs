@@ -10,6 +10,7 @@ namespace PelriNo.Enums
         [XafDisplayName("By Stock")]
         ByStock,
         [XafDisplayName("By Stock Location")]
-        ByLocation
+        ByLocation,
+        EnteredQuantity = 2,
     }
 }

@@ -73,6 +73,9 @@ namespace PelriNo.Enums
 
         [XafDisplayName("Zero Rated Sales/Receipts (Services)")]
         ZR_SS = 19,
+        ERT = 20,
+        Freight = 21,
+        Payment = 22,
     }
 
 }

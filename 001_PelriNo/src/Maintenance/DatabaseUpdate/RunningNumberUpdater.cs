@@ -64,7 +64,7 @@ namespace PelriNo.Maintenance.DatabaseUpdate
 
             if (CurrentDBVersion <= new Version("2017.5.1.6"))
             {
-                object checkRow = ExecuteScalarCommand(string.Format("SELECT * FROM TransactionCodes WHERE TableId = {0}", (int)TableType.PackingList), true);
+                object checkRow = ExecuteScalarCommand(string.Format("SELECT * FROM TransactionCodes WHERE TableId = {0}", (int)TableType.PackingLists), true);
                 if (checkRow == null)
                     ExecuteNonQueryCommand("INSERT INTO TransactionCodes(TableId,Name,Format,SuffixFillChar,NextNumber,IsDefault,DateType,ResetMonthly,UseProjectCode,ModuleType) VALUES (129,'Packing Lists','PKL{yy}{mm}/{n3}','0',0,1,0,0,0,'Packing Lists')", true);
             }
@@ -89,10 +89,10 @@ namespace PelriNo.Maintenance.DatabaseUpdate
 
             if (CurrentDBVersion <= new Version("2019.1.0.9"))
             {
-                object checkRow = ExecuteScalarCommand(string.Format("SELECT * FROM TransactionCodes WHERE TableId = {0}", (int)TableType.CustomerDeposit), true);
+                object checkRow = ExecuteScalarCommand(string.Format("SELECT * FROM TransactionCodes WHERE TableId = {0}", (int)TableType.DebtorDeposits), true);
                 if (checkRow == null)
                     ExecuteNonQueryCommand("INSERT INTO TransactionCodes(TableId,Name,Format,SuffixFillChar,NextNumber,IsDefault,DateType,ResetMonthly,UseProjectCode,ModuleType) VALUES (131,'Customer Deposits','DP{yy}{mm}/{n3}','0',0,1,0,1,0,'Sales')", true);
-                checkRow = ExecuteScalarCommand(string.Format("SELECT * FROM TransactionCodes WHERE TableId = {0}", (int)TableType.SupplierDeposit), true);
+                checkRow = ExecuteScalarCommand(string.Format("SELECT * FROM TransactionCodes WHERE TableId = {0}", (int)TableType.CreditorDeposits), true);
                 if (checkRow == null)
                     ExecuteNonQueryCommand("INSERT INTO TransactionCodes(TableId,Name,Format,SuffixFillChar,NextNumber,IsDefault,DateType,ResetMonthly,UseProjectCode,ModuleType) VALUES (132,'Supplier Deposits','CDP{yy}{mm}/{n3}','0',0,1,0,1,0,'Purchases')", true);
             }
@@ -110,7 +110,7 @@ namespace PelriNo.Maintenance.DatabaseUpdate
             // 2019.1.1.5
             if (CurrentDBVersion <= new Version("2019.1.1.5"))
             {
-                object checkRow = ExecuteScalarCommand(string.Format("SELECT * FROM TransactionCodes WHERE TableId = {0}", (int)TableType.FinishedGoodsProduce), true);
+                object checkRow = ExecuteScalarCommand(string.Format("SELECT * FROM TransactionCodes WHERE TableId = {0}", (int)TableType.FinishedGoodsProduces), true);
                 if (checkRow == null)
                     ExecuteNonQueryCommand("INSERT INTO TransactionCodes(TableId,Name,Format,SuffixFillChar,NextNumber,IsDefault,DateType,ResetMonthly,UseProjectCode,ModuleType) VALUES (141,'Finished Goods Produce','FGP{yy}{mm}/{n3}','0',0,1,0,1,0,'Stocks')", true);
 
@@ -119,7 +119,7 @@ namespace PelriNo.Maintenance.DatabaseUpdate
             //v2019.1.1.7
             if (CurrentDBVersion <= new Version("2019.1.1.7"))
             {
-                object checkRow = ExecuteScalarCommand(string.Format("SELECT * FROM TransactionCodes WHERE TableId = {0}", (int)TableType.CustomerBatch), true);
+                object checkRow = ExecuteScalarCommand(string.Format("SELECT * FROM TransactionCodes WHERE TableId = {0}", (int)TableType.Maybank2eDataExport), true);
                 if (checkRow == null)
                     ExecuteNonQueryCommand("INSERT INTO TransactionCodes(TableId,Name,Format,SuffixFillChar,NextNumber,IsDefault,DateType,ResetMonthly,UseProjectCode,ModuleType) VALUES (147,'Customer Batch','MBCB{yy}{mm}/{n3}','0',0,1,0,1,0,'Maybank2e')", true);
 
@@ -128,7 +128,7 @@ namespace PelriNo.Maintenance.DatabaseUpdate
             //v2019.1.1.7
             if (CurrentDBVersion <= new Version("2019.1.1.7"))
             {
-                object checkRow = ExecuteScalarCommand(string.Format("SELECT * FROM TransactionCodes WHERE TableId = {0}", (int)TableType.CustomerJomPayBatch), true);
+                object checkRow = ExecuteScalarCommand(string.Format("SELECT * FROM TransactionCodes WHERE TableId = {0}", (int)TableType.JomPayDataExport), true);
                 if (checkRow == null)
                     ExecuteNonQueryCommand("INSERT INTO TransactionCodes(TableId,Name,Format,SuffixFillChar,NextNumber,IsDefault,DateType,ResetMonthly,UseProjectCode,ModuleType) VALUES (148,'Customer Batch - JomPay','JP{yy}{mm}/{n3}','0',0,1,0,1,0,'Maybank2e')", true);
 
@@ -148,7 +148,7 @@ namespace PelriNo.Maintenance.DatabaseUpdate
             //2021.1.0.3
             if (CurrentDBVersion <= new Version("2021.1.0.3"))
             {
-                object checkRow = ExecuteScalarCommand(string.Format("SELECT * FROM TransactionCodes WHERE TableId = {0}", (int)TableType.StatementOfAccounts), true);
+                object checkRow = ExecuteScalarCommand(string.Format("SELECT * FROM TransactionCodes WHERE TableId = {0}", (int)TableType.StatementOfAccount), true);
                 if (checkRow == null)
                     ExecuteNonQueryCommand("INSERT INTO TransactionCodes(TableId,Name,Format,SuffixFillChar,NextNumber,IsDefault,DateType,ResetMonthly,UseProjectCode,ModuleType) VALUES (150,'Statement of Account','SOA{yy}{mm}/{n3}','0',0,1,0,1,0,'Statement of Account')", true);
 
@@ -201,7 +201,7 @@ namespace PelriNo.Maintenance.DatabaseUpdate
                 case TableType.EquityProject:
                 case TableType.MeterReading:
                 case TableType.MeterBilling:
-                case TableType.CustomerDeposit:
+                case TableType.DebtorDeposits:
                     return "Sales";
 
                 case TableType.SupplierInvoice:
@@ -212,7 +212,7 @@ namespace PelriNo.Maintenance.DatabaseUpdate
                 case TableType.PurchaseReceival:
                 case TableType.PurchaseReturn:
                 case TableType.SupplierRefund://REF: ERP-357
-                case TableType.SupplierDeposit:
+                case TableType.CreditorDeposits:
                     return "Purchases";
                 case TableType.StockAdjustment:
                 case TableType.InterTransfer:
@@ -231,12 +231,12 @@ namespace PelriNo.Maintenance.DatabaseUpdate
                 case TableType.PointAdjustment:
                 case TableType.PointRedemption:
                     return "Point Management";
-                case TableType.CustomerBatch:
-                case TableType.CustomerJomPayBatch:
+                case TableType.Maybank2eDataExport:
+                case TableType.JomPayDataExport:
                     return "Maybank2e";
                 case TableType.FinanceCharge:
                     return "Finance Charge";
-                case TableType.StatementOfAccounts:
+                case TableType.StatementOfAccount:
                     return "Statement of Account";
                 // An unlisted type gets an empty string instead of an exception, so the update
                 // loop keeps going.

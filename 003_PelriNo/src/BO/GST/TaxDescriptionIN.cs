@@ -70,5 +70,6 @@ namespace PelriNo.BO.GST
 
         [XafDisplayName("Highest Rate of Interstate Purchase 28%")]
         IS_TX_28,
+        Other,
     }
 }

@@ -9,8 +9,13 @@ namespace PelriNo.BO.Others
         Block = 1,
         [DevExpress.Xpo.DisplayName("Need Password")] NeedPassword = 2,
 
-        [DevExpress.Xpo.DisplayName("NonApplicable")] NonApplicable = 3
-
+        [DevExpress.Xpo.DisplayName("NonApplicable")] NonApplicable = 3,
+        None = NoBlock,
+        Proceed = NoBlock,
+        ProceedWithNoLimit = NoBlock,
+        HaveSufficientCreditLimit = NoBlock,
+        Terminate = Block,
+        Password = NeedPassword,
     }
 
     public enum CreditControlMatrixItemType
