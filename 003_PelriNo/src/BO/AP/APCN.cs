@@ -14,6 +14,7 @@ using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
 using PelriNo.Attributes;
 using PelriNo.BO.Base;
+using PelriNo.BO.GL;
 using PelriNo.BO.Others;
 using PelriNo.BO.SharedPart;
 using PelriNo.Calculators;

@@ -2,7 +2,6 @@ using DevExpress.ExpressApp.Model;
 using DevExpress.ExpressApp.Utils;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
-using PelriNo.BO.AR.FinanceCharge;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
 using PelriNo.BO.Maint;

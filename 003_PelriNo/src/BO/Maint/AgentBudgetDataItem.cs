@@ -4,7 +4,7 @@ using DevExpress.ExpressApp.Model.Core;
 using DevExpress.Persistent.Base;
 using DevExpress.Xpo;
 
-namespace PelriNo.BO.Maint
+namespace PelriNo.BO.AR
 {
     /// <summary>
     /// A non-persistent grid row holding one agent's twelve monthly budget values; the name is

@@ -10,7 +10,7 @@ using DevExpress.Persistent.Base;
 using DevExpress.Persistent.Validation;
 
 
-namespace PelriNo.BO.Maint
+namespace PelriNo.BO.AR
 {
     /// <summary>
     /// One agent may hold several target tiers, but the same description and rate may not repeat
