@@ -357,7 +357,7 @@ namespace PelriNo.BO.Purchase
         [Size(30)]
         [Indexed(Name = "UQ_PurchaseReturns_PurchaseReturnCode", Unique = true)]
         [EditorAlias("SysaVelAutoCodeEditor")]
-        [AutoDocCode(TableName = nameof(APCN), CodeField = nameof(APCN.CNCode), DateField = nameof(PostingDate), ProjectField = nameof(Project))]
+        [AutoDocCode(TableName = nameof(APCN), CodeField = "CNCode", DateField = nameof(PostingDate), ProjectField = nameof(Project))]
         [ImmediatePostData]
         [NonCloneable]
         [ExcelTemplateMember]

@@ -11,7 +11,7 @@ namespace PelriNo.Calculators.MasterCalculators
     /// </summary>
     public class StockTotalAmountCalculator : SumCalculator
     {
-        private const string sumField = nameof(IStockTransactionItem.Amount);
+        private const string sumField = "Amount";
         public StockTotalAmountCalculator() : base(sumField)
         {
 
