@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.DC;
+using DevExpress.Xpo;
+using PelriNo.Common;
+using PelriNo.Sys;
+using PelriNo.Sys.Helpers;
+
+namespace PelriNo.Base
+{
+    /// <summary>
+    /// The base module the other modules require: it exports the business objects of this library
+    /// (its persistent classes and domain components), hands out what the running program knows
+    /// through GlobalData, and lets the calculators follow the changes made in every object space.
+    /// </summary>
+    public sealed class PelriNoModule : ModuleBase
+    {
+        protected override IEnumerable<Type> GetDeclaredExportedTypes()
+        {
+            return typeof(PelriNoModule).Assembly.GetTypes()
+                .Where(t => t.IsClass && t.IsPublic && !t.IsGenericTypeDefinition
+                    && (typeof(XPBaseObject).IsAssignableFrom(t) || t.IsDefined(typeof(DomainComponentAttribute), false)))
+                .ToArray();
+        }
+
+        public override void Setup(XafApplication application)
+        {
+            base.Setup(application);
+            GlobalData.Instance = new GlobalDataProvider(application) { CompanyRegInfo = new CompanyRegInfo() };
+            var notifier = new CalculatedValueNotifier(GetDeclaredExportedTypes());
+            application.ObjectSpaceCreated += (sender, e) => notifier.Attach(e.ObjectSpace);
+        }
+    }
+}
