@@ -274,7 +274,7 @@ namespace PelriNo.BO.Maint {
                 // From date is January of the end date's year, not the fiscal start month; for a
                 // non-January fiscal year this does not line up with the fiscal boundaries.
                 periodFrom = periodTo.AddMonths(-periodTo.Month + 1);
-                periodFrom = System.AccountDateHelper.MonthStart(periodFrom);
+                periodFrom = AccountDateHelper.MonthStart(periodFrom);
 
                 if (periodFrom < accountStartDate)
                     periodFrom = accountStartDate;
