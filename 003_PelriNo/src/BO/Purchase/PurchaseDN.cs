@@ -954,7 +954,7 @@ namespace PelriNo.BO.Purchase
                 // TableId, rows are ranked with default approvers first and then by
                 // ApproverUserId, and only rank 1 is kept. Rows come back ordered by Level, so
                 // approvals are added lowest level first.
-                var sql = $"SELECT Level, ApproverUserID, MaxAmountLimit, Rank FROM (SELECT RANK() over (Partition By BA.LEVEL, BA.TableId ORDER BY IsDefaultApprover desc, ApproverUserId) 'Rank', BAD.ApproverUserId, BA.LEVEL, BA.TableId, BA.MaxAmountLimit FROM BillingApprovalDetails BAD JOIN BillingApprovals BA ON BA.Id = BAD.BillingApprovalId) Approver WHERE Rank = 1 AND TableId = {(int)BATable.PurchaseDN} Order By Level";
+                var sql = $"SELECT Level, ApproverUserID, MaxAmountLimit, Rank FROM (SELECT RANK() over (Partition By BA.LEVEL, BA.TableId ORDER BY IsDefaultApprover desc, ApproverUserId) 'Rank', BAD.ApproverUserId, BA.LEVEL, BA.TableId, BA.MaxAmountLimit FROM BillingApprovalDetails BAD JOIN BillingApprovals BA ON BA.Id = BAD.BillingApprovalId) Approver WHERE Rank = 1 AND TableId = {(int)TableType.PurchaseDN} Order By Level";
                 var selectedData = Session.ExecuteQuery(sql);
                 PurchaseDNApprovals approval = null;
                 Guid approver = Guid.Empty;

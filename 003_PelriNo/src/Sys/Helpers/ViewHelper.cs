@@ -1,7 +1,9 @@
+using System;
 using System.Windows.Forms;
 using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Editors;
+using PelriNo.Helpers;
 
 namespace PelriNo.Sys.Helpers
 {
@@ -30,6 +32,21 @@ namespace PelriNo.Sys.Helpers
             T obj = objectSpace.FindObject<T>(criteria);
             if (obj != null)
                 ShowDetailView(objectSpace, obj);
+            else
+                objectSpace.Dispose();
+        }
+
+        /// <summary>
+        /// Shows the document with this key, whatever its type; nothing when there is none.
+        /// </summary>
+        public static void ShowDocumentByKey(Guid key)
+        {
+            Type type = DocumentHelper.GetDocumentTypeByKey(key);
+            if (type == null) return;
+            IObjectSpace objectSpace = GlobalData.Application.CreateObjectSpace(type);
+            object document = objectSpace.GetObjectByKey(type, key);
+            if (document != null)
+                ShowDetailView(objectSpace, document);
             else
                 objectSpace.Dispose();
         }

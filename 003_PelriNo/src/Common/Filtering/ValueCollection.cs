@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace PelriNo.Common.Filtering
+{
+    /// <summary>
+    /// The values picked in a field filter.
+    /// </summary>
+    public class ValueCollection : List<object>
+    {
+    }
+}
