@@ -449,7 +449,7 @@ namespace PelriNo.BO.AP
 
 		bool _IsDeferredVAT;
 
-		[SysaVelModule1Member(ModuleValue1.MDeferredVAT),Country("PH"), VisibleInListView(false), DevExpress.Xpo.DisplayName("Deferred VAT"), ExcelTemplateMember(Index = 30), ImmediatePostData]
+		[SysaVelModule1Member(ModuleValue.MDeferredVAT),Country("PH"), VisibleInListView(false), DevExpress.Xpo.DisplayName("Deferred VAT"), ExcelTemplateMember(Index = 30), ImmediatePostData]
         public bool IsDeferredVAT { get => _IsDeferredVAT;
             set => SetPropertyValue(nameof(IsDeferredVAT), ref _IsDeferredVAT, value);
         }

@@ -25,7 +25,7 @@ namespace PelriNo.BO.GL
     [Persistent("StockAccountLinks")]
 	[SysaVelStarterPackModule(StarterPackModules.None)]
 	[SysaVelFreeModule()]
-	[SysaVelModule(Modules.ProfitNLoss)]
+	[SysaVelModule(ModuleValue.ProfitNLoss)]
     [Appearance("StockAccountLink_DisableGLAccount", Enabled = false, TargetItems = "SACAccount", Criteria = "IsNew == false")]
     [Appearance("SAL_ModificationActions", AppearanceItemType = "Action", Enabled = false, Criteria = "Project = null Or Project = -2 Or CostCentre = null Or CostCentre = -2", TargetItems = "Save;SaveAndNew;SaveAndClose")]
     [Appearance("SAL_MSVCollection", Enabled = false, Criteria = "Project = -2 Or CostCentre = -2 Or Project = null Or CostCentre = null", TargetItems = "MonthlyStockValueCollection")]
@@ -136,7 +136,7 @@ namespace PelriNo.BO.GL
         [RuleRequiredField]
         [EditorAlias(EditorAliases.DropDownPropertyEditor)]
         [DataSourceProperty("AllProjects")]
-		[SysaVelModule1Member(Modules.Project)]
+		[SysaVelModule1Member(ModuleValue.Project)]
         public int? Project
         {
             get => _Project;
@@ -177,7 +177,7 @@ namespace PelriNo.BO.GL
         [RuleRequiredField]
         [EditorAlias(EditorAliases.DropDownPropertyEditor)]
         [DataSourceProperty("AllCostCentres")]
-		[SysaVelModule1Member(Modules.CostCentre)]
+		[SysaVelModule1Member(ModuleValue.CostCentre)]
         public int? CostCentre
         {
             get => _CostCentre;

@@ -1,7 +1,7 @@
 using DevExpress.ExpressApp.DC;
 using DevExpress.Xpo;
 using PelriNo.BO;
-using PelriNo.BO.Banking;
+using PelriNo.BO.MultiPayment;
 using PelriNo.Common;
 
 namespace PelriNo.Calculators.MasterCalculators
@@ -12,7 +12,7 @@ namespace PelriNo.Calculators.MasterCalculators
     /// </summary>
     public class TotalChequeAmountCalculator : SumCalculator
     {
-        public TotalChequeAmountCalculator() : base(nameof(PaymentLine.Amount), string.Empty)
+        public TotalChequeAmountCalculator() : base(nameof(IPaymentMethod.Amount), string.Empty)
         {
 
         }
@@ -21,7 +21,7 @@ namespace PelriNo.Calculators.MasterCalculators
         /// </summary>
         protected override IMemberInfo GetSumCollectionMember()
         {
-            var sumMember = TypeInfo.FindMember(nameof(PaymentCollection.MultiPayments));
+            var sumMember = TypeInfo.FindMember(nameof(ISupportMultiPayment.MultiPayments));
             return sumMember;
         }
     }
