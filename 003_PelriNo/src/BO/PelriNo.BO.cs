@@ -252,7 +252,7 @@ namespace PelriNo.BO
     /// Inventory line carrying stock, tax and amounts, each in document and local currency;
     /// IsBundled is null when the line does not say.
     /// </summary>
-    public interface IInventoryDetailItem
+    public interface IInventoryDetailItem : IXPSimpleObject
     {
         Guid Id { get; }
         BO.Stock.Stocks Stock { get; }
@@ -281,9 +281,17 @@ namespace PelriNo.BO
         decimal SubAmountLocal { get; }
         decimal TaxExclusiveAmount { get; }
         decimal TaxExclusiveAmountLocal { get; }
+        decimal ServiceAmount { get; }
+        decimal ServiceAmountLocal { get; }
+        decimal SgstAmount { get; }
+        decimal SgstAmountLocal { get; }
+        decimal CgstAmount { get; }
+        decimal CgstAmountLocal { get; }
+        decimal IgstAmount { get; }
+        decimal IgstAmountLocal { get; }
     }
 
-    public interface IInventoryDoc
+    public interface IInventoryDoc : IXPSimpleObject
     {
         IInventoryDetailItem[] DetailItems { get; }
     }
