@@ -19,5 +19,6 @@ namespace PelriNo.Interfaces
         decimal Amount { get; }
         decimal AmountLocal { get; }
         Project Project { get; }
+        DevExpress.Xpo.Session Session { get; }
     }
 }

@@ -190,7 +190,7 @@ public class RulePostingPeriod : RulePropertyValue<DateTime>
     {
         var classInfo = session.GetClassInfo(targetObject);
 
-        XPMemberInfo unmatchAmount = classInfo.FindMember(nameof(IKnockoffObject.UnmatchAmount));
+        XPMemberInfo unmatchAmount = classInfo.FindMember(nameof(IKnockoffPayment.UnmatchAmount));
 
         // A class without an UnmatchAmount member is treated as modified, so it never gets the
         // knockoff skip.
