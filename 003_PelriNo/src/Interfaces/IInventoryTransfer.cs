@@ -43,7 +43,7 @@ namespace PelriNo.Interfaces
     /// <summary>
     /// Target line of an SO-to-PO transfer, tied to its source through TransferLink.
     /// </summary>
-    public interface IInventorySOtoPOTransferTo : IStockTransactionItem
+    public interface IInventorySOtoPOTransferTo : IStockTransactionItem, DevExpress.Xpo.IXPSimpleObject
     {
         IInventoryTransferLink TransferLink { get; set; }
     }
@@ -63,7 +63,7 @@ namespace PelriNo.Interfaces
     /// <summary>
     /// Target line of a stock transfer; its location can be set, but its batch number is read-only.
     /// </summary>
-    public interface IInventoryTransferTo : IStockTransactionItem
+    public interface IInventoryTransferTo : IStockTransactionItem, DevExpress.Xpo.IXPSimpleObject
     {
         IInventoryTransferLink TransferLink { get; set; }
         PelriNo.BO.Stock.StockLocations StockLocation { get; set; }
