@@ -18,13 +18,13 @@ namespace PelriNo.Helpers
         /// </summary>
         public static string GetStockQtyFormat()
         {
-            int decimalPlace = SystemData.GetSystemData<int>(null, nameof(SystemData.StockQtyPrecision), 0);
+            int decimalPlace = SystemData.GetSystemData<int>(null, SystemData.SDC_StockQtyPrecision, 0);
             return "{0:n" + decimalPlace + "}";
         }
 
         public static string GetStockPriceFormat()
         {
-            int decimalPlace = SystemData.GetSystemData<int>(null, nameof(SystemData.StockPricePrecision), 0);
+            int decimalPlace = SystemData.GetSystemData<int>(null, SystemData.SDC_StockPricePrecision, 0);
             return "{0:n" + decimalPlace + "}";
         }
 

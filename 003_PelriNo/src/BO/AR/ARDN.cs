@@ -292,7 +292,7 @@ namespace PelriNo.BO.AR
                 if (!Session.IsNewObject(this) && !allowChangeDetailItemAfterKnockoff.HasValue)
                 {
                     var IsMatched = knockoffHelper.IsMatched(Session, this);
-                    var AllowModifyAfterKnockOff = SystemData.GetSystemData<bool>(Session, nameof(SystemData.GeneralSetting.AllowModifyAfterKnockOff), false);
+                    var AllowModifyAfterKnockOff = SystemData.GetSystemData<bool>(Session, "AllowModifyAfterKnockOff", false);
                     allowChangeDetailItemAfterKnockoff = !IsMatched || AllowModifyAfterKnockOff;
                 }
                 // The answer is computed once per instance and cached, so later matching or
@@ -555,7 +555,7 @@ namespace PelriNo.BO.AR
 
                 if (knockoffObjChanged)
                 {
-                    var AllowModifyAfterKnockOff = SystemData.GetSystemData<bool>(Session, nameof(SystemData.GeneralSetting.AllowModifyAfterKnockOff), false);
+                    var AllowModifyAfterKnockOff = SystemData.GetSystemData<bool>(Session, "AllowModifyAfterKnockOff", false);
                     return AllowModifyAfterKnockOff;
                 }
                 else
@@ -576,7 +576,7 @@ namespace PelriNo.BO.AR
                 // When modification after knockoff is allowed, a change raises only a warning that
                 // matches will be cleared. Otherwise this stays false, because the error rule
                 // above applies instead.
-                var AllowModifyAfterKnockOff = SystemData.GetSystemData<bool>(Session, nameof(SystemData.GeneralSetting.AllowModifyAfterKnockOff), false);
+                var AllowModifyAfterKnockOff = SystemData.GetSystemData<bool>(Session, "AllowModifyAfterKnockOff", false);
                 if (AllowModifyAfterKnockOff)
                 {
                     var knockoffObjChanged = knockoffHelper.IsClearKnockoffNeeded(Session, this) || knockoffHelper.IsPropertyChangedAfterKnockoff(Session, this, null);
