@@ -30,25 +30,25 @@ namespace PelriNo.Helpers
 
         public static string GetSalesQtyFormat()
         {
-            int decimalPlace = SystemData.GetSystemData<int>(null, nameof(SystemData.SalesQtyPrecision), 0);
+            int decimalPlace = SystemData.GetSystemData<int>(null, SystemData.SDC_SalesQtyPrecision, 0);
             return "{0:n" + decimalPlace + "}";
         }
 
         public static string GetSalesPriceFormat()
         {
-            int decimalPlace = SystemData.GetSystemData<int>(null, nameof(SystemData.SalesPricePrecision), 0);
+            int decimalPlace = SystemData.GetSystemData<int>(null, SystemData.SDC_SalesPricePrecision, 0);
             return "{0:n" + decimalPlace + "}";
         }
 
         public static string GetPurchaseQtyFormat()
         {
-            int decimalPlace = SystemData.GetSystemData<int>(null, nameof(SystemData.PurchaseQtyPrecision), 0);
+            int decimalPlace = SystemData.GetSystemData<int>(null, SystemData.SDC_PurchaseQtyPrecision, 0);
             return "{0:n" + decimalPlace + "}";
         }
 
         public static string GetPurchasePriceFormat()
         {
-            int decimalPlace = SystemData.GetSystemData<int>(null, nameof(SystemData.PurchasePricePrecision), 0);
+            int decimalPlace = SystemData.GetSystemData<int>(null, SystemData.SDC_PurchasePricePrecision, 0);
             return "{0:n" + decimalPlace + "}";
         }
 
