@@ -911,6 +911,10 @@ namespace PelriNo.BO.AP
         {
             get { return 0; }
         }
+        Department IAccountDoc.Department => null;
+        CostCentre IAccountDoc.CostCentre => null;
+        IEnumerable<IAccountDetailItem> IGLPosting.DetailItems => null;
+        protected override System.Collections.IList DetailsCollection => null;
 
         void IGLPosting.OnCollectGLPostingItems(CollectGLPostingItemsArguments args)
         {
