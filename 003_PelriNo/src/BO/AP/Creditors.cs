@@ -316,7 +316,7 @@ namespace PelriNo.BO.AP
         [Size(20)]
         [RuleRequiredField(TargetCriteria = "IsNew = False")]
         [RuleUniqueValue(DefaultContexts.Save, TargetCriteria = @"Not IsNullOrEmpty(CompanyCode)")]
-        [AutoAccountCode(pFormatProperty: "AccountCodeFormat")]
+        [AutoAccountCode("AccountCodeFormat")]
         [IncrementalSearchIndex(0)]
         [EditorAlias("SysaVelAccountCodePropertyEditor")]
         [NonCloneable]
