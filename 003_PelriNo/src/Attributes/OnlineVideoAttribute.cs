@@ -3,7 +3,6 @@ using PelriNo.BO;
 using PelriNo.BO.AP;
 using PelriNo.BO.AR;
 using PelriNo.BO.GL;
-using PelriNo.BO.Production;
 using PelriNo.BO.Purchase;
 using PelriNo.BO.Sales;
 using PelriNo.BO.Stock;

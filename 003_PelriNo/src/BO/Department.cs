@@ -7,7 +7,6 @@ using DevExpress.ExpressApp.DC;
 using DevExpress.Xpo;
 using DevExpress.Persistent.Base;
 using DevExpress.Persistent.Validation;
-using PelriNo.Sys.Localization;
 using PelriNo.ValidationRules;
 using PelriNo.Sys;
 using DevExpress.Persistent.Base.General;

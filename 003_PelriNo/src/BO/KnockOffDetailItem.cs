@@ -2,8 +2,6 @@ using PelriNo.BO.AP;
 using PelriNo.BO.AR;
 using PelriNo.BO.GL;
 using PelriNo.BO.Others;
-using PelriNo.BO.Pay.AP;
-using PelriNo.BO.Pay.AR;
 using PelriNo.Common;
 using PelriNo.Interfaces;
 using PelriNo.Sys.Attributes;
@@ -21,9 +19,7 @@ using System.Drawing;
 using System.Data;
 using System.Data.SqlTypes;
 using PelriNo.Sys;
-using PelriNo.Sys.Core;
 using PelriNo.BO.Sales;
-using PelriNo.Sys.Function;
 using SYSAVEL.ERP.Sys.Plugin.Base;
 
 namespace PelriNo.BO {

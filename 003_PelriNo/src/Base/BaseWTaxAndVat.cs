@@ -6,7 +6,6 @@ using DevExpress.ExpressApp.Xpo;
 using DevExpress.Persistent.Base;
 using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
-using PelriNo.BO.GeneralLedger;
 using PelriNo.Common;
 using PelriNo.Interfaces;
 using PelriNo.Sys.Interfaces;

@@ -4,8 +4,6 @@ using DevExpress.Xpo;
 using System;
 using System.Linq;
 using PelriNo.BO;
-using PelriNo.BO.GeneralLedger;
-using PelriNo.BO.Project;
 using PelriNo.BO.Stock;
 using PelriNo.Common;
 using PelriNo.Sys.Attributes;

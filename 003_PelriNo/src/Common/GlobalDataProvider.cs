@@ -6,7 +6,6 @@ using DevExpress.ExpressApp.Xpo;
 using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;
 using PelriNo.BO.Maint;
-using PelriNo.Common.Helper;
 using SYSAVEL.ERP.Sys.Plugin.Interfaces;
 
 namespace PelriNo.Common

@@ -6,7 +6,6 @@ using DevExpress.Persistent.Base;
 using DevExpress.Persistent.BaseImpl;
 using DevExpress.Xpo;
 using PelriNo.BO;
-using PelriNo.BO.Misc;
 using PelriNo.BO.Others;
 using PelriNo.BO.Posting;
 using PelriNo.BO.Stock;

@@ -8,7 +8,6 @@ using DevExpress.Persistent.Base;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp;
 using DevExpress.Xpo.Metadata;
-using PelriNo.BO.SYS;
 using PelriNo;
 using DevExpress.ExpressApp.Security;
 using DevExpress.ExpressApp.SystemModule;

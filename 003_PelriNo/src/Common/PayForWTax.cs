@@ -8,7 +8,6 @@ using DevExpress.Persistent.Base;
 using DevExpress.Xpo;
 using PelriNo.BO.AP;
 using PelriNo.BO.AR;
-using PelriNo.BO.Common.Mapping;
 using PelriNo.BO.GL;
 using PelriNo.Interfaces;
 using System;

@@ -11,7 +11,6 @@ using PelriNo.BO.Stock;
 using System.ComponentModel;
 using DevExpress.Xpo.Helpers;
 using DevExpress.Xpo.DB.Helpers;
-using PelriNo.BO.Admin;
 using PelriNo.BO.BatchNumber;
 using PelriNo.BO.Inventory;
 

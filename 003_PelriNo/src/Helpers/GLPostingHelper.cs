@@ -22,13 +22,11 @@ using PelriNo.BO.SharedPart;
 using PelriNo.BO.WTax;
 using PelriNo.Attributes;
 using PelriNo.Common;
-using PelriNo.Common.Extensions;
 using PelriNo.Enums;
 using PelriNo.Exceptions;
 using PelriNo.Interfaces;
 using PelriNo.Sys;
 
-using PelriNo.Sys.Extensions;
 using PelriNo.Sys.Interfaces;
 
 using PelriNo.BO.Stock;

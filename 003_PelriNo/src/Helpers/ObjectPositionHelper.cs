@@ -1,7 +1,6 @@
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.DC;
 using DevExpress.Xpo;
-using PelriNo.Sys.Controllers;
 using PelriNo.Sys.Interfaces;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using DevExpress.Persistent.Validation;
 using DevExpress.ExpressApp.Validation;
 using DevExpress.Xpo;
 using PelriNo.BO.Maint;
-using PelriNo.BO.SA;
 using PelriNo.BO.Stock;
 using PelriNo.Sys.Interfaces;
 

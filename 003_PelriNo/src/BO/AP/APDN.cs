@@ -24,7 +24,6 @@ using DevExpress.Persistent.Validation;
 using DevExpress.Utils;
 using DevExpress.ExpressApp.Model;
 using DevExpress.ExpressApp.Actions;
-using PelriNo.Module.Common.Controllers;
 using PelriNo.Attributes;
 using PelriNo.BO.Others;
 using Newtonsoft.Json;

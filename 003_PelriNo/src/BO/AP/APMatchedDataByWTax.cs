@@ -10,22 +10,15 @@ using PelriNo.Sys.Attributes;
 using DevExpress.Persistent.Validation;
 using DevExpress.ExpressApp.Model;
 using PelriNo.Sys.Security;
-using PelriNo.Base.BaseImp;
 using DevExpress.Utils;
 using DevExpress.ExpressApp.Editors;
 using PelriNo.Common;
-using PelriNo.BO.InventoryControl;
 using PelriNo.BO.Others;
 using PelriNo.Interfaces;
-using PelriNo.Interfaces.Base;
 using PelriNo.BO.WTax;
 using DevExpress.ExpressApp;
-using PelriNo.BO.SC;
-using PelriNo.BO.CMM;
-using PelriNo.Base.BaseImpl;
 using PelriNo.BO.GL;
 using DevExpress.ExpressApp.ConditionalAppearance;
-using PelriNo.BO.Statusset;
 
 namespace PelriNo.BO.AP
 {

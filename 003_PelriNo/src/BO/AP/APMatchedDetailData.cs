@@ -13,14 +13,10 @@ using PelriNo.BO.Others;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
 using PelriNo.BO.Maint;
-using PelriNo.BO.Statusset;
-using PelriNo.BO.CMM;
 using PelriNo.Base;
-using PelriNo.BO.OM;
 using PelriNo.Helpers;
 using PelriNo.Exceptions;
 using PelriNo.Common;
-using PelriNo.Module.BaseImplement;
 
 namespace PelriNo.BO.AP
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using DevExpress.Xpo;
 using DevExpress.ExpressApp.DC;
 using DevExpress.Persistent.Base;
-using PelriNo.BO.SD;
 
 namespace PelriNo.BO.AP
 {

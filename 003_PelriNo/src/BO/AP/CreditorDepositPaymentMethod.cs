@@ -1,6 +1,5 @@
 using DevExpress.Xpo;
 using PelriNo.BO.MultiPayment;
-using PelriNo.BO.SD;
 using DevExpress.ExpressApp.DC;
 using DevExpress.Persistent.Base;
 using PelriNo.Attributes;

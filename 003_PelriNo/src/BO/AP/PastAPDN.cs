@@ -6,7 +6,6 @@ using DevExpress.Xpo;
 using PelriNo.Attributes;
 using PelriNo.BO.GST;
 using PelriNo.BO.Others;
-using PelriNo.BO.Purchases;
 using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;
 using PelriNo.Sys.Security;

@@ -12,7 +12,6 @@ using DevExpress.Persistent.Base;
 using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
 using PelriNo.Attributes;
-using PelriNo.BO.Administration;
 using PelriNo.Common;
 using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;

@@ -6,7 +6,6 @@ using PelriNo.BO.Base;
 using PelriNo.BO.SharedPart;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
-using PelriNo.BO.General;
 
 namespace PelriNo.BO.AR
 {

@@ -14,7 +14,6 @@ using PelriNo.Attributes;
 using PelriNo.ValidationRules;
 using PelriNo.Interfaces;
 using PelriNo.Helpers;
-using PelriNo.BO.General;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
 using DevExpress.ExpressApp.ConditionalAppearance;

@@ -15,7 +15,6 @@ using PelriNo.Attributes;
 using PelriNo.BO.Base;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
-using PelriNo.BO.HR;
 using PelriNo.BO.Maint;
 using PelriNo.Calculators;
 using PelriNo.Common;

@@ -1,11 +1,8 @@
 using DevExpress.Xpo;
 using PelriNo.BO.Base;
-using PelriNo.BO.DB;
-using PelriNo.BO.Util;
 using PelriNo.BO.SharedPart;
 using PelriNo.BO.GST;
 using PelriNo.BO.GL;
-using PelriNo.BO.General;
 
 namespace PelriNo.BO.AR
 {

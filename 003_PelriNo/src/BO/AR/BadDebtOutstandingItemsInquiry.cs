@@ -1,10 +1,8 @@
 using DevExpress.Xpo;
 using PelriNo.BO.AP;
 using PelriNo.BO.AR;
-using PelriNo.BO.Common;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
-using PelriNo.BO.PR;
 using PelriNo.BO.Sales;
 using System;
 using System.Collections;

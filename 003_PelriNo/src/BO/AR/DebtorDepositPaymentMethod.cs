@@ -4,9 +4,7 @@ using DevExpress.ExpressApp.Model;
 using PelriNo.BO.Maint;
 using PelriNo.BO.MultiPayment;
 using PelriNo.Sys.Security;
-using PelriNo.BO.GN;
 using PelriNo.BO.Base;
-using FileCategory = PelriNo.BO.GN.FileCategory;
 
 namespace PelriNo.BO.AR {
     [XafDisplayName("Customer Deposit Multi-Payment")]

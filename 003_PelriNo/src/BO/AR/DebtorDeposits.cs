@@ -11,7 +11,6 @@ using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using PelriNo.Attributes;
-using PelriNo.BO.ACMF;
 using PelriNo.BO.Base;
 using PelriNo.BO.GL;
 using PelriNo.BO.Maint;

@@ -9,14 +9,10 @@ using DevExpress.Persistent.BaseImpl;
 using DevExpress.Persistent.Validation;
 using DevExpress.ExpressApp;
 using PelriNo.BO.Base;
-using PelriNo.BO.FA;
 using PelriNo.Sys;
 using PelriNo.Sys.Security;
-using PelriNo.Sys.HR;
 using PelriNo.Attributes;
 using PelriNo.BO.Maint;
-using PelriNo.BO.GN;
-using PelriNo.BO.Config;
 
 namespace PelriNo.BO.AR {
     [DisplayName("Customer Group")]

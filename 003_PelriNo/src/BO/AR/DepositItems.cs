@@ -21,7 +21,6 @@ using DevExpress.Xpo;
 using PelriNo.BO.SharedPart;
 using PelriNo.Common;
 using PelriNo.BO.AR;
-using PelriNo.StringLiterals;
 using PelriNo.Sys.Interfaces;
 
 namespace PelriNo.BO.AR

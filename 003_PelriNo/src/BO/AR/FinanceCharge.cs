@@ -16,7 +16,6 @@ using PelriNo.BO.Base;
 using PelriNo.BO.Maint;
 using PelriNo.BO.GL;
 using PelriNo.Sys;
-using PelriNo.BO.SubLedger;
 using PelriNo.Common;
 using PelriNo.BO.SharedPart;
 using PelriNo.Helpers;

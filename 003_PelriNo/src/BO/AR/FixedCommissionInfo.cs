@@ -9,7 +9,6 @@ using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Model;
 using PelriNo.Sys;
 using PelriNo.Sys.Security;
-using PelriNo.BO.Sys;
 using PelriNo.Attributes;
 
 namespace PelriNo.BO.AR

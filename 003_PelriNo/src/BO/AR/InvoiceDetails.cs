@@ -14,15 +14,12 @@ using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Interfaces;
 using PelriNo.Sys.Security;
-using PelriNo.Validators;
 using System;
 using System.ComponentModel;
 using PelriNo.BO.SharedPart;
 using DevExpress.Persistent.Base;
 using PelriNo.BO.Maint;
 using PelriNo.BO.GL;
-using PelriNo.BO.CM2307;
-using PelriNo.BO.WTaxCertificate;
 using PelriNo.BO.GST;
 
 namespace PelriNo.BO.AR

@@ -9,11 +9,8 @@ using DevExpress.Persistent.Base;
 using DevExpress.Persistent.BaseImpl;
 using DevExpress.Persistent.Validation;
 using DevExpress.XtraReports.UI;
-using PelriNo.Sys.Services;
 using PelriNo.Sys.Interfaces;
-using PelriNo.Sys.BO.Base;
 
-using PelriNo.BO.Sys;
 using PelriNo.BO.GST;
 using PelriNo.BO.GL;
 using Xpand.Persistent.Base.ModelAdapter;

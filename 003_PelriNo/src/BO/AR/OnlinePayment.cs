@@ -1,7 +1,6 @@
 using DevExpress.Persistent.Base;
 using DevExpress.Persistent.BaseImpl;
 using DevExpress.Xpo;
-using PelriNo.BO.Sys;
 using PelriNo.Sys;
 using PelriNo.Sys.Security;
 using System;

@@ -12,7 +12,6 @@ using DevExpress.ExpressApp.Model;
 using PelriNo.Sys;
 using PelriNo.Sys.Security;
 using PelriNo.Sys.Interfaces;
-using PelriNo.BO.Common;
 using PelriNo.Calculators;
 using PelriNo.Attributes;
 

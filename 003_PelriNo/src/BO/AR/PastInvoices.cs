@@ -17,7 +17,6 @@ using PelriNo.Sys.Security;
 using PelriNo.Sys.Interfaces;
 using PelriNo.BO.GL;
 using PelriNo.BO.AR;
-using PelriNo.BO.Common;
 using PelriNo.BO.GST;
 using PelriNo.Common;
 using PelriNo.Calculators;

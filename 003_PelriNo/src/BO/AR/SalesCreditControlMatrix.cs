@@ -7,7 +7,6 @@ using DevExpress.ExpressApp.DC;
 using DevExpress.Persistent.BaseImpl;
 
 using PelriNo.Attributes;
-using PelriNo.BO.Common;
 using PelriNo.BO.GL;
 using PelriNo.BO.Others;
 using PelriNo.Sys;

@@ -7,7 +7,6 @@ using DevExpress.Xpo.DB;
 
 using PelriNo.Sys;
 using PelriNo.BO.GL;
-using PelriNo.BO.Common;
 using PelriNo.Interfaces;
 
 namespace PelriNo.BO.AR

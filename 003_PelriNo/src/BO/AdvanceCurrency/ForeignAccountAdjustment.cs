@@ -20,8 +20,6 @@ using PelriNo.Interfaces;
 using PelriNo.BO.Maint;
 using PelriNo.BO.GL;
 using PelriNo.BO.AP;
-using PelriNo.BO.PM;
-using PelriNo.BO.BP;
 using PelriNo.BO.Others;
 using PelriNo.ValidationRules;
 using PelriNo.BO.Posting;
@@ -30,7 +28,6 @@ using ExpressionEvaluator;
 using PelriNo.Sys.Helpers;
 using PelriNo.Helpers;
 using PelriNo.Calculators.MasterCalculators;
-using PelriNo.AdvanceDoc;
 using DevExpress.XtraReports.UI;
 
 namespace PelriNo.BO.AdvanceCurrency

@@ -13,18 +13,12 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 
-using PelriNo.BO.AP.TaxInv;
 using PelriNo.BO.AP;
 using PelriNo.BO.AR;
-using PelriNo.BO.CF;
-using PelriNo.BO.CM;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
-using PelriNo.BO.Inv;
 using PelriNo.BO.Others;
-using PelriNo.BO.SalesOrder;
 using PelriNo.BO.WTax;
-using PelriNo.BO.HP;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Interfaces;
@@ -32,7 +26,6 @@ using PelriNo.Sys.Interfaces;
 using PelriNo.Common;
 
 using PelriNo.Attributes;
-using PelriNo.BO.Inc;
 using PelriNo.Calculators;
 using PelriNo.Calculators.DetailCalculators;
 using PelriNo.Interfaces;

@@ -6,7 +6,6 @@ using DevExpress.Persistent.Base;
 using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
 using PelriNo.BO.GST;
-using PelriNo.BO.MPR;
 using PelriNo.BO.Others;
 using PelriNo.BO.WTax;
 using PelriNo.Calculators;

@@ -24,9 +24,6 @@ using PelriNo.Sys;
 using PelriNo.Helpers;
 using Xpand.Persistent.Base.General;
 using DevExpress.Persistent.Validation;
-using PelriNo.BOExtend;
-using PelriNo.BOExtend.StockBarcodeExtend;
-using PelriNo.Barcode;
 using PelriNo.Interfaces;
 
 namespace PelriNo.BO.Base

@@ -25,11 +25,7 @@ using PelriNo.Sys.Attributes;
 using PelriNo.Helpers;
 using Xpand.Persistent.Base.General;
 using DevExpress.Persistent.Validation;
-using PelriNo.BOExtend;
-using PelriNo.BOExtend.StockBarcodeExtend;
-using PelriNo.Barcode;
 using PelriNo.Interfaces;
-using PelriNo.Collections.Xpo;
 
 namespace PelriNo.BO.Base
 {

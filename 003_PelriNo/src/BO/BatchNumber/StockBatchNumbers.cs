@@ -14,7 +14,6 @@ using DevExpress.ExpressApp.Xpo;
 using DevExpress.Xpo.Metadata;
 using SYSAVEL.ERP.Sys.Plugin.Base;
 using PelriNo.Attributes;
-using PelriNo.BO.Security;
 using PelriNo.BO.Stock;
 using PelriNo.Helpers;
 using PelriNo.Interfaces;

@@ -6,7 +6,6 @@ using DevExpress.Data.Helpers;
 using DevExpress.ExpressApp.DC;
 using DevExpress.Xpo;
 using PelriNo.Attributes;
-using PelriNo.BO.Inventory.Enums;
 using PelriNo.BO.Purchase;
 using PelriNo.Sys;
 

@@ -6,7 +6,6 @@ using DevExpress.ExpressApp.DC;
 using DevExpress.Persistent.Base;
 using DevExpress.Xpo;
 using PelriNo.BO.BillingApprovalControl;
-using PelriNo.BO.Inventory.Enums;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys;
 using PelriNo.Sys.Security;

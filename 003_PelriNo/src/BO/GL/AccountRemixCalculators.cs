@@ -8,7 +8,6 @@ using DevExpress.Persistent.Base;
 using DevExpress.Data.Filtering;
 using DevExpress.Persistent.Validation;
 using PelriNo.Interfaces;
-using PelriNo.FrontOffice;
 using PelriNo.Sys;
 using PelriNo;
 using PelriNo.Calculators;

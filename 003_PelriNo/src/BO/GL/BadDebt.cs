@@ -15,13 +15,11 @@ using DevExpress.Xpo;
 using PelriNo.BO;
 using PelriNo.BO.AR;
 using PelriNo.BO.AP;
-using PelriNo.BO.History;
 using PelriNo.BO.GST;
 using PelriNo.BO.Maint;
 using PelriNo.Common;
 using Xpand.Persistent.Base.General;
 using PelriNo.BO.Others;
-using PelriNo.BO.FA;
 using PelriNo.Interfaces;
 using DevExpress.Persistent.BaseImpl;
 

@@ -2,15 +2,12 @@ using System;
 using System.ComponentModel;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
-using PelriNo.BO.CB;
-using PelriNo.BO.CRM;
 using PelriNo.BO.GST;
 using PelriNo.BO.Others;
 using PelriNo.Common;
 using DevExpress.Xpo.DB;
 using DevExpress.ExpressApp.DC;
 using DevExpress.Persistent.Base;
-using PelriNo.BO.CE;
 
 namespace PelriNo.BO.GL
 {

@@ -8,7 +8,6 @@ using DevExpress.Persistent.Base.ReportsV2;
 
 using PelriNo.Sys;
 using PelriNo.Attributes;
-using PelriNo.Controls;
 
 namespace PelriNo.BO.GL
 {

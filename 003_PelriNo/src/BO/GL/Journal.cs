@@ -27,7 +27,6 @@ using System;
 using PelriNo.BO.Others;
 using PelriNo.Attributes;
 using PelriNo.Helpers;
-using PelriNo.BO.Common;
 using PelriNo.BO.Base;
 using PelriNo.Sys.Interfaces;
 using PelriNo.BO.Maint;

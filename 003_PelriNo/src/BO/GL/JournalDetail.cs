@@ -13,14 +13,10 @@ using PelriNo.Calculators;
 using PelriNo.Calculators.DetailCalculators;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
-using PelriNo.Sys.Converters;
 using PelriNo.Sys.Interfaces;
 using PelriNo.Interfaces;
-using PelriNo.Interfaces.Knockoff;
 using PelriNo.BO.Others;
-using PelriNo.BO.GL.Helpers;
 using PelriNo.GL.Helpers;
-using PelriNo.BO.GL.Maint;
 using PelriNo.BO.WTax;
 using PelriNo.BO.GST;
 using PelriNo.BO.AR;
@@ -33,10 +29,7 @@ using PelriNo.Attributes;
 using DevExpress.Persistent.Validation.Confirmations;
 using PelriNo.Helpers;
 using PelriNo.BO.GL;
-using static PelriNo.BO.AR.ARSettle;
-using static PelriNo.BO.AP.APSettle;
 using Xpand.Persistent.Base.General;
-using PelriNo.Sys.ValidationRules;
 
 namespace PelriNo.BO.GL
 {

@@ -17,7 +17,6 @@ using PelriNo.Common;
 using PelriNo.Sys;
 using PelriNo.BO.Others;
 using PelriNo.BO.Maint;
-using PelriNo.BO.Setups;
 
 namespace PelriNo.BO.GL
 {

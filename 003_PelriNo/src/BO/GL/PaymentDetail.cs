@@ -19,7 +19,6 @@ namespace PelriNo.BO.GL {
     using PelriNo.BO.Others;
     using PelriNo.Sys.Attributes;
     using PelriNo.BO.WTax;
-    using PelriNo.Employee;
     using DevExpress.ExpressApp.Security;
     using DevExpress.Persistent.Base;
     using PelriNo.Interfaces;

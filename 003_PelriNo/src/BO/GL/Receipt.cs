@@ -20,13 +20,10 @@ using DevExpress.ExpressApp.ConditionalAppearance;
 using PelriNo.Attributes;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
-using PelriNo.Sys.Conditions;
 using PelriNo.Common;
 using PelriNo.Calculators;
 using PelriNo.Calculators.MasterCalculators;
 using PelriNo.Helpers;
-using PelriNo.Editors;
-using PelriNo.Kits;
 using PelriNo.BO.Base;
 using PelriNo.BO.Maint;
 using PelriNo.BO.AR;
@@ -36,7 +33,6 @@ using PelriNo.ValidationRules;
 using PelriNo.BO.MultiPayment;
 using PelriNo.Interfaces;
 using PelriNo.Sys.Interfaces;
-using PelriNo.BO.MemorandumAdjustment;
 using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.GL {

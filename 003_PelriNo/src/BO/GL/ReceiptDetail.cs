@@ -40,8 +40,6 @@ using DevExpress.Xpo.DB.Exceptions;
 using PelriNo.Sys;
 using PelriNo.Calculators.DetailCalculators;
 using PelriNo.Calculators;
-using PelriNo.Calculators.RefLookup;
-using PelriNo.Prompt;
 using PelriNo.Sys.Attributes;
 
 namespace PelriNo.BO.GL

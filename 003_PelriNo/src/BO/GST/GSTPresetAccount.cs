@@ -7,17 +7,10 @@ using DevExpress.ExpressApp.Xpo;
 using DevExpress.Persistent.Base;
 using DevExpress.Persistent.BaseImpl;
 using DevExpress.Xpo;
-using PelriNo.BO.CSM;
-using PelriNo.BO.FIN;
 using PelriNo.BO.GL;
-using PelriNo.BO.HR;
-using PelriNo.BO.INV;
-using PelriNo.BO.PUR;
-using PelriNo.BO.SLS;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Security;
-using PelriNo.Sys.Services;
 namespace PelriNo.BO.GST {
     /// <summary>
     /// A preset ledger account for tax postings. Its key comes from the preset type, so each type

@@ -15,7 +15,6 @@ using DevExpress.ExpressApp;
 using Xpand.Persistent.Base.General.Model;
 using DevExpress.ExpressApp.Model.DomainLogics;
 using PelriNo.Enums;
-using PelriNo.BO.Core;
 using PelriNo.Sys.Interfaces;
 using PelriNo.Sys.Attributes;
 using System.Data;

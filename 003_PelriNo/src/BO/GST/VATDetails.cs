@@ -8,17 +8,10 @@ using DevExpress.ExpressApp.Xpo;
 using DevExpress.Persistent.Base;
 using DevExpress.Persistent.BaseImpl;
 using DevExpress.Xpo;
-using PelriNo.BO.CSM;
-using PelriNo.BO.FIN;
 using PelriNo.BO.GL;
-using PelriNo.BO.HR;
-using PelriNo.BO.INV;
-using PelriNo.BO.PUR;
-using PelriNo.BO.SLS;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Security;
-using PelriNo.Sys.Services;
 namespace PelriNo.BO.GST {
    /// <summary>
    /// Stores the tax name and address details printed on a tax document. The Country attribute

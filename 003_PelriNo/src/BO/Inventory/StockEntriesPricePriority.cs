@@ -5,7 +5,6 @@ using DevExpress.Persistent.Base;
 
 using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;
-using PelriNo.Sys.Util;
 
 using DevExpress.Persistent.BaseImpl;
 

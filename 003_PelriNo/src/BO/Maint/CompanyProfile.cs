@@ -21,7 +21,6 @@ using System.Drawing.Printing;
 using System.Windows.Forms;
 
 using PelriNo.Sys.Interfaces;
-using PelriNo.BO.Setup;
 
 namespace PelriNo.BO.Maint
 {

@@ -17,7 +17,6 @@ using PelriNo.Attributes;
 using PelriNo.BO.GL;
 using PelriNo.Common;
 using PelriNo.Sys;
-using PelriNo.SystemTables;
 using PelriNo.Sys.Interfaces;
 using PelriNo.ValidationRules;
 using PelriNo.Sys.Security;

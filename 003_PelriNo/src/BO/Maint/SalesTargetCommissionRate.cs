@@ -2,7 +2,6 @@ using PelriNo.Sys;
 
 using PelriNo.Sys.Security;
 using DevExpress.ExpressApp.DC;
-using PelriNo.Sys.Taxes;
 using PelriNo.Attributes;
 using PelriNo.Sys.Interfaces;
 using DevExpress.Xpo;

@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 using PelriNo.BO.Purchase;
 using PelriNo.Common;
 using PelriNo.Sys;
-using PelriNo.Sys.Core.ListViewDataSource;
 using PelriNo.Sys.Interfaces;
 using PelriNo.Sys.Security;
 using PelriNo.ValidationRules;

@@ -1,8 +1,6 @@
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Model;
 using DevExpress.ExpressApp.SystemModule;
-using PelriNo.BO.Others.ReportManagement;
-using PelriNo.BO.Setting;
 using System;
 
 namespace PelriNo.BO.Others

@@ -10,13 +10,10 @@ using DevExpress.XtraReports.UI;
 using PelriNo.Attributes;
 using PelriNo.BO.AR;
 using PelriNo.BO.Maint;
-using PelriNo.BO.Setting;
 using PelriNo.BO.Stock;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
-using PelriNo.Sys.Extensions;
 using PelriNo.Sys.Security;
-using PelriNo.Trans;
 using PelriNo.ValidationRules;
 
 namespace PelriNo.BO.PointManagement {

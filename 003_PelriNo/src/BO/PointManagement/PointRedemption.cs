@@ -18,14 +18,12 @@ using DevExpress.XtraReports.UI;
 using PelriNo.Attributes;
 using PelriNo.BO.AR;
 using PelriNo.BO.Maint;
-using PelriNo.BO.Setting;
 using PelriNo.BO.Stock;
 using PelriNo.Common;
 using PelriNo.Interfaces;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Security;
-using PelriNo.Trans;
 using PelriNo.ValidationRules;
 
 namespace PelriNo.BO.PointManagement

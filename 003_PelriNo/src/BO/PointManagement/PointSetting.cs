@@ -5,9 +5,7 @@ using DevExpress.Persistent.Base;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using DevExpress.ExpressApp;
-using PelriNo.BO.Customer;
 using DevExpress.Persistent.Validation;
-using PelriNo.Agent.Module;
 using PelriNo.Sys.Security;
 
 namespace PelriNo.BO.PointManagement

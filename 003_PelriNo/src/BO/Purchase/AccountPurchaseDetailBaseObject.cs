@@ -5,7 +5,6 @@ using DevExpress.ExpressApp.Model;
 using DevExpress.Persistent.Base;
 using DevExpress.Xpo;
 using PelriNo.Attributes;
-using PelriNo.BLL;
 using PelriNo.BO.Base;
 using PelriNo.BO.Maint;
 using PelriNo.BO.Stock;
@@ -20,16 +19,16 @@ using System.Linq;
 namespace PelriNo.BO.Purchase
 {
     [NonPersistent]
-    [CopyMemberAlias(nameof(TaxCode), nameof(Detail.Purchase_Tax))]
-    [CopyMemberAlias(nameof(TaxClass), nameof(Detail.PURCHASETaxCls))]
-    [CopyMemberAlias(nameof(TaxRate), nameof(Detail.PURCHASETaxRate))]
-    [CopyMemberAlias(nameof(TaxAmount), nameof(Detail.PURCHASETaxAmt))]
-    [CopyMemberAlias(nameof(TaxAmountLocal), nameof(Detail.PURCHASETaxAmtL))]
-    [CopyMemberAlias(nameof(WTaxCode), nameof(Detail.Purchase_WTax))]
-    [CopyMemberAlias(nameof(WTaxClass), nameof(Detail.Purchase_WTaxClass))]
-    [CopyMemberAlias(nameof(WTaxRate), nameof(Detail.Purchase_WTaxRate))]
-    [CopyMemberAlias(nameof(WTaxAmount), nameof(Detail.Purchase_WTaxAmount))]
-    [CopyMemberAlias(nameof(WTaxAmountLocal), nameof(Detail.Purchase_WTaxAmountLocal))]
+    [CopyMemberAlias(nameof(TaxCode), "Purchase_Tax")]
+    [CopyMemberAlias(nameof(TaxClass), "PURCHASETaxCls")]
+    [CopyMemberAlias(nameof(TaxRate), "PURCHASETaxRate")]
+    [CopyMemberAlias(nameof(TaxAmount), "PURCHASETaxAmt")]
+    [CopyMemberAlias(nameof(TaxAmountLocal), "PURCHASETaxAmtL")]
+    [CopyMemberAlias(nameof(WTaxCode), "Purchase_WTax")]
+    [CopyMemberAlias(nameof(WTaxClass), "Purchase_WTaxClass")]
+    [CopyMemberAlias(nameof(WTaxRate), "Purchase_WTaxRate")]
+    [CopyMemberAlias(nameof(WTaxAmount), "Purchase_WTaxAmount")]
+    [CopyMemberAlias(nameof(WTaxAmountLocal), "Purchase_WTaxAmountLocal")]
     [UnitCostMembers(nameof(UnitPrice) + "," + nameof(NetAmount) + "," + nameof(Amount) + "," + nameof(NetAmountLocal)
         + "," + nameof(AmountLocal) + "," + nameof(SubAmount) + "," + nameof(SubAmountLocal))]
     public abstract class AccountPurchaseDetailBaseObject : InventoryDetailBaseObject, IStockBalanceByLocation, IStockBundle, IIsPurchaseType, IPackingUOMPurchase, IPackingUOM
@@ -151,7 +150,7 @@ namespace PelriNo.BO.Purchase
         [ExcelTemplateMember]//导入模板
         [ImmediatePostData]
         [DbType("decimal(28,8)")]
-        [EditorAlias(nameof(Attributes.PackingPurchasePropertyEditor))]
+        [EditorAlias("PackingPurchasePropertyEditor")]
         public decimal Packing
         {
             get { return fPacking; }
@@ -162,7 +161,7 @@ namespace PelriNo.BO.Purchase
         [ExcelTemplateMember]//导入模板
         [ImmediatePostData]
         [DbType("decimal(28,8)")]
-        [EditorAlias(nameof(Attributes.PackingQtyPurchasePropertyEditor))]
+        [EditorAlias("PackingQtyPurchasePropertyEditor")]
         public decimal PackingQty
         {
             get { return fPackingQty; }

@@ -27,21 +27,14 @@ using PelriNo.BO.GST;
 using PelriNo.Sys;
 using PelriNo.Attributes;
 using PelriNo.BO.BatchNumber;
-using PelriNo.Extensions;
 using PelriNo.Helpers;
 using PelriNo.BO.SerialNumber;
 using PelriNo.Interfaces;
 using PelriNo.BO.Inventory;
 using PelriNo.Sys.Security;
 using PelriNo.Common;
-using PelriNo.Common.Extensions;
 using PelriNo.ValidationRules;
 using PelriNo.BO.AP;
-using PelriNo.BO.StockTransaction;
-using PelriNo.BO.Purchase.PurchaseReport.Reports;
-using PelriNo.BO.Purchase.LetterOfCredit;
-using PelriNo.BO.SEZGIR;
-using PelriNo.BO.BOMS;
 
 namespace PelriNo.BO.Purchase
 {

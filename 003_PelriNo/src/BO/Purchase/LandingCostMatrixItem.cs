@@ -1,6 +1,5 @@
 using DevExpress.Xpo;
 using System.Collections.Generic;
-using PelriNo.BO.Common;
 using PelriNo.Sys;
 using DevExpress.Persistent.Validation;
 using DevExpress.ExpressApp;

@@ -15,8 +15,6 @@ using DevExpress.ExpressApp.Editors;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.Utils;
 using PelriNo.Attributes;
-using PelriNo.BO.System;
-using PelriNo.Data;
 using PelriNo.Sys.Security;
 
 namespace PelriNo.BO.Purchase

@@ -23,17 +23,11 @@ using DevExpress.Xpo.DB.Helpers;
 
 using PelriNo.Attributes;
 using PelriNo.Common;
-using PelriNo.Controllers;
 using PelriNo.Helpers;
 using PelriNo.Interfaces;
-using PelriNo.Providers;
-using PelriNo.Wrappers;
 using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;
-using PelriNo.Sys.ValidationRules;
 using PelriNo.Sys.Attributes;
-using PelriNo.DataProvider;
-using PelriNo.DataProvider.Wrappers;
 using PelriNo.BO.GL;
 using PelriNo.BO.Maint;
 using PelriNo.BO.WTax;

@@ -2,9 +2,7 @@ using DevExpress.Xpo;
 using PelriNo.Sys;
 using PelriNo.BO.AR;
 using PelriNo.BO.Maint;
-using PelriNo.BO.Banking;
 using PelriNo.Sys.Security;
-using PelriNo.BO.Setup;
 using System;
 using PelriNo.BO.AP;
 

@@ -868,7 +868,7 @@ namespace PelriNo.BO.Purchase
 
         #endregion
 
-        protected override Interfaces.IInventoryDetailItem[] GetInventoryDetailItems()
+        protected override IInventoryDetailItem[] GetInventoryDetailItems()
         {
             Interfaces.IInventoryDetailItem[] arr = this.PurchaseInvoiceDetailsCollection.ToArray();
             return arr;

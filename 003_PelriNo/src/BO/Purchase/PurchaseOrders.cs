@@ -20,12 +20,9 @@ namespace PelriNo.BO.Purchase {
     using PelriNo.BO.AP;
     using PelriNo.BO.AR;
     using PelriNo.BO.BillingApprovalControl;
-    using PelriNo.BO.CN;
-    using PelriNo.BO.DN;
     using PelriNo.BO.Inventory;
     using PelriNo.BO.Maint;
     using PelriNo.BO.Others;
-    using PelriNo.BO.ProfitCost;
     using PelriNo.BO.Purchase;
     using PelriNo.BO.Sales;
     using PelriNo.BO.Stock;

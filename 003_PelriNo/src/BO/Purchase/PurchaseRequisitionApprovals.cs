@@ -14,8 +14,6 @@ namespace PelriNo.BO.Purchase
     using DevExpress.ExpressApp.Utils;
     using PelriNo.Sys;
     using PelriNo.Sys.Security;
-    using PelriNo.Sys.Adapter;
-    using PelriNo.Sys.Base;
     using PelriNo.Interfaces;
     using DevExpress.ExpressApp.ConditionalAppearance;
     using PelriNo.Attributes;

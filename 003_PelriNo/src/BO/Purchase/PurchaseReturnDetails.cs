@@ -11,11 +11,9 @@ namespace PelriNo.BO.Purchase
     using PelriNo.Sys.Security;
     using DevExpress.Persistent.Base;
     using DevExpress.ExpressApp.ConditionalAppearance;
-    using PelriNo.BO.ARAP.Synthetic;
     using PelriNo.Sys.Helpers;
     using PelriNo.Attributes;
     using DevExpress.Persistent.Validation;
-    using PelriNo.BO.Sys.Others;
     using PelriNo.ValidationRules;
     using DevExpress.Data.Filtering;
     using PelriNo.BO.BatchNumber;

@@ -18,7 +18,6 @@ using PelriNo.Helpers;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Interfaces;
-using PelriNo.Utility;
 
 namespace PelriNo.BO.Sales
 {

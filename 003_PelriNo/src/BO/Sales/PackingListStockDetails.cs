@@ -8,9 +8,7 @@ using DevExpress.Persistent.Base;
 using DevExpress.ExpressApp.ConditionalAppearance;
 using System.ComponentModel.DataAnnotations.Schema;
 using PelriNo.BO.Stock;
-using PelriNo.BO.SO;
 using PelriNo.BO.AR;
-using PelriNo.BO.BinA;
 
 namespace PelriNo.BO.Sales
 {

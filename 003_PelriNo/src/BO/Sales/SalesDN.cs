@@ -23,7 +23,6 @@ using PelriNo.Sys;
 using PelriNo.Sys.Security;
 using PelriNo.ValidationRules;
 using PelriNo.BO.SharedPart;
-using PelriNo.BO.Base.Tax;
 using PelriNo.BO.BillingApprovalControl;
 using PelriNo.Sys.Attributes;
 using PelriNo.BO.PointManagement;

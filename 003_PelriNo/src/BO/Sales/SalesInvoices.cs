@@ -24,7 +24,6 @@ using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Interfaces;
 using PelriNo.BO.GL;
 using System.Data;
-using PelriNo.BO.Stock.ICT;
 using PelriNo.Sys;
 using PelriNo.BO.Inventory;
 using PelriNo.BO.BillingApprovalControl;

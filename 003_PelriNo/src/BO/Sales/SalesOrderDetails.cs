@@ -26,13 +26,10 @@ using PelriNo.BO.Inventory;
 using PelriNo.Common;
 using PelriNo.ValidationRules;
 using PelriNo.Security;
-using PelriNo.Sys.Utils;
-using PelriNo.Noti;
 using PelriNo.Sys.Security;
 using PelriNo.Attributes;
 using PelriNo.BO.Others;
 using PelriNo.Interfaces;
-using PelriNo.BO.OtherReceive;
 using PelriNo.BO.BatchNumber;
 using Newtonsoft.Json;
 using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
@@ -50,7 +47,7 @@ namespace PelriNo.BO.Sales
     [Appearance("Disable_UnitPrice", Criteria = "Transferred > 0 And AllowChangeUnitCost = false", FontColor = "Gray", Enabled = false, TargetItems = "UnitPrice")]
     [Appearance("IsNonTaxInvoice_DisableTax", Criteria = "SalesOrder.IsNonTaxInvoice = True", Enabled = false, FontColor = "Gray", TargetItems = "TaxCode;WTaxCode;")]
     [RuleTransferBalance, RuleIsTransferred, RuleCompulsoryTransferItem("Quotation"), RuleStockHsnRequired(StockHsnTargetModule.SalesModule)]
-	public class SalesOrderDetails : NonAccountSalesDetailBaseObject, PelriNo.Interfaces.IInventoryTransferTo, PelriNo.Common.IStockSalesItem, IMarginScheme,
+	public class SalesOrderDetails : NonAccountSalesDetailBaseObject, PelriNo.Interfaces.IInventoryTransferTo, PelriNo.BO.IStockSalesItem, IMarginScheme,
         IStockTransactionItem, PelriNo.Interfaces.IInventoryTransferFrom, ITaxableAccountDetailItem, IAccountDetailItem,
         PelriNo.Interfaces.IDetailProject, PelriNo.Interfaces.IDetailCostCentre, PelriNo.Common.ISerialNumber, PelriNo.Common.ISerialNumberStockOut,
         IStockItemBase, IDetailBase, IBaseObject, IMultiLocation, PelriNo.Interfaces.INumbering, PelriNo.Interfaces.ISupportZoomIn,

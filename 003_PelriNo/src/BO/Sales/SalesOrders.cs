@@ -24,7 +24,6 @@ using PelriNo.Sys.Attributes;
 using DevExpress.ExpressApp.SystemModule;
 using PelriNo.ValidationRules;
 using PelriNo.Interfaces;
-using PelriNo.Sys.SysaVelHelper;
 using PelriNo.Sys.Interfaces;
 using DevExpress.ExpressApp.Security;
 using PelriNo.BO.Others;

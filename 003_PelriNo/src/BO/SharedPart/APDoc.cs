@@ -16,7 +16,6 @@ using DevExpress.ExpressApp.ConditionalAppearance;
 using DevExpress.ExpressApp.SystemModule;
 using DevExpress.ExpressApp.Utils;
 using PelriNo.ValidationRules;
-using PelriNo.CriteriaOperatorHelpers;
 using PelriNo.BO.GL;
 using PelriNo.BO.Base;
 using PelriNo.BO.Maint;

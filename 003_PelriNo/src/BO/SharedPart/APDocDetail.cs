@@ -8,7 +8,6 @@ using DevExpress.Persistent.Base;
 using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
 using PelriNo.Attributes;
-using PelriNo.BO.Doc;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
 using PelriNo.BO.Others;

@@ -8,7 +8,6 @@ using PelriNo.Attributes;
 using PelriNo.BO.AP;
 using PelriNo.BO.AR;
 using PelriNo.Interfaces;
-using PelriNo.Misc;
 using PelriNo.Sys;
 using System;
 using System.ComponentModel;

@@ -15,7 +15,6 @@ using PelriNo.BO.BatchNumber;
 using PelriNo.BO.Inventory;
 using PelriNo.BO.Maint;
 using PelriNo.BO.Others;
-using PelriNo.BO.Stock.StockSerialNumberActions;
 using PelriNo.Calculators;
 using PelriNo.Common;
 using PelriNo.Helpers;

@@ -8,7 +8,6 @@ using DevExpress.ExpressApp;
 using DevExpress.Persistent.Base;
 using DevExpress.Persistent.Base.General;
 using DevExpress.Persistent.Validation;
-using PelriNo.BO.Misc;
 using PelriNo.BO.Maint;
 using PelriNo.BO.Inventory;
 using PelriNo.Interfaces;

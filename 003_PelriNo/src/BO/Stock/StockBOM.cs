@@ -8,7 +8,6 @@ using DevExpress.Xpo;
 using PelriNo.Attributes;
 using PelriNo.BO.Maint;
 using PelriNo.Common;
-using PelriNo.Controllers;
 using PelriNo.Interfaces;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;

@@ -7,7 +7,6 @@ using DevExpress.Xpo;
 using PelriNo.BO.Others;
 using PelriNo.Common;
 using PelriNo.Interfaces;
-using PelriNo.Misc;
 using PelriNo.Sys;
 using System;
 using System.ComponentModel;

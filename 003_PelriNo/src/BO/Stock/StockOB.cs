@@ -20,7 +20,6 @@ using PelriNo.Calculators.MasterCalculators;
 using PelriNo.Sys.Interfaces;
 using PelriNo.Attributes;
 using PelriNo.Common;
-using PelriNo.Attributes.SelectColumn;
 using PelriNo.Helpers;
 using PelriNo.ValidationRules;
 

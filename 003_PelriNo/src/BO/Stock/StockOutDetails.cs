@@ -22,7 +22,6 @@ using PelriNo.BO.Maint;
 using PelriNo.BO.BatchNumber;
 using PelriNo.BO.Inventory;
 using PelriNo.Common;
-using PelriNo.Common.Reports;
 using PelriNo.Attributes;
 using PelriNo.Calculators;
 using PelriNo.Helpers;

@@ -16,7 +16,6 @@ using PelriNo.Helpers;
 using PelriNo.Interfaces;
 using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;
-using PelriNo.Sys.Utils;
 using PelriNo.ValidationRules;
 using System;
 using System.Collections;

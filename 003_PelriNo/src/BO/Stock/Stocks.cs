@@ -21,7 +21,6 @@ using PelriNo.BO.GST;
 using PelriNo.BO.Maint;
 using PelriNo.Common;
 using PelriNo.BO.Inventory;
-using PelriNo.BO.SC;
 using PelriNo.Helpers;
 using PelriNo.Attributes;
 using PelriNo.Interfaces;
@@ -35,8 +34,6 @@ using PelriNo.BO.PriceGroup;
 using PelriNo.BO.BatchNumber;
 using PelriNo.Enums;
 using System;
-using PelriNo.BO.Debtor;
-using PelriNo.BO.Creditor;
 using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.Stock

@@ -12,7 +12,6 @@ using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Interfaces;
 using DevExpress.ExpressApp.ConditionalAppearance;
-using PelriNo.Sys.Controls;
 using DevExpress.Xpo.Metadata;
 using DevExpress.ExpressApp.Model;
 using Newtonsoft.Json;

@@ -1,12 +1,10 @@
 using System;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Xpo;
-using PelriNo.Calculators.Maint;
 using PelriNo.BO;
 using PelriNo.BO.Maint;
 using PelriNo.Common;
 using PelriNo.Sys;
-using PelriNo.Sys.BO;
 using PelriNo.Sys.Interfaces;
 
 namespace PelriNo.Calculators.DetailCalculators

@@ -1,4 +1,3 @@
-using PelriNo.Calculators.Maint;
 using PelriNo.BO;
 
 namespace PelriNo.Calculators.DetailCalculators

@@ -1,4 +1,3 @@
-using PelriNo.Calculators.Maint;
 
 namespace PelriNo.Calculators.DetailCalculators
 {

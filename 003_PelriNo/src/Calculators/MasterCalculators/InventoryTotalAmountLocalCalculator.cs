@@ -4,7 +4,6 @@ using PelriNo.BO;
 using PelriNo.Common;
 using PelriNo.Interfaces;
 using DevExpress.Xpo;
-using PelriNo.Events;
 using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;
 

@@ -16,7 +16,6 @@ using PelriNo.BO.Maint;
 using PelriNo.BO.Stock;
 using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;
-using PelriNo.Sys.ViewControllers;
 using Xpand.Persistent.Base.General;
 using DevExpress.Persistent.Validation;
 

@@ -5,7 +5,6 @@ using PelriNo.BO.GL;
 using PelriNo.Common;
 using PelriNo.Attributes;
 using PelriNo.BO.Stock;
-using PelriNo.BO.Util;
 using PelriNo.Sys;
 using PelriNo.ValidationRules;
 

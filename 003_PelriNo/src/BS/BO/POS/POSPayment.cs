@@ -13,7 +13,6 @@ using DevExpress.XtraPrinting;
 using DevExpress.ExpressApp.Reports;
 using Xpand.Persistent.Base.General;
 using PelriNo.BO.Maint;
-using PelriNo.BO.SA;
 using PelriNo.BO.Stock;
 using PelriNo.Common;
 using PelriNo.Attributes;

@@ -8,7 +8,6 @@ using DevExpress.ExpressApp.Model;
 using DevExpress.Persistent.Base;
 using DevExpress.Xpo;
 using PelriNo.BO.Maint;
-using PelriNo.BO.SA;
 using PelriNo.BO.GL;
 using PelriNo.Helpers;
 using PelriNo.Attributes;

@@ -5,7 +5,6 @@ using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Model;
 using DevExpress.Persistent.Base;
 using DevExpress.Xpo;
-using PelriNo.BO.SA;
 
 namespace BS.BO.POS
 {
