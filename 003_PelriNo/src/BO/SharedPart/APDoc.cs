@@ -236,7 +236,7 @@ namespace PelriNo.BO.SharedPart
         [ModelDefault("AllowEdit", "false")]
         [XafDisplayName("Taxable Amt")]
         [CalculatedValue(typeof(TaxExclusiveTotalAmountCalculator))]
-        [SysaVelMultipleModuleMember(ModuleValue.SG+ModuleValue.IN, ModuleValue2.All)]
+        [SysaVelMultipleModuleMember(ModuleValue.SG | ModuleValue.IN, ModuleValue2.All)]
         public decimal TaxExclusiveTotalAmount
         {
             get { return _TaxableTotalAmount; }
@@ -247,7 +247,7 @@ namespace PelriNo.BO.SharedPart
         [ModelDefault("AllowEdit", "false")]
         [XafDisplayName("Taxable Amt Local")]
         [CalculatedValue(typeof(TaxExclusiveTotalAmountLocalCalculator))]
-        [SysaVelMultipleModuleMember(ModuleValue.SG+ModuleValue.IN, ModuleValue2.All)]
+        [SysaVelMultipleModuleMember(ModuleValue.SG | ModuleValue.IN, ModuleValue2.All)]
         public decimal TaxExclusiveTotalAmountLocal
         {
             get { return _TaxableTotalAmountLocal; }

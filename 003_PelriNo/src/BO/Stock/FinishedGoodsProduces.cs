@@ -20,6 +20,7 @@ using PelriNo.Interfaces;
 using PelriNo.Sys;
 using PelriNo.Sys.Helpers;
 using PelriNo.Sys.Interfaces;
+using PelriNo.Sys.Security;
 using PelriNo.ValidationRules;
 using System;
 using System.Collections;

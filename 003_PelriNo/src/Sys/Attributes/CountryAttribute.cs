@@ -10,9 +10,9 @@ namespace PelriNo.Sys.Attributes
     {
         public string Countries { get; private set; }
 
-        public CountryAttribute(string countries)
+        public CountryAttribute(string valueCountryCode)
         {
-            Countries = countries;
+            Countries = valueCountryCode;
         }
     }
 }
