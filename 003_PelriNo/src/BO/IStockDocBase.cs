@@ -3,6 +3,6 @@ namespace PelriNo.BO
     /// <summary>
     /// Document that posts stock movements.
     /// </summary>
-    public interface IStockDocBase : IBaseObject, IDocDate, ISupportStockPosting
+    public interface IStockDocBase : IDocBase, ISupportStockPosting
     {}
 }

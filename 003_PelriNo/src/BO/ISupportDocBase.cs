@@ -3,6 +3,6 @@ namespace PelriNo.BO
     /// <summary>
     /// Document built on the common document base.
     /// </summary>
-    public interface ISupportDocBase
+    public interface ISupportDocBase : IDocBase
     {}
 }

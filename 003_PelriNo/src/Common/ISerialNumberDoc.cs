@@ -3,6 +3,6 @@ namespace PelriNo.Common
     /// <summary>
     /// Document whose lines carry serial numbers.
     /// </summary>
-    public interface ISerialNumberDoc
+    public interface ISerialNumberDoc : ISerialNumberDocBase
     {}
 }

@@ -3,6 +3,6 @@ namespace PelriNo.Interfaces
     /// <summary>
     /// Line that brings stock in under a batch number.
     /// </summary>
-    public interface IBatchNoIn
+    public interface IBatchNoIn : IBatchNo
     {}
 }

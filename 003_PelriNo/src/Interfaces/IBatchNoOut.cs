@@ -3,6 +3,6 @@ namespace PelriNo.Interfaces
     /// <summary>
     /// Line that takes stock out of a batch number.
     /// </summary>
-    public interface IBatchNoOut
+    public interface IBatchNoOut : IBatchNo
     {}
 }

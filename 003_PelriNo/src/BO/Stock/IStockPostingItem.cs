@@ -3,6 +3,6 @@ namespace PelriNo.BO.Stock
     /// <summary>
     /// Line posted to the stock ledger.
     /// </summary>
-    public interface IStockPostingItem
+    public interface IStockPostingItem : IStockTransactionItem, ISupportNetAmount
     {}
 }
