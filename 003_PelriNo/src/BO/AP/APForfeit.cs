@@ -23,7 +23,7 @@ namespace PelriNo.BO.AP
         "ForfeitAmount > 0", CustomMessageTemplate = "Forfeit Amount must be greater than zero.", TargetCriteria = "Not IsNull(PostToAccount)")]
     [SysaVelModule(ModuleValue.AcctPayable)]
     [Country("MY;KH")]
-    public class APForfeit : XPBaseObject, IDocBase, IForfeitAccount
+    public class APForfeit : XPBaseObject, IPostingDate, IDocBase, IForfeitAccount
     {
         private Guid fId;
         private CreditorDeposits _deposit;

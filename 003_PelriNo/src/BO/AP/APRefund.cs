@@ -24,7 +24,7 @@ namespace PelriNo.BO.AP
         "RefundAmount > 0", CustomMessageTemplate = "Refund Amount must be greater than zero.", TargetCriteria = "Not IsNull(PaymentBy)")]
     [SysaVelModule(ModuleValue.AcctPayable)]
     [Country("MY;KH")]
-    public class APRefund : XPBaseObject, IDocBase, IRefundAccount
+    public class APRefund : XPBaseObject, IPostingDate, IDocBase, IRefundAccount
     {
         private Guid fId;
         private CreditorDeposits _deposit;

@@ -51,7 +51,7 @@ namespace PelriNo.BO.AR
     [ModelDefault("IsCloneable", "true")]
     [RuleCriteria("DebtorDeposits.MultiPayments_CompareDueAmount", DefaultContexts.Save, "MultiPayments.Sum(Amount) = Amount", "Amount does not equal to the received amount from multi-payments.", TargetCriteria = "UseMultiPayment = True")]
     [CalculatedMember("AmountLocal", typeof(CurrencyCalculator), "Amount * CurrencyRate")]
-    public class DebtorDeposits : DocBaseObject, IUniqueKey, ISupportDocBase, ISupportBankCharges, ISupportMultiPayment, IGLPostingHistory
+    public class DebtorDeposits : DocBaseObject, IAccountDoc, IGLPosting, IPaymentMethod, IUniqueKey, ISupportDocBase, ISupportBankCharges, ISupportMultiPayment, IGLPostingHistory
     {
         public DebtorDeposits(Session session) : base(session) { }
         [NonPersistent, Browsable(false)]

@@ -40,7 +40,7 @@ namespace PelriNo.BO.GL
     /// Records are read-only in the UI; the data comes from the linked journal entry.
     /// </summary>
     [ModelDefault("AllowEdit", "False")]
-    public class BadDebtRelief : XPBaseObject, IAccountDoc, IBadDebt
+    public class BadDebtRelief : XPBaseObject, ITaxDate, IAccountDoc, IBadDebt
     {
         private Journal _Journal;
         private GLAccount _FromGLAccount;

@@ -69,7 +69,7 @@ namespace PelriNo.BO.GL {
     [UserDefaultValue("CostCentre", "CostCentre")]
     [UserDefaultValue("SalesPerson", "SalesPerson")]
     [RuleModifyAfterBankRecon]
-    public class Receipt : DocBaseObject, ITaxableAccountDoc, IBouncedCheque, IUserDefineField, IMultiCurrency, IGLPostingHistory,
+    public class Receipt : DocBaseObject, IGLPosting, IGLPostingDetailDescription, ITaxableAccountDoc, IBouncedCheque, IUserDefineField, IMultiCurrency, IGLPostingHistory,
         ITaxInclusive, ISupportBankCharges, ISupportProject, ISupportCostCentre, IPostDatedCheque, ICashRounding,
         ITaxDate, ISupportPaymentReceiptInfo, ITaxableDoc, IMasterProject, IMasterCostCentre, IPostDescription, ISupportWTax, IMasterPaymentReceiptInfo,
         ISupportGroupFooter, ISupportBankReconAR, ISupportBankRecon, IUniqueKey, ISupportProjectHeader, ISupportBatchEmail, ISupportMultiPayment, IPaymentMethod, ISupportWVat {

@@ -89,7 +89,7 @@ namespace PelriNo.BO.Purchase
     [Appearance("UseMultiPayment_True", Criteria = "UseMultiPayment = True", Enabled = false, TargetItems = "ReceiveAccount")]
     [Appearance("UseMultiPayment_True_Hide", Criteria = "UseMultiPayment = True", Visibility = ViewItemVisibility.Show, TargetItems = "BankChargesAmount;BankCharges;BankChargesAccount")]
     [Appearance("UseMultiPayment_False", Criteria = "UseMultiPayment = False", Enabled = false, TargetItems = "MultiPayments")]
-    public class CashPurchases : PurchaseBaseObject, ITaxableAccountDoc, IMasterProject, IMasterCostCentre, ISerialNumberDoc, ISupportBankCharges, ISupportMultiPayment, IImportedService, IKnockoffObjectValidator, IPostToAccounting, IDeferredVAT, IGLPostingFromAccount, ISupportBatchEmail, ISupportGroupFooter, ITransferFromInfo, IMasterLocation, IUniqueKey, IRecurring, ISupportInventoryPurchaseTransferByDoc, ISupportKnockoffValidation, ISupportStockPosting
+    public class CashPurchases : PurchaseBaseObject, IGLPosting, IGLPostingHistory, ITaxableDoc, ITaxableAccountDoc, IMasterProject, IMasterCostCentre, ISerialNumberDoc, ISupportBankCharges, ISupportMultiPayment, IImportedService, IKnockoffObjectValidator, IPostToAccounting, IDeferredVAT, IGLPostingFromAccount, ISupportBatchEmail, ISupportGroupFooter, ITransferFromInfo, IMasterLocation, IUniqueKey, IRecurring, ISupportInventoryPurchaseTransferByDoc, ISupportKnockoffValidation, ISupportStockPosting
     {
         public CashPurchases(Session session)
             : base(session)

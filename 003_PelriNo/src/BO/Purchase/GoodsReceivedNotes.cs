@@ -80,7 +80,7 @@ namespace PelriNo.BO.Purchase
     [ListViewFilter("Today", "[GoodsReceivedNoteDate] = LocalDateTimeToday()")]
     [ListViewFilter("This week", "[GoodsReceivedNoteDate] > LocalDateTimeThisWeek() AND [GoodsReceivedNoteDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
     [ListViewFilter("This month", "[GoodsReceivedNoteDate] >= LocalDateTimeThisMonth() AND [GoodsReceivedNoteDate] < LocalDateTimeNextMonth()")]
-    public class GoodsReceivedNotes : PurchaseBaseObject, IUserDefineField, IStockDocBase, ISupportInventoryPurchaseTransferByDoc, ISupportInventoryTransferByDoc, IGLPostingHistory, IMultiLocation, ICancellable, IDueDate, IMasterProject, IMasterCostCentre, ISerialNumberDoc, IMasterLocation, ITransferFromInfo, ITransferToInfo, ISuspendedCheck, ITaxableAccountDoc, IBillingApprovalControl, ISupportBatchEmail, ISupportGroupFooter, ISupportPrintBarcode, IUniqueKey, IRecurring, ISupportRulePosting, ITransferablePurchaseDoc
+    public class GoodsReceivedNotes : PurchaseBaseObject, IGLPosting, IUserDefineField, IStockDocBase, ISupportInventoryPurchaseTransferByDoc, ISupportInventoryTransferByDoc, IGLPostingHistory, IMultiLocation, ICancellable, IDueDate, IMasterProject, IMasterCostCentre, ISerialNumberDoc, IMasterLocation, ITransferFromInfo, ITransferToInfo, ISuspendedCheck, ITaxableAccountDoc, IBillingApprovalControl, ISupportBatchEmail, ISupportGroupFooter, ISupportPrintBarcode, IUniqueKey, IRecurring, ISupportRulePosting, ITransferablePurchaseDoc
     {
         private string goodsReceivedNoteCode;
         private DateTime goodsReceivedNoteDate;

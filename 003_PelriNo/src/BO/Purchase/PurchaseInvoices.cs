@@ -68,7 +68,7 @@ namespace PelriNo.BO.Purchase
     [ListViewFilter("This week", "[PurchaseInvoiceDate] > LocalDateTimeThisWeek() AND [PurchaseInvoiceDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
     [ListViewFilter("This month", "[PurchaseInvoiceDate] >= LocalDateTimeThisMonth() AND [PurchaseInvoiceDate] < LocalDateTimeNextMonth()")]
     [OnlineVideo(typeof(PurchaseInvoices))]
-    public class PurchaseInvoices : PurchaseBaseObject, IStockDocBase
+    public class PurchaseInvoices : PurchaseBaseObject, Interfaces.IDueDate, IStockDocBase
         , Common.IUserDefineField, Interfaces.ISupportInventoryPurchaseTransferByDoc
         , Interfaces.IGLPostingHistory
         , Interfaces.IMasterProject

@@ -33,7 +33,7 @@ namespace PelriNo.BO.SharedPart
     [UserDefaultValue("Project", "Project")]
     [UserDefaultValue("CostCentre", "CostCentre")]
     [NonPersistent]
-    public abstract class ARDocDetail : XPBaseObject, ITaxableAccountDetailItem, IAccountDetailItem
+    public abstract class ARDocDetail : XPBaseObject, IMasterDetailObject, IDetailProject, IDetailCostCentre, IGroupPosting, IGLPostingDetailDescription, ITaxableAccountDetailItem, IAccountDetailItem
     {
         /// <summary>
         /// The owning document. Several interface members return it, and ToString, IsGLAccountValid

@@ -34,7 +34,7 @@ namespace PelriNo.BO.Stock
     [Appearance("Bundled_Green", "IsBundled = True", FontColor = "Green", FontStyle = FontStyle.Bold, TargetItems = "*")]
     [CopyAlias("StkDocDtl")]
     [RuleStockHsnRequired(StockHsnTargetModule.StocksModule)]
-    public class StockAdjustmentDetails : XPBaseObject, IStockPostingItem, ISupportProject
+    public class StockAdjustmentDetails : XPBaseObject, IStockEntriesItem, IStockTransactionItem, ISupportNetAmount, IStockPostingItem, ISupportProject
         , ISupportCostCentre, ISupportAmount, ISupportTaxExclusiveAmount, IMasterDetailObject
         , IDetailProject, IDetailCostCentre, ISerialNumberStockInOut, INumbering, IStockDetailWithUOM
         , INegativeStockControlItem, ISupportZoomIn, IDetailLocation, IBatchNo, IStockReorderLevelControlItem
