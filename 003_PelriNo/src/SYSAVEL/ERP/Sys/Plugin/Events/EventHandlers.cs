@@ -33,7 +33,11 @@ namespace SYSAVEL.ERP.Sys.Plugin.Events
         BeforeRefresh,
         OnRefresh,
         AfterRefresh,
-        OnRegisterControllers
+        OnRegisterControllers,
+        BeforeDataBinding,
+        AfterDataBinding,
+        Retrieving,
+        Retrieved,
     }
 
     /// <summary>

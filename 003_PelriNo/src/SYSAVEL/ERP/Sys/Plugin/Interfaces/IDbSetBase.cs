@@ -146,7 +146,8 @@ namespace SYSAVEL.ERP.Sys.Plugin.Interfaces
     {
         Unchanged,
         Added,
-        Modified
+        Modified,
+        Edit,
     }
 
     public enum DatasetMode
