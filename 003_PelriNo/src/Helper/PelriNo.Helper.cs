@@ -58,6 +58,7 @@ namespace PelriNo.Helper
 
         public int? PurchaserId { get; internal set; }
         public string PurchaserCode { get; internal set; }
+        public BO.AP.Purchasers Purchaser { get; internal set; }
         public string[] MultiPurchasers { get; internal set; }
         public bool AllowChangePurchaser { get; internal set; }
         public bool FilterByPurchaser { get; internal set; }

@@ -330,6 +330,7 @@ namespace PelriNo.Helper {
 
                   PurchaserId = o.Purchaser.Id,
                   PurchaserCode = o.Purchaser.StaffCode,
+                  Purchaser = o.Purchaser,
                   MultiPurchasers = GetMultiDefaultValues(o.MultiPurchasers, true),
                   AllowChangePurchaser = o.AllowChangePurchaser,
                   FilterByPurchaser = o.FilterByPurchaser,
@@ -414,6 +415,7 @@ namespace PelriNo.Helper {
 
                       PurchaserId = o.Purchaser.Id,
                       PurchaserCode = o.Purchaser.StaffCode,
+                      Purchaser = o.Purchaser,
                       MultiPurchasers = GetMultiDefaultValues(o.MultiPurchasers, true),
                       AllowChangePurchaser = o.AllowChangePurchaser,
                       FilterByPurchaser = o.FilterByPurchaser,
