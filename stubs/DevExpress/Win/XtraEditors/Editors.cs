@@ -112,24 +112,43 @@ namespace DevExpress.XtraEditors
         public void EndInit() { ShowText(); }
     }
 
-    /// <summary>A text editor with buttons: the stand-in raises ButtonClick for its first button on a double click or F4.</summary>
+    /// <summary>Clicks of an editor's buttons: F4 or a double click presses the first button, and a right click lists them all.</summary>
+    internal static class EditorButtons
+    {
+        public static void Attach(Control edit, RepositoryItemButtonEdit properties, Action<EditorButton> click)
+        {
+            EditorButton First() => properties.Buttons.FirstOrDefault(b => b.Visible && b.Enabled);
+            edit.KeyDown += (s, e) => { if (e.KeyCode == Keys.F4 && First() != null) click(First()); };
+            edit.DoubleClick += (s, e) => { if (First() != null) click(First()); };
+            var menu = new ContextMenuStrip();
+            menu.Opening += (s, e) =>
+            {
+                menu.Items.Clear();
+                foreach (EditorButton b in properties.Buttons.Where(b => b.Visible))
+                {
+                    EditorButton button = b;
+                    string text = !string.IsNullOrEmpty(b.Caption) ? b.Caption : !string.IsNullOrEmpty(b.ToolTip) ? b.ToolTip : b.Kind.ToString();
+                    menu.Items.Add(new ToolStripMenuItem(text, null, (o, a) => click(button)) { Enabled = b.Enabled });
+                }
+                e.Cancel = menu.Items.Count == 0;
+            };
+            edit.ContextMenuStrip = menu;
+        }
+    }
+
+    /// <summary>A text editor with buttons (see EditorButtons for how they are pressed).</summary>
     public class ButtonEdit : TextEdit
     {
+        public ButtonEdit() { EditorButtons.Attach(this, Properties, b => OnClickButton(new Drawing.EditorButtonObjectInfoArgs(b))); }
         protected override RepositoryItemTextEdit CreateProperties() => new RepositoryItemButtonEdit();
         public new RepositoryItemButtonEdit Properties => (RepositoryItemButtonEdit)base.Properties;
         public event ButtonPressedEventHandler ButtonClick;
-        protected void PerformClick(EditorButton button)
+        protected virtual void OnClickButton(Drawing.EditorButtonObjectInfoArgs buttonInfo)
         {
-            if (button == null || !button.Enabled) return;
-            Properties.RaiseButtonClick(this, button);
-            ButtonClick?.Invoke(this, new ButtonPressedEventArgs(button));
+            Properties.RaiseButtonClick(this, buttonInfo.Button);
+            ButtonClick?.Invoke(this, new ButtonPressedEventArgs(buttonInfo.Button));
         }
-        protected override void OnDoubleClick(EventArgs e) { base.OnDoubleClick(e); PerformClick(Properties.Buttons.FirstOrDefault()); }
-        protected override void OnKeyDown(KeyEventArgs e)
-        {
-            base.OnKeyDown(e);
-            if (e.KeyCode == Keys.F4) PerformClick(Properties.Buttons.FirstOrDefault());
-        }
+        public void PerformClick(EditorButton button) { if (button != null && button.Enabled) OnClickButton(new Drawing.EditorButtonObjectInfoArgs(button)); }
     }
 
     public class MemoEdit : TextEdit
@@ -203,7 +222,9 @@ namespace DevExpress.XtraEditors
             base.OnCreateControl();
             if (Properties.MaxValue != 0 || Properties.MinValue != 0) { Minimum = Properties.MinValue; Maximum = Properties.MaxValue; }
             Increment = Properties.Increment;
-            if (!Properties.IsFloatValue) DecimalPlaces = 0;
+            string mask = Properties.Mask.EditMask ?? "";
+            if (!Properties.IsFloatValue || mask == "d" || mask == "D") DecimalPlaces = 0;
+            else if (mask.Length > 1 && "nNfF".IndexOf(mask[0]) >= 0 && int.TryParse(mask.Substring(1), out int places)) DecimalPlaces = places;
         }
     }
 
@@ -297,6 +318,14 @@ namespace DevExpress.XtraEditors
         }
         protected virtual RepositoryItemComboBox CreateProperties() => new RepositoryItemComboBox();
         public RepositoryItemComboBox Properties { get; }
+        public event ButtonPressedEventHandler ButtonClick;
+
+        /// <summary>A button pressed: the first is the drop-down (opening the list), the others come from the right-click list.</summary>
+        protected virtual void OnClickButton(Drawing.EditorButtonObjectInfoArgs buttonInfo)
+        {
+            Properties.RaiseButtonClick(this, buttonInfo.Button);
+            ButtonClick?.Invoke(this, new ButtonPressedEventArgs(buttonInfo.Button));
+        }
         RepositoryItem BaseEdit.Properties => Properties;
         public object StyleController { get; set; }
         public bool EnterMoveNextControl { get; set; }
@@ -327,17 +356,35 @@ namespace DevExpress.XtraEditors
         }
         protected virtual void Fill()
         {
-            if (Items.Count == Properties.Items.Count) return;
+            if (Items.Cast<object>().SequenceEqual(Properties.Items)) return;
             Items.Clear();
             foreach (object item in Properties.Items) Items.Add(item);
         }
-        protected override void OnDropDown(EventArgs e) { Fill(); base.OnDropDown(e); }
+        protected override void OnDropDown(EventArgs e)
+        {
+            if (Properties.Buttons.Count > 0) OnClickButton(new Drawing.EditorButtonObjectInfoArgs(Properties.Buttons[0]));
+            Fill();
+            base.OnDropDown(e);
+        }
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
             base.OnSelectedIndexChanged(e);
             if (setting) return;
             IsModified = true;
             OnEditValueChanged();
+        }
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            if (setting || SelectedIndex >= 0) return;
+            IsModified = true;
+            OnEditValueChanged();
+        }
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
+            if (Properties.MaxLength > 0) MaxLength = Properties.MaxLength;
+            EditorButtons.Attach(this, Properties, b => { if (b.Index > 0) OnClickButton(new Drawing.EditorButtonObjectInfoArgs(b)); else DroppedDown = true; });
         }
         public void BeginInit() { }
         public void EndInit() { Fill(); }
@@ -479,14 +526,21 @@ namespace DevExpress.XtraEditors
             EditValueChanged?.Invoke(this, EventArgs.Empty);
             SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
         }
+        /// <summary>One radio button a choice, in equal columns (or Properties.Columns of them).</summary>
         void Build()
         {
             building = true;
             Controls.Clear();
-            int x = 4;
+            int count = Math.Max(1, Properties.Columns > 0 ? Properties.Columns : Properties.Items.Count);
+            int width = Math.Max(40, (ClientSize.Width - 4) / count), index = 0;
             foreach (RadioGroupItem item in Properties.Items)
             {
-                var button = new RadioButton { Text = item.Description, Tag = item, AutoSize = true, Location = new Point(x, 2), Enabled = item.Enabled && !Properties.ReadOnly };
+                var button = new RadioButton
+                {
+                    Text = item.Description, Tag = item, Width = width - 4, Height = 22, Enabled = item.Enabled && !Properties.ReadOnly,
+                    Location = new Point(2 + index % count * width, 2 + index / count * 22),
+                };
+                index++;
                 button.CheckedChanged += (s, e) =>
                 {
                     if (building || !button.Checked) return;
@@ -496,7 +550,6 @@ namespace DevExpress.XtraEditors
                     if (!Equals(old, editValue)) OnEditValueChanged();
                 };
                 Controls.Add(button);
-                x += button.PreferredSize.Width + 8;
             }
             building = false;
             Check();
@@ -507,6 +560,7 @@ namespace DevExpress.XtraEditors
             foreach (RadioButton b in Controls.OfType<RadioButton>()) b.Checked = Equals(((RadioGroupItem)b.Tag).Value, editValue);
             building = false;
         }
+        protected override void OnSizeChanged(EventArgs e) { base.OnSizeChanged(e); if (Properties.Items.Count > 0) Build(); }
         public void BeginInit() { }
         public void EndInit() { }
     }
