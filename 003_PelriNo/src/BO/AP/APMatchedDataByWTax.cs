@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using DevExpress.Xpo;
 using DevExpress.Persistent.Base;

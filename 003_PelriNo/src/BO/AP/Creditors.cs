@@ -32,7 +32,6 @@ using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Interfaces;
 using PelriNo.ValidationRules;
-using DevExpress.Xpo.Metadata;
 using DevExpress.ExpressApp.Security.Strategy;
 
 namespace PelriNo.BO.AP

@@ -14,6 +14,7 @@ using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;
 using PelriNo.Sys.Security;
 using System.ComponentModel;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.AP
 {

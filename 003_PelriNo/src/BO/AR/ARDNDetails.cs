@@ -23,6 +23,7 @@ using DevExpress.Persistent.Base;
 using DevExpress.ExpressApp.Xpo;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.AR
 {

@@ -16,6 +16,7 @@ using DevExpress.Persistent.Validation;
 using DevExpress.XtraReports.UI;
 using PelriNo.Sys;
 using PelriNo.Sys.Security;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 namespace PelriNo.BO.AR{
     /// <summary>
     /// Module attributes place this budget in both Accounts Receivable and Sales and Marketing, so

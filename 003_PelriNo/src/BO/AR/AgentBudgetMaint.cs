@@ -15,6 +15,7 @@ using DevExpress.ExpressApp.Editors;
 using PelriNo.BO.Others;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.ConditionalAppearance;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.AR
 {

@@ -13,6 +13,7 @@ using PelriNo.Sys;
 using PelriNo.Sys.Security;
 using PelriNo.Attributes;
 using PelriNo.BO.Maint;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.AR {
     [DisplayName("Customer Group")]

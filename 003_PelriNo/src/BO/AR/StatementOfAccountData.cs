@@ -23,6 +23,7 @@ using Xpand.Persistent.Base;
 using Newtonsoft.Json.Linq;
 using DevExpress.Xpo.DB;
 using DevExpress.ExpressApp.DC;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 #pragma warning disable CS1591
 namespace PelriNo.BO.AR

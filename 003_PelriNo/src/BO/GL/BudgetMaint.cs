@@ -21,6 +21,7 @@ using PelriNo.BO.Others;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Common;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.GL
 {

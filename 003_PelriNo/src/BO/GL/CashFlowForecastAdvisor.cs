@@ -15,6 +15,7 @@ using PelriNo.Enums;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using Xpand.Persistent.Base.UserModel;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.GL
 {

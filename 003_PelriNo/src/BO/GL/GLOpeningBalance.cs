@@ -11,6 +11,7 @@ using PelriNo.BO.Maint;
 using PelriNo.BO.Others;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.GL
 {

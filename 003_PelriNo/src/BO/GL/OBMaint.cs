@@ -18,6 +18,7 @@ using PelriNo.Sys;
 using PelriNo.Common;
 using DevExpress.Data.Filtering;
 using PelriNo.BO.Maint;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.GL
 {

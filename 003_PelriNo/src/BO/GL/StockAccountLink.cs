@@ -15,6 +15,7 @@ using PelriNo.BO.Others;
 using DevExpress.Persistent.Validation;
 using PelriNo.Sys.Attributes;
 using PelriNo.Attributes;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.GL
 {

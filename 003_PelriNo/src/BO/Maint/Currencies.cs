@@ -20,6 +20,7 @@ using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;
 using PelriNo.ValidationRules;
 using PelriNo.Sys.Security;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.Maint
 {

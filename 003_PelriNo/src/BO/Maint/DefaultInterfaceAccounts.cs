@@ -8,6 +8,7 @@ using DevExpress.Persistent.Base;
 using DevExpress.Xpo;
 using PelriNo.BO.GL;
 using PelriNo.Common;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.Maint {
     /// <summary>

@@ -10,7 +10,6 @@ using DevExpress.Persistent.Base;
 using DevExpress.Persistent.Validation;
 using DevExpress.Persistent.Base.General;
 using DevExpress.ExpressApp.Model;
-using System.ComponentModel.DataAnnotations;
 using PelriNo.Interfaces;
 using PelriNo.BO.GL;
 using PelriNo.BO.Maint;

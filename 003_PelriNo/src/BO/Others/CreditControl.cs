@@ -8,6 +8,7 @@ using PelriNo.BO.GL;
 using PelriNo.Common;
 using PelriNo.Sys;
 using System.ComponentModel;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.Others
 {

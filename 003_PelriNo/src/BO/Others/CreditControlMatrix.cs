@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using PelriNo.Common;
 using PelriNo.BO.AR;
 using PelriNo.Sys;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.Others
 {

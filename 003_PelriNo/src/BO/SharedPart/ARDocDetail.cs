@@ -22,6 +22,7 @@ using PelriNo.BO.WTax;
 using PelriNo.Sys.Attributes;
 using PelriNo.Attributes;
 using DevExpress.ExpressApp;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.SharedPart
 {

@@ -740,7 +740,7 @@ namespace PelriNo.BO.Stock
         }
 
         [VisibleInListView(false)]
-        [Size(SizeAttribute.Unlimited), Delayed(true), ValueConverter(typeof(ImageValueConverter))]
+        [Size(SizeAttribute.Unlimited), Delayed(true), ValueConverter(typeof(PelriNo.ValueConverters.ImageValueConverter))]
         [ImageEditor(ListViewImageEditorMode = ImageEditorMode.PictureEdit, DetailViewImageEditorMode = ImageEditorMode.PictureEdit, DetailViewImageEditorFixedHeight = 170, DetailViewImageEditorFixedWidth = 170)]
         [EditorAlias("ImagePropertyEditor")]
         public Image Picture

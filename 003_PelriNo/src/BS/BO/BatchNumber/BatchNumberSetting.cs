@@ -18,6 +18,7 @@ using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;
 using Xpand.Persistent.Base.General;
 using DevExpress.Persistent.Validation;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace BS.BO.BatchNumber
 {

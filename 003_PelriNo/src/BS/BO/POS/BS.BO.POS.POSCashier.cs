@@ -12,6 +12,7 @@ using DevExpress.Xpo;
 using PelriNo.Sys;
 using PelriNo.BO.GL;
 using PelriNo.ValidationRules;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 
 namespace BS.BO.POS

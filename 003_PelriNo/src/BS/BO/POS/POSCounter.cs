@@ -6,6 +6,7 @@ using DevExpress.Xpo;
 using DevExpress.Persistent.Base;
 using PelriNo.BO;
 using PelriNo.Sys;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace BS.BO.POS {
     /// <summary>
