@@ -14,5 +14,13 @@ namespace PelriNo.Sys.Security
         }
 
         public string Operation { get; private set; }
+
+        /// <summary>
+        /// Requests for the same operation are answered alike.
+        /// </summary>
+        public object GetHashObject()
+        {
+            return Operation;
+        }
     }
 }
