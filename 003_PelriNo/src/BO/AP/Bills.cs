@@ -52,7 +52,7 @@ namespace PelriNo.BO.AP
     [RuleCombinationOfPropertiesIsUnique(null, "Save", "CreditorInvNo; Creditor.CompanyCode",
         CustomMessageTemplate = "This supplier already has the supplier invoice number!")]
     [OnlineVideo(typeof(Bills))]
-    public class Bills : PelriNo.BO.SharedPart.APDoc, IPayFor, IKnockoffObject, PelriNo.Common.IUserDefineField, IDueDate, ITaxableDoc, IImportedService, IKnockoffObjectValidator,
+    public class Bills : PelriNo.BO.SharedPart.APDoc, IReferenceComplex, IPayFor, IKnockoffObject, PelriNo.Common.IUserDefineField, IDueDate, ITaxableDoc, IImportedService, IKnockoffObjectValidator,
         ISuspendedCheck, IDeferredVAT, IIsObjectToAudit, ISupportGroupFooter, IUniqueKey, IRecurring
     {
         bool _oldDeferredVAT;

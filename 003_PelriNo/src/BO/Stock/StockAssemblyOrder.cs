@@ -38,7 +38,7 @@ namespace PelriNo.BO.Stock
 	[RuleCriteria("StockAssemblyOrder_NotAllowedNegativeQty", DefaultContexts.Save, "Qty >= 0", CustomMessageTemplate = "Negative Qty is not allow.")]
 	[RuleCriteria(DefaultContexts.Delete, "StockAssemblyOrderDetails[Transferred > 0].Count() == 0", CustomMessageTemplate = "{AssemblyOrderCode} has been transferred.", 
 		ResultType = ValidationResultType.Warning)]
-	public class StockAssemblyOrder : BOMDocBase, IMultiLocation, ISerialNumberDoc, INegativeStockControl, IStockReorderLevelControl, INegativeBatchNoControl, IBatchNoIn, ISupportUserDefaultSettingStock, ITransferToInfo
+	public class StockAssemblyOrder : BOMDocBase, IDocBase, IDocDate, IMasterObject, IMasterProject, IUniqueKey, IBatchNo, IMultiLocation, ISerialNumberDoc, INegativeStockControl, IStockReorderLevelControl, INegativeBatchNoControl, IBatchNoIn, ISupportUserDefaultSettingStock, ITransferToInfo
 	{
 		private string fAssemblyOrderCode;
 		private DateTime fAssemblyOrderDate;

@@ -46,7 +46,7 @@ namespace PelriNo.BO.Stock
     FontColor = "Gray")]
     [CopyAlias("StkDocDtl")]
     [ProcessCurrentObject(true)]
-    public class StockAssemblyOrderDetail : BOMDetailBase, IPosition, IStockTransactionItem
+    public class StockAssemblyOrderDetail : BOMDetailBase, IDetailBase, IMultiLocation, IPosition, IStockTransactionItem
         , ISupportAmount, ISupportProject, IStockItemDescription, ISerialNumber, ISerialNumberStockOut 
         , INumbering, IBatchNoOut, IBatchNo ,INegativeBatchNoItem, IMasterDetailObject, IStockEntriesItem, IInventoryTransferFrom, 
         INegativeStockControlItem, IStockReorderLevelControlItem

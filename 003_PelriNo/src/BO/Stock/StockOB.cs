@@ -37,7 +37,7 @@ namespace PelriNo.BO.Stock
     [ModelDefault("IsCloneable", "True")]
     [UserDefaultValue("StockLocation", "Location")]    
 	[OnlineVideo(typeof(StockOB))]    
-    public class StockOB : XPBaseObject, IStockDocBase, ISupportStockPosting, IUserDefineField, IMultiLocation, ISupportProject, ISupportCostCentre, IMasterObject, 
+    public class StockOB : XPBaseObject, IReferenceSimple, IStockDocBase, ISupportStockPosting, IUserDefineField, IMultiLocation, ISupportProject, ISupportCostCentre, IMasterObject, 
         IMasterProject, IMasterCostCentre, ISerialNumberDoc, IMasterLocation, INotifyMessage, IDefaultStockListView, 
         IStockBundleMasterObject, IUniqueKey, ISupportProjectHeader, ISupportStockLastPrices, ISupportUserDefaultSettingStock
     {

@@ -44,7 +44,7 @@ namespace PelriNo.BO.Stock
     [UserDefaultValue("CostCentre", "CostCentre")]
     [Appearance("HighlightCancelledStockTakeObject", Criteria = "IsCancelled = True", FontColor = "Red", TargetItems = "*")]
     [Appearance("StockTake_IsTransfered", Criteria = "IsTransferred = True", Enabled = false, FontColor = "Gray", TargetItems = "*")]
-    public class StockTake : XPBaseObject, ISupportDocBase, ISupportStockPosting, IStockDocBase, ISerialNumberDoc, ISerialNumberDocStockInOut, ISupportProjectHeader, IIsStockType, ISupportStockLastPrices, ISupportUserDefaultSettingStock
+    public class StockTake : XPBaseObject, IMasterObject, IMasterProject, IReferenceComplex, IUniqueKey, ISupportDocBase, ISupportStockPosting, IStockDocBase, ISerialNumberDoc, ISerialNumberDocStockInOut, ISupportProjectHeader, IIsStockType, ISupportStockLastPrices, ISupportUserDefaultSettingStock
     {
         public StockTake(Session session) : base(session) { }
         public override void AfterConstruction()
