@@ -22,13 +22,11 @@ using PelriNo.BO.SharedPart;
 using PelriNo.BO.WTax;
 using PelriNo.Attributes;
 using PelriNo.Common;
-using PelriNo.Common.Extensions;
 using PelriNo.Enums;
 using PelriNo.Exceptions;
 using PelriNo.Interfaces;
 using PelriNo.Sys;
 
-using PelriNo.Sys.Extensions;
 using PelriNo.Sys.Interfaces;
 
 using PelriNo.BO.Stock;
@@ -82,7 +80,7 @@ namespace PelriNo.Helpers
 					{
 						var tItem = (JournalDetail)detailItem;
 						var items = new List<IWTax>() { wTaxItem };
-						var wtaxType = tItem.IsCreditable ? WTaxType.PH_Receivable : WTaxType.PH_Payable;
+						var wtaxType = tItem.IsCreditable ? WTaxType.Creditable : WTaxType.Payable;
 						var hasCrForeign =  tItem.CreditForeign > 0m;
 						returnItems.AddRange(GLPostingHelper.GetWTaxPostingItems(session, doc, wtaxType, items,hasCrForeign));
 					}

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Data;
 using System.Drawing;
 using System.Linq;
 using DevExpress.Xpo;
@@ -26,16 +25,13 @@ using PelriNo.Sys.Security;
 using Xpand.Persistent.Base.General;
 using System.Text.RegularExpressions;
 using PelriNo.ValueConverters;
-using PelriNo.Validation.Bank;
 using PelriNo.Common;
 using PelriNo.Helpers;
 using PelriNo.Interfaces;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Interfaces;
-using PelriNo.Sys.Models;
 using PelriNo.ValidationRules;
-using DevExpress.Xpo.Metadata;
 using DevExpress.ExpressApp.Security.Strategy;
 
 namespace PelriNo.BO.AP
@@ -317,7 +313,7 @@ namespace PelriNo.BO.AP
         [Size(20)]
         [RuleRequiredField(TargetCriteria = "IsNew = False")]
         [RuleUniqueValue(DefaultContexts.Save, TargetCriteria = @"Not IsNullOrEmpty(CompanyCode)")]
-        [AutoAccountCode(pFormatProperty: "AccountCodeFormat")]
+        [AutoAccountCode("AccountCodeFormat")]
         [IncrementalSearchIndex(0)]
         [EditorAlias("SysaVelAccountCodePropertyEditor")]
         [NonCloneable]

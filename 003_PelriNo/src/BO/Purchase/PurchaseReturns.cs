@@ -23,15 +23,11 @@ using PelriNo.BO.SerialNumber;
 using PelriNo.BO.Stock;
 using PelriNo.Calculators;
 using PelriNo.Common;
-using PelriNo.Controllers.GLPosting;
-using PelriNo.Core;
 using PelriNo.Helpers;
 using PelriNo.Interfaces;
-using PelriNo.Validation;
 using SYSAVEL.ERP.Sys.Plugin.Base;
 using Xpand.Persistent.Base.General;
 using PelriNo.Attributes;
-using PelriNo.Common.AccountDetailItem;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Common;
@@ -357,7 +353,7 @@ namespace PelriNo.BO.Purchase
         [Size(30)]
         [Indexed(Name = "UQ_PurchaseReturns_PurchaseReturnCode", Unique = true)]
         [EditorAlias("SysaVelAutoCodeEditor")]
-        [AutoDocCode(TableName = nameof(APCN), CodeField = nameof(APCN.CNCode), DateField = nameof(PostingDate), ProjectField = nameof(Project))]
+        [AutoDocCode(TableName = nameof(APCN), CodeField = "CNCode", DateField = nameof(PostingDate), ProjectField = nameof(Project))]
         [ImmediatePostData]
         [NonCloneable]
         [ExcelTemplateMember]

@@ -16,9 +16,9 @@ using PelriNo.BO.Maint;
 using PelriNo.BO.Stock;
 using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;
-using PelriNo.Sys.ViewControllers;
 using Xpand.Persistent.Base.General;
 using DevExpress.Persistent.Validation;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace BS.BO.BatchNumber
 {
