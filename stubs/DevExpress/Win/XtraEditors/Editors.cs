@@ -22,6 +22,12 @@ namespace DevExpress.XtraEditors
         event EventHandler EditValueChanged;
     }
 
+    /// <summary>An editor that can take another repository item (of its kind) as its settings.</summary>
+    internal interface IPropertiesHost
+    {
+        bool SetProperties(RepositoryItem item);
+    }
+
     /// <summary>Shared value handling of the editors: the Changing/Changed events and read-only state.</summary>
     internal static class EditHelper
     {
@@ -35,17 +41,26 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>A text editor over a TextBox.</summary>
-    public class TextEdit : TextBox, BaseEdit, ISupportInitialize
+    public class TextEdit : TextBox, BaseEdit, ISupportInitialize, IPropertiesHost
     {
         object editValue;
         bool setting;
-        public TextEdit()
-        {
-            Properties = CreateProperties();
-            Properties.Changed += (s, e) => base.ReadOnly = Properties.ReadOnly;
-        }
+        RepositoryItemTextEdit properties;
+        public TextEdit() { Use(CreateProperties()); }
         protected virtual RepositoryItemTextEdit CreateProperties() => new RepositoryItemTextEdit();
-        public RepositoryItemTextEdit Properties { get; }
+        public RepositoryItemTextEdit Properties => properties;
+        void Use(RepositoryItemTextEdit item)
+        {
+            properties = item;
+            item.Changed += (s, e) => { if (properties == item) base.ReadOnly = item.ReadOnly; };
+            base.ReadOnly = item.ReadOnly;
+        }
+        bool IPropertiesHost.SetProperties(RepositoryItem item)
+        {
+            Use((RepositoryItemTextEdit)item);
+            ShowText();
+            return true;
+        }
         RepositoryItem BaseEdit.Properties => Properties;
         public object StyleController { get; set; }
         public bool EnterMoveNextControl { get; set; }
@@ -115,16 +130,16 @@ namespace DevExpress.XtraEditors
     /// <summary>Clicks of an editor's buttons: F4 or a double click presses the first button, and a right click lists them all.</summary>
     internal static class EditorButtons
     {
-        public static void Attach(Control edit, RepositoryItemButtonEdit properties, Action<EditorButton> click)
+        public static void Attach(Control edit, Func<RepositoryItemButtonEdit> currentProperties, Action<EditorButton> click)
         {
-            EditorButton First() => properties.Buttons.FirstOrDefault(b => b.Visible && b.Enabled);
+            EditorButton First() => currentProperties().Buttons.FirstOrDefault(b => b.Visible && b.Enabled);
             edit.KeyDown += (s, e) => { if (e.KeyCode == Keys.F4 && First() != null) click(First()); };
             edit.DoubleClick += (s, e) => { if (First() != null) click(First()); };
             var menu = new ContextMenuStrip();
             menu.Opening += (s, e) =>
             {
                 menu.Items.Clear();
-                foreach (EditorButton b in properties.Buttons.Where(b => b.Visible))
+                foreach (EditorButton b in currentProperties().Buttons.Where(b => b.Visible))
                 {
                     EditorButton button = b;
                     string text = !string.IsNullOrEmpty(b.Caption) ? b.Caption : !string.IsNullOrEmpty(b.ToolTip) ? b.ToolTip : b.Kind.ToString();
@@ -139,7 +154,7 @@ namespace DevExpress.XtraEditors
     /// <summary>A text editor with buttons (see EditorButtons for how they are pressed).</summary>
     public class ButtonEdit : TextEdit
     {
-        public ButtonEdit() { EditorButtons.Attach(this, Properties, b => OnClickButton(new Drawing.EditorButtonObjectInfoArgs(b))); }
+        public ButtonEdit() { EditorButtons.Attach(this, () => Properties, b => OnClickButton(new Drawing.EditorButtonObjectInfoArgs(b))); }
         protected override RepositoryItemTextEdit CreateProperties() => new RepositoryItemButtonEdit();
         public new RepositoryItemButtonEdit Properties => (RepositoryItemButtonEdit)base.Properties;
         public event ButtonPressedEventHandler ButtonClick;
@@ -180,15 +195,23 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>A number editor over a NumericUpDown.</summary>
-    public class SpinEdit : NumericUpDown, BaseEdit
+    public class SpinEdit : NumericUpDown, BaseEdit, IPropertiesHost
     {
         bool setting;
+        RepositoryItemSpinEdit properties;
         public SpinEdit()
         {
             Maximum = decimal.MaxValue; Minimum = decimal.MinValue; DecimalPlaces = 2; ThousandsSeparator = true;
-            Properties.Changed += (s, e) => ReadOnly = Properties.ReadOnly;
+            Use(new RepositoryItemSpinEdit());
         }
-        public RepositoryItemSpinEdit Properties { get; } = new RepositoryItemSpinEdit();
+        public RepositoryItemSpinEdit Properties => properties;
+        void Use(RepositoryItemSpinEdit item)
+        {
+            properties = item;
+            item.Changed += (s, e) => { if (properties == item) ReadOnly = item.ReadOnly; };
+            ReadOnly = item.ReadOnly;
+        }
+        bool IPropertiesHost.SetProperties(RepositoryItem item) { Use((RepositoryItemSpinEdit)item); return true; }
         RepositoryItem BaseEdit.Properties => Properties;
         public object StyleController { get; set; }
         public bool EnterMoveNextControl { get; set; }
@@ -230,10 +253,19 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>A check box editor over a CheckBox.</summary>
-    public class CheckEdit : CheckBox, BaseEdit, ISupportInitialize
+    public class CheckEdit : CheckBox, BaseEdit, ISupportInitialize, IPropertiesHost
     {
-        public CheckEdit() { Properties.Changed += (s, e) => AutoCheck = !Properties.ReadOnly; }
-        public RepositoryItemCheckEdit Properties { get; } = new RepositoryItemCheckEdit();
+        RepositoryItemCheckEdit properties;
+        public CheckEdit() { Use(new RepositoryItemCheckEdit()); }
+        public RepositoryItemCheckEdit Properties => properties;
+        void Use(RepositoryItemCheckEdit item)
+        {
+            properties = item;
+            item.Changed += (s, e) => { if (properties == item) AutoCheck = !item.ReadOnly; };
+            AutoCheck = !item.ReadOnly;
+            if (!string.IsNullOrEmpty(item.Caption)) Text = item.Caption;
+        }
+        bool IPropertiesHost.SetProperties(RepositoryItem item) { Use((RepositoryItemCheckEdit)item); return true; }
         RepositoryItem BaseEdit.Properties => Properties;
         public object StyleController { get; set; }
         public bool EnterMoveNextControl { get; set; }
@@ -256,16 +288,24 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>A date editor over a DateTimePicker; an empty value shows unchecked.</summary>
-    public class DateEdit : DateTimePicker, BaseEdit, ISupportInitialize
+    public class DateEdit : DateTimePicker, BaseEdit, ISupportInitialize, IPropertiesHost
     {
         bool setting;
         object editValue;
+        RepositoryItemDateEdit properties;
         public DateEdit()
         {
             Format = DateTimePickerFormat.Short; ShowCheckBox = true; Checked = false;
-            Properties.Changed += (s, e) => Enabled = !Properties.ReadOnly;
+            Use(new RepositoryItemDateEdit());
         }
-        public RepositoryItemDateEdit Properties { get; } = new RepositoryItemDateEdit();
+        public RepositoryItemDateEdit Properties => properties;
+        void Use(RepositoryItemDateEdit item)
+        {
+            properties = item;
+            item.Changed += (s, e) => { if (properties == item) Enabled = !item.ReadOnly; };
+            Enabled = !item.ReadOnly;
+        }
+        bool IPropertiesHost.SetProperties(RepositoryItem item) { Use((RepositoryItemDateEdit)item); return true; }
         RepositoryItem BaseEdit.Properties => Properties;
         public object StyleController { get; set; }
         public bool EnterMoveNextControl { get; set; }
@@ -310,15 +350,19 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>A list editor over a ComboBox.</summary>
-    public class ComboBoxEdit : ComboBox, BaseEdit, ISupportInitialize
+    public class ComboBoxEdit : ComboBox, BaseEdit, ISupportInitialize, IPropertiesHost
     {
-        public ComboBoxEdit()
-        {
-            Properties = CreateProperties();
-            Properties.Changed += (s, e) => Enabled = !Properties.ReadOnly;
-        }
+        RepositoryItemComboBox properties;
+        public ComboBoxEdit() { Use(CreateProperties()); }
         protected virtual RepositoryItemComboBox CreateProperties() => new RepositoryItemComboBox();
-        public RepositoryItemComboBox Properties { get; }
+        public RepositoryItemComboBox Properties => properties;
+        void Use(RepositoryItemComboBox item)
+        {
+            properties = item;
+            item.Changed += (s, e) => { if (properties == item) Enabled = !item.ReadOnly; };
+            Enabled = !item.ReadOnly;
+        }
+        bool IPropertiesHost.SetProperties(RepositoryItem item) { Use((RepositoryItemComboBox)item); Fill(); return true; }
         public BorderStyles BorderStyle { get; set; }
         public event ButtonPressedEventHandler ButtonClick;
 
@@ -386,7 +430,7 @@ namespace DevExpress.XtraEditors
         {
             base.OnCreateControl();
             if (Properties.MaxLength > 0) MaxLength = Properties.MaxLength;
-            EditorButtons.Attach(this, Properties, b => { if (b.Index > 0) OnClickButton(new Drawing.EditorButtonObjectInfoArgs(b)); else DroppedDown = true; });
+            EditorButtons.Attach(this, () => Properties, b => { if (b.Index > 0) OnClickButton(new Drawing.EditorButtonObjectInfoArgs(b)); else DroppedDown = true; });
         }
         public void BeginInit() { }
         public void EndInit() { Fill(); }
@@ -399,16 +443,22 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>A lookup editor over a ComboBox bound to Properties.DataSource (DisplayMember/ValueMember).</summary>
-    public class LookUpEdit : ComboBox, BaseEdit, ISupportInitialize
+    public class LookUpEdit : ComboBox, BaseEdit, ISupportInitialize, IPropertiesHost
     {
         object editValue;
         bool setting;
         public LookUpEdit()
         {
-            PropertiesBase = CreateProperties();
             DropDownStyle = ComboBoxStyle.DropDownList;
-            PropertiesBase.Changed += (s, e) => Enabled = !PropertiesBase.ReadOnly;
+            Use(CreateProperties());
         }
+        void Use(RepositoryItemLookUpEditBase item)
+        {
+            PropertiesBase = item;
+            item.Changed += (s, e) => { if (PropertiesBase == item) Enabled = !item.ReadOnly; };
+            Enabled = !item.ReadOnly;
+        }
+        bool IPropertiesHost.SetProperties(RepositoryItem item) { Use((RepositoryItemLookUpEditBase)item); boundSource = null; Bind(); return true; }
         protected virtual RepositoryItemLookUpEditBase CreateProperties() => new RepositoryItemLookUpEdit();
         public RepositoryItemLookUpEdit Properties => (RepositoryItemLookUpEdit)PropertiesBase;
         protected RepositoryItemLookUpEditBase PropertiesBase { get; private set; }
@@ -490,16 +540,20 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>A choice of values shown as radio buttons on a panel.</summary>
-    public class RadioGroup : Panel, BaseEdit, ISupportInitialize
+    public class RadioGroup : Panel, BaseEdit, ISupportInitialize, IPropertiesHost
     {
         object editValue;
         bool building;
-        public RadioGroup()
+        RepositoryItemRadioGroup properties;
+        public RadioGroup() { Use(new RepositoryItemRadioGroup()); }
+        public RepositoryItemRadioGroup Properties => properties;
+        void Use(RepositoryItemRadioGroup item)
         {
-            Properties.Items.CollectionChanged += (s, e) => Build();
-            Properties.Changed += (s, e) => { foreach (Control c in Controls) c.Enabled = !Properties.ReadOnly; };
+            properties = item;
+            item.Items.CollectionChanged += (s, e) => { if (properties == item) Build(); };
+            item.Changed += (s, e) => { if (properties == item) foreach (Control c in Controls) c.Enabled = !item.ReadOnly; };
         }
-        public RepositoryItemRadioGroup Properties { get; } = new RepositoryItemRadioGroup();
+        bool IPropertiesHost.SetProperties(RepositoryItem item) { Use((RepositoryItemRadioGroup)item); Build(); return true; }
         RepositoryItem BaseEdit.Properties => Properties;
         public object StyleController { get; set; }
         public bool EnterMoveNextControl { get; set; }
