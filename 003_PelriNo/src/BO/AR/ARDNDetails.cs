@@ -14,17 +14,16 @@ using DevExpress.Xpo;
 using DevExpress.Persistent.Validation;
 using PelriNo.Attributes;
 using PelriNo.Calculators.DetailCalculators;
-using PelriNo.DefaultValues;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Interfaces;
 using PelriNo.Sys.Security;
-using PelriNo.Validators;
 using DevExpress.Xpo.DB;
 using PelriNo.BO.SharedPart;
 using DevExpress.Persistent.Base;
 using DevExpress.ExpressApp.Xpo;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.AR
 {

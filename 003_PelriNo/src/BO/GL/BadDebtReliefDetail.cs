@@ -2,15 +2,12 @@ using System;
 using System.ComponentModel;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
-using PelriNo.BO.CB;
-using PelriNo.BO.CRM;
 using PelriNo.BO.GST;
 using PelriNo.BO.Others;
 using PelriNo.Common;
 using DevExpress.Xpo.DB;
 using DevExpress.ExpressApp.DC;
 using DevExpress.Persistent.Base;
-using PelriNo.BO.CE;
 
 namespace PelriNo.BO.GL
 {
@@ -629,7 +626,7 @@ namespace PelriNo.BO.GL
             }
         }
 
-        PelriNo.BO.Others.Department IAccountDetailItem.Department
+        PelriNo.BO.Department IAccountDetailItem.Department
         {
             get
             {
@@ -638,7 +635,7 @@ namespace PelriNo.BO.GL
             }
         }
 
-        PelriNo.BO.Others.CostCentre IAccountDetailItem.CostCentre
+        PelriNo.BO.CostCentre IAccountDetailItem.CostCentre
         {
             get
             {

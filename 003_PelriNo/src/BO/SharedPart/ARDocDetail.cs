@@ -22,6 +22,7 @@ using PelriNo.BO.WTax;
 using PelriNo.Sys.Attributes;
 using PelriNo.Attributes;
 using DevExpress.ExpressApp;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.SharedPart
 {
@@ -33,7 +34,7 @@ namespace PelriNo.BO.SharedPart
     [UserDefaultValue("Project", "Project")]
     [UserDefaultValue("CostCentre", "CostCentre")]
     [NonPersistent]
-    public abstract class ARDocDetail : XPBaseObject, ITaxableAccountDetailItem, IAccountDetailItem
+    public abstract class ARDocDetail : XPBaseObject, IMasterDetailObject, IDetailProject, IDetailCostCentre, IGroupPosting, IGLPostingDetailDescription, ITaxableAccountDetailItem, IAccountDetailItem
     {
         /// <summary>
         /// The owning document. Several interface members return it, and ToString, IsGLAccountValid

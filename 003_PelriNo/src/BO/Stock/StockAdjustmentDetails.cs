@@ -15,7 +15,6 @@ using PelriNo.BO.BatchNumber;
 using PelriNo.BO.Inventory;
 using PelriNo.BO.Maint;
 using PelriNo.BO.Others;
-using PelriNo.BO.Stock.StockSerialNumberActions;
 using PelriNo.Calculators;
 using PelriNo.Common;
 using PelriNo.Helpers;
@@ -35,7 +34,7 @@ namespace PelriNo.BO.Stock
     [Appearance("Bundled_Green", "IsBundled = True", FontColor = "Green", FontStyle = FontStyle.Bold, TargetItems = "*")]
     [CopyAlias("StkDocDtl")]
     [RuleStockHsnRequired(StockHsnTargetModule.StocksModule)]
-    public class StockAdjustmentDetails : XPBaseObject, IStockPostingItem, ISupportProject
+    public class StockAdjustmentDetails : XPBaseObject, IStockEntriesItem, IStockTransactionItem, ISupportNetAmount, IStockPostingItem, ISupportProject
         , ISupportCostCentre, ISupportAmount, ISupportTaxExclusiveAmount, IMasterDetailObject
         , IDetailProject, IDetailCostCentre, ISerialNumberStockInOut, INumbering, IStockDetailWithUOM
         , INegativeStockControlItem, ISupportZoomIn, IDetailLocation, IBatchNo, IStockReorderLevelControlItem
