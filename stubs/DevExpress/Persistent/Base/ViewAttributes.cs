@@ -132,6 +132,18 @@ namespace DevExpress.Persistent.Base
         public string FalseCaption { get; }
     }
 
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class ImagesForBoolValuesAttribute : Attribute
+    {
+        public ImagesForBoolValuesAttribute(string imageForTrue, string imageForFalse)
+        {
+            ImageForTrue = imageForTrue;
+            ImageForFalse = imageForFalse;
+        }
+        public string ImageForTrue { get; }
+        public string ImageForFalse { get; }
+    }
+
     public enum ExpandObjectMembers { Never, Always, InListView, InDetailView }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
