@@ -6,7 +6,12 @@ using System.Linq;
 
 namespace DevExpress.Persistent.Validation
 {
-    public enum DefaultContexts { Save, Delete }
+    /// <summary>The names of the built-in contexts.</summary>
+    public static class DefaultContexts
+    {
+        public const string Save = "Save";
+        public const string Delete = "Delete";
+    }
 
     public enum ValidationResultType { Error, Warning, Information }
 
@@ -17,14 +22,13 @@ namespace DevExpress.Persistent.Validation
     /// <summary>The name of a validation context ("Save", "Delete" or a custom one).</summary>
     public sealed class ContextIdentifier : IEquatable<ContextIdentifier>
     {
-        public static readonly ContextIdentifier Save = new ContextIdentifier(DefaultContexts.Save.ToString());
-        public static readonly ContextIdentifier Delete = new ContextIdentifier(DefaultContexts.Delete.ToString());
+        public static readonly ContextIdentifier Save = new ContextIdentifier(DefaultContexts.Save);
+        public static readonly ContextIdentifier Delete = new ContextIdentifier(DefaultContexts.Delete);
 
         public ContextIdentifier(string id) { Id = id ?? string.Empty; }
         public string Id { get; }
 
         public static implicit operator ContextIdentifier(string id) => new ContextIdentifier(id);
-        public static implicit operator ContextIdentifier(DefaultContexts context) => new ContextIdentifier(context.ToString());
         public static implicit operator string(ContextIdentifier context) => context?.Id;
 
         public bool Equals(ContextIdentifier other) => other != null && string.Equals(Id, other.Id, StringComparison.OrdinalIgnoreCase);

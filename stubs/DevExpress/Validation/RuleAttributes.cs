@@ -17,8 +17,7 @@ namespace DevExpress.Persistent.Validation
             properties.Id = id;
             properties.TargetContextIDs = targetContextIDs;
         }
-        protected RuleBaseAttribute(string id, DefaultContexts targetContexts) : this(id, targetContexts.ToString()) { }
-        protected RuleBaseAttribute(DefaultContexts targetContexts) : this(null, targetContexts) { }
+        protected RuleBaseAttribute(string targetContextIDs) : this(null, targetContextIDs) { }
 
         protected abstract Type RuleType { get; }
         protected abstract Type PropertiesType { get; }
@@ -58,10 +57,9 @@ namespace DevExpress.Persistent.Validation
     public class RuleRequiredFieldAttribute : RuleBaseAttribute
     {
         public RuleRequiredFieldAttribute() : this(null, DefaultContexts.Save) { }
-        public RuleRequiredFieldAttribute(DefaultContexts targetContexts) : this(null, targetContexts) { }
-        public RuleRequiredFieldAttribute(string id, DefaultContexts targetContexts) : base(id, targetContexts) { }
+        public RuleRequiredFieldAttribute(string targetContextIDs) : this(null, targetContextIDs) { }
         public RuleRequiredFieldAttribute(string id, string targetContextIDs) : base(id, targetContextIDs) { }
-        public RuleRequiredFieldAttribute(string id, DefaultContexts targetContexts, string messageTemplate) : base(id, targetContexts) { CustomMessageTemplate = messageTemplate; }
+        public RuleRequiredFieldAttribute(string id, string targetContextIDs, string messageTemplate) : base(id, targetContextIDs) { CustomMessageTemplate = messageTemplate; }
         protected override Type RuleType => typeof(RuleRequiredField);
         protected override Type PropertiesType => typeof(RuleRequiredFieldProperties);
     }
@@ -69,10 +67,8 @@ namespace DevExpress.Persistent.Validation
     public class RuleCriteriaAttribute : RuleBaseAttribute
     {
         public RuleCriteriaAttribute(string criteria) : this(null, DefaultContexts.Save, criteria) { }
-        public RuleCriteriaAttribute(DefaultContexts targetContexts, string criteria) : this(null, targetContexts, criteria) { }
-        public RuleCriteriaAttribute(string id, DefaultContexts targetContexts, string criteria) : base(id, targetContexts) { Properties.Criteria = criteria; }
+        public RuleCriteriaAttribute(string targetContextIDs, string criteria) : this(null, targetContextIDs, criteria) { }
         public RuleCriteriaAttribute(string id, string targetContextIDs, string criteria) : base(id, targetContextIDs) { Properties.Criteria = criteria; }
-        public RuleCriteriaAttribute(string id, DefaultContexts targetContexts, string criteria, string messageTemplate) : this(id, targetContexts, criteria) { CustomMessageTemplate = messageTemplate; }
         public RuleCriteriaAttribute(string id, string targetContextIDs, string criteria, string messageTemplate) : this(id, targetContextIDs, criteria) { CustomMessageTemplate = messageTemplate; }
         protected override Type RuleType => typeof(RuleCriteria);
         protected override Type PropertiesType => typeof(RuleCriteriaProperties);
@@ -82,8 +78,7 @@ namespace DevExpress.Persistent.Validation
     public class RuleUniqueValueAttribute : RuleBaseAttribute
     {
         public RuleUniqueValueAttribute() : this(null, DefaultContexts.Save) { }
-        public RuleUniqueValueAttribute(DefaultContexts targetContexts) : this(null, targetContexts) { }
-        public RuleUniqueValueAttribute(string id, DefaultContexts targetContexts) : base(id, targetContexts) { }
+        public RuleUniqueValueAttribute(string targetContextIDs) : this(null, targetContextIDs) { }
         public RuleUniqueValueAttribute(string id, string targetContextIDs) : base(id, targetContextIDs) { }
         protected override Type RuleType => typeof(RuleUniqueValue);
         protected override Type PropertiesType => typeof(RuleUniqueValueProperties);
@@ -92,9 +87,8 @@ namespace DevExpress.Persistent.Validation
     public class RuleCombinationOfPropertiesIsUniqueAttribute : RuleBaseAttribute
     {
         public RuleCombinationOfPropertiesIsUniqueAttribute(string targetProperties) : this(null, DefaultContexts.Save, targetProperties) { }
-        public RuleCombinationOfPropertiesIsUniqueAttribute(string id, DefaultContexts targetContexts, string targetProperties) : base(id, targetContexts) { Properties.TargetProperties = targetProperties; }
         public RuleCombinationOfPropertiesIsUniqueAttribute(string id, string targetContextIDs, string targetProperties) : base(id, targetContextIDs) { Properties.TargetProperties = targetProperties; }
-        public RuleCombinationOfPropertiesIsUniqueAttribute(string id, DefaultContexts targetContexts, string targetProperties, string messageTemplate) : this(id, targetContexts, targetProperties) { CustomMessageTemplate = messageTemplate; }
+        public RuleCombinationOfPropertiesIsUniqueAttribute(string id, string targetContextIDs, string targetProperties, string messageTemplate) : this(id, targetContextIDs, targetProperties) { CustomMessageTemplate = messageTemplate; }
         protected override Type RuleType => typeof(RuleCombinationOfPropertiesIsUnique);
         protected override Type PropertiesType => typeof(RuleCombinationOfPropertiesIsUniqueProperties);
         public new IRuleCombinationOfPropertiesIsUniqueProperties Properties => (IRuleCombinationOfPropertiesIsUniqueProperties)base.Properties;
@@ -103,10 +97,9 @@ namespace DevExpress.Persistent.Validation
     public class RuleFromBoolPropertyAttribute : RuleBaseAttribute
     {
         public RuleFromBoolPropertyAttribute() : this(null, DefaultContexts.Save) { }
-        public RuleFromBoolPropertyAttribute(DefaultContexts targetContexts) : this(null, targetContexts) { }
-        public RuleFromBoolPropertyAttribute(string id, DefaultContexts targetContexts) : base(id, targetContexts) { }
+        public RuleFromBoolPropertyAttribute(string targetContextIDs) : this(null, targetContextIDs) { }
         public RuleFromBoolPropertyAttribute(string id, string targetContextIDs) : base(id, targetContextIDs) { }
-        public RuleFromBoolPropertyAttribute(string id, DefaultContexts targetContexts, string messageTemplate) : base(id, targetContexts) { CustomMessageTemplate = messageTemplate; }
+        public RuleFromBoolPropertyAttribute(string id, string targetContextIDs, string messageTemplate) : base(id, targetContextIDs) { CustomMessageTemplate = messageTemplate; }
         protected override Type RuleType => typeof(RuleFromBoolProperty);
         protected override Type PropertiesType => typeof(RuleFromBoolPropertyProperties);
     }
@@ -114,8 +107,8 @@ namespace DevExpress.Persistent.Validation
     public class RuleRangeAttribute : RuleBaseAttribute
     {
         public RuleRangeAttribute(object minimumValue, object maximumValue) : this(null, DefaultContexts.Save, minimumValue, maximumValue) { }
-        public RuleRangeAttribute(DefaultContexts targetContexts, object minimumValue, object maximumValue) : this(null, targetContexts, minimumValue, maximumValue) { }
-        public RuleRangeAttribute(string id, DefaultContexts targetContexts, object minimumValue, object maximumValue) : base(id, targetContexts)
+        public RuleRangeAttribute(string targetContextIDs, object minimumValue, object maximumValue) : this(null, targetContextIDs, minimumValue, maximumValue) { }
+        public RuleRangeAttribute(string id, string targetContextIDs, object minimumValue, object maximumValue) : base(id, targetContextIDs)
         {
             Properties.MinimumValue = minimumValue;
             Properties.MaximumValue = maximumValue;
@@ -128,8 +121,8 @@ namespace DevExpress.Persistent.Validation
     public class RuleValueComparisonAttribute : RuleBaseAttribute
     {
         public RuleValueComparisonAttribute(ValueComparisonType operatorType, object rightOperand) : this(null, DefaultContexts.Save, operatorType, rightOperand) { }
-        public RuleValueComparisonAttribute(DefaultContexts targetContexts, ValueComparisonType operatorType, object rightOperand) : this(null, targetContexts, operatorType, rightOperand) { }
-        public RuleValueComparisonAttribute(string id, DefaultContexts targetContexts, ValueComparisonType operatorType, object rightOperand) : base(id, targetContexts)
+        public RuleValueComparisonAttribute(string targetContextIDs, ValueComparisonType operatorType, object rightOperand) : this(null, targetContextIDs, operatorType, rightOperand) { }
+        public RuleValueComparisonAttribute(string id, string targetContextIDs, ValueComparisonType operatorType, object rightOperand) : base(id, targetContextIDs)
         {
             Properties.OperatorType = operatorType;
             Properties.RightOperand = rightOperand;
@@ -141,8 +134,8 @@ namespace DevExpress.Persistent.Validation
 
     public class RuleRegularExpressionAttribute : RuleBaseAttribute
     {
-        public RuleRegularExpressionAttribute(DefaultContexts targetContexts, string pattern) : this(null, targetContexts, pattern) { }
-        public RuleRegularExpressionAttribute(string id, DefaultContexts targetContexts, string pattern) : base(id, targetContexts) { Properties.Pattern = pattern; }
+        public RuleRegularExpressionAttribute(string targetContextIDs, string pattern) : this(null, targetContextIDs, pattern) { }
+        public RuleRegularExpressionAttribute(string id, string targetContextIDs, string pattern) : base(id, targetContextIDs) { Properties.Pattern = pattern; }
         protected override Type RuleType => typeof(RuleRegularExpression);
         protected override Type PropertiesType => typeof(RuleRegularExpressionProperties);
         public new IRuleRegularExpressionProperties Properties => (IRuleRegularExpressionProperties)base.Properties;
@@ -151,7 +144,7 @@ namespace DevExpress.Persistent.Validation
     public class RuleObjectExistsAttribute : RuleBaseAttribute
     {
         public RuleObjectExistsAttribute(string criteria) : this(null, DefaultContexts.Save, criteria) { }
-        public RuleObjectExistsAttribute(string id, DefaultContexts targetContexts, string criteria) : base(id, targetContexts) { Properties.Criteria = criteria; }
+        public RuleObjectExistsAttribute(string id, string targetContextIDs, string criteria) : base(id, targetContextIDs) { Properties.Criteria = criteria; }
         public Type LooksFor { get => Properties.LooksFor; set => Properties.LooksFor = value; }
         protected override Type RuleType => typeof(RuleObjectExists);
         protected override Type PropertiesType => typeof(RuleObjectExistsProperties);

@@ -8,6 +8,6 @@ namespace DevExpress.Persistent.Validation.Confirmations
     public class RuleFromBoolAttribute : RuleFromBoolPropertyAttribute
     {
         public RuleFromBoolAttribute() { }
-        public RuleFromBoolAttribute(DefaultContexts targetContexts) : base(targetContexts) { }
+        public RuleFromBoolAttribute(string targetContextIDs) : base(targetContextIDs) { }
     }
 }
