@@ -109,6 +109,14 @@ namespace DevExpress.Persistent.Base
         public string DataSourceProperty { get; }
     }
 
+    /// <summary>The member that identifies an object of the class to a user (its code), as lookups and imports match it.</summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, Inherited = true)]
+    public class FriendlyKeyPropertyAttribute : Attribute
+    {
+        public FriendlyKeyPropertyAttribute(string memberName) { MemberName = memberName; }
+        public string MemberName { get; }
+    }
+
     /// <summary>The member is not copied when an object is cloned.</summary>
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
     public class NonCloneableAttribute : Attribute { }
