@@ -10,3 +10,6 @@ namespace DevExpress.XtraReports.Native { internal static class NamespaceAnchor 
 namespace DevExpress.XtraReports.Parameters { internal static class NamespaceAnchor { } }
 namespace DevExpress.XtraReports.Templates { internal static class NamespaceAnchor { } }
 namespace DevExpress.XtraPrinting.Native { internal static class NamespaceAnchor { } }
+namespace DevExpress.ExpressApp.Win.Controls { internal static class NamespaceAnchor { } }
+namespace DevExpress.ExpressApp.Trees { internal static class NamespaceAnchor { } }
+namespace DevExpress.ExpressApp.TreeListEditors { internal static class NamespaceAnchor { } }
