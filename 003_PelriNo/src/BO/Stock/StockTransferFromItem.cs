@@ -12,7 +12,7 @@ namespace PelriNo.BO.Stock
     /// Stock-out side of a transfer line: it uses the header's from location, project and cost
     /// centre, and passes everything else through to the detail.
     /// </summary>
-    internal class StockTransferFromItem : IStockItemBase, IStockTransactionItem, IBatchNo
+    internal class StockTransferFromItem : IStockItemBase, IStockTransactionItem, IBatchNo, IDetailBase, IMultiLocation, IReferenceComplex, ISupportProject, ISupportCostCentre, ISupportAmount
     {
         internal StockTransferFromItem(StockTransferDetails detail)
         {

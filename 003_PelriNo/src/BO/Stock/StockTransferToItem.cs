@@ -12,7 +12,7 @@ namespace PelriNo.BO.Stock
     /// Stock-in side of a transfer line: it uses the header's to location, project and cost centre,
     /// and passes everything else through to the detail.
     /// </summary>
-    internal class StockTransferToItem : IStockItemBase, IStockTransactionItem, IBatchNo
+    internal class StockTransferToItem : IStockItemBase, IStockTransactionItem, IBatchNo, IDetailBase, IMultiLocation, IReferenceComplex, ISupportProject, ISupportCostCentre, ISupportAmount
     {
         internal StockTransferToItem(StockTransferDetails detail)
         {
