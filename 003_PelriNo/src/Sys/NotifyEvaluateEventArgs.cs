@@ -4,7 +4,8 @@ namespace PelriNo.Sys
 {
     /// <summary>
     /// A change of one property of an object, passed to the calculators of its type so they can
-    /// work out the values that depend on it. A calculator sets Handled when no other should act.
+    /// work out the values that depend on it. Every calculator is told; one that finds Handled
+    /// set leaves the change to the calculator that set it.
     /// </summary>
     public class NotifyEvaluateEventArgs : HandledEventArgs
     {

@@ -36,10 +36,7 @@ namespace PelriNo.Sys.Helpers
                     .OfType<INotifyEvaluateExpression>().ToList();
             var args = new NotifyEvaluateEventArgs(e.Object, e.PropertyName, e.OldValue, e.NewValue);
             foreach (INotifyEvaluateExpression calculator in _calculators)
-            {
                 calculator.RaiseObjectChanged((IObjectSpace)sender, args);
-                if (args.Handled) break;
-            }
         }
     }
 }
