@@ -3,7 +3,7 @@ using System.ComponentModel;
 namespace PelriNo.Sys
 {
     /// <summary>
-    /// A change of one property of an object, passed to the calculators of its type so they can
+    /// A change of one property of an object, passed to the calculators so that they can
     /// work out the values that depend on it. Every calculator is told; one that finds Handled
     /// set leaves the change to the calculator that set it.
     /// </summary>
