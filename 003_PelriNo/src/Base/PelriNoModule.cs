@@ -12,11 +12,18 @@ namespace PelriNo.Base
 {
     /// <summary>
     /// The base module the other modules require: it exports the business objects of this library
-    /// (its persistent classes and domain components), hands out what the running program knows
-    /// through GlobalData, and lets the calculators follow the changes made in every object space.
+    /// (its persistent classes and domain components), brings the validation and appearance
+    /// modules their rules need, hands out what the running program knows through GlobalData,
+    /// and lets the calculators follow the changes made in every object space.
     /// </summary>
     public sealed class PelriNoModule : ModuleBase
     {
+        public PelriNoModule()
+        {
+            RequiredModuleTypes.Add(typeof(DevExpress.ExpressApp.Validation.ValidationModule));
+            RequiredModuleTypes.Add(typeof(DevExpress.ExpressApp.ConditionalAppearance.ConditionalAppearanceModule));
+        }
+
         protected override IEnumerable<Type> GetDeclaredExportedTypes()
         {
             return typeof(PelriNoModule).Assembly.GetTypes()
