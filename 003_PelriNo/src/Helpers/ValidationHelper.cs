@@ -25,9 +25,9 @@ namespace PelriNo.Helpers
             {
                 if (classInfo.TableName == null || excludeTables.Any(t => string.Equals(t.Trim(), classInfo.TableName, StringComparison.OrdinalIgnoreCase)))
                     continue;
-                foreach (XPMemberInfo member in classInfo.Members)
+                foreach (XPMemberInfo member in classInfo.PersistentProperties)
                 {
-                    if (member.MappingField == null || !member.MemberType.IsInstanceOfType(target))
+                    if (!member.MemberType.IsInstanceOfType(target))
                         continue;
                     if (session.FindObject(classInfo.ClassType, new BinaryOperator(member.Name, target)) != null)
                         return classInfo.TableName;
