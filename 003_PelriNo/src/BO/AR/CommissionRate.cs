@@ -33,7 +33,7 @@ namespace PelriNo.BO.AR
     /// Stored in column SalesPersonId; the association name must match the one on
     /// SalesPersons.CommissionRates.
     /// </summary>
-    [Persistent(nameof(SalesPersonId)), Association("CommissionRateReferencesSalesPersons")]
+    [Persistent("SalesPersonId"), Association("CommissionRateReferencesSalesPersons")]
     [VisibleInListView(false)]
     [VisibleInDetailView(false)]
     public SalesPersons SalesPerson {

@@ -41,7 +41,7 @@ namespace PelriNo.BO.AR {
     [NavigationItem("AR")]
     [VisibleInReports]
     [System.ComponentModel.DisplayName("Invoices")]
-    [ImageName(nameof(Resources.NewClassImages.BO_Bill))]
+    [ImageName("BO_Bill")]
     [FriendlyKeyProperty(nameof(DocCode))]
     [Appearance("PostedFromSales", TargetItems = "*", Context = "Any", Criteria = "Not IsNullOrEmpty(FromDocType)", Enabled = false)]
     [DefaultClassOptions]

@@ -25,7 +25,7 @@ namespace PelriNo.BO.Purchase
     [CopyMemberAlias(nameof(TaxAmount), "PURCHASETaxAmt")]
     [CopyMemberAlias(nameof(TaxAmountLocal), "PURCHASETaxAmtL")]
     [CopyMemberAlias(nameof(WTaxCode), "Purchase_WTax")]
-    [CopyMemberAlias(nameof(WTaxClass), "Purchase_WTaxClass")]
+    [CopyMemberAlias("WTaxClass", "Purchase_WTaxClass")]
     [CopyMemberAlias(nameof(WTaxRate), "Purchase_WTaxRate")]
     [CopyMemberAlias(nameof(WTaxAmount), "Purchase_WTaxAmount")]
     [CopyMemberAlias(nameof(WTaxAmountLocal), "Purchase_WTaxAmountLocal")]

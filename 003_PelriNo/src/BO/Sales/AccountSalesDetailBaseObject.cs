@@ -26,16 +26,16 @@ namespace PelriNo.BO.Sales
     /// These aliases link each generic tax and withholding-tax member to a sales-specific member
     /// name for copying.
     /// </summary>
-    [CopyMemberAlias(nameof(TaxCode), nameof(SalesTaxCode))]
-    [CopyMemberAlias(nameof(TaxClass), nameof(SalesTaxCls))]
-    [CopyMemberAlias(nameof(TaxRate), nameof(SalesTaxRate))]
-    [CopyMemberAlias(nameof(TaxAmount), nameof(SalesTaxAmt))]
-    [CopyMemberAlias(nameof(TaxAmountLocal), nameof(SalesTaxAmtL))]
-    [CopyMemberAlias(nameof(WTaxCode), nameof(Sales_WTax))]
-    [CopyMemberAlias(nameof(WTaxClass), nameof(Sales_WTaxClass))]
-    [CopyMemberAlias(nameof(WTaxRate), nameof(Sales_WTaxRate))]
-    [CopyMemberAlias(nameof(WTaxAmount), nameof(Sales_WTaxAmount))]
-    [CopyMemberAlias(nameof(WTaxAmountLocal), nameof(Sales_WTaxAmountLocal))]
+    [CopyMemberAlias(nameof(TaxCode), "SalesTaxCode")]
+    [CopyMemberAlias(nameof(TaxClass), "SalesTaxCls")]
+    [CopyMemberAlias(nameof(TaxRate), "SalesTaxRate")]
+    [CopyMemberAlias(nameof(TaxAmount), "SalesTaxAmt")]
+    [CopyMemberAlias(nameof(TaxAmountLocal), "SalesTaxAmtL")]
+    [CopyMemberAlias(nameof(WTaxCode), "Sales_WTax")]
+    [CopyMemberAlias("WTaxClass", "Sales_WTaxClass")]
+    [CopyMemberAlias(nameof(WTaxRate), "Sales_WTaxRate")]
+    [CopyMemberAlias(nameof(WTaxAmount), "Sales_WTaxAmount")]
+    [CopyMemberAlias(nameof(WTaxAmountLocal), "Sales_WTaxAmountLocal")]
     [SellingPriceMembers(nameof(UnitPrice) + "," + nameof(NetAmount) + "," + nameof(Amount) + "," +
         nameof(NetAmountLocal) + "," + nameof(AmountLocal) + "," + nameof(SubAmount) + "," + nameof(SubAmountLocal))]
 

@@ -36,7 +36,7 @@ using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 [ExpandObjectMembers(ExpandObjectMembers.Always)]
 [UserDefaultValue(nameof(SalesPerson), nameof(SalesPerson))]
 [UserDefaultValue(nameof(Project), nameof(Project))]
-[UserDefaultValue(nameof(StockLocation), nameof(Location))]
+[UserDefaultValue(nameof(StockLocation), "Location")]
 [UserDefaultValue(nameof(CostCentre), nameof(CostCentre))]
 [Appearance("HighlightCancelledSalesObject", TargetItems = "*", FontColor = "Red", Criteria = "IsCancelled = True")]
 [Appearance("SalesBaseObject_FixedCommissionInfo_Disabled", TargetItems="FixedCommissionInfo.AdvanceCommission;FixedCommissionInfo.AmortizedMonths", Enabled = false, Criteria = "IsNull(SalesPerson) Or SalesPerson.IsFixedCommissionEnabled = False OR (Not IsNull(FixedCommissionInfo) And FixedCommissionInfo.TotalContractPrice = 0)")]
