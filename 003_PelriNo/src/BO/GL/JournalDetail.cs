@@ -236,7 +236,7 @@ TargetItems = "*", Enabled = false)]
 
 		[Persistent("ProjectId"), ExcelTemplateMember]
 		[DataSourceCriteria("IsActive = True")]
-		[RuleCompulsorySelectDetailProject(DefaultContexts.Save, TargetCriteria = "Not IsNull(GLAccount)")]
+		[RuleCompulsorySelectDetailProject(TargetCriteria = "Not IsNull(GLAccount)")]
 		[Appearance("UseMasterProject", FontColor = "Gray", Enabled = false, Criteria = "Not IsNull(MasterProject)")]
 		public Project Project
 		{

@@ -52,7 +52,7 @@ namespace PelriNo.BO.GL {
     "MultiPayments.Sum(Amount) = DueAmount",
     "Due amount does not equal to the received amount from multi-payments.",
     TargetCriteria = "UseMultiPayment = True",
-    TargetContextIDs = DefaultContexts.Save
+    TargetContextIDs = "Save"
     )]
     [Persistent("Receipts")]
     [ListViewFilter("All records", "")]

@@ -185,7 +185,7 @@ namespace PelriNo.BO.Stock {
         }
         #endregion
         #region SysaVelCloudDataFlow
-        [DisplayName("Transfer From"), EditorAlias("TransferFromInfoPropertyEditor"), ModelDefault("AllowEdit", false.ToString()), NonCloneable, VisibleInListView(false), Size(3000)]
+        [DisplayName("Transfer From"), EditorAlias("TransferFromInfoPropertyEditor"), ModelDefault("AllowEdit", "False"), NonCloneable, VisibleInListView(false), Size(3000)]
         public string TransferFromInfo {
             get { return GetPropertyValue<string>(@"TransferFromInfo"); }
             set { SetPropertyValue<string>(@"TransferFromInfo", value); }
