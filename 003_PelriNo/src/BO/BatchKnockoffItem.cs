@@ -95,7 +95,7 @@ namespace PelriNo.BO
             get { return _PayBy.Doc == null ? string.Empty : _PayBy.Doc is IPostDescription ? ((IPostDescription)_PayBy.Doc).PostDescription : _PayBy.Doc.Description; }
         }
         [VisibleInDetailView(false)]
-        [Model.ModelDefault("DisplayFormat", "#,###,###,##0.00;(#,###,###,##0.00); ")]
+        [ModelDefault("DisplayFormat", "#,###,###,##0.00;(#,###,###,##0.00); ")]
         public decimal Amount
         {
             get { return _PayBy.Amount; }
@@ -103,7 +103,7 @@ namespace PelriNo.BO
 
         [XafDisplayName("Unmatched")]
         [VisibleInDetailView(false)]
-        [Model.ModelDefault("DisplayFormat", "#,###,###,##0.00;(#,###,###,##0.00); ")]
+        [ModelDefault("DisplayFormat", "#,###,###,##0.00;(#,###,###,##0.00); ")]
         public decimal UnmatchedAmount
         {
             // For example, an amount of 1,000.00 with 400.00 matched shows 600.00.
@@ -113,7 +113,7 @@ namespace PelriNo.BO
         /// <summary>
         /// Set from outside; the setter raises no change notification.
         /// </summary>
-        [Browsable(false), Model.ModelDefault("DisplayFormat", "#,###,###,##0.00;(#,###,###,##0.00); ")]
+        [Browsable(false), ModelDefault("DisplayFormat", "#,###,###,##0.00;(#,###,###,##0.00); ")]
         public decimal MatchedAmount { get; set; }
 
         #endregion

@@ -67,7 +67,7 @@ namespace PelriNo.BO
         decimal _UnmatchAmount;
 
         [XafDisplayName("Unmatched Amount")]
-        [NonPersistent, VisibleInListView(false), Model.ModelDefault("AllowEdit", "false"), Browsable(false)]
+        [NonPersistent, VisibleInListView(false), ModelDefault("AllowEdit", "false"), Browsable(false)]
         public decimal UnmatchAmount
         {
             get { return _UnmatchAmount; }

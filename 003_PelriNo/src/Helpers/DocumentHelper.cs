@@ -4,7 +4,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using PelriNo.BO.Stock;
 using PelriNo.Sys;
-using PelriNo.Sys.Controllers;
 using PelriNo.Sys.Helpers;
 using PelriNo.Sys.Security;
 using System;

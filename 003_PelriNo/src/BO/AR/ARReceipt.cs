@@ -9,8 +9,6 @@ using DevExpress.ExpressApp.Model;
 using DevExpress.Persistent.Base;
 using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
-using ErpSysCore.Common;
-using ErpSysCore.ConfigurationObjects;
 using PelriNo.Attributes;
 using PelriNo.BO.Base;
 using PelriNo.BO.GL;

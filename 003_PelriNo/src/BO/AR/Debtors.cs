@@ -38,7 +38,6 @@ using PelriNo.ValidationRules;
 using PelriNo.BO.PriceGroup;
 using DevExpress.ExpressApp.SystemModule;
 using System.Runtime.InteropServices;
-using PelriNo.Controllers;
 using PelriNo.BO.PointManagement;
 
 namespace PelriNo.BO.AR

@@ -27,8 +27,6 @@ using PelriNo.Sys.Security;
 using PelriNo.ValidationRules;
 using DevExpress.ExpressApp.ConditionalAppearance;
 using DevExpress.ExpressApp;
-using SysaVel.ERP.Sys.Plugin.Base.Core;
-using PelriNo.BO.Maint.Printer;
 using PelriNo.Attributes;
 using PelriNo.BO.Base;
 using DevExpress.Persistent.Validation;

@@ -18,6 +18,7 @@ using PelriNo.Sys.Helpers;
 using PelriNo.Attributes;
 using System.Linq;
 using PelriNo.BO.AR;
+using DevExpress.ExpressApp.Model;
 
 namespace PelriNo.BO.AR
 {

@@ -24,7 +24,6 @@ using PelriNo.BO.Others;
 using PelriNo.ValidationRules;
 using PelriNo.BO.Posting;
 using PelriNo.Attributes;
-using ExpressionEvaluator;
 using PelriNo.Sys.Helpers;
 using PelriNo.Helpers;
 using PelriNo.Calculators.MasterCalculators;

@@ -20,6 +20,7 @@ using PelriNo.Interfaces;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Interfaces;
+using DevExpress.ExpressApp;
 
 namespace PelriNo.BO.BatchNumber
 {

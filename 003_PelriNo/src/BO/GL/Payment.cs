@@ -30,6 +30,7 @@ using PelriNo.Sys.Attributes;
 using PelriNo.BO.MultiPayment;
 using PelriNo.Calculators.MasterCalculators;
 using PelriNo.Calculators;
+using DevExpress.ExpressApp.DC;
 
 
 namespace PelriNo.BO.GL

@@ -499,7 +499,7 @@ namespace PelriNo.BO.GL {
         private decimal fAmountLocal;
         [Appearance("AmountLocal", Enabled = false, Criteria = "IsNull(GLAccount)")]
         [VisibleInListView(false)]
-        [CalculatedValue(typeof(DetailCalculators.AmountLocalCalculator))]
+        [CalculatedValue(typeof(Calculators.DetailCalculators.AmountLocalCalculator))]
         [XafDisplayName("AmtL")]
         [ToolTip("Amount Local")]
         public decimal AmountLocal
@@ -574,7 +574,7 @@ namespace PelriNo.BO.GL {
         private decimal _SubAmountLocal;
         [ModelDefault("AllowEdit", "false")]
         [VisibleInListView(false)]
-        [CalculatedValue(typeof(DetailCalculators.SubAmountLocalCalculator))]
+        [CalculatedValue(typeof(Calculators.DetailCalculators.SubAmountLocalCalculator))]
         [XafDisplayName("SubL")]
         [ToolTip("Sub Amount Local")]
         public decimal SubAmountLocal
@@ -585,7 +585,7 @@ namespace PelriNo.BO.GL {
 
         private decimal _TaxAmount;
         [SysaVelMultipleModuleMember(ModuleValue.GST, ModuleValue2.SST)]
-        [CalculatedValue(typeof(DetailCalculators.TaxAmountCalculator))]
+        [CalculatedValue(typeof(Calculators.DetailCalculators.TaxAmountCalculator))]
         [Appearance("TaxAmount", Enabled = false, Criteria = "IsNull(TaxCode)")]
         [XafDisplayName("Tax")]
         [ToolTip("Tax Amount")]
@@ -599,7 +599,7 @@ namespace PelriNo.BO.GL {
         [ModelDefault("AllowEdit", "false")]
         [VisibleInListView(false)]
         [SysaVelMultipleModuleMember(ModuleValue.GST, ModuleValue2.SST)]
-        [CalculatedValue(typeof(DetailCalculators.TaxAmountLocalCalculator))]
+        [CalculatedValue(typeof(Calculators.DetailCalculators.TaxAmountLocalCalculator))]
         [XafDisplayName("TaxL")]
         [ToolTip("Tax Amount Local")]
         public decimal TaxAmountLocal
@@ -612,7 +612,7 @@ namespace PelriNo.BO.GL {
         [VisibleInListView(false)]
         [ModelDefault("AllowEdit", "false")]
         [SysaVelMultipleModuleMember(ModuleValue.GST, ModuleValue2.SST)]
-        [CalculatedValue(typeof(DetailCalculators.TaxExclusiveAmountCalculator))]
+        [CalculatedValue(typeof(Calculators.DetailCalculators.TaxExclusiveAmountCalculator))]
         [XafDisplayName("Tax Excl.")]
         [ToolTip("Tax Exclusive Amount")]
         public decimal TaxExclusiveAmount
@@ -625,7 +625,7 @@ namespace PelriNo.BO.GL {
         [VisibleInListView(false)]
         [ModelDefault("AllowEdit", "false")]
         [SysaVelMultipleModuleMember(ModuleValue.GST, ModuleValue2.SST)]
-        [CalculatedValue(typeof(DetailCalculators.TaxExclusiveAmountLocalCalculator))]
+        [CalculatedValue(typeof(Calculators.DetailCalculators.TaxExclusiveAmountLocalCalculator))]
         [XafDisplayName("Tax Excl.L")]
         [ToolTip("Tax Exclusive Amount Local")]
         public decimal TaxExclusiveAmountLocal
@@ -664,7 +664,7 @@ namespace PelriNo.BO.GL {
         }
 
         private decimal fWTaxAmount;
-        [CalculatedValue(typeof(DetailCalculators.WTaxAmountCalculator))]
+        [CalculatedValue(typeof(Calculators.DetailCalculators.WTaxAmountCalculator))]
         [SysaVelModule2Member(ModuleValue2.WTax)]
         [VisibleInListView(false)]
         [VisibleInDetailView(false)]
@@ -678,7 +678,7 @@ namespace PelriNo.BO.GL {
         }
 
         private decimal fWTaxAmountLocal;
-        [CalculatedValue(typeof(DetailCalculators.WTaxAmountLocalCalculator))]
+        [CalculatedValue(typeof(Calculators.DetailCalculators.WTaxAmountLocalCalculator))]
         [SysaVelModule2Member(ModuleValue2.WTax)]
         [VisibleInListView(false)]
         [VisibleInDetailView(false)]
@@ -694,7 +694,7 @@ namespace PelriNo.BO.GL {
         private decimal _NetAmount;
         [ModelDefault("AllowEdit", "false")]
         [VisibleInListView(false)]
-        [CalculatedValue(typeof(DetailCalculators.NetAmountCalculator))]
+        [CalculatedValue(typeof(Calculators.DetailCalculators.NetAmountCalculator))]
         [XafDisplayName("Net")]
         [ToolTip("Net Amount")]
         public decimal NetAmount
@@ -706,7 +706,7 @@ namespace PelriNo.BO.GL {
         private decimal _NetAmountLocal;
         [ModelDefault("AllowEdit", "false")]
         [VisibleInListView(false)]
-        [CalculatedValue(typeof(DetailCalculators.NetAmountLocalCalculator))]
+        [CalculatedValue(typeof(Calculators.DetailCalculators.NetAmountLocalCalculator))]
         [XafDisplayName("Net.L")]
         [ToolTip("Net Amount Local")]
         public decimal NetAmountLocal

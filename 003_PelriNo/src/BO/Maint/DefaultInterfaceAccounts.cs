@@ -8,6 +8,8 @@ using DevExpress.Persistent.Base;
 using DevExpress.Xpo;
 using PelriNo.BO.GL;
 using PelriNo.Common;
+using DevExpress.ExpressApp.DC;
+using DevExpress.ExpressApp.Model;
 using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.Maint {

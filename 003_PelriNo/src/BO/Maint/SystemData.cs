@@ -4,7 +4,6 @@ using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Model;
 using DevExpress.Xpo;
 using PelriNo.Sys.Interfaces;
-using Action = DevExpress.ExpressApp.Actions.Action;
 using System.Drawing;
 using System.Windows.Forms;
 using PelriNo.Sys;

@@ -31,7 +31,6 @@ using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Security;
 using PelriNo.ValidationRules;
-using SysaVelStarterPack;
 using Xpand.Persistent.Base.General;
 using DevExpress.Utils;
 using DevExpress.XtraReports.Templates;

@@ -19,7 +19,6 @@ using PelriNo.BO.Others;
 using PelriNo.BO.SerialNumber;
 using PelriNo.BO.Stock;
 using PelriNo.Common;
-using PelriNo.Common.CloneObject;
 using PelriNo.Helpers;
 using PelriNo.Interfaces;
 using PelriNo.ValidationRules;

@@ -289,7 +289,7 @@ namespace PelriNo.BO.Sales
         }
 
         StockInOutSerialNoType _StockType;
-        [ExcelTemplateMember, VisibleInListView(false), VisibleInDetailView(false), ConditionalAppearance.Appearance("StockType", Enabled = false)]
+        [ExcelTemplateMember, VisibleInListView(false), VisibleInDetailView(false), Appearance("StockType", Enabled = false)]
         public StockInOutSerialNoType StockType
         {
             get { return _StockType; }
@@ -299,7 +299,7 @@ namespace PelriNo.BO.Sales
         // The serial list is delayed-loaded and unlimited in size, so it is fetched only when
         // read.
         [VisibleInListView(false), VisibleInDetailView(false), Delayed(true), Size(-1),
-            ConditionalAppearance.Appearance("SerialNumber", Enabled = false),
+            Appearance("SerialNumber", Enabled = false),
             ExcelTemplateMember]
         [PelriNo.Sys.SysaVelModule1Member(PelriNo.Sys.ModuleValue.DevExpress_BAI_WithSerialNumber)]
         public string SerialNumber
@@ -309,7 +309,7 @@ namespace PelriNo.BO.Sales
         }
 
         [VisibleInListView(false), VisibleInDetailView(false), Size(-1),
-            ConditionalAppearance.Appearance("SerialNumberRef1", Enabled = false)]
+            Appearance("SerialNumberRef1", Enabled = false)]
         [PelriNo.Sys.SysaVelModule1Member(PelriNo.Sys.ModuleValue.DevExpress_BAI_WithSerialNumber)]
         public string SerialNumberRef1
         {
@@ -318,7 +318,7 @@ namespace PelriNo.BO.Sales
         }
 
         [VisibleInListView(false), VisibleInDetailView(false), Size(-1),
-            ConditionalAppearance.Appearance("SerialNumberRef2", Enabled = false)]
+            Appearance("SerialNumberRef2", Enabled = false)]
         [PelriNo.Sys.SysaVelModule1Member(PelriNo.Sys.ModuleValue.DevExpress_BAI_WithSerialNumber)]
         public string SerialNumberRef2
         {
@@ -508,7 +508,7 @@ namespace PelriNo.BO.Sales
         #endregion
 
         #region IPosition implementation
-        [NonPersistent, PelriNo.Sys.SysaVelModule1Member(PelriNo.Sys.ModuleValue.Posistion), Model.ModelDefault("AllowEdit","false")]
+        [NonPersistent, PelriNo.Sys.SysaVelModule1Member(PelriNo.Sys.ModuleValue.Posistion), ModelDefault("AllowEdit","false")]
         public decimal Point
         {
             get
@@ -541,7 +541,7 @@ namespace PelriNo.BO.Sales
             }
         }
 
-        [NonPersistent, PelriNo.Sys.SysaVelModule1Member(PelriNo.Sys.ModuleValue.Posistion), Model.ModelDefault("AllowEdit", "false")]
+        [NonPersistent, PelriNo.Sys.SysaVelModule1Member(PelriNo.Sys.ModuleValue.Posistion), ModelDefault("AllowEdit", "false")]
         public decimal TotalPoint
         {
             get

@@ -20,6 +20,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Linq;
+using DevExpress.ExpressApp.DC;
 
 namespace PelriNo.BO.Stock
 {

@@ -4,7 +4,6 @@ namespace PelriNo.BO.Stock {
     using DevExpress.Persistent.Base;
     using DevExpress.Persistent.Validation;
     using DevExpress.Xpo;
-    using Extensions;
     using Helpers;
     using PelriNo.BO.Stock;
     using PelriNo.Common;
