@@ -20,6 +20,7 @@ using PelriNo.Sys.Attributes;
 using System.Data;
 using PelriNo.Sys.Security;
 using DevExpress.ExpressApp.ConditionalAppearance;
+using DevExpress.ExpressApp.Editors;
 using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.GST {
