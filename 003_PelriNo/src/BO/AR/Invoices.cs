@@ -27,8 +27,6 @@ using PelriNo.Sys.Security;
 using PelriNo.ValidationRules;
 using DevExpress.ExpressApp.ConditionalAppearance;
 using DevExpress.ExpressApp;
-using SysaVel.ERP.Sys.Plugin.Base.Core;
-using PelriNo.BO.Maint.Printer;
 using PelriNo.Attributes;
 using PelriNo.BO.Base;
 using DevExpress.Persistent.Validation;
@@ -41,7 +39,7 @@ namespace PelriNo.BO.AR {
     [NavigationItem("AR")]
     [VisibleInReports]
     [System.ComponentModel.DisplayName("Invoices")]
-    [ImageName(nameof(Resources.NewClassImages.BO_Bill))]
+    [ImageName("BO_Bill")]
     [FriendlyKeyProperty(nameof(DocCode))]
     [Appearance("PostedFromSales", TargetItems = "*", Context = "Any", Criteria = "Not IsNullOrEmpty(FromDocType)", Enabled = false)]
     [DefaultClassOptions]
