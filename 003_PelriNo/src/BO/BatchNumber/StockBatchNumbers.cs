@@ -14,13 +14,13 @@ using DevExpress.ExpressApp.Xpo;
 using DevExpress.Xpo.Metadata;
 using SYSAVEL.ERP.Sys.Plugin.Base;
 using PelriNo.Attributes;
-using PelriNo.BO.Security;
 using PelriNo.BO.Stock;
 using PelriNo.Helpers;
 using PelriNo.Interfaces;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Interfaces;
+using DevExpress.ExpressApp;
 
 namespace PelriNo.BO.BatchNumber
 {

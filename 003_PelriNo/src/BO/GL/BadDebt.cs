@@ -15,13 +15,11 @@ using DevExpress.Xpo;
 using PelriNo.BO;
 using PelriNo.BO.AR;
 using PelriNo.BO.AP;
-using PelriNo.BO.History;
 using PelriNo.BO.GST;
 using PelriNo.BO.Maint;
 using PelriNo.Common;
 using Xpand.Persistent.Base.General;
 using PelriNo.BO.Others;
-using PelriNo.BO.FA;
 using PelriNo.Interfaces;
 using DevExpress.Persistent.BaseImpl;
 
@@ -42,7 +40,7 @@ namespace PelriNo.BO.GL
     /// Records are read-only in the UI; the data comes from the linked journal entry.
     /// </summary>
     [ModelDefault("AllowEdit", "False")]
-    public class BadDebtRelief : XPBaseObject, IAccountDoc, IBadDebt
+    public class BadDebtRelief : XPBaseObject, ITaxDate, IAccountDoc, IBadDebt
     {
         private Journal _Journal;
         private GLAccount _FromGLAccount;

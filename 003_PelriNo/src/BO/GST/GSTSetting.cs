@@ -15,12 +15,12 @@ using DevExpress.ExpressApp;
 using Xpand.Persistent.Base.General.Model;
 using DevExpress.ExpressApp.Model.DomainLogics;
 using PelriNo.Enums;
-using PelriNo.BO.Core;
 using PelriNo.Sys.Interfaces;
 using PelriNo.Sys.Attributes;
 using System.Data;
 using PelriNo.Sys.Security;
 using DevExpress.ExpressApp.ConditionalAppearance;
+using DevExpress.ExpressApp.Editors;
 using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.GST {

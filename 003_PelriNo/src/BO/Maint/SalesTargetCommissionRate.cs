@@ -2,7 +2,6 @@ using PelriNo.Sys;
 
 using PelriNo.Sys.Security;
 using DevExpress.ExpressApp.DC;
-using PelriNo.Sys.Taxes;
 using PelriNo.Attributes;
 using PelriNo.Sys.Interfaces;
 using DevExpress.Xpo;
@@ -10,7 +9,7 @@ using DevExpress.Persistent.Base;
 using DevExpress.Persistent.Validation;
 
 
-namespace PelriNo.BO.Maint
+namespace PelriNo.BO.AR
 {
     /// <summary>
     /// One agent may hold several target tiers, but the same description and rate may not repeat

@@ -4,7 +4,6 @@ using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Model;
 using DevExpress.Xpo;
 using PelriNo.Sys.Interfaces;
-using Action = DevExpress.ExpressApp.Actions.Action;
 using System.Drawing;
 using System.Windows.Forms;
 using PelriNo.Sys;
@@ -274,7 +273,7 @@ namespace PelriNo.BO.Maint {
                 // From date is January of the end date's year, not the fiscal start month; for a
                 // non-January fiscal year this does not line up with the fiscal boundaries.
                 periodFrom = periodTo.AddMonths(-periodTo.Month + 1);
-                periodFrom = System.AccountDateHelper.MonthStart(periodFrom);
+                periodFrom = AccountDateHelper.MonthStart(periodFrom);
 
                 if (periodFrom < accountStartDate)
                     periodFrom = accountStartDate;

@@ -16,7 +16,7 @@ using TaxCode = PelriNo.BO.GST.TaxCodes;
 using Creditor = PelriNo.BO.AP.Creditors;
 using SubtotalItem = PelriNo.BO.Stock.SubtotalItems;
 using CreditorItem = PelriNo.BO.Stock.CreditorItems;
-using CostCentre = PelriNo.BO.Others.CostCentre;
+using CostCentre = PelriNo.BO.CostCentre;
 using Project = PelriNo.BO.Others.Project;
 using UOMs = PelriNo.BO.Stock.UOMs;
 using Purchase = PelriNo.BO.Inventory.PurchaseTransferLink;
@@ -27,21 +27,14 @@ using PelriNo.BO.GST;
 using PelriNo.Sys;
 using PelriNo.Attributes;
 using PelriNo.BO.BatchNumber;
-using PelriNo.Extensions;
 using PelriNo.Helpers;
 using PelriNo.BO.SerialNumber;
 using PelriNo.Interfaces;
 using PelriNo.BO.Inventory;
 using PelriNo.Sys.Security;
 using PelriNo.Common;
-using PelriNo.Common.Extensions;
 using PelriNo.ValidationRules;
 using PelriNo.BO.AP;
-using PelriNo.BO.StockTransaction;
-using PelriNo.BO.Purchase.PurchaseReport.Reports;
-using PelriNo.BO.Purchase.LetterOfCredit;
-using PelriNo.BO.SEZGIR;
-using PelriNo.BO.BOMS;
 
 namespace PelriNo.BO.Purchase
 {

@@ -18,7 +18,6 @@ using PelriNo.BO.AP;
 using PelriNo.BO.GL;
 using PelriNo.BO.Inventory;
 using PelriNo.BO.MultiPayment;
-using PelriNo.BO.PO;
 using PelriNo.BO.Others;
 using PelriNo.BO.Sales;
 using PelriNo.BO.SerialNumber;
@@ -30,15 +29,10 @@ using PelriNo.Helpers;
 using PelriNo.Interfaces;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
-using PelriNo.General;
-using PelriNo.Sys.Expression;
-using PelriNo.Sys.Model.Classes;
 using PelriNo.Sys.Security;
 using PelriNo.ValidationRules;
-using SysaVelStarterPack;
 using Xpand.Persistent.Base.General;
 using DevExpress.Utils;
-using PelriNo.BO.GL.Account;
 using DevExpress.XtraReports.Templates;
 using BrowsableAttribute = System.ComponentModel.BrowsableAttribute;
 
@@ -94,7 +88,7 @@ namespace PelriNo.BO.Purchase
     [Appearance("UseMultiPayment_True", Criteria = "UseMultiPayment = True", Enabled = false, TargetItems = "ReceiveAccount")]
     [Appearance("UseMultiPayment_True_Hide", Criteria = "UseMultiPayment = True", Visibility = ViewItemVisibility.Show, TargetItems = "BankChargesAmount;BankCharges;BankChargesAccount")]
     [Appearance("UseMultiPayment_False", Criteria = "UseMultiPayment = False", Enabled = false, TargetItems = "MultiPayments")]
-    public class CashPurchases : PurchaseBaseObject, ITaxableAccountDoc, IMasterProject, IMasterCostCentre, ISerialNumberDoc, ISupportBankCharges, ISupportMultiPayment, IImportedService, IKnockoffObjectValidator, IPostToAccounting, IDeferredVAT, IGLPostingFromAccount, ISupportBatchEmail, ISupportGroupFooter, ITransferFromInfo, IMasterLocation, IUniqueKey, IRecurring, ISupportInventoryPurchaseTransferByDoc, ISupportKnockoffValidation, ISupportStockPosting
+    public class CashPurchases : PurchaseBaseObject, IGLPosting, IGLPostingHistory, ITaxableDoc, ITaxableAccountDoc, IMasterProject, IMasterCostCentre, ISerialNumberDoc, ISupportBankCharges, ISupportMultiPayment, IImportedService, IKnockoffObjectValidator, IPostToAccounting, IDeferredVAT, IGLPostingFromAccount, ISupportBatchEmail, ISupportGroupFooter, ITransferFromInfo, IMasterLocation, IUniqueKey, IRecurring, ISupportInventoryPurchaseTransferByDoc, ISupportKnockoffValidation, ISupportStockPosting
     {
         public CashPurchases(Session session)
             : base(session)

@@ -10,7 +10,6 @@ using DevExpress.Xpo;
 using PelriNo.Attributes;
 using PelriNo.BO.AR;
 using PelriNo.BO.BatchNumber;
-using PelriNo.BO.FixedAssets;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
 using PelriNo.BO.Inventory;
@@ -18,7 +17,6 @@ using PelriNo.BO.Maint;
 using PelriNo.BO.Others;
 using PelriNo.BO.Stock;
 using PelriNo.Common;
-using PelriNo.Controllers.Inventory;
 using PelriNo.Helpers;
 using PelriNo.Interfaces;
 using PelriNo.Sys.Attributes;
@@ -291,7 +289,7 @@ namespace PelriNo.BO.Sales
         }
 
         StockInOutSerialNoType _StockType;
-        [ExcelTemplateMember, VisibleInListView(false), VisibleInDetailView(false), ConditionalAppearance.Appearance("StockType", Enabled = false)]
+        [ExcelTemplateMember, VisibleInListView(false), VisibleInDetailView(false), Appearance("StockType", Enabled = false)]
         public StockInOutSerialNoType StockType
         {
             get { return _StockType; }
@@ -301,7 +299,7 @@ namespace PelriNo.BO.Sales
         // The serial list is delayed-loaded and unlimited in size, so it is fetched only when
         // read.
         [VisibleInListView(false), VisibleInDetailView(false), Delayed(true), Size(-1),
-            ConditionalAppearance.Appearance("SerialNumber", Enabled = false),
+            Appearance("SerialNumber", Enabled = false),
             ExcelTemplateMember]
         [PelriNo.Sys.SysaVelModule1Member(PelriNo.Sys.ModuleValue.DevExpress_BAI_WithSerialNumber)]
         public string SerialNumber
@@ -311,7 +309,7 @@ namespace PelriNo.BO.Sales
         }
 
         [VisibleInListView(false), VisibleInDetailView(false), Size(-1),
-            ConditionalAppearance.Appearance("SerialNumberRef1", Enabled = false)]
+            Appearance("SerialNumberRef1", Enabled = false)]
         [PelriNo.Sys.SysaVelModule1Member(PelriNo.Sys.ModuleValue.DevExpress_BAI_WithSerialNumber)]
         public string SerialNumberRef1
         {
@@ -320,7 +318,7 @@ namespace PelriNo.BO.Sales
         }
 
         [VisibleInListView(false), VisibleInDetailView(false), Size(-1),
-            ConditionalAppearance.Appearance("SerialNumberRef2", Enabled = false)]
+            Appearance("SerialNumberRef2", Enabled = false)]
         [PelriNo.Sys.SysaVelModule1Member(PelriNo.Sys.ModuleValue.DevExpress_BAI_WithSerialNumber)]
         public string SerialNumberRef2
         {
@@ -510,7 +508,7 @@ namespace PelriNo.BO.Sales
         #endregion
 
         #region IPosition implementation
-        [NonPersistent, PelriNo.Sys.SysaVelModule1Member(PelriNo.Sys.ModuleValue.Posistion), Model.ModelDefault("AllowEdit","false")]
+        [NonPersistent, PelriNo.Sys.SysaVelModule1Member(PelriNo.Sys.ModuleValue.Posistion), ModelDefault("AllowEdit","false")]
         public decimal Point
         {
             get
@@ -543,7 +541,7 @@ namespace PelriNo.BO.Sales
             }
         }
 
-        [NonPersistent, PelriNo.Sys.SysaVelModule1Member(PelriNo.Sys.ModuleValue.Posistion), Model.ModelDefault("AllowEdit", "false")]
+        [NonPersistent, PelriNo.Sys.SysaVelModule1Member(PelriNo.Sys.ModuleValue.Posistion), ModelDefault("AllowEdit", "false")]
         public decimal TotalPoint
         {
             get

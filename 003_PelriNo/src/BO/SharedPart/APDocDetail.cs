@@ -8,7 +8,6 @@ using DevExpress.Persistent.Base;
 using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
 using PelriNo.Attributes;
-using PelriNo.BO.Doc;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
 using PelriNo.BO.Others;
@@ -536,7 +535,7 @@ namespace PelriNo.BO.SharedPart
         Project IDetailProject.Project { get => Project; set => Project = value; }
         IMasterProject IDetailProject.MasterObject => MasterObject;
 
-        PelriNo.BO.Others.CostCentre IDetailCostCentre.CostCentre
+        PelriNo.BO.CostCentre IDetailCostCentre.CostCentre
         {
             get { return CostCentre; }
             set { CostCentre = value; }

@@ -8,7 +8,6 @@ using DevExpress.Xpo;
 using PelriNo.Attributes;
 using PelriNo.BO.Maint;
 using PelriNo.Common;
-using PelriNo.Controllers;
 using PelriNo.Interfaces;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
@@ -21,6 +20,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Linq;
+using DevExpress.ExpressApp.DC;
 
 namespace PelriNo.BO.Stock
 {
