@@ -117,6 +117,14 @@ namespace DevExpress.Persistent.Base
         public string MemberName { get; }
     }
 
+    /// <summary>Whether the list views of the class fit their columns to the view's width.</summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
+    public class AutoWidthAttribute : Attribute
+    {
+        public AutoWidthAttribute(bool autoWidth) { AutoWidth = autoWidth; }
+        public bool AutoWidth { get; }
+    }
+
     /// <summary>The member is not copied when an object is cloned.</summary>
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
     public class NonCloneableAttribute : Attribute { }
