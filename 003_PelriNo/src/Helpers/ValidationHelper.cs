@@ -50,7 +50,7 @@ namespace PelriNo.Helpers
             else
             {
                 var userId = session.GetKeyValue(SecuritySystem.CurrentUser)?.ToString();
-                var items = session.Query<ValidPostingPeriods>().Where(o => o.UserId.ToString() == userId && o.IsActive == true)
+                var items = session.Query<ValidPostingPeriods>().Where(o => o.UserId == userId && o.IsActive == true)
                     .Select(o => new { o.ValidDateFrom, o.ValidDateTo }).ToArray();
                 if (items.Length > 0)
                     valid = items.Any(o => targetDate >= o.ValidDateFrom && targetDate <= o.ValidDateTo);
