@@ -34,6 +34,7 @@ namespace PelriNo.Accounting {
                 typeof(MarkAsBouncedCheque),
                 typeof(SetForexGainLossPostingDate),
                 typeof(CreditLimitViolation),
+                typeof(PelriNo.Security.PermissionVerification),
                 typeof(BO.ConfirmationDialog),
                 typeof(BO.DocDateObject),
                 typeof(BO.ForexGainLossPostingDateParameter),

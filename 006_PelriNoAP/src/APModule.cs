@@ -248,9 +248,9 @@ namespace PelriNo.AP
                 ,new SupplierCNAuditTrailReportUpdater(objectSpace, versionFromDB)
                 ,new CreditorControlSummaryUpdater(objectSpace, versionFromDB)
                 ,new CreditorLedgerReportUpdater(objectSpace, versionFromDB)
-                ,new CreditorOpenCreditListingReportUpdater(objectSpace, Version)
-                ,new CreditorMatchingListingReportUpdater(objectSpace, Version)
-                ,new PaymentBankUpdater(objectSpace, Version)
+                ,new CreditorOpenCreditListingReportUpdater(objectSpace, versionFromDB)
+                ,new CreditorMatchingListingReportUpdater(objectSpace, versionFromDB)
+                ,new PaymentBankUpdater(objectSpace, versionFromDB)
                 ,new ReliefImportationLinkedUpdater(objectSpace, versionFromDB)
             };
         }

@@ -23,6 +23,15 @@ namespace PelriNo.Accounting.Controllers
             TargetObjectType = typeof(IBatchKnockoffItem);
         }
 
+        protected override void OnActivated()
+        {
+            base.OnActivated();
+            View.CurrentObjectChanged += View_CurrentObjectChanged;
+            ListViewProcessCurrentObjectController controller = Frame.GetController<ListViewProcessCurrentObjectController>();
+            if (controller != null)
+                controller.CustomProcessSelectedItem += controller_CustomProcessSelectedItem;
+        }
+
         protected override void OnDeactivated()
         {
             // Detaches the handlers so a reused controller does not receive events from a view

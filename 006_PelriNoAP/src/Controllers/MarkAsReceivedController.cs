@@ -42,12 +42,12 @@ namespace PelriNo.AP.Controllers
             Bills curObj = View.CurrentObject as Bills;
             if (curObj != null)
             {
-                // Manual is stored when the bill is marked received, and Auto otherwise, under the
-                // key "MarkAsReceivedLastSave".
+                // MarkAsReceived is stored when the bill is marked received, and DoNotMarkAsReceived
+                // otherwise, under the key "MarkAsReceivedLastSave".
                 if (curObj.IsReceived)
-                    SystemData.SetSystemData(os.Session, "MarkAsReceivedLastSave", MarkAsReceivedStrategy.Manual, true);
+                    SystemData.SetSystemData(os.Session, "MarkAsReceivedLastSave", MarkAsReceivedStrategy.MarkAsReceived, true);
                 else
-                    SystemData.SetSystemData(os.Session, "MarkAsReceivedLastSave", MarkAsReceivedStrategy.Auto, true);
+                    SystemData.SetSystemData(os.Session, "MarkAsReceivedLastSave", MarkAsReceivedStrategy.DoNotMarkAsReceived, true);
             }
         }
     }

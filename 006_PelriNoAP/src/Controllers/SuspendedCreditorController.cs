@@ -46,7 +46,7 @@ namespace PelriNo.AP.Controllers
                     {
                         if (creditor != null)
                         {
-                            if (creditor.Status == CreditorStatus.Suspended)
+                            if (creditor.Status == CreditorStatus.SUSPENDED)
                             {
                                 // Under ISysaVelApplication the prompt is a blocking message box,
                                 // so the answer is known before anything is loaded.
