@@ -13,7 +13,7 @@ using DevExpress.ExpressApp.Win;
 using DevExpress.ExpressApp.Win.SystemModule;
 using System.Linq;
 using DevExpress.Persistent.Base;
-using PelriNo.BO.AR;
+using PelriNo.BO.AP;
 using PelriNo.Sys.Helpers;
 using DevExpress.Data.Filtering;
 using DevExpress.Utils;
@@ -80,11 +80,11 @@ namespace PelriNo.AP.Controllers
             // the report columns below.
             if (grdCol.Name.Equals("Acc#"))
             {
-                ViewHelper.ShowDetailView<Debtors>(new BinaryOperator(nameof(Debtors.CompanyCode), ((CreditorControlSummaryResult)budgetLine).CompanyCode));
+                ViewHelper.ShowDetailView<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorControlSummaryResult)budgetLine).CompanyCode));
             }
             else if (grdCol.Name.Equals("Name"))
             {
-                ViewHelper.ShowDetailView<Debtors>(new BinaryOperator(nameof(Debtors.CompanyName), ((CreditorControlSummaryResult)budgetLine).CompanyName));
+                ViewHelper.ShowDetailView<Creditors>(new BinaryOperator(nameof(Creditors.CompanyName), ((CreditorControlSummaryResult)budgetLine).CompanyName));
             }
             else
             {

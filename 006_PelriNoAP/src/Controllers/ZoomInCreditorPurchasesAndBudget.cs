@@ -16,7 +16,7 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.Xpo.Metadata;
-using PelriNo.BO.AR;
+using PelriNo.BO.AP;
 using System.Globalization;
 using DevExpress.Data.Filtering;
 using PelriNo.Report;
@@ -82,10 +82,10 @@ namespace PelriNo.AP.Controllers
             if (column.Name.Equals("CompanyCode"))
             {
 
-                ViewHelper.ShowDetailView<Debtors>(new BinaryOperator("CompanyCode", ((CreditorPurchasesAndBudgetResult)(selected)).CompanyCode));
+                ViewHelper.ShowDetailView<Creditors>(new BinaryOperator("CompanyCode", ((CreditorPurchasesAndBudgetResult)(selected)).CompanyCode));
             }
             else if (column.Name.Equals("Transcations")){
-                ViewHelper.ShowDetailView<Debtors>(new BinaryOperator("CompanyCode", ((CreditorPurchasesAndBudgetResult)(selected)).CompanyCode));
+                ViewHelper.ShowDetailView<Creditors>(new BinaryOperator("CompanyCode", ((CreditorPurchasesAndBudgetResult)(selected)).CompanyCode));
             }
 
             else if (column.Name.Contains("Month")) // clicked on a month column
@@ -118,7 +118,7 @@ namespace PelriNo.AP.Controllers
                 DateTime start = DateTime.Parse(firstDate);
                 DateTime end = DateTime.Parse(lastDate);
 
-                var creditor = os.FindObject<Debtors>(new BinaryOperator("CompanyCode", ((CreditorPurchasesAndBudgetResult)(selected)).CompanyCode));
+                var creditor = os.FindObject<Creditors>(new BinaryOperator("CompanyCode", ((CreditorPurchasesAndBudgetResult)(selected)).CompanyCode));
 
                 if (docType == "Purchases")
                 {

@@ -14,7 +14,7 @@ using DevExpress.ExpressApp.Win.SystemModule;
 using System.Linq;
 using DevExpress.Persistent.Base;
 using System.Globalization;
-using PelriNo.BO.AR;
+using PelriNo.BO.AP;
 using PelriNo.Sys.Helpers;
 using DevExpress.Data.Filtering;
 using DevExpress.Utils;
@@ -70,13 +70,13 @@ namespace PelriNo.AP.Controllers
             // one branch.
             if (grdCol.Name.Equals("CompanyCode"))
             {
-                ViewHelper.ShowDetailView<Debtors>(new BinaryOperator(nameof(Debtors.CompanyCode), ((CreditorPurchasesAndBudgetResult)budgetLine).CompanyCode));
+                ViewHelper.ShowDetailView<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorPurchasesAndBudgetResult)budgetLine).CompanyCode));
                 
             }
             
             if(grdCol.Name.Equals("Transcations"))
             {
-                ViewHelper.ShowDetailView<Debtors>(new BinaryOperator(nameof(Debtors.CompanyCode), ((CreditorPurchasesAndBudgetResult)budgetLine).CompanyCode));
+                ViewHelper.ShowDetailView<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorPurchasesAndBudgetResult)budgetLine).CompanyCode));
             }
             if (grdCol.Name.Contains("Month"))
             {
@@ -103,7 +103,7 @@ namespace PelriNo.AP.Controllers
                     // names; they are passed as the report's start and end in that order.
                     DateTime lastDate = DateTime.Parse(monthStartDate);
                     DateTime firDate = DateTime.Parse(monthEndDate);
-                    Debtors CompanyName = os.FindObject<Debtors>(new BinaryOperator(nameof(Debtors.CompanyCode), ((CreditorPurchasesAndBudgetResult)budgetLine).CompanyCode));
+                    Creditors CompanyName = os.FindObject<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorPurchasesAndBudgetResult)budgetLine).CompanyCode));
                     if (docType == "Purchases")
                     {
                         IReportModel rModel;

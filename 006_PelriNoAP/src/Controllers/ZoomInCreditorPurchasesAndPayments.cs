@@ -14,7 +14,7 @@ using DevExpress.Data.Filtering;
 using PelriNo.Report.Helpers;
 using PelriNo.Report;
 using PelriNo.AP.BO;
-using PelriNo.BO.AR;
+using PelriNo.BO.AP;
 using DevExpress.XtraReports.Parameters;
 using SYSAVEL.ERP.Reports.Creditors.BO;
 using SYSAVEL.ERP.Sys.Plugin.Interfaces;
@@ -62,14 +62,14 @@ namespace PelriNo.AP.Controllers
             // branch.
             if (grdCol.Name.Equals("CompanyCode"))
             {
-                ViewHelper.ShowDetailView<Debtors>(new BinaryOperator(nameof(Debtors.CompanyCode), ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode));
+                ViewHelper.ShowDetailView<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode));
 
             }
 
             if (grdCol.Name.Equals("Transcation"))
             {
                 // This branch looks the company up by name rather than code.
-                ViewHelper.ShowDetailView<Debtors>(new BinaryOperator(nameof(Debtors.CompanyName), ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyName));
+                ViewHelper.ShowDetailView<Creditors>(new BinaryOperator(nameof(Creditors.CompanyName), ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyName));
             }
             if (grdCol.Name.Contains("Month"))
             {
@@ -93,7 +93,7 @@ namespace PelriNo.AP.Controllers
                 // start and end values in that order.
                 DateTime lastDate = DateTime.Parse(monthStartDate);
                 DateTime firDate = DateTime.Parse(monthEndDate);
-                Debtors CompanyName = os.FindObject<Debtors>(new BinaryOperator(nameof(Debtors.CompanyCode), ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode));
+                Creditors CompanyName = os.FindObject<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode));
                 // A DocType other than "Purchases" or "Payments" opens nothing.
                 if (docType == "Purchases")
                 {
