@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.Creditors.Files.Batch
+{
+    /// <summary>
+    /// "Deposit Payment with Multipayment Details": a report of CreditorDeposits rows (PelriNo.BO.AP.CreditorDeposits).
+    /// </summary>
+    public class CreditorDepositPaymentWithMultipaymentDetails : XtraReport
+    {
+    }
+}

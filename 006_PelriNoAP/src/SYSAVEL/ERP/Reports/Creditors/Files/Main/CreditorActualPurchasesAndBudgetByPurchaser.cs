@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.Creditors.Files.Main
+{
+    /// <summary>
+    /// "Creditor Purchases and Budget By Purchaser": a report of CreditorPurchasesAndBudgetResult rows (SYSAVEL.ERP.Reports.Creditors.BO.CreditorPurchasesAndBudgetResult).
+    /// </summary>
+    public class CreditorActualPurchasesAndBudgetByPurchaser : XtraReport
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.Creditors.Files.Main
+{
+    /// <summary>
+    /// "Supplier Aging By Purchaser": a report of CreditorAgingResult rows (PelriNo.AP.BO.CreditorAgingResult).
+    /// </summary>
+    public class CreditorAgingByPurchaser : XtraReport
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.Creditors.Files.Main
+{
+    /// <summary>
+    /// "Supplier Aging Summary 12 Months By Purchaser": a report of CreditorAgingSummaryResult rows (PelriNo.AP.BO.CreditorAgingSummaryResult).
+    /// </summary>
+    public class CreditorAgingSummary12MonthsByPurchaser : XtraReport
+    {
+    }
+}

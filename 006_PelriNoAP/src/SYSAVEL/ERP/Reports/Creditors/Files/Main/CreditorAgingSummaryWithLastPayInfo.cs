@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.Creditors.Files.Main
+{
+    /// <summary>
+    /// "Supplier Aging Summary With Last Pay Info": a report of CreditorAgingSummaryResult rows (PelriNo.AP.BO.CreditorAgingSummaryResult).
+    /// </summary>
+    public class CreditorAgingSummaryWithLastPayInfo : XtraReport
+    {
+    }
+}

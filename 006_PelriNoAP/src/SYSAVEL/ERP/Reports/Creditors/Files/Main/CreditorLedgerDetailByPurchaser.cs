@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.Creditors.Files.Main
+{
+    /// <summary>
+    /// "Supplier Ledger Detail By Purchaser": a report of CreditorLedgerMasterData rows (PelriNo.AP.BO.CreditorLedgerMasterData).
+    /// </summary>
+    public class CreditorLedgerDetailByPurchaser : XtraReport
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.Creditors.Files.Main
+{
+    /// <summary>
+    /// "Creditor Purchases and Payments By Category": a report of CreditorPurchaseAndPaymentsResults rows (PelriNo.AP.BO.CreditorPurchaseAndPaymentsResults).
+    /// </summary>
+    public class CreditorPurchasesAndPaymentsByCategory : XtraReport
+    {
+    }
+}

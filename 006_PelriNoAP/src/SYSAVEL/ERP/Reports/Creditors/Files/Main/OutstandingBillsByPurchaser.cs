@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.Creditors.Files.Main
+{
+    /// <summary>
+    /// "Outstanding Bills by Purchaser": a report of OutstandingBillsResult rows (SYSAVEL.ERP.Reports.Creditors.BO.OutstandingBillsResult).
+    /// </summary>
+    public class OutstandingBillsByPurchaser : XtraReport
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.Creditors.Files.Main
+{
+    /// <summary>
+    /// "Purchases Audit Trail": a report of PurchasesAuditTrailResults rows (SYSAVEL.ERP.Reports.Creditors.BO.PurchasesAuditTrailResults).
+    /// </summary>
+    public class PurchasesAuditTrail : XtraReport
+    {
+    }
+}

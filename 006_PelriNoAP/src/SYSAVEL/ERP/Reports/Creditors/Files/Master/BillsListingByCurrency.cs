@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.Creditors.Files.Master
+{
+    /// <summary>
+    /// "Bills Listing By Currency": a report of Bills rows (PelriNo.BO.AP.Bills).
+    /// </summary>
+    public class BillsListingByCurrency : XtraReport
+    {
+    }
+}

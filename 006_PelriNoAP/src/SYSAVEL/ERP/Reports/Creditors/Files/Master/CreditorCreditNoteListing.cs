@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.Creditors.Files.Master
+{
+    /// <summary>
+    /// "Credit Notes Listing": a report of APCN rows (PelriNo.BO.AP.APCN).
+    /// </summary>
+    public class CreditorCreditNoteListing : XtraReport
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.Creditors.Files.Master
+{
+    /// <summary>
+    /// "Debit Notes Listing With Details": a report of APDN rows (PelriNo.BO.AP.APDN).
+    /// </summary>
+    public class CreditorDebitNoteListingWithDetails : XtraReport
+    {
+    }
+}

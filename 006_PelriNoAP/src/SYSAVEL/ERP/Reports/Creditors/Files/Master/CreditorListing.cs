@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.Creditors.Files.Master
+{
+    /// <summary>
+    /// "Supplier Listing": a report of Creditors rows (PelriNo.BO.AP.Creditors).
+    /// </summary>
+    public class CreditorListing : XtraReport
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.Creditors.Files.Master
+{
+    /// <summary>
+    /// "Pay Bills Listing By Currency": a report of Payment rows (PelriNo.BO.GL.Payment).
+    /// </summary>
+    public class PayBillsListingByCurrency : XtraReport
+    {
+    }
+}
