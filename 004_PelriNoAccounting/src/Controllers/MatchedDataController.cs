@@ -13,6 +13,9 @@ using DevExpress.ExpressApp.Utils;
 
 namespace PelriNo.Accounting.Controllers
 {
+    // BO. names below mean PelriNo.BO, not this part's own BO namespace.
+    using BO = PelriNo.BO;
+
     /// <summary>
     /// On save, rejects or adjusts a negative unmatched amount and deletes matched-data records
     /// left with zero payment.

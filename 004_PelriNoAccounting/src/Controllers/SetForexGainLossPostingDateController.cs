@@ -15,6 +15,9 @@ using System.Linq;
 
 namespace PelriNo.Accounting.Controllers
 {
+    // BO. names below mean PelriNo.BO, not this part's own BO namespace.
+    using BO = PelriNo.BO;
+
     // note: if forex amount is used with posting date, the posting date should also consider payment doc date
     public class SetForexGainLossPostingDateController : ViewController
     {

@@ -10,6 +10,9 @@ using System;
 
 namespace PelriNo.Accounting.Controllers
 {
+    // BO. names below mean PelriNo.BO, not this part's own BO namespace.
+    using BO = PelriNo.BO;
+
     public class ShowKnockoffDetailsViewController : ViewController
     {
         private SimpleAction _ActionPaymentDetails;

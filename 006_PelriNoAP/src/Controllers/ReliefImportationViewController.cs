@@ -23,6 +23,10 @@ using DevExpress.ExpressApp.DC;
 
 namespace PelriNo.AP.Controllers
 {
+    // BO. names below mean PelriNo.BO, not this part's own BO namespace.
+    using BO = PelriNo.BO;
+
+    // BO. names below mean PelriNo.BO, not this part's own BO namespace.
     using BO = PelriNo.BO;
 
     /// <summary>
