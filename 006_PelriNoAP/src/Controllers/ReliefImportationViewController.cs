@@ -26,9 +26,6 @@ namespace PelriNo.AP.Controllers
     // BO. names below mean PelriNo.BO, not this part's own BO namespace.
     using BO = PelriNo.BO;
 
-    // BO. names below mean PelriNo.BO, not this part's own BO namespace.
-    using BO = PelriNo.BO;
-
     /// <summary>
     /// Adds the import VAT relief step to supplier bills, general payments and supplier debit
     /// notes, and only when the country code is "PH". It keeps one ReliefImportation per document,
