@@ -155,13 +155,13 @@ namespace PelriNo.Accounting.Controllers
                     {
                         // Post-dated and bounced cheque marking are hidden in the starter pack and
                         // for PastARReceipt.
-                        if(SysaVelModuleHelper.IsStarterPack() && (memberName == nameof(ISales.IsPostDatedCheque) || 
+                        if(SysaVelModuleHelper.IsStarterPack() && (memberName == nameof(IPostDatedCheque.IsPostDatedCheque) || 
                             memberName == nameof(IBouncedCheque.IsBouncedCheque)))
                         {
                             item.Active.SetItemValue(HideReason, false);
                         }
                         else if (View.ObjectTypeInfo.FullName == $"PelriNo.BO.AR.PastARReceipt" && 
-                            (memberName == nameof(ISales.IsPostDatedCheque) || memberName == nameof(IBouncedCheque.IsBouncedCheque)))
+                            (memberName == nameof(IPostDatedCheque.IsPostDatedCheque) || memberName == nameof(IBouncedCheque.IsBouncedCheque)))
                         {
                             // skip PastARReceipt
                             item.Active.SetItemValue(HideReason, false);
