@@ -15,5 +15,8 @@ namespace PelriNo.AP.BO
             : base(session)
         {
         }
+
+        public String CompanyCode { get; set; }
+        public Decimal Balance { get; set; }
     }
 }

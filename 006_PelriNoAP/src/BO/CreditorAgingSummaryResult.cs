@@ -20,5 +20,6 @@ namespace PelriNo.AP.BO
         public String CompanyCode { get; set; }
         public Boolean IncludeZero { get; set; }
         public Int32 MonthNo { get; set; }
+        public Decimal Balance { get; set; }
     }
 }

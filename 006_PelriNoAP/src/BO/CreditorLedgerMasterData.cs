@@ -14,5 +14,7 @@ namespace PelriNo.AP.BO
             : base(session)
         {
         }
+
+        public String CompanyCode { get; set; }
     }
 }

@@ -14,5 +14,8 @@ namespace PelriNo.AP.BO
             : base(session)
         {
         }
+
+        public String CompanyCode { get; set; }
+        public DateTime DocDate { get; set; }
     }
 }

@@ -15,5 +15,8 @@ namespace SYSAVEL.ERP.Reports.Creditors.BO
             : base(session)
         {
         }
+
+        public String CompanyCode { get; set; }
+        public Decimal Balance { get; set; }
     }
 }

@@ -14,5 +14,9 @@ namespace SYSAVEL.ERP.Reports.Creditors.BO
             : base(session)
         {
         }
+
+        public String CompanyCode { get; set; }
+        public DateTime DueDate { get; set; }
+        public Int32 Age { get; set; }
     }
 }

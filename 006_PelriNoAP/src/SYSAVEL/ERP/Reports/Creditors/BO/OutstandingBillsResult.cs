@@ -14,5 +14,9 @@ namespace SYSAVEL.ERP.Reports.Creditors.BO
             : base(session)
         {
         }
+
+        public String CompanyCode { get; set; }
+        public DateTime DocDate { get; set; }
+        public Decimal Outstanding { get; set; }
     }
 }

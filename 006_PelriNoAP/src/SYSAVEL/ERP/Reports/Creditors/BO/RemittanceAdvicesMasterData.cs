@@ -14,5 +14,8 @@ namespace SYSAVEL.ERP.Reports.Creditors.BO
             : base(session)
         {
         }
+
+        public String CompanyCode { get; set; }
+        public DateTime DocDate { get; set; }
     }
 }

@@ -1,0 +1,28 @@
+using DevExpress.Data.Filtering;
+using DevExpress.ExpressApp;
+
+namespace PelriNo.AP.Filters
+{
+    /// <summary>
+    /// Creditor control summary: one row per supplier for the period from DateFrom to DateTo.
+    /// </summary>
+    public class CreditorControlSummaryFilter : CreditorPeriodReportFilter
+    {
+        public CreditorControlSummaryFilter(IObjectSpaceProvider objectSpaceProvider)
+            : base(objectSpaceProvider)
+        {
+        }
+
+        public override CriteriaOperator GetCriteria()
+        {
+            return CriteriaOperator.And(base.GetCriteria(),
+                new BinaryOperator("StartDate", DateFrom.Date),
+                new BinaryOperator("EndDate", DateTo.Date));
+        }
+
+        protected override string DateMember
+        {
+            get { return null; }
+        }
+    }
+}
