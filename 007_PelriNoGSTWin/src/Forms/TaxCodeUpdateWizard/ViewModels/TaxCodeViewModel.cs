@@ -16,7 +16,7 @@ public class SSTTaxCodePageViewModel : SSTTaxCodeUpdater, IWizardPageViewModel {
     /// A tax code page counts as done once it is skipped, or once the updater reports that no
     /// update is needed.
     /// </summary>
-    public bool IsComplete => Skip || UpdateAction == TaxCodeUpdateAction.NoUpdate;
+    public bool IsComplete => Skip || UpdateAction == TaxCodeUpdateAction.UpToDate;
 
     /// <summary>
     /// Marks the page complete without changing UpdateAction.

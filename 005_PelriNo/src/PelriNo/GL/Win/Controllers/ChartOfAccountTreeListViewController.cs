@@ -97,7 +97,7 @@ namespace PelriNo.GL.Win.Controllers
 
             string message = "";
             // An account already in use cannot be moved at all.
-            if (GLAccount.IsGLAccountInUse(draggedGLAccount, ref message))
+            if (GLAccount.IsGLAccountInUse(draggedGLAccount, out message))
             {
                 ShowMessage(message);
                 return;
@@ -198,7 +198,7 @@ namespace PelriNo.GL.Win.Controllers
                 string message = string.Empty;
                 GLAccount draggedGLAccount = ObjectSpace.GetObjectByKey<GLAccount>(nodeStoredDataObject.ID);
 
-                return GLAccount.IsGLAccountInUse(draggedGLAccount, ref message);
+                return GLAccount.IsGLAccountInUse(draggedGLAccount, out message);
 
             }
             else

@@ -1,0 +1,8 @@
+namespace PelriNo.GST.BO
+{
+    public enum TaxReturnStatus
+    {
+        Draft,
+        Inquiry
+    }
+}
