@@ -1,0 +1,9 @@
+namespace PelriNo.GST.BO
+{
+    public enum TransactionType
+    {
+        VATSales,
+        VATPurchases,
+        Importation
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace PelriNo.GST.BO
+{
+    /// <summary>
+    /// A month of a year, shown as "yyyy MMM" (for example "2024 Mar").
+    /// </summary>
+    public struct YearMonth
+    {
+        public YearMonth(int year, int month)
+        {
+            Year = year;
+            Month = month;
+        }
+
+        public int Year { get; }
+
+        public int Month { get; }
+
+        public override string ToString()
+        {
+            return string.Format("{0} {1:MMM}", Year, new DateTime(Year, Month, 1));
+        }
+    }
+}
