@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+namespace PelriNo.GST.GAF
+{
+    /// <summary>
+    /// Purchase listing of the GST audit file with its totals.
+    /// </summary>
+    public class CompanyPurchase
+    {
+        public List<PurchaseListingPurchase> PurchaseLines { get; set; }
+        public decimal SumPurchaseValueMYR { get; set; }
+        public decimal SumPurchaseGSTValueMYR { get; set; }
+        public int CountPurchaseRecord { get; set; }
+    }
+}
