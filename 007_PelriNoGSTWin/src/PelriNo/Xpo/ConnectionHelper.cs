@@ -11,7 +11,7 @@ namespace PelriNo.Xpo
     {
         public static string GetSqlConnectionString(Session session)
         {
-            return session.Connection?.ConnectionString;
+            return session.DataLayer.Connection?.ConnectionString;
         }
 
         public static string GetSqlConnectionString(IObjectSpace objectSpace)
