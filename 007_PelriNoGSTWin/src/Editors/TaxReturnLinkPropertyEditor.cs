@@ -52,4 +52,20 @@ public partial class TaxReturnLinkPropertyEditor : PropertyEditor, IComplexViewI
     protected override void ReadValueCore() {
         Control.EditValue = PropertyValue;
     }
+
+    /// <summary>
+    /// Lists the taxable amounts behind the amount: output tax lines for OutputTax, input tax lines
+    /// otherwise, of the return's period.
+    /// </summary>
+    private void lnkEdit_OpenLink(object sender, OpenLinkEventArgs e) {
+        e.Handled = true;
+        var taxReturn = (TaxReturns)CurrentObject;
+        var os = _Application.CreateObjectSpace();
+        var lines = new VATDetailInquiry(((DevExpress.ExpressApp.Xpo.XPObjectSpace)os).Session) { transactionType = PropertyName == nameof(TaxReturns.OutputTax) ? 1 : 2 }
+            .GetTaxDetail(new PelriNo.GST.Reports.Filters.GSTDetailFilter { TaxDateFrom = taxReturn.TaxableStartDate, TaxDateTo = taxReturn.TaxableEndDate });
+        var listView = _Application.CreateListView(os, typeof(GSTTaxDetailItem), true);
+        foreach (var line in lines)
+            listView.CollectionSource.Add(line);
+        _Application.ShowViewStrategy.ShowView(new ShowViewParameters(listView), new ShowViewSource(null, null));
+    }
 }

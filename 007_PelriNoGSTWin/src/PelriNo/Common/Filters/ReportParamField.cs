@@ -1,0 +1,10 @@
+namespace PelriNo.Common.Filters
+{
+    /// <summary>
+    /// Names of report option parameters set from code.
+    /// </summary>
+    public enum ReportParamField
+    {
+        OutstandingMonths
+    }
+}
