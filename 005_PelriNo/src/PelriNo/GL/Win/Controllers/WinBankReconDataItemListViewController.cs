@@ -23,7 +23,7 @@ namespace PelriNo.GL.Win.Controllers
             else
             {
                 IObjectSpace os = Application.CreateObjectSpace();
-                BankReconOB obj = BankReconOB.CreateBankReconOB(((XPObjectSpace)os).Session);
+                PelriNo.BO.GL.BankReconciliationOB obj = new PelriNo.BO.GL.BankReconciliationOB(((XPObjectSpace)os).Session);
                 if (dataItem.GLAccount != null)
                     obj.GLAccount = os.GetObjectByKey<PelriNo.BO.GL.GLAccount>(dataItem.GLAccount.Id);
                 ShowViewParameters svp = new ShowViewParameters();

@@ -1,0 +1,12 @@
+using DevExpress.ExpressApp;
+
+namespace PelriNo.Base.Win
+{
+    /// <summary>
+    /// The Windows base of the program's Windows modules; its forms, controls and helpers are
+    /// plain Windows Forms classes that need no registration.
+    /// </summary>
+    public sealed class PelriNoWinModule : ModuleBase
+    {
+    }
+}
