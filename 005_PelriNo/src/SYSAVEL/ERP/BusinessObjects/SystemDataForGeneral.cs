@@ -1,0 +1,11 @@
+namespace SYSAVEL.ERP.BusinessObjects
+{
+    /// <summary>
+    /// Codes of the general system settings.
+    /// </summary>
+    public enum SystemDataForGeneral
+    {
+        RecordCaseSensitive,
+        DescriptionToUpper
+    }
+}
