@@ -27,24 +27,32 @@ namespace PelriNo.GL.BusinessObjects
 
         public void RefreshData()
         {
-            var table = new DataTable(_tableType.ToString());
+            using (var session = new Session())
+                Source.DataSource = CreateTable(session, _tableType.ToString());
+        }
+
+        /// <summary>
+        /// One row an account type (a root) and a GL account (under its ParentId); GLAccountCode is
+        /// empty on account type rows.
+        /// </summary>
+        public static DataTable CreateTable(Session session, string tableName)
+        {
+            var table = new DataTable(tableName);
             table.Columns.Add("Id", typeof(Guid));
             table.Columns.Add("ParentId", typeof(Guid));
             table.Columns.Add("AccountId", typeof(Guid));
             table.Columns.Add("AccountCode", typeof(string));
+            table.Columns.Add("GLAccountCode", typeof(string));
             table.Columns.Add("Description", typeof(string));
             table.Columns.Add("SpecialAccountId", typeof(int));
             table.Columns.Add("CurrencyId", typeof(int));
             table.Columns.Add("DRCR", typeof(string));
-            using (var session = new Session())
-            {
-                foreach (var type in new XPQuery<AccountType>(session).OrderBy(o => o.ChartSequence))
-                    table.Rows.Add(type.Id, Guid.Empty, Guid.Empty, type.AccountCode, type.Description, DBNull.Value, DBNull.Value, type.DRCR.ToString());
-                foreach (var account in new XPQuery<GLAccount>(session).OrderBy(o => o.GLAccountCode))
-                    table.Rows.Add(account.Id, account.ParentId, account.AccountType?.Id ?? Guid.Empty, account.GLAccountCode, account.Description,
-                        (object)account.SpecialAccount?.Id ?? DBNull.Value, (object)account.Currency?.Id ?? DBNull.Value, account.DRCR.ToString());
-            }
-            Source.DataSource = table;
+            foreach (var type in new XPQuery<AccountType>(session).OrderBy(o => o.ChartSequence))
+                table.Rows.Add(type.Id, Guid.Empty, Guid.Empty, type.AccountCode, string.Empty, type.Description, DBNull.Value, DBNull.Value, type.DRCR.ToString());
+            foreach (var account in new XPQuery<GLAccount>(session).OrderBy(o => o.GLAccountCode))
+                table.Rows.Add(account.Id, account.ParentId, account.AccountType?.Id ?? Guid.Empty, account.GLAccountCode, account.GLAccountCode, account.Description,
+                    (object)account.SpecialAccount?.Id ?? DBNull.Value, (object)account.Currency?.Id ?? DBNull.Value, account.DRCR.ToString());
+            return table;
         }
 
         public object GetCurrentValue(string columnName)
