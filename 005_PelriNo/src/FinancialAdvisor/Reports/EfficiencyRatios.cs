@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace FinancialAdvisor.Reports
+{
+    /// <summary>
+    /// Report: Efficiency ratios.
+    /// </summary>
+    public class EfficiencyRatios : XtraReport
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace FinancialAdvisor.Reports
+{
+    /// <summary>
+    /// Report: Liquidity ratios.
+    /// </summary>
+    public class LiquidityRatios : XtraReport
+    {
+    }
+}

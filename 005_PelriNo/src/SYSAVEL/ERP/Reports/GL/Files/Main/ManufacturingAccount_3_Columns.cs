@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.GL.Files.Main
+{
+    /// <summary>
+    /// Report: Manufacturing account three columns.
+    /// </summary>
+    public class ManufacturingAccount_3_Columns : XtraReport
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.GL.Files.Main
+{
+    /// <summary>
+    /// Report: Profit and loss account comparison three columns.
+    /// </summary>
+    public class ProfitAndLossAccountComparison_3_Columns : XtraReport
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace SYSAVEL.ERP.Reports.GL.Files.Master
+{
+    /// <summary>
+    /// Report: Chart of account listing.
+    /// </summary>
+    public class ChartOfAccountListing : XtraReport
+    {
+    }
+}
