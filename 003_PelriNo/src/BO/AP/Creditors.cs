@@ -25,14 +25,12 @@ using PelriNo.Sys.Security;
 using Xpand.Persistent.Base.General;
 using System.Text.RegularExpressions;
 using PelriNo.ValueConverters;
-using PelriNo.Validation.Bank;
 using PelriNo.Common;
 using PelriNo.Helpers;
 using PelriNo.Interfaces;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Interfaces;
-using PelriNo.Sys.Models;
 using PelriNo.ValidationRules;
 using DevExpress.Xpo.Metadata;
 using DevExpress.ExpressApp.Security.Strategy;
@@ -316,7 +314,7 @@ namespace PelriNo.BO.AP
         [Size(20)]
         [RuleRequiredField(TargetCriteria = "IsNew = False")]
         [RuleUniqueValue(DefaultContexts.Save, TargetCriteria = @"Not IsNullOrEmpty(CompanyCode)")]
-        [AutoAccountCode(pFormatProperty: "AccountCodeFormat")]
+        [AutoAccountCode("AccountCodeFormat")]
         [IncrementalSearchIndex(0)]
         [EditorAlias("SysaVelAccountCodePropertyEditor")]
         [NonCloneable]
