@@ -11,12 +11,10 @@ using DevExpress.ExpressApp.Model;
 using PelriNo.Sys;
 using Enum = System.Enum;
 using PelriNo.BO.GL;
-using BS.Persistent;
 using BS.IO.Helpers;
 using PelriNo.GL.BO;
 using DevExpress.Spreadsheet;
 using Microsoft.Win32;
-using BS.IO;
 
 namespace PelriNo.GL.Win.Controllers
 {

@@ -4,7 +4,6 @@ using System;
 using PelriNo.GL.BO;
 using PelriNo.Sys.Helpers;
 using PelriNo.Helpers;
-using BS;
 
 namespace PelriNo.GL.Win.Controllers
 {

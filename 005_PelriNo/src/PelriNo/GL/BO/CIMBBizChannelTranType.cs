@@ -1,0 +1,8 @@
+namespace PelriNo.GL.BO
+{
+    public enum CIMBBizChannelTranType
+    {
+        Debit,
+        Credit
+    }
+}
