@@ -18,7 +18,6 @@ using PelriNo.BO.Stock;
 using PelriNo.Common;
 
 
-using PelriNo.GST.Win.Views;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Win.Editors;
 using DevExpress.XtraGrid.Views.Grid;

@@ -15,13 +15,10 @@ using PelriNo.BO.Stock;
 using PelriNo.Common;
 
 
-using PelriNo.GST.Win.Views;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Win.Editors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using PelriNo.Base.Win.Controller;
-using PelriNo.Base.Win.Controls.Editor;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraGrid.Views.Base;
 

@@ -5,11 +5,7 @@ using System;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.Persistent.Validation;
-using PelriNo.Base.BO.Wizard.Controllers;
-using PelriNo.Base.BO.Wizard;
-using PelriNo.Base.BO.Wizard.ViewModels;
 
-using PelriNo.Base.Win.WinObjects;
 
 using DevExpress.ExpressApp.Win.Core;
 using DevExpress.ExpressApp.Xpo;
@@ -17,7 +13,6 @@ using DevExpress.ExpressApp.Utils;
 
 using PelriNo.GST.BO;
 
-using PelriNo.GST.Win.Views;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.SystemModule;
 using System.ComponentModel;

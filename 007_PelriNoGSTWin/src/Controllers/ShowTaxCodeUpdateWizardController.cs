@@ -2,17 +2,12 @@ using System.Linq;
 
 using System.Windows.Forms;
 
-using PelriNo.Base.BO;
 using PelriNo.BO;
 
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.Persistent.Validation;
-using PelriNo.Base.BO.Wizard.Controllers;
-using PelriNo.Base.BO.Wizard;
-using PelriNo.Base.BO.Wizard.ViewModels;
 
-using PelriNo.Base.Win.WinObjects;
 
 using DevExpress.ExpressApp.Win.Core;
 using DevExpress.ExpressApp.Xpo;
@@ -21,7 +16,6 @@ using PelriNo.GST.BO;
 using PelriNo.Common;
 
 
-using PelriNo.GST.Win.Views;
 using DevExpress.ExpressApp.DC;
 
 

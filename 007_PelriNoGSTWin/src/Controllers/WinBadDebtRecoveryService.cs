@@ -5,7 +5,6 @@ using DevExpress.ExpressApp.Xpo;
 using DevExpress.Xpo;
 using PelriNo.Base.Win.Helpers;
 using PelriNo.BO.Sales;
-using PelriNo.GST.BO.Sales;
 using PelriNo.GST.Controllers;
 using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;
