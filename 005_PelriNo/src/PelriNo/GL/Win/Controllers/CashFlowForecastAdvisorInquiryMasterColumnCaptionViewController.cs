@@ -15,7 +15,6 @@ using DevExpress.Xpo;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
-using SYSAVEL.ERP.BusinessObjects.Lookups;
 using System.Windows.Forms; 
 using DevExpress.XtraGrid.Views.Layout;
 using DevExpress.XtraGrid.Views.Grid;

@@ -7,9 +7,7 @@ using DevExpress.Persistent.Base;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Grid;
 using PelriNo.Base.Win;
-using PelriNo.BO.Sys;
 using PelriNo.Common;
-using PelriNo.Common.Enum;
 using System;
 using PelriNo.Enums;
 using System.ComponentModel;
@@ -31,7 +29,6 @@ using DevExpress.ExpressApp.Win.Controls;
 using PelriNo.Report.BO;
 using PelriNo.Base;
 using DevExpress.ExpressApp.SystemModule;
-using PelriNo.GL.Enum;
 
 namespace PelriNo.GL.Win.Controllers
 {

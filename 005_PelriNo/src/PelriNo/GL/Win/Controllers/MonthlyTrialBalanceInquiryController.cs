@@ -16,7 +16,6 @@ using PelriNo.Report.Interfaces;
 using System.Windows.Forms;
 using DevExpress.ExpressApp.PivotGrid.Win;
 using DevExpress.XtraPivotGrid;
-using PelriNo.BO.Sys;
 using DevExpress.Data;
 using SYSAVEL.ERP.Reports.GL.Helpers;
 using SYSAVEL.ERP.Reports.GL.BO;

@@ -2,27 +2,22 @@ using System;
 using DevExpress.ExpressApp;
 using PelriNo.GL;
 using DevExpress.ExpressApp.Updating;
-using PelriNo.BusinessObjects.Maint;
 using PelriNo.Sys;
 using DevExpress.Xpo;
 using PelriNo.BO.Maint;
 using SYSAVEL.ERP.BusinessObjects;
 using DevExpress.ExpressApp.TreeListEditors;
-using PelriNo.BusinessObjects.GL.Maint;
 using DevExpress.Xpo.Metadata;
 using DevExpress.Xpo.DB;
 using DevExpress.Persistent.BaseImpl;
-using PelriNo.BusinessObjects.Prop;
 using PelriNo.Interfaces;
 using System.Windows.Forms;
 using DevExpress.ExpressApp.Win;
 using DevExpress.ExpressApp.Layout;
 using DevExpress.XtraLayout;
 using DevExpress.XtraEditors;
-using PelriNo.BusinessObjects.Main;
 using DevExpress.ExpressApp.Win.Layout;
 using PelriNo.Sys.Helpers;
-using PelriNo.BO.Sec;
 using SYSAVEL.ERP.Reports.GL.Files.Master;
 
 namespace PelriNo.GL.Win.DatabaseUpdate

@@ -13,8 +13,6 @@ using DevExpress.XtraEditors.Controls;
 using PelriNo.GL.Win.Controllers;
 using System.Windows.Forms;
 using DevExpress.Persistent.Base;
-using PelriNo.GL.Interfaces;
-using PelriNo.BusinessObjects.Prop;
 using PelriNo.BO.Maint;
 using DevExpress.Xpo.DB;
 using PelriNo.GL;
