@@ -24,7 +24,6 @@ using PelriNo.Common;
 using DevExpress.Xpo.DB;
 using DevExpress.XtraLayout.Utils;
 using DevExpress.ExpressApp.Win.Controls;
-using PelriNo.Base.Win.Controls;
 using PelriNo.Sys.Helpers;
 using PelriNo.Sys;
 using DevExpress.ExpressApp.Xpo;
