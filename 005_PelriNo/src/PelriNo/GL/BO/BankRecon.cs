@@ -14,7 +14,6 @@ namespace PelriNo.GL.BO
     /// </summary>
     [DefaultClassOptions]
     [NavigationItem("GL")]
-    [DisplayName("Bank Reconciliation")]
     [NonPersistent]
     public class BankRecon : XPBaseObject
     {

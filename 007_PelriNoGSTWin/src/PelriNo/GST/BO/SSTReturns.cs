@@ -14,7 +14,6 @@ namespace PelriNo.GST.BO
     /// </summary>
     [DefaultClassOptions]
     [NavigationItem("GST")]
-    [DisplayName("SST Returns")]
     public class SSTReturns : XPBaseObject
     {
         public SSTReturns(Session session) : base(session) { }

@@ -14,7 +14,6 @@ namespace PelriNo.GST.BO
     /// </summary>
     [DefaultClassOptions]
     [NavigationItem("GST")]
-    [DisplayName("GST Returns")]
     public class TaxReturns : XPBaseObject
     {
         public TaxReturns(Session session) : base(session) { }
