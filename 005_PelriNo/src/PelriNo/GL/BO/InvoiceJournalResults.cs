@@ -1,0 +1,13 @@
+using DevExpress.Xpo;
+
+namespace PelriNo.GL.BO
+{
+    /// <summary>
+    /// A line of the journal of a invoice posting.
+    /// </summary>
+    [NonPersistent]
+    public class InvoiceJournalResults : JournalResult
+    {
+        public InvoiceJournalResults(Session session) : base(session) { }
+    }
+}
