@@ -3,7 +3,7 @@ using DevExpress.Xpo;
 namespace PelriNo.GL.BO
 {
     /// <summary>
-    /// A line of the journal of a invoice posting.
+    /// A line of the journal of an invoice posting.
     /// </summary>
     [NonPersistent]
     public class InvoiceJournalResults : JournalResult

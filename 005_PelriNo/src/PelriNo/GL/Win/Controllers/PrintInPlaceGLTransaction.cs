@@ -21,7 +21,6 @@ using PelriNo.Report.Core;
 using PelriNo.Report.Extensions;
 using PelriNo.Report.Utils;
 using PelriNo.Sys.General.BO;
-using SYSAVEL.ERP.Reports.GL.Files.Journals;
 using DevExpress.XtraReports.UI;
 using PelriNo.Report.Helpers;
 using PelriNo.Sys.Helpers;
