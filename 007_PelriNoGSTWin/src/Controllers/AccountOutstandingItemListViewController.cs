@@ -12,6 +12,7 @@ using PelriNo.Base.Win.Controllers;
 using PelriNo.Base.Win.Controls;
 using PelriNo.BO;
 using DevExpress.ExpressApp;
+using ListView = DevExpress.ExpressApp.ListView;
 
 namespace PelriNo.GST.Win.Controllers
 {

@@ -6,6 +6,7 @@ using DevExpress.XtraEditors;
 using PelriNo.Base.Win.Controllers.Wizard;
 using System.ComponentModel;
 using System.Windows.Forms;
+using View = DevExpress.ExpressApp.View;
 
 namespace PelriNo.GST.Win.Controllers
 {

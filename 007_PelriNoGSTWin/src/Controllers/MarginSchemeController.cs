@@ -26,6 +26,7 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.ExpressApp.SystemModule;
 using SYSAVEL.ERP.Sys.Plugin.Base;
+using ListView = DevExpress.ExpressApp.ListView;
 
 
 

@@ -24,6 +24,7 @@ using DevExpress.XtraGrid.Views.Base;
 
 using PelriNo.Base.Win.Controllers;
 using PelriNo.Base.Win.Controls;
+using ListView = DevExpress.ExpressApp.ListView;
 
 
 namespace PelriNo.GST.Win.Controllers

@@ -21,6 +21,7 @@ using DevExpress.ExpressApp.DC;
 
 using PelriNo.GST.Win.Forms.TaxCodeUpdateWizard;
 using PelriNo.Xpo;
+using ListView = DevExpress.ExpressApp.ListView;
 
 
 

@@ -9,6 +9,7 @@ using PelriNo.Sys.Interfaces;
 using DevExpress.ExpressApp.Xpo;
 using PelriNo.ImportExport.Win.Wizard;
 using static PelriNo.ImportExport.Win.Wizard.ExcelmportWizard;
+using ListView = DevExpress.ExpressApp.ListView;
 
 namespace PelriNo.GL.Win.Controllers
 {

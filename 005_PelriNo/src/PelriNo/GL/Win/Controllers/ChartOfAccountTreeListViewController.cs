@@ -16,6 +16,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
+using ListView = DevExpress.ExpressApp.ListView;
 
 namespace PelriNo.GL.Win.Controllers
 {

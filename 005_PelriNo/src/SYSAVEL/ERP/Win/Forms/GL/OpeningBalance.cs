@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using BO = PelriNo.BO;
 using SYS = PelriNo.Sys;
-using BAO = PelriNo.BO.Auditing;
 using SEC = PelriNo.Sys.Security;
 using DXA = DevExpress.Xpo;
 using QN = PelriNo.Common;
@@ -19,7 +18,6 @@ using XU = DevExpress.Utils;
 using DXPB = DevExpress.Persistent.Base;
 using XC = DevExpress.XtraEditors;
 using XUI = DevExpress.XtraEditors.DXErrorProvider;
-using PK = PelriNo.Pool;
 using XG = DevExpress.XtraGrid;
 using SYSAVEL.ERP;
 
