@@ -19,7 +19,6 @@ using SYSAVEL.ERP.Sys.Plugin.Base;
 using SYSAVEL.ERP.Sys.Plugin.Interfaces;
 using System.Data;
 using PelriNo.Common.Models;
-using PelriNo.Common.Filters;
 
 namespace PelriNo.GST.Win.Controllers {
     /// <summary>

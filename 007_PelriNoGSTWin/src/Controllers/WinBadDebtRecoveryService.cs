@@ -8,7 +8,6 @@ using PelriNo.BO.Sales;
 using PelriNo.GST.Controllers;
 using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;
-using PelriNo.Sys.Utils;
 using System;
 using DevExpress.ExpressApp.Editors;
 

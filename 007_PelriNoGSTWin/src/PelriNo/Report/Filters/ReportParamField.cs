@@ -1,4 +1,4 @@
-namespace PelriNo.Common.Filters
+namespace PelriNo.Report.Filters
 {
     /// <summary>
     /// Names of report option parameters set from code.
