@@ -28,7 +28,7 @@ namespace PelriNo.GST.Win
             return new Type[] { typeof(BO.TaxReturns), typeof(BO.SSTReturns), typeof(BO.GSTAdvisor), typeof(BO.SSTAdvisor),
                 typeof(BO.TaxCodeAdvisor), typeof(BO.GenerateGAF), typeof(BO.GenerateBIRDAT), typeof(BO.GSTAccount),
                 typeof(BO.AssignGSTAccount), typeof(BO.TapReturnFile), typeof(BO.MarginSchemePurchaseHistory),
-                typeof(BO.MarginSchemePurchaseHistoryItem) };
+                typeof(BO.MarginSchemePurchaseHistoryItem), typeof(BO.GSTTaxDetailItem) };
         }
 
         protected override IEnumerable<Type> GetDeclaredControllerTypes()

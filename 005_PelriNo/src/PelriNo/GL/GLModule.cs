@@ -6,14 +6,20 @@ using PelriNo.GL.BO;
 namespace PelriNo.GL
 {
     /// <summary>
-    /// The general ledger part's own objects; its controllers are bases that the Windows module
-    /// completes and registers.
+    /// The general ledger part's own objects, filters and inquiry results; its controllers are
+    /// bases that the Windows module completes and registers.
     /// </summary>
     public sealed class GLModule : ModuleBase
     {
         protected override IEnumerable<Type> GetDeclaredExportedTypes()
         {
-            return new Type[] { typeof(BankRecon), typeof(BankReconDataItem) };
+            return new Type[] { typeof(BankRecon), typeof(BankReconDataItem), typeof(CIMBBizChannelDataItem),
+                typeof(Filters.CashFlowForecastStatementFilter), typeof(Filters.ChartOfAccountFilter),
+                typeof(SYSAVEL.ERP.Reports.GL.Filters.TrialBalanceFilter), typeof(SYSAVEL.ERP.Reports.GL.BO.TrialBalanceResults),
+                typeof(SYSAVEL.ERP.Reports.GL.Filters.TrialBalanceDateRangeFilter), typeof(SYSAVEL.ERP.Reports.GL.BO.TrialBalanceDateRangeResults),
+                typeof(SYSAVEL.ERP.Reports.GL.Filters.SummaryLedgerAccountFilter), typeof(SYSAVEL.ERP.Reports.GL.BO.SummaryLedgerAccountResults),
+                typeof(SYSAVEL.ERP.Reports.GL.Filters.MonthlyTrialBalanceFilter), typeof(SYSAVEL.ERP.Reports.GL.BO.MonthlyTrialBalanceResult),
+                typeof(SYSAVEL.ERP.Reports.GL.Filters.GeneralLedgerFilter) };
         }
     }
 }
