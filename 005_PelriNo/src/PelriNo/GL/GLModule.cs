@@ -11,6 +11,11 @@ namespace PelriNo.GL
     /// </summary>
     public sealed class GLModule : ModuleBase
     {
+        public GLModule()
+        {
+            RequiredModuleTypes.Add(typeof(PelriNo.Base.PelriNoModule));
+        }
+
         protected override IEnumerable<Type> GetDeclaredExportedTypes()
         {
             return new Type[] { typeof(BankRecon), typeof(BankReconDataItem), typeof(CIMBBizChannelDataItem),
