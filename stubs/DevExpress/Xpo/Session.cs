@@ -162,13 +162,15 @@ namespace DevExpress.Xpo
         internal void RegisterNew(PersistentBase obj)
         {
             obj.isNew = true;
+            if (!GetClassInfo(obj).IsPersistent) return;
             newObjects.Add(obj);
             if (TracksChanges) AddToSave(obj);
         }
 
+        /// <summary>Only objects of classes with a table are written.</summary>
         void AddToSave(PersistentBase obj)
         {
-            if (toSaveSet.Add(obj)) toSave.Add(obj);
+            if (GetClassInfo(obj).IsPersistent && toSaveSet.Add(obj)) toSave.Add(obj);
         }
 
         internal void MarkChanged(PersistentBase obj)
@@ -549,6 +551,18 @@ namespace DevExpress.Xpo
         }
 
         #endregion
+
+        /// <summary>An object made as loaded (no AfterConstruction, not new to save), for rows of a query.</summary>
+        internal object CreateLoaded(XPClassInfo info)
+        {
+            Type type = info.ClassType;
+            if (!typeof(PersistentBase).IsAssignableFrom(type))
+                return type.GetConstructor(new[] { typeof(Session) }) != null ? Activator.CreateInstance(type, this) : Activator.CreateInstance(type);
+            loadingType = type;
+            try { return Activator.CreateInstance(type, this); }
+            catch (System.Reflection.TargetInvocationException e) { throw e.InnerException ?? e; }
+            finally { loadingType = null; }
+        }
 
         #region queries
 

@@ -274,7 +274,7 @@ namespace DevExpress.Data.Filtering.Helpers
             }
         }
 
-        Regex LikeRegex(string pattern)
+        internal Regex LikeRegex(string pattern)
         {
             var sb = new StringBuilder("^");
             for (int i = 0; i < pattern.Length; i++)
@@ -332,7 +332,7 @@ namespace DevExpress.Data.Filtering.Helpers
             return Equals(left, right) ? 0 : string.CompareOrdinal(left.ToString(), right.ToString());
         }
 
-        object Arith(BinaryOperatorType type, object left, object right)
+        internal object Arith(BinaryOperatorType type, object left, object right)
         {
             left = Normalize(left); right = Normalize(right);
             if (left == null || right == null) return null;
