@@ -403,6 +403,9 @@ namespace DevExpress.Xpo
             string root = info.Table;
             if (!rows[root].Values.ContainsKey("ObjectType"))
                 rows[root]["ObjectType"] = GetObjectType(info).Oid;
+            // the service columns that direct SQL names: deleted rows are removed, so GCRecord stays null
+            if (!rows[root].Values.ContainsKey("GCRecord")) rows[root]["GCRecord"] = null;
+            if (!rows[root].Values.ContainsKey("OptimisticLockField")) rows[root]["OptimisticLockField"] = 0;
             foreach (KeyValuePair<string, StoreRow> entry in rows)
             {
                 StoreTable table = store.GetTable(entry.Key, true);
@@ -489,9 +492,10 @@ namespace DevExpress.Xpo
         PersistentBase Materialize(XPClassInfo info, StoreRow rootRow, InMemoryDataStore store)
         {
             XPClassInfo actual = info;
-            if (rootRow.ObjectType != null && rootRow.ObjectType != info.ClassType && info.ClassType.IsAssignableFrom(rootRow.ObjectType))
-                actual = GetClassInfo(rootRow.ObjectType);
-            else if (rootRow.ObjectType != null && !info.ClassType.IsAssignableFrom(rootRow.ObjectType)) return null;
+            Type rowType = RowType(rootRow, store);
+            if (rowType != null && rowType != info.ClassType && info.ClassType.IsAssignableFrom(rowType))
+                actual = GetClassInfo(rowType);
+            else if (rowType != null && !info.ClassType.IsAssignableFrom(rowType)) return null;
             XPMemberInfo key = actual.KeyProperty;
             if (key == null) return null;
             object keyValue = rootRow[key.MappingField];
@@ -577,16 +581,31 @@ namespace DevExpress.Xpo
             var result = new List<PersistentBase>();
             foreach (StoreRow row in rows)
             {
-                if (row.ObjectType != null && !info.ClassType.IsAssignableFrom(row.ObjectType)) continue;
-                if (row.ObjectType == null && !IsOwnRow(info, row)) continue;
+                Type rowType = RowType(row, store);
+                if (rowType != null && !info.ClassType.IsAssignableFrom(rowType)) continue;
                 PersistentBase o = Materialize(info, row, store);
                 if (o != null && info.ClassType.IsInstanceOfType(o)) result.Add(o);
             }
             return result;
         }
 
-        /// <summary>A row that direct SQL added belongs to the class its ObjectType column names, or to the table's class.</summary>
-        bool IsOwnRow(XPClassInfo info, StoreRow row) => true;
+        /// <summary>The class of a row: the one its ObjectType column names (direct SQL may change it), else the class that wrote it; null for rows direct SQL added without one.</summary>
+        Type RowType(StoreRow row, InMemoryDataStore store)
+        {
+            object oid = row["ObjectType"];
+            if (oid is int || oid is long)
+            {
+                StoreRow typeRow;
+                lock (store.SyncRoot) typeRow = store.GetTable("XPObjectType", false)?.Find(oid);
+                if (typeRow?["TypeName"] is string typeName)
+                {
+                    if (row.ObjectType != null && row.ObjectType.FullName == typeName) return row.ObjectType;
+                    XPClassInfo named = Dictionary.QueryClassInfo(null, typeName);
+                    if (named != null) return named.ClassType;
+                }
+            }
+            return row.ObjectType;
+        }
 
         /// <summary>Objects of a class matching the criteria: from the store, or (in transaction) as this session has them.</summary>
         public ICollection GetObjects(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int topSelectedRecords, bool selectDeleted, bool force)
