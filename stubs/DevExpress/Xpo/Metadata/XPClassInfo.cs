@@ -115,7 +115,8 @@ namespace DevExpress.Xpo.Metadata
         bool IsVendorBase => Array.IndexOf(vendorBases, ClassType) >= 0;
 
         /// <summary>True for classes whose objects are stored: a persistent-object class that has a table somewhere in its chain.</summary>
-        public bool IsPersistent => typeof(IXPSimpleObject).IsAssignableFrom(ClassType) && !ClassType.IsInterface && Table != null;
+        public bool IsPersistent => isPersistent ?? (isPersistent = typeof(IXPSimpleObject).IsAssignableFrom(ClassType) && !ClassType.IsInterface && Table != null).Value;
+        bool? isPersistent;
 
         public bool IsAbstract => ClassType.IsAbstract;
 
@@ -170,7 +171,8 @@ namespace DevExpress.Xpo.Metadata
         Dictionary<XPMemberInfo, string> storageMap;
 
         /// <summary>The tables of this class, topmost first; the first holds every object of the class and its subclasses.</summary>
-        internal List<string> Tables => Chain().Select(c => c.OwnStorageTable).Where(t => t != null).Distinct().ToList();
+        internal List<string> Tables => tables ?? (tables = Chain().Select(c => c.OwnStorageTable).Where(t => t != null).Distinct().ToList());
+        List<string> tables;
 
         /// <summary>The table an object of this class is found in (the topmost one), or null.</summary>
         public string TableName => Table;

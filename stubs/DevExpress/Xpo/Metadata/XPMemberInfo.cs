@@ -2,6 +2,7 @@
 // its mapping (column, key, reference, association, alias, converter) and value access.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
@@ -26,9 +27,19 @@ namespace DevExpress.Xpo.Metadata
         public bool IsPublic => property != null ? property.GetGetMethod() != null : fieldInfo.IsPublic;
         public bool IsReadOnly => property != null ? property.GetSetMethod(true) == null : fieldInfo.IsInitOnly;
 
-        public T Attr<T>() where T : Attribute => (T)Attribute.GetCustomAttribute(Info, typeof(T), true);
-        public bool HasAttribute(Type attributeType) => Attribute.IsDefined(Info, attributeType, true);
-        public Attribute FindAttributeInfo(Type attributeType) => Attribute.GetCustomAttribute(Info, attributeType, true);
+        readonly Dictionary<Type, Attribute> attributes = new Dictionary<Type, Attribute>();
+
+        public T Attr<T>() where T : Attribute => (T)FindAttributeInfo(typeof(T));
+        public bool HasAttribute(Type attributeType) => FindAttributeInfo(attributeType) != null;
+        public Attribute FindAttributeInfo(Type attributeType)
+        {
+            lock (attributes)
+            {
+                if (!attributes.TryGetValue(attributeType, out Attribute found))
+                    attributes[attributeType] = found = Attribute.GetCustomAttributes(Info, attributeType, true).FirstOrDefault();
+                return found;
+            }
+        }
         public Attribute FindAttributeInfo(string attributeName) =>
             Attribute.GetCustomAttributes(Info, true).FirstOrDefault(a => a.GetType().Name == attributeName || a.GetType().FullName == attributeName);
 
@@ -62,10 +73,16 @@ namespace DevExpress.Xpo.Metadata
         {
             get
             {
-                if (!typeof(IXPSimpleObject).IsAssignableFrom(MemberType) || MemberType.IsInterface) return null;
-                return Owner.Dictionary.GetClassInfo(MemberType);
+                if (!referenceResolved)
+                {
+                    if (typeof(IXPSimpleObject).IsAssignableFrom(MemberType) && !MemberType.IsInterface) referenceType = Owner.Dictionary.GetClassInfo(MemberType);
+                    referenceResolved = true;
+                }
+                return referenceType;
             }
         }
+        XPClassInfo referenceType;
+        bool referenceResolved;
 
         public bool IsManyToMany => IsAssociationList && GetAssociatedMember()?.IsAssociationList == true;
 
@@ -81,16 +98,26 @@ namespace DevExpress.Xpo.Metadata
             }
         }
 
-        public bool IsPersistent
+        /// <summary>Stored members: [Persistent] ones, and public read-write properties of a type the store keeps
+        /// (simple values, references to persistent classes, or values with a converter).</summary>
+        public bool IsPersistent => isPersistent ?? (isPersistent = ComputeIsPersistent()).Value;
+        bool? isPersistent;
+
+        bool ComputeIsPersistent()
         {
-            get
-            {
-                if (HasAttribute(typeof(NonPersistentAttribute)) || IsAliased || IsCollection) return false;
-                if (fieldInfo != null) return fieldInfo.IsDefined(typeof(PersistentAttribute), false);
-                if (IsAssociationList) return false;
-                if (property.IsDefined(typeof(PersistentAttribute), true)) return true;
-                return property.GetSetMethod(true) != null && property.GetGetMethod() != null;
-            }
+            if (HasAttribute(typeof(NonPersistentAttribute)) || IsAliased || IsCollection) return false;
+            if (fieldInfo != null) return fieldInfo.IsDefined(typeof(PersistentAttribute), false);
+            if (IsAssociationList) return false;
+            if (property.IsDefined(typeof(PersistentAttribute), true)) return true;
+            if (property.GetSetMethod() == null || property.GetGetMethod() == null) return false;
+            return IsStorableType(MemberType) || ReferenceType?.IsPersistent == true || HasAttribute(typeof(ValueConverterAttribute));
+        }
+
+        static bool IsStorableType(Type t)
+        {
+            t = Nullable.GetUnderlyingType(t) ?? t;
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime) || t == typeof(Guid)
+                || t == typeof(TimeSpan) || t == typeof(byte[]) || t == typeof(DateTimeOffset) || typeof(System.Drawing.Image).IsAssignableFrom(t);
         }
 
         /// <summary>The column name: Persistent("…") or the member name.</summary>
