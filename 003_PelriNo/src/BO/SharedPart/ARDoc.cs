@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using PelriNo.Common;
 using DevExpress.Data.Filtering;
+using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.ConditionalAppearance;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
@@ -574,7 +575,7 @@ namespace PelriNo.BO.SharedPart
         }
 
         [
-        DevExpress.ExpressApp.DC.Aggregated,
+        Aggregated,
         Browsable(false),
         CollectionOperationSet(AllowAdd = false, AllowRemove = false)
         ]
