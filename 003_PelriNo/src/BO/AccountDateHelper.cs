@@ -15,9 +15,17 @@ namespace PelriNo.BO
             return DateTime.Today;
         }
 
-        public static DateTime MonthStart(DateTime date)
+        public static DateTime MonthStart(this DateTime date)
         {
             return new DateTime(date.Year, date.Month, 1);
+        }
+
+        /// <summary>
+        /// The last day of the date's month.
+        /// </summary>
+        public static DateTime MonthEnd(this DateTime date)
+        {
+            return new DateTime(date.Year, date.Month, DateTime.DaysInMonth(date.Year, date.Month));
         }
     }
 }

@@ -11,7 +11,7 @@ namespace PelriNo.Helpers
         /// True when the object's session is not nested in another unit of work, so its commit is
         /// the one that writes the object to the database.
         /// </summary>
-        public static bool IsRoot(XPBaseObject obj)
+        public static bool IsRoot(this XPBaseObject obj)
         {
             return obj != null && !(obj.Session is NestedUnitOfWork);
         }

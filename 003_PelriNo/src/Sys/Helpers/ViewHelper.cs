@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Forms;
 using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Editors;
@@ -69,7 +68,7 @@ namespace PelriNo.Sys.Helpers
             application.ShowViewStrategy.ShowView(new ShowViewParameters(view), new ShowViewSource(null, null));
         }
 
-        public static void ShowForm<TForm>(IWin32Window owner) where TForm : Form, new()
+        public static void ShowForm<TForm>(System.Windows.Forms.IWin32Window owner) where TForm : System.Windows.Forms.Form, new()
         {
             new TForm().Show(owner);
         }
