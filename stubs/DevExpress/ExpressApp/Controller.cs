@@ -74,7 +74,7 @@ namespace DevExpress.ExpressApp
             {
                 action.Controller = this;
                 action.Active.SetItemValue(ControllerActiveKey, Active.ResultValue);
-                if (Frame?.View != null) action.UpdateState();
+                if (Frame?.View != null && Active.ResultValue) action.UpdateState();
                 UpdateActionActivity(action);
             }
         }

@@ -74,7 +74,7 @@ namespace DevExpress.ExpressApp.Actions
         public event EventHandler<ActionBaseEventArgs> Executed;
         public event EventHandler<ActionBaseEventArgs> ExecuteCompleted;
 
-        /// <summary>Sets Active for the view the frame shows (type, view kind, nesting, id) and Enabled for its selection.</summary>
+        /// <summary>Sets Active for the view the frame shows (type, view kind, nesting, id) and, when active, Enabled for its selection.</summary>
         public virtual void UpdateState()
         {
             View view = View;
@@ -82,6 +82,7 @@ namespace DevExpress.ExpressApp.Actions
             Active.SetItemValue(ViewTypeKey, TargetViewType == ViewType.Any || TargetViewType == ViewType.DetailView && view is DetailView || TargetViewType == ViewType.ListView && view is ListView);
             Active.SetItemValue(NestingKey, TargetViewNesting == Nesting.Any || view != null && (TargetViewNesting == Nesting.Root) == view.IsRoot);
             Active.SetItemValue(ViewIdKey, string.IsNullOrEmpty(TargetViewId) || view != null && TargetViewId.Split(';', ',').Select(s => s.Trim()).Contains(view.Id));
+            if (!Active) return;
             int count = SelectedObjects.Count;
             Enabled.SetItemValue(RequireSingleObjectContext, SelectionDependencyType != SelectionDependencyType.RequireSingleObject || count == 1);
             Enabled.SetItemValue(RequireMultipleObjectsContext, SelectionDependencyType != SelectionDependencyType.RequireMultipleObjects || count > 0);

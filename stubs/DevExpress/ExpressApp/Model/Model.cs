@@ -251,11 +251,12 @@ namespace DevExpress.ExpressApp.Model
             return attribute?.GetType().GetProperty(propertyName)?.GetValue(attribute);
         }
 
-        /// <summary>A member shows in a list or detail view unless its VisibleInListView/VisibleInDetailView says no.</summary>
+        /// <summary>A member shows as its VisibleInListView/VisibleInDetailView says; else all but the key, and collections only in detail views.</summary>
         internal static bool VisibleIn(IMemberInfo member, bool listView)
         {
             object visible = AttributeValue(member.Attributes, listView ? "VisibleInListViewAttribute" : "VisibleInDetailViewAttribute", "Value");
-            return !(visible is bool b) || b;
+            if (visible is bool b) return b;
+            return !member.IsKey && !(listView && member.IsList);
         }
     }
 }

@@ -71,7 +71,7 @@ namespace DevExpress.ExpressApp.Xpo
 
         public object CreateObject(Type type)
         {
-            object obj = XafTypesInfo.Instance.FindTypeInfo(type).IsPersistent
+            object obj = type.GetConstructor(new[] { typeof(Session) }) != null
                 ? Activator.CreateInstance(type, Session)
                 : Activator.CreateInstance(type);
             isModified = true;
@@ -84,7 +84,7 @@ namespace DevExpress.ExpressApp.Xpo
         public object GetObject(object obj)
         {
             if (!(obj is IXPSimpleObject provider) || provider.Session == Session) return obj;
-            if (provider.Session.IsNewObject(obj)) return obj;
+            if (provider.Session.IsNewObject(obj) || !XafTypesInfo.Instance.FindTypeInfo(obj.GetType()).IsPersistent) return obj;
             return Session.GetObjectByKey(obj.GetType(), provider.Session.GetKeyValue(obj));
         }
 
