@@ -1,5 +1,6 @@
 // Stand-in for the vendor's application framework (DevExpress.ExpressApp): the objects a list view
-// shows: all objects of a type that fit the keyed criteria, or the members of an object's collection.
+// shows: all objects of a type that fit the keyed criteria, the members of an object's collection,
+// or objects given to it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -99,5 +100,21 @@ namespace DevExpress.ExpressApp
         {
             if (!List.Contains(obj)) List.Add(obj);
         }
+    }
+
+    /// <summary>Objects given to it (not read from a store), as a list view's objects.</summary>
+    public class NonPersistentCollectionSource : CollectionSourceBase
+    {
+        IEnumerable source = new object[0];
+
+        public NonPersistentCollectionSource(IObjectSpace objectSpace, Type objectType) : base(objectSpace, objectType) { }
+
+        public void SetSource(IEnumerable objects)
+        {
+            source = objects ?? new object[0];
+            Reload();
+        }
+
+        protected override IList CreateList() => new ArrayList(source.Cast<object>().ToList());
     }
 }
