@@ -189,14 +189,6 @@ namespace DevExpress.Persistent.Base
         public int DetailViewImageEditorFixedWidth { get; set; }
     }
 
-    /// <summary>Whether items may be added to or removed from a collection member in its view.</summary>
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
-    public class CollectionOperationSetAttribute : Attribute
-    {
-        public bool AllowAdd { get; set; } = true;
-        public bool AllowRemove { get; set; } = true;
-    }
-
     /// <summary>The member of the class that holds its file data.</summary>
     [AttributeUsage(AttributeTargets.Class, Inherited = true)]
     public class FileAttachmentAttribute : Attribute
