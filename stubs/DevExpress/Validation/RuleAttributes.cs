@@ -18,6 +18,7 @@ namespace DevExpress.Persistent.Validation
             properties.TargetContextIDs = targetContextIDs;
         }
         protected RuleBaseAttribute(string targetContextIDs) : this(null, targetContextIDs) { }
+        protected RuleBaseAttribute() : this(null, null) { }
 
         protected abstract Type RuleType { get; }
         protected abstract Type PropertiesType { get; }

@@ -7,6 +7,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.DC;
 
 namespace DevExpress.Persistent.Validation
 {
@@ -80,6 +81,10 @@ namespace DevExpress.Persistent.Validation
 
         public new IRulePropertyValueProperties Properties => (IRulePropertyValueProperties)base.Properties;
         public override Type PropertiesType => typeof(RulePropertyValueProperties);
+
+        /// <summary>The checked member (of the checked object's class, else of the rule's target class).</summary>
+        public IMemberInfo TargetMember =>
+            XafTypesInfo.Instance.FindTypeInfo(TargetObject?.GetType() ?? Properties.TargetType)?.FindMember(Properties.TargetPropertyName);
 
         protected abstract bool IsValueValid(T value, out string errorMessageTemplate);
 

@@ -30,8 +30,13 @@ namespace DevExpress.Persistent.AuditTrail
     /// <summary>A member of an audited object, with the value it held.</summary>
     public class ObjectValue
     {
-        public ObjectValue(XPMemberInfo memberInfo) { MemberInfo = memberInfo; }
+        public ObjectValue(XPMemberInfo memberInfo, object propertyValue)
+        {
+            MemberInfo = memberInfo;
+            PropertyValue = propertyValue;
+        }
         public XPMemberInfo MemberInfo { get; }
+        public object PropertyValue { get; }
     }
 
     public class AuditTrailService

@@ -11,6 +11,7 @@ namespace DevExpress.Persistent.BaseImpl
     {
         private Guid oid = Guid.Empty;
 
+        protected BaseObject() { }
         protected BaseObject(Session session) : base(session) { }
 
         [Persistent("Oid"), Key(true), Browsable(false)]
