@@ -490,6 +490,18 @@ namespace PelriNo.BO.AP
             set { SetPropertyValue("TotalWtaxAmount", ref _TotalWtaxAmount, value); }
         }
 
+        private ReceiptType2307 _ReceiptType;
+        [SysaVelModule2Member(ModuleValue2.Tax)]
+        [VisibleInListView(false)]
+        public ReceiptType2307 ReceiptType
+        {
+            get { return _ReceiptType; }
+            set { SetPropertyValue("ReceiptType", ref _ReceiptType, value); }
+        }
+
+        [NonPersistent, Browsable(false)]
+        public bool IsError2307Error { get; set; }
+
         private ImportedServiceMatched _ImportedServiceMatched;
         [Persistent("ImportedServiceMatchedId")]
         [Aggregated]
