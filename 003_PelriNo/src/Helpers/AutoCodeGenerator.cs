@@ -506,7 +506,7 @@ namespace PelriNo.Helpers
         /// Uses the first member marked with AutoDocCodeAttribute. When no member has it, the next
         /// overload throws on the null attribute.
         /// </summary>
-        public static string GenerateNextDocCode(Session session, XPClassInfo classInfo, DateTime asOfDate, Project project)
+        public static string GenerateNextDocCode(Session session, XPClassInfo classInfo, DateTime asOfDate, Project project = null)
         {
             XPMemberInfo memberInfo = null;
             AutoDocCodeAttribute codeAttribute = null;

@@ -116,7 +116,7 @@ namespace PelriNo.BO.AR
                         + "_________________________________________" + Environment.NewLine
                         + "  Outstanding Amount  :    " + (Amount - TransferredAmount - TotalRefund - TotalForfeit).ToString("N2"));
 
-                var doc = this;
+                var doc = this as IAccountDoc;
                 // Any GL entries posted earlier under this document's Id are removed first, so
                 // every save rebuilds the postings from the current state and an edit never leaves
                 // duplicate or stale entries.
