@@ -12,6 +12,7 @@ using PelriNo.Sys;
 using PelriNo;
 using PelriNo.Calculators;
 using PelriNo.BO.GL;
+using PelriNo.Common;
 using DevExpress.Xpo.DB;
 
 
@@ -57,9 +58,9 @@ namespace PelriNo.BO.GL
         {
             // Lines whose master does not carry a currency rate are left as the base calculator
             // set them.
-            if (obj.MasterObject != null && obj.MasterObject is IMultiCurrency)
+            if (((IMasterDetailObject)obj).MasterObject != null && ((IMasterDetailObject)obj).MasterObject is IMultiCurrency)
             {
-                var rate = (obj.MasterObject as IMultiCurrency).CurrencyRate;
+                var rate = (((IMasterDetailObject)obj).MasterObject as IMultiCurrency).CurrencyRate;
 
                     if (rate != 1 || (rate == 1 && _allowRecalculateOnOne))
                     {
@@ -68,10 +69,10 @@ namespace PelriNo.BO.GL
 
                         // Running sum up to and including this line's position, over lines with an
                         // account and a nonzero local debit.
-                        documentSumDebitLocal = obj.MasterObject.DetailsCollection.Cast<JournalDetail>().Where(o => o.GLAccount != null && o.NetDebitLocal != 0 && o.Pos <= obj.Pos).Sum(o => (decimal)o.NetDebitLocal);
+                        documentSumDebitLocal = ((IMasterDetailObject)obj).MasterObject.DetailsCollection.Cast<JournalDetail>().Where(o => o.GLAccount != null && o.NetDebitLocal != 0 && o.Pos <= obj.Pos).Sum(o => (decimal)o.NetDebitLocal);
                         // Same lines, with each foreign amount times the rate rounded to 2 places,
                         // midpoint away from zero. Example: 10.005 at rate 1 gives 10.01.
-                        documentSumDebitLocalAmtRecalc = obj.MasterObject.DetailsCollection.Cast<JournalDetail>().Where(o => o.GLAccount != null && o.NetDebitLocal != 0 && o.Pos <= obj.Pos).Sum(o => AdjustmentHelper.RoundUp(o.NetDebitForeign * rate, 2, MidpointRounding.AwayFromZero));
+                        documentSumDebitLocalAmtRecalc = ((IMasterDetailObject)obj).MasterObject.DetailsCollection.Cast<JournalDetail>().Where(o => o.GLAccount != null && o.NetDebitLocal != 0 && o.Pos <= obj.Pos).Sum(o => AdjustmentHelper.RoundUp(o.NetDebitForeign * rate, 2, MidpointRounding.AwayFromZero));
 
                         // If either sum is zero, the line is left unchanged.
                         if (documentSumDebitLocal != 0 && documentSumDebitLocalAmtRecalc != 0)
@@ -129,9 +130,9 @@ namespace PelriNo.BO.GL
 
         private void RecalculateDifference(JournalDetail obj)
         {
-            if (obj.MasterObject != null && obj.MasterObject is IMultiCurrency)
+            if (((IMasterDetailObject)obj).MasterObject != null && ((IMasterDetailObject)obj).MasterObject is IMultiCurrency)
             {
-                var rate = (obj.MasterObject as IMultiCurrency).CurrencyRate;
+                var rate = (((IMasterDetailObject)obj).MasterObject as IMultiCurrency).CurrencyRate;
 
                     if (rate != 1 || (rate == 1 && _allowRecalculateOnOne))
                     {
@@ -140,8 +141,8 @@ namespace PelriNo.BO.GL
 
                         // Running local credit sum over lines with an account and a nonzero local
                         // credit, up to this line's position.
-                        documentSumCreditLocal = obj.MasterObject.DetailsCollection.Cast<JournalDetail>().Where(o => o.GLAccount != null && o.NetCreditLocal != 0 && o.Pos <= obj.Pos).Sum(o => (decimal)o.NetCreditLocal);
-                        documentSumCreditLocalAmtRecalc = obj.MasterObject.DetailsCollection.Cast<JournalDetail>().Where(o => o.GLAccount != null && o.NetCreditLocal != 0 && o.Pos <= obj.Pos).Sum(o => AdjustmentHelper.RoundUp(o.NetCreditForeign * rate, 2, MidpointRounding.AwayFromZero));
+                        documentSumCreditLocal = ((IMasterDetailObject)obj).MasterObject.DetailsCollection.Cast<JournalDetail>().Where(o => o.GLAccount != null && o.NetCreditLocal != 0 && o.Pos <= obj.Pos).Sum(o => (decimal)o.NetCreditLocal);
+                        documentSumCreditLocalAmtRecalc = ((IMasterDetailObject)obj).MasterObject.DetailsCollection.Cast<JournalDetail>().Where(o => o.GLAccount != null && o.NetCreditLocal != 0 && o.Pos <= obj.Pos).Sum(o => AdjustmentHelper.RoundUp(o.NetCreditForeign * rate, 2, MidpointRounding.AwayFromZero));
                         
                         if (documentSumCreditLocal != 0 && documentSumCreditLocalAmtRecalc != 0)
                         {
