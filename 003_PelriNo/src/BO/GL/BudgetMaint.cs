@@ -185,7 +185,7 @@ namespace PelriNo.BO.GL
             if (coa.Children.Count > 0)
             {
                 v.AllowEdit = false;
-                foreach (var child in coa.Children)
+                foreach (ChartOfAccountTreeDataItem child in coa.Children)
                     AddAccount(child, v);
             }
         }

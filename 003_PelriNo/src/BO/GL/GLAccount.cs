@@ -296,7 +296,7 @@ namespace PelriNo.BO.GL
                 throw new UserFriendlyException("This account is being used as Parent Account.");
 
             // Delete Tax Code Link
-            XPCollection<GLAccountTaxCodeLinks> lnkTaxCodeLinks = new XPCollection<GLAccountTaxCodeLinks>(Session, new BinaryOperator(nameof(GLAccountTaxCodeLinks.GLAccount), this));
+            XPCollection<GLAccountTaxCodeLinks> lnkTaxCodeLinks = new XPCollection<GLAccountTaxCodeLinks>(Session, new BinaryOperator("GLAccount", this));
             Session.Delete(lnkTaxCodeLinks);
             base.OnDeleting();
         }

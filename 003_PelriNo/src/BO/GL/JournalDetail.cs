@@ -1682,10 +1682,10 @@ TargetItems = "*", Enabled = false)]
 			}
 			else
 			{
-				// The code looks the service tax code up by the description "SV6", active and with
+				// The code looks the service tax code up by its code "SV6", active and with
 				// a rate above zero. The first match wins. When any AR matched data exists, every
 				// rate calculation below reads taxCode.TaxRate directly.
-				var taxCode = Session.Query<TaxCodes>().Where(o => o.TaxDescription == "SV6" && o.IsActive == true && o.TaxRate > 0).FirstOrDefault();
+				var taxCode = Session.Query<TaxCodes>().Where(o => o.TaxCode == "SV6" && o.IsActive == true && o.TaxRate > 0).FirstOrDefault();
 
 
 				decimal payment, tax;
