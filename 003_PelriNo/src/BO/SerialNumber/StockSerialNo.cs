@@ -46,5 +46,10 @@ namespace PelriNo.BO.SerialNumber
             get { return GetPropertyValue<string>(nameof(DocCode)); }
             set { SetPropertyValue(nameof(DocCode), value); }
         }
+        public string SerialNo
+        {
+            get { return GetPropertyValue<string>(nameof(SerialNo)); }
+            set { SetPropertyValue(nameof(SerialNo), value); }
+        }
     }
 }
