@@ -41,12 +41,6 @@ namespace PelriNo.BO.SerialNumber
             set { SetPropertyValue(nameof(DocId), value); }
         }
 
-        public string SerialNo
-        {
-            get { return GetPropertyValue<string>(nameof(SerialNo)); }
-            set { SetPropertyValue(nameof(SerialNo), value); }
-        }
-
         public string DocCode
         {
             get { return GetPropertyValue<string>(nameof(DocCode)); }
