@@ -109,6 +109,22 @@ namespace DevExpress.Persistent.Base
         public string DataSourceProperty { get; }
     }
 
+    /// <summary>The member that identifies an object of the class to a user (its code), as lookups and imports match it.</summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, Inherited = true)]
+    public class FriendlyKeyPropertyAttribute : Attribute
+    {
+        public FriendlyKeyPropertyAttribute(string memberName) { MemberName = memberName; }
+        public string MemberName { get; }
+    }
+
+    /// <summary>Whether the list views of the class fit their columns to the view's width.</summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
+    public class AutoWidthAttribute : Attribute
+    {
+        public AutoWidthAttribute(bool autoWidth) { AutoWidth = autoWidth; }
+        public bool AutoWidth { get; }
+    }
+
     /// <summary>The member is not copied when an object is cloned.</summary>
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
     public class NonCloneableAttribute : Attribute { }
@@ -130,6 +146,18 @@ namespace DevExpress.Persistent.Base
         }
         public string TrueCaption { get; }
         public string FalseCaption { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class ImagesForBoolValuesAttribute : Attribute
+    {
+        public ImagesForBoolValuesAttribute(string imageForTrue, string imageForFalse)
+        {
+            ImageForTrue = imageForTrue;
+            ImageForFalse = imageForFalse;
+        }
+        public string ImageForTrue { get; }
+        public string ImageForFalse { get; }
     }
 
     public enum ExpandObjectMembers { Never, Always, InListView, InDetailView }
@@ -159,14 +187,6 @@ namespace DevExpress.Persistent.Base
         public ImageEditorMode DetailViewImageEditorMode { get; set; }
         public int DetailViewImageEditorFixedHeight { get; set; }
         public int DetailViewImageEditorFixedWidth { get; set; }
-    }
-
-    /// <summary>Whether items may be added to or removed from a collection member in its view.</summary>
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
-    public class CollectionOperationSetAttribute : Attribute
-    {
-        public bool AllowAdd { get; set; } = true;
-        public bool AllowRemove { get; set; } = true;
     }
 
     /// <summary>The member of the class that holds its file data.</summary>
