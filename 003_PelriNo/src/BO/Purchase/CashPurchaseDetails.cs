@@ -53,7 +53,7 @@ namespace PelriNo.BO.Purchase
     [Appearance("UseMasterCostCentre", FontColor = "Gray", Enabled = false, Criteria = "Not IsNull(MasterCostCentre)", TargetItems = "CostCentre")]
     [Appearance("IsNonTaxInvoice_DisableTax", Enabled = false, FontColor = "Gray", Criteria = "CashPurchase.IsNonTaxInvoice = True", TargetItems = "TaxCode;WTaxCode;")]
     [RuleStockHsnRequired(StockHsnTargetModule.PurchasesModule)]
-    public class CashPurchaseDetails : AccountPurchaseDetailBaseObject, PelriNo.Sys.Interfaces.IPosition, ITaxableAccountDetailItem,
+    public class CashPurchaseDetails : AccountPurchaseDetailBaseObject, IStockItemBase, PelriNo.Sys.Interfaces.IPosition, ITaxableAccountDetailItem,
         ITaxInclusive, IInventoryTransferTo, IStockPurchaseItem, IDetailProject, IDetailCostCentre, ISerialNumberStockIn, ISerialNumber, ISupportZoomIn, INumbering, IDetailLocation, ILandingCost, IBatchNo,IBatchNoIn,ISupportGroupFooter,ICashPurchaseGLPostingDetailDescription,IStockInExcelImport
     {
         private CashPurchases fCashPurchase;

@@ -870,7 +870,7 @@ namespace PelriNo.BO.Purchase
 
         protected override IInventoryDetailItem[] GetInventoryDetailItems()
         {
-            Interfaces.IInventoryDetailItem[] arr = this.PurchaseInvoiceDetailsCollection.ToArray();
+            IInventoryDetailItem[] arr = this.PurchaseInvoiceDetailsCollection.ToArray();
             return arr;
         }
 

@@ -1195,7 +1195,7 @@ ExcelTemplateMember]
 
                     postingItems.AddRange(GLPostingHelper.GetRoundingAdjustmentPostingItems(Session, this, this));
                 }
-                postingItems.AddRange(GLPostingHelper.GetWTaxPostingItems(Session, this, WTaxType, this.CashSalesDetailsCollection, false));
+                postingItems.AddRange(GLPostingHelper.GetWTaxPostingItems(Session, this, ((ISupportWTax)this).WTaxType, this.CashSalesDetailsCollection, false));
                 postingItems.AddRange(GLPostingHelper.GetWVatPostingItems(Session, this, this.CashSalesDetailsCollection));
             }
         }

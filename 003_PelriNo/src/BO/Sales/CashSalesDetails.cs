@@ -46,7 +46,7 @@ namespace PelriNo.BO.Sales
     [Appearance("IsNonTaxInvoice_DisableTax", Enabled = false, FontColor = "Gray", Criteria = "CashSales.IsNonTaxInvoice = True", TargetItems = "TaxCode;WTaxCode;")]
     [RuleStockHsnRequired(StockHsnTargetModule.SalesModule)]
     [Appearance("CashSalesDetails.NotAllowMovePosition", AppearanceItemType = "Action", Visibility = ViewItemVisibility.Hide, TargetItems = "Position_MoveUp;Position_MoveDown", Criteria = "CashSales.POSAllowEditInCashSales <> True", Context = "Any")]
-    public class CashSalesDetails : AccountSalesDetailBaseObject, PelriNo.Interfaces.IInventoryTransferTo, PelriNo.Sys.Interfaces.IPosition, IAccountDetailItem, IStockSalesItem, IDetailProject, IDetailCostCentre, ISerialNumber, ISerialNumberStockOut, INumbering, ISupportZoomIn, IDetailLocation, IBatchNoOut, IBatchNo, INegativeBatchNoItem, IStockSalesMinPriceControlItem, ICashSalesGLPostingDetailDescription, IGLPostingDetailDescription, ISupportScaleBarcode, ISupportGroupFooter, IWVat
+    public class CashSalesDetails : AccountSalesDetailBaseObject, ITaxableAccountDetailItem, IVatATCAccountDetailItem, PelriNo.Interfaces.IInventoryTransferTo, PelriNo.Sys.Interfaces.IPosition, IAccountDetailItem, IStockSalesItem, IDetailProject, IDetailCostCentre, ISerialNumber, ISerialNumberStockOut, INumbering, ISupportZoomIn, IDetailLocation, IBatchNoOut, IBatchNo, INegativeBatchNoItem, IStockSalesMinPriceControlItem, ICashSalesGLPostingDetailDescription, IGLPostingDetailDescription, ISupportScaleBarcode, ISupportGroupFooter, IWVat
     {
         public CashSalesDetails(Session session) : base(session) { }
         public override void AfterConstruction()
