@@ -28,6 +28,7 @@ using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Security;
 using PelriNo.ValidationRules;
+using BS.BO.BatchNumber;
 
 namespace PelriNo.BO.Sales
 {

@@ -35,6 +35,7 @@ using PelriNo.Sys.Security;
 using PelriNo.Common;
 using PelriNo.BO.GST;
 using SYSAVEL.ERP.Sys.Plugin.Base;
+using BS.BO.BatchNumber;
 
 namespace PelriNo.BO.Sales
 {
