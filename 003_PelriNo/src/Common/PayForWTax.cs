@@ -6,6 +6,7 @@ using DevExpress.ExpressApp.Model;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Persistent.Base;
 using DevExpress.Xpo;
+using PelriNo.BO;
 using PelriNo.BO.AP;
 using PelriNo.BO.AR;
 using PelriNo.BO.GL;

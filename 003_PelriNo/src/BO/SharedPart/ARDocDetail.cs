@@ -34,7 +34,7 @@ namespace PelriNo.BO.SharedPart
     [UserDefaultValue("Project", "Project")]
     [UserDefaultValue("CostCentre", "CostCentre")]
     [NonPersistent]
-    public abstract class ARDocDetail : XPBaseObject, IMasterDetailObject, IDetailProject, IDetailCostCentre, IGroupPosting, IGLPostingDetailDescription, ITaxableAccountDetailItem, IAccountDetailItem
+    public abstract class ARDocDetail : XPBaseObject, IWTax, IMasterDetailObject, IDetailProject, IDetailCostCentre, IGroupPosting, IGLPostingDetailDescription, ITaxableAccountDetailItem, IAccountDetailItem
     {
         /// <summary>
         /// The owning document. Several interface members return it, and ToString, IsGLAccountValid
