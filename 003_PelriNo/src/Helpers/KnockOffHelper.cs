@@ -62,8 +62,8 @@ namespace PelriNo.Helpers
                 .Select(g => new KnockoffSummary
                 {
                     PayForId = g.Key,
-                    TotalPaid = g.Sum(m => m.Payment) + g.Sum(m => m.ARMatchedDataByWTax.Sum(mm=> mm.WTaxAmount ?? 0)) + g.Sum(m => m.ARMatchedDataByWVat.Sum(mm=> mm.WVatAmount ?? 0)),
-                    TotalPaidLocal = g.Sum(m => m.PayForAmountLocal) + g.Sum(m => m.ARMatchedDataByWTax.Sum(mm=> mm.WTaxAmountLocal ?? 0)) + g.Sum(m => m.ARMatchedDataByWVat.Sum(mm=> mm.WVatAmountLocal ?? 0)),
+                    TotalPaid = g.Sum(m => m.Payment) + g.Sum(m => m.ARMatchedDataByWTax.Sum(mm=> (decimal?)mm.WTaxAmount ?? 0)) + g.Sum(m => m.ARMatchedDataByWVat.Sum(mm=> (decimal?)mm.WVatAmount ?? 0)),
+                    TotalPaidLocal = g.Sum(m => m.PayForAmountLocal) + g.Sum(m => m.ARMatchedDataByWTax.Sum(mm=> (decimal?)mm.WTaxAmountLocal ?? 0)) + g.Sum(m => m.ARMatchedDataByWVat.Sum(mm=> (decimal?)mm.WVatAmountLocal ?? 0)),
                 })
                 .ToArray();
         }
@@ -93,8 +93,8 @@ namespace PelriNo.Helpers
                 .Select(g => new KnockoffSummary
                 {
                     PayForId = g.Key,
-                    TotalPaid = g.Sum(m => m.Payment) + g.Sum(m => m.APMatchedDataByWTax.Sum(mm=> mm.WTaxAmount ?? 0)),
-                    TotalPaidLocal = g.Sum(m => m.PayForAmountLocal) + g.Sum(m => m.APMatchedDataByWTax.Sum(mm=> mm.WTaxAmountLocal ?? 0)),
+                    TotalPaid = g.Sum(m => m.Payment) + g.Sum(m => m.APMatchedDataByWTax.Sum(mm=> (decimal?)mm.WTaxAmount ?? 0)),
+                    TotalPaidLocal = g.Sum(m => m.PayForAmountLocal) + g.Sum(m => m.APMatchedDataByWTax.Sum(mm=> (decimal?)mm.WTaxAmountLocal ?? 0)),
                 })
                 .ToArray();
         }
