@@ -1,11 +1,13 @@
 // Stand-in for the vendor's conditional appearance (DevExpress.ExpressApp.ConditionalAppearance):
 // the controller that evaluates the Appearance rules of the view's object type (criteria through
-// the object layer's evaluator) and applies them to the view's items and the frame's actions.
+// the object layer's evaluator) and applies them to the view's items (enabled, visibility, and the
+// format of their Windows controls) and the frame's actions.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.Editors;
 using DevExpress.Persistent.Validation;
@@ -44,6 +46,7 @@ namespace DevExpress.ExpressApp.ConditionalAppearance
     {
         private const string AppearanceKey = "Appearance";
         private readonly HashSet<object> changedItems = new HashSet<object>();
+        private readonly Dictionary<Control, (Color Fore, Color Back, Font Font)> originalFormats = new Dictionary<Control, (Color, Color, Font)>();
 
         /// <summary>Raised for each item before its appearance is applied; handlers may change the AppearanceObject.</summary>
         public event EventHandler<ApplyAppearanceEventArgs> CustomApplyAppearance;
@@ -156,6 +159,7 @@ namespace DevExpress.ExpressApp.ConditionalAppearance
         private void Apply(AppearanceItemType itemType, string itemName, object item, AppearanceObject appearance, object target)
         {
             CustomApplyAppearance?.Invoke(this, new ApplyAppearanceEventArgs(itemType, itemName, item, appearance, target));
+            if ((item as ViewItem)?.Control is Control control) ApplyFormat(control, appearance);
             bool changes = appearance.Enabled.HasValue || appearance.Visibility.HasValue;
             if (!changes && !changedItems.Contains(item)) return;
             // An item that a rule changed before and none changes now gets its plain state back.
@@ -171,6 +175,21 @@ namespace DevExpress.ExpressApp.ConditionalAppearance
                     break;
             }
             if (changes) changedItems.Add(item); else changedItems.Remove(item);
+        }
+
+        /// <summary>Shows the font color, back color and font style on the item's Windows control (its own format back when no rule sets them).</summary>
+        private void ApplyFormat(Control control, AppearanceObject appearance)
+        {
+            bool formatted = appearance.FontColor.HasValue || appearance.BackColor.HasValue || appearance.FontStyle.HasValue;
+            if (!originalFormats.TryGetValue(control, out var original))
+            {
+                if (!formatted) return;
+                originalFormats[control] = original = (control.ForeColor, control.BackColor, control.Font);
+            }
+            control.ForeColor = appearance.FontColor ?? original.Fore;
+            control.BackColor = appearance.BackColor ?? original.Back;
+            control.Font = appearance.FontStyle.HasValue ? new Font(original.Font, appearance.FontStyle.Value) : original.Font;
+            if (!formatted) originalFormats.Remove(control);
         }
     }
 }
