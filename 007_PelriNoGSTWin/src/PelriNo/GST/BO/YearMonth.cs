@@ -3,7 +3,7 @@ using System;
 namespace PelriNo.GST.BO
 {
     /// <summary>
-    /// A month of a year, shown as "yyyy MMM" (for example "2024 Mar").
+    /// A month of a year, shown as "yyyy MMM" (for example "2024 Mar"); none shows as empty.
     /// </summary>
     public struct YearMonth
     {
@@ -19,7 +19,7 @@ namespace PelriNo.GST.BO
 
         public override string ToString()
         {
-            return string.Format("{0} {1:MMM}", Year, new DateTime(Year, Month, 1));
+            return Month == 0 ? string.Empty : string.Format("{0} {1:MMM}", Year, new DateTime(Year, Month, 1));
         }
     }
 }
