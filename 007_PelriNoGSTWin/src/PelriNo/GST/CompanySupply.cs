@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace PelriNo.GST.GAF
+namespace PelriNo.GST
 {
     /// <summary>
     /// Supply listing of the GST audit file with its totals.

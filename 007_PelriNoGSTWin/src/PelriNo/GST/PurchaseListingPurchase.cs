@@ -1,6 +1,6 @@
 using System;
 
-namespace PelriNo.GST.GAF
+namespace PelriNo.GST
 {
     /// <summary>
     /// One purchase line of the GST audit file.

@@ -1,6 +1,6 @@
 using System;
 
-namespace PelriNo.GST.GAF
+namespace PelriNo.GST
 {
     /// <summary>
     /// Company part of the GST audit file.

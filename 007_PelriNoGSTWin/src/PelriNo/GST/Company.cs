@@ -1,4 +1,4 @@
-namespace PelriNo.GST.GAF
+namespace PelriNo.GST
 {
     /// <summary>
     /// The GST audit file: company information, purchase and supply listings and general ledger.
