@@ -25,9 +25,9 @@ namespace PelriNo.Helpers
             {
                 if (classInfo.TableName == null || excludeTables.Any(t => string.Equals(t.Trim(), classInfo.TableName, StringComparison.OrdinalIgnoreCase)))
                     continue;
-                foreach (XPMemberInfo member in classInfo.Members)
+                foreach (XPMemberInfo member in classInfo.PersistentProperties)
                 {
-                    if (member.MappingField == null || !member.MemberType.IsInstanceOfType(target))
+                    if (!member.MemberType.IsInstanceOfType(target))
                         continue;
                     if (session.FindObject(classInfo.ClassType, new BinaryOperator(member.Name, target)) != null)
                         return classInfo.TableName;
@@ -50,7 +50,7 @@ namespace PelriNo.Helpers
             else
             {
                 var userId = session.GetKeyValue(SecuritySystem.CurrentUser)?.ToString();
-                var items = session.Query<ValidPostingPeriods>().Where(o => o.UserId.ToString() == userId && o.IsActive == true)
+                var items = session.Query<ValidPostingPeriods>().Where(o => o.UserId == userId && o.IsActive == true)
                     .Select(o => new { o.ValidDateFrom, o.ValidDateTo }).ToArray();
                 if (items.Length > 0)
                     valid = items.Any(o => targetDate >= o.ValidDateFrom && targetDate <= o.ValidDateTo);
