@@ -1,8 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Xpo;
+using PelriNo.BO.AR;
+using PelriNo.BO.GL;
 using PelriNo.BO.GST;
 using PelriNo.BO.Posting;
+using PelriNo.BO.Sales;
 using PelriNo.Enums;
 using PelriNo.GST.Reports.Filters;
 
@@ -11,7 +14,8 @@ namespace PelriNo.GST.BO
     /// <summary>
     /// Lists the taxable amounts posted to the general ledger in the filter's tax dates: each line
     /// that carries a tax code, its tax at the code's rate. transactionType 1 keeps sales (output
-    /// tax), 2 keeps purchases (input tax), 0 keeps both.
+    /// tax), 2 keeps purchases (input tax), 0 keeps both; ExcludeESales leaves out the documents marked
+    /// as e-sales.
     /// </summary>
     public class VATDetailInquiry
     {
@@ -33,8 +37,29 @@ namespace PelriNo.GST.BO
                 .ToList()
                 .Where(o => transactionType == 0 || o.TaxCode.IsOutputTax == (transactionType == 1));
             if (ExcludeESales)
-                lines = lines.Where(o => o.TaxCode.TaxType == null || o.TaxCode.TaxType.Id != TaxTypes.ExemptKey || !o.TaxCode.IsOutputTax);
+            {
+                var eSales = ESalesDocuments();
+                lines = lines.Where(o => !eSales.Contains(o.DocumentId));
+            }
             return lines.Select(CreateItem).ToList();
+        }
+
+        /// <summary>
+        /// The documents marked as e-sales.
+        /// </summary>
+        private HashSet<System.Guid> ESalesDocuments()
+        {
+            var ids = new HashSet<System.Guid>();
+            ids.UnionWith(new XPQuery<Invoices>(_session).Where(o => o.IsESales).Select(o => o.Id));
+            ids.UnionWith(new XPQuery<ARDN>(_session).Where(o => o.IsESales).Select(o => o.Id));
+            ids.UnionWith(new XPQuery<ARCN>(_session).Where(o => o.IsESales).Select(o => o.Id));
+            ids.UnionWith(new XPQuery<SalesInvoices>(_session).Where(o => o.IsESales).Select(o => o.Id));
+            ids.UnionWith(new XPQuery<SalesDN>(_session).Where(o => o.IsESales).Select(o => o.Id));
+            ids.UnionWith(new XPQuery<SalesCN>(_session).Where(o => o.IsESales).Select(o => o.Id));
+            ids.UnionWith(new XPQuery<CashSales>(_session).Where(o => o.IsESales).Select(o => o.Id));
+            ids.UnionWith(new XPQuery<Receipt>(_session).Where(o => o.IsESales).Select(o => o.Id));
+            ids.UnionWith(new XPQuery<Journal>(_session).Where(o => o.IsESales).Select(o => o.Id));
+            return ids;
         }
 
         private GSTTaxDetailItem CreateItem(GLTransaction gl)
