@@ -26,5 +26,10 @@ namespace PelriNo.GL
                 typeof(SYSAVEL.ERP.Reports.GL.Filters.MonthlyTrialBalanceFilter), typeof(SYSAVEL.ERP.Reports.GL.BO.MonthlyTrialBalanceResult),
                 typeof(SYSAVEL.ERP.Reports.GL.Filters.GeneralLedgerFilter) };
         }
+
+        protected override IEnumerable<Type> GetDeclaredControllerTypes()
+        {
+            return Type.EmptyTypes;
+        }
     }
 }
