@@ -16,6 +16,11 @@ namespace PelriNo.GL
             RequiredModuleTypes.Add(typeof(PelriNo.Base.PelriNoModule));
         }
 
+        protected override IEnumerable<Type> GetRegularTypes()
+        {
+            return Type.EmptyTypes;
+        }
+
         protected override IEnumerable<Type> GetDeclaredExportedTypes()
         {
             return new Type[] { typeof(BankRecon), typeof(BankReconDataItem), typeof(CIMBBizChannelDataItem),

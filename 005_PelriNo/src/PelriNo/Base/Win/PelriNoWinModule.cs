@@ -15,6 +15,11 @@ namespace PelriNo.Base.Win
             RequiredModuleTypes.Add(typeof(PelriNo.Base.PelriNoModule));
         }
 
+        protected override IEnumerable<Type> GetRegularTypes()
+        {
+            return Type.EmptyTypes;
+        }
+
         protected override IEnumerable<Type> GetDeclaredExportedTypes()
         {
             return Type.EmptyTypes;
