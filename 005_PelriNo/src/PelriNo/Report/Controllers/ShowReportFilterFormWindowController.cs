@@ -1,5 +1,6 @@
 using System;
 using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.ReportsV2;
 using PelriNo.Report.Helpers;
 
 namespace PelriNo.Report.Controllers
