@@ -5,11 +5,9 @@ using DevExpress.ExpressApp.Xpo;
 using DevExpress.Xpo;
 using PelriNo.Base.Win.Helpers;
 using PelriNo.BO.Sales;
-using PelriNo.GST.BO.Sales;
 using PelriNo.GST.Controllers;
 using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;
-using PelriNo.Sys.Utils;
 using System;
 using DevExpress.ExpressApp.Editors;
 

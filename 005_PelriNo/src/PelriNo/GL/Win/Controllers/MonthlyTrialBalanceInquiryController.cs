@@ -16,11 +16,11 @@ using PelriNo.Report.Interfaces;
 using System.Windows.Forms;
 using DevExpress.ExpressApp.PivotGrid.Win;
 using DevExpress.XtraPivotGrid;
-using PelriNo.BO.Sys;
 using DevExpress.Data;
 using SYSAVEL.ERP.Reports.GL.Helpers;
 using SYSAVEL.ERP.Reports.GL.BO;
 using PelriNo.Report.BO;
+using ListView = DevExpress.ExpressApp.ListView;
 
 namespace PelriNo.GL.Win.Controllers
 {
