@@ -20,6 +20,8 @@ namespace DevExpress.Xpo
         {
             Dictionary = dictionary ?? XpoDefault.Dictionary;
             ConnectionProvider = provider ?? throw new ArgumentNullException(nameof(provider));
+            // sessions made without a data layer use the latest one: the program has one store
+            XpoDefault.DataLayer = this;
         }
 
         public IDataStore ConnectionProvider { get; }
@@ -50,7 +52,7 @@ namespace DevExpress.Xpo
 
         public static string ConnectionString { get; set; } = "XpoProvider=InMemoryDataStore";
 
-        /// <summary>The data layer of sessions created without one; made over the default connection string when first asked.</summary>
+        /// <summary>The data layer of sessions created without one: the latest data layer made, else one over the default connection string.</summary>
         public static IDataLayer DataLayer
         {
             get => dataLayer ?? (dataLayer = GetDataLayer(ConnectionString, AutoCreateOption.DatabaseAndSchema));

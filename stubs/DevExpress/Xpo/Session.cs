@@ -162,7 +162,16 @@ namespace DevExpress.Xpo
         internal void RegisterNew(PersistentBase obj)
         {
             obj.isNew = true;
-            if (!GetClassInfo(obj).IsPersistent) return;
+            XPClassInfo info = GetClassInfo(obj);
+            if (!info.IsPersistent) return;
+            // an auto-generated Guid key is there from the start, so the new object can be referred to by it
+            XPMemberInfo key = info.KeyProperty;
+            if (key != null && key.IsAutoGenerate && (Nullable.GetUnderlyingType(key.MemberType) ?? key.MemberType) == typeof(Guid))
+            {
+                obj.loadingCount++;
+                try { if (key.GetValue(obj) is Guid g && g == Guid.Empty) key.SetValue(obj, Guid.NewGuid()); }
+                finally { obj.loadingCount--; }
+            }
             newObjects.Add(obj);
             if (TracksChanges) AddToSave(obj);
         }
