@@ -76,7 +76,7 @@ namespace DevExpress.Xpo.DB.Helpers
     /// <summary>Reads the SQL Server statements that the store can run; anything else is refused.</summary>
     internal sealed class SqlParser
     {
-        static readonly string[] refused = { "DECLARE", "IF", "BEGIN", "END", "EXEC", "EXECUTE", "CREATE", "ALTER", "DROP", "TRUNCATE", "SET", "WITH", "MERGE", "WHILE", "PRINT", "RETURN", "USE", "GO" };
+        static readonly string[] refused = { "DECLARE", "IF", "BEGIN", "END", "EXEC", "EXECUTE", "CREATE", "ALTER", "DROP", "TRUNCATE", "SET", "MERGE", "WHILE", "PRINT", "RETURN", "USE", "GO" };
         static readonly string[] clauseWords = { "FROM", "WHERE", "GROUP", "HAVING", "ORDER", "UNION", "JOIN", "INNER", "LEFT", "RIGHT", "FULL", "CROSS", "OUTER", "ON", "AND", "OR", "NOT", "SET", "VALUES", "SELECT", "AS", "IS", "IN", "LIKE", "BETWEEN", "WHEN", "THEN", "ELSE", "END", "ASC", "DESC", "INTO", "UPDATE", "DELETE", "INSERT", "BY", "TOP", "DISTINCT", "ALL", "EXISTS", "CASE", "NULL" };
 
         readonly string sql;
@@ -106,8 +106,23 @@ namespace DevExpress.Xpo.DB.Helpers
         bool Take(string word) { if (Peek.Is(word)) { pos++; return true; } return false; }
         void Expect(string word) { if (!Take(word)) throw Refuse("'" + word + "' expected near '" + Peek.Text + "'"); }
 
+        readonly Dictionary<string, SelectStmt> ctes = new Dictionary<string, SelectStmt>(StringComparer.OrdinalIgnoreCase);
+
         SqlStmt Statement()
         {
+            if (Take("WITH"))
+            {
+                // common table expressions: named sub-selects that the statement's FROM uses
+                do
+                {
+                    string name = Next().Text;
+                    if (Peek.Is("(")) throw Refuse("common table expression column lists");
+                    Expect("AS");
+                    Expect("(");
+                    ctes[name] = Select();
+                    Expect(")");
+                } while (Take(","));
+            }
             Tok t = Peek;
             foreach (string r in refused) if (t.Is(r)) throw Refuse(r + " statements and batches");
             if (t.Is("SELECT") || t.Is("(")) return Select();
@@ -221,8 +236,9 @@ namespace DevExpress.Xpo.DB.Helpers
             {
                 src.Table = TableName();
                 if (Peek.Is("(")) throw Refuse("table-valued function '" + src.Table + "'");
+                if (ctes.TryGetValue(src.Table, out SelectStmt cte)) { src.Sub = cte; src.Alias = src.Table; }
             }
-            src.Alias = OptionalAlias();
+            src.Alias = OptionalAlias() ?? src.Alias;
             if (Peek.Is("WITH") && PeekAt(1).Is("(")) { pos += 2; while (!Take(")")) pos++; }
             return src;
         }
