@@ -174,8 +174,10 @@ namespace DevExpress.Xpo.Metadata
         internal List<string> Tables => tables ?? (tables = Chain().Select(c => c.OwnStorageTable).Where(t => t != null).Distinct().ToList());
         List<string> tables;
 
+        /// <summary>The table of this class's own members (its parent's for ParentTable mapping), or null.</summary>
+        public string TableName => OwnStorageTable ?? Tables.LastOrDefault();
+
         /// <summary>The table an object of this class is found in (the topmost one), or null.</summary>
-        public string TableName => Table;
         internal string Table => Tables.FirstOrDefault();
 
         public XPMemberInfo KeyProperty => Members.FirstOrDefault(m => m.IsKey);
