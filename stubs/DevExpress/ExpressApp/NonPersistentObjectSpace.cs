@@ -69,6 +69,7 @@ namespace DevExpress.ExpressApp
 
         public IList<T> GetObjects<T>() => GetObjects(typeof(T)).Cast<T>().ToList();
         public IList<T> GetObjects<T>(CriteriaOperator criteria) => GetObjects(typeof(T), criteria).Cast<T>().ToList();
+        public IList<T> GetObjects<T>(CriteriaOperator criteria, bool inTransaction) => GetObjects<T>(criteria);
 
         public void Delete(object obj)
         {

@@ -46,6 +46,7 @@ namespace DevExpress.ExpressApp
         IList GetObjects(Type type, CriteriaOperator criteria);
         IList<T> GetObjects<T>();
         IList<T> GetObjects<T>(CriteriaOperator criteria);
+        IList<T> GetObjects<T>(CriteriaOperator criteria, bool inTransaction);
         void Delete(object obj);
         void SetModified(object obj);
         void RemoveFromModifiedObjects(object obj);

@@ -81,14 +81,6 @@ namespace DevExpress.ExpressApp
 {
     using DevExpress.ExpressApp.Security;
 
-    /// <summary>A request for a named operation (a custom right).</summary>
-    public class OperationPermissionRequest : IPermissionRequest
-    {
-        public OperationPermissionRequest(string operation) { Operation = operation; }
-        public string Operation { get; }
-        public object GetHashObject() => Operation;
-    }
-
     /// <summary>The application's security: the current user and whether a request is granted (all is, when no security is set).</summary>
     public static class SecuritySystem
     {

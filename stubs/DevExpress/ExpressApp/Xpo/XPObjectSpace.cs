@@ -116,12 +116,25 @@ namespace DevExpress.ExpressApp.Xpo
 
         public IList GetObjects(Type type) => GetObjects(type, null);
 
-        public IList GetObjects(Type type, CriteriaOperator criteria) =>
-            new XPCollection(PersistentCriteriaEvaluationBehavior.InTransaction, Session, type, criteria).Cast<object>().ToList();
+        public IList GetObjects(Type type, CriteriaOperator criteria) => GetObjects(type, criteria, false);
+
+        /// <summary>The objects that fit; inTransaction also takes this object space's unsaved changes into account.</summary>
+        public IList GetObjects(Type type, CriteriaOperator criteria, bool inTransaction) =>
+            new XPCollection(inTransaction ? PersistentCriteriaEvaluationBehavior.InTransaction : PersistentCriteriaEvaluationBehavior.BeforeTransaction, Session, type, criteria).Cast<object>().ToList();
 
         public IList<T> GetObjects<T>() => GetObjects<T>(null);
 
-        public IList<T> GetObjects<T>(CriteriaOperator criteria) => GetObjects(typeof(T), criteria).Cast<T>().ToList();
+        public IList<T> GetObjects<T>(CriteriaOperator criteria) => GetObjects<T>(criteria, false);
+
+        public IList<T> GetObjects<T>(CriteriaOperator criteria, bool inTransaction) => GetObjects(typeof(T), criteria, inTransaction).Cast<T>().ToList();
+
+        /// <summary>Tells the object space's listeners that a member of an object changed (a value set without the object's own notice).</summary>
+        public void RaiseObjectPropertyChanged(object obj, string propertyName)
+        {
+            object value = XafTypesInfo.Instance.FindTypeInfo(obj.GetType()).FindMember(propertyName)?.GetValue(obj);
+            isModified = true;
+            ObjectChanged?.Invoke(this, new ObjectChangedEventArgs(obj, propertyName, null, value));
+        }
 
         public void Delete(object obj)
         {
