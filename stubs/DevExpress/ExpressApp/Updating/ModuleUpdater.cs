@@ -2,6 +2,7 @@
 // modules' database updaters, with the direct SQL steps they run through the object space's session.
 using System;
 using DevExpress.ExpressApp.Xpo;
+using DevExpress.Xpo.DB;
 
 namespace DevExpress.ExpressApp.Updating
 {
@@ -32,9 +33,24 @@ namespace DevExpress.ExpressApp.Updating
             catch (Exception) when (suppressExceptions) { return null; }
         }
 
-        protected void DropTable(string tableName, bool check) => ExecuteNonQueryCommand("DROP TABLE [" + tableName + "]", check);
+        InMemoryDataStore Store => ((XPObjectSpace)ObjectSpace).Session.DataLayer.ConnectionProvider as InMemoryDataStore;
 
-        protected void DropColumn(string tableName, string columnName) =>
-            ExecuteNonQueryCommand("ALTER TABLE [" + tableName + "] DROP COLUMN [" + columnName + "]", true);
+        /// <summary>Whether the store has the table.</summary>
+        protected bool IsTableExists(string tableName) => Store?.GetTable(tableName, false) != null;
+
+        /// <summary>Drops a table the store has (the store may refuse; with check its refusal is passed over).</summary>
+        protected void DropTable(string tableName, bool check)
+        {
+            if (IsTableExists(tableName)) ExecuteNonQueryCommand("DROP TABLE [" + tableName + "]", check);
+        }
+
+        /// <summary>Removes a column's values from every row of the table.</summary>
+        protected void DropColumn(string tableName, string columnName)
+        {
+            StoreTable table = Store?.GetTable(tableName, false);
+            if (table == null) return;
+            lock (Store.SyncRoot)
+                foreach (StoreRow row in table.Rows) row.Values.Remove(columnName);
+        }
     }
 }

@@ -9,6 +9,7 @@ using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
+using DevExpress.Xpo.Metadata;
 
 namespace DevExpress.ExpressApp.Xpo
 {
@@ -251,11 +252,19 @@ namespace DevExpress.ExpressApp.Xpo
 
         public IObjectSpace CreateUpdatingObjectSpace(bool allowUpdateSchema) => CreateObjectSpace();
 
-        /// <summary>Makes the data layer's dictionary know the classes (their tables are created as the store is written).</summary>
+        /// <summary>Creates the store's tables of each persistent class: the table of each class of its chain that
+        /// stores its own members (named by Persistent, else the class; none for a non-persistent class or one mapped to its parent's table).</summary>
         public void UpdateSchema(IEnumerable<Type> types)
         {
-            foreach (Type type in types.Where(t => XafTypesInfo.Instance.FindTypeInfo(t).IsPersistent && !t.IsAbstract))
-                DataLayer.Dictionary.GetClassInfo(type);
+            if (!(DataLayer.ConnectionProvider is InMemoryDataStore store)) return;
+            foreach (Type type in types.Where(t => XafTypesInfo.Instance.FindTypeInfo(t).IsPersistent))
+                for (XPClassInfo classInfo = DataLayer.Dictionary.GetClassInfo(type); classInfo != null; classInfo = classInfo.BaseClass)
+                {
+                    Type classType = classInfo.ClassType;
+                    if (classType.GetCustomAttributes(typeof(NonPersistentAttribute), false).Length > 0) continue;
+                    if (((MapInheritanceAttribute)Attribute.GetCustomAttribute(classType, typeof(MapInheritanceAttribute), false))?.MapType == MapInheritanceType.ParentTable) continue;
+                    store.GetTable(((PersistentAttribute)Attribute.GetCustomAttribute(classType, typeof(PersistentAttribute), false))?.MapTo ?? classType.Name, true);
+                }
         }
     }
 }
