@@ -54,7 +54,7 @@ namespace PelriNo.BO.Purchase
     [Appearance("IsNonTaxInvoice_DisableTax", Enabled = false, FontColor = "Gray", Criteria = "CashPurchase.IsNonTaxInvoice = True", TargetItems = "TaxCode;WTaxCode;")]
     [RuleStockHsnRequired(StockHsnTargetModule.PurchasesModule)]
     public class CashPurchaseDetails : AccountPurchaseDetailBaseObject, PelriNo.Sys.Interfaces.IPosition, ITaxableAccountDetailItem,
-        ITaxInclusive, IInventoryTransferTo, IStockPurchaseItem, IDetailProject, IDetailCostCentre, ISerialNumberStockIn, ISerialNumber, ISupportZoomIn, INumbering, IDetailLocation, ILandingCost, IBatchNo,IBatchNoIn,ISupportGroupFooter,ICashPurchaseGLPostingDetailDescription,IStockInExcelImport
+        ITaxInclusive, IInventoryTransferTo, IStockPurchaseItem, IDetailProject, IDetailCostCentre, ISerialNumberStockIn, ISerialNumber, ISupportZoomIn, INumbering, IDetailLocation, ILandingCost, IBatchNo,IBatchNoIn,ISupportGroupFooter,ICashPurchaseGLPostingDetailDescription,IStockInExcelImport, IStockItemBase
     {
         private CashPurchases fCashPurchase;
         private string fSupplierItemCode;
