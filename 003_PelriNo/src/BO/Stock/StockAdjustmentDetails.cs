@@ -36,7 +36,7 @@ namespace PelriNo.BO.Stock
     [RuleStockHsnRequired(StockHsnTargetModule.StocksModule)]
     public class StockAdjustmentDetails : XPBaseObject, IStockEntriesItem, IStockTransactionItem, ISupportNetAmount, IStockPostingItem, ISupportProject
         , ISupportCostCentre, ISupportAmount, ISupportTaxExclusiveAmount, IMasterDetailObject
-        , IDetailProject, IDetailCostCentre, ISerialNumberStockInOut, INumbering, IStockDetailWithUOM
+        , IDetailProject, IDetailCostCentre, ISerialNumber, ISerialNumberStockInOut, INumbering, IStockDetailWithUOM
         , INegativeStockControlItem, ISupportZoomIn, IDetailLocation, IBatchNo, IStockReorderLevelControlItem
         , INegativeBatchNoControl, INegativeBatchNoItem, IStockBalanceByLocation, IStockBundle, ISupportGroupFooter
         , IPackingUOMStock, IPackingUOM, IStockInExcelImport
