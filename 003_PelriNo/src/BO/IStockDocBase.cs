@@ -4,5 +4,6 @@ namespace PelriNo.BO
     /// Document that posts stock movements.
     /// </summary>
     public interface IStockDocBase : IDocBase, ISupportStockPosting
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.BO
     /// Object that refers to a stock item.
     /// </summary>
     public interface IStockItemBase
-    {}
+    {
+    }
 }

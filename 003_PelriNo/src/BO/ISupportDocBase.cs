@@ -4,5 +4,6 @@ namespace PelriNo.BO
     /// Document built on the common document base.
     /// </summary>
     public interface ISupportDocBase : IDocBase
-    {}
+    {
+    }
 }

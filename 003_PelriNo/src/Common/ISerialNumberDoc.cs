@@ -4,5 +4,6 @@ namespace PelriNo.Common
     /// Document whose lines carry serial numbers.
     /// </summary>
     public interface ISerialNumberDoc : ISerialNumberDocBase
-    {}
+    {
+    }
 }

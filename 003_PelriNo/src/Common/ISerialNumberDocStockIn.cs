@@ -4,5 +4,6 @@ namespace PelriNo.Common
     /// Document that brings serial-numbered stock in.
     /// </summary>
     public interface ISerialNumberDocStockIn
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Common
     /// Document that brings serial-numbered stock in and takes it out.
     /// </summary>
     public interface ISerialNumberDocStockInOut
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Common
     /// Document that takes serial-numbered stock out.
     /// </summary>
     public interface ISerialNumberDocStockOut
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Common
     /// Line that brings serial-numbered stock in.
     /// </summary>
     public interface ISerialNumberStockIn
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Common
     /// Line that brings serial-numbered stock in or takes it out.
     /// </summary>
     public interface ISerialNumberStockInOut
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Common
     /// Line that takes serial-numbered stock out.
     /// </summary>
     public interface ISerialNumberStockOut
-    {}
+    {
+    }
 }

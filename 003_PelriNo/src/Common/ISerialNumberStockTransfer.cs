@@ -4,5 +4,6 @@ namespace PelriNo.Common
     /// Transfer document that moves serial-numbered stock between locations.
     /// </summary>
     public interface ISerialNumberStockTransfer
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Common
     /// Transfer line that moves serial-numbered stock between locations.
     /// </summary>
     public interface ISerialNumberStockTransferDetail
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Supplier payment or credit that is knocked off against payables.
     /// </summary>
     public interface IAPKnockoffPayment : IKnockoffPayment
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Customer payment or credit that is knocked off against receivables.
     /// </summary>
     public interface IARKnockoffPayment : IKnockoffPayment
-    {}
+    {
+    }
 }

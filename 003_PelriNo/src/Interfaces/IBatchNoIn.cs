@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Line that brings stock in under a batch number.
     /// </summary>
     public interface IBatchNoIn : IBatchNo
-    {}
+    {
+    }
 }

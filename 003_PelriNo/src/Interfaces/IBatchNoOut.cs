@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Line that takes stock out of a batch number.
     /// </summary>
     public interface IBatchNoOut : IBatchNo
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Cash purchase line that gives its own description to its ledger postings.
     /// </summary>
     public interface ICashPurchaseGLPostingDetailDescription : PelriNo.BO.IGLPostingDetailDescription
-    {}
+    {
+    }
 }

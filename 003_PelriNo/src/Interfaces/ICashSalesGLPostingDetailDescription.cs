@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Cash sales line that gives its own description to its ledger postings.
     /// </summary>
     public interface ICashSalesGLPostingDetailDescription : PelriNo.BO.IGLPostingDetailDescription
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Stock document shown in the default stock list view.
     /// </summary>
     public interface IDefaultStockListView
-    {}
+    {
+    }
 }

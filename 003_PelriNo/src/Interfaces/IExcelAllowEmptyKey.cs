@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Master record that can be imported from Excel without a key value.
     /// </summary>
     public interface IExcelAllowEmptyKey
-    {}
+    {
+    }
 }

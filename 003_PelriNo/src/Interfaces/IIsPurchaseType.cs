@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Document of the purchase module.
     /// </summary>
     public interface IIsPurchaseType
-    {}
+    {
+    }
 }

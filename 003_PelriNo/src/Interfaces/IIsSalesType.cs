@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Document of the sales module.
     /// </summary>
     public interface IIsSalesType
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Document of the stock module.
     /// </summary>
     public interface IIsStockType
-    {}
+    {
+    }
 }

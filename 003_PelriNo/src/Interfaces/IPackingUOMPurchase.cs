@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Purchase line that is entered in packing units.
     /// </summary>
     public interface IPackingUOMPurchase
-    {}
+    {
+    }
 }

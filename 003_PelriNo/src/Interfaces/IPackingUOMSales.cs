@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Sales line that is entered in packing units.
     /// </summary>
     public interface IPackingUOMSales
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Stock line that is entered in packing units.
     /// </summary>
     public interface IPackingUOMStock
-    {}
+    {
+    }
 }

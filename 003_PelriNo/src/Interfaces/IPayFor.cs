@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Document that a payment is made for (knocked off against).
     /// </summary>
     public interface IPayFor : IKnockoffObject
-    {}
+    {
+    }
 }

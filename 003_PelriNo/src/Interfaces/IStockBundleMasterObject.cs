@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Stock document whose lines can hold bundled items.
     /// </summary>
     public interface IStockBundleMasterObject
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Stock-in line that can be imported from Excel.
     /// </summary>
     public interface IStockInExcelImport
-    {}
+    {
+    }
 }

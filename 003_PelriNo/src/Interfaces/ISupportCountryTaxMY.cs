@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Object that carries the Malaysian country tax fields.
     /// </summary>
     public interface ISupportCountryTaxMY
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Document or master record whose printout carries a group footer.
     /// </summary>
     public interface ISupportGroupFooter
-    {}
+    {
+    }
 }

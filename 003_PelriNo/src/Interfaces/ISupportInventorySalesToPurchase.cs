@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Sales document that can be transferred to a purchase document.
     /// </summary>
     public interface ISupportInventorySalesToPurchase
-    {}
+    {
+    }
 }

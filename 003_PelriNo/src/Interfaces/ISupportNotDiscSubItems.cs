@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Document whose bundle sub-items are not discounted.
     /// </summary>
     public interface ISupportNotDiscSubItems
-    {}
+    {
+    }
 }

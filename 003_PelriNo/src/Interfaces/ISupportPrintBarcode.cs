@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Document whose items can be printed as barcode labels.
     /// </summary>
     public interface ISupportPrintBarcode
-    {}
+    {
+    }
 }

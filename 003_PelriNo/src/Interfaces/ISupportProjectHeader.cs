@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Document that takes a project on its header.
     /// </summary>
     public interface ISupportProjectHeader
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Stock document whose lines look up the item's last prices.
     /// </summary>
     public interface ISupportStockLastPrices
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Document that takes the user's default settings when created.
     /// </summary>
     public interface ISupportUserDefaultSetting
-    {}
+    {
+    }
 }

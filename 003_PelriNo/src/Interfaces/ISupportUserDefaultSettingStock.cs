@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Stock document that takes the user's default stock settings when created.
     /// </summary>
     public interface ISupportUserDefaultSettingStock
-    {}
+    {
+    }
 }

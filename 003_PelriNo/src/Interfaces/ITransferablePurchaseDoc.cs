@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Purchase document that can be transferred to another purchase document.
     /// </summary>
     public interface ITransferablePurchaseDoc : ITransferableDoc
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Interfaces
     /// Sales document that can be transferred to another sales document.
     /// </summary>
     public interface ITransferableSalesDoc : ITransferableDoc
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.BO.Stock
     /// Document whose lines post to the stock ledger.
     /// </summary>
     public interface IStockPostingDoc
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.BO.Stock
     /// Line posted to the stock ledger.
     /// </summary>
     public interface IStockPostingItem : IStockTransactionItem, ISupportNetAmount
-    {}
+    {
+    }
 }

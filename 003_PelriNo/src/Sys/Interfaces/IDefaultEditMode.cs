@@ -4,5 +4,6 @@ namespace PelriNo.Sys.Interfaces
     /// Object whose detail view opens in edit mode.
     /// </summary>
     public interface IDefaultEditMode
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Sys.Interfaces
     /// Column whose values are loaded when first read.
     /// </summary>
     public interface IDelayedColumn
-    {}
+    {
+    }
 }

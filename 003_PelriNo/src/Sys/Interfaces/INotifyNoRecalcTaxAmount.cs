@@ -4,5 +4,6 @@ namespace PelriNo.Sys.Interfaces
     /// Line whose tax amount is not recalculated when its amounts change.
     /// </summary>
     public interface INotifyNoRecalcTaxAmount
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Sys.Interfaces
     /// Document entered as an opening balance.
     /// </summary>
     public interface IOpeningBalance
-    {}
+    {
+    }
 }

@@ -4,5 +4,6 @@ namespace PelriNo.Sys.Interfaces
     /// Entry in the order in which stock prices are looked up.
     /// </summary>
     public interface IStockPricePriority
-    {}
+    {
+    }
 }
