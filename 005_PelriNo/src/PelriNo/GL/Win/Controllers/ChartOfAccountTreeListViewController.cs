@@ -16,6 +16,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
+using ListView = DevExpress.ExpressApp.ListView;
 
 namespace PelriNo.GL.Win.Controllers
 {
@@ -97,7 +98,7 @@ namespace PelriNo.GL.Win.Controllers
 
             string message = "";
             // An account already in use cannot be moved at all.
-            if (GLAccount.IsGLAccountInUse(draggedGLAccount, ref message))
+            if (GLAccount.IsGLAccountInUse(draggedGLAccount, out message))
             {
                 ShowMessage(message);
                 return;
@@ -198,7 +199,7 @@ namespace PelriNo.GL.Win.Controllers
                 string message = string.Empty;
                 GLAccount draggedGLAccount = ObjectSpace.GetObjectByKey<GLAccount>(nodeStoredDataObject.ID);
 
-                return GLAccount.IsGLAccountInUse(draggedGLAccount, ref message);
+                return GLAccount.IsGLAccountInUse(draggedGLAccount, out message);
 
             }
             else
