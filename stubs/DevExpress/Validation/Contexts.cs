@@ -13,9 +13,9 @@ namespace DevExpress.Persistent.Validation
         public const string Delete = "Delete";
     }
 
-    public enum ValidationResultType { Error, Warning, Information }
+    public enum ValidationResultType { Error, Warning }
 
-    public enum ValueComparisonType { Equals, NotEquals, GreaterThan, GreaterThanOrEqual, LessThan, LessThanOrEqual }
+    public enum ValueComparisonType { NotEquals, GreaterThan, GreaterThanOrEqual }
 
     public enum ValidationState { Valid, Invalid, Skipped }
 

@@ -51,7 +51,7 @@ namespace DevExpress.Persistent.Validation
     {
         public List<RuleValidationResult> Results { get; } = new List<RuleValidationResult>();
         public IEnumerable<RuleValidationResult> Failed => Results.Where(r => r.State == ValidationState.Invalid);
-        /// <summary>Invalid when a rule of result type Error failed; failed Warnings and Information leave it Valid.</summary>
+        /// <summary>Invalid when a rule of result type Error failed; failed Warnings leave it Valid.</summary>
         public ValidationState State => Failed.Any(r => r.ResultType == ValidationResultType.Error) ? ValidationState.Invalid : ValidationState.Valid;
 
         public string GetFormattedErrorMessage() =>

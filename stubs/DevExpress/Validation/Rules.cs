@@ -166,12 +166,9 @@ namespace DevExpress.Persistent.Validation
             int c = RuleCriteriaHelper.Compare(value, Properties.RightOperand);
             switch (Properties.OperatorType)
             {
-                case ValueComparisonType.Equals: return c == 0;
                 case ValueComparisonType.NotEquals: return c != 0;
                 case ValueComparisonType.GreaterThan: return c > 0;
-                case ValueComparisonType.GreaterThanOrEqual: return c >= 0;
-                case ValueComparisonType.LessThan: return c < 0;
-                default: return c <= 0;
+                default: return c >= 0;
             }
         }
     }

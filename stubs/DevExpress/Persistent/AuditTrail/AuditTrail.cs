@@ -8,7 +8,7 @@ using DevExpress.Xpo.Metadata;
 
 namespace DevExpress.Persistent.AuditTrail
 {
-    public enum AuditOperationType { ObjectCreated, ObjectChanged, ObjectDeleted, CustomData }
+    public enum AuditOperationType { ObjectCreated, ObjectChanged, ObjectDeleted }
 
     public class AuditDataItem
     {

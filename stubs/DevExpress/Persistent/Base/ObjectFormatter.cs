@@ -8,7 +8,6 @@ namespace DevExpress.Persistent.Base
 {
     public enum EmptyEntriesMode
     {
-        Default,
         /// <summary>An empty entry is left out with the delimiter before it.</summary>
         RemoveDelimiterWhenEntryIsEmpty,
         RemoveDelimeterWhenEntryIsEmpty = RemoveDelimiterWhenEntryIsEmpty,
@@ -29,8 +28,8 @@ namespace DevExpress.Persistent.Base
                 bool first = position == 0;
                 position = match.Index + match.Length;
                 string value = Convert.ToString(ReadMember(obj, match.Groups[1].Value.Trim()));
-                bool skip = string.IsNullOrEmpty(value) && emptyEntriesMode == EmptyEntriesMode.RemoveDelimiterWhenEntryIsEmpty;
-                if (first || (!skip && (anyWritten || emptyEntriesMode == EmptyEntriesMode.Default))) result.Append(text);
+                bool skip = string.IsNullOrEmpty(value);
+                if (first || (!skip && anyWritten)) result.Append(text);
                 if (skip) continue;
                 result.Append(value);
                 anyWritten = true;

@@ -160,7 +160,7 @@ namespace DevExpress.Persistent.Base
         public string ImageForFalse { get; }
     }
 
-    public enum ExpandObjectMembers { Never, Always, InListView, InDetailView }
+    public enum ExpandObjectMembers { Never, Always, InListView }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
     public class ExpandObjectMembersAttribute : Attribute
