@@ -73,13 +73,13 @@ namespace DevExpress.Persistent.Validation
         }
 
         /// <summary>
-        /// Other objects of the type (stored or changed in the object space, not deleted, within
-        /// TargetCriteria) whose members hold the same values as the target's.
+        /// Other objects of the target's class (stored or changed in the object space, not deleted,
+        /// within TargetCriteria) whose members hold the same values as the target's.
         /// </summary>
-        public static IEnumerable<object> OtherObjectsWithSameValues(IObjectSpace objectSpace, object target, Type type, string targetCriteria, string[] members)
+        public static IEnumerable<object> OtherObjectsWithSameValues(IObjectSpace objectSpace, object target, string targetCriteria, string[] members)
         {
             if (objectSpace == null) return Enumerable.Empty<object>();
-            type = type ?? target.GetType();
+            Type type = target.GetType();
             var values = members.Select(m => { TryGetMemberValue(target, m, out object v); return v; }).ToArray();
             string criteria = string.Join(" And ", members.Select((m, i) => values[i] == null ? $"IsNull([{m}])" : $"[{m}] = ?"));
             var candidates = FindObjects(objectSpace, type, criteria, values.Where(v => v != null).ToArray())

@@ -196,7 +196,7 @@ namespace DevExpress.Persistent.Validation
         protected override bool IsValueValid(object value, out string errorMessageTemplate)
         {
             errorMessageTemplate = Properties.MessageTemplateMustBeUnique;
-            return !RuleCriteriaHelper.OtherObjectsWithSameValues(targetObjectSpace, TargetObject, Properties.TargetType, Properties.TargetCriteria, new[] { Properties.TargetPropertyName }).Any();
+            return !RuleCriteriaHelper.OtherObjectsWithSameValues(targetObjectSpace, TargetObject, Properties.TargetCriteria, new[] { Properties.TargetPropertyName }).Any();
         }
     }
 
@@ -214,7 +214,7 @@ namespace DevExpress.Persistent.Validation
         protected override bool IsValidInternal(object target, out string errorMessageTemplate)
         {
             errorMessageTemplate = Properties.MessageTemplateCombinationOfPropertiesMustBeUnique;
-            return !RuleCriteriaHelper.OtherObjectsWithSameValues(targetObjectSpace, target, Properties.TargetType, Properties.TargetCriteria, SplitTargetProperties()).Any();
+            return !RuleCriteriaHelper.OtherObjectsWithSameValues(targetObjectSpace, target, Properties.TargetCriteria, SplitTargetProperties()).Any();
         }
     }
 
