@@ -95,7 +95,7 @@ namespace PelriNo.BO.AR
                 else if (typeof(ITaxableAccountDetailItem).IsAssignableFrom(outstanding.ObjectType))
                 {
                     ITaxableAccountDetailItem doc = (ITaxableAccountDetailItem)Session.GetObjectByKey(outstanding.ObjectType, outstanding.DetailItemId);
-                    outstandingItems.Add(new AccountOutstandingItem(doc.Doc, doc, outstanding.Outstanding, outstanding.ItemOutstanding));
+                    outstandingItems.Add(new AccountOutstandingItem((IAccountDoc)doc.Doc, doc, outstanding.Outstanding, outstanding.ItemOutstanding));
                 }
             }
             // Replaces the previous result entirely, and the list is empty when nothing remains
