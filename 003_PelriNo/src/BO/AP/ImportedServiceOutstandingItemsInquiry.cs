@@ -78,19 +78,19 @@ namespace PelriNo.BO.AP
                         o.Bill.Creditor.Id == this._CompanyId
                         && o.GLAccount != null
                         && o.NetAmount > 0
-                        && (int)o.TaxCode.TaxDescription == (int)TaxDesc.ServicePurchasedMalaysia
+                        && (int)o.TaxCode.TaxDescription == (int)TaxDescription.IMS
                         && o.Bill.IsImportedServicePosted == false
                 )
                 .OrderBy(o => o.Bill.DocDate).ThenBy(o => o.Bill.DocCode)
                 .Select(o => new { Doc = o.Bill, Item = o, ItemOutstanding = !imsMatched.ContainsKey(o.Id) ? o.NetAmount : (o.NetAmount - imsMatched[o.Id]), Outstanding = !paidDoc.ContainsKey(o.Bill.Id) ? o.Bill.NetTotalAmount : (o.Bill.NetTotalAmount - paidDoc[o.Bill.Id]) }).ToList();
             var apdnAmount = this.Session.Query<APDNDetails>()
-                .Where(o => o.APDN.Creditor.Id == this._CompanyId && o.GLAccount != null && o.NetAmount > 0 && (int)o.TaxCode.TaxDescription==(int)TaxDesc.ServicePurchasedMalaysia&&o.APDN.IsImportedServicePosted==false)
+                .Where(o => o.APDN.Creditor.Id == this._CompanyId && o.GLAccount != null && o.NetAmount > 0 && (int)o.TaxCode.TaxDescription==(int)TaxDescription.IMS&&o.APDN.IsImportedServicePosted==false)
                 .OrderBy(o => o.APDN.DocDate).ThenBy(o => o.APDN.DocCode)
                 .Select(o => new { Doc = o.APDN, Item = o, ItemOutstanding = !imsMatched.ContainsKey(o.Id) ? o.NetAmount : (o.NetAmount - imsMatched[o.Id]), Outstanding = !paidDoc.ContainsKey(o.APDN.Id) ? o.APDN.NetTotalAmount : o.APDN.NetTotalAmount - paidDoc[o.APDN.Id] }).ToList();
             // Journal lines are picked by the creditor's GL account, not by creditor id, and must
             // carry a foreign credit above zero.
             var journals = this.Session.Query<JournalDetail>()
-               .Where(o => o.GLAccount == creditor.GLAccount && o.GLAccount != null && o.NetCreditForeign > 0 && (int)o.TaxCode.TaxDescription==(int)TaxDesc.ServicePurchasedMalaysia&&o.Journal.IsImportedServicePosted==false)
+               .Where(o => o.GLAccount == creditor.GLAccount && o.GLAccount != null && o.NetCreditForeign > 0 && (int)o.TaxCode.TaxDescription==(int)TaxDescription.IMS&&o.Journal.IsImportedServicePosted==false)
                .OrderBy(o => o.Journal.DocDate).ThenBy(o => o.Journal.DocCode)
                .Select(o => new { Doc = o.Journal, Item = o, ItemOutstanding = !imsMatched.ContainsKey(o.Id) ? o.NetDebitForeign : (o.NetDebitForeign - imsMatched[o.Id]), Outstanding = !paidDoc.ContainsKey(o.Id) ? o.NetDebitForeign : (o.NetDebitForeign - paidDoc[o.Id]) }).ToList();
 
