@@ -8,7 +8,7 @@ using DevExpress.ExpressApp.Model;
 
 namespace DevExpress.ExpressApp.Utils
 {
-    public class CaptionHelper
+    public static class CaptionHelper
     {
         /// <summary>The display name of a class given by its full name (the class name split into words when it has none).</summary>
         public static string GetClassCaption(string classFullName)
