@@ -1444,7 +1444,7 @@ namespace PelriNo.Helpers
         /// member is copied only when both classes have it with the same type. Passing members
         /// limits the copy to those.
         /// </summary>
-        public static void CopyFrom(IXPSimpleObject targetObj, IXPSimpleObject sourceObj, IEnumerable<XPMemberInfo> members = null)
+        public static void CopyFrom(this IXPSimpleObject targetObj, IXPSimpleObject sourceObj, IEnumerable<XPMemberInfo> members = null)
         {
             if (members == null)
                 members = targetObj.ClassInfo.Members.Where(mi => !mi.IsKey && !mi.IsReadOnly && mi.IsPersistent).ToArray();
