@@ -1,16 +1,18 @@
+using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.DC;
+using SYSAVEL.ERP.Sys.Plugin.Interfaces;
 
 namespace PelriNo.AP.Filters
 {
     /// <summary>
     /// Base of the listing filters: one field filter for each field path given, and the rows that
-    /// pass all of them.
+    /// pass all of them. The same field filters are its filter parameters as a report model.
     /// </summary>
     [DomainComponent]
-    public abstract class ListingReportFilter
+    public abstract class ListingReportFilter : IReportModel
     {
         protected ListingReportFilter(IObjectSpaceProvider objectSpaceProvider, params string[] fieldNames)
         {
@@ -19,6 +21,11 @@ namespace PelriNo.AP.Filters
         }
 
         public FieldRangeFilterCollection Filters { get; } = new FieldRangeFilterCollection();
+
+        public IDictionary<string, IReportFilterParam> FilterParams
+        {
+            get { return Filters.ToDictionary(o => o.FieldName, o => (IReportFilterParam)o); }
+        }
 
         public virtual CriteriaOperator GetCriteria()
         {
