@@ -9,8 +9,10 @@ using PelriNo.GL.Filters;
 namespace PelriNo.GL.Controllers
 {
     /// <summary>
-    /// Inquiry of the cash flow forecast advisor: fills the forecast of ColumnNumber periods from
-    /// its date, then names the columns after the periods' dates.
+    /// Inquiry of the cash flow forecast advisor: lays out the forecast rows (balance brought
+    /// forward, inflows, expenses, available, outflows, balance carried forward) and rolls each
+    /// period's closing balance into the next, then names the ColumnNumber columns after the
+    /// periods' dates from the advisor's date.
     /// </summary>
     public abstract class CashFlowForecastAdvisorController : ViewController<DetailView>
     {
@@ -28,7 +30,11 @@ namespace PelriNo.GL.Controllers
             if (ObjectSpace.IsModified)
                 PromptWarningObjectModified();
             var advisor = ViewCurrentObject;
-            advisor.FillData(((XPObjectSpace)ObjectSpace).Session, true);
+            var session = ((XPObjectSpace)ObjectSpace).Session;
+            advisor.InquiryData.Clear();
+            foreach (var type in new[] { "BALANCE", "INFLOWS", "EXPENSES", "AVAILABLE", "OUTFLOWS", "BALANCECF" })
+                advisor.InquiryData.Add(CashFlowForecastAdvisor.GetEmptyForecastMaster(session, type));
+            CashFlowForecastAdvisor.UpdateInquiryMasterDataValue(advisor.InquiryData);
             var asOfDate = new DateTime?[advisor.ColumnNumber, 2];
             CashFlowForecastStatementFilter.GetForecastAsOfDate(advisor.Date, advisor.Frequency, advisor.ColumnNumber, asOfDate);
             View.Refresh();

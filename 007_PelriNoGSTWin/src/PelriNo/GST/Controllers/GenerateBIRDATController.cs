@@ -1,6 +1,5 @@
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Actions;
-using DevExpress.Persistent.Base;
 using PelriNo.GST.BO;
 
 namespace PelriNo.GST.Controllers
@@ -14,7 +13,7 @@ namespace PelriNo.GST.Controllers
         protected GenerateBIRDATController()
         {
             TargetObjectType = typeof(GenerateBIRDAT);
-            var generate = new SimpleAction(this, "GenerateBIRDAT", PredefinedCategory.Export) { Caption = "Generate DAT File" };
+            var generate = new SimpleAction(this, "GenerateBIRDAT", "Export") { Caption = "Generate DAT File" };
             generate.Execute += (s, e) => SaveToDAT();
         }
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Actions;
-using DevExpress.Persistent.Base;
 using DevExpress.Xpo;
 using PelriNo.BO.GST;
 using PelriNo.GST.BO;
@@ -26,9 +25,9 @@ namespace PelriNo.GST.Controllers
         protected GenerateGAFViewController()
         {
             TargetObjectType = typeof(GenerateGAF);
-            var saveXml = new SimpleAction(this, "GenerateGAFXML", PredefinedCategory.Export) { Caption = "Generate XML" };
+            var saveXml = new SimpleAction(this, "GenerateGAFXML", "Export") { Caption = "Generate XML" };
             saveXml.Execute += (s, e) => SaveToXML();
-            var saveTxt = new SimpleAction(this, "GenerateGAFTXT", PredefinedCategory.Export) { Caption = "Generate TXT" };
+            var saveTxt = new SimpleAction(this, "GenerateGAFTXT", "Export") { Caption = "Generate TXT" };
             saveTxt.Execute += (s, e) => SaveToTXT();
         }
 

@@ -1,7 +1,6 @@
 using System.Globalization;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Actions;
-using DevExpress.Persistent.Base;
 using PelriNo.BO.Maint;
 using PelriNo.GST.BO;
 
@@ -17,7 +16,7 @@ namespace PelriNo.GST.Controllers
         protected TaxReturnGenerateTxtFileController()
         {
             TargetObjectType = typeof(TaxReturns);
-            _ActionGenerateTxtFile = new SimpleAction(this, "TaxReturnGenerateTxtFile", PredefinedCategory.Export) { Caption = "GST-03 Text File" };
+            _ActionGenerateTxtFile = new SimpleAction(this, "TaxReturnGenerateTxtFile", "Export") { Caption = "GST-03 Text File" };
             _ActionGenerateTxtFile.Execute += (s, e) =>
             {
                 var taxReturn = (TaxReturns)View.CurrentObject;

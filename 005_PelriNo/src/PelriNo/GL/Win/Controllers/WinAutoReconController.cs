@@ -14,7 +14,6 @@ using PelriNo.BO.GL;
 using BS.IO.Helpers;
 using PelriNo.GL.BO;
 using DevExpress.Spreadsheet;
-using Microsoft.Win32;
 
 namespace PelriNo.GL.Win.Controllers
 {
