@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -10,8 +9,8 @@ namespace SYSAVEL.ERP.Win.UserControls
 {
     /// <summary>
     /// The navigation bar of a form: its standard commands (New, Edit, Delete, Save, Cancel,
-    /// Refresh, Inquiry, Print, Close) and any links added, each shown as a link when it has an
-    /// action.
+    /// Refresh, Inquiry, Print, Close, named "new_btn" to "close_btn") and any links added, each
+    /// shown as a link when it has an action.
     /// </summary>
     public class GenericNavBar : UserControl
     {
@@ -21,18 +20,18 @@ namespace SYSAVEL.ERP.Win.UserControls
         public GenericNavBar()
         {
             Controls.Add(_panel);
-            NavItemNew = AddStandard("New");
-            NavItemEdit = AddStandard("Edit");
-            NavItemDelete = AddStandard("Delete");
-            NavItemSave = AddStandard("Save");
-            NavItemCancel = AddStandard("Cancel");
-            NavItemRefresh = AddStandard("Refresh");
-            NavItemInquiry = AddStandard("Inquiry");
-            NavItemPrint = AddStandard("Print");
-            NavItemClose = AddStandard("Close");
+            NavItemNew = AddStandard("New", "new_btn");
+            NavItemEdit = AddStandard("Edit", "edit_btn");
+            NavItemDelete = AddStandard("Delete", "delete_btn");
+            NavItemSave = AddStandard("Save", "save_btn");
+            NavItemCancel = AddStandard("Cancel", "cancel_btn");
+            NavItemRefresh = AddStandard("Refresh", "refresh_btn");
+            NavItemInquiry = AddStandard("Inquiry", "inquiry_btn");
+            NavItemPrint = AddStandard("Print", "print_btn");
+            NavItemClose = AddStandard("Close", "close_btn");
         }
 
-        public List<SysavelNavBarItem> NavButtons { get; } = new List<SysavelNavBarItem>();
+        public SysavelNavBarItemCollection NavButtons { get; } = new SysavelNavBarItemCollection();
 
         public SysavelNavBarItem NavItemNew { get; }
         public SysavelNavBarItem NavItemEdit { get; }
@@ -48,9 +47,9 @@ namespace SYSAVEL.ERP.Win.UserControls
 
         public Control DockParent { get; set; }
 
-        private SysavelNavBarItem AddStandard(string caption)
+        private SysavelNavBarItem AddStandard(string caption, string name)
         {
-            var item = new SysavelNavBarItem(new NavBarItem { Caption = caption }, null);
+            var item = new SysavelNavBarItem(new NavBarItem { Caption = caption, Name = name }, null);
             NavButtons.Add(item);
             return item;
         }
@@ -94,7 +93,7 @@ namespace SYSAVEL.ERP.Win.UserControls
             _panel.Controls.Clear();
             foreach (var button in NavButtons.Where(o => o.Action != null && (_editing || !o.ShowOnEditOnly)))
             {
-                var link = new LinkLabel { Text = button.Item.Caption, AutoSize = true };
+                var link = new LinkLabel { Text = button.BarItem.Caption, AutoSize = true };
                 link.LinkClicked += (s, e) => button.PerformClick();
                 _panel.Controls.Add(link);
             }

@@ -9,11 +9,11 @@ namespace SYSAVEL.ERP.Sys.Utils.AccessRight
     {
         public SysavelNavBarItem(NavBarItem item, string rightName)
         {
-            Item = item;
+            BarItem = item;
             RightName = rightName;
         }
 
-        public NavBarItem Item { get; }
+        public NavBarItem BarItem { get; }
 
         public string RightName { get; }
 
@@ -24,9 +24,13 @@ namespace SYSAVEL.ERP.Sys.Utils.AccessRight
         /// </summary>
         public bool ShowOnEditOnly { get; set; }
 
+        /// <summary>
+        /// Runs the action, unless the item is disabled.
+        /// </summary>
         public void PerformClick()
         {
-            Action?.DoExecute(this);
+            if (BarItem.Enabled)
+                Action?.DoExecute(this);
         }
     }
 }

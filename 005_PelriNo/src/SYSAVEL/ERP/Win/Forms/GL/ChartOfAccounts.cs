@@ -489,7 +489,7 @@ namespace SYSAVEL.ERP.Win.Forms.GL {
 						dragBM.Row["SpecialAccountId"] = DBNull.Value;
 					else
 						dragBM.Row["SpecialAccountId"] = (int)type;
-					dragBM.Row["AccountId"] = glAccount.AccountId;
+					dragBM.Row["AccountId"] = ((PelriNo.BO.GL.IAccountSimple)glAccount).AccountId;
 				}
 				catch (Exception ex) {
 					SYSAVEL.ERP.Win.SysaVelMessageBox.Show(ex.Message);
