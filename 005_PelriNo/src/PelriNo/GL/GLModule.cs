@@ -16,6 +16,11 @@ namespace PelriNo.GL
             RequiredModuleTypes.Add(typeof(PelriNo.Base.PelriNoModule));
         }
 
+        protected override IEnumerable<Type> GetRegularTypes()
+        {
+            return Type.EmptyTypes;
+        }
+
         protected override IEnumerable<Type> GetDeclaredExportedTypes()
         {
             return new Type[] { typeof(BankRecon), typeof(BankReconDataItem), typeof(CIMBBizChannelDataItem),
@@ -25,6 +30,11 @@ namespace PelriNo.GL
                 typeof(SYSAVEL.ERP.Reports.GL.Filters.SummaryLedgerAccountFilter), typeof(SYSAVEL.ERP.Reports.GL.BO.SummaryLedgerAccountResults),
                 typeof(SYSAVEL.ERP.Reports.GL.Filters.MonthlyTrialBalanceFilter), typeof(SYSAVEL.ERP.Reports.GL.BO.MonthlyTrialBalanceResult),
                 typeof(SYSAVEL.ERP.Reports.GL.Filters.GeneralLedgerFilter) };
+        }
+
+        protected override IEnumerable<Type> GetDeclaredControllerTypes()
+        {
+            return Type.EmptyTypes;
         }
     }
 }

@@ -9,6 +9,7 @@ using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
+using DevExpress.Xpo.Metadata;
 
 namespace DevExpress.ExpressApp.Xpo
 {
@@ -71,7 +72,7 @@ namespace DevExpress.ExpressApp.Xpo
 
         public object CreateObject(Type type)
         {
-            object obj = XafTypesInfo.Instance.FindTypeInfo(type).IsPersistent
+            object obj = type.GetConstructor(new[] { typeof(Session) }) != null
                 ? Activator.CreateInstance(type, Session)
                 : Activator.CreateInstance(type);
             isModified = true;
@@ -84,7 +85,7 @@ namespace DevExpress.ExpressApp.Xpo
         public object GetObject(object obj)
         {
             if (!(obj is IXPSimpleObject provider) || provider.Session == Session) return obj;
-            if (provider.Session.IsNewObject(obj)) return obj;
+            if (provider.Session.IsNewObject(obj) || !XafTypesInfo.Instance.FindTypeInfo(obj.GetType()).IsPersistent) return obj;
             return Session.GetObjectByKey(obj.GetType(), provider.Session.GetKeyValue(obj));
         }
 
@@ -116,12 +117,25 @@ namespace DevExpress.ExpressApp.Xpo
 
         public IList GetObjects(Type type) => GetObjects(type, null);
 
-        public IList GetObjects(Type type, CriteriaOperator criteria) =>
-            new XPCollection(PersistentCriteriaEvaluationBehavior.InTransaction, Session, type, criteria).Cast<object>().ToList();
+        public IList GetObjects(Type type, CriteriaOperator criteria) => GetObjects(type, criteria, false);
+
+        /// <summary>The objects that fit; inTransaction also takes this object space's unsaved changes into account.</summary>
+        public IList GetObjects(Type type, CriteriaOperator criteria, bool inTransaction) =>
+            new XPCollection(inTransaction ? PersistentCriteriaEvaluationBehavior.InTransaction : PersistentCriteriaEvaluationBehavior.BeforeTransaction, Session, type, criteria).Cast<object>().ToList();
 
         public IList<T> GetObjects<T>() => GetObjects<T>(null);
 
-        public IList<T> GetObjects<T>(CriteriaOperator criteria) => GetObjects(typeof(T), criteria).Cast<T>().ToList();
+        public IList<T> GetObjects<T>(CriteriaOperator criteria) => GetObjects<T>(criteria, false);
+
+        public IList<T> GetObjects<T>(CriteriaOperator criteria, bool inTransaction) => GetObjects(typeof(T), criteria, inTransaction).Cast<T>().ToList();
+
+        /// <summary>Tells the object space's listeners that a member of an object changed (a value set without the object's own notice).</summary>
+        public void RaiseObjectPropertyChanged(object obj, string propertyName)
+        {
+            object value = XafTypesInfo.Instance.FindTypeInfo(obj.GetType()).FindMember(propertyName)?.GetValue(obj);
+            isModified = true;
+            ObjectChanged?.Invoke(this, new ObjectChangedEventArgs(obj, propertyName, null, value));
+        }
 
         public void Delete(object obj)
         {
@@ -238,11 +252,19 @@ namespace DevExpress.ExpressApp.Xpo
 
         public IObjectSpace CreateUpdatingObjectSpace(bool allowUpdateSchema) => CreateObjectSpace();
 
-        /// <summary>Makes the data layer's dictionary know the classes (their tables are created as the store is written).</summary>
+        /// <summary>Creates the store's tables of each persistent class: the table of each class of its chain that
+        /// stores its own members (named by Persistent, else the class; none for a non-persistent class or one mapped to its parent's table).</summary>
         public void UpdateSchema(IEnumerable<Type> types)
         {
-            foreach (Type type in types.Where(t => XafTypesInfo.Instance.FindTypeInfo(t).IsPersistent && !t.IsAbstract))
-                DataLayer.Dictionary.GetClassInfo(type);
+            if (!(DataLayer.ConnectionProvider is InMemoryDataStore store)) return;
+            foreach (Type type in types.Where(t => XafTypesInfo.Instance.FindTypeInfo(t).IsPersistent))
+                for (XPClassInfo classInfo = DataLayer.Dictionary.GetClassInfo(type); classInfo != null; classInfo = classInfo.BaseClass)
+                {
+                    Type classType = classInfo.ClassType;
+                    if (classType.GetCustomAttributes(typeof(NonPersistentAttribute), false).Length > 0) continue;
+                    if (((MapInheritanceAttribute)Attribute.GetCustomAttribute(classType, typeof(MapInheritanceAttribute), false))?.MapType == MapInheritanceType.ParentTable) continue;
+                    store.GetTable(((PersistentAttribute)Attribute.GetCustomAttribute(classType, typeof(PersistentAttribute), false))?.MapTo ?? classType.Name, true);
+                }
         }
     }
 }

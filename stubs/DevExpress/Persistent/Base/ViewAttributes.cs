@@ -160,7 +160,7 @@ namespace DevExpress.Persistent.Base
         public string ImageForFalse { get; }
     }
 
-    public enum ExpandObjectMembers { Never, Always, InListView, InDetailView }
+    public enum ExpandObjectMembers { Never, Always, InListView }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
     public class ExpandObjectMembersAttribute : Attribute
@@ -187,14 +187,6 @@ namespace DevExpress.Persistent.Base
         public ImageEditorMode DetailViewImageEditorMode { get; set; }
         public int DetailViewImageEditorFixedHeight { get; set; }
         public int DetailViewImageEditorFixedWidth { get; set; }
-    }
-
-    /// <summary>Whether items may be added to or removed from a collection member in its view.</summary>
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
-    public class CollectionOperationSetAttribute : Attribute
-    {
-        public bool AllowAdd { get; set; } = true;
-        public bool AllowRemove { get; set; } = true;
     }
 
     /// <summary>The member of the class that holds its file data.</summary>
