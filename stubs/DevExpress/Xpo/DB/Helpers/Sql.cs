@@ -18,6 +18,9 @@ namespace DevExpress.Xpo.DB.Helpers
         readonly InMemoryDataStore store;
         readonly ExpressionEvaluator values = new ExpressionEvaluator(null, null, false);
         Dictionary<string, object> parameters;
+        readonly Dictionary<string, object> variables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, (List<string> Columns, List<IDictionary<string, object>> Rows)> tableVariables =
+            new Dictionary<string, (List<string>, List<IDictionary<string, object>>)>(StringComparer.OrdinalIgnoreCase);
         string text;
 
         Sql(Session session) { this.session = session; store = session.Store; }
@@ -37,9 +40,10 @@ namespace DevExpress.Xpo.DB.Helpers
             public Ctx Outer;
             public List<Ctx> Group;
             public Dictionary<string, object> Output;
+            public Dictionary<FuncExpr, object> Windows;
             public Ctx Copy()
             {
-                var c = new Ctx { Outer = Outer, Group = Group, Output = Output };
+                var c = new Ctx { Outer = Outer, Group = Group, Output = Output, Windows = Windows };
                 c.Sources.AddRange(Sources);
                 return c;
             }
@@ -69,20 +73,33 @@ namespace DevExpress.Xpo.DB.Helpers
             List<SqlStmt> statements = SqlParser.Parse(sql);
             var results = new List<Result>();
             affected = 0;
-            lock (store.SyncRoot)
+            lock (store.SyncRoot) affected = Execute(statements, results);
+            return results;
+        }
+
+        int Execute(List<SqlStmt> statements, List<Result> results)
+        {
+            int affected = 0;
+            foreach (SqlStmt st in statements)
             {
-                foreach (SqlStmt st in statements)
+                switch (st)
                 {
-                    switch (st)
-                    {
-                        case SelectStmt s: results.Add(Select(s, null)); break;
-                        case UpdateStmt u: affected += Update(u); break;
-                        case InsertStmt i: affected += Insert(i); break;
-                        case DeleteStmt d: affected += Delete(d); break;
-                    }
+                    case SelectStmt s:
+                        Result r = Select(s, null);
+                        if (!s.Items.Any(i => i.AssignTo != null)) results.Add(r);
+                        break;
+                    case UpdateStmt u: affected += Update(u); break;
+                    case InsertStmt i: affected += Insert(i); break;
+                    case DeleteStmt d: affected += Delete(d); break;
+                    case DeclareStmt d:
+                        if (d.TableColumns != null) tableVariables[d.Name] = (d.TableColumns, new List<IDictionary<string, object>>());
+                        else variables[d.Name] = d.Initial == null ? null : Eval(d.Initial, new Ctx());
+                        break;
+                    case SetStmt set: variables[set.Name] = Eval(set.Value, new Ctx()); break;
+                    case IfStmt ifs: affected += Execute(IsTrue(Eval(ifs.Condition, new Ctx())) ? ifs.Then : ifs.Else, results); break;
                 }
             }
-            return results;
+            return affected;
         }
 
         public object Scalar(string sql, string[] names, object[] args)
@@ -179,6 +196,12 @@ namespace DevExpress.Xpo.DB.Helpers
                     Result sub = Select(src.Sub, outer);
                     rows = sub.Rows.Select(v => (IDictionary<string, object>)ToDict(sub.Columns, v)).ToList();
                 }
+                else if (src.Table.StartsWith("@", StringComparison.Ordinal))
+                {
+                    if (!tableVariables.TryGetValue(src.Table, out var tv)) throw new NotSupportedException("Undeclared table variable " + src.Table + " in: " + text);
+                    rows = tv.Rows.ToList();
+                    tableName = src.Table;
+                }
                 else rows = TableRows(tableName).Select(t => t.Values).ToList();
                 string alias = src.Alias ?? tableName;
                 var next = new List<Ctx>();
@@ -203,6 +226,25 @@ namespace DevExpress.Xpo.DB.Helpers
                 bindings = next;
             }
             if (s.Where != null) bindings = bindings.Where(b => IsTrue(Eval(s.Where, b))).ToList();
+            foreach (FuncExpr window in s.Items.SelectMany(i => Windows(i.Expr)))
+            {
+                var ordered = bindings.Select(b => (b, Keys: window.OverOrder.Select(o => Eval(o.Expr, b)).ToArray())).ToList();
+                ordered.Sort((x, y) =>
+                {
+                    for (int i = 0; i < window.OverOrder.Count; i++)
+                    {
+                        int cmp = CompareNullsFirst(x.Keys[i], y.Keys[i]);
+                        if (cmp != 0) return window.OverOrder[i].Desc ? -cmp : cmp;
+                    }
+                    return 0;
+                });
+                for (int i = 0; i < ordered.Count; i++)
+                {
+                    Ctx b = ordered[i].b;
+                    b.Windows = b.Windows == null ? new Dictionary<FuncExpr, object>() : new Dictionary<FuncExpr, object>(b.Windows);
+                    b.Windows[window] = (long)(i + 1);
+                }
+            }
 
             bool aggregate = s.GroupBy.Count > 0 || s.Items.Any(i => HasAggregate(i.Expr)) || HasAggregate(s.Having);
             List<Ctx> rowsOut;
@@ -272,6 +314,10 @@ namespace DevExpress.Xpo.DB.Helpers
                 projected = projected.Take(top).ToList();
             }
             result.Rows = projected.Select(p => p.Values).ToList();
+            if (s.Items.Any(i => i.AssignTo != null))
+                foreach (object[] row in result.Rows)
+                    for (int i = 0; i < s.Items.Count && i < row.Length; i++)
+                        if (s.Items[i].AssignTo != null) variables[s.Items[i].AssignTo] = row[i];
             if (s.Union != null)
             {
                 Result other = Select(s.Union, outer);
@@ -348,8 +394,30 @@ namespace DevExpress.Xpo.DB.Helpers
             return count;
         }
 
+        static IEnumerable<FuncExpr> Windows(SqlExpr e)
+        {
+            switch (e)
+            {
+                case FuncExpr f when f.OverOrder != null: return new[] { f };
+                case FuncExpr f: return f.Args.SelectMany(Windows);
+                case BinExpr b: return Windows(b.Left).Concat(Windows(b.Right));
+                case UnaryExpr u: return Windows(u.Operand);
+                case CastExpr c: return Windows(c.Operand);
+                default: return Enumerable.Empty<FuncExpr>();
+            }
+        }
+
         int Insert(InsertStmt ins)
         {
+            if (ins.Table.StartsWith("@", StringComparison.Ordinal))
+            {
+                if (!tableVariables.TryGetValue(ins.Table, out var tv)) throw new NotSupportedException("Undeclared table variable " + ins.Table + " in: " + text);
+                List<string> cols = ins.Columns.Count > 0 ? ins.Columns : tv.Columns;
+                List<object[]> newRows = ins.Select != null ? Select(ins.Select, null).Rows
+                    : ins.Rows.Select(vals => vals.Select(v => Eval(v, new Ctx())).ToArray()).ToList();
+                foreach (object[] vals in newRows) tv.Rows.Add(ToDict(cols, vals));
+                return newRows.Count;
+            }
             string name = InMemoryDataStore.PlainName(ins.Table);
             StoreTable table = store.GetTable(name, true);
             List<object[]> rows;
@@ -444,6 +512,7 @@ namespace DevExpress.Xpo.DB.Helpers
             {
                 case LitExpr l: return l.Value;
                 case ParamExpr p:
+                    if (variables.TryGetValue(p.Name, out object var)) return var;
                     if (!parameters.TryGetValue(p.Name, out object pv)) throw new NotSupportedException("No value for parameter " + p.Name + " in: " + text);
                     return pv;
                 case ColExpr col: return Column(col, ctx);
@@ -567,6 +636,12 @@ namespace DevExpress.Xpo.DB.Helpers
         object Function(FuncExpr f, Ctx ctx)
         {
             var inv = CultureInfo.InvariantCulture;
+            if (f.OverOrder != null)
+            {
+                for (Ctx c = ctx; c != null; c = c.Outer)
+                    if (c.Windows != null && c.Windows.TryGetValue(f, out object n)) return n;
+                throw new NotSupportedException("ROW_NUMBER outside its select in: " + text);
+            }
             if (aggregates.Contains(f.Name))
             {
                 List<Ctx> group = ctx.Group ?? throw new NotSupportedException("Aggregate outside a group in: " + text);

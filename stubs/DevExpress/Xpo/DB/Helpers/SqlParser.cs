@@ -29,7 +29,7 @@ namespace DevExpress.Xpo.DB.Helpers
     internal sealed class StarExpr : SqlExpr { public string Qualifier; }
     internal sealed class UnaryExpr : SqlExpr { public string Op; public SqlExpr Operand; }
     internal sealed class BinExpr : SqlExpr { public string Op; public SqlExpr Left, Right; }
-    internal sealed class FuncExpr : SqlExpr { public string Name; public List<SqlExpr> Args = new List<SqlExpr>(); public bool Distinct; public bool Star; }
+    internal sealed class FuncExpr : SqlExpr { public string Name; public List<SqlExpr> Args = new List<SqlExpr>(); public bool Distinct; public bool Star; public List<(SqlExpr Expr, bool Desc)> OverOrder; }
     internal sealed class CaseExpr : SqlExpr { public SqlExpr Operand; public List<(SqlExpr When, SqlExpr Then)> Whens = new List<(SqlExpr, SqlExpr)>(); public SqlExpr Else; }
     internal sealed class InExpr : SqlExpr { public SqlExpr Test; public List<SqlExpr> List; public SelectStmt Sub; public bool Not; }
     internal sealed class BetweenExpr : SqlExpr { public SqlExpr Test, Low, High; public bool Not; }
@@ -41,7 +41,12 @@ namespace DevExpress.Xpo.DB.Helpers
 
     internal abstract class SqlStmt { }
 
-    internal sealed class SelectItem { public SqlExpr Expr; public string Alias; }
+    internal sealed class SelectItem { public SqlExpr Expr; public string Alias; public string AssignTo; }
+
+    /// <summary>DECLARE @v type [= value] or DECLARE @t TABLE(columns).</summary>
+    internal sealed class DeclareStmt : SqlStmt { public string Name; public List<string> TableColumns; public SqlExpr Initial; }
+    internal sealed class SetStmt : SqlStmt { public string Name; public SqlExpr Value; }
+    internal sealed class IfStmt : SqlStmt { public SqlExpr Condition; public List<SqlStmt> Then = new List<SqlStmt>(); public List<SqlStmt> Else = new List<SqlStmt>(); }
 
     internal sealed class SqlSource
     {
@@ -76,8 +81,8 @@ namespace DevExpress.Xpo.DB.Helpers
     /// <summary>Reads the SQL Server statements that the store can run; anything else is refused.</summary>
     internal sealed class SqlParser
     {
-        static readonly string[] refused = { "DECLARE", "IF", "BEGIN", "END", "EXEC", "EXECUTE", "CREATE", "ALTER", "DROP", "TRUNCATE", "SET", "MERGE", "WHILE", "PRINT", "RETURN", "USE", "GO" };
-        static readonly string[] clauseWords = { "FROM", "WHERE", "GROUP", "HAVING", "ORDER", "UNION", "JOIN", "INNER", "LEFT", "RIGHT", "FULL", "CROSS", "OUTER", "ON", "AND", "OR", "NOT", "SET", "VALUES", "SELECT", "AS", "IS", "IN", "LIKE", "BETWEEN", "WHEN", "THEN", "ELSE", "END", "ASC", "DESC", "INTO", "UPDATE", "DELETE", "INSERT", "BY", "TOP", "DISTINCT", "ALL", "EXISTS", "CASE", "NULL" };
+        static readonly string[] refused = { "EXEC", "EXECUTE", "CREATE", "ALTER", "DROP", "TRUNCATE", "MERGE", "WHILE", "PRINT", "RETURN", "USE", "GO", "GOTO", "TRY", "THROW", "RAISERROR", "CURSOR", "OPEN", "FETCH" };
+        static readonly string[] clauseWords = { "FROM", "WHERE", "GROUP", "HAVING", "ORDER", "UNION", "JOIN", "INNER", "LEFT", "RIGHT", "FULL", "CROSS", "OUTER", "ON", "AND", "OR", "NOT", "SET", "VALUES", "SELECT", "AS", "IS", "IN", "LIKE", "BETWEEN", "WHEN", "THEN", "ELSE", "END", "ASC", "DESC", "INTO", "UPDATE", "DELETE", "INSERT", "BY", "TOP", "DISTINCT", "ALL", "EXISTS", "CASE", "NULL", "IF", "BEGIN", "DECLARE", "OVER" };
 
         readonly string sql;
         readonly List<Tok> toks;
@@ -124,7 +129,55 @@ namespace DevExpress.Xpo.DB.Helpers
                 } while (Take(","));
             }
             Tok t = Peek;
-            foreach (string r in refused) if (t.Is(r)) throw Refuse(r + " statements and batches");
+            foreach (string r in refused) if (t.Is(r)) throw Refuse(r + " statements");
+            if (Take("DECLARE"))
+            {
+                var d = new DeclareStmt();
+                Tok name = Next();
+                if (name.Kind != TokKind.Param) throw Refuse("DECLARE of '" + name.Text + "'");
+                d.Name = name.Text;
+                Take("AS");
+                if (Take("TABLE"))
+                {
+                    d.TableColumns = new List<string>();
+                    Expect("(");
+                    do
+                    {
+                        d.TableColumns.Add(Next().Text);
+                        int depth = 0;
+                        while (!(depth == 0 && (Peek.Is(",") || Peek.Is(")"))))
+                        {
+                            if (Peek.Is("(")) depth++;
+                            if (Peek.Is(")")) depth--;
+                            pos++;
+                        }
+                    } while (Take(","));
+                    Expect(")");
+                }
+                else
+                {
+                    TypeName();
+                    if (Take("=")) d.Initial = Expr();
+                }
+                if (Peek.Is(",")) throw Refuse("several variables in one DECLARE");
+                return d;
+            }
+            if (Peek.Is("SET") && PeekAt(1).Kind == TokKind.Param)
+            {
+                pos++;
+                var set = new SetStmt { Name = Next().Text };
+                Expect("=");
+                set.Value = Expr();
+                return set;
+            }
+            if (Take("IF"))
+            {
+                var st = new IfStmt { Condition = Expr() };
+                st.Then = Block();
+                if (Take("ELSE")) st.Else = Block();
+                return st;
+            }
+            foreach (string r in new[] { "SET", "BEGIN", "END", "ELSE" }) if (t.Is(r)) throw Refuse(r + " statements");
             if (t.Is("SELECT") || t.Is("(")) return Select();
             if (Take("UPDATE")) return Update();
             if (Take("INSERT")) return Insert();
@@ -132,11 +185,31 @@ namespace DevExpress.Xpo.DB.Helpers
             throw Refuse("statement '" + t.Text + "'");
         }
 
+        /// <summary>A statement, or BEGIN … END with several.</summary>
+        List<SqlStmt> Block()
+        {
+            var list = new List<SqlStmt>();
+            if (Take("BEGIN"))
+            {
+                while (!Take("END"))
+                {
+                    while (Take(";")) { }
+                    if (Peek.Is("END")) continue;
+                    if (Peek.Kind == TokKind.End) throw Refuse("END expected");
+                    list.Add(Statement());
+                }
+            }
+            else list.Add(Statement());
+            while (Take(";")) { }
+            return list;
+        }
+
         string TableName()
         {
             Tok t = Next();
-            if (t.Kind == TokKind.Param || (t.Kind == TokKind.Ident && t.Text.StartsWith("#", StringComparison.Ordinal)))
-                throw Refuse("table variables and temporary tables");
+            if (t.Kind == TokKind.Param) return t.Text;
+            if (t.Kind == TokKind.Ident && t.Text.StartsWith("#", StringComparison.Ordinal))
+                throw Refuse("temporary tables");
             if (t.Kind != TokKind.Ident) throw Refuse("table name expected near '" + t.Text + "'");
             string name = t.Text;
             while (Peek.Is(".")) { pos++; name = Next().Text; }
@@ -172,9 +245,7 @@ namespace DevExpress.Xpo.DB.Helpers
             do
             {
                 var item = new SelectItem();
-                if (Peek.Kind == TokKind.Ident && PeekAt(1).Is("=") && !Peek.Quoted && Peek.Text.StartsWith("@", StringComparison.Ordinal))
-                    throw Refuse("variable assignment");
-                if (Peek.Kind == TokKind.Param && PeekAt(1).Is("=")) throw Refuse("variable assignment");
+                if (Peek.Kind == TokKind.Param && PeekAt(1).Is("=")) { item.AssignTo = Next().Text; pos++; }
                 item.Expr = Expr();
                 item.Alias = OptionalAlias();
                 s.Items.Add(item);
@@ -440,13 +511,12 @@ namespace DevExpress.Xpo.DB.Helpers
                     {
                         pos++;
                         var f = new FuncExpr { Name = t.Text.ToUpperInvariant() };
-                        if (Take(")")) return f;
+                        if (Take(")")) return Over(f);
                         if (Peek.Is("*")) { pos++; f.Star = true; Expect(")"); return f; }
                         if (Take("DISTINCT")) f.Distinct = true;
                         do f.Args.Add(FuncArg(f.Name, f.Args.Count)); while (Take(","));
                         Expect(")");
-                        if (Peek.Is("OVER")) throw Refuse("window functions");
-                        return f;
+                        return Over(f);
                     }
                     // qualified names: a.b, dbo.t.c, a.*
                     var parts = new List<string> { t.Text };
@@ -462,6 +532,27 @@ namespace DevExpress.Xpo.DB.Helpers
                     return new ColExpr { Qualifier = parts[parts.Count - 2], Name = parts[parts.Count - 1] };
             }
             throw Refuse("unexpected '" + t.Text + "'");
+        }
+
+        /// <summary>ROW_NUMBER() OVER (ORDER BY …): the only window the statements use.</summary>
+        FuncExpr Over(FuncExpr f)
+        {
+            if (!Take("OVER")) return f;
+            Expect("(");
+            if (Peek.Is("PARTITION")) throw Refuse("PARTITION BY");
+            Expect("ORDER");
+            Expect("BY");
+            f.OverOrder = new List<(SqlExpr, bool)>();
+            do
+            {
+                SqlExpr e = Expr();
+                bool desc = Take("DESC");
+                if (!desc) Take("ASC");
+                f.OverOrder.Add((e, desc));
+            } while (Take(","));
+            Expect(")");
+            if (f.Name != "ROW_NUMBER") throw Refuse("window function " + f.Name);
+            return f;
         }
 
         /// <summary>Date parts (DATEADD(day, …)) are words, not columns.</summary>
