@@ -45,7 +45,6 @@ namespace DevExpress.Xpo
         public AssociationAttribute(string name, Type elementType) { Name = name; ElementType = elementType; }
         public string Name { get; }
         public Type ElementType { get; }
-        public bool UseAssociationNameAsIntermediateTableName { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
@@ -60,13 +59,6 @@ namespace DevExpress.Xpo
         public string[] AdditionalFields { get; }
         public string Name { get; set; }
         public bool Unique { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class IndicesAttribute : Attribute
-    {
-        public IndicesAttribute(params string[] indices) { Indices = indices; }
-        public string[] Indices { get; }
     }
 
     /// <summary>The member's value is the criteria expression evaluated on the object.</summary>
@@ -150,14 +142,6 @@ namespace DevExpress.Xpo
     {
         public DisplayNameAttribute(string displayName) { DisplayName = displayName; }
         public string DisplayName { get; }
-    }
-
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
-    public sealed class ExplicitLoadingAttribute : Attribute
-    {
-        public ExplicitLoadingAttribute() { }
-        public ExplicitLoadingAttribute(int depth) { Depth = depth; }
-        public int Depth { get; }
     }
 
     [AttributeUsage(AttributeTargets.All)]

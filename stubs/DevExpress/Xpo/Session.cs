@@ -73,10 +73,7 @@ namespace DevExpress.Xpo
         public bool CaseSensitive { get; set; }
         public bool IsObjectsSaving { get; private set; }
         public bool IsObjectsLoading => loadingType != null;
-        public LockingOption LockingOption { get; set; }
-        public OptimisticLockingReadBehavior OptimisticLockingReadBehavior { get; set; }
         public virtual bool InTransaction => explicitTransaction;
-        public bool IsConnected => true;
 
         internal InMemoryDataStore Store => (DataLayer as BaseDataLayer)?.Store
             ?? (DataLayer as Helpers.DataLayerWrapperS18452 != null ? (InMemoryDataStore)DataLayer.ConnectionProvider : null)
@@ -88,7 +85,6 @@ namespace DevExpress.Xpo
 
         public event SessionManipulationEventHandler BeforeCommitTransaction;
         public event SessionManipulationEventHandler AfterCommitTransaction;
-        public event SessionManipulationEventHandler AfterRollbackTransaction;
         public event SessionOperationFailEventHandler FailedCommitTransaction;
         public event ObjectChangeEventHandler ObjectChanged;
 
@@ -211,7 +207,6 @@ namespace DevExpress.Xpo
         {
             DropChanges();
             explicitTransaction = false;
-            AfterRollbackTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
         }
 
         /// <summary>Forgets the changes not written: new objects are dropped, changed and deleted ones read back from the store.</summary>
@@ -720,13 +715,6 @@ namespace DevExpress.Xpo
 
         public object Evaluate(Type classType, CriteriaOperator expression, CriteriaOperator criteria) => Evaluate(GetClassInfo(classType), expression, criteria);
         public object Evaluate<T>(CriteriaOperator expression, CriteriaOperator criteria) => Evaluate(typeof(T), expression, criteria);
-        public object EvaluateInTransaction(XPClassInfo classInfo, CriteriaOperator expression, CriteriaOperator criteria)
-        {
-            var objects = GetObjects(classInfo, criteria, null, 0, false, false, true);
-            CriteriaOperator top = expression is AggregateOperand a && a.IsTopLevel ? expression : new AggregateOperand(null, expression, Aggregate.Single, null);
-            return new Helpers.TopLevelAggregate(classInfo, top, CaseSensitive, Dictionary.CustomFunctionOperators).Evaluate(objects);
-        }
-
         /// <summary>The objects (in this session) whose references point at the object.</summary>
         public IList CollectReferencingObjects(object target, PersistentCriteriaEvaluationBehavior behavior, bool selectDeleted)
         {
@@ -829,9 +817,6 @@ namespace DevExpress.Xpo
             base.Dispose(disposing);
         }
     }
-
-    public enum LockingOption { None, Optimistic }
-    public enum OptimisticLockingReadBehavior { Default, Ignore, ReloadObject, Mixed, ThrowException, MergeCollisionIgnore, MergeCollisionThrowException, MergeCollisionReload }
 
     /// <summary>A session whose changes are written on CommitChanges.</summary>
     public class UnitOfWork : Session

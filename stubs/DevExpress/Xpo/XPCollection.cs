@@ -68,7 +68,6 @@ namespace DevExpress.Xpo
         internal PersistentBase Owner { get; }
         internal XPMemberInfo OwnerMember { get; }
         public bool DeleteObjectOnRemove { get; set; }
-        public bool SelectDeleted { get; set; }
         public bool LoadingEnabled { get; set; } = true;
         public bool IsLoaded => items != null;
 
@@ -171,7 +170,7 @@ namespace DevExpress.Xpo
                 items = Session.Sort(items, sorting, ObjectClassInfo);
             }
             else
-                items = Session.GetObjects(ObjectClassInfo, criteria, sorting, TopReturnedObjects, SelectDeleted, false,
+                items = Session.GetObjects(ObjectClassInfo, criteria, sorting, TopReturnedObjects, false, false,
                     behavior == PersistentCriteriaEvaluationBehavior.InTransaction);
         }
 
@@ -308,15 +307,15 @@ namespace DevExpress.Xpo
     {
         public XPCollection() : this(Session.DefaultSession) { }
         public XPCollection(Session session) : this(session, (CriteriaOperator)null) { }
-        public XPCollection(Session session, bool loadingEnabled) : this(session, (CriteriaOperator)null) { LoadingEnabled = loadingEnabled; }
         public XPCollection(Session session, CriteriaOperator criteria, params SortProperty[] sortProperties)
             : base(session, (session ?? Session.DefaultSession).GetClassInfo(typeof(T)), criteria, sortProperties, PersistentCriteriaEvaluationBehavior.BeforeTransaction) { }
         public XPCollection(PersistentCriteriaEvaluationBehavior behavior, Session session, CriteriaOperator criteria)
             : base(session, session.GetClassInfo(typeof(T)), criteria, null, behavior) { }
         public XPCollection(PersistentCriteriaEvaluationBehavior behavior, Session session, CriteriaOperator criteria, params SortProperty[] sortProperties)
             : base(session, session.GetClassInfo(typeof(T)), criteria, sortProperties, behavior) { }
-        public XPCollection(Session session, IEnumerable originalCollection) : this(session, false)
+        public XPCollection(Session session, IEnumerable originalCollection) : this(session, (CriteriaOperator)null)
         {
+            LoadingEnabled = false;
             foreach (object o in originalCollection) BaseAdd(o);
         }
         public XPCollection(Session session, object theOwner, XPMemberInfo refProperty)
@@ -344,6 +343,5 @@ namespace DevExpress.Xpo
             while (e.MoveNext()) yield return (T)e.Current;
         }
         IEnumerator IEnumerable.GetEnumerator() => base.GetEnumerator();
-        public T Lookup(object key) => (T)Session.GetObjectByKey(ObjectClassInfo, key);
     }
 }

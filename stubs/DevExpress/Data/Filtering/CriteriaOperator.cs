@@ -16,20 +16,10 @@ namespace DevExpress.Data.Filtering
             return Helpers.CriteriaParser.Parse(criteria, parameters);
         }
 
-        public static CriteriaOperator Parse(string criteria, out OperandValue[] parameters)
-        {
-            var list = new List<OperandValue>();
-            CriteriaOperator result = Helpers.CriteriaParser.Parse(criteria, null, list);
-            parameters = list.ToArray();
-            return result;
-        }
-
         public static CriteriaOperator And(params CriteriaOperator[] operands) => GroupOperator.Combine(GroupOperatorType.And, operands);
         public static CriteriaOperator And(IEnumerable<CriteriaOperator> operands) => GroupOperator.Combine(GroupOperatorType.And, operands);
         public static CriteriaOperator Or(params CriteriaOperator[] operands) => GroupOperator.Combine(GroupOperatorType.Or, operands);
         public static CriteriaOperator Or(IEnumerable<CriteriaOperator> operands) => GroupOperator.Combine(GroupOperatorType.Or, operands);
-
-        public static bool ReferenceEqualsNull(CriteriaOperator criteria) => ReferenceEquals(criteria, null);
 
         public static string ToString(CriteriaOperator criteria) => ReferenceEquals(criteria, null) ? string.Empty : criteria.ToString();
 
@@ -49,10 +39,6 @@ namespace DevExpress.Data.Filtering
             return sb;
         }
 
-
-        public static CriteriaOperator operator &(CriteriaOperator left, CriteriaOperator right) => And(left, right);
-        public static CriteriaOperator operator |(CriteriaOperator left, CriteriaOperator right) => Or(left, right);
-        public static CriteriaOperator operator !(CriteriaOperator operand) => new NotOperator(operand);
     }
 
     public enum BinaryOperatorType
@@ -116,13 +102,6 @@ namespace DevExpress.Data.Filtering
                 default: return "'" + value.ToString().Replace("'", "''") + "'";
             }
         }
-    }
-
-    /// <summary>A constant value.</summary>
-    public class ConstantValue : OperandValue
-    {
-        public ConstantValue() { }
-        public ConstantValue(object value) : base(value) { }
     }
 
     /// <summary>A named parameter, written as @Name.</summary>
@@ -398,15 +377,5 @@ namespace DevExpress.Data.Filtering
             if (!ReferenceEquals(AggregatedExpression, null)) AggregatedExpression.Write(sb);
             return sb.Append(')');
         }
-    }
-
-    /// <summary>Criteria that a caller builds from its own filter information.</summary>
-    public class ContainsOperator : AggregateOperand
-    {
-        public ContainsOperator() { }
-        public ContainsOperator(string collectionProperty, CriteriaOperator condition)
-            : base(new OperandProperty(collectionProperty), null, Aggregate.Exists, condition) { }
-        public ContainsOperator(OperandProperty collectionProperty, CriteriaOperator condition)
-            : base(collectionProperty, null, Aggregate.Exists, condition) { }
     }
 }

@@ -73,9 +73,6 @@ namespace DevExpress.Xpo.Metadata
                 return info;
             }
         }
-
-        public XPClassInfo[] CollectClassInfos(params Assembly[] assemblies) =>
-            assemblies.SelectMany(a => a.GetTypes()).Where(t => typeof(IXPSimpleObject).IsAssignableFrom(t) && !t.IsInterface).Select(GetClassInfo).ToArray();
     }
 
     public class ReflectionDictionary : XPDictionary { }
@@ -234,9 +231,6 @@ namespace DevExpress.Xpo.Metadata
         }
 
         public IEnumerable<XPMemberInfo> PersistentProperties => Members.Where(m => m.IsPersistent);
-        public IEnumerable<XPMemberInfo> ObjectProperties => Members.Where(m => m.ReferenceType != null && m.IsPersistent);
-        public IEnumerable<XPMemberInfo> CollectionProperties => Members.Where(m => m.IsAssociationList);
-        public IEnumerable<XPMemberInfo> AssociationListProperties => Members.Where(m => m.IsAssociationList);
 
         public XPMemberInfo FindMember(string memberName)
         {
@@ -261,12 +255,6 @@ namespace DevExpress.Xpo.Metadata
         public XPMemberInfo GetMember(string memberName) =>
             FindMember(memberName) ?? throw new DevExpress.Xpo.DB.Exceptions.PropertyMissingException(FullName, memberName);
 
-        public XPMemberInfo GetPersistentMember(string memberName)
-        {
-            XPMemberInfo m = FindMember(memberName);
-            return m != null && m.IsPersistent ? m : null;
-        }
-
         public Attribute FindAttributeInfo(Type attributeType) => ClassType.GetCustomAttributes(attributeType, true).Cast<Attribute>().FirstOrDefault();
         public Attribute FindAttributeInfo(string attributeName) =>
             ClassType.GetCustomAttributes(true).Cast<Attribute>().FirstOrDefault(a => a.GetType().Name == attributeName || a.GetType().FullName == attributeName);
@@ -274,11 +262,7 @@ namespace DevExpress.Xpo.Metadata
 
         public object CreateNewObject(Session session) => Activator.CreateInstance(ClassType, session);
 
-        public object CreateObject(Session session) => CreateNewObject(session);
-
         public EvaluatorContextDescriptor GetEvaluatorContextDescriptor() => DevExpress.Xpo.Helpers.XpoEvaluatorContextDescriptor.Instance;
-
-        public object GetId(object theObject) => KeyProperty?.GetValue(theObject);
     }
 }
 

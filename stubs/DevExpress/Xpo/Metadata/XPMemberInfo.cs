@@ -49,7 +49,6 @@ namespace DevExpress.Xpo.Metadata
         public string AliasExpression => Attr<PersistentAliasAttribute>()?.AliasExpression;
         public bool IsDelayed => HasAttribute(typeof(DelayedAttribute));
         public bool IsAggregated => HasAttribute(typeof(AggregatedAttribute));
-        public int MappingFieldSize => Attr<SizeAttribute>()?.Size ?? SizeAttribute.DefaultStringMappingFieldSize;
 
         public ValueConverter Converter
         {

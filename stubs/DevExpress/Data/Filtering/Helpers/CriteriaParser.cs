@@ -11,19 +11,18 @@ namespace DevExpress.Data.Filtering.Helpers
     {
         readonly string text;
         readonly object[] parameters;
-        readonly List<OperandValue> collected;
         int pos;
         int nextParameter;
 
-        CriteriaParser(string text, object[] parameters, List<OperandValue> collected)
+        CriteriaParser(string text, object[] parameters)
         {
-            this.text = text; this.parameters = parameters ?? new object[0]; this.collected = collected;
+            this.text = text; this.parameters = parameters ?? new object[0];
         }
 
-        public static CriteriaOperator Parse(string text, object[] parameters, List<OperandValue> collected = null)
+        public static CriteriaOperator Parse(string text, object[] parameters)
         {
             if (string.IsNullOrWhiteSpace(text)) return null;
-            var parser = new CriteriaParser(text, parameters, collected);
+            var parser = new CriteriaParser(text, parameters);
             CriteriaOperator result = parser.ParseOr();
             parser.SkipWs();
             if (parser.pos < text.Length) throw parser.Error("unexpected text");
@@ -205,13 +204,11 @@ namespace DevExpress.Data.Filtering.Helpers
             if (c == '?')
             {
                 pos++;
-                if (nextParameter >= parameters.Length && collected == null) throw Error("too few parameters");
+                // Parse("A = ?", null) passes no array: a missing value is null
                 object value = nextParameter < parameters.Length ? parameters[nextParameter] : null;
                 nextParameter++;
                 if (value is CriteriaOperator co) return co;
-                var operand = new OperandValue(value);
-                collected?.Add(operand);
-                return operand;
+                return new OperandValue(value);
             }
             if (c == '@')
             {

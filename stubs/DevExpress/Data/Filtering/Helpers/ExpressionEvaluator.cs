@@ -19,10 +19,7 @@ namespace DevExpress.Data.Filtering
         Type ResultType(params Type[] operands);
     }
 
-    public class CustomFunctionCollection : List<ICustomFunctionOperator>
-    {
-        public ICustomFunctionOperator GetCustomFunction(string name) => this.FirstOrDefault(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
-    }
+    public class CustomFunctionCollection : List<ICustomFunctionOperator> { }
 }
 
 namespace DevExpress.Data.Filtering.Helpers
