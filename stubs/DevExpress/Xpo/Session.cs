@@ -227,13 +227,29 @@ namespace DevExpress.Xpo
         {
             if (!(theObject is PersistentBase pb) || pb.isDeleted) return;
             AddToSave(pb);
-            if (!TracksChanges) FlushChanges();
+            if (!TracksChanges) { AddReachableNew(); FlushChanges(); }
         }
 
         public void Save(ICollection objects)
         {
             foreach (object o in objects.Cast<object>().ToList()) if (o is PersistentBase pb && !pb.isDeleted) AddToSave(pb);
-            if (!TracksChanges) FlushChanges();
+            if (!TracksChanges) { AddReachableNew(); FlushChanges(); }
+        }
+
+        /// <summary>Outside a transaction, saving an object also saves the new objects it refers to or holds in its collections.</summary>
+        void AddReachableNew()
+        {
+            var queue = new Queue<PersistentBase>(toSave);
+            var seen = new HashSet<PersistentBase>(toSave);
+            while (queue.Count > 0)
+            {
+                PersistentBase o = queue.Dequeue();
+                var next = new List<object>();
+                foreach (XPMemberInfo m in GetClassInfo(o).StorageMap.Keys.Where(m => m.ReferenceType != null)) next.Add(m.GetValue(o));
+                foreach (XPBaseCollection c in o.collections.Values.Where(c => c.IsLoaded)) next.AddRange(c.Cast<object>());
+                foreach (object n in next)
+                    if (n is PersistentBase p && p.isNew && !p.isDeleted && newObjects.Contains(p) && seen.Add(p)) { AddToSave(p); queue.Enqueue(p); }
+            }
         }
 
         public void Delete(object theObject)
@@ -506,7 +522,7 @@ namespace DevExpress.Xpo
             PersistentBase existing = FromMap(info.Table, keyValue);
             if (existing != null)
             {
-                if (existing.loadedVersion != rootRow.Version && !toSaveSet.Contains(existing) && !existing.isDeleted)
+                if (existing.loadedVersion != rootRow.Version && existing.loadingCount == 0 && !toSaveSet.Contains(existing) && !existing.isDeleted)
                     Fill(existing, actual, keyValue, store);
                 return existing;
             }
@@ -535,6 +551,7 @@ namespace DevExpress.Xpo
             StoreRow root = rows[info.Table];
             if (root == null) return;
             o.loadingCount++;
+            o.loadedVersion = root.Version;
             try
             {
                 o.CallOnLoading();
