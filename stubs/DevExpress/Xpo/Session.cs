@@ -691,6 +691,12 @@ namespace DevExpress.Xpo
         {
             if (id == null || classInfo.Table == null) return null;
             if (id is PersistentBase pb) id = GetKeyValue(pb);
+            Type keyType = classInfo.KeyProperty?.MemberType;
+            if (keyType != null && !keyType.IsInstanceOfType(id))
+            {
+                try { id = ValueConvert.To(id, keyType); }
+                catch (Exception) { return null; }
+            }
             PersistentBase inMap = FromMap(classInfo.Table, id);
             if (inMap != null && !alwaysGetFromDb) return classInfo.ClassType.IsInstanceOfType(inMap) && !inMap.isInvalidated ? inMap : null;
             object nk = StoreTable.NormalizeKey(id);
