@@ -86,13 +86,6 @@ namespace DevExpress.Xpo
                 }
                 return base.VisitConstant(node);
             }
-
-            protected override Expression VisitMethodCall(MethodCallExpression node)
-            {
-                // Queryable calls over replaced roots run as LINQ to objects
-                Expression visited = base.VisitMethodCall(node);
-                return visited;
-            }
         }
 
         /// <summary>Member access through a null reference gives the member type's default, as a query on the store would.</summary>
@@ -101,9 +94,8 @@ namespace DevExpress.Xpo
             protected override Expression VisitMember(MemberExpression node)
             {
                 Expression inner = Visit(node.Expression);
-                if (inner == null || inner.Type.IsValueType || inner is ConstantExpression || inner is ParameterExpression && false)
-                    return node.Update(inner);
-                if (!typeof(IXPSimpleObject).IsAssignableFrom(inner.Type) || inner is ParameterExpression)
+                if (inner == null || inner.Type.IsValueType || inner is ConstantExpression || inner is ParameterExpression
+                    || !typeof(IXPSimpleObject).IsAssignableFrom(inner.Type))
                     return node.Update(inner);
                 Type resultType = node.Type;
                 ParameterExpression temp = Expression.Variable(inner.Type);
@@ -114,7 +106,19 @@ namespace DevExpress.Xpo
                     Expression.Condition(Expression.Equal(temp, Expression.Constant(null, inner.Type)), fallback, access, resultType));
             }
 
-            protected override Expression VisitLambda<TDelegate>(Expression<TDelegate> node) => base.VisitLambda(node);
+            static readonly MethodInfo stringEquals = typeof(string).GetMethod(nameof(string.Equals), new[] { typeof(string), typeof(string), typeof(StringComparison) });
+
+            /// <summary>Strings compare without case, as the store's SQL does.</summary>
+            protected override Expression VisitBinary(BinaryExpression node)
+            {
+                if ((node.NodeType == ExpressionType.Equal || node.NodeType == ExpressionType.NotEqual)
+                    && node.Left.Type == typeof(string) && node.Right.Type == typeof(string))
+                {
+                    Expression call = Expression.Call(stringEquals, Visit(node.Left), Visit(node.Right), Expression.Constant(StringComparison.OrdinalIgnoreCase));
+                    return node.NodeType == ExpressionType.Equal ? call : Expression.Not(call);
+                }
+                return base.VisitBinary(node);
+            }
         }
     }
 
