@@ -44,6 +44,32 @@ namespace DevExpress.ExpressApp.Updating
             if (IsTableExists(tableName)) ExecuteNonQueryCommand("DROP TABLE [" + tableName + "]", check);
         }
 
+        /// <summary>Renames a table the store has (through the store's SQL, which may refuse it).</summary>
+        protected void RenameTable(string tableName, string newTableName)
+        {
+            if (IsTableExists(tableName))
+                ((XPObjectSpace)ObjectSpace).Session.ExecuteNonQuery("EXEC sp_rename @objname, @newname", new[] { "@objname", "@newname" }, new object[] { tableName, newTableName });
+        }
+
+        /// <summary>The in-memory store keeps no constraints or indexes: there is none to drop.</summary>
+        protected void DropConstraint(string tableName, string constraintName) { }
+
+        protected void DropIndex(string tableName, string indexName) { }
+
+        /// <summary>Moves a column's values to the new column name in every row of the table.</summary>
+        protected void RenameColumn(string tableName, string columnName, string newColumnName)
+        {
+            StoreTable table = Store?.GetTable(tableName, false);
+            if (table == null) return;
+            lock (Store.SyncRoot)
+                foreach (StoreRow row in table.Rows)
+                    if (row.Values.TryGetValue(columnName, out object value))
+                    {
+                        row.Values.Remove(columnName);
+                        row.Values[newColumnName] = value;
+                    }
+        }
+
         /// <summary>Removes a column's values from every row of the table.</summary>
         protected void DropColumn(string tableName, string columnName)
         {
