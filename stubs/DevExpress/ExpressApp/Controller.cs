@@ -33,14 +33,12 @@ namespace DevExpress.ExpressApp
 
         public event EventHandler Activated;
         public event EventHandler Deactivated;
-        public event EventHandler FrameAssigned;
 
         public void SetFrame(Frame frame)
         {
             Frame = frame;
             if (frame != null) Application = frame.Application ?? Application;
             OnFrameAssigned();
-            FrameAssigned?.Invoke(this, EventArgs.Empty);
         }
 
         protected virtual void OnFrameAssigned() { }

@@ -36,10 +36,8 @@ namespace DevExpress.ExpressApp
         public IFrameTemplate Template { get; private set; }
         public bool IsDisposed { get; private set; }
 
-        public event EventHandler ViewChanging;
         public event EventHandler ViewChanged;
         public event EventHandler TemplateChanged;
-        public event EventHandler Disposing;
 
         public void RegisterControllers(IEnumerable<Controller> added)
         {
@@ -61,7 +59,6 @@ namespace DevExpress.ExpressApp
         /// <summary>Shows a view: the view controllers leave the old one and activate on the new one where it fits.</summary>
         public virtual bool SetView(View view)
         {
-            ViewChanging?.Invoke(this, EventArgs.Empty);
             foreach (ViewController controller in controllers.OfType<ViewController>()) controller.SetView(null);
             View = view;
             foreach (ViewController controller in controllers.OfType<ViewController>()) controller.SetView(view);
@@ -95,7 +92,6 @@ namespace DevExpress.ExpressApp
         public virtual void Dispose()
         {
             if (IsDisposed) return;
-            Disposing?.Invoke(this, EventArgs.Empty);
             foreach (ViewController controller in controllers.OfType<ViewController>()) controller.SetView(null);
             foreach (Controller controller in controllers) controller.Active.SetItemValue("Frame disposed", false);
             View?.Dispose();
@@ -144,15 +140,6 @@ namespace DevExpress.ExpressApp
         public TargetWindow TargetWindow { get; set; }
         public TemplateContext Context { get; set; }
         public List<Controller> Controllers { get; } = new List<Controller>();
-
-        public void Assign(ShowViewParameters parameters)
-        {
-            CreatedView = parameters.CreatedView;
-            TargetWindow = parameters.TargetWindow;
-            Context = parameters.Context;
-            Controllers.Clear();
-            Controllers.AddRange(parameters.Controllers);
-        }
     }
 
     public class ShowViewSource
@@ -173,8 +160,6 @@ namespace DevExpress.ExpressApp
 
         public XafApplication Application { get; }
         public IList<Window> Windows { get; } = new List<Window>();
-
-        public event EventHandler<MessageShownEventArgs> MessageShown;
 
         public void ShowView(ShowViewParameters parameters, ShowViewSource showViewSource)
         {
@@ -206,16 +191,10 @@ namespace DevExpress.ExpressApp
 
         protected virtual void ShowInFrame(Frame frame) { frame.View?.CreateControls(); }
 
+        /// <summary>A passing message for the user; the UI host shows it, the plain host writes it to the trace.</summary>
         public virtual void ShowMessage(string message, InformationType type, int displayInterval, InformationPosition position)
         {
-            MessageShown?.Invoke(this, new MessageShownEventArgs(message, type));
+            System.Diagnostics.Trace.WriteLine(type + ": " + message);
         }
-    }
-
-    public class MessageShownEventArgs : EventArgs
-    {
-        public MessageShownEventArgs(string message, InformationType type) { Message = message; Type = type; }
-        public string Message { get; }
-        public InformationType Type { get; }
     }
 }

@@ -13,14 +13,9 @@ namespace DevExpress.ExpressApp
     {
         public IList<Type> RequiredModuleTypes { get; } = new List<Type>();
         public IList<Type> AdditionalExportedTypes { get; } = new List<Type>();
-        public IList<Type> AdditionalControllerTypes { get; } = new List<Type>();
         public XafApplication Application { get; private set; }
-        public ApplicationModulesManager ModuleManager { get; private set; }
 
-        public virtual void Setup(ApplicationModulesManager moduleManager)
-        {
-            ModuleManager = moduleManager;
-        }
+        public virtual void Setup(ApplicationModulesManager moduleManager) { }
 
         public virtual void Setup(XafApplication application)
         {
@@ -30,8 +25,8 @@ namespace DevExpress.ExpressApp
         /// <summary>The business objects the module brings: the declared ones and the additional ones.</summary>
         public IEnumerable<Type> GetExportedTypes() => GetDeclaredExportedTypes().Concat(AdditionalExportedTypes).Distinct().ToList();
 
-        /// <summary>The controllers the module brings: the declared ones and the additional ones.</summary>
-        public IEnumerable<Type> GetControllerTypes() => GetDeclaredControllerTypes().Concat(AdditionalControllerTypes).Distinct().ToList();
+        /// <summary>The controllers the module brings.</summary>
+        public IEnumerable<Type> GetControllerTypes() => GetDeclaredControllerTypes().Distinct().ToList();
 
         /// <summary>By default the module assembly's persistent classes.</summary>
         protected virtual IEnumerable<Type> GetDeclaredExportedTypes() =>

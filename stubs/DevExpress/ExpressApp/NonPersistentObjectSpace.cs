@@ -27,10 +27,8 @@ namespace DevExpress.ExpressApp
         public event EventHandler Committed;
         public event EventHandler<ObjectManipulatingEventArgs> ObjectSaving;
         public event EventHandler<ObjectManipulatingEventArgs> ObjectSaved;
-        public event EventHandler<ObjectsManipulatingEventArgs> ObjectDeleting;
         public event EventHandler<CancelEventArgs> Refreshing;
         public event EventHandler Reloaded;
-        public event EventHandler<CancelEventArgs> RollingBack;
         public event EventHandler<HandledEventArgs> CustomCommitChanges;
         public event EventHandler<HandledEventArgs> CustomRollBack;
         public event EventHandler<HandledEventArgs> CustomRefresh;
@@ -74,7 +72,6 @@ namespace DevExpress.ExpressApp
         public void Delete(object obj)
         {
             IList list = obj as IList ?? new[] { obj };
-            ObjectDeleting?.Invoke(this, new ObjectsManipulatingEventArgs(list));
             deleted.AddRange(list.Cast<object>());
         }
 
@@ -104,9 +101,6 @@ namespace DevExpress.ExpressApp
 
         public void Rollback()
         {
-            var rolling = new CancelEventArgs();
-            RollingBack?.Invoke(this, rolling);
-            if (rolling.Cancel) return;
             CustomRollBack?.Invoke(this, new HandledEventArgs());
             modified.Clear(); deleted.Clear();
             Reloaded?.Invoke(this, EventArgs.Empty);

@@ -21,10 +21,8 @@ namespace DevExpress.ExpressApp
         event EventHandler Committed;
         event EventHandler<ObjectManipulatingEventArgs> ObjectSaving;
         event EventHandler<ObjectManipulatingEventArgs> ObjectSaved;
-        event EventHandler<ObjectsManipulatingEventArgs> ObjectDeleting;
         event EventHandler<CancelEventArgs> Refreshing;
         event EventHandler Reloaded;
-        event EventHandler<CancelEventArgs> RollingBack;
         event EventHandler<HandledEventArgs> CustomCommitChanges;
         event EventHandler<HandledEventArgs> CustomRollBack;
         event EventHandler<HandledEventArgs> CustomRefresh;
@@ -64,10 +62,7 @@ namespace DevExpress.ExpressApp
         IObjectSpace CreateNestedObjectSpace();
     }
 
-    public interface INestedObjectSpace : IObjectSpace
-    {
-        IObjectSpace ParentObjectSpace { get; }
-    }
+    public interface INestedObjectSpace : IObjectSpace { }
 
     public interface IObjectSpaceProvider
     {
@@ -92,12 +87,6 @@ namespace DevExpress.ExpressApp
     {
         public ObjectManipulatingEventArgs(object obj) { Object = obj; }
         public object Object { get; }
-    }
-
-    public class ObjectsManipulatingEventArgs : EventArgs
-    {
-        public ObjectsManipulatingEventArgs(IList objects) { Objects = objects; }
-        public IList Objects { get; }
     }
 
     /// <summary>An application-level message for the user: the commit or action stops with this text.</summary>

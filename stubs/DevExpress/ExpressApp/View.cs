@@ -56,12 +56,9 @@ namespace DevExpress.ExpressApp
 
         public event EventHandler CurrentObjectChanged;
         public event EventHandler SelectionChanged;
-        public event EventHandler ControlsCreating;
         public event EventHandler ControlsCreated;
         public event EventHandler ControlsDestroying;
-        public event CancelEventHandler Closing;
         public event EventHandler Closed;
-        public event EventHandler Disposing;
 
         protected virtual void OnCurrentObjectChanged()
         {
@@ -75,7 +72,6 @@ namespace DevExpress.ExpressApp
         public void CreateControls()
         {
             if (IsControlCreated) return;
-            ControlsCreating?.Invoke(this, EventArgs.Empty);
             Control = CreateControlsCore() ?? new object();
             ControlsCreated?.Invoke(this, EventArgs.Empty);
         }
@@ -94,9 +90,6 @@ namespace DevExpress.ExpressApp
 
         public bool Close()
         {
-            var cancel = new CancelEventArgs();
-            Closing?.Invoke(this, cancel);
-            if (cancel.Cancel) return false;
             Closed?.Invoke(this, EventArgs.Empty);
             Dispose();
             return true;
@@ -105,7 +98,6 @@ namespace DevExpress.ExpressApp
         public void Dispose()
         {
             if (IsDisposed) return;
-            Disposing?.Invoke(this, EventArgs.Empty);
             BreakLinksToControls();
             IsDisposed = true;
         }
@@ -182,11 +174,8 @@ namespace DevExpress.ExpressApp
             {
                 viewEditMode = value;
                 AllowEdit.SetItemValue("ViewEditMode", value == ViewEditMode.Edit);
-                ViewEditModeChanged?.Invoke(this, EventArgs.Empty);
             }
         }
-
-        public event EventHandler ViewEditModeChanged;
 
         protected override void OnCurrentObjectChanged()
         {

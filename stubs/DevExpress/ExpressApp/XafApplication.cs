@@ -120,8 +120,6 @@ namespace DevExpress.ExpressApp
             return new Window(this, context, all, isMain, true);
         }
 
-        public virtual Frame CreateFrame(TemplateContext context) => new Frame(this, context, CreateControllers().ToArray());
-
         public virtual NestedFrame CreateNestedFrame(ViewItem viewItem) => new NestedFrame(this, TemplateContext.NestedFrame, viewItem, CreateControllers().ToArray());
 
         public string GetDetailViewId(Type type) => ModelApplication.DetailViewId(type);

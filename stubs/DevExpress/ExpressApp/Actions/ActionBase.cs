@@ -14,8 +14,6 @@ namespace DevExpress.ExpressApp.Actions
 
     public enum TargetObjectsCriteriaMode { TrueAtLeastForOne, TrueForAll }
 
-    public enum ActionMeaning { Unknown, Accept, Cancel }
-
     public abstract class ActionBase : Component
     {
         /// <summary>Keys the framework uses in <see cref="Active"/> and <see cref="Enabled"/>.</summary>
@@ -41,7 +39,6 @@ namespace DevExpress.ExpressApp.Actions
         public object Tag { get; set; }
         public bool QuickAccess { get; set; }
         public ActionItemPaintStyle PaintStyle { get; set; }
-        public ActionMeaning ActionMeaning { get; set; }
         public Controller Controller { get; internal set; }
         public BoolList Active { get; } = new BoolList();
         public BoolList Enabled { get; } = new BoolList();
@@ -71,8 +68,6 @@ namespace DevExpress.ExpressApp.Actions
         }
 
         public event CancelEventHandler Executing;
-        public event EventHandler<ActionBaseEventArgs> Executed;
-        public event EventHandler<ActionBaseEventArgs> ExecuteCompleted;
 
         /// <summary>Sets Active for the view the frame shows (type, view kind, nesting, id) and, when active, Enabled for its selection.</summary>
         public virtual void UpdateState()
@@ -101,7 +96,7 @@ namespace DevExpress.ExpressApp.Actions
         /// <summary>Evaluates a criteria text on an object with the object layer's evaluator.</summary>
         internal static bool Fit(object obj, string criteria) => CriteriaEvaluation.Fit(obj, criteria);
 
-        /// <summary>Runs the action if it is active and enabled: Executing (cancelable), the action's work, Executed.</summary>
+        /// <summary>Runs the action if it is active and enabled: Executing (cancelable), then the action's work, then shows the view it asks for.</summary>
         protected bool ExecuteCore(Action<ActionBaseEventArgs> raise, ActionBaseEventArgs args)
         {
             UpdateState();
@@ -110,9 +105,7 @@ namespace DevExpress.ExpressApp.Actions
             Executing?.Invoke(this, cancel);
             if (cancel.Cancel) return false;
             raise(args);
-            Executed?.Invoke(this, args);
             Application?.ShowViewStrategy.ShowView(args.ShowViewParameters, new ShowViewSource(Controller?.Frame, this));
-            ExecuteCompleted?.Invoke(this, args);
             return true;
         }
 

@@ -50,7 +50,6 @@ namespace DevExpress.ExpressApp.Actions
 
     public class ChoiceActionItemCollection : List<ChoiceActionItem>
     {
-        public ChoiceActionItem FindItemByID(string id) => this.FirstOrDefault(i => i.Id == id);
     }
 
     public abstract class ChoiceActionBase : ActionBase
@@ -78,7 +77,7 @@ namespace DevExpress.ExpressApp.Actions
         public ChoiceActionItem SelectedItem
         {
             get => selectedItem;
-            set { selectedItem = value; SelectedItemChanged?.Invoke(this, EventArgs.Empty); }
+            set => selectedItem = value;
         }
 
         public int SelectedIndex
@@ -87,7 +86,6 @@ namespace DevExpress.ExpressApp.Actions
             set => SelectedItem = value >= 0 && value < Items.Count ? Items[value] : null;
         }
 
-        public event EventHandler SelectedItemChanged;
         public event SingleChoiceActionExecuteEventHandler Execute;
 
         /// <summary>Chooses an item and raises Execute with it.</summary>
@@ -110,7 +108,6 @@ namespace DevExpress.ExpressApp.Actions
 
         public Type ValueType { get; set; }
         public object Value { get; set; }
-        public string NullValuePrompt { get; set; }
 
         public event ParametrizedActionExecuteEventHandler Execute;
 
@@ -132,7 +129,6 @@ namespace DevExpress.ExpressApp.Actions
         public View View { get; set; }
         public DialogController DialogController { get; set; }
         public TemplateContext Context { get; set; } = TemplateContext.PopupWindow;
-        public bool IsSizeable { get; set; } = true;
     }
 
     public class PopupWindowShowActionExecuteEventArgs : SimpleActionExecuteEventArgs
@@ -148,9 +144,6 @@ namespace DevExpress.ExpressApp.Actions
     public class PopupWindowShowAction : ActionBase
     {
         public PopupWindowShowAction(Controller owner, string id, object category) : base(owner, id, category) { }
-
-        public string AcceptButtonCaption { get; set; }
-        public string CancelButtonCaption { get; set; }
 
         public event CustomizePopupWindowParamsEventHandler CustomizePopupWindowParams;
         public event PopupWindowShowActionExecuteEventHandler Execute;

@@ -51,11 +51,10 @@ namespace DevExpress.ExpressApp.Editors
         public ViewItemVisibility Visibility
         {
             get => visibility;
-            set { visibility = value; VisibilityChanged?.Invoke(this, EventArgs.Empty); }
+            set => visibility = value;
         }
 
         public event EventHandler ControlCreated;
-        public event EventHandler VisibilityChanged;
 
         public void SetView(CompositeView view) { View = view; }
 

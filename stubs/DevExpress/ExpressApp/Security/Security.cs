@@ -10,20 +10,14 @@ namespace DevExpress.ExpressApp.Security
         object GetHashObject();
     }
 
-    public interface IPermissionDictionary
-    {
-        IEnumerable<T> GetPermissions<T>();
-    }
+    public interface IPermissionDictionary { }
 
     public interface IPermissionRequestProcessor
     {
         bool IsGranted(IPermissionRequest permissionRequest);
     }
 
-    public interface ISecurityRole
-    {
-        string Name { get; }
-    }
+    public interface ISecurityRole { }
 
     public interface ISecurityUserWithRoles
     {

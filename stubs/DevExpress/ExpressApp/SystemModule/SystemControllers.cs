@@ -42,7 +42,6 @@ namespace DevExpress.ExpressApp.SystemModule
         public SimpleAction AcceptAction { get; }
         public SimpleAction CancelAction { get; }
         public bool SaveOnAccept { get; set; } = true;
-        public bool CloseOnCurrentObjectProcessing { get; set; }
 
         public event EventHandler<DialogControllerAcceptingEventArgs> Accepting;
         public event EventHandler Cancelling;

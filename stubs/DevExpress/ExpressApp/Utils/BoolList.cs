@@ -20,8 +20,6 @@ namespace DevExpress.ExpressApp.Utils
             set => SetItemValue(key, value);
         }
 
-        public IEnumerable<string> GetKeys() => items.Keys.ToList();
-
         public void SetItemValue(string key, bool value)
         {
             bool before = ResultValue;

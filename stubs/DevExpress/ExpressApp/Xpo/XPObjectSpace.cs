@@ -43,10 +43,8 @@ namespace DevExpress.ExpressApp.Xpo
         public event EventHandler Committed;
         public event EventHandler<ObjectManipulatingEventArgs> ObjectSaving;
         public event EventHandler<ObjectManipulatingEventArgs> ObjectSaved;
-        public event EventHandler<ObjectsManipulatingEventArgs> ObjectDeleting;
         public event EventHandler<CancelEventArgs> Refreshing;
         public event EventHandler Reloaded;
-        public event EventHandler<CancelEventArgs> RollingBack;
         public event EventHandler<HandledEventArgs> CustomCommitChanges;
         public event EventHandler<HandledEventArgs> CustomRollBack;
         public event EventHandler<HandledEventArgs> CustomRefresh;
@@ -140,7 +138,6 @@ namespace DevExpress.ExpressApp.Xpo
         public void Delete(object obj)
         {
             IList objects = obj as IList ?? new[] { obj };
-            ObjectDeleting?.Invoke(this, new ObjectsManipulatingEventArgs(objects));
             foreach (object o in objects.Cast<object>().ToList()) Session.Delete(o);
             isModified = true;
         }
@@ -193,9 +190,6 @@ namespace DevExpress.ExpressApp.Xpo
 
         public void Rollback()
         {
-            var rolling = new CancelEventArgs();
-            RollingBack?.Invoke(this, rolling);
-            if (rolling.Cancel) return;
             var custom = new HandledEventArgs();
             CustomRollBack?.Invoke(this, custom);
             if (!custom.Handled) Session.DropChanges();
@@ -223,8 +217,8 @@ namespace DevExpress.ExpressApp.Xpo
             Reloaded?.Invoke(this, EventArgs.Empty);
         }
 
-        /// <summary>A further object space over the same store (its commit is seen here after a refresh).</summary>
-        public IObjectSpace CreateNestedObjectSpace() => new XPObjectSpace(new UnitOfWork(Session.DataLayer));
+        /// <summary>A nested object space: a further unit of work over the same store (its commit is seen here after a refresh).</summary>
+        public IObjectSpace CreateNestedObjectSpace() => new XPNestedObjectSpace(new UnitOfWork(Session.DataLayer));
 
         public void Dispose()
         {
@@ -234,6 +228,11 @@ namespace DevExpress.ExpressApp.Xpo
             Session.Dispose();
             Disposed?.Invoke(this, EventArgs.Empty);
         }
+    }
+
+    public class XPNestedObjectSpace : XPObjectSpace, INestedObjectSpace
+    {
+        public XPNestedObjectSpace(UnitOfWork session) : base(session) { }
     }
 
     /// <summary>Creates object spaces over one data layer; an in-memory store unless a data layer is given.</summary>
