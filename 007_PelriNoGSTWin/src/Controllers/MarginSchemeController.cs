@@ -18,7 +18,6 @@ using PelriNo.BO.Stock;
 using PelriNo.Common;
 
 
-using PelriNo.GST.Win.Views;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Win.Editors;
 using DevExpress.XtraGrid.Views.Grid;
@@ -27,6 +26,7 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.ExpressApp.SystemModule;
 using SYSAVEL.ERP.Sys.Plugin.Base;
+using ListView = DevExpress.ExpressApp.ListView;
 
 
 

@@ -7,6 +7,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.DC;
 
 namespace DevExpress.Persistent.Validation
 {
@@ -80,6 +81,10 @@ namespace DevExpress.Persistent.Validation
 
         public new IRulePropertyValueProperties Properties => (IRulePropertyValueProperties)base.Properties;
         public override Type PropertiesType => typeof(RulePropertyValueProperties);
+
+        /// <summary>The checked member (of the checked object's class, else of the rule's target class).</summary>
+        public IMemberInfo TargetMember =>
+            XafTypesInfo.Instance.FindTypeInfo(TargetObject?.GetType() ?? Properties.TargetType)?.FindMember(Properties.TargetPropertyName);
 
         protected abstract bool IsValueValid(T value, out string errorMessageTemplate);
 
@@ -161,12 +166,9 @@ namespace DevExpress.Persistent.Validation
             int c = RuleCriteriaHelper.Compare(value, Properties.RightOperand);
             switch (Properties.OperatorType)
             {
-                case ValueComparisonType.Equals: return c == 0;
                 case ValueComparisonType.NotEquals: return c != 0;
                 case ValueComparisonType.GreaterThan: return c > 0;
-                case ValueComparisonType.GreaterThanOrEqual: return c >= 0;
-                case ValueComparisonType.LessThan: return c < 0;
-                default: return c <= 0;
+                default: return c >= 0;
             }
         }
     }
@@ -194,7 +196,7 @@ namespace DevExpress.Persistent.Validation
         protected override bool IsValueValid(object value, out string errorMessageTemplate)
         {
             errorMessageTemplate = Properties.MessageTemplateMustBeUnique;
-            return !RuleCriteriaHelper.OtherObjectsWithSameValues(targetObjectSpace, TargetObject, Properties.TargetType, Properties.TargetCriteria, new[] { Properties.TargetPropertyName }).Any();
+            return !RuleCriteriaHelper.OtherObjectsWithSameValues(targetObjectSpace, TargetObject, Properties.TargetCriteria, new[] { Properties.TargetPropertyName }).Any();
         }
     }
 
@@ -212,7 +214,7 @@ namespace DevExpress.Persistent.Validation
         protected override bool IsValidInternal(object target, out string errorMessageTemplate)
         {
             errorMessageTemplate = Properties.MessageTemplateCombinationOfPropertiesMustBeUnique;
-            return !RuleCriteriaHelper.OtherObjectsWithSameValues(targetObjectSpace, target, Properties.TargetType, Properties.TargetCriteria, SplitTargetProperties()).Any();
+            return !RuleCriteriaHelper.OtherObjectsWithSameValues(targetObjectSpace, target, Properties.TargetCriteria, SplitTargetProperties()).Any();
         }
     }
 

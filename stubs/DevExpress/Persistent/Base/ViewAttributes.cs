@@ -117,6 +117,14 @@ namespace DevExpress.Persistent.Base
         public string MemberName { get; }
     }
 
+    /// <summary>Whether the list views of the class fit their columns to the view's width.</summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
+    public class AutoWidthAttribute : Attribute
+    {
+        public AutoWidthAttribute(bool autoWidth) { AutoWidth = autoWidth; }
+        public bool AutoWidth { get; }
+    }
+
     /// <summary>The member is not copied when an object is cloned.</summary>
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
     public class NonCloneableAttribute : Attribute { }
@@ -152,7 +160,7 @@ namespace DevExpress.Persistent.Base
         public string ImageForFalse { get; }
     }
 
-    public enum ExpandObjectMembers { Never, Always, InListView, InDetailView }
+    public enum ExpandObjectMembers { Never, Always, InListView }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
     public class ExpandObjectMembersAttribute : Attribute
@@ -179,14 +187,6 @@ namespace DevExpress.Persistent.Base
         public ImageEditorMode DetailViewImageEditorMode { get; set; }
         public int DetailViewImageEditorFixedHeight { get; set; }
         public int DetailViewImageEditorFixedWidth { get; set; }
-    }
-
-    /// <summary>Whether items may be added to or removed from a collection member in its view.</summary>
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
-    public class CollectionOperationSetAttribute : Attribute
-    {
-        public bool AllowAdd { get; set; } = true;
-        public bool AllowRemove { get; set; } = true;
     }
 
     /// <summary>The member of the class that holds its file data.</summary>
