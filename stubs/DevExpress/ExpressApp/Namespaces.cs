@@ -1,7 +1,6 @@
 // Stand-in for the vendor's application framework (DevExpress.ExpressApp.*): the namespaces that the
 // program's files import while using none of their types. Each needs a type to exist for the
 // compiler; these internal markers are that.
-namespace DevExpress.ExpressApp.Security.Strategy { internal static class NamespaceMarker { } }
 namespace DevExpress.ExpressApp.Security.Xpo { internal static class NamespaceMarker { } }
 namespace DevExpress.ExpressApp.Security.ObjectPermissions { internal static class NamespaceMarker { } }
 namespace DevExpress.ExpressApp.Layout { internal static class NamespaceMarker { } }
