@@ -128,7 +128,7 @@ namespace DevExpress.ExpressApp
         public string FindDetailViewId(Type type) => type == null ? null : GetDetailViewId(type);
         public IModelView FindModelView(string viewId) => Model.Views[viewId];
 
-        IModelDetailView DetailModel(Type type) => model.GetView(GetDetailViewId(type), type);
+        IModelDetailView DetailModel(Type type) => model.GetView(GetDetailViewId(type), type, false);
 
         public DetailView CreateDetailView(IObjectSpace objectSpace, object obj) => CreateDetailView(objectSpace, obj, true);
 
@@ -150,7 +150,7 @@ namespace DevExpress.ExpressApp
         public virtual ListView CreateListView(string listViewId, CollectionSourceBase collectionSource, bool isRoot)
         {
             Type type = collectionSource.ObjectTypeInfo.Type;
-            IModelListView modelListView = (IModelListView)FindModelView(listViewId) ?? model.GetView(listViewId ?? GetListViewId(type), type);
+            IModelListView modelListView = (IModelListView)FindModelView(listViewId) ?? model.GetView(listViewId ?? GetListViewId(type), type, true);
             return new ListView(modelListView, collectionSource, this, isRoot);
         }
 

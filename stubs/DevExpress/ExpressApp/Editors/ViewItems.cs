@@ -162,7 +162,7 @@ namespace DevExpress.ExpressApp.Editors
         }
     }
 
-    /// <summary>A property editor for a collection member: shows a nested list view in a nested frame.</summary>
+    /// <summary>A property editor for a collection member: shows a nested list view ("Class_Member_ListView") in a nested frame.</summary>
     public class ListPropertyEditor : PropertyEditor, IComplexViewItem
     {
         XafApplication application;
@@ -185,7 +185,7 @@ namespace DevExpress.ExpressApp.Editors
             {
                 Frame = application.CreateNestedFrame(this);
                 var source = new PropertyCollectionSource(objectSpace, MemberInfo.Owner.Type, CurrentObject, MemberInfo);
-                Frame.SetView(application.CreateListView(ModelApplication.ListViewId(MemberInfo.ListElementType), source, false));
+                Frame.SetView(application.CreateListView(ObjectType.Name + "_" + MemberInfo.Name + "_ListView", source, false));
                 Frame.View.CreateControls();
                 return Frame.View.Control;
             }

@@ -207,7 +207,7 @@ namespace DevExpress.ExpressApp.Model
                 if (views.TryGetValue(id, out ModelObjectView view)) return view;
                 foreach (ITypeInfo typeInfo in XafTypesInfo.Instance.PersistentTypes)
                     if (id == DetailViewId(typeInfo.Type) || id == ListViewId(typeInfo.Type) || id == LookupListViewId(typeInfo.Type))
-                        return GetView(id, typeInfo.Type);
+                        return GetView(id, typeInfo.Type, id != DetailViewId(typeInfo.Type));
                 return null;
             }
         }
@@ -218,11 +218,10 @@ namespace DevExpress.ExpressApp.Model
             return found;
         }
 
-        public ModelObjectView GetView(string id, Type type)
+        public ModelObjectView GetView(string id, Type type, bool list)
         {
             if (!views.TryGetValue(id, out ModelObjectView view))
             {
-                bool list = id.EndsWith("_ListView") || id.EndsWith("_LookupListView");
                 views[id] = view = new ModelObjectView(id, GetClass(XafTypesInfo.Instance.FindTypeInfo(type)), list);
                 if (list) view.DetailViewId = DetailViewId(type);
             }
