@@ -200,6 +200,12 @@ namespace DevExpress.ExpressApp
             CollectionSource = collectionSource;
             Editor = application?.CreateListEditor(model, this) ?? new ColumnsListEditor(model);
             Editor.SelectionChanged += (s, e) => SetSelection(Editor.GetSelectedObjects());
+            collectionSource.CollectionChanged += (s, e) =>
+            {
+                if (!IsControlCreated) return;
+                Editor.DataSource = CollectionSource.List;
+                Editor.Refresh();
+            };
         }
 
         public new IModelListView Model => (IModelListView)base.Model;
@@ -229,11 +235,6 @@ namespace DevExpress.ExpressApp
             return Editor.CreateControls();
         }
 
-        public override void Refresh()
-        {
-            CollectionSource.Reload();
-            Editor.DataSource = CollectionSource.List;
-            Editor.Refresh();
-        }
+        public override void Refresh() => CollectionSource.Reload();
     }
 }
