@@ -52,7 +52,7 @@ namespace DevExpress.ExpressApp.Security
         bool IsGranted(IPermissionRequest permissionRequest);
     }
 
-    /// <summary>The security of a logged-on user: each request goes to the registered processors; none refusing grants it.</summary>
+    /// <summary>The security of a logged-on user: a request is granted when no registered processor refuses it and a stored user is granted it.</summary>
     public class SecurityStrategy : ISecurityStrategyBase
     {
         public static IList<Type> AdditionalSecuredTypes { get; } = new List<Type>();
@@ -66,7 +66,7 @@ namespace DevExpress.ExpressApp.Security
         {
             foreach (IPermissionRequestProcessor processor in RequestProcessors)
                 if (!processor.IsGranted(permissionRequest)) return false;
-            return true;
+            return !(User is Strategy.SecuritySystemUser user) || user.IsGranted(permissionRequest);
         }
     }
 }
