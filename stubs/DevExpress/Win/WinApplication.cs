@@ -112,6 +112,7 @@ namespace DevExpress.ExpressApp.Win
             var form = new FrameTemplate(application, window) { Width = modal ? 640 : 820, Height = modal ? 480 : 600 };
             application.SetTemplate(window, form);
             Form owner = (application.MainWindow as WinWindow)?.Form;
+            window.Closed += (s, e) => (owner as FrameTemplate)?.RefreshList();
             if (modal) form.ShowDialog(owner);
             else form.Show(owner);
         }

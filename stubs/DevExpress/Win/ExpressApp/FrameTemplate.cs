@@ -40,7 +40,14 @@ namespace DevExpress.ExpressApp.Win
                 window.Closed += (s, e) => { closingByFrame = true; Close(); };
                 FormClosing += (s, e) => { if (!closingByFrame && !e.Cancel) e.Cancel = !Run(() => window.Close()); };
             }
-            Activated += (s, e) => { if (view is ListView list && list.IsRoot && !list.IsDisposed) Run(list.Refresh); };
+            Activated += (s, e) => RefreshList();
+        }
+
+        /// <summary>Shows a root list view's objects again from the store (as others may have saved them), unless it has changes of its own.</summary>
+        internal void RefreshList()
+        {
+            if (view is ListView list && list.IsRoot && !list.IsDisposed && list.ObjectSpace != null && !list.ObjectSpace.IsModified)
+                Run(() => { list.ObjectSpace.Refresh(); list.Refresh(); });
         }
 
         /// <summary>Adds the navigation of the main window: a tree of groups and classes that opens a class's list view.</summary>

@@ -324,6 +324,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                     Type type = properties == null ? null : FindProperty(properties, column.FieldName)?.PropertyType;
                     DataGridViewColumn gridColumn = type == typeof(bool) || type == typeof(bool?) || column.ColumnEdit is RepositoryItemCheckEdit || column.UnboundType == DevExpress.Data.UnboundColumnType.Boolean
                         ? new DataGridViewCheckBoxColumn() : (DataGridViewColumn)new DataGridViewTextBoxColumn();
+                    if (type != null && !column.FieldName.Contains(".") && string.IsNullOrEmpty(column.UnboundExpression)) gridColumn.DataPropertyName = column.FieldName;
                     gridColumn.Name = column.Name ?? column.FieldName;
                     gridColumn.HeaderText = column.Caption;
                     gridColumn.ToolTipText = column.ToolTip;
@@ -452,7 +453,11 @@ namespace DevExpress.XtraGrid.Views.Grid
             GridColumn column = ColumnAt(e.ColumnIndex);
             if (column == null || e.RowIndex < 0 || pushing) return;
             object value = GetRowCellValue(e.RowIndex, column);
-            if (Grid.Columns[e.ColumnIndex] is DataGridViewCheckBoxColumn) e.Value = value is bool b && b;
+            if (Grid.Columns[e.ColumnIndex] is DataGridViewCheckBoxColumn checkBox)
+            {
+                if (!string.IsNullOrEmpty(checkBox.DataPropertyName)) return;
+                e.Value = value is bool b && b;
+            }
             else e.Value = DisplayText(e.RowIndex, column, value);
             e.FormattingApplied = true;
         }
