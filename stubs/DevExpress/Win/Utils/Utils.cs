@@ -76,7 +76,7 @@ namespace DevExpress.Utils
         readonly ImageList list = new ImageList();
         public ImageCollection() { }
         public ImageCollection(IContainer container) { container.Add(this); }
-        public ImageList.ImageCollection Images => list.Images;
+        public ImageCollectionImages Images => new ImageCollectionImages(list);
         public Size ImageSize { get => list.ImageSize; set => list.ImageSize = value; }
         public Color TransparentColor { get => list.TransparentColor; set => list.TransparentColor = value; }
         public ImageCollectionStreamer ImageStream
@@ -86,6 +86,16 @@ namespace DevExpress.Utils
         }
         public void BeginInit() { }
         public void EndInit() { }
+    }
+
+    /// <summary>The images of an image collection, by index; naming an image the resources did not bring does nothing.</summary>
+    public class ImageCollectionImages
+    {
+        readonly ImageList list;
+        internal ImageCollectionImages(ImageList list) { this.list = list; }
+        public int Count => list.Images.Count;
+        public Image this[int index] => index >= 0 && index < list.Images.Count ? list.Images[index] : null;
+        public void SetKeyName(int index, string name) { if (index < list.Images.Count) list.Images.SetKeyName(index, name); }
     }
 
     /// <summary>Argument checks.</summary>

@@ -144,6 +144,7 @@ namespace DevExpress.XtraBars
         public PopupMenu() { Strip.Opening += OnOpening; }
         public PopupMenu(IContainer container) : this() { container.Add(this); }
         internal ContextMenuStrip Strip { get; } = new ContextMenuStrip();
+        public string Name { get; set; }
         public BarManager Manager { get; set; }
         public LinksInfo LinksPersistInfo { get; } = new LinksInfo();
         public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
