@@ -216,7 +216,7 @@ namespace PelriNo.Accounting
         public void UpdateActionToRequirePasswordMessage()
         {
             // Turns a password request into a hard stop and swaps in the password-required text.
-            CreditControlAction = CreditControlAction.Terminate;
+            CreditControlAction = CreditControlAction.Block;
             ErrorMessage = CaptionHelper.GetLocalizedText("Texts/CreditControl", "PasswordRequiredUponSave");
         }
 
@@ -309,7 +309,7 @@ namespace PelriNo.Accounting
 
             if (creditControl == null)
             {
-                CreditControlAction = CreditControlAction.ProceedWithNoLimit;
+                CreditControlAction = CreditControlAction.NoBlock;
             }
             else
             {
@@ -349,7 +349,7 @@ namespace PelriNo.Accounting
                 // shows the figures. It then ends the save whatever the limits are.
                 if (creditControl.IsSuspended)
                 {
-                    CreditControlAction = CreditControlAction.Terminate;
+                    CreditControlAction = CreditControlAction.Block;
                     ErrorMessage = string.Format(CaptionHelper.GetLocalizedText(@"Texts/CreditControl", @"Suspended"),
                                                             CaptionHelper.GetDisplayText(Doc.Debtor), creditControl.SuspendReason);
                     return;
@@ -605,22 +605,22 @@ SELECT ISNULL(@DebitTotal, 0) - ISNULL(@TotalPaid,0)";
               bool violateCreditLimit, bool violateOverdueLimit,
               out string message)
         {
-            // When both limits are broken, Terminate on either side wins, with the overdue message
+            // When both limits are broken, Block on either side wins, with the overdue message
             // first. NeedPassword on either side comes next. If neither applies, the code falls
             // through to the single checks below, so the overdue action is returned ahead of the
             // credit action.
             if (violateOverdueLimit && violateCreditLimit)
             {
-                if (IfOverdueExceeds == CreditControlAction.Terminate)
+                if (IfOverdueExceeds == CreditControlAction.Block)
                 {
                     message = CaptionHelper.GetLocalizedText("Texts/CreditControl", "ExceedOverdueLimitMessage");
-                    return CreditControlAction.Terminate;
+                    return CreditControlAction.Block;
                 }
 
-                if (IfCreditLimitExceeds == CreditControlAction.Terminate)
+                if (IfCreditLimitExceeds == CreditControlAction.Block)
                 {
                     message = CaptionHelper.GetLocalizedText("Texts/CreditControl", "ExceedCreditLimitMessage");
-                    return CreditControlAction.Terminate;
+                    return CreditControlAction.Block;
                 }
 
                 if (IfOverdueExceeds == CreditControlAction.NeedPassword ||
@@ -631,7 +631,7 @@ SELECT ISNULL(@DebitTotal, 0) - ISNULL(@TotalPaid,0)";
                 }
             }
 
-            // Only one limit is broken here, or both are broken and neither action is Terminate or
+            // Only one limit is broken here, or both are broken and neither action is Block or
             // NeedPassword. In both cases the configured action for that limit is returned as it
             // stands.
             if (violateOverdueLimit)
@@ -647,7 +647,7 @@ SELECT ISNULL(@DebitTotal, 0) - ISNULL(@TotalPaid,0)";
             }
 
             message = null;
-            return CreditControlAction.Proceed;
+            return CreditControlAction.NoBlock;
         }
         private string GetOwnerDocType()
         {

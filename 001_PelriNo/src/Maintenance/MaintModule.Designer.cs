@@ -115,9 +115,9 @@ namespace PelriNo.Maintenance {
                 {
                     foreach (string dis in e.Shortcut.ObjectKey.Split(';'))
                     {
-                        PelriNo.Common.DIAType diaType = PelriNo.Common.DIAType.None;
+                        PelriNo.Common.DIAType diaType = PelriNo.Common.DIAType.NONE;
                         Enum.TryParse<PelriNo.Common.DIAType>(dis, out diaType);
-                        if (diaType != PelriNo.Common.DIAType.None)
+                        if (diaType != PelriNo.Common.DIAType.NONE)
                             db.Add(diaType);
                     }
                     currentObj.PopulateMatrixItems(os, db.ToArray());

@@ -61,8 +61,6 @@ namespace PelriNo.Common
         Purchase = 12,
         Stocks = 13,
         DeferredVAT = 14,
-        Forex_Gain_or_Loss_ = ForexGL,
-        ObpTransaction = OB,
     }
     #endregion
 

@@ -38,7 +38,6 @@ namespace PelriNo.Common
         FinanceChargeAccount = 39,
         UnrealisedForexGainGL = 40,
         UnrealisedForexLossGL = 41,
-        None = NONE,
         SalesAccount = 42,
         SalesDiscountAccount = 43,
         PurchaseTaxCode = 44,
@@ -386,7 +385,6 @@ namespace PelriNo.Common
         AR,
         [XafDisplayName("Deposit Account")]
         DP,
-        None = NONE,
         APL = 17,
         ARAdvance = 18,
         ARAllowance = 19,
@@ -765,7 +763,6 @@ namespace PelriNo.Common
         MarginScheme = 7,
         [Description("Imported Goods Removed")]
         ImportedGoods = 8,
-        ImportedService = ImportedServices,
     }
 
 }

@@ -94,7 +94,6 @@ namespace PelriNo.Common
         [XafDisplayName("Weighted Average")] WA = 1,
         [XafDisplayName("Fixed Cost")] FC = 2,
         [XafDisplayName("First In First Out")] FIFO = 3,
-        MovingAverage = WA,
     }
 
     /// <summary>

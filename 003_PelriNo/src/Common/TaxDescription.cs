@@ -521,7 +521,5 @@ namespace PelriNo.Common
         [Description("Exemption From Payment Of Service Tax Under The Service Tax (Persons Exempted From Payment Of Tax) Order 2018 (By Payment Basis)")]
         [XafDisplayName("Exemption From Payment Of Service Tax Under The Service Tax (Persons Exempted From Payment Of Tax) Order 2018 (By Payment Basis)")]
         SVTDE = 76,
-        StandardRatedPurchase = TX,
-        K2 = ZDA,
     }
 }

@@ -5,8 +5,6 @@ namespace PelriNo.Enums
     /// </summary>
     public enum AllowBlockWarningControl
     {
-        Allow, Block, Warning,
-        Undefined = Allow,
-        HardBlock = Block,
+        Allow, Block, Warning
     }
 }

@@ -19,11 +19,6 @@ namespace PelriNo.Enums
         [ImageNameAttribute("Cashier-Remove")]
         [XafDisplayName("No Rounding")]
         NoRounding,
-        Last = LastSaving,
-        LastSavingOption = LastSaving,
-        Normal = Rounding,
-        AutoRounding = Rounding,
-        NoRound = NoRounding,
         RoundTo1C = 3,
     }
 }

@@ -6,7 +6,6 @@ namespace PelriNo.Enums
     public enum PreferredPrice
     {
         LowerPrice,
-        HigherPrice,
-        Min = LowerPrice,
+        HigherPrice
     }
 }

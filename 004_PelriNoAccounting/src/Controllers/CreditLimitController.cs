@@ -87,7 +87,7 @@ namespace PelriNo.Accounting.Controllers
                 bool confirmationIsRequired = CheckCreditLimit(out confirmation, false, true);
                 if (confirmationIsRequired)
                 {
-                    if (confirmation.CreditControlAction == CreditControlAction.Password)
+                    if (confirmation.CreditControlAction == CreditControlAction.NeedPassword)
                         confirmation.UpdateActionToRequirePasswordMessage();
                     // The warning opens in its own object space and read-only mode so viewing it
                     // never dirties the document being edited.
@@ -115,7 +115,7 @@ namespace PelriNo.Accounting.Controllers
                     bool confirmationIsRequired = CheckCreditLimit(out confirmation, false, true);
                     if (confirmationIsRequired)
                     {
-                        if (confirmation.CreditControlAction == CreditControlAction.Password)
+                        if (confirmation.CreditControlAction == CreditControlAction.NeedPassword)
                             confirmation.UpdateActionToRequirePasswordMessage();
                         IObjectSpace objectSpace = Application.CreateObjectSpace();                        
                         DetailView view = Application.CreateDetailView(objectSpace, confirmation, false);
@@ -171,8 +171,8 @@ namespace PelriNo.Accounting.Controllers
             confirmation = new CreditLimitViolation(Application, debtorCreditControl);
             confirmation.EvaluateCreditControl(session, TransDate);
             confirmation.GetOutstandingInv(session);
-            // None and HaveSufficientCreditLimit both mean no confirmation is needed.
-            if (confirmation.CreditControlAction == CreditControlAction.None || confirmation.CreditControlAction == CreditControlAction.HaveSufficientCreditLimit)
+            // NoBlock means no confirmation is needed.
+            if (confirmation.CreditControlAction == CreditControlAction.NoBlock)
                 return false;
             return true;
         }

@@ -127,7 +127,7 @@ namespace PelriNo.Accounting.Controllers
                             List<GLTransaction> allTransactions = tempSession.Query<GLTransaction>().Where(a => a.DocumentId == currentObject.GetGLPostingDocumentId()).ToList();
                             // Netting runs only when the document has a forex gain or loss line;
                             // otherwise the else branch merges lines by dimensions instead.
-                            if (allTransactions.Where(a => a.TransactionType == TranxType.Forex_Gain_or_Loss_).Any())
+                            if (allTransactions.Where(a => a.TransactionType == TranxType.ForexGL).Any())
                             {
                                 List<GLTransaction> ff = new List<GLTransaction>();
                                 // Only accounts with more than one line are looked at, so a forex
@@ -141,7 +141,7 @@ namespace PelriNo.Accounting.Controllers
                                     // its own, not the list itself.
                                     foreach (var group in toRemoveItem)
                                     {
-                                        if (group.TransactionType == TranxType.Forex_Gain_or_Loss_)
+                                        if (group.TransactionType == TranxType.ForexGL)
                                         {
                                             ff.Add(group); //add the write off in a new list
                                             allTransactions.Remove(group); // remove from the old list

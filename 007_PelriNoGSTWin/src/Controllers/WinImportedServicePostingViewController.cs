@@ -18,7 +18,7 @@ namespace PelriNo.GST.Win.Controllers
             {
                 // Counts only detail lines whose tax class is imported service; with none, the
                 // flag is cleared without asking.
-                int icount = svcPosting.DetailItems.Where(o => o.TaxClass == TaxClass.ImportedService).Count();
+                int icount = svcPosting.DetailItems.Where(o => o.TaxClass == TaxClass.ImportedServices).Count();
                 if (icount > 0)
                 {
                     if (View.CurrentObject is IKnockoffObject obj)

@@ -67,7 +67,7 @@ namespace PelriNo.GST.Win.Controllers
 
                     if (taxCodeObj != null && taxCodeObj is TaxCodes)
                     {
-                        if ((taxCodeObj as TaxCodes).TaxDescription == TaxDescription.K2)
+                        if ((taxCodeObj as TaxCodes).TaxDescription == TaxDescription.ZDA)
                         {
                             gridListEditor.GridView.Columns["TaxClassValue"].Caption = "Country";
                             gridListEditor.GridView.Columns["TaxClassValueRef"].Caption = "K2/Export Declaration #";

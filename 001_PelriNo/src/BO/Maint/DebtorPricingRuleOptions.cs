@@ -65,10 +65,10 @@ namespace PelriNo.BO.Maint
 
         /// <summary>
         /// Decides whether the minimum or the maximum price is taken when both are found; declared
-        /// default is Min.
+        /// default is LowerPrice.
         /// </summary>
         PreferredPrice _PreferredSellingPrice;
-        [DefaultValue(PreferredPrice.Min)]
+        [DefaultValue(PreferredPrice.LowerPrice)]
         public PreferredPrice PreferredSellingPrice
         {
             get { return _PreferredSellingPrice; }

@@ -159,7 +159,7 @@ namespace PelriNo.BO.Maint
         }
         /// <summary>
         /// Creates the single row under the fixed key. Only cash sales and cash purchases get a
-        /// non-default strategy; every other document type stays NoRound until set.
+        /// non-default strategy; every other document type stays NoRounding until set.
         /// </summary>
         public static RoundingOptions CreateInstance(IObjectSpace objectSpace)
         {
@@ -400,12 +400,12 @@ namespace PelriNo.BO.Maint
             set { SetObjectTypeStrategy(typeof(Purchase.PurchaseDN), value, nameof(PurchaseDebitNote)); }
         }
         /// <summary>
-        /// Returns NoRound when no row exists for the type. That result is cached too, so a row
+        /// Returns NoRounding when no row exists for the type. That result is cached too, so a row
         /// added outside this instance is not seen until the object reloads.
         /// </summary>
         CashRoundingStrategy GetObjectTypeStrategy(Type objectType)
         {
-            CashRoundingStrategy strategy = CashRoundingStrategy.NoRound;
+            CashRoundingStrategy strategy = CashRoundingStrategy.NoRounding;
             if (!cache.ContainsKey(objectType))
             {
                 // QueryInTransaction also finds uncommitted rows in this session, so values set

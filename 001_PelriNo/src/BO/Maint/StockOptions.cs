@@ -34,12 +34,12 @@ namespace PelriNo.BO.Maint
 		}
 
 		/// <summary>
-		/// Field is initialised to MovingAverage so the runtime value matches the declared default.
+		/// Field is initialised to WA so the runtime value matches the declared default.
 		/// </summary>
-		CostingMethod _costingMethod = CostingMethod.MovingAverage;
+		CostingMethod _costingMethod = CostingMethod.WA;
 		[Category("Stocks")]
 		[DisplayName("Costing Method")]
-		[DefaultValue(CostingMethod.MovingAverage)]
+		[DefaultValue(CostingMethod.WA)]
 		[ToolTip("Choose stock costing method.")]
 		public CostingMethod StockCostingMethod
 		{

@@ -81,13 +81,13 @@ namespace PelriNo.Maintenance.Controllers
         protected virtual bool GetDefaultRoundingOption(IObjectSpace objectSpace, ICashRounding cashRounding)
         {
             Enums.CashRoundingStrategy roundingStrategy = GetRoundingStrategy(objectSpace, cashRounding.GetType());
-            // With LastSavingOption and no saved log for this type yet, the result falls through
+            // With LastSaving and no saved log for this type yet, the result falls through
             // to false.
-            if (roundingStrategy == Enums.CashRoundingStrategy.LastSavingOption)
+            if (roundingStrategy == Enums.CashRoundingStrategy.LastSaving)
             {
                 CashRoudingAdjustmentLog cashRoudningLog = objectSpace.FindObject<CashRoudingAdjustmentLog>(new BinaryOperator("ObjectType", cashRounding.GetType().FullName));
                 if (cashRoudningLog != null) return cashRoudningLog.IsRounding;
-            }else if(roundingStrategy== Enums.CashRoundingStrategy.AutoRounding) return true;
+            }else if(roundingStrategy== Enums.CashRoundingStrategy.Rounding) return true;
             return false;
         }
 

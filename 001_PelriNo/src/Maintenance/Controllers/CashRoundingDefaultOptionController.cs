@@ -89,15 +89,15 @@ namespace PelriNo.Maintenance.Controllers
             var type = cashRounding.GetType();
             var result = GetRoundingStrategy(objectSpace, type);
 
-            // Last reuses the choice saved for this type and falls back to false when there is
-            // none; Normal always rounds; any other strategy does not round.
-            if (result == Enums.CashRoundingStrategy.Last)
+            // LastSaving reuses the choice saved for this type and falls back to false when there is
+            // none; Rounding always rounds; any other strategy does not round.
+            if (result == Enums.CashRoundingStrategy.LastSaving)
             {
                 var session = ((XPObjectSpace)objectSpace).Session;
                 var lastSavingOption = session.ExecuteScalar("SELECT IsRounding FROM dbo.CashRoudingAdjustmentLog WHERE ObjectType = @p0", new object[] { type.FullName });
                 if (lastSavingOption != null) return Convert.ToBoolean(lastSavingOption);
             }
-            else if (result == Enums.CashRoundingStrategy.Normal)
+            else if (result == Enums.CashRoundingStrategy.Rounding)
                 return true;
 
 
@@ -108,14 +108,14 @@ namespace PelriNo.Maintenance.Controllers
         {
             var session = ((XPObjectSpace)objectSpace).Session;
             // An enabled global option takes priority over the per-type setting; with neither set,
-            // Last is used.
+            // LastSaving is used.
             var result = session.ExecuteScalar("SELECT GlobalRoundingOption FROM dbo.RoundingOptions WHERE UseGlobalOption = 1");
             if (result == null)
                 result = session.ExecuteScalar("SELECT RoundingStrategy FROM dbo.RoundingOptionData WHERE ObjectType = @p0", new object[] { type.FullName });
             if (result != null)
                 return (Enums.CashRoundingStrategy)Convert.ToInt32(result);
             else
-                return Enums.CashRoundingStrategy.Last;
+                return Enums.CashRoundingStrategy.LastSaving;
         }
     }
 }

@@ -24,13 +24,13 @@ namespace PelriNo.Maintenance.DatabaseUpdate
             if ((CurrentDBVersion > new Version("2016.0.2.0") && CurrentDBVersion <= new Version("2019.1.0.6"))
                 || CurrentDBVersion <= new Version("2019.1.1.1"))
             {
-                // Every DIAType value except None gets a row, so a value added to the enum later
+                // Every DIAType value except NONE gets a row, so a value added to the enum later
                 // gets a row on the next qualifying upgrade.
                 DIAType[] diaTypes = Enum.GetValues(typeof(DIAType)).OfType<DIAType>().ToArray();
 
                 foreach (var itemType in diaTypes)
                 {
-                    if (itemType == DIAType.None)
+                    if (itemType == DIAType.NONE)
                         continue;
 
                     var dia = ObjectSpace.FindObject<DefaultInterfaceAccounts>(new BinaryOperator("Id", (int)itemType));

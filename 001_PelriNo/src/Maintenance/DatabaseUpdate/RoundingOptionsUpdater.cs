@@ -23,12 +23,12 @@ namespace PelriNo.Maintenance.DatabaseUpdate
             if (new[] { "MY", "BN", "SG", "KH" }.Contains(sd?.SystemDataValue))
             {
                 // Default options are created once, only when none exist, with cash sales and
-                // purchases both set to Normal.
+                // purchases both set to Rounding.
                 if (RoundingOptions.GetInstance(ObjectSpace) == null)
                 {
                     var obj = RoundingOptions.CreateInstance(ObjectSpace);
-                    obj.CashPurchase = CashRoundingStrategy.Normal;
-                    obj.CashSales = CashRoundingStrategy.Normal;
+                    obj.CashPurchase = CashRoundingStrategy.Rounding;
+                    obj.CashSales = CashRoundingStrategy.Rounding;
                     ObjectSpace.CommitChanges();
                 }
             }

@@ -9,13 +9,8 @@ namespace PelriNo.BO.Others
         Block = 1,
         [DevExpress.Xpo.DisplayName("Need Password")] NeedPassword = 2,
 
-        [DevExpress.Xpo.DisplayName("NonApplicable")] NonApplicable = 3,
-        None = NoBlock,
-        Proceed = NoBlock,
-        ProceedWithNoLimit = NoBlock,
-        HaveSufficientCreditLimit = NoBlock,
-        Terminate = Block,
-        Password = NeedPassword,
+        [DevExpress.Xpo.DisplayName("NonApplicable")] NonApplicable = 3
+
     }
 
     public enum CreditControlMatrixItemType

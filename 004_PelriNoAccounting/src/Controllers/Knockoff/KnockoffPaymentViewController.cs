@@ -49,14 +49,14 @@ namespace PelriNo.Accounting.Controllers.Knockoff
                 // Validation Control for sales customer payment  
                 var os = (XPObjectSpace)sender;
                 Session session = os.Session;
-                var control = AllowBlockWarningControl.Undefined;
+                var control = AllowBlockWarningControl.Allow;
                 if (item is IARKnockoffPayment)
-                    control = PelriNo.BO.Maint.SystemData.GetSystemData(session, "CustomerPaymentNotFullyKnockOff", AllowBlockWarningControl.Undefined);
+                    control = PelriNo.BO.Maint.SystemData.GetSystemData(session, "CustomerPaymentNotFullyKnockOff", AllowBlockWarningControl.Allow);
                 else if (item is IAPKnockoffPayment)
-                    control = PelriNo.BO.Maint.SystemData.GetSystemData(session, "SupplierPaymentNotFullyKnockOff", AllowBlockWarningControl.Undefined);
-                // Payments that are neither AR nor AP, and a setting left Undefined, skip the
-                // check.
-                if (control == AllowBlockWarningControl.Undefined) return;
+                    control = PelriNo.BO.Maint.SystemData.GetSystemData(session, "SupplierPaymentNotFullyKnockOff", AllowBlockWarningControl.Allow);
+                // Payments that are neither AR nor AP, and a setting of Allow (also when none is
+                // stored), skip the check.
+                if (control == AllowBlockWarningControl.Allow) return;
                 // Only a positive unmatched amount triggers the check. Zero or negative amounts
                 // pass.
                 if (item.UnmatchAmount > 0)
@@ -87,7 +87,7 @@ namespace PelriNo.Accounting.Controllers.Knockoff
             dc.SaveOnAccept = false;
             // Hard block hides the accept button, so the dialog can only be cancelled and the
             // commit stays cancelled.
-            if (control == AllowBlockWarningControl.HardBlock)
+            if (control == AllowBlockWarningControl.Block)
                 dc.AcceptAction.Active.SetItemValue("Block", false);
             else
             {

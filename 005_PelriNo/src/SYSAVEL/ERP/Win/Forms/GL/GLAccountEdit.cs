@@ -503,7 +503,7 @@ namespace SYSAVEL.ERP.Win.Forms.GL
 
 			bool isSub = GLAccount.IsSubAccount;
 			string accTypeCode = GLAccount.AccountType.AccountCode;
-			SAType specialAcc = SAType.None;
+			SAType specialAcc = SAType.NONE;
 			if (specialAccountId_le.EditValue is int)
 			{
 				SpecialAccountObject selectedRow = specialAccountId_le.GetSelectedDataRow() as SpecialAccountObject;
@@ -645,7 +645,7 @@ namespace SYSAVEL.ERP.Win.Forms.GL
 
 			if (curAcc != null)
 			{
-				if ((curAcc.SACode == SAType.None) && (curAcc.SubAccount != null) && (curAcc.SubAccount.SACode == SAType.CNA))
+				if ((curAcc.SACode == SAType.NONE) && (curAcc.SubAccount != null) && (curAcc.SubAccount.SACode == SAType.CNA))
 					return false;
 			}
 			return true;

@@ -139,7 +139,7 @@ namespace SYSAVEL.ERP.Win.Forms.GL
                     XA.CollectionSource collectionSource = new XA.CollectionSource(objectSpace, typeof(BO.Posting.GLTransaction));
                     // The list always shows opening-balance transactions; the criteria below only
                     // narrow it further.
-                    collectionSource.SetCriteria("Document", new DevExpress.Data.Filtering.BinaryOperator("TransactionType", QN.TranxType.ObpTransaction).ToString());
+                    collectionSource.SetCriteria("Document", new DevExpress.Data.Filtering.BinaryOperator("TransactionType", QN.TranxType.OB).ToString());
 
                     if (this.dataSource != null)
                     {
