@@ -261,7 +261,12 @@ namespace DevExpress.XtraEditors
         void Use(RepositoryItemCheckEdit item)
         {
             properties = item;
-            item.Changed += (s, e) => { if (properties == item) AutoCheck = !item.ReadOnly; };
+            item.Changed += (s, e) =>
+            {
+                if (properties != item) return;
+                AutoCheck = !item.ReadOnly;
+                if (!string.IsNullOrEmpty(item.Caption)) Text = item.Caption;
+            };
             AutoCheck = !item.ReadOnly;
             if (!string.IsNullOrEmpty(item.Caption)) Text = item.Caption;
         }

@@ -31,6 +31,7 @@ namespace DevExpress.XtraEditors.Repository
         public event EventHandler EditValueChanged;
         public event EventHandler Enter;
         internal event EventHandler Changed;
+        internal void RaiseChanged() => Changed?.Invoke(this, EventArgs.Empty);
         internal void RaiseEnter(object sender) => Enter?.Invoke(sender, EventArgs.Empty);
 
         /// <summary>The text an editor or a grid cell shows for a value.</summary>
@@ -135,7 +136,8 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemCheckEdit : RepositoryItem
     {
-        public string Caption { get; set; } = "";
+        string caption = "";
+        public string Caption { get => caption; set { caption = value ?? ""; RaiseChanged(); } }
         public object ValueChecked { get; set; } = true;
         public object ValueUnchecked { get; set; } = false;
     }
