@@ -76,6 +76,9 @@ namespace DevExpress.ExpressApp.Win
 
         protected override ShowViewStrategyBase CreateShowViewStrategy() => new WinShowViewStrategy(this);
 
+        public override DetailView CreateDetailView(IObjectSpace objectSpace, IModelDetailView modelDetailView, bool isRoot, object obj) =>
+            new WinDetailView(modelDetailView, objectSpace, obj, this, isRoot);
+
         public override ListEditor CreateListEditor(IModelListView modelListView, ListView listView)
         {
             Type type = modelListView?.ModelClass?.TypeInfo?.Type ?? listView?.ObjectTypeInfo?.Type;

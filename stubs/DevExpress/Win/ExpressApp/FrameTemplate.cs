@@ -100,51 +100,16 @@ namespace DevExpress.ExpressApp.Win
                     treeEditor.TreeList.DoubleClick += (s, e) => ProcessCurrentObject(owner);
                 return grid;
             }
-            if (shown is DetailView detail) return DetailLayout(detail);
-            return new Label { Text = shown.Caption };
+            if (shown is WinDetailView detail)
+                foreach (KeyValuePair<ListPropertyEditor, ToolStrip> nested in detail.NestedToolbars)
+                    if (nested.Key.Frame != null) nested.Key.Frame.SetTemplate(new NestedTemplate(this, nested.Key.Frame, nested.Value));
+            return shown.Control as Control ?? new Label { Text = shown.Caption };
         }
 
         void ProcessCurrentObject(Frame owner)
         {
             SimpleAction action = owner.GetController<ListViewProcessCurrentObjectController>()?.ProcessCurrentObjectAction;
             if (action != null) Run(() => action.DoExecute());
-        }
-
-        /// <summary>A detail view's visible editors, one a row with its caption; a collection's list gets a toolbar of its own and the full width.</summary>
-        Control DetailLayout(DetailView detail)
-        {
-            var layout = new LayoutControl { Root = new LayoutControlGroup { Name = "Root" } };
-            const int captionWidth = 170, left = captionWidth + 16;
-            int top = 8;
-            foreach (ViewItem item in detail.Items.Where(i => i.Visibility != ViewItemVisibility.Hide))
-            {
-                if (!(item.Control is Control control)) continue;
-                var layoutItem = new LayoutControlItem { Name = item.Id, Text = item.Caption ?? item.Id, Control = control, TextSize = new Size(captionWidth, 20) };
-                layout.Root.Items.Add(layoutItem);
-                if (item is ListPropertyEditor list && list.Frame != null)
-                {
-                    var panel = new Panel { Left = 8, Top = top + 22, Width = 760, Height = 220, Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top };
-                    var nestedBar = new ToolStrip { GripStyle = ToolStripGripStyle.Hidden, Dock = DockStyle.Top };
-                    control.Dock = DockStyle.Fill;
-                    panel.Controls.Add(control);
-                    panel.Controls.Add(nestedBar);
-                    layout.Controls.Add(new Label { Text = layoutItem.Text, Left = 8, Top = top, AutoSize = true });
-                    layoutItem.TextVisible = false;
-                    layout.Controls.Add(panel);
-                    list.Frame.SetTemplate(new NestedTemplate(this, list.Frame, nestedBar));
-                    top += panel.Height + 30;
-                }
-                else
-                {
-                    control.Left = left;
-                    control.Top = top;
-                    control.Width = Math.Max(control.Width, 260);
-                    layout.Controls.Add(control);
-                    top += Math.Max(control.Height, 20) + 8;
-                }
-            }
-            detail.LayoutManager = new WinLayoutManager(layout, detail);
-            return layout;
         }
 
         /// <summary>Rebuilds the toolbar (and a popup's OK and Cancel) from the frame's active actions.</summary>

@@ -219,7 +219,7 @@ namespace DevExpress.ExpressApp.Win.Editors
             if (GridView == null) return;
             GridView.Columns.Clear();
             int index = 0;
-            foreach (ColumnWrapper column in Columns)
+            foreach (ColumnWrapper column in Columns.Where(c => c.Model.MemberInfo == null || !c.Model.MemberInfo.IsList))
             {
                 GridColumn gridColumn = GridView.Columns.AddField(column.PropertyName);
                 gridColumn.Caption = column.Caption;

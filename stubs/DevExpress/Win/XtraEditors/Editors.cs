@@ -19,6 +19,7 @@ namespace DevExpress.XtraEditors
         object EditValue { get; set; }
         RepositoryItem Properties { get; }
         bool IsModified { get; set; }
+        ControlBindingsCollection DataBindings { get; }
         event EventHandler EditValueChanged;
     }
 

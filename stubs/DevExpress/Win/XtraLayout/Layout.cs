@@ -207,6 +207,17 @@ namespace DevExpress.XtraLayout
         public LayoutOptionsView OptionsView { get; } = new LayoutOptionsView();
         public bool AllowCustomization { get; set; } = true;
         public LayoutFocusHelper FocusHelper { get; }
+        /// <summary>The control of this layout that has the focus; the layout itself when none has.</summary>
+        public Control ActiveControl
+        {
+            get
+            {
+                Control active = FindForm()?.ActiveControl;
+                while (active is ContainerControl container && container.ActiveControl != null) active = container.ActiveControl;
+                return active != null && Contains(active) ? active : this;
+            }
+            set => value?.Focus();
+        }
         public object DataSource { get; set; }
         public void BeginUpdate() => SuspendLayout();
         public void EndUpdate() { ResumeLayout(true); ApplyVisibility(); }
