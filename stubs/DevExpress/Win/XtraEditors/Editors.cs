@@ -19,6 +19,7 @@ namespace DevExpress.XtraEditors
         object EditValue { get; set; }
         RepositoryItem Properties { get; }
         bool IsModified { get; set; }
+        ControlBindingsCollection DataBindings { get; }
         event EventHandler EditValueChanged;
     }
 
@@ -261,7 +262,12 @@ namespace DevExpress.XtraEditors
         void Use(RepositoryItemCheckEdit item)
         {
             properties = item;
-            item.Changed += (s, e) => { if (properties == item) AutoCheck = !item.ReadOnly; };
+            item.Changed += (s, e) =>
+            {
+                if (properties != item) return;
+                AutoCheck = !item.ReadOnly;
+                if (!string.IsNullOrEmpty(item.Caption)) Text = item.Caption;
+            };
             AutoCheck = !item.ReadOnly;
             if (!string.IsNullOrEmpty(item.Caption)) Text = item.Caption;
         }
