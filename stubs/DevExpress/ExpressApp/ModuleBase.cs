@@ -38,8 +38,10 @@ namespace DevExpress.ExpressApp
 
         protected virtual IEnumerable<Type> GetRegularTypes() => AssemblyTypes();
 
+        /// <summary>The module assembly's public types; none for the framework's own modules, which name what they bring.</summary>
         IEnumerable<Type> AssemblyTypes()
         {
+            if (GetType().Assembly == typeof(ModuleBase).Assembly) return Type.EmptyTypes;
             try { return GetType().Assembly.GetExportedTypes(); }
             catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null && t.IsPublic); }
         }
