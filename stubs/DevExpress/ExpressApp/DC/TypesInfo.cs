@@ -141,18 +141,19 @@ namespace DevExpress.ExpressApp.DC
         public bool IsVisible => !(FindAttribute<BrowsableAttribute>()?.Browsable == false);
         public bool IsReadOnly => !property.CanWrite || property.GetSetMethod() == null || FindAttribute<ReadOnlyAttribute>()?.IsReadOnly == true;
         public bool IsKey => Attributes.Any(a => a.GetType().Name == "KeyAttribute");
-        public bool IsList => typeof(IList).IsAssignableFrom(MemberType) || ListElementType != null && MemberType != typeof(string);
+        public bool IsList => ListElementType != null;
         public bool IsAssociation => Attributes.Any(a => a.GetType().Name == "AssociationAttribute");
         public bool IsAggregated => Attributes.Any(a => a.GetType().Name == "AggregatedAttribute");
         public bool IsPersistent =>
             Owner.IsPersistent && !IsList && property.CanWrite && !Attributes.Any(a => a.GetType().Name == "NonPersistentAttribute" || a.GetType().Name == "PersistentAliasAttribute")
             || Attributes.Any(a => a.GetType().Name == "PersistentAttribute");
 
+        /// <summary>The element type of a collection member (not of a string or an array value).</summary>
         public Type ListElementType
         {
             get
             {
-                if (MemberType == typeof(string)) return null;
+                if (MemberType == typeof(string) || MemberType.IsArray) return null;
                 for (Type t = MemberType; t != null; t = t.BaseType)
                     if (t.IsGenericType && t.GetGenericArguments().Length == 1 && typeof(IEnumerable).IsAssignableFrom(t)) return t.GetGenericArguments()[0];
                 Type list = MemberType.GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>));
