@@ -36,7 +36,6 @@ namespace DevExpress.ExpressApp
         public IFrameTemplate Template { get; private set; }
         public bool IsDisposed { get; private set; }
 
-        public event EventHandler ViewChanged;
         public event EventHandler TemplateChanged;
 
         public void RegisterControllers(IEnumerable<Controller> added)
@@ -54,8 +53,6 @@ namespace DevExpress.ExpressApp
 
         public T GetController<T>() where T : Controller => controllers.OfType<T>().FirstOrDefault();
 
-        public Controller GetController(Type type) => controllers.FirstOrDefault(type.IsInstanceOfType);
-
         /// <summary>Shows a view: the view controllers leave the old one and activate on the new one where it fits.</summary>
         public virtual bool SetView(View view)
         {
@@ -69,7 +66,6 @@ namespace DevExpress.ExpressApp
                     item.Setup(view.ObjectSpace, Application);
             }
             Template?.SetView(view);
-            ViewChanged?.Invoke(this, EventArgs.Empty);
             UpdateActions();
             return true;
         }
@@ -105,6 +101,7 @@ namespace DevExpress.ExpressApp
             : base(application, context, controllers.ToArray())
         {
             IsMain = isMain;
+            foreach (WindowController controller in Controllers.OfType<WindowController>()) controller.UpdateFit();
         }
 
         public bool IsMain { get; }
