@@ -25,6 +25,8 @@ namespace DevExpress.ExpressApp
             Application = application;
             IsRoot = isRoot;
             if (model != null && !model.AllowEdit) AllowEdit.SetItemValue("Model.AllowEdit", false);
+            if (model != null && !model.AllowNew) AllowNew.SetItemValue("Model.AllowNew", false);
+            if (model != null && !model.AllowDelete) AllowDelete.SetItemValue("Model.AllowDelete", false);
         }
 
         public string Id { get; protected set; }

@@ -58,6 +58,8 @@ namespace DevExpress.ExpressApp.Model
         string Caption { get; set; }
         IModelClass ModelClass { get; }
         bool AllowEdit { get; set; }
+        bool AllowNew { get; set; }
+        bool AllowDelete { get; set; }
     }
 
     public interface IModelObjectView : IModelView { }
@@ -161,7 +163,18 @@ namespace DevExpress.ExpressApp.Model
                 items.Add(item);
                 columns.Add(item);
             }
-            AllowEdit = true;
+            AllowEdit = AllowNew = AllowDelete = true;
+            foreach (ModelDefaultAttribute setting in modelClass.TypeInfo.Type.GetCustomAttributes(typeof(ModelDefaultAttribute), true))
+            {
+                bool value = string.Equals(setting.PropertyValue, "true", StringComparison.OrdinalIgnoreCase);
+                switch (setting.PropertyName)
+                {
+                    case "Caption": Caption = setting.PropertyValue; break;
+                    case "AllowEdit": AllowEdit = value; break;
+                    case "AllowNew": AllowNew = value; break;
+                    case "AllowDelete": AllowDelete = value; break;
+                }
+            }
         }
 
         readonly ModelList<IModelMemberViewItem> items = new ModelList<IModelMemberViewItem>();
@@ -173,6 +186,8 @@ namespace DevExpress.ExpressApp.Model
         public string Caption { get; set; }
         public IModelClass ModelClass { get; }
         public bool AllowEdit { get; set; }
+        public bool AllowNew { get; set; }
+        public bool AllowDelete { get; set; }
         public IModelList<IModelMemberViewItem> Items => items;
         public IModelList<IModelColumn> Columns => columns;
         public string DetailViewId { get; set; }

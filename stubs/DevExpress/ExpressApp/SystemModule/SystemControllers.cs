@@ -127,6 +127,12 @@ namespace DevExpress.ExpressApp.SystemModule
             if (View is ObjectView view && view.ObjectTypeInfo != null) NewObjectAction.Items.Add(new ChoiceActionItem(view.ObjectTypeInfo.Name, view.ObjectTypeInfo.Type));
         }
 
+        protected override void UpdateActionActivity(ActionBase action)
+        {
+            base.UpdateActionActivity(action);
+            if (action == NewObjectAction && View != null) action.Enabled.SetItemValue("View.AllowNew", View.AllowNew);
+        }
+
         protected virtual void New(SingleChoiceActionExecuteEventArgs e)
         {
             Type type = e.SelectedChoiceActionItem?.Data as Type ?? (View as ObjectView)?.ObjectTypeInfo?.Type;
@@ -158,6 +164,12 @@ namespace DevExpress.ExpressApp.SystemModule
         }
 
         public SimpleAction DeleteAction { get; }
+
+        protected override void UpdateActionActivity(ActionBase action)
+        {
+            base.UpdateActionActivity(action);
+            if (action == DeleteAction && View != null) action.Enabled.SetItemValue("View.AllowDelete", View.AllowDelete);
+        }
 
         protected virtual void Delete(SimpleActionExecuteEventArgs e)
         {
