@@ -169,7 +169,6 @@ namespace DevExpress.ExpressApp.Model
                 bool value = string.Equals(setting.PropertyValue, "true", StringComparison.OrdinalIgnoreCase);
                 switch (setting.PropertyName)
                 {
-                    case "Caption": Caption = setting.PropertyValue; break;
                     case "AllowEdit": AllowEdit = value; break;
                     case "AllowNew": AllowNew = value; break;
                     case "AllowDelete": AllowDelete = value; break;
@@ -254,7 +253,8 @@ namespace DevExpress.ExpressApp.Model
         internal static string ClassCaption(ITypeInfo typeInfo)
         {
             object[] attributes = typeInfo.Type.GetCustomAttributes(true);
-            return AttributeValue(attributes, "XafDisplayNameAttribute", "DisplayName") as string
+            return attributes.OfType<ModelDefaultAttribute>().FirstOrDefault(a => a.PropertyName == "Caption")?.PropertyValue
+                ?? AttributeValue(attributes, "XafDisplayNameAttribute", "DisplayName") as string
                 ?? AttributeValue(attributes, "DisplayNameAttribute", "DisplayName") as string
                 ?? XafMemberInfo.CaptionFromName(typeInfo.Name);
         }
