@@ -58,6 +58,8 @@ namespace DevExpress.ExpressApp.Model
         string Caption { get; set; }
         IModelClass ModelClass { get; }
         bool AllowEdit { get; set; }
+        bool AllowNew { get; set; }
+        bool AllowDelete { get; set; }
     }
 
     public interface IModelObjectView : IModelView { }
@@ -161,7 +163,17 @@ namespace DevExpress.ExpressApp.Model
                 items.Add(item);
                 columns.Add(item);
             }
-            AllowEdit = true;
+            AllowEdit = AllowNew = AllowDelete = true;
+            foreach (ModelDefaultAttribute setting in modelClass.TypeInfo.Type.GetCustomAttributes(typeof(ModelDefaultAttribute), true))
+            {
+                bool value = string.Equals(setting.PropertyValue, "true", StringComparison.OrdinalIgnoreCase);
+                switch (setting.PropertyName)
+                {
+                    case "AllowEdit": AllowEdit = value; break;
+                    case "AllowNew": AllowNew = value; break;
+                    case "AllowDelete": AllowDelete = value; break;
+                }
+            }
         }
 
         readonly ModelList<IModelMemberViewItem> items = new ModelList<IModelMemberViewItem>();
@@ -173,6 +185,8 @@ namespace DevExpress.ExpressApp.Model
         public string Caption { get; set; }
         public IModelClass ModelClass { get; }
         public bool AllowEdit { get; set; }
+        public bool AllowNew { get; set; }
+        public bool AllowDelete { get; set; }
         public IModelList<IModelMemberViewItem> Items => items;
         public IModelList<IModelColumn> Columns => columns;
         public string DetailViewId { get; set; }
@@ -207,7 +221,7 @@ namespace DevExpress.ExpressApp.Model
                 if (views.TryGetValue(id, out ModelObjectView view)) return view;
                 foreach (ITypeInfo typeInfo in XafTypesInfo.Instance.PersistentTypes)
                     if (id == DetailViewId(typeInfo.Type) || id == ListViewId(typeInfo.Type) || id == LookupListViewId(typeInfo.Type))
-                        return GetView(id, typeInfo.Type);
+                        return GetView(id, typeInfo.Type, id != DetailViewId(typeInfo.Type));
                 return null;
             }
         }
@@ -218,11 +232,10 @@ namespace DevExpress.ExpressApp.Model
             return found;
         }
 
-        public ModelObjectView GetView(string id, Type type)
+        public ModelObjectView GetView(string id, Type type, bool list)
         {
             if (!views.TryGetValue(id, out ModelObjectView view))
             {
-                bool list = id.EndsWith("_ListView") || id.EndsWith("_LookupListView");
                 views[id] = view = new ModelObjectView(id, GetClass(XafTypesInfo.Instance.FindTypeInfo(type)), list);
                 if (list) view.DetailViewId = DetailViewId(type);
             }
@@ -240,7 +253,8 @@ namespace DevExpress.ExpressApp.Model
         internal static string ClassCaption(ITypeInfo typeInfo)
         {
             object[] attributes = typeInfo.Type.GetCustomAttributes(true);
-            return AttributeValue(attributes, "XafDisplayNameAttribute", "DisplayName") as string
+            return attributes.OfType<ModelDefaultAttribute>().FirstOrDefault(a => a.PropertyName == "Caption")?.PropertyValue
+                ?? AttributeValue(attributes, "XafDisplayNameAttribute", "DisplayName") as string
                 ?? AttributeValue(attributes, "DisplayNameAttribute", "DisplayName") as string
                 ?? XafMemberInfo.CaptionFromName(typeInfo.Name);
         }

@@ -10,20 +10,14 @@ namespace DevExpress.ExpressApp.Security
         object GetHashObject();
     }
 
-    public interface IPermissionDictionary
-    {
-        IEnumerable<T> GetPermissions<T>();
-    }
+    public interface IPermissionDictionary { }
 
     public interface IPermissionRequestProcessor
     {
         bool IsGranted(IPermissionRequest permissionRequest);
     }
 
-    public interface ISecurityRole
-    {
-        string Name { get; }
-    }
+    public interface ISecurityRole { }
 
     public interface ISecurityUserWithRoles
     {
@@ -58,7 +52,7 @@ namespace DevExpress.ExpressApp.Security
         bool IsGranted(IPermissionRequest permissionRequest);
     }
 
-    /// <summary>The security of a logged-on user: each request goes to the registered processors; none refusing grants it.</summary>
+    /// <summary>The security of a logged-on user: a request is granted when no registered processor refuses it and a stored user is granted it.</summary>
     public class SecurityStrategy : ISecurityStrategyBase
     {
         public static IList<Type> AdditionalSecuredTypes { get; } = new List<Type>();
@@ -72,7 +66,7 @@ namespace DevExpress.ExpressApp.Security
         {
             foreach (IPermissionRequestProcessor processor in RequestProcessors)
                 if (!processor.IsGranted(permissionRequest)) return false;
-            return true;
+            return !(User is Strategy.SecuritySystemUser user) || user.IsGranted(permissionRequest);
         }
     }
 }
@@ -80,14 +74,6 @@ namespace DevExpress.ExpressApp.Security
 namespace DevExpress.ExpressApp
 {
     using DevExpress.ExpressApp.Security;
-
-    /// <summary>A request for a named operation (a custom right).</summary>
-    public class OperationPermissionRequest : IPermissionRequest
-    {
-        public OperationPermissionRequest(string operation) { Operation = operation; }
-        public string Operation { get; }
-        public object GetHashObject() => Operation;
-    }
 
     /// <summary>The application's security: the current user and whether a request is granted (all is, when no security is set).</summary>
     public static class SecuritySystem

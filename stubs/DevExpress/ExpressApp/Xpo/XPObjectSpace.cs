@@ -9,6 +9,7 @@ using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
+using DevExpress.Xpo.Metadata;
 
 namespace DevExpress.ExpressApp.Xpo
 {
@@ -42,10 +43,8 @@ namespace DevExpress.ExpressApp.Xpo
         public event EventHandler Committed;
         public event EventHandler<ObjectManipulatingEventArgs> ObjectSaving;
         public event EventHandler<ObjectManipulatingEventArgs> ObjectSaved;
-        public event EventHandler<ObjectsManipulatingEventArgs> ObjectDeleting;
         public event EventHandler<CancelEventArgs> Refreshing;
         public event EventHandler Reloaded;
-        public event EventHandler<CancelEventArgs> RollingBack;
         public event EventHandler<HandledEventArgs> CustomCommitChanges;
         public event EventHandler<HandledEventArgs> CustomRollBack;
         public event EventHandler<HandledEventArgs> CustomRefresh;
@@ -116,17 +115,29 @@ namespace DevExpress.ExpressApp.Xpo
 
         public IList GetObjects(Type type) => GetObjects(type, null);
 
-        public IList GetObjects(Type type, CriteriaOperator criteria) =>
-            new XPCollection(PersistentCriteriaEvaluationBehavior.InTransaction, Session, type, criteria).Cast<object>().ToList();
+        public IList GetObjects(Type type, CriteriaOperator criteria) => GetObjects(type, criteria, false);
+
+        /// <summary>The objects that fit; inTransaction also takes this object space's unsaved changes into account.</summary>
+        public IList GetObjects(Type type, CriteriaOperator criteria, bool inTransaction) =>
+            new XPCollection(inTransaction ? PersistentCriteriaEvaluationBehavior.InTransaction : PersistentCriteriaEvaluationBehavior.BeforeTransaction, Session, type, criteria).Cast<object>().ToList();
 
         public IList<T> GetObjects<T>() => GetObjects<T>(null);
 
-        public IList<T> GetObjects<T>(CriteriaOperator criteria) => GetObjects(typeof(T), criteria).Cast<T>().ToList();
+        public IList<T> GetObjects<T>(CriteriaOperator criteria) => GetObjects<T>(criteria, false);
+
+        public IList<T> GetObjects<T>(CriteriaOperator criteria, bool inTransaction) => GetObjects(typeof(T), criteria, inTransaction).Cast<T>().ToList();
+
+        /// <summary>Tells the object space's listeners that a member of an object changed (a value set without the object's own notice).</summary>
+        public void RaiseObjectPropertyChanged(object obj, string propertyName)
+        {
+            object value = XafTypesInfo.Instance.FindTypeInfo(obj.GetType()).FindMember(propertyName)?.GetValue(obj);
+            isModified = true;
+            ObjectChanged?.Invoke(this, new ObjectChangedEventArgs(obj, propertyName, null, value));
+        }
 
         public void Delete(object obj)
         {
             IList objects = obj as IList ?? new[] { obj };
-            ObjectDeleting?.Invoke(this, new ObjectsManipulatingEventArgs(objects));
             foreach (object o in objects.Cast<object>().ToList()) Session.Delete(o);
             isModified = true;
         }
@@ -179,9 +190,6 @@ namespace DevExpress.ExpressApp.Xpo
 
         public void Rollback()
         {
-            var rolling = new CancelEventArgs();
-            RollingBack?.Invoke(this, rolling);
-            if (rolling.Cancel) return;
             var custom = new HandledEventArgs();
             CustomRollBack?.Invoke(this, custom);
             if (!custom.Handled) Session.DropChanges();
@@ -209,8 +217,8 @@ namespace DevExpress.ExpressApp.Xpo
             Reloaded?.Invoke(this, EventArgs.Empty);
         }
 
-        /// <summary>A further object space over the same store (its commit is seen here after a refresh).</summary>
-        public IObjectSpace CreateNestedObjectSpace() => new XPObjectSpace(new UnitOfWork(Session.DataLayer));
+        /// <summary>A nested object space: a further unit of work over the same store (its commit is seen here after a refresh).</summary>
+        public IObjectSpace CreateNestedObjectSpace() => new XPNestedObjectSpace(new UnitOfWork(Session.DataLayer));
 
         public void Dispose()
         {
@@ -220,6 +228,11 @@ namespace DevExpress.ExpressApp.Xpo
             Session.Dispose();
             Disposed?.Invoke(this, EventArgs.Empty);
         }
+    }
+
+    public class XPNestedObjectSpace : XPObjectSpace, INestedObjectSpace
+    {
+        public XPNestedObjectSpace(UnitOfWork session) : base(session) { }
     }
 
     /// <summary>Creates object spaces over one data layer; an in-memory store unless a data layer is given.</summary>
@@ -238,11 +251,19 @@ namespace DevExpress.ExpressApp.Xpo
 
         public IObjectSpace CreateUpdatingObjectSpace(bool allowUpdateSchema) => CreateObjectSpace();
 
-        /// <summary>Makes the data layer's dictionary know the classes (their tables are created as the store is written).</summary>
+        /// <summary>Creates the store's tables of each persistent class: the table of each class of its chain that
+        /// stores its own members (named by Persistent, else the class; none for a non-persistent class or one mapped to its parent's table).</summary>
         public void UpdateSchema(IEnumerable<Type> types)
         {
-            foreach (Type type in types.Where(t => XafTypesInfo.Instance.FindTypeInfo(t).IsPersistent && !t.IsAbstract))
-                DataLayer.Dictionary.GetClassInfo(type);
+            if (!(DataLayer.ConnectionProvider is InMemoryDataStore store)) return;
+            foreach (Type type in types.Where(t => XafTypesInfo.Instance.FindTypeInfo(t).IsPersistent))
+                for (XPClassInfo classInfo = DataLayer.Dictionary.GetClassInfo(type); classInfo != null; classInfo = classInfo.BaseClass)
+                {
+                    Type classType = classInfo.ClassType;
+                    if (classType.GetCustomAttributes(typeof(NonPersistentAttribute), false).Length > 0) continue;
+                    if (((MapInheritanceAttribute)Attribute.GetCustomAttribute(classType, typeof(MapInheritanceAttribute), false))?.MapType == MapInheritanceType.ParentTable) continue;
+                    store.GetTable(((PersistentAttribute)Attribute.GetCustomAttribute(classType, typeof(PersistentAttribute), false))?.MapTo ?? classType.Name, true);
+                }
         }
     }
 }
