@@ -11,10 +11,10 @@ namespace PelriNo.Helpers
     public static class DiscountHelper
     {
         /// <summary>
-        /// Any of these separators splits a discount expression, so "10%/5", "10%,5" and "10% 5"
-        /// read the same.
+        /// Any of these separators splits a discount expression, so "10%+5", "10%/5", "10%,5" and
+        /// "10% 5" read the same.
         /// </summary>
-        private static char[] delimiters = new char[] { '/', ',', ';', ' ' };
+        private static char[] delimiters = new char[] { '+', '/', ',', ';', ' ' };
 
         public static decimal GetDiscountAmount(decimal amount, string discount,
             DiscountMethod discountMethod = DiscountMethod.ByValueAndPercentage)
