@@ -4,10 +4,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.DC;
+using DevExpress.Persistent.Base;
 
 namespace DevExpress.Persistent.Validation
 {
@@ -63,11 +66,22 @@ namespace DevExpress.Persistent.Validation
             return Regex.Replace(template, @"\{([^{}]+)\}", match =>
             {
                 string name = match.Groups[1].Value.Trim();
-                if (name == "TargetObject") return Convert.ToString(target);
+                if (name == "TargetObject") return DisplayText(target);
                 foreach (object source in new object[] { this, properties })
                     if (RuleCriteriaHelper.TryGetMemberValue(source, name, out object ruleValue)) return Convert.ToString(ruleValue);
                 return RuleCriteriaHelper.TryGetMemberValue(target, name, out object value) ? Convert.ToString(value) : match.Value;
             });
+        }
+
+        /// <summary>An object as a user knows it: its default property's value (XafDefaultProperty, DefaultProperty, FriendlyKeyProperty), else its text.</summary>
+        private static string DisplayText(object target)
+        {
+            if (target == null) return string.Empty;
+            Type type = target.GetType();
+            string member = type.GetCustomAttributes<XafDefaultPropertyAttribute>(true).FirstOrDefault()?.Name
+                ?? type.GetCustomAttributes<DefaultPropertyAttribute>(true).FirstOrDefault()?.Name
+                ?? type.GetCustomAttributes<FriendlyKeyPropertyAttribute>(true).FirstOrDefault(a => a.GetType() == typeof(FriendlyKeyPropertyAttribute))?.MemberName;
+            return member != null && RuleCriteriaHelper.TryGetMemberValue(target, member, out object value) ? Convert.ToString(value) : target.ToString();
         }
 
         internal static bool IsNullOrEmpty(object value) =>
