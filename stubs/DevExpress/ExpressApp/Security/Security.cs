@@ -10,20 +10,14 @@ namespace DevExpress.ExpressApp.Security
         object GetHashObject();
     }
 
-    public interface IPermissionDictionary
-    {
-        IEnumerable<T> GetPermissions<T>();
-    }
+    public interface IPermissionDictionary { }
 
     public interface IPermissionRequestProcessor
     {
         bool IsGranted(IPermissionRequest permissionRequest);
     }
 
-    public interface ISecurityRole
-    {
-        string Name { get; }
-    }
+    public interface ISecurityRole { }
 
     public interface ISecurityUserWithRoles
     {
@@ -80,14 +74,6 @@ namespace DevExpress.ExpressApp.Security
 namespace DevExpress.ExpressApp
 {
     using DevExpress.ExpressApp.Security;
-
-    /// <summary>A request for a named operation (a custom right).</summary>
-    public class OperationPermissionRequest : IPermissionRequest
-    {
-        public OperationPermissionRequest(string operation) { Operation = operation; }
-        public string Operation { get; }
-        public object GetHashObject() => Operation;
-    }
 
     /// <summary>The application's security: the current user and whether a request is granted (all is, when no security is set).</summary>
     public static class SecuritySystem
