@@ -15,7 +15,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.ExpressApp;
 using PelriNo.Interfaces;
-using BS.Persistent;
 using PelriNo.BO.AR;
 using PelriNo.BO.Sales;
 using DevExpress.ExpressApp.Templates;

@@ -11,7 +11,6 @@ using PelriNo.Sys;
 using PelriNo.Interfaces;
 using System;
 using DevExpress.ExpressApp.Security;
-using PelriNo.DatabaseUpdate;
 using DevExpress.Persistent.Validation;
 using PelriNo.BO;
 using PelriNo.Helpers;

@@ -5,7 +5,6 @@ using System.Linq;
 using DevExpress.ExpressApp;
 using DevExpress.Persistent.Base;
 using PelriNo.BO;
-using PelriNo.BO.KO;
 using PelriNo.Interfaces;
 using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;

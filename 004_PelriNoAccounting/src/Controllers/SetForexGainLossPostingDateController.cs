@@ -8,7 +8,6 @@ using PelriNo.Helpers;
 using PelriNo.Interfaces;
 using PelriNo.Sys;
 using PelriNo.Sys.Interfaces;
-using PelriNo.Sys.PostedResetters;
 using System;
 using System.ComponentModel;
 using System.Linq;

@@ -1,8 +1,10 @@
 using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Security;
+using DevExpress.ExpressApp.Security.Strategy;
 using DevExpress.ExpressApp.SystemModule;
 using DevExpress.Persistent.Base;
+using PelriNo.Sys.Security;
 
 namespace PelriNo.Security
 {
