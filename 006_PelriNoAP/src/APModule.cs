@@ -49,19 +49,10 @@ using Xpand.ExpressApp;
 using PelriNo.BO.Base;
 using PelriNo.BO.WTax;
 using PelriNo.AP.Controllers;
-using PelriNo.BO.ConditionTable;
-using PelriNo.BO.Checks;
-using PelriNo.BO.JobCosting;
-using PelriNo.BO.TaxRefund;
 using PelriNo.Report.Win;
 using PelriNo.Base;
 using PelriNo.Base.Controllers;
-using PelriNo.BO.IFRS16;
-using PelriNo.BO.Warranty;
 using PelriNo.Sys;
-using PelriNo.Base.DatabaseUpdate;
-using PelriNo.Controls.Interfaces;
-using PelriNo.Controls.Win;
 
 namespace PelriNo.AP
 {

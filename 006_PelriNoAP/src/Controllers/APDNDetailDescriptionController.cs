@@ -7,8 +7,6 @@ using DevExpress.Persistent.Base;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using PelriNo.Base;
-using PelriNo.Common.CommonForm;
-using PelriNo.Common.Utils;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.Editors;
 using DevExpress.Data.Filtering;

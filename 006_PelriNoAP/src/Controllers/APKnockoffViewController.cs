@@ -8,7 +8,6 @@ using PelriNo.BO.AP;
 using PelriNo.BO.Base;
 using PelriNo.BO.GL;
 using PelriNo.BO.Purchase;
-using PelriNo.Core;
 using PelriNo.Helpers;
 using PelriNo.Interfaces;
 using PelriNo.Sys;

@@ -4,8 +4,6 @@ using DevExpress.Xpo;
 using DevExpress.Persistent.Base;
 using System.Xml.Serialization;
 using PelriNo.Base;
-using PelriNo.Common.CommonForm;
-using PelriNo.Common.Utils;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.Editors;
 using DevExpress.Data.Filtering;
@@ -18,7 +16,6 @@ using DevExpress.ExpressApp.CloneObject;
 using PelriNo.BO.SharedPart;
 using PelriNo.Common;
 using PelriNo.Calculators;
-using PelriNo.AP.CloneObject;
 using PelriNo.Interfaces;
 using DevExpress.Xpo.DB;
 

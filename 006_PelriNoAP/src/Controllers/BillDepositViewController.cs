@@ -17,7 +17,6 @@ using DevExpress.ExpressApp.Editors;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp.Security;
-using PelriNo.BO.SM;
 using DevExpress.Persistent.BaseImpl;
 using DevExpress.ExpressApp.DC;
 using PelriNo.Common;

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using DevExpress.ExpressApp;
 using PelriNo.BO.AP;
 using System.Linq;
-using PelriNo.AP.Controllers.BillAPFormulaEngine;
 using PelriNo.BO.GL;
 using PelriNo.BO.SharedPart;
 

@@ -6,11 +6,9 @@ using DevExpress.Xpo;
 using PelriNo.BO.AP;
 using PelriNo.BO.Base;
 using PelriNo.BO.Maint;
-using PelriNo.BO.PO;
 using PelriNo.BO.Purchase;
 using PelriNo.BO.SharedPart;
 using PelriNo.Common;
-using PelriNo.FormulaEngine;
 using PelriNo.Helpers;
 using PelriNo.Sys;
 

@@ -19,8 +19,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Utils;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Xpo.DB;
-using PelriNo.BO.Common;
-using PelriNo.AR;
 using PelriNo.Report.Helpers;
 using PelriNo.Report;
 using PelriNo.AP.BO;

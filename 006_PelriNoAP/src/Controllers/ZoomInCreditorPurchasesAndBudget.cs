@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using ListView = DevExpress.ExpressApp.ListView;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.ExpressApp;

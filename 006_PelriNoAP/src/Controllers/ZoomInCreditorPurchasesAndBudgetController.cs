@@ -20,8 +20,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Utils;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Xpo.DB;
-using PelriNo.BO.Common;
-using PelriNo.AR;
 using PelriNo.Report.Helpers;
 using PelriNo.Report;
 using SYSAVEL.ERP.Reports.Creditors.BO;

@@ -12,7 +12,6 @@ using PelriNo.BO.AR;
 using PelriNo.BO.GL;
 using PelriNo.DatabaseUpdate;
 using PelriNo.Report.DatabaseUpdate;
-using PelriNo.ReportData;
 
 
 namespace PelriNo.AP.DatabaseUpdate
