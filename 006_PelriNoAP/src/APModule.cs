@@ -604,8 +604,8 @@ namespace PelriNo.AP
             this.AdditionalExportedTypes.Add(typeof(PelriNo.BO.CostCentre));
             this.AdditionalExportedTypes.Add(typeof(PelriNo.BO.Others.Project));
             this.AdditionalExportedTypes.Add(typeof(PelriNo.BO.Department));
-            this.AdditionalExportedTypes.Add(typeof(PelriNo.BO.Preferences));
-            this.AdditionalExportedTypes.Add(typeof(PelriNo.BO.UserData));
+            this.AdditionalExportedTypes.Add(typeof(PelriNo.Common.Preferences));
+            this.AdditionalExportedTypes.Add(typeof(PelriNo.Common.UserData));
             this.AdditionalExportedTypes.Add(typeof(PelriNo.BO.AP.APCN));
             this.AdditionalExportedTypes.Add(typeof(PelriNo.BO.AP.PastAPCN));
             this.AdditionalExportedTypes.Add(typeof(PelriNo.BO.SharedPart.APDoc));

@@ -17,7 +17,7 @@ namespace PelriNo.AP.BO
 
         public String CompanyCode { get; set; }
         public String CompanyName { get; set; }
-        public DateTime StartDate { get; set; }
-        public DateTime EndDate { get; set; }
+        public String StartDate { get; set; }
+        public String EndDate { get; set; }
     }
 }

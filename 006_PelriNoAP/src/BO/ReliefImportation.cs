@@ -18,6 +18,7 @@ using PelriNo.BO.AP;
 using PelriNo.BO.GST;
 using PelriNo.BO.GL;
 using PelriNo.AP.BO;
+using PelriNo.BO;
 
 namespace PelriNo.AP.BO
 {

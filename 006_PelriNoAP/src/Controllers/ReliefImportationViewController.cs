@@ -118,7 +118,7 @@ namespace PelriNo.AP.Controllers
                                   // sees the database state as loaded into that session, not
                                   // unsaved edits in the current view.
                                   BO.AP.Bills bill =  session.Query<PelriNo.BO.AP.Bills>().Where(a => a.Id == match.PayForId).FirstOrDefault();
-                                  if (bill != null && bill.DetailsCollection.OfType<BO.ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT).Any())
+                                  if (bill != null && ((IMasterObject)bill).DetailsCollection.OfType<BO.ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT).Any())
                                   {
                                       enableddd = true;
                                       break;
@@ -127,7 +127,7 @@ namespace PelriNo.AP.Controllers
                                 else if (match.PayForType == "CDN")
                                 {
                                     BO.AP.APDN DoHeader = session.Query<PelriNo.BO.AP.APDN>().Where(a => a.Id == match.PayForId).FirstOrDefault();
-                                    if (DoHeader != null && DoHeader.DetailsCollection.OfType<BO.ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT).Any())
+                                    if (DoHeader != null && ((IMasterObject)DoHeader).DetailsCollection.OfType<BO.ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT).Any())
                                     {
                                         enableddd = true;
                                         break;
@@ -279,13 +279,13 @@ namespace PelriNo.AP.Controllers
                                 {
                                     BO.AP.Bills bill = session.Query<PelriNo.BO.AP.Bills>().Where(a => a.Id == match.PayForId).FirstOrDefault();
                                     if (bill != null)
-                                        lstTaxableItems.AddRange(bill.DetailsCollection.OfType<ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT));
+                                        lstTaxableItems.AddRange(((IMasterObject)bill).DetailsCollection.OfType<ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT));
                                 }
                                 else if (match.PayForType == "CDN")
                                 {
                                     BO.AP.APDN DoHeader = session.Query<PelriNo.BO.AP.APDN>().Where(a => a.Id == match.PayForId).FirstOrDefault();
                                     if (DoHeader != null)
-                                        lstTaxableItems.AddRange(DoHeader.DetailsCollection.OfType<ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT));
+                                        lstTaxableItems.AddRange(((IMasterObject)DoHeader).DetailsCollection.OfType<ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT));
                                 }
                             }
                            
@@ -823,7 +823,7 @@ namespace PelriNo.AP.Controllers
                     if (match.PayForType == "BIL")
                     {
                         BO.AP.Bills bill = session.Query<PelriNo.BO.AP.Bills>().Where(a => a.Id == match.PayForId).FirstOrDefault();
-                        if (bill != null && bill.DetailsCollection.OfType<BO.ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT).Any())
+                        if (bill != null && ((IMasterObject)bill).DetailsCollection.OfType<BO.ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT).Any())
                         {
                             enableddd = true;
                             break;
@@ -832,7 +832,7 @@ namespace PelriNo.AP.Controllers
                     else if (match.PayForType == "CDN")
                     {
                         BO.AP.APDN DoHeader = session.Query<PelriNo.BO.AP.APDN>().Where(a => a.Id == match.PayForId).FirstOrDefault();
-                        if (DoHeader != null && DoHeader.DetailsCollection.OfType<BO.ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT).Any())
+                        if (DoHeader != null && ((IMasterObject)DoHeader).DetailsCollection.OfType<BO.ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT).Any())
                         {
                             enableddd = true;
                             break;

@@ -24,6 +24,7 @@ using PelriNo.Report;
 using SYSAVEL.ERP.Sys.Plugin.Interfaces;
 using SYSAVEL.ERP.Reports.Creditors.BO;
 using PelriNo.Report.Helpers;
+using PelriNo.Sys.Helpers;
 
 
 

@@ -1,4 +1,3 @@
-using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
 
 namespace PelriNo.AP.Filters
@@ -11,13 +10,6 @@ namespace PelriNo.AP.Filters
         public CreditorControlSummaryFilter(IObjectSpaceProvider objectSpaceProvider)
             : base(objectSpaceProvider)
         {
-        }
-
-        public override CriteriaOperator GetCriteria()
-        {
-            return CriteriaOperator.And(base.GetCriteria(),
-                new BinaryOperator("StartDate", DateFrom.Date),
-                new BinaryOperator("EndDate", DateTo.Date));
         }
 
         protected override string DateMember
