@@ -82,10 +82,14 @@ namespace SYSAVEL.ERP.Win.UserControls
             RefreshLinks();
         }
 
-        protected override void OnLoad(System.EventArgs e)
+        /// <summary>
+        /// The links are laid out when the bar is shown, after the form has set the actions.
+        /// </summary>
+        protected override void OnVisibleChanged(System.EventArgs e)
         {
-            base.OnLoad(e);
-            RefreshLinks();
+            base.OnVisibleChanged(e);
+            if (Visible)
+                RefreshLinks();
         }
 
         private void RefreshLinks()
