@@ -1,4 +1,7 @@
 using System;
+using System.Windows.Forms;
+using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Security;
 using SYSAVEL.ERP.Sys.Utils.Interfaces;
 
 namespace SYSAVEL.ERP
@@ -34,8 +37,16 @@ namespace SYSAVEL.ERP
 
         public EventHandler<ActionExecuteEventArgs> Execute { get; set; }
 
+        /// <summary>
+        /// Runs the action when the user has its right on the persistent type.
+        /// </summary>
         public void DoExecute(object sender)
         {
+            if (RightName != null && PersistentType != null && !SecuritySystem.IsGranted(new PermissionRequest(null, PersistentType, RightName, null, null)))
+            {
+                MessageBox.Show(string.Format("You have no {0} right on {1}.", RightName, PersistentType.Name), FormName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
             Execute?.Invoke(sender, new ActionExecuteEventArgs());
         }
     }
