@@ -11,8 +11,13 @@ namespace SYSAVEL.ERP.Reports.GL.Helpers
     /// </summary>
     public static class GeneralLedgerHelper
     {
-        public static void ZoomInLedger(string accountCode, DateTime dateFrom, DateTime dateTo, bool modal)
+        /// <summary>
+        /// The account is given by its code, or by its full name ("code: description").
+        /// </summary>
+        public static void ZoomInLedger(string account, DateTime dateFrom, DateTime dateTo, bool modal)
         {
+            int nameStart = account.IndexOf(": ", StringComparison.Ordinal);
+            string accountCode = nameStart < 0 ? account : account.Substring(0, nameStart);
             var application = GlobalData.Application;
             var objectSpace = application.CreateObjectSpace();
             var collectionSource = new CollectionSource(objectSpace, typeof(GLTransaction));
