@@ -21,7 +21,7 @@ namespace SYSAVEL.ERP.Reports.GL.Helpers
             var application = GlobalData.Application;
             var objectSpace = application.CreateObjectSpace();
             var collectionSource = new CollectionSource(objectSpace, typeof(GLTransaction));
-            collectionSource.SetCriteria("Ledger", CriteriaOperator.Parse("GLAccount.GLAccountCode = ? And PostingDate >= ? And PostingDate <= ?", accountCode, dateFrom, dateTo).ToString());
+            collectionSource.SetCriteria("Ledger", CriteriaOperator.Parse("GLAccount.GLAccountCode = ? And PostingDate >= ? And PostingDate < ?", accountCode, dateFrom.Date, dateTo.Date.AddDays(1)).ToString());
             var listView = application.CreateListView(application.GetListViewId(typeof(GLTransaction)), collectionSource, false);
             var parameters = new ShowViewParameters(listView) { TargetWindow = modal ? TargetWindow.NewModalWindow : TargetWindow.NewWindow };
             application.ShowViewStrategy.ShowView(parameters, new ShowViewSource(null, null));
