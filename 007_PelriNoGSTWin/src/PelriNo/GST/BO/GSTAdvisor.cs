@@ -1,16 +1,27 @@
 using System;
 using System.ComponentModel;
 using DevExpress.Xpo;
+using PelriNo.BO.GST;
 
 namespace PelriNo.GST.BO
 {
     /// <summary>
-    /// Wizard object run before a new GST return: the taxable period the return starts with.
+    /// Wizard object run before a new GST return: the taxable period the return starts with, by default the
+    /// current taxable period.
     /// </summary>
     [NonPersistent]
     public class GSTAdvisor : XPBaseObject
     {
         public GSTAdvisor(Session session) : base(session) { }
+
+        public override void AfterConstruction()
+        {
+            base.AfterConstruction();
+            DateTime dateFrom, dateTo;
+            GSTSetting.GetTaxablePeriod(Session, out dateFrom, out dateTo);
+            DateFrom = dateFrom;
+            DateTo = dateTo;
+        }
 
         int fId;
         [Key, Browsable(false)]

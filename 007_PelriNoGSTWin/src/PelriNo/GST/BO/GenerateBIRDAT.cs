@@ -1,17 +1,26 @@
 using System.ComponentModel;
 using DevExpress.Persistent.Base;
 using DevExpress.Xpo;
+using PelriNo.Sys;
 
 namespace PelriNo.GST.BO
 {
     /// <summary>
-    /// Settings of the BIR .DAT file of one taxable month: its kind and, for purchases, the input
-    /// tax split into creditable and non-creditable amounts.
+    /// Settings of the BIR .DAT file of one taxable month (by default the working month): its kind
+    /// and, for purchases, the input tax split into creditable and non-creditable amounts.
     /// </summary>
     [NonPersistent]
     public class GenerateBIRDAT : XPBaseObject
     {
         public GenerateBIRDAT(Session session) : base(session) { }
+
+        public override void AfterConstruction()
+        {
+            base.AfterConstruction();
+            var workingDate = GlobalData.AccountDate.CurrentWorkingDate;
+            TaxableMonth = workingDate.Month;
+            TaxableYear = workingDate.Year;
+        }
 
         int fId;
         [Key, Browsable(false)]
