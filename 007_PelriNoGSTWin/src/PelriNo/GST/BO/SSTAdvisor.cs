@@ -6,8 +6,8 @@ using PelriNo.BO.GST;
 namespace PelriNo.GST.BO
 {
     /// <summary>
-    /// Wizard object run before a new SST return: the taxable period the return starts with, by default the
-    /// current taxable period.
+    /// Wizard object run before a new SST return: the taxable period the return starts with,
+    /// by default the current taxable period.
     /// </summary>
     [NonPersistent]
     public class SSTAdvisor : XPBaseObject
