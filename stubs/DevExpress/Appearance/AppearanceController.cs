@@ -3,6 +3,7 @@
 // the object layer's evaluator) and applies them to the view's items (enabled, visibility, and the
 // format of their Windows controls) and the frame's actions.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -45,6 +46,7 @@ namespace DevExpress.ExpressApp.ConditionalAppearance
     public class AppearanceController : ViewController
     {
         private const string AppearanceKey = "Appearance";
+        private static readonly ConcurrentDictionary<Type, IList<(AppearanceAttribute, string[])>> rulesByType = new ConcurrentDictionary<Type, IList<(AppearanceAttribute, string[])>>();
         private readonly HashSet<object> changedItems = new HashSet<object>();
         private readonly Dictionary<Control, (Color Fore, Color Back, Font Font)> originalFormats = new Dictionary<Control, (Color, Color, Font)>();
 
@@ -78,16 +80,16 @@ namespace DevExpress.ExpressApp.ConditionalAppearance
         private void ObjectSpace_ObjectChanged(object sender, ObjectChangedEventArgs e) => Refresh();
 
         /// <summary>The Appearance rules of a type: its class rules and its members' rules (a member rule targets the member unless it names items).</summary>
-        internal static IList<(AppearanceAttribute Rule, string[] Targets)> GetRules(Type type)
+        internal static IList<(AppearanceAttribute Rule, string[] Targets)> GetRules(Type type) => rulesByType.GetOrAdd(type, t =>
         {
             var rules = new List<(AppearanceAttribute, string[])>();
-            foreach (AppearanceAttribute rule in type.GetCustomAttributes(typeof(AppearanceAttribute), true))
+            foreach (AppearanceAttribute rule in t.GetCustomAttributes(typeof(AppearanceAttribute), true))
                 rules.Add((rule, SplitTargets(rule.TargetItems, null)));
-            foreach (PropertyInfo property in type.GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+            foreach (PropertyInfo property in t.GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
                 foreach (AppearanceAttribute rule in property.GetCustomAttributes(typeof(AppearanceAttribute), true))
                     rules.Add((rule, SplitTargets(rule.TargetItems, property.Name)));
             return rules;
-        }
+        });
 
         private static string[] SplitTargets(string targetItems, string memberName) =>
             string.IsNullOrWhiteSpace(targetItems) ? (memberName == null ? new string[0] : new[] { memberName })
