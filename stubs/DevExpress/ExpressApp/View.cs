@@ -25,6 +25,8 @@ namespace DevExpress.ExpressApp
             Application = application;
             IsRoot = isRoot;
             if (model != null && !model.AllowEdit) AllowEdit.SetItemValue("Model.AllowEdit", false);
+            if (model != null && !model.AllowNew) AllowNew.SetItemValue("Model.AllowNew", false);
+            if (model != null && !model.AllowDelete) AllowDelete.SetItemValue("Model.AllowDelete", false);
         }
 
         public string Id { get; protected set; }
@@ -56,12 +58,9 @@ namespace DevExpress.ExpressApp
 
         public event EventHandler CurrentObjectChanged;
         public event EventHandler SelectionChanged;
-        public event EventHandler ControlsCreating;
         public event EventHandler ControlsCreated;
         public event EventHandler ControlsDestroying;
-        public event CancelEventHandler Closing;
         public event EventHandler Closed;
-        public event EventHandler Disposing;
 
         protected virtual void OnCurrentObjectChanged()
         {
@@ -75,7 +74,6 @@ namespace DevExpress.ExpressApp
         public void CreateControls()
         {
             if (IsControlCreated) return;
-            ControlsCreating?.Invoke(this, EventArgs.Empty);
             Control = CreateControlsCore() ?? new object();
             ControlsCreated?.Invoke(this, EventArgs.Empty);
         }
@@ -94,9 +92,6 @@ namespace DevExpress.ExpressApp
 
         public bool Close()
         {
-            var cancel = new CancelEventArgs();
-            Closing?.Invoke(this, cancel);
-            if (cancel.Cancel) return false;
             Closed?.Invoke(this, EventArgs.Empty);
             Dispose();
             return true;
@@ -105,7 +100,6 @@ namespace DevExpress.ExpressApp
         public void Dispose()
         {
             if (IsDisposed) return;
-            Disposing?.Invoke(this, EventArgs.Empty);
             BreakLinksToControls();
             IsDisposed = true;
         }
@@ -182,11 +176,8 @@ namespace DevExpress.ExpressApp
             {
                 viewEditMode = value;
                 AllowEdit.SetItemValue("ViewEditMode", value == ViewEditMode.Edit);
-                ViewEditModeChanged?.Invoke(this, EventArgs.Empty);
             }
         }
-
-        public event EventHandler ViewEditModeChanged;
 
         protected override void OnCurrentObjectChanged()
         {
@@ -211,6 +202,12 @@ namespace DevExpress.ExpressApp
             CollectionSource = collectionSource;
             Editor = application?.CreateListEditor(model, this) ?? new ColumnsListEditor(model);
             Editor.SelectionChanged += (s, e) => SetSelection(Editor.GetSelectedObjects());
+            collectionSource.CollectionChanged += (s, e) =>
+            {
+                if (!IsControlCreated) return;
+                Editor.DataSource = CollectionSource.List;
+                Editor.Refresh();
+            };
         }
 
         public new IModelListView Model => (IModelListView)base.Model;
@@ -240,11 +237,6 @@ namespace DevExpress.ExpressApp
             return Editor.CreateControls();
         }
 
-        public override void Refresh()
-        {
-            CollectionSource.Reload();
-            Editor.DataSource = CollectionSource.List;
-            Editor.Refresh();
-        }
+        public override void Refresh() => CollectionSource.Reload();
     }
 }

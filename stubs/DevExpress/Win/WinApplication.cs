@@ -76,6 +76,9 @@ namespace DevExpress.ExpressApp.Win
 
         protected override ShowViewStrategyBase CreateShowViewStrategy() => new WinShowViewStrategy(this);
 
+        public override DetailView CreateDetailView(IObjectSpace objectSpace, IModelDetailView modelDetailView, bool isRoot, object obj) =>
+            new WinDetailView(modelDetailView, objectSpace, obj, this, isRoot);
+
         public override ListEditor CreateListEditor(IModelListView modelListView, ListView listView)
         {
             Type type = modelListView?.ModelClass?.TypeInfo?.Type ?? listView?.ObjectTypeInfo?.Type;
@@ -112,6 +115,7 @@ namespace DevExpress.ExpressApp.Win
             var form = new FrameTemplate(application, window) { Width = modal ? 640 : 820, Height = modal ? 480 : 600 };
             application.SetTemplate(window, form);
             Form owner = (application.MainWindow as WinWindow)?.Form;
+            window.Closed += (s, e) => (owner as FrameTemplate)?.RefreshList();
             if (modal) form.ShowDialog(owner);
             else form.Show(owner);
         }

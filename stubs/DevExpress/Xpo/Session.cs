@@ -73,10 +73,7 @@ namespace DevExpress.Xpo
         public bool CaseSensitive { get; set; }
         public bool IsObjectsSaving { get; private set; }
         public bool IsObjectsLoading => loadingType != null;
-        public LockingOption LockingOption { get; set; }
-        public OptimisticLockingReadBehavior OptimisticLockingReadBehavior { get; set; }
         public virtual bool InTransaction => explicitTransaction;
-        public bool IsConnected => true;
 
         internal InMemoryDataStore Store => (DataLayer as BaseDataLayer)?.Store
             ?? (DataLayer as Helpers.DataLayerWrapperS18452 != null ? (InMemoryDataStore)DataLayer.ConnectionProvider : null)
@@ -88,7 +85,6 @@ namespace DevExpress.Xpo
 
         public event SessionManipulationEventHandler BeforeCommitTransaction;
         public event SessionManipulationEventHandler AfterCommitTransaction;
-        public event SessionManipulationEventHandler AfterRollbackTransaction;
         public event SessionOperationFailEventHandler FailedCommitTransaction;
         public event ObjectChangeEventHandler ObjectChanged;
 
@@ -211,7 +207,6 @@ namespace DevExpress.Xpo
         {
             DropChanges();
             explicitTransaction = false;
-            AfterRollbackTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
         }
 
         /// <summary>Forgets the changes not written: new objects are dropped, changed and deleted ones read back from the store.</summary>
@@ -232,13 +227,29 @@ namespace DevExpress.Xpo
         {
             if (!(theObject is PersistentBase pb) || pb.isDeleted) return;
             AddToSave(pb);
-            if (!TracksChanges) FlushChanges();
+            if (!TracksChanges) { AddReachableNew(); FlushChanges(); }
         }
 
         public void Save(ICollection objects)
         {
             foreach (object o in objects.Cast<object>().ToList()) if (o is PersistentBase pb && !pb.isDeleted) AddToSave(pb);
-            if (!TracksChanges) FlushChanges();
+            if (!TracksChanges) { AddReachableNew(); FlushChanges(); }
+        }
+
+        /// <summary>Outside a transaction, saving an object also saves the new objects it refers to or holds in its collections.</summary>
+        void AddReachableNew()
+        {
+            var queue = new Queue<PersistentBase>(toSave);
+            var seen = new HashSet<PersistentBase>(toSave);
+            while (queue.Count > 0)
+            {
+                PersistentBase o = queue.Dequeue();
+                var next = new List<object>();
+                foreach (XPMemberInfo m in GetClassInfo(o).StorageMap.Keys.Where(m => m.ReferenceType != null)) next.Add(m.GetValue(o));
+                foreach (XPBaseCollection c in o.collections.Values.Where(c => c.IsLoaded)) next.AddRange(c.Cast<object>());
+                foreach (object n in next)
+                    if (n is PersistentBase p && p.isNew && !p.isDeleted && newObjects.Contains(p) && seen.Add(p)) { AddToSave(p); queue.Enqueue(p); }
+            }
         }
 
         public void Delete(object theObject)
@@ -511,7 +522,7 @@ namespace DevExpress.Xpo
             PersistentBase existing = FromMap(info.Table, keyValue);
             if (existing != null)
             {
-                if (existing.loadedVersion != rootRow.Version && !toSaveSet.Contains(existing) && !existing.isDeleted)
+                if (existing.loadedVersion != rootRow.Version && existing.loadingCount == 0 && !toSaveSet.Contains(existing) && !existing.isDeleted)
                     Fill(existing, actual, keyValue, store);
                 return existing;
             }
@@ -540,6 +551,7 @@ namespace DevExpress.Xpo
             StoreRow root = rows[info.Table];
             if (root == null) return;
             o.loadingCount++;
+            o.loadedVersion = root.Version;
             try
             {
                 o.CallOnLoading();
@@ -679,6 +691,12 @@ namespace DevExpress.Xpo
         {
             if (id == null || classInfo.Table == null) return null;
             if (id is PersistentBase pb) id = GetKeyValue(pb);
+            Type keyType = classInfo.KeyProperty?.MemberType;
+            if (keyType != null && !keyType.IsInstanceOfType(id))
+            {
+                try { id = ValueConvert.To(id, keyType); }
+                catch (Exception) { return null; }
+            }
             PersistentBase inMap = FromMap(classInfo.Table, id);
             if (inMap != null && !alwaysGetFromDb) return classInfo.ClassType.IsInstanceOfType(inMap) && !inMap.isInvalidated ? inMap : null;
             object nk = StoreTable.NormalizeKey(id);
@@ -720,13 +738,6 @@ namespace DevExpress.Xpo
 
         public object Evaluate(Type classType, CriteriaOperator expression, CriteriaOperator criteria) => Evaluate(GetClassInfo(classType), expression, criteria);
         public object Evaluate<T>(CriteriaOperator expression, CriteriaOperator criteria) => Evaluate(typeof(T), expression, criteria);
-        public object EvaluateInTransaction(XPClassInfo classInfo, CriteriaOperator expression, CriteriaOperator criteria)
-        {
-            var objects = GetObjects(classInfo, criteria, null, 0, false, false, true);
-            CriteriaOperator top = expression is AggregateOperand a && a.IsTopLevel ? expression : new AggregateOperand(null, expression, Aggregate.Single, null);
-            return new Helpers.TopLevelAggregate(classInfo, top, CaseSensitive, Dictionary.CustomFunctionOperators).Evaluate(objects);
-        }
-
         /// <summary>The objects (in this session) whose references point at the object.</summary>
         public IList CollectReferencingObjects(object target, PersistentCriteriaEvaluationBehavior behavior, bool selectDeleted)
         {
@@ -829,9 +840,6 @@ namespace DevExpress.Xpo
             base.Dispose(disposing);
         }
     }
-
-    public enum LockingOption { None, Optimistic }
-    public enum OptimisticLockingReadBehavior { Default, Ignore, ReloadObject, Mixed, ThrowException, MergeCollisionIgnore, MergeCollisionThrowException, MergeCollisionReload }
 
     /// <summary>A session whose changes are written on CommitChanges.</summary>
     public class UnitOfWork : Session

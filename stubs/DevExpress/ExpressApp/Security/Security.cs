@@ -10,20 +10,14 @@ namespace DevExpress.ExpressApp.Security
         object GetHashObject();
     }
 
-    public interface IPermissionDictionary
-    {
-        IEnumerable<T> GetPermissions<T>();
-    }
+    public interface IPermissionDictionary { }
 
     public interface IPermissionRequestProcessor
     {
         bool IsGranted(IPermissionRequest permissionRequest);
     }
 
-    public interface ISecurityRole
-    {
-        string Name { get; }
-    }
+    public interface ISecurityRole { }
 
     public interface ISecurityUserWithRoles
     {
@@ -58,7 +52,7 @@ namespace DevExpress.ExpressApp.Security
         bool IsGranted(IPermissionRequest permissionRequest);
     }
 
-    /// <summary>The security of a logged-on user: each request goes to the registered processors; none refusing grants it.</summary>
+    /// <summary>The security of a logged-on user: a request is granted when no registered processor refuses it and a stored user is granted it.</summary>
     public class SecurityStrategy : ISecurityStrategyBase
     {
         public static IList<Type> AdditionalSecuredTypes { get; } = new List<Type>();
@@ -72,7 +66,7 @@ namespace DevExpress.ExpressApp.Security
         {
             foreach (IPermissionRequestProcessor processor in RequestProcessors)
                 if (!processor.IsGranted(permissionRequest)) return false;
-            return true;
+            return !(User is Strategy.SecuritySystemUser user) || user.IsGranted(permissionRequest);
         }
     }
 }

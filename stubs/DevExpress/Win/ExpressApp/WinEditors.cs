@@ -27,6 +27,16 @@ namespace DevExpress.ExpressApp.Win.Editors
 
     public class RepositoryItemStringEdit : RepositoryItemTextEdit { }
 
+    public class RepositoryItemButtonEditEx : RepositoryItemButtonEdit { }
+
+    /// <summary>A button editor of a property editor; in a grid cell it knows the row object it edits.</summary>
+    public class ButtonEditEx : ButtonEdit, IGridInplaceEdit
+    {
+        protected override RepositoryItemTextEdit CreateProperties() => new RepositoryItemButtonEditEx();
+        public new RepositoryItemButtonEditEx Properties => (RepositoryItemButtonEditEx)base.Properties;
+        public object GridEditingObject { get; set; }
+    }
+
     /// <summary>A yes/no choice as a combo box (the boolean property editor's control).</summary>
     public class BoolComboBoxEdit : ComboBoxEdit
     {
@@ -209,7 +219,7 @@ namespace DevExpress.ExpressApp.Win.Editors
             if (GridView == null) return;
             GridView.Columns.Clear();
             int index = 0;
-            foreach (ColumnWrapper column in Columns)
+            foreach (ColumnWrapper column in Columns.Where(c => c.Model.MemberInfo == null || !c.Model.MemberInfo.IsList))
             {
                 GridColumn gridColumn = GridView.Columns.AddField(column.PropertyName);
                 gridColumn.Caption = column.Caption;
