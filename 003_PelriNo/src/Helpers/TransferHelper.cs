@@ -382,7 +382,7 @@ namespace PelriNo.Helpers
                     !o.IsKey && !excludeMembers.Contains(o.Name) &&
                     !typeof(IInventoryTransferLink).IsAssignableFrom(o.MemberType) &&
                     (!o.IsAggregated || o.IsCollection)).ToArray();
-                row.CopyFrom(fromDetailObject, trfMembers);
+                row.CopyFrom((IXPSimpleObject)fromDetailObject, trfMembers);
                 if (recalc)
                     Evaluator.Recalculate(row, RecalculateMembers);
             }
@@ -480,7 +480,7 @@ namespace PelriNo.Helpers
                     !o.IsKey && !excludeMembers.Contains(o.Name) &&
                     !typeof(IInventorySOtoPOTransferTo).IsAssignableFrom(o.MemberType) &&
                     (!o.IsAggregated || o.IsCollection)).ToArray();
-                row.CopyFrom(fromDetailObject, trfMembers);
+                row.CopyFrom((IXPSimpleObject)fromDetailObject, trfMembers);
                 if (recalc)
                     Evaluator.Recalculate(row, RecalculateMembers);
             }
