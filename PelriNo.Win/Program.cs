@@ -14,11 +14,18 @@ namespace PelriNo.Win
             application.Start();
         }
 
-        /// <summary>Creates the application with the modules of the parts in the build and sets them up.</summary>
+        /// <summary>
+        /// Creates the application with the modules of the parts in the build, sets up the image
+        /// loader, points it at a new in-memory database, runs the modules' updaters on it and logs
+        /// the administrator on.
+        /// </summary>
         public static PelriNoWinApplication CreateApplication()
         {
+            PelriNo.Images.ImageHelper.InitImageLoader();
             PelriNoWinApplication application = new PelriNoWinApplication();
             application.Setup();
+            application.UpdateDatabase();
+            application.LogonAdministrator();
             return application;
         }
     }

@@ -32,6 +32,7 @@ namespace PelriNo.Images
                     _imageSources.Add(new SysaVelAssemblyResourceImageSource(assembly));
                 }
                 ImageLoader.Init(_imageSources.ToArray());
+                ImageLoader.Instance.CustomGetImageInfo += ImageLoader_CustomGetImageInfo;
                 _Initialized = true;
             }
         }
