@@ -443,11 +443,14 @@ namespace DevExpress.Xpo
             foreach (string tableName in info.Tables) store.GetTable(tableName, false)?.Remove(keyValue);
         }
 
-        /// <summary>Many-to-many links are rows of an intermediate table: one column per side, named after the other side's collection.</summary>
+        /// <summary>Many-to-many links are rows of an intermediate table named {element class}{collection} for each side
+        /// (the side in the class first by name first), with a column per side named after its collection that holds
+        /// the key of the objects it lists: Users_Roles holds a user key in Users and a role key in Roles.</summary>
         static string LinkTable(XPMemberInfo m, XPMemberInfo other, out bool mineFirst)
         {
-            string a = m.Owner.ClassName + m.Name, b = other.Owner.ClassName + other.Name;
-            mineFirst = string.CompareOrdinal(a, b) <= 0;
+            string a = m.CollectionElementType.ClassType.Name + m.Name, b = other.CollectionElementType.ClassType.Name + other.Name;
+            int order = string.CompareOrdinal(m.Owner.ClassType.Name, other.Owner.ClassType.Name);
+            mineFirst = order < 0 || (order == 0 && string.CompareOrdinal(m.Name, other.Name) <= 0);
             return mineFirst ? a + "_" + b : b + "_" + a;
         }
 

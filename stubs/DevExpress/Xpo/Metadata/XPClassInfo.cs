@@ -96,7 +96,6 @@ namespace DevExpress.Xpo.Metadata
         public XPDictionary Dictionary { get; }
         public Type ClassType { get; }
         public string FullName => ClassType.FullName;
-        public string ClassName => ClassType.Name;
         public string AssemblyName => ClassType.Assembly.GetName().Name;
         public override string ToString() => FullName;
 
