@@ -221,6 +221,9 @@ namespace DevExpress.Xpo
                 o.isDeleted = false;
                 Reload(o);
             }
+            // collections read again, without the dropped new objects
+            foreach (PersistentBase o in identityMap.Values.SelectMany(m => m.Values))
+                foreach (XPBaseCollection c in o.collections.Values) c.Invalidate();
         }
 
         public void Save(object theObject)
