@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Helpers;
@@ -62,6 +63,23 @@ namespace DevExpress.Xpo
             this.session = session ?? Session.DefaultSession;
             if (this.session.TakeLoadingObject(this)) return;
             this.session.RegisterNew(this);
+            if (ConstructionTracker.HasConstructorBody(this))
+            {
+                // AfterConstruction runs once the constructor body is done: at the first use of the object after it
+                awaitingAfterConstruction = true;
+                this.session.AwaitConstruction(this);
+            }
+            else AfterConstruction();
+        }
+
+        internal bool awaitingAfterConstruction;
+
+        /// <summary>Runs AfterConstruction of a new object whose constructor body has finished.</summary>
+        internal void EnsureConstructed()
+        {
+            if (!awaitingAfterConstruction || ConstructionTracker.InConstructor(this)) return;
+            awaitingAfterConstruction = false;
+            session.ConstructionDone(this);
             AfterConstruction();
         }
 
@@ -129,6 +147,7 @@ namespace DevExpress.Xpo
         /// <summary>Sets a field of a property; a change raises OnChanged (not while loading) and keeps associations in step.</summary>
         protected bool SetPropertyValue<T>(string propertyName, ref T propertyValueHolder, T newValue)
         {
+            EnsureConstructed();
             T old = propertyValueHolder;
             if (EqualityComparer<T>.Default.Equals(old, newValue)) return false;
             propertyValueHolder = newValue;
@@ -143,6 +162,7 @@ namespace DevExpress.Xpo
 
         protected bool SetPropertyValue(string propertyName, object newValue)
         {
+            EnsureConstructed();
             values.TryGetValue(propertyName, out object old);
             if (Equals(old, newValue)) return false;
             values[propertyName] = newValue;
@@ -161,6 +181,7 @@ namespace DevExpress.Xpo
 
         protected object GetPropertyValue(string propertyName)
         {
+            EnsureConstructed();
             values.TryGetValue(propertyName, out object value);
             return value;
         }
@@ -217,6 +238,7 @@ namespace DevExpress.Xpo
 
         protected XPCollection<T> GetCollection<T>([CallerMemberName] string propertyName = null) where T : class
         {
+            EnsureConstructed();
             if (collections.TryGetValue(propertyName, out XPBaseCollection existing)) return (XPCollection<T>)existing;
             var collection = new XPCollection<T>(session, this, ClassInfo.GetMember(propertyName));
             collections[propertyName] = collection;
@@ -274,6 +296,58 @@ namespace DevExpress.Xpo
         {
             get => oid;
             set => SetPropertyValue(nameof(Oid), ref oid, value);
+        }
+    }
+
+    /// <summary>Tells whether a new object's constructors do work of their own after the base constructor,
+    /// and whether one of them is still running.</summary>
+    internal static class ConstructionTracker
+    {
+        static readonly Dictionary<Type, bool> typesWithBodies = new Dictionary<Type, bool>();
+
+        public static bool HasConstructorBody(PersistentBase obj)
+        {
+            Type type = obj.GetType();
+            lock (typesWithBodies)
+            {
+                if (!typesWithBodies.TryGetValue(type, out bool any))
+                {
+                    for (Type t = type; t != null && t.Assembly != typeof(PersistentBase).Assembly; t = t.BaseType)
+                        any |= t.GetConstructors(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                            .Any(HasBody);
+                    typesWithBodies[type] = any;
+                }
+                if (!any) return false;
+            }
+            // the constructors running now (this object's) decide
+            foreach (System.Diagnostics.StackFrame frame in new System.Diagnostics.StackTrace(false).GetFrames() ?? new System.Diagnostics.StackFrame[0])
+                if (frame.GetMethod() is System.Reflection.ConstructorInfo c && c.DeclaringType.IsAssignableFrom(type)
+                    && c.DeclaringType.Assembly != typeof(PersistentBase).Assembly && HasBody(c))
+                    return true;
+            return false;
+        }
+
+        /// <summary>A constructor whose code, after any field initializers, is more than the call of another constructor.</summary>
+        static bool HasBody(System.Reflection.ConstructorInfo ctor)
+        {
+            byte[] il = ctor.GetMethodBody()?.GetILAsByteArray();
+            if (il == null) return false;
+            int end = il.Length;
+            if (end > 0 && il[end - 1] == 0x2A) end--;
+            while (end > 0 && il[end - 1] == 0x00) end--;
+            if (end < 5 || il[end - 5] != 0x28) return true;
+            try { return !(ctor.Module.ResolveMethod(BitConverter.ToInt32(il, end - 4)) is System.Reflection.ConstructorInfo); }
+            catch (Exception) { return true; }
+        }
+
+        public static bool InConstructor(PersistentBase obj)
+        {
+            Type type = obj.GetType();
+            foreach (System.Diagnostics.StackFrame frame in new System.Diagnostics.StackTrace(false).GetFrames() ?? new System.Diagnostics.StackFrame[0])
+                if (frame.GetMethod() is System.Reflection.ConstructorInfo c && c.DeclaringType.IsAssignableFrom(type)
+                    && c.DeclaringType.Assembly != typeof(PersistentBase).Assembly)
+                    return true;
+            return false;
         }
     }
 

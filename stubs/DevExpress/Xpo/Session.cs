@@ -142,7 +142,11 @@ namespace DevExpress.Xpo
         public bool IsObjectMarkedDeleted(object theObject) => theObject is PersistentBase pb && pb.isDeleted;
         public bool IsObjectFetching(object theObject) => theObject is PersistentBase pb && pb.IsLoading;
 
-        public ICollection GetObjectsToSave() => toSave.Where(o => !o.isDeleted).ToList();
+        public ICollection GetObjectsToSave()
+        {
+            CompleteConstruction();
+            return toSave.Where(o => !o.isDeleted).ToList();
+        }
         public ICollection GetObjectsToSave(bool includeParent) => GetObjectsToSave();
         public ICollection GetObjectsToDelete() => toDelete.ToList();
         public ICollection GetObjectsToDelete(bool includeParent) => GetObjectsToDelete();
@@ -153,6 +157,17 @@ namespace DevExpress.Xpo
             loadingType = null;
             obj.loadingCount = 1;
             return true;
+        }
+
+        readonly List<PersistentBase> awaitingConstruction = new List<PersistentBase>();
+
+        internal void AwaitConstruction(PersistentBase obj) => awaitingConstruction.Add(obj);
+        internal void ConstructionDone(PersistentBase obj) => awaitingConstruction.Remove(obj);
+
+        /// <summary>New objects whose constructors have finished get their AfterConstruction before the session uses them.</summary>
+        void CompleteConstruction()
+        {
+            foreach (PersistentBase o in awaitingConstruction.ToList()) o.EnsureConstructed();
         }
 
         internal void RegisterNew(PersistentBase obj)
@@ -301,6 +316,7 @@ namespace DevExpress.Xpo
         internal void FlushChanges()
         {
             if (IsObjectsSaving) return;
+            CompleteConstruction();
             IsObjectsSaving = true;
             try
             {
@@ -408,6 +424,7 @@ namespace DevExpress.Xpo
             XPClassInfo info = GetClassInfo(o);
             XPMemberInfo key = info.KeyProperty;
             object keyValue = key.GetValue(o);
+            if (keyValue == null) throw new InvalidOperationException("The key " + info.FullName + "." + key.Name + " of an object to save is empty.");
             var rows = new Dictionary<string, StoreRow>(StringComparer.OrdinalIgnoreCase);
             long version = store.NextVersion();
             foreach (string tableName in info.Tables)
@@ -641,6 +658,7 @@ namespace DevExpress.Xpo
         internal List<object> GetObjects(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int top, bool selectDeleted, bool force, bool inTransaction)
         {
             IEnumerable<PersistentBase> candidates = LoadAll(classInfo);
+            if (inTransaction && awaitingConstruction.Count > 0) CompleteConstruction();
             if (inTransaction)
                 candidates = candidates.Where(o => !o.isDeleted).Concat(newObjects.Where(o => !o.isDeleted && classInfo.ClassType.IsInstanceOfType(o)));
             else

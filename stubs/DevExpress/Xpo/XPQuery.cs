@@ -49,11 +49,28 @@ namespace DevExpress.Xpo
 
         public IQueryable<TElement> CreateQuery<TElement>(Expression expression) => new XPQueryPart<TElement>(this, expression);
 
-        public object Execute(Expression expression) => Compile(expression).DynamicInvoke();
+        public object Execute(Expression expression) => Run(expression, expression.Type);
 
-        public TResult Execute<TResult>(Expression expression) => (TResult)Compile(expression).DynamicInvoke();
+        public TResult Execute<TResult>(Expression expression) => (TResult)Run(expression, typeof(TResult));
 
-        internal IEnumerable<TElement> Run<TElement>(Expression expression) => (IEnumerable<TElement>)Compile(expression).DynamicInvoke();
+        /// <summary>Max, Min and Average of no objects give the type's default, as the store's aggregate (NULL) does.</summary>
+        object Run(Expression expression, Type resultType)
+        {
+            try { return Compile(expression).DynamicInvoke(); }
+            catch (TargetInvocationException e) when (e.InnerException is InvalidOperationException
+                && expression is MethodCallExpression call && call.Method.DeclaringType == typeof(Queryable)
+                && (call.Method.Name == "Max" || call.Method.Name == "Min" || call.Method.Name == "Average"))
+            {
+                return resultType.IsValueType ? Activator.CreateInstance(resultType) : null;
+            }
+            catch (TargetInvocationException e) when (e.InnerException != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+        }
+
+        internal IEnumerable<TElement> Run<TElement>(Expression expression) => (IEnumerable<TElement>)Run(expression, typeof(IEnumerable<TElement>));
 
         static Delegate Compile(Expression expression)
         {
