@@ -87,7 +87,14 @@ namespace DevExpress.Xpo
         public Session Session => session;
 
         [Browsable(false), NonPersistent]
-        public XPClassInfo ClassInfo => session.GetClassInfo(GetType());
+        public XPClassInfo ClassInfo
+        {
+            get
+            {
+                EnsureConstructed();
+                return session.GetClassInfo(GetType());
+            }
+        }
 
         [Browsable(false), NonPersistent]
         public bool IsLoading => loadingCount > 0;

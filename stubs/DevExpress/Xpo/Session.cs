@@ -100,6 +100,7 @@ namespace DevExpress.Xpo
         public object GetKeyValue(object theObject)
         {
             if (theObject == null) return null;
+            if (theObject is PersistentBase pb && pb.awaitingAfterConstruction) pb.EnsureConstructed();
             return GetClassInfo(theObject).KeyProperty?.GetValue(theObject);
         }
 

@@ -164,6 +164,7 @@ namespace DevExpress.Xpo.Metadata
         public object GetValue(object theObject)
         {
             if (theObject == null) return null;
+            if (theObject is PersistentBase pb && pb.awaitingAfterConstruction) pb.EnsureConstructed();
             return property != null ? property.GetValue(theObject, null) : fieldInfo.GetValue(theObject);
         }
 
