@@ -110,7 +110,7 @@ namespace DevExpress.Persistent.Validation
                 errorMessageTemplate = string.Empty;
                 return true;
             }
-            return IsValueValid(value == null || value is DBNull ? default(T) : (T)value, out errorMessageTemplate);
+            return IsValueValid(value is T typed ? typed : value == null || value is DBNull ? default(T) : (T)Convert.ChangeType(value, typeof(T)), out errorMessageTemplate);
         }
     }
 
