@@ -59,8 +59,6 @@ namespace DevExpress.Xpo
             set => dataLayer = value;
         }
 
-        public static Session Session { get; set; }
-
         public static IDataStore GetConnectionProvider(string connectionString, AutoCreateOption autoCreateOption) =>
             InMemoryDataStore.ForConnection(connectionString, autoCreateOption);
 
@@ -72,9 +70,6 @@ namespace DevExpress.Xpo
 
         public static IDataLayer GetDataLayer(string connectionString, AutoCreateOption autoCreateOption) =>
             new SimpleDataLayer(Dictionary, GetConnectionProvider(connectionString, autoCreateOption));
-
-        public static IDataLayer GetDataLayer(string connectionString, XPDictionary dictionary, AutoCreateOption autoCreateOption) =>
-            new SimpleDataLayer(dictionary, GetConnectionProvider(connectionString, autoCreateOption));
 
         public static IDataLayer GetDataLayer(IDataStore provider) => new SimpleDataLayer(Dictionary, provider);
     }

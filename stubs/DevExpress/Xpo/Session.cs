@@ -57,7 +57,6 @@ namespace DevExpress.Xpo
         {
             DataLayer = layer ?? XpoDefault.DataLayer;
         }
-        public Session(XPDictionary dictionary) : this(XpoDefault.DataLayer) { }
 
         public static Session DefaultSession
         {
@@ -95,7 +94,6 @@ namespace DevExpress.Xpo
         public XPClassInfo GetClassInfo(Type classType) => Dictionary.GetClassInfo(classType);
         public XPClassInfo GetClassInfo(object theObject) => theObject is Type t ? GetClassInfo(t) : Dictionary.GetClassInfo(theObject.GetType());
         public XPClassInfo GetClassInfo<T>() => GetClassInfo(typeof(T));
-        public XPClassInfo GetClassInfo(string assemblyName, string className) => Dictionary.GetClassInfo(assemblyName, className);
 
         public object GetKeyValue(object theObject)
         {
@@ -762,7 +760,6 @@ namespace DevExpress.Xpo
         }
 
         public object Evaluate(Type classType, CriteriaOperator expression, CriteriaOperator criteria) => Evaluate(GetClassInfo(classType), expression, criteria);
-        public object Evaluate<T>(CriteriaOperator expression, CriteriaOperator criteria) => Evaluate(typeof(T), expression, criteria);
         /// <summary>The objects (in this session) whose references point at the object.</summary>
         public IList CollectReferencingObjects(object target, PersistentCriteriaEvaluationBehavior behavior, bool selectDeleted)
         {
@@ -871,7 +868,6 @@ namespace DevExpress.Xpo
     {
         public UnitOfWork() { }
         public UnitOfWork(IDataLayer layer, params IDisposable[] disposeOnDisconnect) : base(layer, disposeOnDisconnect) { }
-        public UnitOfWork(XPDictionary dictionary) : base(dictionary) { }
 
         internal override bool TracksChanges => true;
         public override bool InTransaction => true;

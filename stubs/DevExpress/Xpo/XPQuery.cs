@@ -19,7 +19,6 @@ namespace DevExpress.Xpo
             Expression = Expression.Constant(this);
             Provider = new XPQueryProvider(this);
         }
-        public XPQuery(IDataLayer dataLayer) : this(new Session(dataLayer)) { }
 
         public Session Session { get; }
         public bool InTransaction { get; }

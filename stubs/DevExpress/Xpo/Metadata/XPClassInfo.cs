@@ -23,13 +23,6 @@ namespace DevExpress.Xpo.Metadata
 
         public XPClassInfo GetClassInfo(object theObject) => GetClassInfo(theObject.GetType());
 
-        public XPClassInfo GetClassInfo(string assemblyName, string className)
-        {
-            XPClassInfo found = QueryClassInfo(assemblyName, className);
-            if (found == null) throw new ArgumentException("Unknown class " + className);
-            return found;
-        }
-
         public XPClassInfo QueryClassInfo(string assemblyName, string className)
         {
             lock (sync)
@@ -255,9 +248,6 @@ namespace DevExpress.Xpo.Metadata
             FindMember(memberName) ?? throw new DevExpress.Xpo.DB.Exceptions.PropertyMissingException(FullName, memberName);
 
         public Attribute FindAttributeInfo(Type attributeType) => ClassType.GetCustomAttributes(attributeType, true).Cast<Attribute>().FirstOrDefault();
-        public Attribute FindAttributeInfo(string attributeName) =>
-            ClassType.GetCustomAttributes(true).Cast<Attribute>().FirstOrDefault(a => a.GetType().Name == attributeName || a.GetType().FullName == attributeName);
-        public bool HasAttribute(Type attributeType) => ClassType.IsDefined(attributeType, true);
 
         public object CreateNewObject(Session session) => Activator.CreateInstance(ClassType, session);
 

@@ -40,8 +40,6 @@ namespace DevExpress.Xpo.Metadata
                 return found;
             }
         }
-        public Attribute FindAttributeInfo(string attributeName) =>
-            Attribute.GetCustomAttributes(Info, true).FirstOrDefault(a => a.GetType().Name == attributeName || a.GetType().FullName == attributeName);
 
         public bool IsKey => HasAttribute(typeof(KeyAttribute));
         public bool IsAutoGenerate => Attr<KeyAttribute>()?.AutoGenerate == true;
