@@ -40,7 +40,7 @@ namespace DevExpress.Xpo
     public delegate void XPCollectionChangedEventHandler(object sender, XPCollectionChangedEventArgs e);
 
     /// <summary>The objects of a class: by criteria (loaded on first use) or those an owner's association holds.</summary>
-    public abstract class XPBaseCollection : IList, IBindingList
+    public abstract class XPBaseCollection : IList, IBindingList, ITypedList
     {
         List<object> items;
         CriteriaOperator criteria;
@@ -98,6 +98,8 @@ namespace DevExpress.Xpo
         }
 
         public event ListChangedEventHandler ListChanged;
+        PropertyDescriptorCollection ITypedList.GetItemProperties(PropertyDescriptor[] listAccessors) => TypeDescriptor.GetProperties(ObjectClassInfo.ClassType);
+        string ITypedList.GetListName(PropertyDescriptor[] listAccessors) => ObjectClassInfo.ClassType.Name;
         bool IBindingList.AllowNew => true;
         bool IBindingList.AllowEdit => true;
         bool IBindingList.AllowRemove => true;
