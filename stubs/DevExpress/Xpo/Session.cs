@@ -60,7 +60,7 @@ namespace DevExpress.Xpo
 
         public static Session DefaultSession
         {
-            get => defaultSession ?? (defaultSession = new Session());
+            get => defaultSession != null && defaultSession.DataLayer == XpoDefault.DataLayer ? defaultSession : (defaultSession = new Session());
             set => defaultSession = value;
         }
 
