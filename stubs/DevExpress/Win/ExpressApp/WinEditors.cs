@@ -143,7 +143,12 @@ namespace DevExpress.ExpressApp.Win.Editors
     public class BooleanPropertyEditor : DXPropertyEditor
     {
         public BooleanPropertyEditor(Type objectType, IModelMemberViewItem model) : base(objectType, model) { }
-        protected override RepositoryItem CreateRepositoryItem() => new RepositoryItemComboBox();
+        protected override RepositoryItem CreateRepositoryItem()
+        {
+            var item = new RepositoryItemComboBox();
+            item.Items.AddRange(new object[] { true, false });
+            return item;
+        }
         protected override object CreateControlCore() => new BoolComboBoxEdit();
     }
 
