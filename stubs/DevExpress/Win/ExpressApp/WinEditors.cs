@@ -27,16 +27,6 @@ namespace DevExpress.ExpressApp.Win.Editors
 
     public class RepositoryItemStringEdit : RepositoryItemTextEdit { }
 
-    public class RepositoryItemButtonEditEx : RepositoryItemButtonEdit { }
-
-    /// <summary>A button editor of a property editor; in a grid cell it knows the row object it edits.</summary>
-    public class ButtonEditEx : ButtonEdit, IGridInplaceEdit
-    {
-        protected override RepositoryItemTextEdit CreateProperties() => new RepositoryItemButtonEditEx();
-        public new RepositoryItemButtonEditEx Properties => (RepositoryItemButtonEditEx)base.Properties;
-        public object GridEditingObject { get; set; }
-    }
-
     /// <summary>A yes/no choice as a combo box (the boolean property editor's control).</summary>
     public class BoolComboBoxEdit : ComboBoxEdit
     {
