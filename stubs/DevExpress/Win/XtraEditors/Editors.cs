@@ -116,7 +116,7 @@ namespace DevExpress.XtraEditors
             try { return Convert.ChangeType(text, editValue.GetType()); } catch { return text; }
         }
 
-        protected override void OnEnter(EventArgs e) { base.OnEnter(e); Properties.RaiseEnter(this); ShowText(); }
+        protected override void OnEnter(EventArgs e) { base.OnEnter(e); ShowText(); }
         protected override void OnLeave(EventArgs e) { base.OnLeave(e); ShowText(); }
         protected override void OnKeyDown(KeyEventArgs e)
         {

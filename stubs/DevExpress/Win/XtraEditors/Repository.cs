@@ -29,10 +29,8 @@ namespace DevExpress.XtraEditors.Repository
         public event CustomDisplayTextEventHandler CustomDisplayText;
         public event ChangingEventHandler EditValueChanging;
         public event EventHandler EditValueChanged;
-        public event EventHandler Enter;
         internal event EventHandler Changed;
         internal void RaiseChanged() => Changed?.Invoke(this, EventArgs.Empty);
-        internal void RaiseEnter(object sender) => Enter?.Invoke(sender, EventArgs.Empty);
 
         /// <summary>The text an editor or a grid cell shows for a value.</summary>
         public virtual string GetDisplayText(object value)
