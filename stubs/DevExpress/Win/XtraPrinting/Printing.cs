@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace DevExpress.XtraPrinting
 {
-    public static class PrintableComponentPreview
+    internal static class PrintableComponentPreview
     {
         /// <summary>Shows the rows (one text a column) under the given headers.</summary>
         public static void Show(Control owner, IEnumerable<string[]> rows, string[] headers)
