@@ -44,7 +44,7 @@ namespace DevExpress.ExpressApp.TreeListEditors.Win
         {
             TreeList = new ObjectTreeList { Dock = DockStyle.Fill };
             int index = 0;
-            foreach (IModelColumn column in Model?.Columns.Where(c => (c.Index ?? 0) >= 0).OrderBy(c => c.Index ?? 0) ?? Enumerable.Empty<IModelColumn>())
+            foreach (IModelColumn column in Model?.Columns.Where(c => (c.Index ?? 0) >= 0 && !(c.MemberInfo?.IsList ?? false)).OrderBy(c => c.Index ?? 0) ?? Enumerable.Empty<IModelColumn>())
             {
                 var treeColumn = TreeList.Columns.AddField(column.PropertyName);
                 treeColumn.Caption = column.Caption;
