@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using ListView = DevExpress.ExpressApp.ListView;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.ExpressApp;
@@ -23,6 +24,7 @@ using PelriNo.Report;
 using SYSAVEL.ERP.Sys.Plugin.Interfaces;
 using SYSAVEL.ERP.Reports.Creditors.BO;
 using PelriNo.Report.Helpers;
+using PelriNo.Sys.Helpers;
 
 
 

@@ -57,7 +57,6 @@ namespace DevExpress.Xpo
         {
             DataLayer = layer ?? XpoDefault.DataLayer;
         }
-        public Session(XPDictionary dictionary) : this(XpoDefault.DataLayer) { }
 
         public static Session DefaultSession
         {
@@ -95,11 +94,11 @@ namespace DevExpress.Xpo
         public XPClassInfo GetClassInfo(Type classType) => Dictionary.GetClassInfo(classType);
         public XPClassInfo GetClassInfo(object theObject) => theObject is Type t ? GetClassInfo(t) : Dictionary.GetClassInfo(theObject.GetType());
         public XPClassInfo GetClassInfo<T>() => GetClassInfo(typeof(T));
-        public XPClassInfo GetClassInfo(string assemblyName, string className) => Dictionary.GetClassInfo(assemblyName, className);
 
         public object GetKeyValue(object theObject)
         {
             if (theObject == null) return null;
+            if (theObject is PersistentBase pb && pb.awaitingAfterConstruction) pb.EnsureConstructed();
             return GetClassInfo(theObject).KeyProperty?.GetValue(theObject);
         }
 
@@ -142,7 +141,11 @@ namespace DevExpress.Xpo
         public bool IsObjectMarkedDeleted(object theObject) => theObject is PersistentBase pb && pb.isDeleted;
         public bool IsObjectFetching(object theObject) => theObject is PersistentBase pb && pb.IsLoading;
 
-        public ICollection GetObjectsToSave() => toSave.Where(o => !o.isDeleted).ToList();
+        public ICollection GetObjectsToSave()
+        {
+            CompleteConstruction();
+            return toSave.Where(o => !o.isDeleted).ToList();
+        }
         public ICollection GetObjectsToSave(bool includeParent) => GetObjectsToSave();
         public ICollection GetObjectsToDelete() => toDelete.ToList();
         public ICollection GetObjectsToDelete(bool includeParent) => GetObjectsToDelete();
@@ -153,6 +156,17 @@ namespace DevExpress.Xpo
             loadingType = null;
             obj.loadingCount = 1;
             return true;
+        }
+
+        readonly List<PersistentBase> awaitingConstruction = new List<PersistentBase>();
+
+        internal void AwaitConstruction(PersistentBase obj) => awaitingConstruction.Add(obj);
+        internal void ConstructionDone(PersistentBase obj) => awaitingConstruction.Remove(obj);
+
+        /// <summary>New objects whose constructors have finished get their AfterConstruction before the session uses them.</summary>
+        void CompleteConstruction()
+        {
+            foreach (PersistentBase o in awaitingConstruction.ToList()) o.EnsureConstructed();
         }
 
         internal void RegisterNew(PersistentBase obj)
@@ -221,19 +235,38 @@ namespace DevExpress.Xpo
                 o.isDeleted = false;
                 Reload(o);
             }
+            // collections read again, without the dropped new objects
+            foreach (PersistentBase o in identityMap.Values.SelectMany(m => m.Values))
+                foreach (XPBaseCollection c in o.collections.Values) c.Invalidate();
         }
 
         public void Save(object theObject)
         {
             if (!(theObject is PersistentBase pb) || pb.isDeleted) return;
             AddToSave(pb);
-            if (!TracksChanges) FlushChanges();
+            if (!TracksChanges) { AddReachableNew(); FlushChanges(); }
         }
 
         public void Save(ICollection objects)
         {
             foreach (object o in objects.Cast<object>().ToList()) if (o is PersistentBase pb && !pb.isDeleted) AddToSave(pb);
-            if (!TracksChanges) FlushChanges();
+            if (!TracksChanges) { AddReachableNew(); FlushChanges(); }
+        }
+
+        /// <summary>Outside a transaction, saving an object also saves the new objects it refers to or holds in its collections.</summary>
+        void AddReachableNew()
+        {
+            var queue = new Queue<PersistentBase>(toSave);
+            var seen = new HashSet<PersistentBase>(toSave);
+            while (queue.Count > 0)
+            {
+                PersistentBase o = queue.Dequeue();
+                var next = new List<object>();
+                foreach (XPMemberInfo m in GetClassInfo(o).StorageMap.Keys.Where(m => m.ReferenceType != null)) next.Add(m.GetValue(o));
+                foreach (XPBaseCollection c in o.collections.Values.Where(c => c.IsLoaded)) next.AddRange(c.Cast<object>());
+                foreach (object n in next)
+                    if (n is PersistentBase p && p.isNew && !p.isDeleted && newObjects.Contains(p) && seen.Add(p)) { AddToSave(p); queue.Enqueue(p); }
+            }
         }
 
         public void Delete(object theObject)
@@ -282,6 +315,7 @@ namespace DevExpress.Xpo
         internal void FlushChanges()
         {
             if (IsObjectsSaving) return;
+            CompleteConstruction();
             IsObjectsSaving = true;
             try
             {
@@ -389,6 +423,7 @@ namespace DevExpress.Xpo
             XPClassInfo info = GetClassInfo(o);
             XPMemberInfo key = info.KeyProperty;
             object keyValue = key.GetValue(o);
+            if (keyValue == null) throw new InvalidOperationException("The key " + info.FullName + "." + key.Name + " of an object to save is empty.");
             var rows = new Dictionary<string, StoreRow>(StringComparer.OrdinalIgnoreCase);
             long version = store.NextVersion();
             foreach (string tableName in info.Tables)
@@ -427,11 +462,14 @@ namespace DevExpress.Xpo
             foreach (string tableName in info.Tables) store.GetTable(tableName, false)?.Remove(keyValue);
         }
 
-        /// <summary>Many-to-many links are rows of an intermediate table: one column per side, named after the other side's collection.</summary>
+        /// <summary>Many-to-many links are rows of an intermediate table named {element class}{collection} for each side
+        /// (the side in the class first by name first), with a column per side named after its collection that holds
+        /// the key of the objects it lists: Users_Roles holds a user key in Users and a role key in Roles.</summary>
         static string LinkTable(XPMemberInfo m, XPMemberInfo other, out bool mineFirst)
         {
-            string a = m.Owner.ClassName + m.Name, b = other.Owner.ClassName + other.Name;
-            mineFirst = string.CompareOrdinal(a, b) <= 0;
+            string a = m.CollectionElementType.ClassType.Name + m.Name, b = other.CollectionElementType.ClassType.Name + other.Name;
+            int order = string.CompareOrdinal(m.Owner.ClassType.Name, other.Owner.ClassType.Name);
+            mineFirst = order < 0 || (order == 0 && string.CompareOrdinal(m.Name, other.Name) <= 0);
             return mineFirst ? a + "_" + b : b + "_" + a;
         }
 
@@ -506,7 +544,7 @@ namespace DevExpress.Xpo
             PersistentBase existing = FromMap(info.Table, keyValue);
             if (existing != null)
             {
-                if (existing.loadedVersion != rootRow.Version && !toSaveSet.Contains(existing) && !existing.isDeleted)
+                if (existing.loadedVersion != rootRow.Version && existing.loadingCount == 0 && !toSaveSet.Contains(existing) && !existing.isDeleted)
                     Fill(existing, actual, keyValue, store);
                 return existing;
             }
@@ -535,6 +573,7 @@ namespace DevExpress.Xpo
             StoreRow root = rows[info.Table];
             if (root == null) return;
             o.loadingCount++;
+            o.loadedVersion = root.Version;
             try
             {
                 o.CallOnLoading();
@@ -618,6 +657,7 @@ namespace DevExpress.Xpo
         internal List<object> GetObjects(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int top, bool selectDeleted, bool force, bool inTransaction)
         {
             IEnumerable<PersistentBase> candidates = LoadAll(classInfo);
+            if (inTransaction && awaitingConstruction.Count > 0) CompleteConstruction();
             if (inTransaction)
                 candidates = candidates.Where(o => !o.isDeleted).Concat(newObjects.Where(o => !o.isDeleted && classInfo.ClassType.IsInstanceOfType(o)));
             else
@@ -674,6 +714,12 @@ namespace DevExpress.Xpo
         {
             if (id == null || classInfo.Table == null) return null;
             if (id is PersistentBase pb) id = GetKeyValue(pb);
+            Type keyType = classInfo.KeyProperty?.MemberType;
+            if (keyType != null && !keyType.IsInstanceOfType(id))
+            {
+                try { id = ValueConvert.To(id, keyType); }
+                catch (Exception) { return null; }
+            }
             PersistentBase inMap = FromMap(classInfo.Table, id);
             if (inMap != null && !alwaysGetFromDb) return classInfo.ClassType.IsInstanceOfType(inMap) && !inMap.isInvalidated ? inMap : null;
             object nk = StoreTable.NormalizeKey(id);
@@ -714,7 +760,6 @@ namespace DevExpress.Xpo
         }
 
         public object Evaluate(Type classType, CriteriaOperator expression, CriteriaOperator criteria) => Evaluate(GetClassInfo(classType), expression, criteria);
-        public object Evaluate<T>(CriteriaOperator expression, CriteriaOperator criteria) => Evaluate(typeof(T), expression, criteria);
         /// <summary>The objects (in this session) whose references point at the object.</summary>
         public IList CollectReferencingObjects(object target, PersistentCriteriaEvaluationBehavior behavior, bool selectDeleted)
         {
@@ -823,7 +868,6 @@ namespace DevExpress.Xpo
     {
         public UnitOfWork() { }
         public UnitOfWork(IDataLayer layer, params IDisposable[] disposeOnDisconnect) : base(layer, disposeOnDisconnect) { }
-        public UnitOfWork(XPDictionary dictionary) : base(dictionary) { }
 
         internal override bool TracksChanges => true;
         public override bool InTransaction => true;

@@ -19,7 +19,6 @@ namespace DevExpress.Xpo
             Expression = Expression.Constant(this);
             Provider = new XPQueryProvider(this);
         }
-        public XPQuery(IDataLayer dataLayer) : this(new Session(dataLayer)) { }
 
         public Session Session { get; }
         public bool InTransaction { get; }
@@ -49,11 +48,28 @@ namespace DevExpress.Xpo
 
         public IQueryable<TElement> CreateQuery<TElement>(Expression expression) => new XPQueryPart<TElement>(this, expression);
 
-        public object Execute(Expression expression) => Compile(expression).DynamicInvoke();
+        public object Execute(Expression expression) => Run(expression, expression.Type);
 
-        public TResult Execute<TResult>(Expression expression) => (TResult)Compile(expression).DynamicInvoke();
+        public TResult Execute<TResult>(Expression expression) => (TResult)Run(expression, typeof(TResult));
 
-        internal IEnumerable<TElement> Run<TElement>(Expression expression) => (IEnumerable<TElement>)Compile(expression).DynamicInvoke();
+        /// <summary>Max, Min and Average of no objects give the type's default, as the store's aggregate (NULL) does.</summary>
+        object Run(Expression expression, Type resultType)
+        {
+            try { return Compile(expression).DynamicInvoke(); }
+            catch (TargetInvocationException e) when (e.InnerException is InvalidOperationException
+                && expression is MethodCallExpression call && call.Method.DeclaringType == typeof(Queryable)
+                && (call.Method.Name == "Max" || call.Method.Name == "Min" || call.Method.Name == "Average"))
+            {
+                return resultType.IsValueType ? Activator.CreateInstance(resultType) : null;
+            }
+            catch (TargetInvocationException e) when (e.InnerException != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+        }
+
+        internal IEnumerable<TElement> Run<TElement>(Expression expression) => (IEnumerable<TElement>)Run(expression, typeof(IEnumerable<TElement>));
 
         static Delegate Compile(Expression expression)
         {
@@ -86,13 +102,6 @@ namespace DevExpress.Xpo
                 }
                 return base.VisitConstant(node);
             }
-
-            protected override Expression VisitMethodCall(MethodCallExpression node)
-            {
-                // Queryable calls over replaced roots run as LINQ to objects
-                Expression visited = base.VisitMethodCall(node);
-                return visited;
-            }
         }
 
         /// <summary>Member access through a null reference gives the member type's default, as a query on the store would.</summary>
@@ -101,9 +110,8 @@ namespace DevExpress.Xpo
             protected override Expression VisitMember(MemberExpression node)
             {
                 Expression inner = Visit(node.Expression);
-                if (inner == null || inner.Type.IsValueType || inner is ConstantExpression || inner is ParameterExpression && false)
-                    return node.Update(inner);
-                if (!typeof(IXPSimpleObject).IsAssignableFrom(inner.Type) || inner is ParameterExpression)
+                if (inner == null || inner.Type.IsValueType || inner is ConstantExpression || inner is ParameterExpression
+                    || !typeof(IXPSimpleObject).IsAssignableFrom(inner.Type))
                     return node.Update(inner);
                 Type resultType = node.Type;
                 ParameterExpression temp = Expression.Variable(inner.Type);
@@ -114,7 +122,19 @@ namespace DevExpress.Xpo
                     Expression.Condition(Expression.Equal(temp, Expression.Constant(null, inner.Type)), fallback, access, resultType));
             }
 
-            protected override Expression VisitLambda<TDelegate>(Expression<TDelegate> node) => base.VisitLambda(node);
+            static readonly MethodInfo stringEquals = typeof(string).GetMethod(nameof(string.Equals), new[] { typeof(string), typeof(string), typeof(StringComparison) });
+
+            /// <summary>Strings compare without case, as the store's SQL does.</summary>
+            protected override Expression VisitBinary(BinaryExpression node)
+            {
+                if ((node.NodeType == ExpressionType.Equal || node.NodeType == ExpressionType.NotEqual)
+                    && node.Left.Type == typeof(string) && node.Right.Type == typeof(string))
+                {
+                    Expression call = Expression.Call(stringEquals, Visit(node.Left), Visit(node.Right), Expression.Constant(StringComparison.OrdinalIgnoreCase));
+                    return node.NodeType == ExpressionType.Equal ? call : Expression.Not(call);
+                }
+                return base.VisitBinary(node);
+            }
         }
     }
 
