@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using DevExpress.ExpressApp.ReportsV2;
 using DevExpress.Persistent.Base;
 using DevExpress.Xpo;
 
@@ -10,7 +11,7 @@ namespace PelriNo.BO.Report
     /// A report layout kept in the database. Layouts saved by users have no PredefinedReportType;
     /// the parameters type is stored by its full name.
     /// </summary>
-    public class SysaVelReportData : XPBaseObject, ISysaVelReportData
+    public class SysaVelReportData : XPBaseObject, ISysaVelReportData, IReportDataV2
     {
         public SysaVelReportData(Session session) : base(session) { }
 
