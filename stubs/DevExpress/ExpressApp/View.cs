@@ -90,6 +90,9 @@ namespace DevExpress.ExpressApp
         /// <summary>Reloads the view's data from its object space.</summary>
         public virtual void Refresh() { }
 
+        /// <summary>Reloads the view's data; the flag asks for its child views to be refreshed too.</summary>
+        public void Refresh(bool refreshChildren) => Refresh();
+
         public bool Close()
         {
             Closed?.Invoke(this, EventArgs.Empty);

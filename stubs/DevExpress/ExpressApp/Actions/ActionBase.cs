@@ -34,6 +34,8 @@ namespace DevExpress.ExpressApp.Actions
         public string Caption { get; set; }
         public string Category { get; set; }
         public string ToolTip { get; set; }
+        /// <summary>The key that runs the action (e.g. "F9").</summary>
+        public string Shortcut { get; set; }
         public string ImageName { get; set; }
         public string ConfirmationMessage { get; set; }
         public object Tag { get; set; }

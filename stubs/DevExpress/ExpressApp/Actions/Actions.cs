@@ -22,6 +22,7 @@ namespace DevExpress.ExpressApp.Actions
 
     public class SimpleAction : ActionBase
     {
+        public SimpleAction() : base(null, null, null) { }
         public SimpleAction(Controller owner, string id, object category) : base(owner, id, category) { }
 
         public event SimpleActionExecuteEventHandler Execute;

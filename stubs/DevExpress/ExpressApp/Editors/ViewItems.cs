@@ -138,8 +138,10 @@ namespace DevExpress.ExpressApp.Editors
         public void WriteValue()
         {
             if (!AllowEdit.ResultValue) return;
-            PropertyValue = ControlValue;
+            WriteValueCore();
         }
+
+        protected virtual void WriteValueCore() => PropertyValue = ControlValue;
 
         /// <summary>The UI host (and the plain host's callers) set the editor's value here.</summary>
         public void SetControlValue(object value)

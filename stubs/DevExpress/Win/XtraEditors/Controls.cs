@@ -171,6 +171,7 @@ namespace DevExpress.XtraEditors.Mask
         public string EditMask { get; set; } = "";
         public bool UseMaskAsDisplayFormat { get; set; }
         public bool BeepOnError { get; set; }
+        public System.Globalization.CultureInfo Culture { get; set; }
     }
 }
 

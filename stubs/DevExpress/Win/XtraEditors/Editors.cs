@@ -509,12 +509,15 @@ namespace DevExpress.XtraEditors
             set
             {
                 object old = editValue;
+                OldEditValue = old;
                 editValue = value == DBNull.Value ? null : value;
                 Bind();
                 ShowValue();
                 if (!Equals(old, editValue)) OnEditValueChanged();
             }
         }
+        /// <summary>The value before the last change.</summary>
+        public object OldEditValue { get; private set; }
         /// <summary>The data row of the current value.</summary>
         public object GetSelectedDataRow() => SelectedItem;
         public object GetColumnValue(string fieldName)
@@ -537,6 +540,7 @@ namespace DevExpress.XtraEditors
             if (setting || DataSource == null) return;
             object value = string.IsNullOrEmpty(ValueMember) ? SelectedItem : SelectedValue;
             if (!EditHelper.TryChange(this, PropertiesBase, EditValueChanging, editValue, value)) { ShowValue(); return; }
+            OldEditValue = editValue;
             editValue = value;
             IsModified = true;
             OnEditValueChanged();

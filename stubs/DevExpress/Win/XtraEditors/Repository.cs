@@ -60,7 +60,8 @@ namespace DevExpress.XtraEditors.Repository
         public MaskProperties Mask { get; } = new MaskProperties();
         public int MaxLength { get; set; }
         public char PasswordChar { get; set; }
-        public bool Spin { get; set; }
+        public System.Windows.Forms.CharacterCasing CharacterCasing { get; set; }
+        public event SpinEventHandler Spin;
         public override string GetDisplayText(object value)
         {
             if (Mask.UseMaskAsDisplayFormat && !string.IsNullOrEmpty(Mask.EditMask) && string.IsNullOrEmpty(DisplayFormat.FormatString)
@@ -130,7 +131,11 @@ namespace DevExpress.XtraEditors.Repository
         public bool ShowFooter { get; set; } = true;
     }
 
-    public class RepositoryItemSearchLookUpEdit : RepositoryItemLookUpEditBase { }
+    public class RepositoryItemSearchLookUpEdit : RepositoryItemLookUpEditBase
+    {
+        /// <summary>The grid view the drop-down searches in.</summary>
+        public DevExpress.XtraGrid.Views.Grid.GridView View { get; set; }
+    }
 
     public class RepositoryItemCheckEdit : RepositoryItem
     {

@@ -190,6 +190,30 @@ namespace DevExpress.XtraGrid.Columns
         }
 
         public void BestFit() { }
+
+        /// <summary>The text of the column's footer summary: its first summary over the view's rows, in the summary's display format.</summary>
+        public string SummaryText
+        {
+            get
+            {
+                GridSummaryItem item = Summary.FirstOrDefault();
+                if (item == null || !(View is GridView view)) return "";
+                string member = string.IsNullOrEmpty(item.FieldName) ? FieldName : item.FieldName;
+                List<object> values = Enumerable.Range(0, view.DataRowCount).Select(i => view.GetRowCellValue(i, member)).Where(v => v != null && v != DBNull.Value).ToList();
+                decimal[] numbers = item.SummaryType == DevExpress.Data.SummaryItemType.Count ? null : values.Select(Convert.ToDecimal).ToArray();
+                object result;
+                switch (item.SummaryType)
+                {
+                    case DevExpress.Data.SummaryItemType.Sum: result = numbers.Sum(); break;
+                    case DevExpress.Data.SummaryItemType.Min: result = numbers.DefaultIfEmpty().Min(); break;
+                    case DevExpress.Data.SummaryItemType.Max: result = numbers.DefaultIfEmpty().Max(); break;
+                    case DevExpress.Data.SummaryItemType.Average: result = numbers.DefaultIfEmpty().Average(); break;
+                    case DevExpress.Data.SummaryItemType.Count: result = values.Count; break;
+                    default: return "";
+                }
+                return string.IsNullOrEmpty(item.DisplayFormat) ? Convert.ToString(result) : string.Format(item.DisplayFormat, result);
+            }
+        }
     }
 
     public class GridColumnSortInfo

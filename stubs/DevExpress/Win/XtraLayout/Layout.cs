@@ -80,6 +80,8 @@ namespace DevExpress.XtraLayout
         public LayoutControlItem(LayoutControl layoutControl, Control control) { Control = control; }
         public Control Control { get; set; }
         public TextAlignModeItem TextAlignMode { get; set; }
+        /// <summary>Whether the item's control shows (its caption stays).</summary>
+        public bool ContentVisible { get => Control?.Visible ?? true; set { if (Control != null) Control.Visible = value; } }
         internal Label CaptionLabel { get; set; }
     }
 
@@ -195,6 +197,8 @@ namespace DevExpress.XtraLayout
     {
         LayoutControlGroup root;
         public LayoutControl() { AutoScroll = true; FocusHelper = new LayoutFocusHelper(this); }
+        /// <summary>Validates the focused editor of the layout's form, so its value is written; false when it is refused.</summary>
+        public bool Validate() => !(FindForm() is Form form) || form.Validate();
         public LayoutControlGroup Root
         {
             get => root;

@@ -53,7 +53,7 @@ namespace DevExpress.XtraTreeList
         public CellValueChangedEventArgs(TreeListColumn column, TreeListNode node, object value) { Column = column; Node = node; Value = value; }
         public TreeListColumn Column { get; }
         public TreeListNode Node { get; }
-        public object Value { get; }
+        public object Value { get; set; }
         public object OldValue { get; internal set; }
         public bool ChangedByUser { get; internal set; } = true;
     }
@@ -419,7 +419,9 @@ namespace DevExpress.XtraTreeList
                 try { value = string.IsNullOrEmpty(text) ? (type.IsValueType ? Activator.CreateInstance(type) : null) : Convert.ChangeType(text, Nullable.GetUnderlyingType(type) ?? type); }
                 catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException) { return; }
             if (Equals(old, value)) return;
-            CellValueChanging?.Invoke(this, new CellValueChangedEventArgs(column, node, value) { OldValue = old });
+            var changing = new CellValueChangedEventArgs(column, node, value) { OldValue = old };
+            CellValueChanging?.Invoke(this, changing);
+            value = changing.Value;
             node.SetValue(column, value);
             CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(column, node, value) { OldValue = old });
         }
@@ -502,6 +504,7 @@ namespace DevExpress.XtraTreeList.Nodes
         public bool Selected => IsSelected;
         internal object KeyValue => owner.KeyFieldName.Length == 0 ? (object)Id : TreeList.Normalize(GetValue(owner.KeyFieldName));
 
+        public object this[object column] { get => GetValue(column); set => SetValue(column, value); }
         public object GetValue(TreeListColumn column) => column == null ? null : GetValue(column.FieldName);
         public object GetValue(int columnIndex) => columnIndex >= 0 && columnIndex < owner.Columns.Count ? GetValue(owner.Columns[columnIndex]) : null;
         public object GetValue(object column)
