@@ -26,7 +26,6 @@ using PelriNo.Sys.Interfaces;
 using DevExpress.ExpressApp.Trees;
 using DevExpress.XtraTreeList;
 using DevExpress.ExpressApp.Win.Controls;
-using PelriNo.Report.BO;
 using PelriNo.Base;
 using DevExpress.ExpressApp.SystemModule;
 

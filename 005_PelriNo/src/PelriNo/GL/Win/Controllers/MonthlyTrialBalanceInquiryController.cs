@@ -19,7 +19,6 @@ using DevExpress.XtraPivotGrid;
 using DevExpress.Data;
 using SYSAVEL.ERP.Reports.GL.Helpers;
 using SYSAVEL.ERP.Reports.GL.BO;
-using PelriNo.Report.BO;
 using ListView = DevExpress.ExpressApp.ListView;
 
 namespace PelriNo.GL.Win.Controllers

@@ -20,7 +20,6 @@ using PelriNo.Report;
 using PelriNo.Report.Core;
 using PelriNo.Report.Extensions;
 using PelriNo.Report.Utils;
-using PelriNo.Sys.General.BO;
 using DevExpress.XtraReports.UI;
 using PelriNo.Report.Helpers;
 using PelriNo.Sys.Helpers;

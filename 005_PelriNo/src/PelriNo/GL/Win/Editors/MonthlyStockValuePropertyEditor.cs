@@ -13,6 +13,7 @@ using DevExpress.ExpressApp.Win.Core;
 using PelriNo.Base.Win.Editors;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.Controls;
+using PelriNo.BO;
 using PelriNo.BO.GL;
 using SYSAVEL.ERP.Win;
 using DevExpress.ExpressApp.Win.Layout;
