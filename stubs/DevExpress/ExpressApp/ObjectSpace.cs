@@ -71,13 +71,12 @@ namespace DevExpress.ExpressApp
         void UpdateSchema(IEnumerable<Type> types);
     }
 
-    public class ObjectChangedEventArgs : EventArgs
+    public class ObjectChangedEventArgs : ObjectManipulatingEventArgs
     {
-        public ObjectChangedEventArgs(object obj, string propertyName, object oldValue, object newValue)
+        public ObjectChangedEventArgs(object obj, string propertyName, object oldValue, object newValue) : base(obj)
         {
-            Object = obj; PropertyName = propertyName; OldValue = oldValue; NewValue = newValue;
+            PropertyName = propertyName; OldValue = oldValue; NewValue = newValue;
         }
-        public object Object { get; }
         public string PropertyName { get; }
         public object OldValue { get; }
         public object NewValue { get; }

@@ -116,6 +116,9 @@ namespace DevExpress.ExpressApp.Editors
         /// <summary>The value in the editor (the control's, or the plain host's own store).</summary>
         public object ControlValue => IsControlCreated ? GetControlValueCore() : plainValue;
 
+        /// <summary>Whether the editor is reading the member's value into its control.</summary>
+        protected bool IsValueReading => inReadValue;
+
         public event EventHandler ControlValueChanged;
 
         protected virtual object GetControlValueCore() => plainValue;

@@ -184,7 +184,7 @@ namespace DevExpress.ExpressApp.SystemModule
         }
     }
 
-    public enum ModificationsHandlingMode { AutoRollback, AutoCommit, Confirmation }
+    public enum ModificationsHandlingMode { AutoRollback, AutoCommit, Confirmation, Before }
 
     /// <summary>Save and Cancel of a view's changes.</summary>
     public class ModificationsController : ViewController

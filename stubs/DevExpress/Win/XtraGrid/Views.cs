@@ -140,8 +140,8 @@ namespace DevExpress.XtraGrid.Views.Grid
     {
         public bool MultiSelect { get; set; }
         public GridMultiSelectMode MultiSelectMode { get; set; }
-        public bool ShowCheckBoxSelectorInColumnHeader { get; set; }
-        public bool ShowCheckBoxSelectorInGroupRow { get; set; }
+        public DevExpress.Utils.DefaultBoolean ShowCheckBoxSelectorInColumnHeader { get; set; }
+        public DevExpress.Utils.DefaultBoolean ShowCheckBoxSelectorInGroupRow { get; set; }
         public string CheckBoxSelectorField { get; set; }
         public bool EnableAppearanceFocusedRow { get; set; } = true;
         public bool EnableAppearanceFocusedCell { get; set; } = true;
