@@ -27,6 +27,11 @@ namespace PelriNo.AP.Filters
             get { return Filters.ToDictionary(o => o.FieldName, o => (IReportFilterParam)o); }
         }
 
+        /// <summary>
+        /// A listing has no options beyond its field filters.
+        /// </summary>
+        public IDictionary<string, IReportFilterParam> OptionParams { get; } = new Dictionary<string, IReportFilterParam>();
+
         public virtual CriteriaOperator GetCriteria()
         {
             return CriteriaOperator.And(Filters.Select(o => o.GetCriteria()).ToArray());

@@ -28,6 +28,15 @@ namespace PelriNo.Report.Helpers
             ShowReportFilterForm(GlobalData.Application.CreateObjectSpace(), report, showAsDialog);
         }
 
+        /// <summary>
+        /// A report set up by its caller, with no filter model of its own, goes straight to its
+        /// preview.
+        /// </summary>
+        public static void ShowReportFilterForm(XtraReport report, bool showAsDialog)
+        {
+            report.ShowPreview();
+        }
+
         public static void ShowPreview(XtraReport report, bool canPrint, bool canExport, Frame frame)
         {
             report.ShowPreview();

@@ -50,6 +50,27 @@ namespace PelriNo.Sys.Helpers
                 objectSpace.Dispose();
         }
 
+        /// <summary>
+        /// Shows the document with this key, or else with this document code; nothing when there
+        /// is none.
+        /// </summary>
+        public static void ShowDocumentByKeyOrCode(string keyOrCode)
+        {
+            if (ObjectKeyHelper.ConvertToKey(keyOrCode) is Guid key)
+            {
+                ShowDocumentByKey(key);
+                return;
+            }
+            Type type = DocumentHelper.GetDocumentTypeByKey(keyOrCode);
+            if (type == null) return;
+            IObjectSpace objectSpace = GlobalData.Application.CreateObjectSpace(type);
+            object document = objectSpace.FindObject(type, new BinaryOperator("DocCode", keyOrCode));
+            if (document != null)
+                ShowDetailView(objectSpace, document);
+            else
+                objectSpace.Dispose();
+        }
+
         public static void ShowListView<T>()
         {
             XafApplication application = GlobalData.Application;

@@ -19,6 +19,11 @@ namespace SYSAVEL.ERP.Reports.Creditors.Files.Master
             get { return _Filter.FilterParams; }
         }
 
+        public IDictionary<string, IReportFilterParam> OptionParams
+        {
+            get { return _Filter.OptionParams; }
+        }
+
         public CriteriaOperator GetCriteria()
         {
             return _Filter.GetCriteria();
