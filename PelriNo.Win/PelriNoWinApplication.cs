@@ -19,6 +19,8 @@ namespace PelriNo.Win
             Modules.Add(new PelriNo.Base.PelriNoModule());
             Modules.Add(new PelriNo.GL.GLModule());
             Modules.Add(new PelriNo.Base.Win.PelriNoWinModule());
+            Modules.Add(new PelriNo.GL.Win.GLWinModule());
+            Modules.Add(new PelriNo.GST.Win.GSTWinModule());
         }
 
         /// <summary>Logs the administrator on, creating the user and its administrative role in a new database.</summary>
