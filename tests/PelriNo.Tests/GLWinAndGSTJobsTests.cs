@@ -1,5 +1,14 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Utils;
+using DevExpress.ExpressApp.Win.Editors;
+using PelriNo.BO.GST;
+using PelriNo.GST.BO;
+using PelriNo.GST.Win.Forms.TaxCodeUpdateWizard.ViewModels;
+using PelriNo.Images;
 using PelriNo.Win;
 using Xunit;
 
@@ -15,6 +24,81 @@ namespace PelriNo.Tests
             Assert.Contains(application.Modules, m => m is PelriNo.GL.Win.GLWinModule);
             Assert.Contains(application.Modules, m => m is PelriNo.GST.Win.GSTWinModule);
             Assert.Contains(typeof(PelriNo.GST.Win.Controllers.RecoverBadDebtKnockoffItemsViewControllerV2), application.ControllerTypes);
+        }
+
+        private class CountingImageSource : ImageSource
+        {
+            public List<string> Searched { get; } = new List<string>();
+
+            protected override bool FindImageStream(string imageName, out string imageUrl, out System.IO.Stream imageStream, out string resourceName, string imageFolder)
+            {
+                Searched.Add(imageName);
+                imageUrl = null; imageStream = null; resourceName = null;
+                return false;
+            }
+
+            public override List<string> GetImageNames() => new List<string>();
+        }
+
+        [Fact]
+        public void ImageWithNoPictureComesBackEmptyAndIsSearchedOnce()
+        {
+            Program.CreateApplication();
+            var sources = (List<ImageSource>)typeof(ImageHelper).GetField("_imageSources", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.Equal(3, sources.OfType<SysaVelAssemblyResourceImageSource>().Count());
+            var counter = new CountingImageSource();
+            sources.Add(counter);
+            try
+            {
+                string name = "NoSuchPicture" + Guid.NewGuid().ToString("N");
+
+                Assert.Null(ImageHelper.GetImage(name));
+                Assert.Null(ImageHelper.GetImage(name));
+
+                Assert.Equal(new[] { name + "_16x16", name }, counter.Searched);
+            }
+            finally { sources.Remove(counter); }
+        }
+
+        [Fact]
+        public void TaxCodeCheckerComparesWithTheOfficialListAndUpdates()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            TaxCodes sr = os.CreateObject<TaxCodes>();
+            sr.TaxCode = "SR-T"; sr.Description = "Old text"; sr.IsActive = true;
+            os.CommitChanges();
+            var official = new TaxCodeData
+            {
+                TaxCodes = new[]
+                {
+                    new TaxCodeViewModel { TaxCode = "SR-T", Description = "Standard rated", IsActive = true },
+                    new TaxCodeViewModel { TaxCode = "NEW-T", Description = "New code", IsActive = true },
+                }
+            };
+
+            List<SSTTaxCodePageViewModel> outdated = new TaxCodeChecker(official).GetOutDatedTaxCodes(PelriNo.Xpo.ConnectionHelper.GetSqlConnectionString(os));
+
+            Assert.Equal(new[] { TaxCodeUpdateAction.UpdateDescription, TaxCodeUpdateAction.Create }, outdated.Select(o => o.UpdateAction));
+            outdated.ForEach(o => o.Update());
+            Assert.Empty(new TaxCodeChecker(official).GetOutDatedTaxCodes(PelriNo.Xpo.ConnectionHelper.GetSqlConnectionString(os)));
+        }
+
+        [Fact]
+        public void MarginSchemeCostColumnStaysHiddenWhileTheLicenceCheckRefuses()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            Assert.False(PelriNo.Sys.SysaVelModuleHelper.IsModuleEnabled(PelriNo.Sys.ModuleValue.MarginScheme, SYSAVEL.ERP.Sys.Plugin.Base.ModuleType.Dev));
+            IObjectSpace os = application.CreateObjectSpace();
+            ListView view = application.CreateListView(os, typeof(PelriNo.BO.Sales.SalesInvoiceDetails), true);
+            Window window = application.CreateWindow(TemplateContext.View, null, false);
+            window.SetView(view);
+            view.CreateControls();
+
+            Assert.True(window.GetController<PelriNo.GST.Win.Controllers.MarginSchemeController>().Active.ResultValue);
+            var column = ((GridListEditor)view.Editor).GridView.Columns["MSUnitCost"];
+            Assert.NotNull(column);
+            Assert.False(column.Visible);
         }
     }
 }
