@@ -359,7 +359,7 @@ namespace DevExpress.XtraEditors
     public class ComboBoxEdit : ComboBox, BaseEdit, ISupportInitialize, IPropertiesHost
     {
         RepositoryItemComboBox properties;
-        public ComboBoxEdit() { Use(CreateProperties()); }
+        public ComboBoxEdit() { SetStyle(ControlStyles.SupportsTransparentBackColor, true); Use(CreateProperties()); }
         protected virtual RepositoryItemComboBox CreateProperties() => new RepositoryItemComboBox();
         public RepositoryItemComboBox Properties => properties;
         void Use(RepositoryItemComboBox item)
