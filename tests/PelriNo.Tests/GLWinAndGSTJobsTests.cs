@@ -100,5 +100,33 @@ namespace PelriNo.Tests
             var column = ((GridListEditor)view.Editor).GridView.Columns["MSUnitCost"];
             Assert.True(column == null || !column.Visible);
         }
+    
+        private static T CreateEditor<T>(XafApplication application, object obj, string member) where T : DevExpress.ExpressApp.Editors.PropertyEditor
+        {
+            var model = (DevExpress.ExpressApp.Model.IModelDetailView)application.FindModelView(application.GetDetailViewId(obj.GetType()));
+            var editor = (T)Activator.CreateInstance(typeof(T), obj.GetType(), model.Items[member]);
+            editor.CurrentObject = obj;
+            editor.CreateControl();
+            return editor;
+        }
+
+        [Fact]
+        public void StatusAndLinkEditorsShowTheirValues()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            var taxReturn = os.CreateObject<TaxReturns>();
+            taxReturn.OutputTax = 1500m;
+            var sstReturn = os.CreateObject<SSTReturns>();
+            sstReturn.SstBadDebtOnly = true;
+
+            var link = CreateEditor<PelriNo.GST.Win.Editors.TaxReturnLinkPropertyEditor>(application, taxReturn, nameof(TaxReturns.OutputTax));
+            var status = CreateEditor<PelriNo.GST.Win.Editors.StatusPropertyEditor>(application, sstReturn, nameof(SSTReturns.SstBadDebtOnly));
+
+            Assert.Equal(1500m, link.ControlValue);
+            Assert.Equal(1500m.ToString("N2"), link.Control.Text);
+            Assert.True(link.Control.Properties.ReadOnly);
+            Assert.Equal(true, status.ControlValue);
+        }
     }
 }
