@@ -128,5 +128,27 @@ namespace PelriNo.Tests
             Assert.True(link.Control.Properties.ReadOnly);
             Assert.Equal(true, status.ControlValue);
         }
+    
+        [Fact]
+        public void GAFFormOpensOverTheStartsApplication()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            var local = os.CreateObject<PelriNo.BO.Maint.Currencies>();
+            local.CurrencyCode = "MYR"; local.ISOCurrencyCode = "MYR"; local.Description = "Ringgit"; local.DefaultPurchaseRate = 1; local.DefaultSalesRate = 1; local.IsForeign = false;
+            os.CommitChanges();
+
+            using (var form = new PelriNo.GST.Win.GAFForm())
+            {
+                Exception failure = null;
+                System.Threading.ThreadExceptionEventHandler handler = (o, e) => failure = e.Exception;
+                System.Windows.Forms.Application.ThreadException += handler;
+                try { form.Show(); }
+                finally { System.Windows.Forms.Application.ThreadException -= handler; }
+                Assert.Null(failure?.ToString());
+                Assert.True(form.Visible);
+                form.Close();
+            }
+        }
     }
 }
