@@ -150,5 +150,23 @@ namespace PelriNo.Tests
                 form.Close();
             }
         }
+    
+        [Fact]
+        public void CIMBAutoReconIsOfferedForMalaysiaOnly()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            var provider = (PelriNo.Common.GlobalDataProvider)PelriNo.Sys.GlobalData.Instance;
+            try
+            {
+                provider.CountryCode = "SG";
+                Assert.False(application.CreateController<PelriNo.GL.Win.Controllers.WinAutoReconController>().AutoRecon.Active["AvailableCountry"]);
+
+                provider.CountryCode = "MY";
+                var controller = application.CreateController<PelriNo.GL.Win.Controllers.WinAutoReconController>();
+                Assert.True(controller.AutoRecon.Active["AvailableCountry"]);
+                Assert.Equal("CIMB", controller.AutoRecon.Items.Single().Data);
+            }
+            finally { provider.CountryCode = null; }
+        }
     }
 }
