@@ -168,5 +168,24 @@ namespace PelriNo.Tests
             }
             finally { provider.CountryCode = null; }
         }
+    
+        [Fact]
+        public void ReconLineWithNoSourceDocumentOpensANewOpeningItem()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            var line = new PelriNo.GL.BO.BankReconDataItem(os.CreateObject<PelriNo.BO.GL.BankReconciliation>());
+            ListView view = application.CreateListView(os, typeof(PelriNo.GL.BO.BankReconDataItem), true);
+            Window window = application.CreateWindow(TemplateContext.View, null, false);
+            window.SetView(view);
+            view.CurrentObject = line;
+
+            var open = (DevExpress.ExpressApp.Actions.SimpleAction)window.Actions.Single(a => a.Id == "BankReconOpenSource");
+            open.DoExecute();
+
+            View shown = application.ShowViewStrategy.Windows.Last().View;
+            Assert.IsType<PelriNo.BO.GL.BankReconciliationOB>(shown.CurrentObject);
+            Assert.NotSame(os, shown.ObjectSpace);
+        }
     }
 }
