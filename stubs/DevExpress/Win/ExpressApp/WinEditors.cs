@@ -27,16 +27,6 @@ namespace DevExpress.ExpressApp.Win.Editors
 
     public class RepositoryItemStringEdit : RepositoryItemTextEdit { }
 
-    public class RepositoryItemButtonEditEx : RepositoryItemButtonEdit { }
-
-    /// <summary>A button editor of a property editor; in a grid cell it knows the row object it edits.</summary>
-    public class ButtonEditEx : ButtonEdit, IGridInplaceEdit
-    {
-        protected override RepositoryItemTextEdit CreateProperties() => new RepositoryItemButtonEditEx();
-        public new RepositoryItemButtonEditEx Properties => (RepositoryItemButtonEditEx)base.Properties;
-        public object GridEditingObject { get; set; }
-    }
-
     /// <summary>A yes/no choice as a combo box (the boolean property editor's control).</summary>
     public class BoolComboBoxEdit : ComboBoxEdit
     {
@@ -143,7 +133,12 @@ namespace DevExpress.ExpressApp.Win.Editors
     public class BooleanPropertyEditor : DXPropertyEditor
     {
         public BooleanPropertyEditor(Type objectType, IModelMemberViewItem model) : base(objectType, model) { }
-        protected override RepositoryItem CreateRepositoryItem() => new RepositoryItemComboBox();
+        protected override RepositoryItem CreateRepositoryItem()
+        {
+            var item = new RepositoryItemComboBox();
+            item.Items.AddRange(new object[] { true, false });
+            return item;
+        }
         protected override object CreateControlCore() => new BoolComboBoxEdit();
     }
 
