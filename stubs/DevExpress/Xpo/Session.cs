@@ -57,11 +57,10 @@ namespace DevExpress.Xpo
         {
             DataLayer = layer ?? XpoDefault.DataLayer;
         }
-        public Session(XPDictionary dictionary) : this(XpoDefault.DataLayer) { }
 
         public static Session DefaultSession
         {
-            get => defaultSession ?? (defaultSession = new Session());
+            get => defaultSession != null && defaultSession.DataLayer == XpoDefault.DataLayer ? defaultSession : (defaultSession = new Session());
             set => defaultSession = value;
         }
 
@@ -95,11 +94,11 @@ namespace DevExpress.Xpo
         public XPClassInfo GetClassInfo(Type classType) => Dictionary.GetClassInfo(classType);
         public XPClassInfo GetClassInfo(object theObject) => theObject is Type t ? GetClassInfo(t) : Dictionary.GetClassInfo(theObject.GetType());
         public XPClassInfo GetClassInfo<T>() => GetClassInfo(typeof(T));
-        public XPClassInfo GetClassInfo(string assemblyName, string className) => Dictionary.GetClassInfo(assemblyName, className);
 
         public object GetKeyValue(object theObject)
         {
             if (theObject == null) return null;
+            if (theObject is PersistentBase pb && pb.awaitingAfterConstruction) pb.EnsureConstructed();
             return GetClassInfo(theObject).KeyProperty?.GetValue(theObject);
         }
 
@@ -142,7 +141,11 @@ namespace DevExpress.Xpo
         public bool IsObjectMarkedDeleted(object theObject) => theObject is PersistentBase pb && pb.isDeleted;
         public bool IsObjectFetching(object theObject) => theObject is PersistentBase pb && pb.IsLoading;
 
-        public ICollection GetObjectsToSave() => toSave.Where(o => !o.isDeleted).ToList();
+        public ICollection GetObjectsToSave()
+        {
+            CompleteConstruction();
+            return toSave.Where(o => !o.isDeleted).ToList();
+        }
         public ICollection GetObjectsToSave(bool includeParent) => GetObjectsToSave();
         public ICollection GetObjectsToDelete() => toDelete.ToList();
         public ICollection GetObjectsToDelete(bool includeParent) => GetObjectsToDelete();
@@ -153,6 +156,17 @@ namespace DevExpress.Xpo
             loadingType = null;
             obj.loadingCount = 1;
             return true;
+        }
+
+        readonly List<PersistentBase> awaitingConstruction = new List<PersistentBase>();
+
+        internal void AwaitConstruction(PersistentBase obj) => awaitingConstruction.Add(obj);
+        internal void ConstructionDone(PersistentBase obj) => awaitingConstruction.Remove(obj);
+
+        /// <summary>New objects whose constructors have finished get their AfterConstruction before the session uses them.</summary>
+        void CompleteConstruction()
+        {
+            foreach (PersistentBase o in awaitingConstruction.ToList()) o.EnsureConstructed();
         }
 
         internal void RegisterNew(PersistentBase obj)
@@ -221,6 +235,9 @@ namespace DevExpress.Xpo
                 o.isDeleted = false;
                 Reload(o);
             }
+            // collections read again, without the dropped new objects
+            foreach (PersistentBase o in identityMap.Values.SelectMany(m => m.Values))
+                foreach (XPBaseCollection c in o.collections.Values) c.Invalidate();
         }
 
         public void Save(object theObject)
@@ -298,6 +315,7 @@ namespace DevExpress.Xpo
         internal void FlushChanges()
         {
             if (IsObjectsSaving) return;
+            CompleteConstruction();
             IsObjectsSaving = true;
             try
             {
@@ -405,6 +423,7 @@ namespace DevExpress.Xpo
             XPClassInfo info = GetClassInfo(o);
             XPMemberInfo key = info.KeyProperty;
             object keyValue = key.GetValue(o);
+            if (keyValue == null) throw new InvalidOperationException("The key " + info.FullName + "." + key.Name + " of an object to save is empty.");
             var rows = new Dictionary<string, StoreRow>(StringComparer.OrdinalIgnoreCase);
             long version = store.NextVersion();
             foreach (string tableName in info.Tables)
@@ -443,11 +462,14 @@ namespace DevExpress.Xpo
             foreach (string tableName in info.Tables) store.GetTable(tableName, false)?.Remove(keyValue);
         }
 
-        /// <summary>Many-to-many links are rows of an intermediate table: one column per side, named after the other side's collection.</summary>
+        /// <summary>Many-to-many links are rows of an intermediate table named {element class}{collection} for each side
+        /// (the side in the class first by name first), with a column per side named after its collection that holds
+        /// the key of the objects it lists: Users_Roles holds a user key in Users and a role key in Roles.</summary>
         static string LinkTable(XPMemberInfo m, XPMemberInfo other, out bool mineFirst)
         {
-            string a = m.Owner.ClassName + m.Name, b = other.Owner.ClassName + other.Name;
-            mineFirst = string.CompareOrdinal(a, b) <= 0;
+            string a = m.CollectionElementType.ClassType.Name + m.Name, b = other.CollectionElementType.ClassType.Name + other.Name;
+            int order = string.CompareOrdinal(m.Owner.ClassType.Name, other.Owner.ClassType.Name);
+            mineFirst = order < 0 || (order == 0 && string.CompareOrdinal(m.Name, other.Name) <= 0);
             return mineFirst ? a + "_" + b : b + "_" + a;
         }
 
@@ -635,6 +657,7 @@ namespace DevExpress.Xpo
         internal List<object> GetObjects(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int top, bool selectDeleted, bool force, bool inTransaction)
         {
             IEnumerable<PersistentBase> candidates = LoadAll(classInfo);
+            if (inTransaction && awaitingConstruction.Count > 0) CompleteConstruction();
             if (inTransaction)
                 candidates = candidates.Where(o => !o.isDeleted).Concat(newObjects.Where(o => !o.isDeleted && classInfo.ClassType.IsInstanceOfType(o)));
             else
@@ -737,7 +760,6 @@ namespace DevExpress.Xpo
         }
 
         public object Evaluate(Type classType, CriteriaOperator expression, CriteriaOperator criteria) => Evaluate(GetClassInfo(classType), expression, criteria);
-        public object Evaluate<T>(CriteriaOperator expression, CriteriaOperator criteria) => Evaluate(typeof(T), expression, criteria);
         /// <summary>The objects (in this session) whose references point at the object.</summary>
         public IList CollectReferencingObjects(object target, PersistentCriteriaEvaluationBehavior behavior, bool selectDeleted)
         {
@@ -846,7 +868,6 @@ namespace DevExpress.Xpo
     {
         public UnitOfWork() { }
         public UnitOfWork(IDataLayer layer, params IDisposable[] disposeOnDisconnect) : base(layer, disposeOnDisconnect) { }
-        public UnitOfWork(XPDictionary dictionary) : base(dictionary) { }
 
         internal override bool TracksChanges => true;
         public override bool InTransaction => true;
