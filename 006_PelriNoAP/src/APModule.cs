@@ -49,7 +49,6 @@ using Xpand.ExpressApp;
 using PelriNo.BO.Base;
 using PelriNo.BO.WTax;
 using PelriNo.AP.Controllers;
-using PelriNo.Report.Win;
 using PelriNo.Base;
 using PelriNo.Base.Controllers;
 using PelriNo.Sys;
