@@ -1,8 +1,4 @@
-using System.Collections.Generic;
-using DevExpress.Data.Filtering;
-using DevExpress.XtraReports.UI;
 using PelriNo.AP.Filters;
-using SYSAVEL.ERP.Sys.Plugin.Interfaces;
 
 namespace SYSAVEL.ERP.Reports.Creditors.Files.Master
 {
@@ -10,18 +6,11 @@ namespace SYSAVEL.ERP.Reports.Creditors.Files.Master
     /// "Bills Listing": a report of Bills rows (PelriNo.BO.AP.Bills).
     /// Its own model: the filter parameters of a BillListingReportFilter.
     /// </summary>
-    public class BillsListing : XtraReport, IReportModel
+    public class BillsListing : ListingReport
     {
-        private readonly BillListingReportFilter _Filter = new BillListingReportFilter(null);
-
-        public IDictionary<string, IReportFilterParam> FilterParams
+        public BillsListing()
+            : base(new BillListingReportFilter(null))
         {
-            get { return _Filter.FilterParams; }
-        }
-
-        public CriteriaOperator GetCriteria()
-        {
-            return _Filter.GetCriteria();
         }
     }
 }

@@ -1,8 +1,4 @@
-using System.Collections.Generic;
-using DevExpress.Data.Filtering;
-using DevExpress.XtraReports.UI;
 using PelriNo.AP.Filters;
-using SYSAVEL.ERP.Sys.Plugin.Interfaces;
 
 namespace SYSAVEL.ERP.Reports.Creditors.Files.Master
 {
@@ -10,18 +6,11 @@ namespace SYSAVEL.ERP.Reports.Creditors.Files.Master
     /// "Credit Notes Listing": a report of APCN rows (PelriNo.BO.AP.APCN).
     /// Its own model: the filter parameters of a APCNListingReportFilter.
     /// </summary>
-    public class CreditorCreditNoteListing : XtraReport, IReportModel
+    public class CreditorCreditNoteListing : ListingReport
     {
-        private readonly APCNListingReportFilter _Filter = new APCNListingReportFilter(null);
-
-        public IDictionary<string, IReportFilterParam> FilterParams
+        public CreditorCreditNoteListing()
+            : base(new APCNListingReportFilter(null))
         {
-            get { return _Filter.FilterParams; }
-        }
-
-        public CriteriaOperator GetCriteria()
-        {
-            return _Filter.GetCriteria();
         }
     }
 }

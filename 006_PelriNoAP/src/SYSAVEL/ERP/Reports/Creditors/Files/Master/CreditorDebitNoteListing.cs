@@ -1,8 +1,4 @@
-using System.Collections.Generic;
-using DevExpress.Data.Filtering;
-using DevExpress.XtraReports.UI;
 using PelriNo.AP.Filters;
-using SYSAVEL.ERP.Sys.Plugin.Interfaces;
 
 namespace SYSAVEL.ERP.Reports.Creditors.Files.Master
 {
@@ -10,18 +6,11 @@ namespace SYSAVEL.ERP.Reports.Creditors.Files.Master
     /// "Debit Notes Listing": a report of APDN rows (PelriNo.BO.AP.APDN).
     /// Its own model: the filter parameters of a APDNListingReportFilter.
     /// </summary>
-    public class CreditorDebitNoteListing : XtraReport, IReportModel
+    public class CreditorDebitNoteListing : ListingReport
     {
-        private readonly APDNListingReportFilter _Filter = new APDNListingReportFilter(null);
-
-        public IDictionary<string, IReportFilterParam> FilterParams
+        public CreditorDebitNoteListing()
+            : base(new APDNListingReportFilter(null))
         {
-            get { return _Filter.FilterParams; }
-        }
-
-        public CriteriaOperator GetCriteria()
-        {
-            return _Filter.GetCriteria();
         }
     }
 }

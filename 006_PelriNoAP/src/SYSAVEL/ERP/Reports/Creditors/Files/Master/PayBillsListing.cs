@@ -1,8 +1,4 @@
-using System.Collections.Generic;
-using DevExpress.Data.Filtering;
-using DevExpress.XtraReports.UI;
 using PelriNo.AP.Filters;
-using SYSAVEL.ERP.Sys.Plugin.Interfaces;
 
 namespace SYSAVEL.ERP.Reports.Creditors.Files.Master
 {
@@ -10,18 +6,11 @@ namespace SYSAVEL.ERP.Reports.Creditors.Files.Master
     /// "Pay Bills Listing": a report of Payment rows (PelriNo.BO.GL.Payment).
     /// Its own model: the filter parameters of a PayBillListingReportFilter.
     /// </summary>
-    public class PayBillsListing : XtraReport, IReportModel
+    public class PayBillsListing : ListingReport
     {
-        private readonly PayBillListingReportFilter _Filter = new PayBillListingReportFilter(null);
-
-        public IDictionary<string, IReportFilterParam> FilterParams
+        public PayBillsListing()
+            : base(new PayBillListingReportFilter(null))
         {
-            get { return _Filter.FilterParams; }
-        }
-
-        public CriteriaOperator GetCriteria()
-        {
-            return _Filter.GetCriteria();
         }
     }
 }
