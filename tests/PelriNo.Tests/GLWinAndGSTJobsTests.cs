@@ -187,5 +187,30 @@ namespace PelriNo.Tests
             Assert.IsType<PelriNo.BO.GL.BankReconciliationOB>(shown.CurrentObject);
             Assert.NotSame(os, shown.ObjectSpace);
         }
+    
+        [Fact]
+        public void GSTAccountListShowsCreateOrSelectHintsInTheEmptyAccountCell()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            var session = ((DevExpress.ExpressApp.Xpo.XPObjectSpace)os).Session;
+            var source = new NonPersistentCollectionSource(os, typeof(GSTAccount));
+            source.Add(new GSTAccount(session) { AccountCode = "GST-100", Create = true });
+            source.Add(new GSTAccount(session) { AccountCode = "GST-200" });
+            ListView view = application.CreateListView(application.GetListViewId(typeof(GSTAccount)), source, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, false);
+            window.SetView(view);
+            view.CreateControls();
+            using (var form = new System.Windows.Forms.Form())
+            {
+                form.Controls.Add((System.Windows.Forms.Control)view.Control);
+                form.Show();
+
+                var grid = ((GridListEditor)view.Editor).GridView;
+                var column = grid.Columns["GLAccount"];
+                Assert.Equal("CreateGSTAccountNullText", grid.GetRowCellDisplayText(0, column));
+                Assert.Equal("SelectGSTAccountNullText", grid.GetRowCellDisplayText(1, column));
+            }
+        }
     }
 }
