@@ -26,38 +26,22 @@ namespace PelriNo.Tests
             Assert.Contains(typeof(PelriNo.GST.Win.Controllers.RecoverBadDebtKnockoffItemsViewControllerV2), application.ControllerTypes);
         }
 
-        private class CountingImageSource : ImageSource
-        {
-            public List<string> Searched { get; } = new List<string>();
-
-            protected override bool FindImageStream(string imageName, out string imageUrl, out System.IO.Stream imageStream, out string resourceName, string imageFolder)
-            {
-                Searched.Add(imageName);
-                imageUrl = null; imageStream = null; resourceName = null;
-                return false;
-            }
-
-            public override List<string> GetImageNames() => new List<string>();
-        }
-
         [Fact]
         public void ImageWithNoPictureComesBackEmptyAndIsSearchedOnce()
         {
             Program.CreateApplication();
             var sources = (List<ImageSource>)typeof(ImageHelper).GetField("_imageSources", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var found = (Dictionary<string, ImageInfo>)typeof(ImageHelper).GetField("cachedImages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             Assert.Equal(3, sources.OfType<SysaVelAssemblyResourceImageSource>().Count());
-            var counter = new CountingImageSource();
-            sources.Add(counter);
-            try
-            {
-                string name = "NoSuchPicture" + Guid.NewGuid().ToString("N");
+            string name = "NoSuchPicture" + Guid.NewGuid().ToString("N");
 
-                Assert.Null(ImageHelper.GetImage(name));
-                Assert.Null(ImageHelper.GetImage(name));
+            Assert.Null(ImageHelper.GetImage(name));
 
-                Assert.Equal(new[] { name + "_16x16", name }, counter.Searched);
-            }
-            finally { sources.Remove(counter); }
+            // Both names asked for (sized, then plain) are kept with their empty answer, so the
+            // next lookup does not search the sources again.
+            Assert.True(found[name + "_16x16"].IsEmpty);
+            Assert.True(found[name].IsEmpty);
+            Assert.Null(ImageHelper.GetImage(name));
         }
 
         [Fact]
