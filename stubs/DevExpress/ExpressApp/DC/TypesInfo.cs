@@ -183,7 +183,14 @@ namespace DevExpress.ExpressApp.DC
         }
 
         public object GetValue(object obj) => obj == null ? null : property.GetValue(obj, null);
-        public void SetValue(object obj, object value) { property.SetValue(obj, value, null); }
+        public void SetValue(object obj, object value)
+        {
+            // A computed value (an evaluator's 0 for a decimal member) is taken in the member's type.
+            Type type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+            if (value is IConvertible && !type.IsInstanceOfType(value) && !type.IsEnum && typeof(IConvertible).IsAssignableFrom(type))
+                value = Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+            property.SetValue(obj, value, null);
+        }
 
         object Find(string attributeName, string propertyName)
         {
