@@ -1,0 +1,80 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using DevExpress.ExpressApp.Xpo;
+using DevExpress.ExpressApp;
+using PelriNo.BO.GL;
+using PelriNo.BO.Maint;
+using PelriNo.BO.Posting;
+using PelriNo.Win;
+using Xunit;
+
+namespace PelriNo.Tests
+{
+    public class LedgerJobsTests
+    {
+        static IObjectSpace Start()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            // Account types are reference rows of the database that no user creates (protected constructor).
+            type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
+            type.AccountCode = "CA"; type.Description = "Current Assets";
+            local = os.CreateObject<Currencies>();
+            local.CurrencyCode = "MYR";
+            local.Description = "Ringgit";
+            local.IsForeign = false;
+            local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;
+            local.ForexGainAccount = Account(os, "530-000");
+            local.ForexLossAccount = Account(os, "930-000");
+            os.CommitChanges();
+            return os;
+        }
+
+        static AccountType type;
+        static Currencies local;
+
+        static GLAccount Account(IObjectSpace os, string code)
+        {
+            GLAccount account = os.CreateObject<GLAccount>();
+            account.Currency = local;
+            account.AccountType = type;
+            account.GLAccountCode = code;
+            account.Description = "Account " + code;
+            return account;
+        }
+
+        // A line is added to the journal first and then filled in, as in the journal's detail grid.
+        static JournalDetail Line(IObjectSpace os, Journal jv, GLAccount account, decimal debit, decimal credit)
+        {
+            JournalDetail line = os.CreateObject<JournalDetail>();
+            jv.Details.Add(line);
+            line.GLAccount = account;
+            line.DebitForeign = debit;
+            line.CreditForeign = credit;
+            return line;
+        }
+
+        [Fact]
+        public void JournalBalancesAndPostsToTheLedger()
+        {
+            IObjectSpace os = Start();
+            GLAccount cash = Account(os, "300-000"), sales = Account(os, "500-000");
+            Journal jv = os.CreateObject<Journal>();
+            Line(os, jv, cash, 100m, 0m);
+            Line(os, jv, sales, 0m, 100m);
+            os.CommitChanges();
+
+            var glt = os.GetObjects<GLTransaction>().Where(t => t.DocumentId == jv.Id).ToList();
+            Assert.Equal(2, glt.Count);
+            Assert.Equal(100m, glt.Sum(t => t.DebitLocal));
+            Assert.Equal(glt.Sum(t => t.DebitLocal), glt.Sum(t => t.CreditLocal));
+
+            Journal unbalanced = os.CreateObject<Journal>();
+            Line(os, unbalanced, cash, 100m, 0m);
+            Line(os, unbalanced, sales, 0m, 90m);
+            var refused = Assert.ThrowsAny<Exception>(() => os.CommitChanges());
+            Assert.Contains("is not tally", refused.Message);
+        }
+    }
+}
