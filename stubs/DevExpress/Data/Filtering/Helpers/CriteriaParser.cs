@@ -267,6 +267,16 @@ namespace DevExpress.Data.Filtering.Helpers
                 int dot = pos;
                 pos++;
                 SkipWs();
+                if (condition == null && Peek() == '[' && pos + 1 < text.Length && text[pos + 1] != '<')
+                {
+                    // [A].[B]: a longer path, each part in brackets
+                    pos++;
+                    int close = text.IndexOf(']', pos);
+                    if (close < 0) throw Error("']' expected");
+                    string part = text.Substring(pos, close - pos).Trim();
+                    pos = close + 1;
+                    return ParsePropertyTail(path + "." + part);
+                }
                 int start = pos;
                 while (pos < text.Length && IsIdentChar(text[pos])) pos++;
                 string name = text.Substring(start, pos - start);
