@@ -76,5 +76,41 @@ namespace PelriNo.Tests
             var refused = Assert.ThrowsAny<Exception>(() => os.CommitChanges());
             Assert.Contains("is not tally", refused.Message);
         }
+
+        static System.Collections.Generic.List<GLTransaction> Postings(IObjectSpace os, Guid docId) =>
+            os.GetObjects<GLTransaction>().Where(t => t.DocumentId == docId).ToList();
+
+        [Fact]
+        public void CashBookPaymentAndReceiptWithBankChargePostToTheLedger()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), rent = Account(os, "900-000"), income = Account(os, "510-000"), charges = Account(os, "905-000");
+
+            Payment payment = os.CreateObject<Payment>();
+            payment.GLAccount = bank;
+            PaymentDetail paid = os.CreateObject<PaymentDetail>();
+            payment.Details.Add(paid);
+            paid.GLAccount = rent;
+            paid.Amount = 50m;
+
+            Receipt receipt = os.CreateObject<Receipt>();
+            receipt.GLAccount = bank;
+            ReceiptDetail received = os.CreateObject<ReceiptDetail>();
+            receipt.Details.Add(received);
+            received.GLAccount = income;
+            received.Amount = 200m;
+            receipt.BankChargesAccount = charges;
+            receipt.BankChargesAmount = 2m;
+            os.CommitChanges();
+
+            var paymentGL = Postings(os, payment.Id);
+            Assert.Equal(50m, paymentGL.Single(t => t.GLAccount == rent).DebitLocal);
+            Assert.Equal(50m, paymentGL.Single(t => t.GLAccount == bank).CreditLocal);
+
+            var receiptGL = Postings(os, receipt.Id);
+            Assert.Equal(200m, receiptGL.Single(t => t.GLAccount == income).CreditLocal);
+            Assert.Equal(2m, receiptGL.Where(t => t.GLAccount == charges).Sum(t => t.DebitLocal));
+            Assert.Equal(receiptGL.Sum(t => t.DebitLocal), receiptGL.Sum(t => t.CreditLocal));
+        }
     }
 }
