@@ -85,7 +85,7 @@ namespace DevExpress.Persistent.Validation
         }
 
         internal static bool IsNullOrEmpty(object value) =>
-            value == null || value is DBNull || (value is string s && s.Length == 0) || (value is ICollection c && c.Count == 0);
+            value == null || value is DBNull || (value is string s && s.Length == 0) || (value is DateTime d && d == DateTime.MinValue) || (value is ICollection c && c.Count == 0);
     }
 
     /// <summary>A rule on the value of one member of the target.</summary>
