@@ -3,7 +3,9 @@ using System.Linq;
 using System.Reflection;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.ExpressApp;
+using PelriNo.BO.AR;
 using PelriNo.BO.GL;
+using PelriNo.BO.GST;
 using PelriNo.BO.Maint;
 using PelriNo.BO.Posting;
 using PelriNo.Win;
@@ -111,6 +113,60 @@ namespace PelriNo.Tests
             Assert.Equal(200m, receiptGL.Single(t => t.GLAccount == income).CreditLocal);
             Assert.Equal(2m, receiptGL.Where(t => t.GLAccount == charges).Sum(t => t.DebitLocal));
             Assert.Equal(receiptGL.Sum(t => t.DebitLocal), receiptGL.Sum(t => t.CreditLocal));
+        }
+
+        static TaxCodes OutputTax(IObjectSpace os, GLAccount account)
+        {
+            TaxTypes standard = os.CreateObject<TaxTypes>();
+            standard.TaxType = "Standard-rated"; standard.Description = "Standard-rated";
+            TaxCodes tax = os.CreateObject<TaxCodes>();
+            tax.TaxCode = "SR"; tax.Description = "Standard-rated";
+            tax.TaxType = standard; tax.TaxRate = 0.06m; tax.IsOutputTax = true; tax.GLAccount = account;
+            return tax;
+        }
+
+        static Debtors Customer(IObjectSpace os, GLAccount control)
+        {
+            Terms term = os.CreateObject<Terms>();
+            term.Term = "C.O.D."; term.Description = "Cash on delivery";
+            Debtors debtor = os.CreateObject<Debtors>();
+            debtor.CompanyName = "First Customer";
+            debtor.ControlAccount = control; debtor.Currency = local; debtor.Term = term;
+            return debtor;
+        }
+
+        [Fact]
+        public void CustomerInvoiceComputesTaxTotalsAndCashRoundingAndPosts()
+        {
+            IObjectSpace os = Start();
+            GLAccount debtors = Account(os, "300-100"), sales = Account(os, "500-100"), taxAccount = Account(os, "400-100"), rounding = Account(os, "500-900");
+            TaxCodes tax = OutputTax(os, taxAccount);
+            Debtors debtor = Customer(os, debtors);
+            os.CommitChanges();
+
+            Invoices invoice = os.CreateObject<Invoices>();
+            invoice.Debtor = debtor;
+            invoice.RoundingAdjustmentAccount = rounding;
+            InvoiceDetails first = os.CreateObject<InvoiceDetails>();
+            invoice.Details.Add(first);
+            first.GLAccount = sales; first.TaxCode = tax; first.TaxRate = tax.TaxRate; first.Amount = 100m;
+            InvoiceDetails second = os.CreateObject<InvoiceDetails>();
+            invoice.Details.Add(second);
+            second.GLAccount = sales; second.TaxCode = tax; second.TaxRate = tax.TaxRate; second.Amount = 20.31m;
+            invoice.IsRounding = true;
+
+            Assert.Equal(6m, first.TaxAmount);
+            Assert.Equal(1.22m, second.TaxAmount);
+            Assert.Equal(127.53m, invoice.NetTotalAmount);
+            Assert.Equal(0.02m, invoice.RoundingAdjustment);
+            os.CommitChanges();
+
+            var glt = Postings(os, invoice.Id);
+            // The customer's receivable is posted to its own account under the control account.
+            Assert.Equal(127.55m, glt.Single(t => t.GLAccount == debtor.GLAccount).DebitLocal);
+            Assert.Equal(0.02m, glt.Single(t => t.GLAccount == rounding).CreditLocal);
+            Assert.Equal(7.22m, glt.Where(t => t.GLAccount == taxAccount).Sum(t => t.CreditLocal));
+            Assert.Equal(glt.Sum(t => t.DebitLocal), glt.Sum(t => t.CreditLocal));
         }
     }
 }
