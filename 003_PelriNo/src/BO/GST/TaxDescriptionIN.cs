@@ -70,6 +70,11 @@ namespace PelriNo.BO.GST
 
         [XafDisplayName("Highest Rate of Interstate Purchase 28%")]
         IS_TX_28,
-        Other,
+
+        /// <summary>
+        /// The same stored value as NA: tax posting splits only a code with an India description
+        /// into IGST/SGST/CGST, so a code without one posts its tax to its own account.
+        /// </summary>
+        Other = NA,
     }
 }
