@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.ExpressApp;
+using PelriNo.BO.AP;
 using PelriNo.BO.AR;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
@@ -167,6 +168,60 @@ namespace PelriNo.Tests
             Assert.Equal(0.02m, glt.Single(t => t.GLAccount == rounding).CreditLocal);
             Assert.Equal(7.22m, glt.Where(t => t.GLAccount == taxAccount).Sum(t => t.CreditLocal));
             Assert.Equal(glt.Sum(t => t.DebitLocal), glt.Sum(t => t.CreditLocal));
+        }
+
+        static T SupplierLine<T>(IObjectSpace os, System.Collections.IList details, GLAccount account, TaxCodes tax, decimal amount) where T : PelriNo.BO.SharedPart.APDocDetail
+        {
+            T line = os.CreateObject<T>();
+            details.Add(line);
+            line.GLAccount = account; line.TaxCode = tax; line.TaxRate = tax.TaxRate; line.Amount = amount;
+            return line;
+        }
+
+        [Fact]
+        public void SupplierBillDebitNoteAndCreditNoteComputeAndPost()
+        {
+            IObjectSpace os = Start();
+            GLAccount creditors = Account(os, "400-000"), purchases = Account(os, "610-000"), taxAccount = Account(os, "300-200");
+            TaxCodes tax = OutputTax(os, taxAccount);
+            tax.TaxCode = "TX"; tax.IsOutputTax = false;
+            Terms term = os.CreateObject<Terms>();
+            term.Term = "30 Days"; term.Description = "30 days";
+            Creditors creditor = os.CreateObject<Creditors>();
+            creditor.CompanyName = "First Supplier";
+            creditor.ControlAccount = creditors; creditor.Currency = local; creditor.Term = term;
+            os.CommitChanges();
+
+            Bills bill = os.CreateObject<Bills>();
+            bill.Creditor = creditor;
+            SupplierLine<BillDetails>(os, bill.Details, purchases, tax, 200m);
+            APDN debitNote = os.CreateObject<APDN>();
+            debitNote.Creditor = creditor;
+            SupplierLine<APDNDetails>(os, debitNote.Details, purchases, tax, 50m);
+            APCN creditNote = os.CreateObject<APCN>();
+            creditNote.Creditor = creditor;
+            SupplierLine<APCNDetails>(os, creditNote.Details, purchases, tax, 30m);
+            Assert.Equal(212m, bill.NetTotalAmount);
+            Assert.Equal(53m, debitNote.NetTotalAmount);
+            Assert.Equal(31.80m, creditNote.NetTotalAmount);
+            os.CommitChanges();
+
+            var billGL = Postings(os, bill.Id);
+            Assert.Equal(212m, billGL.Single(t => t.GLAccount == creditor.GLAccount).CreditLocal);
+            Assert.Equal(12m, billGL.Single(t => t.GLAccount == taxAccount).DebitLocal);
+            Assert.Equal(53m, Postings(os, debitNote.Id).Single(t => t.GLAccount == creditor.GLAccount).CreditLocal);
+            var creditNoteGL = Postings(os, creditNote.Id);
+            Assert.Equal(31.80m, creditNoteGL.Single(t => t.GLAccount == creditor.GLAccount).DebitLocal);
+            Assert.Equal(30m, creditNoteGL.Single(t => t.GLAccount == purchases).CreditLocal);
+
+            // Accrued payables are a licensed module: an unlicensed installation refuses it, so a
+            // goods received note marked for accrual posts nothing for its bill to reverse.
+            PelriNo.BO.Purchase.GoodsReceivedNotes grn = os.CreateObject<PelriNo.BO.Purchase.GoodsReceivedNotes>();
+            grn.Creditor = creditor;
+            grn.IsPostAccruedAP = true;
+            os.CommitChanges();
+            Assert.False(PelriNo.Sys.SysaVelModuleHelper.IsModuleEnabled(PelriNo.Sys.ModuleValue2.PurchaseAccruedAP));
+            Assert.Empty(Postings(os, grn.Id));
         }
     }
 }
