@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.ExpressApp;
+using PelriNo.BO;
 using PelriNo.BO.AP;
 using PelriNo.BO.AR;
 using PelriNo.BO.GL;
@@ -222,6 +223,54 @@ namespace PelriNo.Tests
             os.CommitChanges();
             Assert.False(PelriNo.Sys.SysaVelModuleHelper.IsModuleEnabled(PelriNo.Sys.ModuleValue2.PurchaseAccruedAP));
             Assert.Empty(Postings(os, grn.Id));
+        }
+
+        static Invoices Invoice(IObjectSpace os, Debtors debtor, GLAccount sales, decimal amount)
+        {
+            Invoices invoice = os.CreateObject<Invoices>();
+            invoice.Debtor = debtor;
+            InvoiceDetails line = os.CreateObject<InvoiceDetails>();
+            invoice.Details.Add(line);
+            line.GLAccount = sales; line.Amount = amount;
+            return invoice;
+        }
+
+        [Fact]
+        public void ReceiptKnocksOffInvoicesAutoMatchesAndAnEditedInvoiceLosesItsMatches()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100"), debtors = Account(os, "300-100");
+            Debtors debtor = Customer(os, debtors);
+            SystemData allowModify = os.CreateObject<SystemData>();
+            allowModify.SystemDataCode = "AllowModifyAfterKnockOff"; allowModify.SystemDataValue = "True";
+            os.CommitChanges();
+            Invoices first = Invoice(os, debtor, sales, 100m);
+            os.CommitChanges();
+            Invoices second = Invoice(os, debtor, sales, 50m);
+            os.CommitChanges();
+
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 120m;
+            receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == first).Payment = 100m;
+            receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == second).Payment = 20m;
+            os.CommitChanges();
+
+            // The next receipt's knock-off list shows what is still outstanding; auto-match fills it.
+            ARReceipt rest = os.CreateObject<ARReceipt>();
+            rest.Debtor = debtor; rest.GLAccount = bank; rest.Amount = 40m;
+            Assert.Equal(0m, rest.ARMatch.KnockoffItems.Where(i => i.PayFor == first).Sum(i => i.Outstanding));
+            KnockoffDetailItem open = rest.ARMatch.KnockoffItems.Single(i => i.PayFor == second);
+            Assert.Equal(30m, open.Outstanding);
+            rest.ARMatch.AutoMatch();
+            Assert.Equal(30m, open.Payment);
+            Assert.Equal(0m, open.Outstanding);
+            Assert.Equal(10m, rest.UnmatchAmount);
+            os.CommitChanges();
+
+            second.Details[0].Amount = 60m;
+            os.CommitChanges();
+            Assert.Empty(os.GetObjects<ARMatchedData>().Where(m => m.PayForId == second.Id));
+            Assert.Single(os.GetObjects<ARMatchedData>().Where(m => m.PayForId == first.Id));
         }
     }
 }
