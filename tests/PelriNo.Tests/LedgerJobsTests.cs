@@ -141,7 +141,7 @@ namespace PelriNo.Tests
         public void CustomerInvoiceComputesTaxTotalsAndCashRoundingAndPosts()
         {
             IObjectSpace os = Start();
-            GLAccount debtors = Account(os, "300-100"), sales = Account(os, "500-100"), taxAccount = Account(os, "400-100"), rounding = Account(os, "500-900");
+            GLAccount debtors = Account(os, "300-100"), income = Account(os, "500-100"), taxAccount = Account(os, "400-100"), rounding = Account(os, "500-900");
             TaxCodes tax = OutputTax(os, taxAccount);
             Debtors debtor = Customer(os, debtors);
             os.CommitChanges();
@@ -151,10 +151,10 @@ namespace PelriNo.Tests
             invoice.RoundingAdjustmentAccount = rounding;
             InvoiceDetails first = os.CreateObject<InvoiceDetails>();
             invoice.Details.Add(first);
-            first.GLAccount = sales; first.TaxCode = tax; first.TaxRate = tax.TaxRate; first.Amount = 100m;
+            first.GLAccount = income; first.TaxCode = tax; first.TaxRate = tax.TaxRate; first.Amount = 100m;
             InvoiceDetails second = os.CreateObject<InvoiceDetails>();
             invoice.Details.Add(second);
-            second.GLAccount = sales; second.TaxCode = tax; second.TaxRate = tax.TaxRate; second.Amount = 20.31m;
+            second.GLAccount = income; second.TaxCode = tax; second.TaxRate = tax.TaxRate; second.Amount = 20.31m;
             invoice.IsRounding = true;
 
             Assert.Equal(6m, first.TaxAmount);
@@ -162,6 +162,18 @@ namespace PelriNo.Tests
             Assert.Equal(127.53m, invoice.NetTotalAmount);
             Assert.Equal(0.02m, invoice.RoundingAdjustment);
             os.CommitChanges();
+
+            // Quantity, price and discount are on the stock lines of the sales invoice.
+            PelriNo.BO.Sales.SalesInvoices sales = os.CreateObject<PelriNo.BO.Sales.SalesInvoices>();
+            sales.Debtor = debtor;
+            PelriNo.BO.Sales.SalesInvoiceDetails line = os.CreateObject<PelriNo.BO.Sales.SalesInvoiceDetails>();
+            sales.SalesInvoiceDetailsCollection.Add(line);
+            line.Stock = os.CreateObject<PelriNo.BO.Stock.Stocks>();
+            line.Qty = 2m; line.UnitPrice = 100m; line.Discount = "10%+5"; line.TaxCode = tax; line.TaxRate = tax.TaxRate;
+            Assert.Equal(200m, line.Amount);
+            Assert.Equal(25m, line.DiscountAmount);
+            Assert.Equal(10.50m, line.TaxAmount);
+            Assert.Equal(185.50m, sales.NetTotalAmount);
 
             var glt = Postings(os, invoice.Id);
             // The customer's receivable is posted to its own account under the control account.
