@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using DevExpress.ExpressApp.Xpo;
+using DevExpress.Xpo;
 using DevExpress.ExpressApp;
 using PelriNo.BO;
 using PelriNo.BO.AP;
@@ -283,6 +284,38 @@ namespace PelriNo.Tests
             os.CommitChanges();
             Assert.Empty(os.GetObjects<ARMatchedData>().Where(m => m.PayForId == second.Id));
             Assert.Single(os.GetObjects<ARMatchedData>().Where(m => m.PayForId == first.Id));
+        }
+
+        [Fact]
+        public void AnUnregisteredInstallationPostsUpToItsTransactionLimitAndNoFurther()
+        {
+            IObjectSpace os = Start();
+            GLAccount cash = Account(os, "300-000"), sales = Account(os, "500-000");
+            // A thousand earlier postings, written straight to the store.
+            using (UnitOfWork uow = new UnitOfWork(((XPObjectSpace)os).Session.DataLayer))
+            {
+                GLAccount account = uow.GetObjectByKey<GLAccount>(cash.Id);
+                Currencies currency = uow.GetObjectByKey<Currencies>(local.Id);
+                for (int i = 0; i < 1000; i++)
+                {
+                    GLTransaction earlier = new GLTransaction(uow);
+                    earlier.GLAccount = account; earlier.Currency = currency; earlier.DocumentId = earlier.SourceKey = Guid.NewGuid(); earlier.DebitLocal = 1m;
+                }
+                uow.CommitChanges();
+            }
+
+            // At the limit of 1000 a journal still posts; past it the next one is refused.
+            Journal atLimit = os.CreateObject<Journal>();
+            Line(os, atLimit, cash, 10m, 0m);
+            Line(os, atLimit, sales, 0m, 10m);
+            os.CommitChanges();
+            Assert.Equal(2, Postings(os, atLimit.Id).Count);
+
+            Journal pastLimit = os.CreateObject<Journal>();
+            Line(os, pastLimit, cash, 10m, 0m);
+            Line(os, pastLimit, sales, 0m, 10m);
+            var refused = Assert.Throws<UserFriendlyException>(() => os.CommitChanges());
+            Assert.Contains("Transaction Limit Reached", refused.Message);
         }
     }
 }
