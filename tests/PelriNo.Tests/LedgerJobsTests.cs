@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using DevExpress.ExpressApp.Xpo;
+using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
 using DevExpress.ExpressApp;
 using PelriNo.BO;
@@ -316,6 +317,56 @@ namespace PelriNo.Tests
             Line(os, pastLimit, sales, 0m, 10m);
             var refused = Assert.Throws<UserFriendlyException>(() => os.CommitChanges());
             Assert.Contains("Transaction Limit Reached", refused.Message);
+        }
+
+        [Fact]
+        public void RepostingReplacesTheLedgerRowsAndCancellingRemovesThem()
+        {
+            IObjectSpace os = Start();
+            GLAccount cash = Account(os, "300-000"), sales = Account(os, "500-000");
+            Journal jv = os.CreateObject<Journal>();
+            Line(os, jv, cash, 100m, 0m);
+            Line(os, jv, sales, 0m, 100m);
+            os.CommitChanges();
+
+            jv.Details[0].DebitForeign = 60m;
+            jv.Details[1].CreditForeign = 60m;
+            os.CommitChanges();
+            Assert.Equal(2, Postings(os, jv.Id).Count);
+            Assert.Equal(60m, Postings(os, jv.Id).Sum(t => t.DebitLocal));
+
+            jv.IsCancelled = true;
+            os.CommitChanges();
+            Assert.Empty(Postings(os, jv.Id));
+        }
+
+        [Fact]
+        public void KnockOffIsCappedAndAMatchedInvoiceIsNotModifiedWithoutTheOption()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100"), debtors = Account(os, "300-100");
+            Debtors debtor = Customer(os, debtors);
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            os.CommitChanges();
+
+            // An entry is cut to what the receipt has left, then to what the invoice has left.
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 80m;
+            KnockoffDetailItem item = receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice);
+            item.Payment = 500m;
+            Assert.Equal(80m, item.Payment);
+            os.CommitChanges();
+            ARReceipt more = os.CreateObject<ARReceipt>();
+            more.Debtor = debtor; more.GLAccount = bank; more.Amount = 100m;
+            item = more.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice);
+            item.Payment = 500m;
+            Assert.Equal(20m, item.Payment);
+            os.CommitChanges();
+
+            invoice.Details[0].Amount = 90m;
+            var refused = Assert.Throws<ValidationException>(() => os.CommitChanges());
+            Assert.Contains("is already knocked-off. Modification is not allowed.", refused.Message);
         }
     }
 }
