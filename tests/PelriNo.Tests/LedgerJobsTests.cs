@@ -368,5 +368,26 @@ namespace PelriNo.Tests
             var refused = Assert.Throws<ValidationException>(() => os.CommitChanges());
             Assert.Contains("is already knocked-off. Modification is not allowed.", refused.Message);
         }
+
+        [Fact]
+        public void ReceiptBankChargeFollowsTheBanksPercentageSetting()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), income = Account(os, "510-000"), charges = Account(os, "905-000");
+            BankAccountSettings setting = os.CreateObject<BankAccountSettings>();
+            setting.GLAccount = bank; setting.BankChargesAccount = charges; setting.BankCharges = "1%";
+            os.CommitChanges();
+
+            Receipt receipt = os.CreateObject<Receipt>();
+            receipt.GLAccount = bank;
+            ReceiptDetail received = os.CreateObject<ReceiptDetail>();
+            receipt.Details.Add(received);
+            received.GLAccount = income;
+            received.Amount = 250m;
+            Assert.Equal(charges, receipt.BankChargesAccount);
+            Assert.Equal(2.50m, receipt.BankChargesAmount);
+            os.CommitChanges();
+            Assert.Equal(2.50m, Postings(os, receipt.Id).Where(t => t.GLAccount == charges).Sum(t => t.DebitLocal));
+        }
     }
 }
