@@ -19,7 +19,7 @@ namespace PelriNo.Tests
 {
     public class LedgerJobsTests
     {
-        static IObjectSpace Start()
+        IObjectSpace Start()
         {
             PelriNoWinApplication application = Program.CreateApplication();
             IObjectSpace os = application.CreateObjectSpace();
@@ -37,10 +37,10 @@ namespace PelriNo.Tests
             return os;
         }
 
-        static AccountType type;
-        static Currencies local;
+        AccountType type;
+        Currencies local;
 
-        static GLAccount Account(IObjectSpace os, string code)
+        GLAccount Account(IObjectSpace os, string code)
         {
             GLAccount account = os.CreateObject<GLAccount>();
             account.Currency = local;
@@ -51,7 +51,7 @@ namespace PelriNo.Tests
         }
 
         // A line is added to the journal first and then filled in, as in the journal's detail grid.
-        static JournalDetail Line(IObjectSpace os, Journal jv, GLAccount account, decimal debit, decimal credit)
+        JournalDetail Line(IObjectSpace os, Journal jv, GLAccount account, decimal debit, decimal credit)
         {
             JournalDetail line = os.CreateObject<JournalDetail>();
             jv.Details.Add(line);
@@ -71,7 +71,7 @@ namespace PelriNo.Tests
             Line(os, jv, sales, 0m, 100m);
             os.CommitChanges();
 
-            var glt = os.GetObjects<GLTransaction>().Where(t => t.DocumentId == jv.Id).ToList();
+            var glt = Postings(os, jv.Id);
             Assert.Equal(2, glt.Count);
             Assert.Equal(100m, glt.Sum(t => t.DebitLocal));
             Assert.Equal(glt.Sum(t => t.DebitLocal), glt.Sum(t => t.CreditLocal));
@@ -83,7 +83,7 @@ namespace PelriNo.Tests
             Assert.Contains("is not tally", refused.Message);
         }
 
-        static System.Collections.Generic.List<GLTransaction> Postings(IObjectSpace os, Guid docId) =>
+        System.Collections.Generic.List<GLTransaction> Postings(IObjectSpace os, Guid docId) =>
             os.GetObjects<GLTransaction>().Where(t => t.DocumentId == docId).ToList();
 
         [Fact]
@@ -119,7 +119,7 @@ namespace PelriNo.Tests
             Assert.Equal(receiptGL.Sum(t => t.DebitLocal), receiptGL.Sum(t => t.CreditLocal));
         }
 
-        static TaxCodes OutputTax(IObjectSpace os, GLAccount account)
+        TaxCodes OutputTax(IObjectSpace os, GLAccount account)
         {
             TaxTypes standard = os.CreateObject<TaxTypes>();
             standard.TaxType = "Standard-rated"; standard.Description = "Standard-rated";
@@ -129,7 +129,7 @@ namespace PelriNo.Tests
             return tax;
         }
 
-        static Debtors Customer(IObjectSpace os, GLAccount control)
+        Debtors Customer(IObjectSpace os, GLAccount control)
         {
             Terms term = os.CreateObject<Terms>();
             term.Term = "C.O.D."; term.Description = "Cash on delivery";
@@ -185,7 +185,7 @@ namespace PelriNo.Tests
             Assert.Equal(glt.Sum(t => t.DebitLocal), glt.Sum(t => t.CreditLocal));
         }
 
-        static T SupplierLine<T>(IObjectSpace os, System.Collections.IList details, GLAccount account, TaxCodes tax, decimal amount) where T : PelriNo.BO.SharedPart.APDocDetail
+        T SupplierLine<T>(IObjectSpace os, System.Collections.IList details, GLAccount account, TaxCodes tax, decimal amount) where T : PelriNo.BO.SharedPart.APDocDetail
         {
             T line = os.CreateObject<T>();
             details.Add(line);
@@ -239,7 +239,7 @@ namespace PelriNo.Tests
             Assert.Empty(Postings(os, grn.Id));
         }
 
-        static Invoices Invoice(IObjectSpace os, Debtors debtor, GLAccount sales, decimal amount)
+        Invoices Invoice(IObjectSpace os, Debtors debtor, GLAccount sales, decimal amount)
         {
             Invoices invoice = os.CreateObject<Invoices>();
             invoice.Debtor = debtor;
