@@ -389,5 +389,26 @@ namespace PelriNo.Tests
             os.CommitChanges();
             Assert.Equal(2.50m, Postings(os, receipt.Id).Where(t => t.GLAccount == charges).Sum(t => t.DebitLocal));
         }
+
+        [Fact]
+        public void AJournalOffByOneCentIsBalancedInTheTaxOfItsLastCreditLine()
+        {
+            IObjectSpace os = Start();
+            GLAccount cash = Account(os, "300-000"), sales = Account(os, "500-000"), taxAccount = Account(os, "400-100");
+            TaxCodes tax = OutputTax(os, taxAccount);
+            Journal jv = os.CreateObject<Journal>();
+            Line(os, jv, cash, 106.01m, 0m);
+            foreach (decimal amount in new[] { 50m, 50m })
+            {
+                JournalDetail line = Line(os, jv, sales, 0m, 0m);
+                line.TaxCode = tax; line.TaxRate = tax.TaxRate; line.CreditForeign = amount;
+            }
+            os.CommitChanges();
+
+            var glt = Postings(os, jv.Id);
+            Assert.Equal(6.01m, glt.Where(t => t.GLAccount == taxAccount).Sum(t => t.CreditLocal));
+            Assert.Equal(106.01m, glt.Sum(t => t.CreditLocal));
+            Assert.Equal(106.01m, glt.Sum(t => t.DebitLocal));
+        }
     }
 }
