@@ -200,5 +200,32 @@ namespace PelriNo.Tests
                 Assert.Equal("SelectGSTAccountNullText", grid.GetRowCellDisplayText(1, column));
             }
         }
+    
+        [Fact]
+        public void VATDeclarationViewFillsADraftReturnsFiguresForItsPeriod()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            var draft = os.CreateObject<TaxReturns>();
+            draft.TaxableStartDate = new DateTime(2026, 1, 1);
+            draft.TaxableEndDate = new DateTime(2026, 1, 31);
+            draft.OutputTax = 99m;
+            draft.InputTax = 11m;
+
+            Window window = OpenDetailView(application, os, draft);
+
+            Assert.True(window.GetController<PelriNo.GST.Win.Controllers.WinVATDeclarationDetailViewController>().Active.ResultValue);
+            Assert.Equal(0m, draft.OutputTax);
+            Assert.Equal(0m, draft.InputTax);
+        }
+
+        private static Window OpenDetailView(XafApplication application, IObjectSpace os, object obj)
+        {
+            DetailView view = application.CreateDetailView(os, obj, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, false);
+            window.SetView(view);
+            view.CreateControls();
+            return window;
+        }
     }
 }
