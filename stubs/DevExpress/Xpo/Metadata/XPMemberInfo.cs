@@ -40,8 +40,6 @@ namespace DevExpress.Xpo.Metadata
                 return found;
             }
         }
-        public Attribute FindAttributeInfo(string attributeName) =>
-            Attribute.GetCustomAttributes(Info, true).FirstOrDefault(a => a.GetType().Name == attributeName || a.GetType().FullName == attributeName);
 
         public bool IsKey => HasAttribute(typeof(KeyAttribute));
         public bool IsAutoGenerate => Attr<KeyAttribute>()?.AutoGenerate == true;
@@ -164,6 +162,7 @@ namespace DevExpress.Xpo.Metadata
         public object GetValue(object theObject)
         {
             if (theObject == null) return null;
+            if (theObject is PersistentBase pb && pb.awaitingAfterConstruction) pb.EnsureConstructed();
             return property != null ? property.GetValue(theObject, null) : fieldInfo.GetValue(theObject);
         }
 
