@@ -267,6 +267,17 @@ namespace DevExpress.Data.Filtering.Helpers
                 int dot = pos;
                 pos++;
                 SkipWs();
+                if (condition == null && pos < text.Length && text[pos] == '[' && !(pos + 1 < text.Length && text[pos + 1] == '<'))
+                {
+                    // [A].[B]: a longer path, each part in brackets
+                    CriteriaOperator next = ParsePrimary();
+                    if (next is OperandProperty np) return new OperandProperty(path + "." + np.PropertyName);
+                    if (next is AggregateOperand na && na.CollectionProperty != null)
+                    {
+                        na.CollectionProperty = new OperandProperty(path + "." + na.CollectionProperty.PropertyName);
+                        return na;
+                    }
+                }
                 int start = pos;
                 while (pos < text.Length && IsIdentChar(text[pos])) pos++;
                 string name = text.Substring(start, pos - start);
