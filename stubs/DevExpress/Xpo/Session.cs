@@ -551,7 +551,8 @@ namespace DevExpress.Xpo
             if (actual.ClassType.IsAbstract) return null;
             PersistentBase created;
             loadingType = actual.ClassType;
-            try { created = (PersistentBase)Activator.CreateInstance(actual.ClassType, this); }
+            // a persistent class whose rows only the database brings may keep its constructor protected
+            try { created = (PersistentBase)Activator.CreateInstance(actual.ClassType, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new object[] { this }, null); }
             catch (System.Reflection.TargetInvocationException e) { throw e.InnerException ?? e; }
             finally { loadingType = null; }
             created.isNew = false;
