@@ -1,0 +1,166 @@
+using System;
+using System.Linq;
+using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Xpo;
+using DevExpress.Xpo;
+using PelriNo.BO.AR;
+using PelriNo.BO.GL;
+using DevExpress.Persistent.Validation;
+using PelriNo.BO.AP;
+using PelriNo.BO.Maint;
+using PelriNo.BO.Purchase;
+using PelriNo.Interfaces;
+using PelriNo.BO.Sales;
+using PelriNo.BO.Stock;
+using PelriNo.Helpers;
+using PelriNo.Win;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace PelriNo.Tests
+{
+    public class DocumentFlowJobsTests
+    {
+        readonly ITestOutputHelper output;
+        public DocumentFlowJobsTests(ITestOutputHelper output) { this.output = output; }
+
+        PelriNoWinApplication application;
+        IObjectSpace os;
+        Debtors debtor;
+        Stocks stock;
+        Terms term;
+
+        GLAccount Account(string code)
+        {
+            // Account types come with the database (its constructor is not public), not from a user.
+            AccountType type = (AccountType)Activator.CreateInstance(typeof(AccountType), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
+            type.Description = "Type " + code;
+            type.AccountCode = "T" + code;
+            GLAccount account = os.CreateObject<GLAccount>();
+            account.GLAccountCode = code;
+            account.Description = "Account " + code;
+            account.AccountType = type;
+            account.Currency = currency;
+            return account;
+        }
+        Currencies currency;
+
+        void MasterData()
+        {
+            application = Program.CreateApplication();
+            os = application.CreateObjectSpace();
+            currency = os.CreateObject<Currencies>();
+            currency.CurrencyCode = "MYR";
+            currency.Description = "Ringgit";
+            currency.IsForeign = false; // the local currency comes with the database
+            currency.DefaultSalesRate = currency.DefaultPurchaseRate = 1;
+            term = os.CreateObject<Terms>();
+            term.Term = "C.O.D.";
+            term.Description = "Cash";
+            debtor = os.CreateObject<Debtors>();
+            debtor.CompanyName = "Customer A";
+            debtor.ControlAccount = Account("3000-0000");
+            debtor.Currency = currency;
+            debtor.Term = term;
+            StockAccountPresets preset = os.CreateObject<StockAccountPresets>();
+            preset.PresetCode = "DEF";
+            preset.Description = "Default";
+            preset.SalesAccount = preset.SalesReturnAccount = preset.CashSalesAccount = Account("5000-0000");
+            preset.PurchaseAccount = preset.PurchaseReturnAccount = Account("6000-0000");
+            stock = os.CreateObject<Stocks>();
+            stock.StockCode = "A1";
+            stock.Description = stock.StockName = "Item A1";
+            stock.StockAccountPreset = preset;
+            stock.UOMCode = "PCS";
+            os.CommitChanges();
+        }
+
+        static T Transfer<T>(IObjectSpace os, T to, IXPSimpleObject from) where T : ISupportInventoryTransferByDoc
+        {
+            TransferHelper.TransferDoc(((XPObjectSpace)os).Session, to, from);
+            return to;
+        }
+
+        [Fact]
+        public void SalesFlowTransfersQuantitiesRefusesMoreThanOutstandingAndMakesTheARInvoice()
+        {
+            MasterData();
+            Quotations quotation = os.CreateObject<Quotations>();
+            quotation.Debtor = debtor;
+            quotation.Term = term;
+            QuotationDetails line = os.CreateObject<QuotationDetails>();
+            quotation.QuotationDetailsCollection.Add(line);
+            line.Stock = stock;
+            line.Qty = 10;
+            line.UnitPrice = 5;
+            os.CommitChanges();
+
+            SalesOrders order = os.CreateObject<SalesOrders>();
+            order.Debtor = debtor;
+            order.Term = term;
+            Transfer(os, order, quotation);
+            os.CommitChanges();
+            Assert.Equal(10, order.SalesOrderDetailsCollection.Single().Qty);
+            Assert.Equal(10, line.Transferred);
+
+            DeliveryOrders delivery = os.CreateObject<DeliveryOrders>();
+            delivery.Debtor = debtor;
+            delivery.Term = term;
+            Transfer(os, delivery, order).DeliveryOrderDetailsCollection.Single().Qty = 4;
+            os.CommitChanges();
+            Assert.Equal(4, order.SalesOrderDetailsCollection.Single().Transferred);
+
+            SalesInvoices invoice = os.CreateObject<SalesInvoices>();
+            invoice.Debtor = debtor;
+            invoice.Term = term;
+            SalesInvoiceDetails invoiceLine = Transfer(os, invoice, delivery).SalesInvoiceDetailsCollection.Single();
+            invoiceLine.GLAccount = stock.StockAccountPreset.SalesAccount;
+            invoiceLine.Qty = 5;
+            var refused = Assert.Throws<ValidationException>(() => os.CommitChanges());
+            Assert.Contains("Transfer quantity must not be greater than outstanding quantity.", refused.Message);
+            invoiceLine.Qty = 4;
+            os.CommitChanges();
+
+            Assert.Equal(4, delivery.DeliveryOrderDetailsCollection.Single().Transferred);
+            Invoices arInvoice = application.CreateObjectSpace().GetObjectByKey<Invoices>(invoice.Id);
+            Assert.Equal(invoice.SalesInvoiceCode, arInvoice.DocCode);
+            Assert.Equal(20m, arInvoice.NetTotalAmount);
+        }
+
+        [Fact]
+        public void PurchaseFlowTransfersOrderToGoodsReceivedToInvoiceThatBecomesABill()
+        {
+            MasterData();
+            Creditors creditor = os.CreateObject<Creditors>();
+            creditor.CompanyName = "Supplier B";
+            creditor.ControlAccount = Account("4000-0000");
+            creditor.Currency = currency;
+            creditor.Term = term;
+            PurchaseOrders order = os.CreateObject<PurchaseOrders>();
+            order.Creditor = creditor;
+            order.Term = term;
+            PurchaseOrderDetails line = os.CreateObject<PurchaseOrderDetails>();
+            order.PurchaseOrderDetailsCollection.Add(line);
+            line.Stock = stock;
+            line.Qty = 6;
+            line.UnitPrice = 3;
+            os.CommitChanges();
+            GoodsReceivedNotes grn = os.CreateObject<GoodsReceivedNotes>();
+            grn.Creditor = creditor;
+            grn.Term = term;
+            Transfer(os, grn, order).GoodsReceivedNoteDetailsCollection.Single().GLAccount = stock.StockAccountPreset.PurchaseAccount;
+            os.CommitChanges();
+            Assert.Equal(6, grn.GoodsReceivedNoteDetailsCollection.Single().Qty);
+            Assert.Equal(6, line.Transferred);
+            PurchaseInvoices pi = os.CreateObject<PurchaseInvoices>();
+            pi.Creditor = creditor;
+            pi.Term = term;
+            Transfer(os, pi, grn).PurchaseInvoiceDetailsCollection.Single().GLAccount = stock.StockAccountPreset.PurchaseAccount;
+            os.CommitChanges();
+            var bill = application.CreateObjectSpace().GetObjectByKey<PelriNo.BO.AP.Bills>(pi.Id);
+            Assert.Equal(6, grn.GoodsReceivedNoteDetailsCollection.Single().Transferred);
+            Assert.Equal(pi.PurchaseInvoiceCode, bill.DocCode);
+            Assert.Equal(18m, bill.NetTotalAmount);
+        }
+    }
+}
