@@ -12,6 +12,7 @@ using PelriNo.BO.Purchase;
 using PelriNo.Interfaces;
 using PelriNo.BO.Sales;
 using PelriNo.BO.Stock;
+using PelriNo.Common;
 using PelriNo.Helpers;
 using PelriNo.Win;
 using Xunit;
@@ -161,6 +162,44 @@ namespace PelriNo.Tests
             Assert.Equal(6, grn.GoodsReceivedNoteDetailsCollection.Single().Transferred);
             Assert.Equal(pi.PurchaseInvoiceCode, bill.DocCode);
             Assert.Equal(18m, bill.NetTotalAmount);
+        }
+
+        StockAssemblyOrder NewAssemblyOrder()
+        {
+            StockAssemblyOrder order = os.CreateObject<StockAssemblyOrder>();
+            order.Stock = stock;
+            order.UOM = stock.BaseUOM;
+            order.Qty = 1;
+            StockAssemblyOrderDetail line = os.CreateObject<StockAssemblyOrderDetail>();
+            order.StockAssemblyOrderDetails.Add(line);
+            line.Stock = stock;
+            line.UOM = stock.BaseUOM;
+            line.Qty = 2;
+            return order;
+        }
+
+        [Fact]
+        public void TwoNewDocumentsGetConsecutiveCodesFromTheirTransactionCodeFormat()
+        {
+            MasterData();
+            TransactionCodes code = os.CreateObject<TransactionCodes>();
+            // An unlicensed installation offers only the assembly order's code type.
+            Assert.Equal(new[] { TableType.StockAssemblyOrder }, code.CodeTypeLookupSource);
+            code.CodeType = TableType.StockAssemblyOrder;
+            code.Name = "Assembly orders";
+            code.Format = "AO-{n4}";
+            code.SuffixFillChar = "0";
+            code.NextNumber = 1;
+            code.IsDefault = true;
+            os.CommitChanges();
+
+            StockAssemblyOrder first = NewAssemblyOrder();
+            os.CommitChanges();
+            StockAssemblyOrder second = NewAssemblyOrder();
+            os.CommitChanges();
+
+            Assert.Equal("AO-0001", first.AssemblyOrderCode);
+            Assert.Equal("AO-0002", second.AssemblyOrderCode);
         }
     }
 }
