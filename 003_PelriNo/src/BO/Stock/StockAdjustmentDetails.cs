@@ -35,7 +35,7 @@ namespace PelriNo.BO.Stock
     [CopyAlias("StkDocDtl")]
     [RuleStockHsnRequired(StockHsnTargetModule.StocksModule)]
     public class StockAdjustmentDetails : XPBaseObject, IStockEntriesItem, IStockTransactionItem, ISupportNetAmount, IStockPostingItem, ISupportProject
-        , ISupportCostCentre, ISupportAmount, ISupportTaxExclusiveAmount, IMasterDetailObject
+        , ISupportCostCentre, ISupportAmount, ISupportTaxExclusiveAmount, IMasterDetailObject, IBaseObject
         , IDetailProject, IDetailCostCentre, ISerialNumber, ISerialNumberStockInOut, INumbering, IStockDetailWithUOM
         , INegativeStockControlItem, ISupportZoomIn, IDetailLocation, IBatchNo, IStockReorderLevelControlItem
         , INegativeBatchNoControl, INegativeBatchNoItem, IStockBalanceByLocation, IStockBundle, ISupportGroupFooter
