@@ -827,6 +827,7 @@ namespace DevExpress.Xpo
         public object ExecuteScalar(string sql) => Sql.Answer(this).Scalar(sql, null, null);
         public object ExecuteScalar(string sql, params object[] parameterValues) => Sql.Answer(this).Scalar(sql, null, parameterValues);
         public object ExecuteScalar(string sql, string[] parameterNames, object[] parameterValues) => Sql.Answer(this).Scalar(sql, parameterNames, parameterValues);
+        public object ExecuteScalar(string sql, string[] parameterNames, QueryParameterCollection parameters) => Sql.Answer(this).Scalar(sql, parameterNames, parameters?.Select(p => p.Value).ToArray());
         public object ExecuteScalar(string sql, QueryParameterCollection parameters) => Sql.Answer(this).Scalar(sql, null, parameters?.Select(p => p.Value).ToArray());
 
         public int ExecuteNonQuery(string sql) => Sql.Answer(this).NonQuery(sql, null, null);
