@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Xpo;
@@ -201,5 +202,77 @@ namespace PelriNo.Tests
             Assert.Equal("AO-0001", first.AssemblyOrderCode);
             Assert.Equal("AO-0002", second.AssemblyOrderCode);
         }
+
+        [Fact]
+        public void StockDocumentsWriteStockTransactionsInBaseUnitsAndAStockTakePostsItsDifference()
+        {
+            MasterData();
+            UOMs box = os.CreateObject<UOMs>();
+            box.UOMCode = "BOX";
+            box.Rate = 12;
+            stock.UOMsCollection.Add(box);
+            StockLocations main = os.CreateObject<StockLocations>();
+            main.LocationCode = "MAIN";
+            StockLocations shop = os.CreateObject<StockLocations>();
+            shop.LocationCode = "SHOP";
+            os.CommitChanges();
+
+            StockIns stockIn = os.CreateObject<StockIns>();
+            stockIn.StockLocation = main;
+            StockInDetails inLine = os.CreateObject<StockInDetails>();
+            stockIn.StockInDetailsCollection.Add(inLine);
+            inLine.Stock = stock; inLine.UOM = box; inLine.Qty = 2; inLine.UnitPrice = 24; inLine.StockLocation = main;
+            os.CommitChanges();
+            Assert.Equal(new[] { "MAIN 24 2" }, Posted(stockIn.Id));
+
+            StockOuts stockOut = os.CreateObject<StockOuts>();
+            stockOut.StockLocation = main;
+            StockOutDetails outLine = os.CreateObject<StockOutDetails>();
+            stockOut.StockOutDetailsCollection.Add(outLine);
+            outLine.Stock = stock; outLine.UOM = stock.BaseUOM; outLine.Qty = 5; outLine.StockLocation = main;
+            os.CommitChanges();
+            Assert.Equal(new[] { "MAIN -5 -5" }, Posted(stockOut.Id));
+
+            StockAdjustments adjustment = os.CreateObject<StockAdjustments>();
+            adjustment.StockLocation = main;
+            StockAdjustmentDetails adjLine = os.CreateObject<StockAdjustmentDetails>();
+            adjustment.StockAdjustmentDetailsCollection.Add(adjLine);
+            adjLine.Stock = stock; adjLine.UOM = box; adjLine.Qty = -1; adjLine.StockLocation = main;
+            os.CommitChanges();
+            Assert.Equal(new[] { "MAIN -12 -1" }, Posted(adjustment.Id));
+
+            StockTransfers transfer = os.CreateObject<StockTransfers>();
+            transfer.StockLocation = main;
+            transfer.ToStockLocation = shop;
+            StockTransferDetails trLine = os.CreateObject<StockTransferDetails>();
+            transfer.StockTransferDetailsCollection.Add(trLine);
+            trLine.Stock = stock; trLine.UOM = stock.BaseUOM; trLine.Qty = 3;
+            os.CommitChanges();
+            Assert.Equal(new[] { "MAIN -3 -3", "SHOP 3 3" }, Posted(transfer.Id));
+
+            StockTake count = os.CreateObject<StockTake>();
+            count.StockLocation = main;
+            StockTakeDetails countLine = os.CreateObject<StockTakeDetails>();
+            count.StockTakeDetailsCollection.Add(countLine);
+            countLine.Location = main; countLine.Stock = stock; countLine.UOM = stock.BaseUOM; countLine.Qty = 2;
+            os.CommitChanges();
+            Assert.Equal(4, countLine.CurrentBalance);
+            Assert.Equal(-2, countLine.Variance);
+
+            StockTakeAdjustment take = os.CreateObject<StockTakeAdjustment>();
+            take.StockLocation = main;
+            StockTakeAdjustmentDetails takeLine = os.CreateObject<StockTakeAdjustmentDetails>();
+            take.StockTakeAdjustmentDetailsCollection.Add(takeLine);
+            takeLine.Stock = stock; takeLine.UOM = stock.BaseUOM;
+            takeLine.StockTakeQty = countLine.Qty;
+            StockTakeLinks link = os.CreateObject<StockTakeLinks>();
+            link.MatchedStockTake = count;
+            takeLine.StockTakeLinksCollection.Add(link);
+            os.CommitChanges();
+            Assert.Equal(new[] { "MAIN -2 -2" }, Posted(take.Id));
+        }
+
+        string[] Posted(Guid document) => application.CreateObjectSpace().GetObjects<StockTransactions>(CriteriaOperator.Parse("Document = ?", document))
+            .Select(t => t.Location.LocationCode + " " + t.Qty.ToString("0.##") + " " + t.UOMQty.ToString("0.##")).OrderBy(t => t).ToArray();
     }
 }
