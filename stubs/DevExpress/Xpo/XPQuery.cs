@@ -122,6 +122,19 @@ namespace DevExpress.Xpo
                     Expression.Condition(Expression.Equal(temp, Expression.Constant(null, inner.Type)), fallback, access, resultType));
             }
 
+            /// <summary>A method called on a null value (such as ToString on a column without a value) gives the result type's default, as the store's NULL does.</summary>
+            protected override Expression VisitMethodCall(MethodCallExpression node)
+            {
+                Expression target = Visit(node.Object);
+                var arguments = node.Arguments.Select(Visit).ToList();
+                if (target == null || target.Type.IsValueType || target is ConstantExpression || node.Type == typeof(void))
+                    return node.Update(target, arguments);
+                ParameterExpression temp = Expression.Variable(target.Type);
+                return Expression.Block(node.Type, new[] { temp },
+                    Expression.Assign(temp, target),
+                    Expression.Condition(Expression.Equal(temp, Expression.Constant(null, target.Type)), Expression.Default(node.Type), node.Update(temp, arguments), node.Type));
+            }
+
             static readonly MethodInfo stringEquals = typeof(string).GetMethod(nameof(string.Equals), new[] { typeof(string), typeof(string), typeof(StringComparison) });
 
             /// <summary>Strings compare without case, as the store's SQL does.</summary>
