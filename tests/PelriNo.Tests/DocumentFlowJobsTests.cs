@@ -274,5 +274,35 @@ namespace PelriNo.Tests
 
         string[] Posted(Guid document) => application.CreateObjectSpace().GetObjects<StockTransactions>(CriteriaOperator.Parse("Document = ?", document))
             .Select(t => t.Location.LocationCode + " " + t.Qty.ToString("0.##") + " " + t.UOMQty.ToString("0.##")).OrderBy(t => t).ToArray();
+
+        [Fact]
+        public void APostingDateOutsideTheValidPeriodAndDeletingAnAccountInUseAreRefused()
+        {
+            MasterData();
+            ValidPostingPeriods period = os.CreateObject<ValidPostingPeriods>();
+            period.IsFirstLevel = true;
+            period.IsActive = true;
+            period.ValidDateFrom = new DateTime(2026, 1, 1);
+            period.ValidDateTo = new DateTime(2026, 12, 31);
+            os.CommitChanges();
+
+            StockIns stockIn = os.CreateObject<StockIns>();
+            stockIn.StockInDate = new DateTime(2025, 12, 31);
+            StockInDetails line = os.CreateObject<StockInDetails>();
+            stockIn.StockInDetailsCollection.Add(line);
+            line.Stock = stock; line.UOM = stock.BaseUOM; line.Qty = 2;
+            var refused = Assert.Throws<ValidationException>(() => os.CommitChanges());
+            Assert.Contains("The \"StockInDate\" is not in valid posting period.", refused.Message);
+            stockIn.StockInDate = new DateTime(2026, 1, 2);
+            os.CommitChanges();
+
+            os.Delete(stock.StockAccountPreset.SalesAccount);
+            refused = Assert.Throws<ValidationException>(() => os.CommitChanges());
+            Assert.Contains("\"5000-0000\" is being used in \"Stock Account Preset\"", refused.Message);
+            os.Rollback();
+            string message = null;
+            Assert.True(PelriNo.GL.BusinessObjects.ChartOfAccountObjects.IsGLAccountInUse(debtor.ControlAccount.Id, ref message));
+            Assert.Equal("This account is being used as a debtor control account.", message);
+        }
     }
 }
