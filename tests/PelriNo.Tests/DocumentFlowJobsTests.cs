@@ -304,5 +304,36 @@ namespace PelriNo.Tests
             Assert.True(PelriNo.GL.BusinessObjects.ChartOfAccountObjects.IsGLAccountInUse(debtor.ControlAccount.Id, ref message));
             Assert.Equal("This account is being used as a debtor control account.", message);
         }
+
+        [Fact]
+        public void ACustomerDepositsRefundAndForfeitCannotExceedItsAmount()
+        {
+            MasterData();
+            DebtorDeposits deposit = os.CreateObject<DebtorDeposits>();
+            deposit.Debtor = debtor;
+            deposit.DocCode = "DP-0001";
+            deposit.GLAccount = Account("3100-0000");
+            deposit.Deposit = Account("4100-0000");
+            deposit.Amount = 100;
+            os.CommitChanges();
+
+            deposit.UseRefund = deposit.UseForfeit = true;
+            ARRefund refund = os.CreateObject<ARRefund>();
+            refund.PaymentBy = deposit.GLAccount;
+            refund.RefundAmount = 60;
+            deposit.Refund.Add(refund);
+            ARForfeit forfeit = os.CreateObject<ARForfeit>();
+            forfeit.PostToAccount = Account("5100-0000");
+            forfeit.ForfeitAmount = 50;
+            deposit.Forfeit.Add(forfeit);
+            var refused = Assert.Throws<UserFriendlyException>(() => os.CommitChanges());
+            Assert.StartsWith("Total amount of Transferred Amount, Forfeited Amount and Refund Amount cannot be greater than Outstanding Amount.", refused.Message);
+            Assert.Contains("Outstanding Amount  :    -10.00", refused.Message);
+
+            forfeit.ForfeitAmount = 40;
+            os.CommitChanges();
+            Assert.Equal(60, deposit.TotalRefund);
+            Assert.Equal(40, deposit.TotalForfeit);
+        }
     }
 }
