@@ -335,5 +335,44 @@ namespace PelriNo.Tests
             Assert.Equal(60, deposit.TotalRefund);
             Assert.Equal(40, deposit.TotalForfeit);
         }
+
+        [Fact]
+        public void LatePaymentChargesComputeInterestFromTheOptionsAndTheInterestInvoiceStopsAtTheLicence()
+        {
+            MasterData();
+            Session session = ((XPObjectSpace)os).Session;
+            SystemData.SetSystemData(session, "LatePaymentCharges", true);
+            SystemData.SetSystemData(session, "AnnualInterestRate", 12m);
+            SystemData.SetSystemData(session, "GracePeriod", 7);
+            term.TermDays = 30;
+            SalesInvoices invoice = os.CreateObject<SalesInvoices>();
+            invoice.Debtor = debtor;
+            invoice.Term = term;
+            invoice.SalesInvoiceDate = invoice.PostingDate = new DateTime(2026, 1, 1);
+            SalesInvoiceDetails line = os.CreateObject<SalesInvoiceDetails>();
+            invoice.SalesInvoiceDetailsCollection.Add(line);
+            line.Stock = stock; line.Qty = 1; line.UnitPrice = 365;
+            os.CommitChanges();
+
+            // Due 31 January: within the grace days nothing is charged.
+            FinanceCharge charge = new FinanceCharge(session) { AssessmentDate = new DateTime(2026, 2, 7) };
+            charge.FinanceChargeInquiry(session);
+            Assert.Empty(charge.FinanceChargeDetails);
+
+            // 30 days overdue at 12% a year on 365.00.
+            charge = new FinanceCharge(session) { AssessmentDate = new DateTime(2026, 3, 2) };
+            charge.FinanceChargeInquiry(session);
+            FinanceChargeDetail detail = Assert.Single(charge.FinanceChargeDetails);
+            Assert.Equal(365m, detail.OverdueBalance);
+            Assert.Equal(3.60m, Math.Round(detail.Charge, 2));
+
+            // The finance charge account is offered only to a licensed installation, so the
+            // interest invoice can't be raised here.
+            var matrix = new DefaultInterfaceAccountMatrix();
+            matrix.PopulateMatrixItems(os);
+            Assert.DoesNotContain(matrix.MatrixItems, m => m.DIAType == DIAType.FinanceChargeAccount);
+            detail.Proceed = true;
+            Assert.Throws<PelriNo.Exceptions.DefaultInterfaceAccountNotDefined>(() => charge.GenerateInvoice(session, new System.Text.StringBuilder()));
+        }
     }
 }
