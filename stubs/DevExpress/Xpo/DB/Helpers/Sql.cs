@@ -666,6 +666,7 @@ namespace DevExpress.Xpo.DB.Helpers
             switch (f.Name)
             {
                 case "ISNULL": return a[0] ?? a[1];
+                case "ISNUMERIC": return a[0] != null && decimal.TryParse(S(0).Trim(), System.Globalization.NumberStyles.Any, inv, out _) ? 1 : 0;
                 case "COALESCE": return a.FirstOrDefault(v => v != null);
                 case "NULLIF": return a[0] != null && a[1] != null && values.AreEqual(a[0], a[1]) ? null : a[0];
                 case "UPPER": return S(0)?.ToUpperInvariant();
