@@ -183,7 +183,14 @@ namespace DevExpress.ExpressApp.DC
         }
 
         public object GetValue(object obj) => obj == null ? null : property.GetValue(obj, null);
-        public void SetValue(object obj, object value) { property.SetValue(obj, value, null); }
+        /// <summary>A value of another simple type (a calculator's 0 for a decimal member) is converted to the member's type.</summary>
+        public void SetValue(object obj, object value)
+        {
+            Type target = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+            if (value is IConvertible && !target.IsInstanceOfType(value) && !target.IsEnum && typeof(IConvertible).IsAssignableFrom(target))
+                value = Convert.ChangeType(value, target, System.Globalization.CultureInfo.InvariantCulture);
+            property.SetValue(obj, value, null);
+        }
 
         object Find(string attributeName, string propertyName)
         {
