@@ -7,8 +7,11 @@ using DevExpress.Xpo;
 using PelriNo.BO.AR;
 using PelriNo.BO.GL;
 using DevExpress.Persistent.Validation;
+using PelriNo.BO.AdvanceCurrency;
 using PelriNo.BO.AP;
 using PelriNo.BO.Maint;
+using PelriNo.BO.Others;
+using PelriNo.BO.Posting;
 using PelriNo.BO.Purchase;
 using PelriNo.Interfaces;
 using PelriNo.BO.Sales;
@@ -34,8 +37,7 @@ namespace PelriNo.Tests
 
         GLAccount Account(string code)
         {
-            // Account types come with the database (its constructor is not public), not from a user.
-            AccountType type = (AccountType)Activator.CreateInstance(typeof(AccountType), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
+            AccountType type = Seeded<AccountType>();
             type.Description = "Type " + code;
             type.AccountCode = "T" + code;
             GLAccount account = os.CreateObject<GLAccount>();
@@ -46,6 +48,9 @@ namespace PelriNo.Tests
             return account;
         }
         Currencies currency;
+
+        /// <summary>A row that comes with the database, not from a user: its class's constructor is not public.</summary>
+        T Seeded<T>() => (T)Activator.CreateInstance(typeof(T), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
 
         void MasterData()
         {
@@ -374,5 +379,78 @@ namespace PelriNo.Tests
             detail.Proceed = true;
             Assert.Throws<PelriNo.Exceptions.DefaultInterfaceAccountNotDefined>(() => charge.GenerateInvoice(session, new System.Text.StringBuilder()));
         }
+
+        [Fact]
+        public void AForeignInvoiceConvertsAtTheRateAndRevaluationPostsTheUnrealisedGain()
+        {
+            MasterData();
+            Currencies usd = os.CreateObject<Currencies>();
+            usd.CurrencyCode = "USD";
+            usd.Description = "US Dollar";
+            usd.DefaultSalesRate = usd.DefaultPurchaseRate = 4.2m;
+            usd.ForexGainAccount = Account("5200-0000");
+            usd.ForexLossAccount = Account("6200-0000");
+            Debtors foreignDebtor = os.CreateObject<Debtors>();
+            foreignDebtor.CompanyName = "Customer USD";
+            foreignDebtor.ControlAccount = Account("3000-0100");
+            foreignDebtor.Currency = usd;
+            foreignDebtor.Term = term;
+            os.CommitChanges();
+
+            SalesInvoices invoice = os.CreateObject<SalesInvoices>();
+            invoice.Debtor = foreignDebtor;
+            invoice.Term = term;
+            invoice.SalesInvoiceDate = invoice.PostingDate = new DateTime(2026, 1, 1);
+            SalesInvoiceDetails line = os.CreateObject<SalesInvoiceDetails>();
+            invoice.SalesInvoiceDetailsCollection.Add(line);
+            line.Stock = stock; line.Qty = 1; line.UnitPrice = 100;
+            os.CommitChanges();
+            Assert.Equal(4.2m, invoice.CurrencyRate);
+            Invoices arInvoice = application.CreateObjectSpace().GetObjectByKey<Invoices>(invoice.Id);
+            Assert.Equal(100m, arInvoice.NetTotalAmount);
+            Assert.Equal(420m, arInvoice.NetTotalAmountLocal);
+            Assert.Equal(new[] { foreignDebtor.GLAccount.GLAccountCode + " 420 100 USD", "5000-0000 -420 -100 USD" }, Ledger(invoice.Id));
+
+            // USD 100 received into a USD bank account at 4.2, revalued at 4.5 at the month's end.
+            SpecialAccounts bankType = Seeded<SpecialAccounts>();
+            bankType.Id = (int)SAType.BAC;
+            bankType.SpecialAccountCode = "BAC";
+            GLAccount bank = Account("3200-0000");
+            bank.Currency = usd;
+            bank.SpecialAccount = bankType;
+            bank.IsRevaluation = true;
+            DebtorDeposits deposit = os.CreateObject<DebtorDeposits>();
+            deposit.Debtor = foreignDebtor;
+            deposit.DocCode = "DP-0001";
+            deposit.DocDate = new DateTime(2026, 1, 2);
+            deposit.Currency = usd;
+            deposit.GLAccount = bank;
+            deposit.Deposit = Account("4100-0000");
+            deposit.Amount = 100;
+            var matrix = new DefaultInterfaceAccountMatrix();
+            matrix.PopulateMatrixItems(os);
+            foreach (var item in matrix.MatrixItems.Where(m => m.DIAType.ToString().Contains("ForeignExchange") || m.DIAType.ToString().StartsWith("UnrealisedForex")))
+                item.GLAccount = Account("7000-" + (int)item.DIAType);
+            matrix.SaveChanges(os);
+            TransactionCodes journalCode = os.CreateObject<TransactionCodes>(); // the journals' code comes with the database
+            journalCode.Name = "Journal";
+            journalCode.Format = "JV-{n4}";
+            journalCode.IsDefault = true;
+            os.CommitChanges();
+
+            usd.DefaultSalesRate = 4.5m;
+            AdvanceCurrencyRevaluationGL revaluation = os.CreateObject<AdvanceCurrencyRevaluationGL>();
+            revaluation.Date = new DateTime(2026, 1, 31);
+            revaluation.Generate();
+            os.CommitChanges();
+
+            Journal journal = revaluation.AdvanceCurrencyRevaluationJournalLinks.Single().Journal;
+            Assert.Equal("JV-0001", journal.DocCode);
+            Assert.Equal(new[] { "3200-0000 30 0 MYR", "7000-" + (int)DIAType.UnrealisedForexGainGL + " -30 0 MYR" }, Ledger(journal.Id));
+        }
+
+        string[] Ledger(Guid document) => application.CreateObjectSpace().GetObjects<GLTransaction>(CriteriaOperator.Parse("DocumentId = ?", document))
+            .Select(t => t.GLAccount.GLAccountCode + " " + (t.DebitLocal - t.CreditLocal).ToString("0.##") + " " + (t.DebitForeign - t.CreditForeign).ToString("0.##") + " " + t.Currency.CurrencyCode)
+            .OrderBy(t => t).ToArray();
     }
 }
