@@ -135,6 +135,37 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void ASecondDeliveryGetsOnlyTheRemainingQuantityInTheLineUnit()
+        {
+            MasterData();
+            UOMs box = os.CreateObject<UOMs>();
+            box.UOMCode = "BOX";
+            box.Rate = 12;
+            stock.UOMsCollection.Add(box);
+            SalesOrders order = os.CreateObject<SalesOrders>();
+            order.Debtor = debtor;
+            order.Term = term;
+            SalesOrderDetails line = os.CreateObject<SalesOrderDetails>();
+            order.SalesOrderDetailsCollection.Add(line);
+            line.Stock = stock; line.UOM = box; line.Qty = 2; line.UnitPrice = 60;
+            os.CommitChanges();
+
+            DeliveryOrders first = os.CreateObject<DeliveryOrders>();
+            first.Debtor = debtor;
+            first.Term = term;
+            Transfer(os, first, order).DeliveryOrderDetailsCollection.Single().Qty = 1;
+            os.CommitChanges();
+            Assert.Equal(12, line.Transferred);
+
+            DeliveryOrders second = os.CreateObject<DeliveryOrders>();
+            second.Debtor = debtor;
+            second.Term = term;
+            DeliveryOrderDetails rest = Transfer(os, second, order).DeliveryOrderDetailsCollection.Single();
+            Assert.Equal(box, rest.UOM);
+            Assert.Equal(1, rest.Qty);
+        }
+
+        [Fact]
         public void PurchaseFlowTransfersOrderToGoodsReceivedToInvoiceThatBecomesABill()
         {
             MasterData();
