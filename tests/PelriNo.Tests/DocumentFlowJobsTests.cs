@@ -3,37 +3,35 @@ using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Xpo;
-using DevExpress.Xpo;
-using PelriNo.BO.AR;
-using PelriNo.BO.GL;
 using DevExpress.Persistent.Validation;
+using DevExpress.Xpo;
 using PelriNo.BO.AdvanceCurrency;
 using PelriNo.BO.AP;
+using PelriNo.BO.AR;
+using PelriNo.BO.GL;
 using PelriNo.BO.Maint;
 using PelriNo.BO.Others;
 using PelriNo.BO.Posting;
 using PelriNo.BO.Purchase;
-using PelriNo.Interfaces;
 using PelriNo.BO.Sales;
 using PelriNo.BO.Stock;
 using PelriNo.Common;
 using PelriNo.Helpers;
+using PelriNo.Interfaces;
 using PelriNo.Win;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace PelriNo.Tests
 {
     public class DocumentFlowJobsTests
     {
-        readonly ITestOutputHelper output;
-        public DocumentFlowJobsTests(ITestOutputHelper output) { this.output = output; }
-
         PelriNoWinApplication application;
         IObjectSpace os;
         Debtors debtor;
         Stocks stock;
         Terms term;
+
+        Currencies currency;
 
         GLAccount Account(string code)
         {
@@ -47,7 +45,6 @@ namespace PelriNo.Tests
             account.Currency = currency;
             return account;
         }
-        Currencies currency;
 
         /// <summary>A row that comes with the database, not from a user: its class's constructor is not public.</summary>
         T Seeded<T>() => (T)Activator.CreateInstance(typeof(T), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
@@ -121,6 +118,7 @@ namespace PelriNo.Tests
             invoice.Debtor = debtor;
             invoice.Term = term;
             SalesInvoiceDetails invoiceLine = Transfer(os, invoice, delivery).SalesInvoiceDetailsCollection.Single();
+            // The transfer copies the delivery line's empty posting account, so the user picks it.
             invoiceLine.GLAccount = stock.StockAccountPreset.SalesAccount;
             invoiceLine.Qty = 5;
             var refused = Assert.Throws<ValidationException>(() => os.CommitChanges());
