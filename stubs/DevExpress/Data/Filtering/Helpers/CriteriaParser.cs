@@ -267,16 +267,15 @@ namespace DevExpress.Data.Filtering.Helpers
                 int dot = pos;
                 pos++;
                 SkipWs();
-                if (condition == null && pos < text.Length && text[pos] == '[' && !(pos + 1 < text.Length && text[pos + 1] == '<'))
+                if (condition == null && Peek() == '[' && pos + 1 < text.Length && text[pos + 1] != '<')
                 {
                     // [A].[B]: a longer path, each part in brackets
-                    CriteriaOperator next = ParsePrimary();
-                    if (next is OperandProperty np) return new OperandProperty(path + "." + np.PropertyName);
-                    if (next is AggregateOperand na && na.CollectionProperty != null)
-                    {
-                        na.CollectionProperty = new OperandProperty(path + "." + na.CollectionProperty.PropertyName);
-                        return na;
-                    }
+                    pos++;
+                    int close = text.IndexOf(']', pos);
+                    if (close < 0) throw Error("']' expected");
+                    string part = text.Substring(pos, close - pos).Trim();
+                    pos = close + 1;
+                    return ParsePropertyTail(path + "." + part);
                 }
                 int start = pos;
                 while (pos < text.Length && IsIdentChar(text[pos])) pos++;
