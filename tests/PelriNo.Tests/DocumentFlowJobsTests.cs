@@ -238,6 +238,31 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void AMonthlyCodeStartsAgainInANewMonth()
+        {
+            MasterData();
+            TransactionCodes code = os.CreateObject<TransactionCodes>();
+            code.CodeType = TableType.StockAssemblyOrder;
+            code.Name = "Assembly orders";
+            code.Format = "AO{yy}{mm}-{n3}";
+            code.SuffixFillChar = "0";
+            code.NextNumber = 1;
+            code.ResetMonthly = PelriNo.Sys.Common.ResetRunningNumber.Monthly;
+            code.IsDefault = true;
+            os.CommitChanges();
+
+            string[] codes = new[] { new DateTime(2026, 1, 5), new DateTime(2026, 1, 20), new DateTime(2026, 2, 1) }.Select(date =>
+            {
+                StockAssemblyOrder order = NewAssemblyOrder();
+                order.AssemblyOrderDate = date;
+                os.CommitChanges();
+                return order.AssemblyOrderCode;
+            }).ToArray();
+
+            Assert.Equal(new[] { "AO2601-001", "AO2601-002", "AO2602-001" }, codes);
+        }
+
+        [Fact]
         public void StockDocumentsWriteStockTransactionsInBaseUnitsAndAStockTakePostsItsDifference()
         {
             MasterData();
