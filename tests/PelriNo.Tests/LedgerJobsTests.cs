@@ -21,7 +21,7 @@ namespace PelriNo.Tests
     {
         IObjectSpace Start()
         {
-            PelriNoWinApplication application = Program.CreateApplication();
+            application = Program.CreateApplication();
             IObjectSpace os = application.CreateObjectSpace();
             // Account types are reference rows of the database that no user creates (protected constructor).
             type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
@@ -37,6 +37,7 @@ namespace PelriNo.Tests
             return os;
         }
 
+        PelriNoWinApplication application;
         AccountType type;
         Currencies local;
 
@@ -209,7 +210,8 @@ namespace PelriNo.Tests
 
             Bills bill = os.CreateObject<Bills>();
             bill.Creditor = creditor;
-            SupplierLine<BillDetails>(os, bill.Details, purchases, tax, 200m);
+            SupplierLine<BillDetails>(os, bill.Details, purchases, tax, 150m);
+            SupplierLine<BillDetails>(os, bill.Details, purchases, tax, 50m);
             APDN debitNote = os.CreateObject<APDN>();
             debitNote.Creditor = creditor;
             SupplierLine<APDNDetails>(os, debitNote.Details, purchases, tax, 50m);
@@ -223,11 +225,15 @@ namespace PelriNo.Tests
 
             var billGL = Postings(os, bill.Id);
             Assert.Equal(212m, billGL.Single(t => t.GLAccount == creditor.GLAccount).CreditLocal);
-            Assert.Equal(12m, billGL.Single(t => t.GLAccount == taxAccount).DebitLocal);
+            Assert.Equal(12m, billGL.Where(t => t.GLAccount == taxAccount).Sum(t => t.DebitLocal));
             Assert.Equal(53m, Postings(os, debitNote.Id).Single(t => t.GLAccount == creditor.GLAccount).CreditLocal);
             var creditNoteGL = Postings(os, creditNote.Id);
             Assert.Equal(31.80m, creditNoteGL.Single(t => t.GLAccount == creditor.GLAccount).DebitLocal);
             Assert.Equal(30m, creditNoteGL.Single(t => t.GLAccount == purchases).CreditLocal);
+            // Another object space reads the committed bill back with its two lines and totals.
+            Bills reloaded = application.CreateObjectSpace().GetObjectByKey<Bills>(bill.Id);
+            Assert.Equal(new[] { 150m, 50m }, reloaded.Details.Select(d => d.Amount).OrderByDescending(a => a));
+            Assert.Equal(212m, reloaded.NetTotalAmount);
 
             // Accrued payables are a licensed module: an unlicensed installation refuses it, so a
             // goods received note marked for accrual posts nothing for its bill to reverse.
