@@ -12,10 +12,6 @@ using PelriNo.Images;
 using PelriNo.Win;
 using Xunit;
 
-// The program keeps its running application and default data layer in statics (GlobalData, the
-// object layer's default session), so test classes must not run at the same time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace PelriNo.Tests
 {
     public class GLWinAndGSTJobsTests
