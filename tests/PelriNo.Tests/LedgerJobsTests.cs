@@ -416,5 +416,14 @@ namespace PelriNo.Tests
             Assert.Equal(106.01m, glt.Sum(t => t.CreditLocal));
             Assert.Equal(106.01m, glt.Sum(t => t.DebitLocal));
         }
+
+        [Fact]
+        public void AnAccountUsedByACurrencyLinkIsInUse()
+        {
+            IObjectSpace os = Start();
+            Assert.True(GLAccount.IsGLAccountInUse(local.ForexGainAccount, out string message));
+            Assert.Equal("This account is being used as Foreign Gain/Loss account.", message);
+            Assert.False(GLAccount.IsGLAccountInUse(Account(os, "100-000"), out message));
+        }
     }
 }
