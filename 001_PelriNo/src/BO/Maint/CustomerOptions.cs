@@ -7,6 +7,7 @@ using PelriNo.BO.AR;
 using DevExpress.ExpressApp.DC;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 namespace PelriNo.BO.Maint
 {
     /// <summary>

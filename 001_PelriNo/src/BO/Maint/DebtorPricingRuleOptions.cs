@@ -10,6 +10,7 @@ using DevExpress.Utils;
 using PelriNo.BO.Sales;
 using PelriNo.Sys.Attributes;
 using PelriNo.Enums;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.Maint
 {

@@ -10,6 +10,7 @@ using DevExpress.ExpressApp.Model;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Common;
 using PelriNo.Common;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 namespace PelriNo.BO.Maint
 {
     /// <summary>

@@ -11,25 +11,17 @@ using DevExpress.ExpressApp.Editors;
 using DevExpress.ExpressApp.Model;
 using DevExpress.ExpressApp.Security;
 using DevExpress.ExpressApp.Validation;
+using DevExpress.Persistent.Base;
 using DevExpress.Xpo;
 using DevExpress.XtraReports.Native;
 using PelriNo.Enums;
-using PelriNo.BO.Security;
-using Security = PelriNo.BO.Security.SysSecurity;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Interfaces;
-using BS.BO.Extension;
-using BS.BO.Forms;
-using BS.BO.Reports;
-using BS.BO.RibbonMenus;
-using BS.BO.Security;
-using PelriNo.Sys.BaseObjects;
 using PelriNo.BO.Posting;
 using PelriNo.BO.GL;
 
 namespace PelriNo.BO.Maint
 {
-    public enum QlsIdleTime {  Interval1, Interval2, Interval3, Interval4, Never };
     /// <summary>
     /// Maps the enum choices to stored TimeSpan values. Never and null are both stored as zero.
     /// </summary>

@@ -7,6 +7,7 @@ using PelriNo.BO.Stock;
 using PelriNo.Common;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Common;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.Maint
 {

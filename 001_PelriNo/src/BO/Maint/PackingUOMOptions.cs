@@ -5,6 +5,7 @@ using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Common;
 using System.ComponentModel;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.Maint
 {

@@ -5,15 +5,13 @@ using DevExpress.ExpressApp;
 using DevExpress.Persistent.Base;
 using DevExpress.Persistent.Validation;
 using DevExpress.ExpressApp.Model;
-using PelriNo.BO.SCM;
 using PelriNo.BO.AR;
 using PelriNo.Common;
-using PelriNo.BO.POS;
 using DevExpress.ExpressApp.DC;
-using PelriNo.BO.QM;
 using PelriNo.BO.Others;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.Maint
 {

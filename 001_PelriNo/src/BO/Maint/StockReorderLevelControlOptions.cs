@@ -6,6 +6,7 @@ using PelriNo.Common;
 using PelriNo.Enums;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Common;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.Maint
 {

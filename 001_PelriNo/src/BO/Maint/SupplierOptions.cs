@@ -7,6 +7,7 @@ using DevExpress.ExpressApp.Model;
 
 using PelriNo.Sys.Attributes;
 using PelriNo.Common;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.Maint
 {

@@ -7,13 +7,11 @@ using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
 using DevExpress.Persistent.Base;
 using DevExpress.Xpo;
-using PelriNo.BO.Sys;
-using PelriNo.DL;
-using PelriNo.DL.Maintenance;
 using PelriNo.Enums;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
 using PelriNo.Sys.Interfaces;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.Maint
 {

@@ -6,6 +6,7 @@ using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 
 namespace PelriNo.BO.Maint
 {

@@ -3,7 +3,6 @@ using DevExpress.ExpressApp.Updating;
 using DevExpress.ExpressApp.Utils;
 using Fasterflect;
 using DevExpress.ExpressApp;
-using BS.BO.DeliveryOrders;
 
 namespace PelriNo.Maintenance.DatabaseUpdate
 {

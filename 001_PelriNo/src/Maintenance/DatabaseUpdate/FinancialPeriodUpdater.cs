@@ -4,7 +4,6 @@ using DevExpress.ExpressApp.Utils;
 using Fasterflect;
 using DevExpress.ExpressApp;
 using PelriNo.BO.Maint;
-using PelriNo.Interfaces.Common;
 using DevExpress.Xpo;
 
 namespace PelriNo.Maintenance.DatabaseUpdate

@@ -10,7 +10,6 @@ using DevExpress.ExpressApp.Security;
 using DevExpress.ExpressApp.Updating;
 using DevExpress.Xpo.DB;
 using System.Linq.Expressions;
-using static PelriNo.Sys.GenHelper;
 using PelriNo.Common;
 using System.Security.Cryptography;
 

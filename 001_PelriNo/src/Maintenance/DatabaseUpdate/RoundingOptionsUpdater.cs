@@ -4,7 +4,6 @@ using DevExpress.ExpressApp.Updating;
 using DevExpress.ExpressApp.Utils;
 using Fasterflect;
 using DevExpress.ExpressApp;
-using BS.BO.DeliveryOrders;
 using PelriNo.BO.Maint;
 using DevExpress.Data.Filtering;
 using PelriNo.Enums;

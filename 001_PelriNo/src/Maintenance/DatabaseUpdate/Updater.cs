@@ -7,34 +7,23 @@ using DevExpress.Xpo;
 using DevExpress.Persistent.Base;
 using DevExpress.Persistent.Validation;
 using PelriNo.BO;
-using PelriNo.BO.Compos;
-using PelriNo.BO.ACC;
-using PelriNo.BO.Admins;
-using PelriNo.BO.Main;
 using PelriNo.BO.GL;
 using PelriNo.BO.Maint;
-using PelriNo.BO.Sec;
-using PelriNo.BO.ST;
-using PelriNo.BO.Stats;
 using PelriNo.Common;
 using PelriNo.Interfaces;
-using PelriNo.Interfaces.Common;
 using PelriNo.Sys;
 using DevExpress.ExpressApp.Validation;
 using DevExpress.Xpo.DB;
 using PelriNo.Report;
 using PelriNo.Security;
 using DevExpress.ExpressApp.Security;
-using SYSAVEL.ERP.Security.Permissions;
 using DevExpress.ExpressApp.Model.NodeGenerators;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Data.Filtering.Helpers;
-using PelriNo.Base.BO;
 using SYSAVEL.ERP.Sys.Plugin.Base;
 using DevExpress.ExpressApp.Security.Strategy;
 using PelriNo.Enums;
 using DevExpress.Data;
-using PelriNo.ReportTemplate.BO;
 
 
 

@@ -3,7 +3,6 @@ using DevExpress.ExpressApp.Updating;
 using DevExpress.ExpressApp.Utils;
 using Fasterflect;
 using DevExpress.ExpressApp;
-using BS.BO.DeliveryOrders;
 using PelriNo.BO;
 using PelriNo.BO.Maint;
 using DevExpress.Data.Filtering;
