@@ -55,6 +55,7 @@ namespace DevExpress.ExpressApp
             controllerTypes.AddRange(ModulesManager.ControllerTypes);
             model.Title = Title;
             if (ObjectSpaceProvider == null) ObjectSpaceProvider = CreateDefaultObjectSpaceProvider();
+            ReportsV2.ReportDataProvider.ReportObjectSpaceProvider = new ReportsV2.ReportObjectSpaceProvider(ObjectSpaceProvider);
             IsSetupComplete = true;
             SetupComplete?.Invoke(this, EventArgs.Empty);
         }
