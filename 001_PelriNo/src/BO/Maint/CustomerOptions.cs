@@ -94,11 +94,11 @@ namespace PelriNo.BO.Maint
                 if (_CreditLimitMatrix == null)
                 {
 
-                    _CreditLimitMatrix = new SalesCreditControlMatrix(Session);
+                    _CreditLimitMatrix = new SalesCreditControlMatrix(Session, null);
                     // A new options object has nothing stored yet, so values are read only for an
                     // existing one.
                     if (!Session.IsNewObject(this))
-                        _CreditLimitMatrix.ReadValues();
+                        _CreditLimitMatrix.ReadValues(null);
                 }
                 return _CreditLimitMatrix;
             }
