@@ -36,6 +36,8 @@ namespace DevExpress.Xpo.DB
         public string Name { get; }
         public string KeyColumn { get; set; }
         public readonly List<StoreRow> Rows = new List<StoreRow>();
+        /// <summary>Default constraints by name: the column and the value an INSERT that leaves the column out gives it.</summary>
+        public readonly Dictionary<string, (string Column, object Value)> Defaults = new Dictionary<string, (string, object)>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<object, StoreRow> byKey = new Dictionary<object, StoreRow>();
 
         public static object NormalizeKey(object key)

@@ -89,6 +89,7 @@ namespace DevExpress.Xpo.DB.Helpers
                         if (!s.Items.Any(i => i.AssignTo != null)) results.Add(r);
                         break;
                     case UpdateStmt u: affected += Update(u); break;
+                    case AlterStmt a: affected += Alter(a); break;
                     case InsertStmt i: affected += Insert(i); break;
                     case DeleteStmt d: affected += Delete(d); break;
                     case DeclareStmt d:
@@ -183,11 +184,11 @@ namespace DevExpress.Xpo.DB.Helpers
             return table.Rows.ToList().Select(r => (r, (IDictionary<string, object>)r.Values));
         }
 
-        Result Select(SelectStmt s, Ctx outer)
+        /// <summary>The rows of the sources, joined.</summary>
+        List<Ctx> Bind(List<SqlSource> from, Ctx outer)
         {
-            // rows of the sources, joined
             var bindings = new List<Ctx> { new Ctx { Outer = outer } };
-            foreach (SqlSource src in s.From)
+            foreach (SqlSource src in from)
             {
                 List<IDictionary<string, object>> rows;
                 string tableName = src.Table != null ? InMemoryDataStore.PlainName(src.Table) : null;
@@ -225,6 +226,12 @@ namespace DevExpress.Xpo.DB.Helpers
                 }
                 bindings = next;
             }
+            return bindings;
+        }
+
+        Result Select(SelectStmt s, Ctx outer)
+        {
+            List<Ctx> bindings = Bind(s.From, outer);
             if (s.Where != null) bindings = bindings.Where(b => IsTrue(Eval(s.Where, b))).ToList();
             foreach (FuncExpr window in s.Items.SelectMany(i => Windows(i.Expr)))
             {
@@ -375,6 +382,7 @@ namespace DevExpress.Xpo.DB.Helpers
 
         int Update(UpdateStmt u)
         {
+            if (u.From != null) return UpdateFrom(u);
             string name = InMemoryDataStore.PlainName(u.Table);
             StoreTable table = store.GetTable(name, false);
             if (table == null) return 0;
@@ -407,6 +415,47 @@ namespace DevExpress.Xpo.DB.Helpers
             }
         }
 
+        /// <summary>UPDATE … FROM: each row of the updated source that a joined binding passing WHERE holds is updated once, from that binding.</summary>
+        int UpdateFrom(UpdateStmt u)
+        {
+            SqlSource target = u.From.First(f => f.Table != null && string.Equals(f.Alias ?? f.Table, u.Table, StringComparison.OrdinalIgnoreCase));
+            string name = InMemoryDataStore.PlainName(target.Table);
+            StoreTable table = store.GetTable(name, false);
+            if (table == null) return 0;
+            var types = u.Sets.ToDictionary(s => s.Column, s => ColumnType(table, s.Column), StringComparer.OrdinalIgnoreCase);
+            var updated = new HashSet<StoreRow>();
+            foreach (Ctx c in Bind(u.From, null))
+            {
+                if (u.Where != null && !IsTrue(Eval(u.Where, c))) continue;
+                IDictionary<string, object> values = c.Sources.First(src => string.Equals(src.Alias, target.Alias ?? name, StringComparison.OrdinalIgnoreCase)).Row;
+                StoreRow row = table.Rows.FirstOrDefault(r => ReferenceEquals(r.Values, values));
+                if (row == null || !updated.Add(row)) continue;
+                var newValues = u.Sets.Select(s => (s.Column, Value: ToColumnType(Eval(s.Value, c), types[s.Column]))).ToList();
+                foreach (var nv in newValues) row.Values[nv.Column] = nv.Value;
+                row.Version = store.NextVersion();
+            }
+            if (updated.Count > 0) table.Reindex();
+            return updated.Count;
+        }
+
+        /// <summary>ALTER TABLE: the store keeps no column types, so a column's type change leaves its values as they are; a default constraint is kept on the table for the INSERTs that leave its column out.</summary>
+        int Alter(AlterStmt a)
+        {
+            StoreTable table = store.GetTable(a.Table, false);
+            if (table == null) throw new NotSupportedException("No table " + a.Table + " in: " + text);
+            if (a.Constraint == null) return 0;
+            if (a.Drop)
+            {
+                if (!table.Defaults.Remove(a.Constraint)) throw new NotSupportedException("No constraint " + a.Constraint + " in: " + text);
+            }
+            else
+            {
+                if (table.Defaults.ContainsKey(a.Constraint)) throw new NotSupportedException("Constraint " + a.Constraint + " exists already: " + text);
+                table.Defaults[a.Constraint] = (a.Column, Eval(a.Default, new Ctx()));
+            }
+            return 0;
+        }
+
         int Insert(InsertStmt ins)
         {
             if (ins.Table.StartsWith("@", StringComparison.Ordinal))
@@ -435,6 +484,8 @@ namespace DevExpress.Xpo.DB.Helpers
                 var row = new StoreRow { Version = store.NextVersion() };
                 for (int i = 0; i < columns.Count && i < vals.Length; i++)
                     row.Values[columns[i]] = ToColumnType(vals[i], ColumnType(table, columns[i]));
+                foreach (var d in table.Defaults.Values)
+                    if (!columns.Contains(d.Column, StringComparer.OrdinalIgnoreCase)) row.Values[d.Column] = d.Value;
                 table.Rows.Add(row);
             }
             table.Reindex();

@@ -72,7 +72,8 @@ namespace DevExpress.Xpo.DB.Helpers
         public bool UnionAll;
     }
 
-    internal sealed class UpdateStmt : SqlStmt { public string Table; public string Alias; public List<(string Column, SqlExpr Value)> Sets = new List<(string, SqlExpr)>(); public SqlExpr Where; }
+    internal sealed class UpdateStmt : SqlStmt { public string Table; public string Alias; public List<(string Column, SqlExpr Value)> Sets = new List<(string, SqlExpr)>(); public List<SqlSource> From; public SqlExpr Where; }
+    internal sealed class AlterStmt : SqlStmt { public string Table, Column, Constraint; public SqlExpr Default; public bool Drop; }
     internal sealed class InsertStmt : SqlStmt { public string Table; public List<string> Columns = new List<string>(); public List<List<SqlExpr>> Rows = new List<List<SqlExpr>>(); public SelectStmt Select; }
     internal sealed class DeleteStmt : SqlStmt { public string Table; public SqlExpr Where; }
 
@@ -129,6 +130,7 @@ namespace DevExpress.Xpo.DB.Helpers
                 } while (Take(","));
             }
             Tok t = Peek;
+            if (t.Is("ALTER") && PeekAt(1).Is("TABLE")) { pos += 2; return Alter(); }
             foreach (string r in refused) if (t.Is(r)) throw Refuse(r + " statements");
             if (Take("DECLARE"))
             {
@@ -314,6 +316,28 @@ namespace DevExpress.Xpo.DB.Helpers
             return src;
         }
 
+        /// <summary>ALTER TABLE: a column's type or nullability, a default constraint added or dropped; other changes are refused.</summary>
+        AlterStmt Alter()
+        {
+            var a = new AlterStmt { Table = TableName() };
+            if (Take("ALTER") && Take("COLUMN"))
+            {
+                a.Column = Next().Text;
+                while (Peek.Kind != TokKind.End && !Peek.Is(";")) pos++;
+            }
+            else if (Take("ADD") && Take("CONSTRAINT"))
+            {
+                a.Constraint = Next().Text;
+                Expect("DEFAULT");
+                a.Default = Expr();
+                Expect("FOR");
+                a.Column = Next().Text;
+            }
+            else if (Take("DROP") && Take("CONSTRAINT")) { a.Constraint = Next().Text; a.Drop = true; }
+            else throw Refuse("ALTER statements other than a column type or a default constraint");
+            return a;
+        }
+
         UpdateStmt Update()
         {
             var u = new UpdateStmt { Table = TableName() };
@@ -326,7 +350,14 @@ namespace DevExpress.Xpo.DB.Helpers
                 Expect("=");
                 u.Sets.Add((name, Expr()));
             } while (Take(","));
-            if (Peek.Is("FROM")) throw Refuse("UPDATE with FROM");
+            if (Take("FROM"))
+            {
+                // the updated table is the source of the FROM that the UPDATE names (by alias)
+                u.From = new List<SqlSource>();
+                Sources(u.From);
+                if (!u.From.Any(f => f.Table != null && string.Equals(f.Alias ?? f.Table, u.Table, StringComparison.OrdinalIgnoreCase)))
+                    throw Refuse("UPDATE of a table that its FROM does not name");
+            }
             if (Take("WHERE")) u.Where = Expr();
             return u;
         }
