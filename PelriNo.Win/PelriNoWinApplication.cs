@@ -17,6 +17,7 @@ namespace PelriNo.Win
             Title = "PelriNo";
             ConnectionString = "XpoProvider=InMemoryDataSet";
             Modules.Add(new PelriNo.Base.PelriNoModule());
+            Modules.Add(new PelriNo.Maintenance.MaintModule());
             Modules.Add(new PelriNo.GL.GLModule());
             Modules.Add(new PelriNo.Base.Win.PelriNoWinModule());
         }
