@@ -569,7 +569,13 @@ namespace DevExpress.Xpo
         {
             var rows = new Dictionary<string, StoreRow>(StringComparer.OrdinalIgnoreCase);
             lock (store.SyncRoot)
-                foreach (string t in info.Tables) rows[t] = store.GetTable(t, false)?.Find(keyValue);
+                foreach (string t in info.Tables)
+                {
+                    StoreTable table = store.GetTable(t, false);
+                    // rows that direct SQL added before any object of the table was saved
+                    if (table != null && table.KeyColumn == null) table.KeyColumn = info.KeyProperty.MappingField;
+                    rows[t] = table?.Find(keyValue);
+                }
             StoreRow root = rows[info.Table];
             if (root == null) return;
             o.loadingCount++;
