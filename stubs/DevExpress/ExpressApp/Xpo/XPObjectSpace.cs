@@ -257,6 +257,7 @@ namespace DevExpress.ExpressApp.Xpo
         {
             if (!(DataLayer.ConnectionProvider is InMemoryDataStore store)) return;
             foreach (Type type in types.Where(t => XafTypesInfo.Instance.FindTypeInfo(t).IsPersistent))
+            {
                 for (XPClassInfo classInfo = DataLayer.Dictionary.GetClassInfo(type); classInfo != null; classInfo = classInfo.BaseClass)
                 {
                     Type classType = classInfo.ClassType;
@@ -264,6 +265,14 @@ namespace DevExpress.ExpressApp.Xpo
                     if (((MapInheritanceAttribute)Attribute.GetCustomAttribute(classType, typeof(MapInheritanceAttribute), false))?.MapType == MapInheritanceType.ParentTable) continue;
                     store.GetTable(((PersistentAttribute)Attribute.GetCustomAttribute(classType, typeof(PersistentAttribute), false))?.MapTo ?? classType.Name, true);
                 }
+                XPClassInfo info = DataLayer.Dictionary.GetClassInfo(type);
+                XPMemberInfo key = info.KeyProperty;
+                if (info.Table == null || key == null) continue;
+                StoreTable table = store.GetTable(info.Table, true);
+                table.KeyColumn = key.MappingField;
+                Type keyType = Nullable.GetUnderlyingType(key.MemberType) ?? key.MemberType;
+                if (key.IsAutoGenerate && (keyType == typeof(int) || keyType == typeof(long) || keyType == typeof(short))) table.IdentityType = keyType;
+            }
         }
     }
 }

@@ -35,6 +35,8 @@ namespace DevExpress.Xpo.DB
         public StoreTable(string name) { Name = name; }
         public string Name { get; }
         public string KeyColumn { get; set; }
+        /// <summary>The type of an auto-generated integer key, which numbers the rows that direct SQL inserts without one; else null.</summary>
+        public Type IdentityType { get; set; }
         public readonly List<StoreRow> Rows = new List<StoreRow>();
         /// <summary>Default constraints by name: the column and the value an INSERT that leaves the column out gives it.</summary>
         public readonly Dictionary<string, (string Column, object Value)> Defaults = new Dictionary<string, (string, object)>(StringComparer.OrdinalIgnoreCase);

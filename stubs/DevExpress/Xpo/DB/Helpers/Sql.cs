@@ -486,6 +486,12 @@ namespace DevExpress.Xpo.DB.Helpers
                     row.Values[columns[i]] = ToColumnType(vals[i], ColumnType(table, columns[i]));
                 foreach (var d in table.Defaults.Values)
                     if (!columns.Contains(d.Column, StringComparer.OrdinalIgnoreCase)) row.Values[d.Column] = d.Value;
+                if (table.IdentityType != null && row[table.KeyColumn] == null)
+                {
+                    long n = table.NextNumber();
+                    table.UseNumber(n);
+                    row.Values[table.KeyColumn] = Convert.ChangeType(n, table.IdentityType);
+                }
                 table.Rows.Add(row);
             }
             table.Reindex();
