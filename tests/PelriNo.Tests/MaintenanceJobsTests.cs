@@ -1,5 +1,13 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Xpo;
+using PelriNo.BO.Maint;
+using PelriNo.BO.Others;
+using PelriNo.Common;
 using PelriNo.Maintenance;
 using PelriNo.Win;
 using Xunit;
@@ -8,11 +16,49 @@ namespace PelriNo.Tests
 {
     public class MaintenanceJobsTests
     {
+        static DetailView OpenShortcut(PelriNoWinApplication application, string viewId)
+        {
+            View view = application.ProcessShortcut(new ViewShortcut(viewId, null));
+            application.CreateWindow(TemplateContext.View, null, true).SetView(view);
+            return (DetailView)view;
+        }
+
         [Fact]
-        public void StartLoadsTheMaintenanceModule()
+        public void SystemOptionsPanelChangeIsStoredAndAudited()
         {
             PelriNoWinApplication application = Program.CreateApplication();
             Assert.Contains(application.Modules, m => m is MaintModule);
+            var trace = new StringWriter();
+            var listener = new TextWriterTraceListener(trace);
+            Trace.Listeners.Add(listener);
+            try
+            {
+                DetailView view = OpenShortcut(application, "SystemOptions_ListView");
+                ((SystemOptions)view.CurrentObject).GeneralOptions.AllowModifyAfterKnockOff = true;
+                view.ObjectSpace.CommitChanges();
+                listener.Flush();
+            }
+            finally { Trace.Listeners.Remove(listener); }
+
+            IObjectSpace objectSpace = application.CreateObjectSpace();
+            Assert.True(SystemData.GetSystemData<bool>(((XPObjectSpace)objectSpace).Session, "AllowModifyAfterKnockOff"));
+            Assert.Contains("AllowModifyAfterKnockOff: False -> True", trace.ToString());
+        }
+
+        [Fact]
+        public void UpdatersSeedANewDatabase()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace objectSpace = application.CreateObjectSpace();
+            var session = ((XPObjectSpace)objectSpace).Session;
+
+            Assert.Equal("True", objectSpace.FindObject<SystemData>(new BinaryOperator("SystemDataCode", "ShowCancelledWatermark")).SystemDataValue);
+            Assert.NotEmpty(objectSpace.GetObjects<TransactionCodes>());
+            Assert.Equal("SALES", objectSpace.FindObject<Descriptions>(new BinaryOperator("OwnerCode", "CashSales.Title")).Description);
+            Assert.NotNull(objectSpace.FindObject<ValidPostingPeriods>(new BinaryOperator("UserName", "~ DEFAULT POSTING PERIOD")));
+            Assert.Equal(Enum.GetValues(typeof(DIAType)).Length - 1, objectSpace.GetObjects<DefaultInterfaceAccounts>().Count);
+            // no country is set, so no rounding options are made
+            Assert.Null(RoundingOptions.GetInstance(objectSpace));
         }
     }
 }
