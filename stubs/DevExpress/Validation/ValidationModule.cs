@@ -25,7 +25,7 @@ namespace DevExpress.ExpressApp.Validation
         {
             var objectSpace = (IObjectSpace)sender;
             var toDelete = objectSpace.GetObjectsToDelete(false).Cast<object>().ToList();
-            var toSave = objectSpace.GetObjectsToSave(false).Cast<object>().Where(o => !toDelete.Contains(o)).ToList();
+            var toSave = objectSpace.ModifiedObjects.Cast<object>().Where(o => !toDelete.Contains(o)).ToList();
             RuleSetValidationResult result = Validator.RuleSet.ValidateAllTargets(objectSpace, toSave, DefaultContexts.Save);
             result.Results.AddRange(Validator.RuleSet.ValidateAllTargets(objectSpace, toDelete, DefaultContexts.Delete).Results);
             if (result.State == ValidationState.Invalid) throw new ValidationException(result);

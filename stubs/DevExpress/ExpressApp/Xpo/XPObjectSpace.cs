@@ -65,6 +65,8 @@ namespace DevExpress.ExpressApp.Xpo
         {
             if (e.Reason != ObjectChangeReason.PropertyChanged || Session.IsObjectsSaving) return;
             isModified = true;
+            // a changed object of a non-persistent class is modified here, though the session does not save it
+            if (e.Object != null && !Session.GetClassInfo(e.Object).IsPersistent && !modifiedNonPersistent.Contains(e.Object)) modifiedNonPersistent.Add(e.Object);
             ObjectChanged?.Invoke(this, new ObjectChangedEventArgs(e.Object, e.PropertyName, e.OldValue, e.NewValue));
         }
 
