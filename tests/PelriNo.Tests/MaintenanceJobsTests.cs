@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Editors;
 using DevExpress.ExpressApp.Xpo;
+using DevExpress.Persistent.Validation;
 using PelriNo.BO.Maint;
 using PelriNo.BO.Others;
 using PelriNo.Common;
@@ -43,6 +45,27 @@ namespace PelriNo.Tests
             IObjectSpace objectSpace = application.CreateObjectSpace();
             Assert.True(SystemData.GetSystemData<bool>(((XPObjectSpace)objectSpace).Session, "AllowModifyAfterKnockOff"));
             Assert.Contains("AllowModifyAfterKnockOff: False -> True", trace.ToString());
+        }
+
+        [Fact]
+        public void FinancialPeriodIsStoredRefusesAStartAfterCutOffAndLocksOnceGLTransactionsExist()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            DetailView view = OpenShortcut(application, "FinancialPeriod_ListView");
+            var period = (FinancialPeriod)view.CurrentObject;
+            period.FiscalStartYear = 2024;
+            period.FiscalStartMonth = 1;
+            period.AccountStartYear = 2024;
+            period.AccountStartMonth = 3;
+            view.ObjectSpace.CommitChanges();
+            Assert.Equal(2024, SystemData.GetSystemData<int>(((XPObjectSpace)application.CreateObjectSpace()).Session, "FiscalStartYear"));
+
+            period.FiscalStartMonth = 6;
+            Assert.Throws<ValidationException>(() => view.ObjectSpace.CommitChanges());
+
+            ((XPObjectSpace)application.CreateObjectSpace()).Session.ExecuteNonQuery("INSERT INTO GLTransactions (Description) VALUES (@p0)", "Opening balance");
+            view = OpenShortcut(application, "FinancialPeriod_ListView");
+            Assert.False(((PropertyEditor)view.FindItem("FiscalStartYear")).Enabled);
         }
 
         [Fact]
