@@ -7,6 +7,7 @@ using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Editors;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Persistent.Validation;
+using PelriNo.BO.GL;
 using PelriNo.BO.Maint;
 using PelriNo.BO.Others;
 using PelriNo.Common;
@@ -66,6 +67,37 @@ namespace PelriNo.Tests
             ((XPObjectSpace)application.CreateObjectSpace()).Session.ExecuteNonQuery("INSERT INTO GLTransactions (Description) VALUES (@p0)", "Opening balance");
             view = OpenShortcut(application, "FinancialPeriod_ListView");
             Assert.False(((PropertyEditor)view.FindItem("FiscalStartYear")).Enabled);
+        }
+
+        [Fact]
+        public void CashRoundingDefaultIsPutOnANewDocumentAndTheLastChoiceIsRemembered()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            DetailView view = OpenShortcut(application, "Receipt_DetailView");
+            var receipt = (Receipt)view.CurrentObject;
+            Assert.False(receipt.IsRounding);
+            receipt.IsRounding = true;
+            view.ObjectSpace.CommitChanges();
+            Assert.True(((Receipt)OpenShortcut(application, "Receipt_DetailView").CurrentObject).IsRounding);
+        }
+
+        [Fact]
+        public void SavingADefaultTransactionCodeClearsTheOtherDefaultsOfItsType()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace objectSpace = application.CreateObjectSpace();
+            TransactionCodes seeded = objectSpace.GetObjects<TransactionCodes>().First(c => c.IsDefault);
+            TransactionCodes code = objectSpace.CreateObject<TransactionCodes>();
+            code.CodeType = seeded.CodeType;
+            code.Name = "Second";
+            code.Format = "X<000000>";
+            code.IsDefault = true;
+            application.CreateWindow(TemplateContext.View, null, true).SetView(application.CreateDetailView(objectSpace, code));
+            objectSpace.CommitChanges();
+
+            IObjectSpace check = application.CreateObjectSpace();
+            Assert.False(check.GetObjectByKey<TransactionCodes>(seeded.Id).IsDefault);
+            Assert.True(check.GetObjectByKey<TransactionCodes>(code.Id).IsDefault);
         }
 
         [Fact]
