@@ -5,6 +5,7 @@ using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Editors;
+using DevExpress.ExpressApp.Security.Strategy;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Persistent.Validation;
 using PelriNo.BO.GL;
@@ -12,6 +13,10 @@ using PelriNo.BO.Maint;
 using PelriNo.BO.Others;
 using PelriNo.Common;
 using PelriNo.Maintenance;
+using PelriNo.Maintenance.Win.Controllers;
+using PelriNo.Security.BO;
+using PelriNo.Sys;
+using SYSAVEL.ERP.Sys.Plugin.Base;
 using PelriNo.Win;
 using Xunit;
 
@@ -98,6 +103,21 @@ namespace PelriNo.Tests
             IObjectSpace check = application.CreateObjectSpace();
             Assert.False(check.GetObjectByKey<TransactionCodes>(seeded.Id).IsDefault);
             Assert.True(check.GetObjectByKey<TransactionCodes>(code.Id).IsDefault);
+        }
+
+        [Fact]
+        public void UserAndRoleDefaultSettingsActionsStayHiddenWhileUserManagementIsNotLicensed()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            Assert.False(SysaVelModuleHelper.IsModuleEnabled(ModuleValue2.UserManagement, ModuleType.ModuleValue2));
+            IObjectSpace objectSpace = application.CreateObjectSpace();
+            Window users = application.CreateWindow(TemplateContext.View, null, true);
+            users.SetView(application.CreateListView(objectSpace, typeof(SysaVelUser), true));
+            Assert.False(users.GetController<UserSettingsController>().ActionUserSetting.Active["UserRoleSetting"]);
+            // the program's role class is not in the first commit: the stored roles under the view id it names
+            Window roles = application.CreateWindow(TemplateContext.View, null, true);
+            roles.SetView(application.CreateListView("SysaVelUserRole_ListView", application.CreateCollectionSource(objectSpace, typeof(SecuritySystemRole), "SysaVelUserRole_ListView"), true));
+            Assert.False(roles.GetController<UserRoleSettingsController>().ActionUserRoleSetting.Active["UserRoleSetting"]);
         }
 
         [Fact]
