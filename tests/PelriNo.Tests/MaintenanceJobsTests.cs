@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.Editors;
+using DevExpress.ExpressApp.SystemModule;
 using DevExpress.ExpressApp.Security.Strategy;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Persistent.Validation;
@@ -13,10 +15,12 @@ using PelriNo.BO.Maint;
 using PelriNo.BO.Others;
 using PelriNo.Common;
 using PelriNo.Maintenance;
+using PelriNo.Maintenance.Controllers;
 using PelriNo.Maintenance.Win.Controllers;
 using PelriNo.Security.BO;
 using PelriNo.Sys;
 using SYSAVEL.ERP.Sys.Plugin.Base;
+using SYSAVEL.ERP.Sys.Security;
 using PelriNo.Win;
 using Xunit;
 
@@ -118,6 +122,28 @@ namespace PelriNo.Tests
             Window roles = application.CreateWindow(TemplateContext.View, null, true);
             roles.SetView(application.CreateListView("SysaVelUserRole_ListView", application.CreateCollectionSource(objectSpace, typeof(SecuritySystemRole), "SysaVelUserRole_ListView"), true));
             Assert.False(roles.GetController<UserRoleSettingsController>().ActionUserRoleSetting.Active["UserRoleSetting"]);
+        }
+
+        [Fact]
+        public void ServerCredentialSettingEncryptsThePasswordAndWritesTheThreeValues()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // the plain host: no dialog on screen
+            Window main = application.CreateWindow(TemplateContext.ApplicationWindow, null, true);
+            PopupWindowShowAction action = (PopupWindowShowAction)main.GetController<ServerCredentialViewController>().Actions.Single();
+            Assert.True(action.DoExecute());
+            var setting = (ServerCredentialSetting)action.PopupWindow.View.CurrentObject;
+            setting.Domain = "upgrade.example";
+            setting.UserName = "maint";
+            setting.DPassword = "s3cret";
+            action.PopupWindow.GetController<DialogController>().AcceptAction.DoExecute();
+
+            var session = ((XPObjectSpace)application.CreateObjectSpace()).Session;
+            Assert.Equal("upgrade.example", SystemData.GetSystemData<string>(session, "UPGRADE_SERVER_DOMAIN"));
+            Assert.Equal("maint", SystemData.GetSystemData<string>(session, "UPGRADE_SERVER_USERNAME"));
+            string stored = SystemData.GetSystemData<string>(session, "UPGRADE_SERVER_PASSWORD");
+            Assert.NotEqual("s3cret", stored);
+            Assert.Equal("s3cret", RijndaelCryptography.Decrypt(stored));
         }
 
         [Fact]
