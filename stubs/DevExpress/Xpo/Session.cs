@@ -551,7 +551,8 @@ namespace DevExpress.Xpo
             if (actual.ClassType.IsAbstract) return null;
             PersistentBase created;
             loadingType = actual.ClassType;
-            try { created = (PersistentBase)Activator.CreateInstance(actual.ClassType, this); }
+            // reference classes that no user creates have a non-public constructor
+            try { created = (PersistentBase)Activator.CreateInstance(actual.ClassType, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new object[] { this }, null); }
             catch (System.Reflection.TargetInvocationException e) { throw e.InnerException ?? e; }
             finally { loadingType = null; }
             created.isNew = false;
