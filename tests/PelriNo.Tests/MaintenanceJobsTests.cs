@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Actions;
@@ -144,6 +145,37 @@ namespace PelriNo.Tests
             string stored = SystemData.GetSystemData<string>(session, "UPGRADE_SERVER_PASSWORD");
             Assert.NotEqual("s3cret", stored);
             Assert.Equal("s3cret", RijndaelCryptography.Decrypt(stored));
+        }
+
+        [Fact]
+        public void DefaultInterfaceAccountsMatrixListsTheTypesAndSavesAnEditedAccount()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            DetailView view = OpenShortcut(application, "DefaultInterfaceAccountMatrix_ListView");
+            var matrix = (DefaultInterfaceAccountMatrix)view.CurrentObject;
+            var types = matrix.MatrixItems.Select(i => i.DIAType).ToList();
+            Assert.Equal(types.Count, types.Distinct().Count());
+            Assert.Contains(DIAType.BankCharges, types);
+            Assert.DoesNotContain(DIAType.AccruedAccountsPayable, types); // its licence check refuses
+
+            IObjectSpace objectSpace = view.ObjectSpace;
+            var currency = objectSpace.CreateObject<Currencies>();
+            currency.CurrencyCode = "MYR";
+            currency.Description = "Ringgit";
+            currency.IsForeign = false;
+            currency.DefaultPurchaseRate = currency.DefaultSalesRate = 1m;
+            var account = objectSpace.CreateObject<GLAccount>();
+            account.GLAccountCode = "910-000";
+            account.Description = "Bank charges";
+            account.Currency = currency;
+            // account types are reference rows of the database that no user creates (protected constructor)
+            account.AccountType = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)objectSpace).Session }, null);
+            account.AccountType.AccountCode = "EP";
+            account.AccountType.Description = "Expenses";
+            matrix.MatrixItems.Single(i => i.DIAType == DIAType.BankCharges).GLAccount = account;
+            objectSpace.CommitChanges();
+
+            Assert.Equal("910-000", DefaultInterfaceAccounts.GetDIA(DIAType.BankCharges, ((XPObjectSpace)application.CreateObjectSpace()).Session).GLAccountCode);
         }
 
         [Fact]
