@@ -122,6 +122,19 @@ namespace DevExpress.Xpo
                     Expression.Condition(Expression.Equal(temp, Expression.Constant(null, inner.Type)), fallback, access, resultType));
             }
 
+            /// <summary>A method called on a null stored value gives its result type's default, as the store's SQL gives NULL.</summary>
+            protected override Expression VisitMethodCall(MethodCallExpression node)
+            {
+                Expression instance = Visit(node.Object);
+                var arguments = Visit(node.Arguments);
+                if (instance == null || instance.Type.IsValueType || !(node.Object is MemberExpression))
+                    return node.Update(instance, arguments);
+                ParameterExpression temp = Expression.Variable(instance.Type);
+                return Expression.Block(node.Type, new[] { temp },
+                    Expression.Assign(temp, instance),
+                    Expression.Condition(Expression.Equal(temp, Expression.Constant(null, instance.Type)), Expression.Default(node.Type), node.Update(temp, arguments), node.Type));
+            }
+
             static readonly MethodInfo stringEquals = typeof(string).GetMethod(nameof(string.Equals), new[] { typeof(string), typeof(string), typeof(StringComparison) });
 
             /// <summary>Strings compare without case, as the store's SQL does.</summary>
