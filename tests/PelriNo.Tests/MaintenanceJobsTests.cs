@@ -25,6 +25,10 @@ using SYSAVEL.ERP.Sys.Security;
 using PelriNo.Win;
 using Xunit;
 
+// Every test starts the program, whose security, types and default data layer are static: the
+// tests of the assembly run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace PelriNo.Tests
 {
     public class MaintenanceJobsTests
@@ -34,6 +38,30 @@ namespace PelriNo.Tests
             View view = application.ProcessShortcut(new ViewShortcut(viewId, null));
             application.CreateWindow(TemplateContext.View, null, true).SetView(view);
             return (DetailView)view;
+        }
+
+        /// <summary>A GL account in a local currency (made once per database).</summary>
+        static GLAccount LocalAccount(IObjectSpace objectSpace, string code)
+        {
+            var session = ((XPObjectSpace)objectSpace).Session;
+            Currencies currency = Currencies.GetLocalCurrency(session) ?? objectSpace.FindObject<Currencies>(new BinaryOperator("IsForeign", false), true);
+            if (currency == null)
+            {
+                currency = objectSpace.CreateObject<Currencies>();
+                currency.CurrencyCode = "MYR";
+                currency.Description = "Ringgit";
+                currency.IsForeign = false;
+                currency.DefaultPurchaseRate = currency.DefaultSalesRate = 1m;
+            }
+            var account = objectSpace.CreateObject<GLAccount>();
+            account.GLAccountCode = code;
+            account.Description = "Account " + code;
+            account.Currency = currency;
+            // account types are reference rows of the database that no user creates (protected constructor)
+            account.AccountType = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { session }, null);
+            account.AccountType.AccountCode = "CA" + code;
+            account.AccountType.Description = "Current Assets";
+            return account;
         }
 
         [Fact]
@@ -83,11 +111,22 @@ namespace PelriNo.Tests
         public void CashRoundingDefaultIsPutOnANewDocumentAndTheLastChoiceIsRemembered()
         {
             PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace setup = application.CreateObjectSpace();
+            GLAccount bank = LocalAccount(setup, "310-000"), income = LocalAccount(setup, "510-000");
+            setup.GetObjectByKey<DefaultInterfaceAccounts>((int)DIAType.RoundingAdjustment).GLAccount = LocalAccount(setup, "590-000");
+            setup.CommitChanges();
+
             DetailView view = OpenShortcut(application, "Receipt_DetailView");
             var receipt = (Receipt)view.CurrentObject;
-            Assert.False(receipt.IsRounding);
+            Assert.False(receipt.IsRounding); // no rounding options, no choice saved yet
+            receipt.GLAccount = view.ObjectSpace.GetObject(bank);
+            ReceiptDetail line = view.ObjectSpace.CreateObject<ReceiptDetail>();
+            receipt.Details.Add(line);
+            line.GLAccount = view.ObjectSpace.GetObject(income);
+            line.Amount = 10.03m;
             receipt.IsRounding = true;
             view.ObjectSpace.CommitChanges();
+
             Assert.True(((Receipt)OpenShortcut(application, "Receipt_DetailView").CurrentObject).IsRounding);
         }
 
@@ -158,22 +197,8 @@ namespace PelriNo.Tests
             Assert.Contains(DIAType.BankCharges, types);
             Assert.DoesNotContain(DIAType.AccruedAccountsPayable, types); // its licence check refuses
 
-            IObjectSpace objectSpace = view.ObjectSpace;
-            var currency = objectSpace.CreateObject<Currencies>();
-            currency.CurrencyCode = "MYR";
-            currency.Description = "Ringgit";
-            currency.IsForeign = false;
-            currency.DefaultPurchaseRate = currency.DefaultSalesRate = 1m;
-            var account = objectSpace.CreateObject<GLAccount>();
-            account.GLAccountCode = "910-000";
-            account.Description = "Bank charges";
-            account.Currency = currency;
-            // account types are reference rows of the database that no user creates (protected constructor)
-            account.AccountType = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)objectSpace).Session }, null);
-            account.AccountType.AccountCode = "EP";
-            account.AccountType.Description = "Expenses";
-            matrix.MatrixItems.Single(i => i.DIAType == DIAType.BankCharges).GLAccount = account;
-            objectSpace.CommitChanges();
+            matrix.MatrixItems.Single(i => i.DIAType == DIAType.BankCharges).GLAccount = LocalAccount(view.ObjectSpace, "910-000");
+            view.ObjectSpace.CommitChanges();
 
             Assert.Equal("910-000", DefaultInterfaceAccounts.GetDIA(DIAType.BankCharges, ((XPObjectSpace)application.CreateObjectSpace()).Session).GLAccountCode);
         }
