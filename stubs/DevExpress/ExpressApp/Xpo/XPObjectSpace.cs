@@ -127,7 +127,9 @@ namespace DevExpress.ExpressApp.Xpo
 
         public IList<T> GetObjects<T>(CriteriaOperator criteria) => GetObjects<T>(criteria, false);
 
-        public IList<T> GetObjects<T>(CriteriaOperator criteria, bool inTransaction) => GetObjects(typeof(T), criteria, inTransaction).Cast<T>().ToList();
+        /// <summary>The objects that fit, as the object layer's collection (callers cast to it).</summary>
+        public IList<T> GetObjects<T>(CriteriaOperator criteria, bool inTransaction) =>
+            new XPCollection<T>(inTransaction ? PersistentCriteriaEvaluationBehavior.InTransaction : PersistentCriteriaEvaluationBehavior.BeforeTransaction, Session, criteria);
 
         /// <summary>Tells the object space's listeners that a member of an object changed (a value set without the object's own notice).</summary>
         public void RaiseObjectPropertyChanged(object obj, string propertyName)
