@@ -52,6 +52,12 @@ namespace DevExpress.Xpo
         Type loadingType;
         bool explicitTransaction;
 
+        /// <summary>Criteria compare an object with a plain value by its key, as the store compares a reference column.</summary>
+        static Session()
+        {
+            DevExpress.Data.Filtering.Helpers.ValueRules.KeyOf = o => o is PersistentBase p && p.Session != null ? p.Session.GetKeyValue(p) : null;
+        }
+
         public Session() : this(XpoDefault.DataLayer) { }
         public Session(IDataLayer layer, params IDisposable[] disposeOnDisconnect)
         {
