@@ -8,12 +8,14 @@ using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.Editors;
 using DevExpress.ExpressApp.SystemModule;
+using DevExpress.ExpressApp.Security;
 using DevExpress.ExpressApp.Security.Strategy;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Persistent.Validation;
 using PelriNo.BO.GL;
 using PelriNo.BO.Maint;
 using PelriNo.BO.Others;
+using PelriNo.BO.Report;
 using PelriNo.Common;
 using PelriNo.Maintenance;
 using PelriNo.Maintenance.Controllers;
@@ -201,6 +203,46 @@ namespace PelriNo.Tests
             view.ObjectSpace.CommitChanges();
 
             Assert.Equal("910-000", DefaultInterfaceAccounts.GetDIA(DIAType.BankCharges, ((XPObjectSpace)application.CreateObjectSpace()).Session).GLAccountCode);
+        }
+
+        static UserDefaultReportFormats ReportFormat(IObjectSpace objectSpace, ReportForm form, SysaVelReportData report, SysaVelUser user)
+        {
+            var format = objectSpace.CreateObject<UserDefaultReportFormats>();
+            format.ReportFormList = objectSpace.GetObject(form);
+            format.Report = objectSpace.GetObject(report);
+            var detail = objectSpace.CreateObject<UserDefaultReportFormatDetails>();
+            detail.User = objectSpace.GetObject(user);
+            detail.IsDefault = true;
+            format.UserDefaultReportFormatDetailsCollection.Add(detail);
+            return format;
+        }
+
+        [Fact]
+        public void SavingAUserDefaultReportFormatMakesItTheDefaultAndClearsTheOthers()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace setup = application.CreateObjectSpace();
+            var clerk = setup.CreateObject<SysaVelUser>();
+            clerk.UserName = "Clerk";
+            var form = setup.CreateObject<ReportForm>();
+            form.DisplayName = "Financial period listing";
+            SysaVelReportData first = setup.CreateObject<SysaVelReportData>(), second = setup.CreateObject<SysaVelReportData>();
+            first.DisplayName = "Plain";
+            second.DisplayName = "Detailed";
+            first.ParametersObjectType = second.ParametersObjectType = typeof(FinancialPeriod);
+            UserDefaultReportFormats older = ReportFormat(setup, form, second, clerk);
+            setup.CommitChanges();
+            SecuritySystem.SetInstance(new SecurityStrategy { User = clerk, UserId = clerk.Oid, UserName = clerk.UserName });
+
+            IObjectSpace editing = application.CreateObjectSpace();
+            UserDefaultReportFormats format = ReportFormat(editing, form, first, clerk);
+            application.CreateWindow(TemplateContext.View, null, true).SetView(application.CreateDetailView(editing, format));
+            editing.CommitChanges();
+
+            IObjectSpace check = application.CreateObjectSpace();
+            Assert.Equal(first.Id.ToString(), SystemData.GetSystemData<string>(((XPObjectSpace)check).Session, typeof(FinancialPeriod).FullName));
+            Assert.False(check.GetObjectByKey<UserDefaultReportFormats>(older.Id).UserDefaultReportFormatDetailsCollection.Single().IsDefault);
+            Assert.True(check.GetObjectByKey<UserDefaultReportFormats>(format.Id).UserDefaultReportFormatDetailsCollection.Single().IsDefault);
         }
 
         [Fact]
