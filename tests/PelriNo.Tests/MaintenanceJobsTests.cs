@@ -246,6 +246,20 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void FinanceChargeItemsAreEnabledOnlyWithLatePaymentCharges()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace objectSpace = application.CreateObjectSpace();
+            var options = new FinanceChargeOptions(((XPObjectSpace)objectSpace).Session);
+            DetailView view = application.CreateDetailView(objectSpace, options);
+            application.CreateWindow(TemplateContext.View, null, true).SetView(view);
+            options.LatePaymentCharges = false;
+            Assert.False(((PropertyEditor)view.FindItem("AnnualInterestRate")).Enabled);
+            options.LatePaymentCharges = true;
+            Assert.True(((PropertyEditor)view.FindItem("AnnualInterestRate")).Enabled);
+        }
+
+        [Fact]
         public void UpdatersSeedANewDatabase()
         {
             PelriNoWinApplication application = Program.CreateApplication();
