@@ -27,10 +27,6 @@ using SYSAVEL.ERP.Sys.Security;
 using PelriNo.Win;
 using Xunit;
 
-// Every test starts the program, whose security, types and default data layer are static: the
-// tests of the assembly run one after another.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace PelriNo.Tests
 {
     public class MaintenanceJobsTests

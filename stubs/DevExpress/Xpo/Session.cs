@@ -557,7 +557,7 @@ namespace DevExpress.Xpo
             if (actual.ClassType.IsAbstract) return null;
             PersistentBase created;
             loadingType = actual.ClassType;
-            // reference classes that no user creates have a non-public constructor
+            // a persistent class whose rows only the database brings may keep its constructor protected
             try { created = (PersistentBase)Activator.CreateInstance(actual.ClassType, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new object[] { this }, null); }
             catch (System.Reflection.TargetInvocationException e) { throw e.InnerException ?? e; }
             finally { loadingType = null; }
@@ -839,6 +839,7 @@ namespace DevExpress.Xpo
         public object ExecuteScalar(string sql) => Sql.Answer(this).Scalar(sql, null, null);
         public object ExecuteScalar(string sql, params object[] parameterValues) => Sql.Answer(this).Scalar(sql, null, parameterValues);
         public object ExecuteScalar(string sql, string[] parameterNames, object[] parameterValues) => Sql.Answer(this).Scalar(sql, parameterNames, parameterValues);
+        public object ExecuteScalar(string sql, string[] parameterNames, QueryParameterCollection parameters) => Sql.Answer(this).Scalar(sql, parameterNames, parameters?.Select(p => p.Value).ToArray());
         public object ExecuteScalar(string sql, QueryParameterCollection parameters) => Sql.Answer(this).Scalar(sql, null, parameters?.Select(p => p.Value).ToArray());
 
         public int ExecuteNonQuery(string sql) => Sql.Answer(this).NonQuery(sql, null, null);
