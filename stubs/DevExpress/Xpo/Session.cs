@@ -52,6 +52,12 @@ namespace DevExpress.Xpo
         Type loadingType;
         bool explicitTransaction;
 
+        /// <summary>Criteria compare an object with a plain value by its key, as the store compares a reference column.</summary>
+        static Session()
+        {
+            DevExpress.Data.Filtering.Helpers.ValueRules.KeyOf = o => o is PersistentBase p && p.Session != null ? p.Session.GetKeyValue(p) : null;
+        }
+
         public Session() : this(XpoDefault.DataLayer) { }
         public Session(IDataLayer layer, params IDisposable[] disposeOnDisconnect)
         {
@@ -570,7 +576,13 @@ namespace DevExpress.Xpo
         {
             var rows = new Dictionary<string, StoreRow>(StringComparer.OrdinalIgnoreCase);
             lock (store.SyncRoot)
-                foreach (string t in info.Tables) rows[t] = store.GetTable(t, false)?.Find(keyValue);
+                foreach (string t in info.Tables)
+                {
+                    StoreTable table = store.GetTable(t, false);
+                    // rows that direct SQL added before any object of the table was saved
+                    if (table != null && table.KeyColumn == null) table.KeyColumn = info.KeyProperty.MappingField;
+                    rows[t] = table?.Find(keyValue);
+                }
             StoreRow root = rows[info.Table];
             if (root == null) return;
             o.loadingCount++;

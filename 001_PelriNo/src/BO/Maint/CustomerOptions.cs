@@ -7,6 +7,7 @@ using PelriNo.BO.AR;
 using DevExpress.ExpressApp.DC;
 using PelriNo.Sys;
 using PelriNo.Sys.Attributes;
+using DisplayNameAttribute = DevExpress.Xpo.DisplayNameAttribute;
 namespace PelriNo.BO.Maint
 {
     /// <summary>
@@ -93,11 +94,11 @@ namespace PelriNo.BO.Maint
                 if (_CreditLimitMatrix == null)
                 {
 
-                    _CreditLimitMatrix = new SalesCreditControlMatrix(Session);
+                    _CreditLimitMatrix = new SalesCreditControlMatrix(Session, null);
                     // A new options object has nothing stored yet, so values are read only for an
                     // existing one.
                     if (!Session.IsNewObject(this))
-                        _CreditLimitMatrix.ReadValues();
+                        _CreditLimitMatrix.ReadValues(null);
                 }
                 return _CreditLimitMatrix;
             }

@@ -65,6 +65,8 @@ namespace DevExpress.ExpressApp.Xpo
         {
             if (e.Reason != ObjectChangeReason.PropertyChanged || Session.IsObjectsSaving) return;
             isModified = true;
+            // a changed object of a non-persistent class is modified here, though the session does not save it
+            if (e.Object != null && !Session.GetClassInfo(e.Object).IsPersistent && !modifiedNonPersistent.Contains(e.Object)) modifiedNonPersistent.Add(e.Object);
             ObjectChanged?.Invoke(this, new ObjectChangedEventArgs(e.Object, e.PropertyName, e.OldValue, e.NewValue));
         }
 
@@ -125,7 +127,9 @@ namespace DevExpress.ExpressApp.Xpo
 
         public IList<T> GetObjects<T>(CriteriaOperator criteria) => GetObjects<T>(criteria, false);
 
-        public IList<T> GetObjects<T>(CriteriaOperator criteria, bool inTransaction) => GetObjects(typeof(T), criteria, inTransaction).Cast<T>().ToList();
+        /// <summary>The objects that fit, as the object layer's collection (callers cast to it).</summary>
+        public IList<T> GetObjects<T>(CriteriaOperator criteria, bool inTransaction) =>
+            new XPCollection<T>(inTransaction ? PersistentCriteriaEvaluationBehavior.InTransaction : PersistentCriteriaEvaluationBehavior.BeforeTransaction, Session, criteria);
 
         /// <summary>Tells the object space's listeners that a member of an object changed (a value set without the object's own notice).</summary>
         public void RaiseObjectPropertyChanged(object obj, string propertyName)
@@ -257,6 +261,7 @@ namespace DevExpress.ExpressApp.Xpo
         {
             if (!(DataLayer.ConnectionProvider is InMemoryDataStore store)) return;
             foreach (Type type in types.Where(t => XafTypesInfo.Instance.FindTypeInfo(t).IsPersistent))
+            {
                 for (XPClassInfo classInfo = DataLayer.Dictionary.GetClassInfo(type); classInfo != null; classInfo = classInfo.BaseClass)
                 {
                     Type classType = classInfo.ClassType;
@@ -264,6 +269,14 @@ namespace DevExpress.ExpressApp.Xpo
                     if (((MapInheritanceAttribute)Attribute.GetCustomAttribute(classType, typeof(MapInheritanceAttribute), false))?.MapType == MapInheritanceType.ParentTable) continue;
                     store.GetTable(((PersistentAttribute)Attribute.GetCustomAttribute(classType, typeof(PersistentAttribute), false))?.MapTo ?? classType.Name, true);
                 }
+                XPClassInfo info = DataLayer.Dictionary.GetClassInfo(type);
+                XPMemberInfo key = info.KeyProperty;
+                if (info.Table == null || key == null) continue;
+                StoreTable table = store.GetTable(info.Table, true);
+                table.KeyColumn = key.MappingField;
+                Type keyType = Nullable.GetUnderlyingType(key.MemberType) ?? key.MemberType;
+                if (key.IsAutoGenerate && (keyType == typeof(int) || keyType == typeof(long) || keyType == typeof(short))) table.IdentityType = keyType;
+            }
         }
     }
 }
