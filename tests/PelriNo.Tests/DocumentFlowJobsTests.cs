@@ -338,9 +338,8 @@ namespace PelriNo.Tests
         public void APostingDateOutsideTheValidPeriodAndDeletingAnAccountInUseAreRefused()
         {
             MasterData();
-            ValidPostingPeriods period = os.CreateObject<ValidPostingPeriods>();
-            period.IsFirstLevel = true;
-            period.IsActive = true;
+            // The maintenance module seeds the first-level period; the user gives it its dates.
+            ValidPostingPeriods period = os.FindObject<ValidPostingPeriods>(new DevExpress.Data.Filtering.BinaryOperator("IsFirstLevel", true));
             period.ValidDateFrom = new DateTime(2026, 1, 1);
             period.ValidDateTo = new DateTime(2026, 12, 31);
             os.CommitChanges();

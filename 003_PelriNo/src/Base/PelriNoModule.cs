@@ -36,6 +36,8 @@ namespace PelriNo.Base
         {
             base.Setup(application);
             GlobalData.Instance = new GlobalDataProvider(application) { CompanyRegInfo = new CompanyRegInfo() };
+            // Report layouts are kept as the program's own report data.
+            DevExpress.ExpressApp.ReportsV2.ReportDataProvider.ReportsStorage = new PelriNo.Report.Core.SYSAVELReportsStorage { ReportDataType = typeof(PelriNo.BO.Report.SysaVelReportData) };
             var notifier = new CalculatedValueNotifier(GetDeclaredExportedTypes());
             application.ObjectSpaceCreated += (sender, e) => notifier.Attach(e.ObjectSpace);
         }

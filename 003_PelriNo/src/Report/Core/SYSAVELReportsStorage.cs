@@ -9,7 +9,7 @@ namespace PelriNo.Report.Core
     /// <summary>
     /// The stored report layouts (SysaVelReportData), found by their handle: the layout's Id.
     /// </summary>
-    public class SYSAVELReportsStorage
+    public class SYSAVELReportsStorage : ReportStorage
     {
         public IReportDataV2 GetReportDataByHandle(string reportContainerHandle)
         {

@@ -8,7 +8,7 @@ namespace DevExpress.ExpressApp.ReportsV2
     public static class ReportDataProvider
     {
         public static ReportObjectSpaceProvider ReportObjectSpaceProvider { get; set; }
-        public static ReportStorage ReportsStorage { get; } = new ReportStorage();
+        public static ReportStorage ReportsStorage { get; set; } = new ReportStorage();
     }
 
     /// <summary>The application's object space provider, asked for the object space of a report type.</summary>

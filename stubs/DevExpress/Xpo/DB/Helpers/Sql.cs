@@ -561,7 +561,7 @@ namespace DevExpress.Xpo.DB.Helpers
         }
 
         bool ColumnKnown(string table, string column) =>
-            store.GetTable(table, false)?.Rows.Any(r => r.Values.ContainsKey(column)) == true;
+            store.GetTable(table, false) is StoreTable t && (t.Columns.Contains(column) || t.Rows.Any(r => r.Values.ContainsKey(column)));
 
         object Eval(SqlExpr e, Ctx ctx)
         {
