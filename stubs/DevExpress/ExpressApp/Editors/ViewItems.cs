@@ -116,6 +116,9 @@ namespace DevExpress.ExpressApp.Editors
         /// <summary>The value in the editor (the control's, or the plain host's own store).</summary>
         public object ControlValue => IsControlCreated ? GetControlValueCore() : plainValue;
 
+        /// <summary>Whether the editor is reading the member's value into its control.</summary>
+        protected bool IsValueReading => inReadValue;
+
         public event EventHandler ControlValueChanged;
 
         protected virtual object GetControlValueCore() => plainValue;
@@ -138,8 +141,10 @@ namespace DevExpress.ExpressApp.Editors
         public void WriteValue()
         {
             if (!AllowEdit.ResultValue) return;
-            PropertyValue = ControlValue;
+            WriteValueCore();
         }
+
+        protected virtual void WriteValueCore() => PropertyValue = ControlValue;
 
         /// <summary>The UI host (and the plain host's callers) set the editor's value here.</summary>
         public void SetControlValue(object value)

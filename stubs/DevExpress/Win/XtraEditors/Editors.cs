@@ -359,7 +359,7 @@ namespace DevExpress.XtraEditors
     public class ComboBoxEdit : ComboBox, BaseEdit, ISupportInitialize, IPropertiesHost
     {
         RepositoryItemComboBox properties;
-        public ComboBoxEdit() { Use(CreateProperties()); }
+        public ComboBoxEdit() { SetStyle(ControlStyles.SupportsTransparentBackColor, true); Use(CreateProperties()); }
         protected virtual RepositoryItemComboBox CreateProperties() => new RepositoryItemComboBox();
         public RepositoryItemComboBox Properties => properties;
         void Use(RepositoryItemComboBox item)
@@ -509,12 +509,15 @@ namespace DevExpress.XtraEditors
             set
             {
                 object old = editValue;
+                OldEditValue = old;
                 editValue = value == DBNull.Value ? null : value;
                 Bind();
                 ShowValue();
                 if (!Equals(old, editValue)) OnEditValueChanged();
             }
         }
+        /// <summary>The value before the last change.</summary>
+        public object OldEditValue { get; private set; }
         /// <summary>The data row of the current value.</summary>
         public object GetSelectedDataRow() => SelectedItem;
         public object GetColumnValue(string fieldName)
@@ -537,6 +540,7 @@ namespace DevExpress.XtraEditors
             if (setting || DataSource == null) return;
             object value = string.IsNullOrEmpty(ValueMember) ? SelectedItem : SelectedValue;
             if (!EditHelper.TryChange(this, PropertiesBase, EditValueChanging, editValue, value)) { ShowValue(); return; }
+            OldEditValue = editValue;
             editValue = value;
             IsModified = true;
             OnEditValueChanged();
