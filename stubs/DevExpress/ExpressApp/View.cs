@@ -14,6 +14,9 @@ namespace DevExpress.ExpressApp
 {
     public abstract class View : IDisposable
     {
+        /// <summary>The type info of the objects an object view shows (null for other views).</summary>
+        public ITypeInfo ObjectTypeInfo { get; protected set; }
+
         object currentObject;
 
         protected View(IModelView model, IObjectSpace objectSpace, XafApplication application, bool isRoot)
@@ -118,7 +121,6 @@ namespace DevExpress.ExpressApp
             ObjectTypeInfo = XafTypesInfo.Instance.FindTypeInfo(objectType);
         }
 
-        public ITypeInfo ObjectTypeInfo { get; }
         public new IModelObjectView Model => (IModelObjectView)base.Model;
     }
 

@@ -1,6 +1,8 @@
 // Stand-in for the vendor's application framework (DevExpress.ExpressApp.Updating): the base of the
 // modules' database updaters, with the direct SQL steps they run through the object space's session.
 using System;
+using System.Linq;
+using DevExpress.Xpo.Metadata;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Xpo.DB;
 
@@ -37,6 +39,18 @@ namespace DevExpress.ExpressApp.Updating
 
         /// <summary>Whether the store has the table.</summary>
         protected bool IsTableExists(string tableName) => Store?.GetTable(tableName, false) != null;
+
+        /// <summary>Whether the store's table has the column: a persistent member is mapped to it there, or a row holds it.</summary>
+        protected bool IsColumnExists(string tableName, string columnName)
+        {
+            StoreTable table = Store?.GetTable(tableName, false);
+            if (table == null) return false;
+            bool Same(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
+            lock (Store.SyncRoot)
+                return ((XPObjectSpace)ObjectSpace).Session.Dictionary.Classes.Cast<XPClassInfo>()
+                        .Any(c => c.StorageMap.Any(m => Same(m.Value, table.Name) && Same(m.Key.MappingField, columnName)))
+                    || table.Rows.Any(r => r.Values.Keys.Any(k => Same(k, columnName)));
+        }
 
         /// <summary>Drops a table the store has (the store may refuse; with check its refusal is passed over).</summary>
         protected void DropTable(string tableName, bool check)

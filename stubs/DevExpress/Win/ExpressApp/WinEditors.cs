@@ -28,6 +28,9 @@ namespace DevExpress.ExpressApp.Win.Editors
     public class RepositoryItemStringEdit : RepositoryItemTextEdit { }
 
     /// <summary>A yes/no choice as a combo box (the boolean property editor's control).</summary>
+    /// <summary>The look-up editor control of a reference property.</summary>
+    public class LookupEdit : ButtonEdit { }
+
     public class BoolComboBoxEdit : ComboBoxEdit
     {
         public BoolComboBoxEdit()
