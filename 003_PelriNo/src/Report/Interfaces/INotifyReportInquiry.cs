@@ -7,6 +7,6 @@ namespace PelriNo.Report.Interfaces
     /// </summary>
     public interface INotifyReportInquiry
     {
-        event EventHandler InquiryBegin;
+        event EventHandler<EventArgs> InquiryBegin;
     }
 }

@@ -1,4 +1,3 @@
-using System.Windows.Forms;
 using DevExpress.ExpressApp.Templates;
 
 namespace PelriNo.Sys.Interfaces
@@ -10,7 +9,7 @@ namespace PelriNo.Sys.Interfaces
     {
         void Resize(IFrameTemplate template, int width, int height, bool center);
 
-        DialogResult AskConfirmation(string message);
+        DevExpress.ExpressApp.ConfirmationResult AskConfirmation(string message);
 
         void ShowInformation(string message);
     }

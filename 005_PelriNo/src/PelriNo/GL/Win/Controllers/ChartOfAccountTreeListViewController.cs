@@ -121,7 +121,7 @@ namespace PelriNo.GL.Win.Controllers
 
             // Confirmation comes after every rejection check, so the user is never asked about a
             // move that would be refused.
-            if ((Application as ISysaVelApplication).AskConfirmation(string.Format("Are you sure you want to move {0} to {1}", nodeStoredDataObject.Name, targetNodeStoredDataObject.Name)) == System.Windows.Forms.DialogResult.No)
+            if ((Application as ISysaVelApplication).AskConfirmation(string.Format("Are you sure you want to move {0} to {1}", nodeStoredDataObject.Name, targetNodeStoredDataObject.Name)) == DevExpress.ExpressApp.ConfirmationResult.No)
                 return;
 
             try
