@@ -1,5 +1,6 @@
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Actions;
+using DevExpress.Persistent.Base;
 using PelriNo.Common;
 
 namespace PelriNo.Accounting.Controllers.Knockoff
