@@ -91,6 +91,7 @@ namespace DevExpress.Xpo.DB.Helpers
                     case UpdateStmt u: affected += Update(u); break;
                     case InsertStmt i: affected += Insert(i); break;
                     case DeleteStmt d: affected += Delete(d); break;
+                    case AlterColumnStmt a: AlterColumn(a); break;
                     case DeclareStmt d:
                         if (d.TableColumns != null) tableVariables[d.Name] = (d.TableColumns, new List<IDictionary<string, object>>());
                         else variables[d.Name] = d.Initial == null ? null : Eval(d.Initial, new Ctx());
@@ -373,19 +374,54 @@ namespace DevExpress.Xpo.DB.Helpers
             catch (Exception) { return value; }
         }
 
+        /// <summary>The store keeps no declared column types: the column's values are cast to the new type,
+        /// and NOT NULL is refused while a row holds no value.</summary>
+        void AlterColumn(AlterColumnStmt a)
+        {
+            StoreTable table = store.GetTable(InMemoryDataStore.PlainName(a.Table), false) ?? throw new NotSupportedException("No table " + a.Table + " in: " + text);
+            foreach (StoreRow row in table.Rows)
+            {
+                string key = row.Values.Keys.FirstOrDefault(k => k.Equals(a.Column, StringComparison.OrdinalIgnoreCase));
+                object value = key == null ? null : row.Values[key];
+                if (value == null)
+                {
+                    if (a.NotNull) throw new InvalidOperationException("Column " + a.Column + " holds NULL; it can't be made NOT NULL in: " + text);
+                    continue;
+                }
+                row.Values[key] = Cast(value, a.Type);
+            }
+        }
+
+        /// <summary>Updates the rows of the table (with FROM, of the source that the UPDATE names) that pass the
+        /// WHERE; with FROM, each row takes the values of its first match among the other sources.</summary>
         int Update(UpdateStmt u)
         {
-            string name = InMemoryDataStore.PlainName(u.Table);
+            SqlSource target = u.From?.FirstOrDefault(s => string.Equals(s.Name, u.Table, StringComparison.OrdinalIgnoreCase))
+                ?? u.From?.FirstOrDefault(s => string.Equals(s.Table, u.Table, StringComparison.OrdinalIgnoreCase));
+            if (u.From != null && target?.Table == null) throw new NotSupportedException("UPDATE of a source not in its FROM: " + text);
+            string name = InMemoryDataStore.PlainName(target?.Table ?? u.Table);
             StoreTable table = store.GetTable(name, false);
             if (table == null) return 0;
             int count = 0;
-            var types = u.Sets.ToDictionary(s => s.Column, s => ColumnType(table, s.Column), StringComparer.OrdinalIgnoreCase);
+            var types = u.Sets.ToDictionary(s => s.Column.Split('.').Last(), s => ColumnType(table, s.Column.Split('.').Last()), StringComparer.OrdinalIgnoreCase);
             foreach (StoreRow row in table.Rows.ToList())
             {
                 var c = new Ctx();
-                c.Sources.Add((u.Alias ?? name, name, row.Values));
-                if (u.Where != null && !IsTrue(Eval(u.Where, c))) continue;
-                var newValues = u.Sets.Select(s => (s.Column, Value: ToColumnType(Eval(s.Value, c), types[s.Column]))).ToList();
+                c.Sources.Add((target?.Name ?? u.Alias ?? name, name, row.Values));
+                List<(string Column, object Value)> newValues;
+                if (u.From != null)
+                {
+                    SqlExpr where = target.On == null ? u.Where : u.Where == null ? target.On : new BinExpr { Op = "AND", Left = target.On, Right = u.Where };
+                    var joined = new SelectStmt { From = u.From.Where(s => s != target).ToList(), Where = where, Items = u.Sets.Select(s => new SelectItem { Expr = s.Value }).ToList() };
+                    Result match = Select(joined, c);
+                    if (match.Rows.Count == 0) continue;
+                    newValues = u.Sets.Select((s, i) => (s.Column.Split('.').Last(), ToColumnType(match.Rows[0][i], types[s.Column.Split('.').Last()]))).ToList();
+                }
+                else
+                {
+                    if (u.Where != null && !IsTrue(Eval(u.Where, c))) continue;
+                    newValues = u.Sets.Select(s => (s.Column, Value: ToColumnType(Eval(s.Value, c), types[s.Column]))).ToList();
+                }
                 foreach (var nv in newValues) row.Values[nv.Column] = nv.Value;
                 row.Version = store.NextVersion();
                 count++;

@@ -72,9 +72,10 @@ namespace DevExpress.Xpo.DB.Helpers
         public bool UnionAll;
     }
 
-    internal sealed class UpdateStmt : SqlStmt { public string Table; public string Alias; public List<(string Column, SqlExpr Value)> Sets = new List<(string, SqlExpr)>(); public SqlExpr Where; }
+    internal sealed class UpdateStmt : SqlStmt { public string Table; public string Alias; public List<(string Column, SqlExpr Value)> Sets = new List<(string, SqlExpr)>(); public List<SqlSource> From; public SqlExpr Where; }
     internal sealed class InsertStmt : SqlStmt { public string Table; public List<string> Columns = new List<string>(); public List<List<SqlExpr>> Rows = new List<List<SqlExpr>>(); public SelectStmt Select; }
     internal sealed class DeleteStmt : SqlStmt { public string Table; public SqlExpr Where; }
+    internal sealed class AlterColumnStmt : SqlStmt { public string Table; public string Column; public string Type; public bool NotNull; }
 
     #endregion
 
@@ -129,6 +130,7 @@ namespace DevExpress.Xpo.DB.Helpers
                 } while (Take(","));
             }
             Tok t = Peek;
+            if (t.Is("ALTER") && PeekAt(1).Is("TABLE")) return AlterColumn();
             foreach (string r in refused) if (t.Is(r)) throw Refuse(r + " statements");
             if (Take("DECLARE"))
             {
@@ -326,7 +328,7 @@ namespace DevExpress.Xpo.DB.Helpers
                 Expect("=");
                 u.Sets.Add((name, Expr()));
             } while (Take(","));
-            if (Peek.Is("FROM")) throw Refuse("UPDATE with FROM");
+            if (Take("FROM")) Sources(u.From = new List<SqlSource>());
             if (Take("WHERE")) u.Where = Expr();
             return u;
         }
@@ -561,6 +563,19 @@ namespace DevExpress.Xpo.DB.Helpers
             if (index == 0 && (function == "DATEADD" || function == "DATEDIFF" || function == "DATEPART" || function == "DATENAME") && Peek.Kind == TokKind.Ident)
                 return new LitExpr { Value = Next().Text.ToUpperInvariant() };
             return Expr();
+        }
+
+        /// <summary>ALTER TABLE t ALTER COLUMN c type [NULL | NOT NULL]; other schema changes are refused.</summary>
+        SqlStmt AlterColumn()
+        {
+            pos += 2;
+            var a = new AlterColumnStmt { Table = TableName() };
+            if (!Take("ALTER") || !Take("COLUMN")) throw Refuse("ALTER statements");
+            a.Column = Next().Text;
+            a.Type = TypeName();
+            if (Take("NOT")) { Expect("NULL"); a.NotNull = true; }
+            else Take("NULL");
+            return a;
         }
 
         string TypeName()
