@@ -72,7 +72,8 @@ namespace DevExpress.ExpressApp
             {
                 action.Controller = this;
                 action.Active.SetItemValue(ControllerActiveKey, Active.ResultValue);
-                if (Frame?.View != null && Active.ResultValue) action.UpdateState();
+                if (Frame?.View == null || !Active.ResultValue) continue;
+                action.UpdateState();
                 UpdateActionActivity(action);
             }
         }
