@@ -21,6 +21,8 @@ namespace PelriNo.Win
             Modules.Add(new PelriNo.Base.Win.PelriNoWinModule());
             Modules.Add(new PelriNo.GL.Win.GLWinModule());
             Modules.Add(new PelriNo.GST.Win.GSTWinModule());
+            Modules.Add(new PelriNo.Accounting.AccountingModule());
+            Modules.Add(new PelriNo.AP.APModule());
         }
 
         /// <summary>Logs the administrator on, creating the user and its administrative role in a new database.</summary>
