@@ -35,6 +35,8 @@ namespace DevExpress.Xpo.DB
         public StoreTable(string name) { Name = name; }
         public string Name { get; }
         public string KeyColumn { get; set; }
+        /// <summary>Whether the store numbers the key of a row inserted without one (an identity column).</summary>
+        public bool NumbersKeys { get; set; }
         public readonly List<StoreRow> Rows = new List<StoreRow>();
         readonly Dictionary<object, StoreRow> byKey = new Dictionary<object, StoreRow>();
 

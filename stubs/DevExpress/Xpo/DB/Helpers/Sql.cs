@@ -471,6 +471,12 @@ namespace DevExpress.Xpo.DB.Helpers
                 var row = new StoreRow { Version = store.NextVersion() };
                 for (int i = 0; i < columns.Count && i < vals.Length; i++)
                     row.Values[columns[i]] = ToColumnType(vals[i], ColumnType(table, columns[i]));
+                if (table.NumbersKeys && row[table.KeyColumn] == null)
+                {
+                    long n = table.NextNumber();
+                    table.UseNumber(n);
+                    row.Values[table.KeyColumn] = (int)n;
+                }
                 table.Rows.Add(row);
             }
             table.Reindex();
