@@ -1,0 +1,54 @@
+using System.Linq;
+using DevExpress.ExpressApp;
+using PelriNo.BO;
+using PelriNo.BO.AP;
+using PelriNo.BO.Others;
+using PelriNo.Win;
+using Xunit;
+
+namespace PelriNo.Tests
+{
+    public class AccountingAndSupplierJobsTests
+    {
+        private static DetailView OpenDetailView(XafApplication application, IObjectSpace os, object obj)
+        {
+            DetailView view = application.CreateDetailView(os, obj, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, true);
+            window.SetView(view);
+            view.CreateControls();
+            return view;
+        }
+
+        [Fact]
+        public void StartLoadsAccountingAndSupplierModulesAndTheirUpdatersSeedMalaysianBanks()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+
+            Assert.Contains(application.Modules, m => m is PelriNo.Accounting.AccountingModule);
+            Assert.Contains(application.Modules, m => m is PelriNo.AP.APModule);
+            IObjectSpace os = application.CreateObjectSpace();
+            Assert.Contains(os.GetObjects<PaymentBanks>(), b => b.BankName == "AFFIN BANK BERHAD" && b.BankCode == "PHBMMYKL");
+        }
+
+        [Fact]
+        public void SuspendedSupplierOnABillAsksAndNoLeavesItCleared()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // dialogs stay open, not modal
+            IObjectSpace os = application.CreateObjectSpace();
+            Creditors creditor = os.CreateObject<Creditors>();
+            creditor.CompanyName = "Suspended Supplier";
+            creditor.Status = CreditorStatus.SUSPENDED;
+            Bills bill = os.CreateObject<Bills>();
+            OpenDetailView(application, os, bill);
+            int windows = application.ShowViewStrategy.Windows.Count;
+
+            bill.Creditor = creditor;
+
+            Window dialog = application.ShowViewStrategy.Windows.Last();
+            Assert.Equal(windows + 1, application.ShowViewStrategy.Windows.Count);
+            Assert.IsType<PelriNo.Accounting.BO.ConfirmationDialog>(dialog.View.CurrentObject);
+            Assert.Null(bill.Creditor);
+        }
+    }
+}
