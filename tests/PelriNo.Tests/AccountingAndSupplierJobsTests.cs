@@ -10,13 +10,13 @@ namespace PelriNo.Tests
 {
     public class AccountingAndSupplierJobsTests
     {
-        private static DetailView OpenDetailView(XafApplication application, IObjectSpace os, object obj)
+        private static Window OpenDetailView(XafApplication application, IObjectSpace os, object obj)
         {
             DetailView view = application.CreateDetailView(os, obj, true);
             Window window = application.CreateWindow(TemplateContext.View, null, true);
             window.SetView(view);
             view.CreateControls();
-            return view;
+            return window;
         }
 
         [Fact]
@@ -49,6 +49,35 @@ namespace PelriNo.Tests
             Assert.Equal(windows + 1, application.ShowViewStrategy.Windows.Count);
             Assert.IsType<PelriNo.Accounting.BO.ConfirmationDialog>(dialog.View.CurrentObject);
             Assert.Null(bill.Creditor);
+        }
+    
+        [Fact]
+        public void DeleteIsAllowedOnABillOnlyWhenItCameFromNoPurchaseDocument()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            Bills bill = os.CreateObject<Bills>();
+            Window window = OpenDetailView(application, os, bill);
+            var delete = window.GetController<DevExpress.ExpressApp.SystemModule.DeleteObjectsViewController>().DeleteAction;
+            Assert.True(delete.Enabled["TargetObjectsCriteria"]);
+
+            bill.FromDocType = "PurchaseInvoice";
+            window.UpdateActions();
+
+            Assert.False(delete.Enabled["TargetObjectsCriteria"]);
+        }
+
+        [Fact]
+        public void OnlinePaymentLinkStaysOffWhileTheLicenceCheckRefuses()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            Window window = OpenDetailView(application, os, os.CreateObject<PelriNo.BO.AR.Invoices>());
+            var controller = window.GetController<PelriNo.Accounting.Controllers.OnlinePaymentController>();
+
+            Assert.True(controller.Active.ResultValue);
+            Assert.False(controller.ShowOnlinePaymentAction.Active["OnlinePaymentModule"]);
+            Assert.False(PelriNo.Sys.GlobalData.CompanyRegInfo?.IsRegistered == true);
         }
     }
 }
