@@ -30,7 +30,7 @@ namespace PelriNo.Accounting.Controllers
         public MarkAsSingleChoiceController()
         {
             // Target required Views (via the TargetXXX properties) and create their Actions.
-            TypeOfView = typeof(XPBaseObject);
+            TargetObjectType = typeof(XPBaseObject);
             TargetViewNesting = Nesting.Root;
             TargetViewType = ViewType.DetailView;
 
