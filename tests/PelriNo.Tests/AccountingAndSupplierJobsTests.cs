@@ -79,5 +79,21 @@ namespace PelriNo.Tests
             Assert.False(controller.ShowOnlinePaymentAction.Active["OnlinePaymentModule"]);
             Assert.False(PelriNo.Sys.GlobalData.CompanyRegInfo?.IsRegistered == true);
         }
+    
+        [Fact]
+        public void MarkAsCancelledOnABillTogglesItsFlag()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            Bills bill = os.CreateObject<Bills>();
+            Window window = OpenDetailView(application, os, bill);
+            var markAs = window.GetController<PelriNo.Accounting.Controllers.MarkAsSingleChoiceController>().ActionMarkAs;
+            var cancelled = markAs.Items.Single(i => (string)i.Data == "IsCancelled");
+
+            Assert.True(markAs.Active.ResultValue && cancelled.Active.ResultValue);
+            markAs.DoExecute(cancelled);
+
+            Assert.True(bill.IsCancelled);
+        }
     }
 }
