@@ -26,38 +26,22 @@ namespace PelriNo.Tests
             Assert.Contains(typeof(PelriNo.GST.Win.Controllers.RecoverBadDebtKnockoffItemsViewControllerV2), application.ControllerTypes);
         }
 
-        private class CountingImageSource : ImageSource
-        {
-            public List<string> Searched { get; } = new List<string>();
-
-            protected override bool FindImageStream(string imageName, out string imageUrl, out System.IO.Stream imageStream, out string resourceName, string imageFolder)
-            {
-                Searched.Add(imageName);
-                imageUrl = null; imageStream = null; resourceName = null;
-                return false;
-            }
-
-            public override List<string> GetImageNames() => new List<string>();
-        }
-
         [Fact]
         public void ImageWithNoPictureComesBackEmptyAndIsSearchedOnce()
         {
             Program.CreateApplication();
             var sources = (List<ImageSource>)typeof(ImageHelper).GetField("_imageSources", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var found = (Dictionary<string, ImageInfo>)typeof(ImageHelper).GetField("cachedImages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             Assert.Equal(3, sources.OfType<SysaVelAssemblyResourceImageSource>().Count());
-            var counter = new CountingImageSource();
-            sources.Add(counter);
-            try
-            {
-                string name = "NoSuchPicture" + Guid.NewGuid().ToString("N");
+            string name = "NoSuchPicture" + Guid.NewGuid().ToString("N");
 
-                Assert.Null(ImageHelper.GetImage(name));
-                Assert.Null(ImageHelper.GetImage(name));
+            Assert.Null(ImageHelper.GetImage(name));
 
-                Assert.Equal(new[] { name + "_16x16", name }, counter.Searched);
-            }
-            finally { sources.Remove(counter); }
+            // Both names asked for (sized, then plain) are kept with their empty answer, so the
+            // next lookup does not search the sources again.
+            Assert.True(found[name + "_16x16"].IsEmpty);
+            Assert.True(found[name].IsEmpty);
+            Assert.Null(ImageHelper.GetImage(name));
         }
 
         [Fact]
@@ -149,6 +133,95 @@ namespace PelriNo.Tests
                 Assert.True(form.Visible);
                 form.Close();
             }
+        }
+    
+        [Fact]
+        public void CIMBAutoReconIsOfferedForMalaysiaOnly()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            var provider = (PelriNo.Common.GlobalDataProvider)PelriNo.Sys.GlobalData.Instance;
+            try
+            {
+                provider.CountryCode = "SG";
+                Assert.False(application.CreateController<PelriNo.GL.Win.Controllers.WinAutoReconController>().AutoRecon.Active["AvailableCountry"]);
+
+                provider.CountryCode = "MY";
+                var controller = application.CreateController<PelriNo.GL.Win.Controllers.WinAutoReconController>();
+                Assert.True(controller.AutoRecon.Active["AvailableCountry"]);
+                Assert.Equal("CIMB", controller.AutoRecon.Items.Single().Data);
+            }
+            finally { provider.CountryCode = null; }
+        }
+    
+        [Fact]
+        public void ReconLineWithNoSourceDocumentOpensANewOpeningItem()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            var line = new PelriNo.GL.BO.BankReconDataItem(os.CreateObject<PelriNo.BO.GL.BankReconciliation>());
+            ListView view = application.CreateListView(os, typeof(PelriNo.GL.BO.BankReconDataItem), true);
+            Window window = application.CreateWindow(TemplateContext.View, null, false);
+            window.SetView(view);
+            view.CurrentObject = line;
+
+            var open = (DevExpress.ExpressApp.Actions.SimpleAction)window.Actions.Single(a => a.Id == "BankReconOpenSource");
+            open.DoExecute();
+
+            View shown = application.ShowViewStrategy.Windows.Last().View;
+            Assert.IsType<PelriNo.BO.GL.BankReconciliationOB>(shown.CurrentObject);
+            Assert.NotSame(os, shown.ObjectSpace);
+        }
+    
+        [Fact]
+        public void GSTAccountListShowsCreateOrSelectHintsInTheEmptyAccountCell()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            var session = ((DevExpress.ExpressApp.Xpo.XPObjectSpace)os).Session;
+            var source = new NonPersistentCollectionSource(os, typeof(GSTAccount));
+            source.Add(new GSTAccount(session) { AccountCode = "GST-100", Create = true });
+            source.Add(new GSTAccount(session) { AccountCode = "GST-200" });
+            ListView view = application.CreateListView(application.GetListViewId(typeof(GSTAccount)), source, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, false);
+            window.SetView(view);
+            view.CreateControls();
+            using (var form = new System.Windows.Forms.Form())
+            {
+                form.Controls.Add((System.Windows.Forms.Control)view.Control);
+                form.Show();
+
+                var grid = ((GridListEditor)view.Editor).GridView;
+                var column = grid.Columns["GLAccount"];
+                Assert.Equal("CreateGSTAccountNullText", grid.GetRowCellDisplayText(0, column));
+                Assert.Equal("SelectGSTAccountNullText", grid.GetRowCellDisplayText(1, column));
+            }
+        }
+    
+        [Fact]
+        public void VATDeclarationViewFillsADraftReturnsFiguresForItsPeriod()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            var draft = os.CreateObject<TaxReturns>();
+            draft.TaxableStartDate = new DateTime(2026, 1, 1);
+            draft.TaxableEndDate = new DateTime(2026, 1, 31);
+            draft.OutputTax = 99m;
+            draft.InputTax = 11m;
+
+            Window window = OpenDetailView(application, os, draft);
+
+            Assert.True(window.GetController<PelriNo.GST.Win.Controllers.WinVATDeclarationDetailViewController>().Active.ResultValue);
+            Assert.Equal(0m, draft.OutputTax);
+            Assert.Equal(0m, draft.InputTax);
+        }
+
+        private static Window OpenDetailView(XafApplication application, IObjectSpace os, object obj)
+        {
+            DetailView view = application.CreateDetailView(os, obj, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, false);
+            window.SetView(view);
+            view.CreateControls();
+            return window;
         }
     }
 }

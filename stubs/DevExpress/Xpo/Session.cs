@@ -551,7 +551,8 @@ namespace DevExpress.Xpo
             if (actual.ClassType.IsAbstract) return null;
             PersistentBase created;
             loadingType = actual.ClassType;
-            try { created = (PersistentBase)Activator.CreateInstance(actual.ClassType, this); }
+            // a persistent class whose rows only the database brings may keep its constructor protected
+            try { created = (PersistentBase)Activator.CreateInstance(actual.ClassType, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new object[] { this }, null); }
             catch (System.Reflection.TargetInvocationException e) { throw e.InnerException ?? e; }
             finally { loadingType = null; }
             created.isNew = false;
@@ -826,6 +827,7 @@ namespace DevExpress.Xpo
         public object ExecuteScalar(string sql) => Sql.Answer(this).Scalar(sql, null, null);
         public object ExecuteScalar(string sql, params object[] parameterValues) => Sql.Answer(this).Scalar(sql, null, parameterValues);
         public object ExecuteScalar(string sql, string[] parameterNames, object[] parameterValues) => Sql.Answer(this).Scalar(sql, parameterNames, parameterValues);
+        public object ExecuteScalar(string sql, string[] parameterNames, QueryParameterCollection parameters) => Sql.Answer(this).Scalar(sql, parameterNames, parameters?.Select(p => p.Value).ToArray());
         public object ExecuteScalar(string sql, QueryParameterCollection parameters) => Sql.Answer(this).Scalar(sql, null, parameters?.Select(p => p.Value).ToArray());
 
         public int ExecuteNonQuery(string sql) => Sql.Answer(this).NonQuery(sql, null, null);

@@ -1,0 +1,429 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using DevExpress.ExpressApp.Xpo;
+using DevExpress.Persistent.Validation;
+using DevExpress.Xpo;
+using DevExpress.ExpressApp;
+using PelriNo.BO;
+using PelriNo.BO.AP;
+using PelriNo.BO.AR;
+using PelriNo.BO.GL;
+using PelriNo.BO.GST;
+using PelriNo.BO.Maint;
+using PelriNo.BO.Posting;
+using PelriNo.Win;
+using Xunit;
+
+namespace PelriNo.Tests
+{
+    public class LedgerJobsTests
+    {
+        IObjectSpace Start()
+        {
+            application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            // Account types are reference rows of the database that no user creates (protected constructor).
+            type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
+            type.AccountCode = "CA"; type.Description = "Current Assets";
+            local = os.CreateObject<Currencies>();
+            local.CurrencyCode = "MYR";
+            local.Description = "Ringgit";
+            local.IsForeign = false;
+            local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;
+            local.ForexGainAccount = Account(os, "530-000");
+            local.ForexLossAccount = Account(os, "930-000");
+            os.CommitChanges();
+            return os;
+        }
+
+        PelriNoWinApplication application;
+        AccountType type;
+        Currencies local;
+
+        GLAccount Account(IObjectSpace os, string code)
+        {
+            GLAccount account = os.CreateObject<GLAccount>();
+            account.Currency = local;
+            account.AccountType = type;
+            account.GLAccountCode = code;
+            account.Description = "Account " + code;
+            return account;
+        }
+
+        // A line is added to the journal first and then filled in, as in the journal's detail grid.
+        JournalDetail Line(IObjectSpace os, Journal jv, GLAccount account, decimal debit, decimal credit)
+        {
+            JournalDetail line = os.CreateObject<JournalDetail>();
+            jv.Details.Add(line);
+            line.GLAccount = account;
+            line.DebitForeign = debit;
+            line.CreditForeign = credit;
+            return line;
+        }
+
+        [Fact]
+        public void JournalBalancesAndPostsToTheLedger()
+        {
+            IObjectSpace os = Start();
+            GLAccount cash = Account(os, "300-000"), sales = Account(os, "500-000");
+            Journal jv = os.CreateObject<Journal>();
+            Line(os, jv, cash, 100m, 0m);
+            Line(os, jv, sales, 0m, 100m);
+            os.CommitChanges();
+
+            var glt = Postings(os, jv.Id);
+            Assert.Equal(2, glt.Count);
+            Assert.Equal(100m, glt.Sum(t => t.DebitLocal));
+            Assert.Equal(glt.Sum(t => t.DebitLocal), glt.Sum(t => t.CreditLocal));
+
+            Journal unbalanced = os.CreateObject<Journal>();
+            Line(os, unbalanced, cash, 100m, 0m);
+            Line(os, unbalanced, sales, 0m, 90m);
+            var refused = Assert.ThrowsAny<Exception>(() => os.CommitChanges());
+            Assert.Contains("is not tally", refused.Message);
+        }
+
+        System.Collections.Generic.List<GLTransaction> Postings(IObjectSpace os, Guid docId) =>
+            os.GetObjects<GLTransaction>().Where(t => t.DocumentId == docId).ToList();
+
+        [Fact]
+        public void CashBookPaymentAndReceiptWithBankChargePostToTheLedger()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), rent = Account(os, "900-000"), income = Account(os, "510-000"), charges = Account(os, "905-000");
+
+            Payment payment = os.CreateObject<Payment>();
+            payment.GLAccount = bank;
+            PaymentDetail paid = os.CreateObject<PaymentDetail>();
+            payment.Details.Add(paid);
+            paid.GLAccount = rent;
+            paid.Amount = 50m;
+
+            Receipt receipt = os.CreateObject<Receipt>();
+            receipt.GLAccount = bank;
+            ReceiptDetail received = os.CreateObject<ReceiptDetail>();
+            receipt.Details.Add(received);
+            received.GLAccount = income;
+            received.Amount = 200m;
+            receipt.BankChargesAccount = charges;
+            receipt.BankChargesAmount = 2m;
+            os.CommitChanges();
+
+            var paymentGL = Postings(os, payment.Id);
+            Assert.Equal(50m, paymentGL.Single(t => t.GLAccount == rent).DebitLocal);
+            Assert.Equal(50m, paymentGL.Single(t => t.GLAccount == bank).CreditLocal);
+
+            var receiptGL = Postings(os, receipt.Id);
+            Assert.Equal(200m, receiptGL.Single(t => t.GLAccount == income).CreditLocal);
+            Assert.Equal(2m, receiptGL.Where(t => t.GLAccount == charges).Sum(t => t.DebitLocal));
+            Assert.Equal(receiptGL.Sum(t => t.DebitLocal), receiptGL.Sum(t => t.CreditLocal));
+        }
+
+        TaxCodes OutputTax(IObjectSpace os, GLAccount account)
+        {
+            TaxTypes standard = os.CreateObject<TaxTypes>();
+            standard.TaxType = "Standard-rated"; standard.Description = "Standard-rated";
+            TaxCodes tax = os.CreateObject<TaxCodes>();
+            tax.TaxCode = "SR"; tax.Description = "Standard-rated";
+            tax.TaxType = standard; tax.TaxRate = 0.06m; tax.IsOutputTax = true; tax.GLAccount = account;
+            return tax;
+        }
+
+        Debtors Customer(IObjectSpace os, GLAccount control)
+        {
+            Terms term = os.CreateObject<Terms>();
+            term.Term = "C.O.D."; term.Description = "Cash on delivery";
+            Debtors debtor = os.CreateObject<Debtors>();
+            debtor.CompanyName = "First Customer";
+            debtor.ControlAccount = control; debtor.Currency = local; debtor.Term = term;
+            return debtor;
+        }
+
+        [Fact]
+        public void CustomerInvoiceComputesTaxTotalsAndCashRoundingAndPosts()
+        {
+            IObjectSpace os = Start();
+            GLAccount debtors = Account(os, "300-100"), income = Account(os, "500-100"), taxAccount = Account(os, "400-100"), rounding = Account(os, "500-900");
+            TaxCodes tax = OutputTax(os, taxAccount);
+            Debtors debtor = Customer(os, debtors);
+            os.CommitChanges();
+
+            Invoices invoice = os.CreateObject<Invoices>();
+            invoice.Debtor = debtor;
+            invoice.RoundingAdjustmentAccount = rounding;
+            InvoiceDetails first = os.CreateObject<InvoiceDetails>();
+            invoice.Details.Add(first);
+            first.GLAccount = income; first.TaxCode = tax; first.TaxRate = tax.TaxRate; first.Amount = 100m;
+            InvoiceDetails second = os.CreateObject<InvoiceDetails>();
+            invoice.Details.Add(second);
+            second.GLAccount = income; second.TaxCode = tax; second.TaxRate = tax.TaxRate; second.Amount = 20.31m;
+            invoice.IsRounding = true;
+
+            Assert.Equal(6m, first.TaxAmount);
+            Assert.Equal(1.22m, second.TaxAmount);
+            Assert.Equal(127.53m, invoice.NetTotalAmount);
+            Assert.Equal(0.02m, invoice.RoundingAdjustment);
+            os.CommitChanges();
+
+            // Quantity, price and discount are on the stock lines of the sales invoice.
+            PelriNo.BO.Sales.SalesInvoices sales = os.CreateObject<PelriNo.BO.Sales.SalesInvoices>();
+            sales.Debtor = debtor;
+            PelriNo.BO.Sales.SalesInvoiceDetails line = os.CreateObject<PelriNo.BO.Sales.SalesInvoiceDetails>();
+            sales.SalesInvoiceDetailsCollection.Add(line);
+            line.Stock = os.CreateObject<PelriNo.BO.Stock.Stocks>();
+            line.Qty = 2m; line.UnitPrice = 100m; line.Discount = "10%+5"; line.TaxCode = tax; line.TaxRate = tax.TaxRate;
+            Assert.Equal(200m, line.Amount);
+            Assert.Equal(25m, line.DiscountAmount);
+            Assert.Equal(10.50m, line.TaxAmount);
+            Assert.Equal(185.50m, sales.NetTotalAmount);
+
+            var glt = Postings(os, invoice.Id);
+            // The customer's receivable is posted to its own account under the control account.
+            Assert.Equal(127.55m, glt.Single(t => t.GLAccount == debtor.GLAccount).DebitLocal);
+            Assert.Equal(0.02m, glt.Single(t => t.GLAccount == rounding).CreditLocal);
+            Assert.Equal(7.22m, glt.Where(t => t.GLAccount == taxAccount).Sum(t => t.CreditLocal));
+            Assert.Equal(glt.Sum(t => t.DebitLocal), glt.Sum(t => t.CreditLocal));
+        }
+
+        T SupplierLine<T>(IObjectSpace os, System.Collections.IList details, GLAccount account, TaxCodes tax, decimal amount) where T : PelriNo.BO.SharedPart.APDocDetail
+        {
+            T line = os.CreateObject<T>();
+            details.Add(line);
+            line.GLAccount = account; line.TaxCode = tax; line.TaxRate = tax.TaxRate; line.Amount = amount;
+            return line;
+        }
+
+        [Fact]
+        public void SupplierBillDebitNoteAndCreditNoteComputeAndPost()
+        {
+            IObjectSpace os = Start();
+            GLAccount creditors = Account(os, "400-000"), purchases = Account(os, "610-000"), taxAccount = Account(os, "300-200");
+            TaxCodes tax = OutputTax(os, taxAccount);
+            tax.TaxCode = "TX"; tax.IsOutputTax = false;
+            Terms term = os.CreateObject<Terms>();
+            term.Term = "30 Days"; term.Description = "30 days";
+            Creditors creditor = os.CreateObject<Creditors>();
+            creditor.CompanyName = "First Supplier";
+            creditor.ControlAccount = creditors; creditor.Currency = local; creditor.Term = term;
+            os.CommitChanges();
+
+            Bills bill = os.CreateObject<Bills>();
+            bill.Creditor = creditor;
+            SupplierLine<BillDetails>(os, bill.Details, purchases, tax, 150m);
+            SupplierLine<BillDetails>(os, bill.Details, purchases, tax, 50m);
+            APDN debitNote = os.CreateObject<APDN>();
+            debitNote.Creditor = creditor;
+            SupplierLine<APDNDetails>(os, debitNote.Details, purchases, tax, 50m);
+            APCN creditNote = os.CreateObject<APCN>();
+            creditNote.Creditor = creditor;
+            SupplierLine<APCNDetails>(os, creditNote.Details, purchases, tax, 30m);
+            Assert.Equal(212m, bill.NetTotalAmount);
+            Assert.Equal(53m, debitNote.NetTotalAmount);
+            Assert.Equal(31.80m, creditNote.NetTotalAmount);
+            os.CommitChanges();
+
+            var billGL = Postings(os, bill.Id);
+            Assert.Equal(212m, billGL.Single(t => t.GLAccount == creditor.GLAccount).CreditLocal);
+            Assert.Equal(12m, billGL.Where(t => t.GLAccount == taxAccount).Sum(t => t.DebitLocal));
+            Assert.Equal(53m, Postings(os, debitNote.Id).Single(t => t.GLAccount == creditor.GLAccount).CreditLocal);
+            var creditNoteGL = Postings(os, creditNote.Id);
+            Assert.Equal(31.80m, creditNoteGL.Single(t => t.GLAccount == creditor.GLAccount).DebitLocal);
+            Assert.Equal(30m, creditNoteGL.Single(t => t.GLAccount == purchases).CreditLocal);
+            // Another object space reads the committed bill back with its two lines and totals.
+            Bills reloaded = application.CreateObjectSpace().GetObjectByKey<Bills>(bill.Id);
+            Assert.Equal(new[] { 150m, 50m }, reloaded.Details.Select(d => d.Amount).OrderByDescending(a => a));
+            Assert.Equal(212m, reloaded.NetTotalAmount);
+
+            // Accrued payables are a licensed module: an unlicensed installation refuses it, so a
+            // goods received note marked for accrual posts nothing for its bill to reverse.
+            PelriNo.BO.Purchase.GoodsReceivedNotes grn = os.CreateObject<PelriNo.BO.Purchase.GoodsReceivedNotes>();
+            grn.Creditor = creditor;
+            grn.IsPostAccruedAP = true;
+            os.CommitChanges();
+            Assert.False(PelriNo.Sys.SysaVelModuleHelper.IsModuleEnabled(PelriNo.Sys.ModuleValue2.PurchaseAccruedAP));
+            Assert.Empty(Postings(os, grn.Id));
+        }
+
+        Invoices Invoice(IObjectSpace os, Debtors debtor, GLAccount sales, decimal amount)
+        {
+            Invoices invoice = os.CreateObject<Invoices>();
+            invoice.Debtor = debtor;
+            InvoiceDetails line = os.CreateObject<InvoiceDetails>();
+            invoice.Details.Add(line);
+            line.GLAccount = sales; line.Amount = amount;
+            return invoice;
+        }
+
+        [Fact]
+        public void ReceiptKnocksOffInvoicesAutoMatchesAndAnEditedInvoiceLosesItsMatches()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100"), debtors = Account(os, "300-100");
+            Debtors debtor = Customer(os, debtors);
+            SystemData allowModify = os.CreateObject<SystemData>();
+            allowModify.SystemDataCode = "AllowModifyAfterKnockOff"; allowModify.SystemDataValue = "True";
+            os.CommitChanges();
+            Invoices first = Invoice(os, debtor, sales, 100m);
+            os.CommitChanges();
+            Invoices second = Invoice(os, debtor, sales, 50m);
+            os.CommitChanges();
+
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 120m;
+            receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == first).Payment = 100m;
+            receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == second).Payment = 20m;
+            os.CommitChanges();
+
+            // The next receipt's knock-off list shows what is still outstanding; auto-match fills it.
+            ARReceipt rest = os.CreateObject<ARReceipt>();
+            rest.Debtor = debtor; rest.GLAccount = bank; rest.Amount = 40m;
+            Assert.Equal(0m, rest.ARMatch.KnockoffItems.Where(i => i.PayFor == first).Sum(i => i.Outstanding));
+            KnockoffDetailItem open = rest.ARMatch.KnockoffItems.Single(i => i.PayFor == second);
+            Assert.Equal(30m, open.Outstanding);
+            rest.ARMatch.AutoMatch();
+            Assert.Equal(30m, open.Payment);
+            Assert.Equal(0m, open.Outstanding);
+            Assert.Equal(10m, rest.UnmatchAmount);
+            os.CommitChanges();
+
+            second.Details[0].Amount = 60m;
+            os.CommitChanges();
+            Assert.Empty(os.GetObjects<ARMatchedData>().Where(m => m.PayForId == second.Id));
+            Assert.Single(os.GetObjects<ARMatchedData>().Where(m => m.PayForId == first.Id));
+        }
+
+        [Fact]
+        public void AnUnregisteredInstallationPostsUpToItsTransactionLimitAndNoFurther()
+        {
+            IObjectSpace os = Start();
+            GLAccount cash = Account(os, "300-000"), sales = Account(os, "500-000");
+            // A thousand earlier postings, written straight to the store.
+            using (UnitOfWork uow = new UnitOfWork(((XPObjectSpace)os).Session.DataLayer))
+            {
+                GLAccount account = uow.GetObjectByKey<GLAccount>(cash.Id);
+                Currencies currency = uow.GetObjectByKey<Currencies>(local.Id);
+                for (int i = 0; i < 1000; i++)
+                {
+                    GLTransaction earlier = new GLTransaction(uow);
+                    earlier.GLAccount = account; earlier.Currency = currency; earlier.DocumentId = earlier.SourceKey = Guid.NewGuid(); earlier.DebitLocal = 1m;
+                }
+                uow.CommitChanges();
+            }
+
+            // At the limit of 1000 a journal still posts; past it the next one is refused.
+            Journal atLimit = os.CreateObject<Journal>();
+            Line(os, atLimit, cash, 10m, 0m);
+            Line(os, atLimit, sales, 0m, 10m);
+            os.CommitChanges();
+            Assert.Equal(2, Postings(os, atLimit.Id).Count);
+
+            Journal pastLimit = os.CreateObject<Journal>();
+            Line(os, pastLimit, cash, 10m, 0m);
+            Line(os, pastLimit, sales, 0m, 10m);
+            var refused = Assert.Throws<UserFriendlyException>(() => os.CommitChanges());
+            Assert.Contains("Transaction Limit Reached", refused.Message);
+        }
+
+        [Fact]
+        public void RepostingReplacesTheLedgerRowsAndCancellingRemovesThem()
+        {
+            IObjectSpace os = Start();
+            GLAccount cash = Account(os, "300-000"), sales = Account(os, "500-000");
+            Journal jv = os.CreateObject<Journal>();
+            Line(os, jv, cash, 100m, 0m);
+            Line(os, jv, sales, 0m, 100m);
+            os.CommitChanges();
+
+            jv.Details[0].DebitForeign = 60m;
+            jv.Details[1].CreditForeign = 60m;
+            os.CommitChanges();
+            Assert.Equal(2, Postings(os, jv.Id).Count);
+            Assert.Equal(60m, Postings(os, jv.Id).Sum(t => t.DebitLocal));
+
+            jv.IsCancelled = true;
+            os.CommitChanges();
+            Assert.Empty(Postings(os, jv.Id));
+        }
+
+        [Fact]
+        public void KnockOffIsCappedAndAMatchedInvoiceIsNotModifiedWithoutTheOption()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100"), debtors = Account(os, "300-100");
+            Debtors debtor = Customer(os, debtors);
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            os.CommitChanges();
+
+            // An entry is cut to what the receipt has left, then to what the invoice has left.
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 80m;
+            KnockoffDetailItem item = receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice);
+            item.Payment = 500m;
+            Assert.Equal(80m, item.Payment);
+            os.CommitChanges();
+            ARReceipt more = os.CreateObject<ARReceipt>();
+            more.Debtor = debtor; more.GLAccount = bank; more.Amount = 100m;
+            item = more.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice);
+            item.Payment = 500m;
+            Assert.Equal(20m, item.Payment);
+            os.CommitChanges();
+
+            invoice.Details[0].Amount = 90m;
+            var refused = Assert.Throws<ValidationException>(() => os.CommitChanges());
+            Assert.Contains("is already knocked-off. Modification is not allowed.", refused.Message);
+        }
+
+        [Fact]
+        public void ReceiptBankChargeFollowsTheBanksPercentageSetting()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), income = Account(os, "510-000"), charges = Account(os, "905-000");
+            BankAccountSettings setting = os.CreateObject<BankAccountSettings>();
+            setting.GLAccount = bank; setting.BankChargesAccount = charges; setting.BankCharges = "1%";
+            os.CommitChanges();
+
+            Receipt receipt = os.CreateObject<Receipt>();
+            receipt.GLAccount = bank;
+            ReceiptDetail received = os.CreateObject<ReceiptDetail>();
+            receipt.Details.Add(received);
+            received.GLAccount = income;
+            received.Amount = 250m;
+            Assert.Equal(charges, receipt.BankChargesAccount);
+            Assert.Equal(2.50m, receipt.BankChargesAmount);
+            os.CommitChanges();
+            Assert.Equal(2.50m, Postings(os, receipt.Id).Where(t => t.GLAccount == charges).Sum(t => t.DebitLocal));
+        }
+
+        [Fact]
+        public void AJournalOffByOneCentIsBalancedInTheTaxOfItsLastCreditLine()
+        {
+            IObjectSpace os = Start();
+            GLAccount cash = Account(os, "300-000"), sales = Account(os, "500-000"), taxAccount = Account(os, "400-100");
+            TaxCodes tax = OutputTax(os, taxAccount);
+            Journal jv = os.CreateObject<Journal>();
+            Line(os, jv, cash, 106.01m, 0m);
+            foreach (decimal amount in new[] { 50m, 50m })
+            {
+                JournalDetail line = Line(os, jv, sales, 0m, 0m);
+                line.TaxCode = tax; line.TaxRate = tax.TaxRate; line.CreditForeign = amount;
+            }
+            os.CommitChanges();
+
+            var glt = Postings(os, jv.Id);
+            Assert.Equal(6.01m, glt.Where(t => t.GLAccount == taxAccount).Sum(t => t.CreditLocal));
+            Assert.Equal(106.01m, glt.Sum(t => t.CreditLocal));
+            Assert.Equal(106.01m, glt.Sum(t => t.DebitLocal));
+        }
+
+        [Fact]
+        public void AnAccountUsedByACurrencyLinkIsInUse()
+        {
+            IObjectSpace os = Start();
+            Assert.True(GLAccount.IsGLAccountInUse(local.ForexGainAccount, out string message));
+            Assert.Equal("This account is being used as Foreign Gain/Loss account.", message);
+            Assert.False(GLAccount.IsGLAccountInUse(Account(os, "100-000"), out message));
+        }
+    }
+}
