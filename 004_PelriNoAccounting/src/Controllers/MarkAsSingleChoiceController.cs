@@ -2,6 +2,7 @@ using PelriNo.Sys.Security;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.DC;
+using DevExpress.ExpressApp.Editors;
 using DevExpress.ExpressApp.Model;
 using DevExpress.ExpressApp.SystemModule;
 using DevExpress.Persistent.Base;
@@ -29,7 +30,7 @@ namespace PelriNo.Accounting.Controllers
         public MarkAsSingleChoiceController()
         {
             // Target required Views (via the TargetXXX properties) and create their Actions.
-            TypeOfView = typeof(XPBaseObject);
+            TargetObjectType = typeof(XPBaseObject);
             TargetViewNesting = Nesting.Root;
             TargetViewType = ViewType.DetailView;
 
