@@ -710,6 +710,7 @@ namespace PelriNo.Helpers
                     break;
 
                 case TableType.Currencies:
+                case TableType.GLCurrency:
 
                     fieldName = "CurrencyId";
                     dispField = "CurrencyCode";
@@ -725,6 +726,8 @@ namespace PelriNo.Helpers
                     break;
 
                 case TableType.GLAccounts:
+                case TableType.GLBankAccount:
+                case TableType.tblGLAccountMaster:
 
                     fieldName = "GLAccountId";
                     dispField = "GLAccountCode";
@@ -745,6 +748,18 @@ namespace PelriNo.Helpers
                     columns.Add("AccountCode");
                     columns.Add("Description");
                     name = "Account";
+                    break;
+
+                case TableType.AccountTypeParent:
+
+                    fieldName = "AccountId";
+                    dispField = "AccountCode";
+                    popupFilterStr = string.Empty;
+                    dataTable = new DataTable();
+                    LoadData(dataTable, "select * from Accounts");
+                    columns.Add("AccountCode");
+                    columns.Add("Description");
+                    name = "Account Type";
                     break;
 
                 case TableType.Projects:
