@@ -711,6 +711,7 @@ namespace PelriNo.Helpers
 
                 case TableType.Currencies:
                 case TableType.GLCurrency:
+                case TableType.currency:
 
                     fieldName = "CurrencyId";
                     dispField = "CurrencyCode";
@@ -907,6 +908,7 @@ namespace PelriNo.Helpers
                     name = "Bill Cycle";
                     break;
                 case TableType.SpecialAccounts:
+                case TableType.glspact:
 
                     fieldName = "SpecialAccountId";
                     dispField = "SpecialAccountCode";
