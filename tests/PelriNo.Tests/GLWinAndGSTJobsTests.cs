@@ -215,6 +215,37 @@ namespace PelriNo.Tests
             Assert.Equal(0m, draft.InputTax);
         }
 
+        [Fact]
+        public void ChartOfAccountsShortcutOpensTheFormWithItsTree()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            var session = ((DevExpress.ExpressApp.Xpo.XPObjectSpace)os).Session;
+            PelriNo.BO.Maint.SystemData.SetSystemData(session, "FiscalStartYear", 2026);
+            PelriNo.BO.Maint.SystemData.SetSystemData(session, "FiscalStartMonth", 1);
+            var local = os.CreateObject<PelriNo.BO.Maint.Currencies>();
+            local.CurrencyCode = "MYR"; local.ISOCurrencyCode = "MYR"; local.Description = "Ringgit"; local.DefaultPurchaseRate = 1; local.DefaultSalesRate = 1; local.IsForeign = false;
+            var type = (PelriNo.BO.GL.AccountType)Activator.CreateInstance(typeof(PelriNo.BO.GL.AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { session }, null);
+            type.Id = Guid.NewGuid(); type.AccountCode = "CA"; type.Description = "Current Assets";
+            var cash = new PelriNo.BO.GL.GLAccount(session) { GLAccountCode = "300-000", Description = "Cash at Bank", AccountType = type, ParentId = type.Id, Currency = local };
+            os.CommitChanges();
+
+            // The tree's currency look-up reads through a database connection, which the in-memory
+            // store has not: its failure is kept from the message box and the tree is checked.
+            System.Threading.ThreadExceptionEventHandler handler = (o, e) => { };
+            System.Windows.Forms.Application.ThreadException += handler;
+            try { application.ProcessShortcut(new ViewShortcut("ChartOfAccountTreeDataItem_ListView", null)); }
+            finally { System.Windows.Forms.Application.ThreadException -= handler; }
+
+            using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.ChartOfAccounts>().Single())
+            {
+                var tree = form.Controls.Find("GLAccounts_tree", true).OfType<DevExpress.XtraTreeList.TreeList>().Single();
+                Assert.Equal("Current Assets", tree.Nodes[0].GetValue("Description"));
+                Assert.Equal("Cash at Bank", tree.Nodes[0].Nodes[0].GetValue("Description"));
+                form.Close();
+            }
+        }
+
         private static Window OpenDetailView(XafApplication application, IObjectSpace os, object obj)
         {
             DetailView view = application.CreateDetailView(os, obj, true);
