@@ -710,6 +710,8 @@ namespace PelriNo.Helpers
                     break;
 
                 case TableType.Currencies:
+                case TableType.GLCurrency:
+                case TableType.currency:
 
                     fieldName = "CurrencyId";
                     dispField = "CurrencyCode";
@@ -725,6 +727,8 @@ namespace PelriNo.Helpers
                     break;
 
                 case TableType.GLAccounts:
+                case TableType.GLBankAccount:
+                case TableType.tblGLAccountMaster:
 
                     fieldName = "GLAccountId";
                     dispField = "GLAccountCode";
@@ -745,6 +749,18 @@ namespace PelriNo.Helpers
                     columns.Add("AccountCode");
                     columns.Add("Description");
                     name = "Account";
+                    break;
+
+                case TableType.AccountTypeParent:
+
+                    fieldName = "AccountId";
+                    dispField = "AccountCode";
+                    popupFilterStr = string.Empty;
+                    dataTable = new DataTable();
+                    LoadData(dataTable, "select * from Accounts");
+                    columns.Add("AccountCode");
+                    columns.Add("Description");
+                    name = "Account Type";
                     break;
 
                 case TableType.Projects:
@@ -892,6 +908,7 @@ namespace PelriNo.Helpers
                     name = "Bill Cycle";
                     break;
                 case TableType.SpecialAccounts:
+                case TableType.glspact:
 
                     fieldName = "SpecialAccountId";
                     dispField = "SpecialAccountCode";
