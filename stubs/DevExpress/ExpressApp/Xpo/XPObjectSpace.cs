@@ -267,12 +267,7 @@ namespace DevExpress.ExpressApp.Xpo
                     Type classType = classInfo.ClassType;
                     if (classType.GetCustomAttributes(typeof(NonPersistentAttribute), false).Length > 0) continue;
                     if (((MapInheritanceAttribute)Attribute.GetCustomAttribute(classType, typeof(MapInheritanceAttribute), false))?.MapType == MapInheritanceType.ParentTable) continue;
-                    StoreTable table = store.GetTable(((PersistentAttribute)Attribute.GetCustomAttribute(classType, typeof(PersistentAttribute), false))?.MapTo ?? classType.Name, true);
-                    XPMemberInfo key = classInfo.KeyProperty;
-                    Type keyType = key == null ? null : Nullable.GetUnderlyingType(key.MemberType) ?? key.MemberType;
-                    if (key == null || !key.IsAutoGenerate || !(keyType == typeof(int) || keyType == typeof(long) || keyType == typeof(short))) continue;
-                    table.KeyColumn = key.MappingField;
-                    table.NumbersKeys = true;
+                    store.GetTable(((PersistentAttribute)Attribute.GetCustomAttribute(classType, typeof(PersistentAttribute), false))?.MapTo ?? classType.Name, true);
                 }
                 XPClassInfo info = DataLayer.Dictionary.GetClassInfo(type);
                 XPMemberInfo key = info.KeyProperty;
