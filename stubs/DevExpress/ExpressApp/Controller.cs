@@ -94,6 +94,9 @@ namespace DevExpress.ExpressApp
         public View View { get; private set; }
         public IObjectSpace ObjectSpace => View?.ObjectSpace;
 
+        /// <summary>A view controller is active only on a view that fits it; a frame without a view has none.</summary>
+        public ViewController() { Active.SetItemValue(FrameFitsKey, false); }
+
         public event EventHandler ViewControlsCreated;
 
         /// <summary>Binds the controller to a view (or none): it becomes active when the view fits its targets.</summary>
