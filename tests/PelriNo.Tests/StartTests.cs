@@ -17,5 +17,15 @@ namespace PelriNo.Tests
             Assert.Equal(PelriNoWinApplication.AdminUserName, SecuritySystem.CurrentUserName);
             Assert.NotNull(SecuritySystem.CurrentUserId);
         }
+
+        [Fact]
+        public void AnOptionIsReadThroughGlobalData()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace objectSpace = application.CreateObjectSpace();
+            PelriNo.BO.Maint.SystemData.SetSystemData(((DevExpress.ExpressApp.Xpo.XPObjectSpace)objectSpace).Session, "CountryCode", "PH");
+            objectSpace.CommitChanges();
+            Assert.Equal("PH", PelriNo.Sys.GlobalData.CountryCode);
+        }
     }
 }
