@@ -15,7 +15,8 @@ namespace PelriNo.Helpers
     public static class ValidationHelper
     {
         /// <summary>
-        /// The table of the first persistent object that refers to the target, leaving out the
+        /// The table of the first persistent object that refers to the target as the session leaves
+        /// it (objects it deletes no longer count), leaving out the
         /// tables named in excludeTables; null when nothing refers to it.
         /// </summary>
         public static string ObjectInUseBy(Session session, object target, params string[] excludeTables)
@@ -29,7 +30,7 @@ namespace PelriNo.Helpers
                 {
                     if (!member.MemberType.IsInstanceOfType(target))
                         continue;
-                    if (session.FindObject(classInfo.ClassType, new BinaryOperator(member.Name, target)) != null)
+                    if (session.FindObject(PersistentCriteriaEvaluationBehavior.InTransaction, classInfo.ClassType, new BinaryOperator(member.Name, target)) != null)
                         return classInfo.TableName;
                 }
             }
