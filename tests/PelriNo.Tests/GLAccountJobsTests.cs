@@ -8,6 +8,11 @@ using PelriNo.BO.GL;
 using PelriNo.BO.Maint;
 using PelriNo.BO.Others;
 using PelriNo.Common;
+using PelriNo.GL.BusinessObjects;
+using DevExpress.Data.Filtering;
+using DevExpress.Xpo;
+using System.Data;
+using System.Linq;
 using PelriNo.Win;
 using Xunit;
 
@@ -17,7 +22,8 @@ namespace PelriNo.Tests
     {
         IObjectSpace Start()
         {
-            IObjectSpace os = Program.CreateApplication().CreateObjectSpace();
+            application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
             // Account types are reference rows that no user creates (protected constructor).
             type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
             type.AccountCode = "CA"; type.Description = "Current Assets";
@@ -27,6 +33,7 @@ namespace PelriNo.Tests
             return os;
         }
 
+        PelriNoWinApplication application;
         AccountType type;
         Currencies local;
 
@@ -61,6 +68,39 @@ namespace PelriNo.Tests
             Assert.True(first.ValidateAPLAC());
             edited.SACode = SAType.APLAC;
             Assert.False(edited.ValidateAPLAC());
+        }
+    
+        [Fact]
+        public void ChartOfAccountsDeletesALeafWithItsBankSettingsAndTaxLinksAndRefusesAParentOrUsedAccount()
+        {
+            IObjectSpace os = Start();
+            GLAccount parent = Account(os, "300-000"), used = Account(os, "530-000");
+            local.ForexGainAccount = used;
+            GLAccount leaf = Account(os, "300-100");
+            leaf.ParentId = parent.Id;
+            os.CreateObject<BankAccountSettings>().GLAccount = leaf;
+            os.CreateObject<GLAccountTaxCodeLinks>().GLAccount = leaf;
+            os.CommitChanges();
+
+            // The tree rows: the parent has a child row, so the form's leaf-only guard refuses it.
+            DataTable table = ChartOfAccountObjects.CreateTable(new Session(), "GLAccount");
+            Assert.Contains(table.Rows.Cast<DataRow>(), r => r["ParentId"].Equals(parent.Id));
+            string message = string.Empty;
+            Assert.True(ChartOfAccountObjects.IsGLAccountInUse(used.Id, ref message));
+            Assert.Equal("This account is being used as Foreign Gain/Loss account.", message);
+            Assert.False(ChartOfAccountObjects.IsGLAccountInUse(leaf.Id, ref message));
+
+            // The leaf goes in one commit with its bank settings and tax-code links, as the form deletes it.
+            IObjectSpace del = application.CreateObjectSpace();
+            del.Delete(del.FindObject<BankAccountSettings>(new BinaryOperator("GLAccount", leaf.Id)));
+            del.Delete(del.GetObjects<GLAccountTaxCodeLinks>(new BinaryOperator("GLAccount", leaf.Id)));
+            del.Delete(del.GetObjectByKey<GLAccount>(leaf.Id));
+            del.CommitChanges();
+            Session session = new Session();
+            Assert.Null(session.GetObjectByKey<GLAccount>(leaf.Id));
+            Assert.Empty(new XPQuery<BankAccountSettings>(session).ToList());
+            Assert.Empty(new XPQuery<GLAccountTaxCodeLinks>(session).ToList());
+            Assert.NotNull(session.GetObjectByKey<GLAccount>(parent.Id));
         }
     }
 }
