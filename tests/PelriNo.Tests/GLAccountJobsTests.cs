@@ -14,6 +14,8 @@ using DevExpress.Xpo;
 using System.Data;
 using System.Linq;
 using PelriNo.Win;
+using PelriNo.Interfaces;
+using DevExpress.ExpressApp.Templates;
 using Xunit;
 
 namespace PelriNo.Tests
@@ -101,6 +103,27 @@ namespace PelriNo.Tests
             Assert.Empty(new XPQuery<BankAccountSettings>(session).ToList());
             Assert.Empty(new XPQuery<GLAccountTaxCodeLinks>(session).ToList());
             Assert.NotNull(session.GetObjectByKey<GLAccount>(parent.Id));
+        }
+    
+        [Fact]
+        public void BankChargesEditorRefusesAPostedDocumentAndSwitchingToPostToAPResetsIt()
+        {
+            IObjectSpace os = Start();
+            os.CommitChanges();
+            var doc = os.CreateObject<PelriNo.BO.Purchase.CashPurchases>();
+            doc.IsPostToAP = false;
+            DetailView view = application.CreateDetailView(os, doc, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, false);
+            window.SetView(view);
+            view.CreateControls();
+            var editor = (PelriNo.GL.Win.Editors.BankChargesPropertyEditorEx)view.FindItem("BankChargesAmount");
+            var edit = (PelriNo.Base.Win.Editors.ButtonEditEx)editor.Control;
+
+            edit.EditValue = 5m;
+            doc.IsPostToAP = true;
+            Assert.Equal(0m, edit.EditValue);
+            typeof(PelriNo.GL.Win.Editors.BankChargesPropertyEditorEx).GetMethod("OpenCurrentObject", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, new object[] { edit });
+            Assert.Null(((ISupportBankCharges)doc).BankCharges);
         }
     }
 }
