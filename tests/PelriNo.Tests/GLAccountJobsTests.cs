@@ -125,5 +125,25 @@ namespace PelriNo.Tests
             typeof(PelriNo.GL.Win.Editors.BankChargesPropertyEditorEx).GetMethod("OpenCurrentObject", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, new object[] { edit });
             Assert.Null(((ISupportBankCharges)doc).BankCharges);
         }
+    
+        [Fact]
+        public void BadDebtReliefTakenAmountIsCappedByTheDocumentAndTheItem()
+        {
+            IObjectSpace os = Start();
+            os.CommitChanges();
+            var bill = os.CreateObject<PelriNo.BO.AP.Bills>();
+            var item = new AccountOutstandingItem(bill, (ITaxableAccountDetailItem)null, 100m, 80m);
+            var other = new AccountOutstandingItem(bill, (ITaxableAccountDetailItem)null, 100m, 80m) { TakenAmt = 70m };
+            var grid = new DevExpress.XtraGrid.GridControl();
+            var view = new DevExpress.XtraGrid.Views.Grid.GridView(grid);
+            grid.MainView = view;
+            grid.BindingContext = new System.Windows.Forms.BindingContext();
+            grid.DataSource = new System.Collections.Generic.List<AccountOutstandingItem> { item, other };
+            new PelriNo.GST.Win.Controllers.AccountOutstandingItemListViewController().Setup(view);
+
+            view.SetRowCellValue(0, "TakenAmt", 90m);
+            Assert.Equal(30m, item.TakenAmt);
+            Assert.True(item.Checked);
+        }
     }
 }
