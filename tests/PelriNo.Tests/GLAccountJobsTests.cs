@@ -1,0 +1,149 @@
+using System;
+using System.Reflection;
+using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Xpo;
+using DevExpress.Persistent.Validation;
+using PelriNo.BO;
+using PelriNo.BO.GL;
+using PelriNo.BO.Maint;
+using PelriNo.BO.Others;
+using PelriNo.Common;
+using PelriNo.GL.BusinessObjects;
+using DevExpress.Data.Filtering;
+using DevExpress.Xpo;
+using System.Data;
+using System.Linq;
+using PelriNo.Win;
+using PelriNo.Interfaces;
+using DevExpress.ExpressApp.Templates;
+using Xunit;
+
+namespace PelriNo.Tests
+{
+    public class GLAccountJobsTests
+    {
+        IObjectSpace Start()
+        {
+            application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            // Account types are reference rows that no user creates (protected constructor).
+            type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
+            type.AccountCode = "CA"; type.Description = "Current Assets";
+            local = os.CreateObject<Currencies>();
+            local.CurrencyCode = "MYR"; local.Description = "Ringgit"; local.IsForeign = false;
+            local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;
+            return os;
+        }
+
+        PelriNoWinApplication application;
+        AccountType type;
+        Currencies local;
+
+        GLAccount Account(IObjectSpace os, string code, string description = "Account")
+        {
+            GLAccount account = os.CreateObject<GLAccount>();
+            account.Currency = local;
+            account.AccountType = type;
+            account.GLAccountCode = code;
+            account.Description = description;
+            return account;
+        }
+
+        [Fact]
+        public void EditAccountNeedsCodeAndDescriptionAUniqueCodeAndOneAccumulatedProfitAndLoss()
+        {
+            IObjectSpace os = Start();
+            // The special-account roles are reference rows (Id 2 is the accumulated profit and loss).
+            SpecialAccounts apl = (SpecialAccounts)Activator.CreateInstance(typeof(SpecialAccounts), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
+            apl.Id = (int)SAType.APLAC; apl.SpecialAccountCode = nameof(SAType.APLAC);
+            os.CommitChanges();
+            GLAccount first = Account(os, "300-000");
+            first.SACode = SAType.APLAC;
+            os.CommitChanges();
+
+            GLAccount edited = Account(os, "", "");
+            Assert.Throws<ValidationException>(() => os.CommitChanges());
+            edited.GLAccountCode = "300-000"; edited.Description = "Second";
+            Assert.Throws<ValidationException>(() => os.CommitChanges());
+            edited.GLAccountCode = "310-000";
+            os.CommitChanges();
+            Assert.True(first.ValidateAPLAC());
+            edited.SACode = SAType.APLAC;
+            Assert.False(edited.ValidateAPLAC());
+        }
+    
+        [Fact]
+        public void ChartOfAccountsDeletesALeafWithItsBankSettingsAndTaxLinksAndRefusesAParentOrUsedAccount()
+        {
+            IObjectSpace os = Start();
+            GLAccount parent = Account(os, "300-000"), used = Account(os, "530-000");
+            local.ForexGainAccount = used;
+            GLAccount leaf = Account(os, "300-100");
+            leaf.ParentId = parent.Id;
+            os.CreateObject<BankAccountSettings>().GLAccount = leaf;
+            os.CreateObject<GLAccountTaxCodeLinks>().GLAccount = leaf;
+            os.CommitChanges();
+
+            // The tree rows: the parent has a child row, so the form's leaf-only guard refuses it.
+            DataTable table = ChartOfAccountObjects.CreateTable(new Session(), "GLAccount");
+            Assert.Contains(table.Rows.Cast<DataRow>(), r => r["ParentId"].Equals(parent.Id));
+            string message = string.Empty;
+            Assert.True(ChartOfAccountObjects.IsGLAccountInUse(used.Id, ref message));
+            Assert.Equal("This account is being used as Foreign Gain/Loss account.", message);
+            Assert.False(ChartOfAccountObjects.IsGLAccountInUse(leaf.Id, ref message));
+
+            // The leaf goes in one commit with its bank settings and tax-code links, as the form deletes it.
+            IObjectSpace del = application.CreateObjectSpace();
+            del.Delete(del.FindObject<BankAccountSettings>(new BinaryOperator("GLAccount", leaf.Id)));
+            del.Delete(del.GetObjects<GLAccountTaxCodeLinks>(new BinaryOperator("GLAccount", leaf.Id)));
+            del.Delete(del.GetObjectByKey<GLAccount>(leaf.Id));
+            del.CommitChanges();
+            Session session = new Session();
+            Assert.Null(session.GetObjectByKey<GLAccount>(leaf.Id));
+            Assert.Empty(new XPQuery<BankAccountSettings>(session).ToList());
+            Assert.Empty(new XPQuery<GLAccountTaxCodeLinks>(session).ToList());
+            Assert.NotNull(session.GetObjectByKey<GLAccount>(parent.Id));
+        }
+    
+        [Fact]
+        public void BankChargesEditorRefusesAPostedDocumentAndSwitchingToPostToAPResetsIt()
+        {
+            IObjectSpace os = Start();
+            os.CommitChanges();
+            var doc = os.CreateObject<PelriNo.BO.Purchase.CashPurchases>();
+            doc.IsPostToAP = false;
+            DetailView view = application.CreateDetailView(os, doc, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, false);
+            window.SetView(view);
+            view.CreateControls();
+            var editor = (PelriNo.GL.Win.Editors.BankChargesPropertyEditorEx)view.FindItem("BankChargesAmount");
+            var edit = (PelriNo.Base.Win.Editors.ButtonEditEx)editor.Control;
+
+            edit.EditValue = 5m;
+            doc.IsPostToAP = true;
+            Assert.Equal(0m, edit.EditValue);
+            typeof(PelriNo.GL.Win.Editors.BankChargesPropertyEditorEx).GetMethod("OpenCurrentObject", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, new object[] { edit });
+            Assert.Null(((ISupportBankCharges)doc).BankCharges);
+        }
+    
+        [Fact]
+        public void BadDebtReliefTakenAmountIsCappedByTheDocumentAndTheItem()
+        {
+            IObjectSpace os = Start();
+            os.CommitChanges();
+            var bill = os.CreateObject<PelriNo.BO.AP.Bills>();
+            var item = new AccountOutstandingItem(bill, (ITaxableAccountDetailItem)null, 100m, 80m);
+            var other = new AccountOutstandingItem(bill, (ITaxableAccountDetailItem)null, 100m, 80m) { TakenAmt = 70m };
+            var grid = new DevExpress.XtraGrid.GridControl();
+            var view = new DevExpress.XtraGrid.Views.Grid.GridView(grid);
+            grid.MainView = view;
+            grid.BindingContext = new System.Windows.Forms.BindingContext();
+            grid.DataSource = new System.Collections.Generic.List<AccountOutstandingItem> { item, other };
+            new PelriNo.GST.Win.Controllers.AccountOutstandingItemListViewController().Setup(view);
+
+            view.SetRowCellValue(0, "TakenAmt", 90m);
+            Assert.Equal(30m, item.TakenAmt);
+            Assert.True(item.Checked);
+        }
+    }
+}
