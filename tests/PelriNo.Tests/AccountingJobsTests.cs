@@ -1,0 +1,93 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Xpo;
+using PelriNo.BO;
+using PelriNo.BO.AR;
+using PelriNo.BO.GL;
+using PelriNo.BO.Maint;
+using PelriNo.BO.Posting;
+using PelriNo.Win;
+using Xunit;
+
+namespace PelriNo.Tests
+{
+    public class AccountingJobsTests
+    {
+        PelriNoWinApplication application;
+        AccountType type;
+        Currencies local;
+
+        IObjectSpace Start()
+        {
+            application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
+            type.AccountCode = "CA"; type.Description = "Current Assets";
+            local = os.CreateObject<Currencies>();
+            local.CurrencyCode = "MYR"; local.Description = "Ringgit"; local.IsForeign = false;
+            local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;
+            os.CommitChanges();
+            return os;
+        }
+
+        GLAccount Account(IObjectSpace os, string code)
+        {
+            GLAccount account = os.CreateObject<GLAccount>();
+            account.Currency = local; account.AccountType = type;
+            account.GLAccountCode = code; account.Description = "Account " + code;
+            return account;
+        }
+
+        Debtors Customer(IObjectSpace os, GLAccount control)
+        {
+            Terms term = os.CreateObject<Terms>();
+            term.Term = "C.O.D."; term.Description = "Cash on delivery";
+            Debtors debtor = os.CreateObject<Debtors>();
+            debtor.CompanyName = "First Customer";
+            debtor.ControlAccount = control; debtor.Currency = local; debtor.Term = term;
+            return debtor;
+        }
+
+        Invoices Invoice(IObjectSpace os, Debtors debtor, GLAccount sales, decimal amount)
+        {
+            Invoices invoice = os.CreateObject<Invoices>();
+            invoice.Debtor = debtor;
+            InvoiceDetails line = os.CreateObject<InvoiceDetails>();
+            invoice.Details.Add(line);
+            line.GLAccount = sales; line.Amount = amount;
+            return invoice;
+        }
+
+        Window Open(IObjectSpace os, object obj)
+        {
+            DetailView view = application.CreateDetailView(os, obj, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, true);
+            window.SetView(view);
+            view.CreateControls();
+            return window;
+        }
+
+        [Fact]
+        public void AutoMatchAndClearMatchOnAReceiptsKnockoff()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            os.CommitChanges();
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 60m;
+            Window window = Open(os, receipt.ARMatch);
+            var controller = window.GetController<PelriNo.Accounting.Controllers.AutoMatchKnockoffItemsViewController>();
+            KnockoffDetailItem item = receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice);
+
+            controller.ActionAutoMatch.DoExecute();
+            Assert.Equal(60m, item.Payment);
+            ((DevExpress.ExpressApp.Actions.SimpleAction)controller.Actions["Clear Match"]).DoExecute();
+            Assert.Equal(0m, item.Payment);
+        }
+    }
+}
