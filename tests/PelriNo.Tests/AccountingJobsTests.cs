@@ -89,5 +89,33 @@ namespace PelriNo.Tests
             ((DevExpress.ExpressApp.Actions.SimpleAction)controller.Actions["Clear Match"]).DoExecute();
             Assert.Equal(0m, item.Payment);
         }
+
+        [Fact]
+        public void SavingAnOvermatchedReceiptIsRefusedAndZeroPaymentMatchesAreRemoved()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            os.CommitChanges();
+            Invoices first = Invoice(os, debtor, sales, 100m), second = Invoice(os, debtor, sales, 50m);
+            os.CommitChanges();
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            // A receipt entered with no amount yet lets the lines be matched beyond it.
+            receipt.Debtor = debtor; receipt.GLAccount = bank;
+            Open(os, receipt.ARMatch);
+            receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == first).Payment = 60m;
+            KnockoffDetailItem item = receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == second);
+            item.Payment = 30m;
+
+            var refused = Assert.ThrowsAny<Exception>(() => os.CommitChanges());
+            Assert.Contains("less than Zero", refused.Message);
+
+            receipt.Amount = 60m;
+            item.Payment = 0m;
+            os.CommitChanges();
+            Assert.Null(item.MatchedData);
+            Assert.DoesNotContain(os.GetObjects<ARMatchedData>(), m => m.PayForId == second.Id);
+            Assert.Contains(os.GetObjects<ARMatchedData>(), m => m.PayForId == first.Id);
+        }
     }
 }
