@@ -8,6 +8,7 @@ using PelriNo.BO.AR;
 using PelriNo.BO.GL;
 using PelriNo.BO.Maint;
 using PelriNo.BO.Posting;
+using PelriNo.Common;
 using PelriNo.Win;
 using Xunit;
 
@@ -116,6 +117,35 @@ namespace PelriNo.Tests
             Assert.Null(item.MatchedData);
             Assert.DoesNotContain(os.GetObjects<ARMatchedData>(), m => m.PayForId == second.Id);
             Assert.Contains(os.GetObjects<ARMatchedData>(), m => m.PayForId == first.Id);
+        }
+
+        [Fact]
+        public void PaymentDetailsListsAnInvoicesMatches()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // dialogs stay open, not modal
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100"), control = Account(os, "300-100");
+            // Special accounts are reference rows of the database (internal constructor).
+            var ar = (PelriNo.BO.Others.SpecialAccounts)Activator.CreateInstance(typeof(PelriNo.BO.Others.SpecialAccounts), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
+            ar.Id = (int)SAType.AR; ar.SpecialAccountCode = "AR";
+            control.SpecialAccount = ar;
+            Debtors debtor = Customer(os, control);
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m), other = Invoice(os, debtor, sales, 50m);
+            os.CommitChanges();
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 150m;
+            receipt.ARMatch.AutoMatch();
+            os.CommitChanges();
+            Window window = Open(os, invoice);
+
+            var action = window.GetController<PelriNo.Accounting.Controllers.ShowKnockoffDetailsViewController>().ActionShowPaymentDetails;
+            Assert.True(action.DoExecute());
+
+            ListView list = (ListView)application.ShowViewStrategy.Windows.Last().View;
+            ARMatchedData match = Assert.Single(list.CollectionSource.List.Cast<ARMatchedData>());
+            Assert.Equal(receipt.Id, match.PaymentId);
+            Assert.Equal(100m, match.Payment);
         }
     }
 }
