@@ -147,5 +147,26 @@ namespace PelriNo.Tests
             Assert.Equal(receipt.Id, match.PaymentId);
             Assert.Equal(100m, match.Payment);
         }
+
+        [Fact]
+        public void DeletingAnInvoiceRemovesItsGLPostings()
+        {
+            IObjectSpace os = Start();
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            GLAccount sales = Account(os, "500-100");
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            os.CommitChanges();
+            Assert.NotEmpty(os.GetObjects<GLTransaction>().Where(t => t.DocumentId == invoice.Id));
+            Window window = Open(os, invoice);
+            // The controller runs in the nested frames of the document's view (its detail lines).
+            var nested = ((DetailView)window.View).GetItems<DevExpress.ExpressApp.Editors.ListPropertyEditor>().Select(e => e.Frame).First(f => f != null);
+            Assert.True(nested.GetController<PelriNo.Accounting.Controllers.GLPostingDeleteController>().Active.ResultValue);
+
+            os.Delete(invoice);
+            os.CommitChanges();
+
+            Assert.DoesNotContain(os.GetObjects<GLTransaction>(), t => t.DocumentId == invoice.Id);
+        }
     }
 }
