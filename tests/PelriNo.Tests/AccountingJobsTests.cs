@@ -168,5 +168,26 @@ namespace PelriNo.Tests
 
             Assert.DoesNotContain(os.GetObjects<GLTransaction>(), t => t.DocumentId == invoice.Id);
         }
+
+        [Fact]
+        public void GLJournalsShowsAnInvoicesLedgerLines()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // dialogs stay open, not modal
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            GLAccount sales = Account(os, "500-100");
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m), other = Invoice(os, debtor, sales, 40m);
+            os.CommitChanges();
+            Window window = Open(os, invoice);
+
+            Assert.True(window.GetController<PelriNo.Accounting.Controllers.GLJournalViewController>().ActionShowJournal.DoExecute());
+
+            ListView list = (ListView)application.ShowViewStrategy.Windows.Last().View;
+            var lines = list.CollectionSource.List.Cast<GLTransaction>().ToList();
+            Assert.Equal(2, lines.Count);
+            Assert.All(lines, t => Assert.Equal(invoice.Id, t.DocumentId));
+            Assert.Equal(100m, lines.Single(t => t.GLAccount.GLAccountCode == sales.GLAccountCode).CreditLocal);
+        }
     }
 }
