@@ -189,5 +189,24 @@ namespace PelriNo.Tests
             Assert.All(lines, t => Assert.Equal(invoice.Id, t.DocumentId));
             Assert.Equal(100m, lines.Single(t => t.GLAccount.GLAccountCode == sales.GLAccountCode).CreditLocal);
         }
+
+        [Fact]
+        public void PriceHistoryInquiryListsTheCustomersPastPostings()
+        {
+            IObjectSpace os = Start();
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            GLAccount sales = Account(os, "500-100");
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            os.CommitChanges();
+            PriceHistoryInquiry inquiry = new PriceHistoryInquiry(debtor);
+            Window window = Open(os, inquiry);
+
+            Assert.True(window.GetController<PelriNo.Accounting.Controllers.PriceHistoryInquiryViewController>().ActionAPPriceHistoryInquiry.DoExecute());
+
+            GLTransaction line = Assert.Single(inquiry.History);
+            Assert.Equal(invoice.Id, line.DocumentId);
+            Assert.Equal(100m, line.DebitLocal);
+        }
     }
 }
