@@ -208,5 +208,27 @@ namespace PelriNo.Tests
             Assert.Equal(invoice.Id, line.DocumentId);
             Assert.Equal(100m, line.DebitLocal);
         }
+
+        [Fact]
+        public void OneCentLocalDifferenceGoesToTheLastLine()
+        {
+            IObjectSpace os = Start();
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            GLAccount sales = Account(os, "500-100");
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 50m);
+            InvoiceDetails last = os.CreateObject<InvoiceDetails>();
+            invoice.Details.Add(last);
+            last.GLAccount = sales; last.Amount = 50m;
+            invoice.Details[0].Pos = 1; last.Pos = 2; // the detail grid numbers the lines
+            // 50 x 4.12345 = 206.17 a line, 412.34 in all, while 100 x 4.12345 rounds to 412.35.
+            invoice.CurrencyRate = 4.12345m;
+            Open(os, invoice);
+
+            os.CommitChanges();
+
+            Assert.Equal(0m, invoice.Details[0].LocalOneCentsDiff);
+            Assert.Equal(0.01m, last.LocalOneCentsDiff);
+        }
     }
 }
