@@ -230,5 +230,29 @@ namespace PelriNo.Tests
             Assert.Equal(0m, invoice.Details[0].LocalOneCentsDiff);
             Assert.Equal(0.01m, last.LocalOneCentsDiff);
         }
+
+        [Fact]
+        public void AutoMatchAndClearMatchSplitAMatchOverTheInvoicesProjects()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            os.CommitChanges();
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 60m;
+            KnockoffDetailItem item = receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice);
+            item.Payment = 60m;
+            PelriNo.Common.PayForProject split = new PelriNo.Common.PayForProject(receipt, invoice, item.MatchedData);
+            split.RefreshData();
+            Window window = Open(os, split);
+            var controller = window.GetController<PelriNo.Accounting.Controllers.Knockoff.AutoMatchProjectKnockoffItemsViewController>();
+
+            controller.ActionAutoMatch.DoExecute();
+            Assert.Equal(60m, split.TotalPayment);
+            ((DevExpress.ExpressApp.Actions.SimpleAction)controller.Actions["Clear Match Project"]).DoExecute();
+            Assert.Equal(0m, split.TotalPayment);
+        }
     }
 }
