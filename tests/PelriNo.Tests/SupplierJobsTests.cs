@@ -1,0 +1,97 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Xpo;
+using PelriNo.BO;
+using PelriNo.BO.AP;
+using PelriNo.BO.GL;
+using PelriNo.BO.Maint;
+using PelriNo.Win;
+using Xunit;
+
+namespace PelriNo.Tests
+{
+    public class SupplierJobsTests
+    {
+        PelriNoWinApplication application;
+        AccountType type;
+        Currencies local;
+        GLAccount bank, purchases;
+        Creditors creditor;
+
+        IObjectSpace Start()
+        {
+            application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
+            type.AccountCode = "CA"; type.Description = "Current Assets";
+            local = os.CreateObject<Currencies>();
+            local.CurrencyCode = "MYR"; local.Description = "Ringgit"; local.IsForeign = false;
+            local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;
+            local.ForexGainAccount = Account(os, "530-000");
+            local.ForexLossAccount = Account(os, "930-000");
+            bank = Account(os, "310-000"); purchases = Account(os, "610-000");
+            Terms term = os.CreateObject<Terms>();
+            term.Term = "30 Days"; term.Description = "30 days";
+            creditor = os.CreateObject<Creditors>();
+            creditor.CompanyName = "First Supplier";
+            creditor.ControlAccount = Account(os, "400-000"); creditor.Currency = local; creditor.Term = term;
+            os.CommitChanges();
+            return os;
+        }
+
+        GLAccount Account(IObjectSpace os, string code)
+        {
+            GLAccount account = os.CreateObject<GLAccount>();
+            account.Currency = local; account.AccountType = type;
+            account.GLAccountCode = code; account.Description = "Account " + code;
+            return account;
+        }
+
+        Bills Bill(IObjectSpace os, decimal amount)
+        {
+            Bills bill = os.CreateObject<Bills>();
+            bill.Creditor = creditor;
+            BillDetails line = os.CreateObject<BillDetails>();
+            bill.Details.Add(line);
+            line.GLAccount = purchases; line.Amount = amount;
+            os.CommitChanges();
+            return bill;
+        }
+
+        Window OpenDetailView(IObjectSpace os, object obj)
+        {
+            DetailView view = application.CreateDetailView(os, obj, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, true);
+            window.SetView(view);
+            view.CreateControls();
+            return window;
+        }
+
+        [Fact]
+        public void PayBillKeepsOnePaymentLineAndMatchingUpdatesTheBillsTotalPaid()
+        {
+            IObjectSpace os = Start();
+            Bills first = Bill(os, 100m), second = Bill(os, 50m);
+            APPayment payment = os.CreateObject<APPayment>();
+            OpenDetailView(os, payment);
+            payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 120m;
+            payment.APMatch.KnockoffItems.Single(i => i.PayFor == first).Payment = 100m;
+            payment.APMatch.KnockoffItems.Single(i => i.PayFor == second).Payment = 20m;
+            os.CommitChanges();
+            Assert.Equal(120m, payment.Details.Single(d => d.GLAccount == creditor.GLAccount).Amount);
+
+            payment.Amount = 130m;
+            payment.APMatch.KnockoffItems.Single(i => i.PayFor == second).Payment = 30m;
+            os.CommitChanges();
+            Assert.Equal(130m, payment.Details.Single().Amount);
+            Assert.Equal(creditor.GLAccount, payment.Details.Single().GLAccount);
+
+            // The knock-off's UPDATE is read back by a new object space.
+            IObjectSpace fresh = application.CreateObjectSpace();
+            Assert.Equal(100m, fresh.GetObjectByKey<Bills>(first.Id).TotalPaid);
+            Assert.Equal(30m, fresh.GetObjectByKey<Bills>(second.Id).TotalPaid);
+        }
+    }
+}
