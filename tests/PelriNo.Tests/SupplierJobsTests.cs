@@ -4,6 +4,7 @@ using System.Reflection;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Xpo;
 using PelriNo.BO;
+using PelriNo.AP;
 using PelriNo.BO.AP;
 using PelriNo.BO.GL;
 using PelriNo.BO.Maint;
@@ -92,6 +93,37 @@ namespace PelriNo.Tests
             IObjectSpace fresh = application.CreateObjectSpace();
             Assert.Equal(100m, fresh.GetObjectByKey<Bills>(first.Id).TotalPaid);
             Assert.Equal(30m, fresh.GetObjectByKey<Bills>(second.Id).TotalPaid);
+        }
+
+        [Fact]
+        public void BatchKnockOffMatchesAPaymentAndAJournalToABillAndUpdatesItsTotalPaid()
+        {
+            IObjectSpace os = Start();
+            Bills bill = Bill(os, 100m);
+            APPayment payment = os.CreateObject<APPayment>();
+            payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 60m;
+            Journal jv = os.CreateObject<Journal>();
+            foreach (var (account, debit, credit) in new[] { (creditor.GLAccount, 40m, 0m), (bank, 0m, 40m) })
+            {
+                JournalDetail line = os.CreateObject<JournalDetail>();
+                jv.Details.Add(line);
+                line.GLAccount = account; line.DebitForeign = debit; line.CreditForeign = credit;
+            }
+            os.CommitChanges();
+
+            APBatchKnockoff knockoff = new APBatchKnockoff();
+            OpenDetailView(os, knockoff);
+            knockoff.Creditor = creditor;
+            Assert.Equal(2, knockoff.BatchKnockoffItems.Count);
+            Assert.Equal(100m, knockoff.UnmatchedAmountToDisplay);
+            foreach (BatchKnockoffItem item in knockoff.BatchKnockoffItems)
+            {
+                item.GetKnockoff();
+                item.Knockoff.KnockoffItems.Single(i => i.PayFor == bill).Payment = item.UnmatchedAmount;
+            }
+            os.CommitChanges();
+
+            Assert.Equal(100m, application.CreateObjectSpace().GetObjectByKey<Bills>(bill.Id).TotalPaid);
         }
     }
 }
