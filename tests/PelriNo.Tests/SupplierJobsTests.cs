@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Xpo;
+using DevExpress.Xpo;
 using PelriNo.BO;
 using PelriNo.AP;
 using PelriNo.BO.AP;
@@ -124,6 +125,29 @@ namespace PelriNo.Tests
             os.CommitChanges();
 
             Assert.Equal(100m, application.CreateObjectSpace().GetObjectByKey<Bills>(bill.Id).TotalPaid);
+        }
+
+        [Fact]
+        public void ASavedPaymentOutsideTheUsersPostingPeriodIsRefused()
+        {
+            IObjectSpace os = Start();
+            APPayment payment = os.CreateObject<APPayment>();
+            payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 60m;
+            os.CommitChanges();
+            using (UnitOfWork uow = new UnitOfWork(((XPObjectSpace)os).Session.DataLayer))
+            {
+                ValidPostingPeriods period = new ValidPostingPeriods(uow);
+                period.UserId = SecuritySystem.CurrentUserId.ToString();
+                period.ValidDateFrom = payment.DocDate.AddYears(-2); period.ValidDateTo = payment.DocDate.AddYears(-1);
+                uow.CommitChanges();
+            }
+
+            IObjectSpace edit = application.CreateObjectSpace();
+            APPayment saved = edit.GetObjectByKey<APPayment>(payment.Id);
+            OpenDetailView(edit, saved);
+            saved.Amount = 70m;
+            var refused = Assert.Throws<UserFriendlyException>(() => edit.CommitChanges());
+            Assert.Equal("Couldn't Save Invalid Posting Period.", refused.Message);
         }
     }
 }
