@@ -50,7 +50,7 @@ namespace DevExpress.ExpressApp.CloneObject
             var args = new CustomCloneObjectEventArgs(Application, source, targetType);
             CustomCloneObject?.Invoke(this, args);
             IObjectSpace objectSpace = args.TargetObjectSpace ?? Application.CreateObjectSpace();
-            object clone = args.Handled ? args.ClonedObject : CloneObject(source, targetType, objectSpace);
+            object clone = args.ClonedObject ?? CloneObject(source, targetType, objectSpace);
             if (clone != null) e.ShowViewParameters.CreatedView = Application.CreateDetailView(objectSpace, clone, true);
         }
 
