@@ -19,6 +19,8 @@ namespace DevExpress.ExpressApp.SystemModule
         {
             typeof(NewObjectViewController), typeof(DeleteObjectsViewController), typeof(ModificationsController),
             typeof(RefreshController), typeof(FilterController), typeof(ListViewProcessCurrentObjectController),
+            // The program's clone controllers find the Clone action in every object view's frame.
+            typeof(CloneObject.CloneObjectViewController),
         };
     }
 
