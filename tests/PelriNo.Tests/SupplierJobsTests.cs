@@ -149,5 +149,24 @@ namespace PelriNo.Tests
             var refused = Assert.Throws<UserFriendlyException>(() => edit.CommitChanges());
             Assert.Equal("Couldn't Save Invalid Posting Period.", refused.Message);
         }
+
+        [Fact]
+        public void CopyingASupplierPaymentOpensANewPaymentForTheSameSupplier()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application);
+            APPayment payment = os.CreateObject<APPayment>();
+            payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 60m;
+            os.CommitChanges();
+            Window window = OpenDetailView(os, payment);
+            var clone = window.GetController<DevExpress.ExpressApp.CloneObject.CloneObjectViewController>().CloneObjectAction;
+
+            clone.DoExecute(clone.Items.Single());
+
+            APPayment copy = Assert.IsType<APPayment>(application.ShowViewStrategy.Windows.Last().View.CurrentObject);
+            Assert.NotEqual(payment.Id, copy.Id);
+            Assert.Equal(creditor.Id, copy.Creditor.Id);
+            Assert.Equal(60m, copy.Amount);
+        }
     }
 }
