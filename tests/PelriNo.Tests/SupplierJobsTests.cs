@@ -168,5 +168,25 @@ namespace PelriNo.Tests
             Assert.Equal(creditor.Id, copy.Creditor.Id);
             Assert.Equal(60m, copy.Amount);
         }
+
+        [Fact]
+        public void ABillsDescriptionLinesAreCombinedIntoTheAccountLineOnSave()
+        {
+            IObjectSpace os = Start();
+            Bills bill = os.CreateObject<Bills>();
+            OpenDetailView(os, bill);
+            bill.Creditor = creditor;
+            int pos = 0;
+            foreach (var (account, text) in new[] { (purchases, "Office chairs"), (null, "blue"), (null, "ten pieces") })
+            {
+                BillDetails line = os.CreateObject<BillDetails>();
+                bill.Details.Add(line);
+                line.Pos = ++pos; line.GLAccount = account; line.Description = text;
+                if (account != null) line.Amount = 100m;
+            }
+            os.CommitChanges();
+
+            Assert.Equal("Office chairs, blue, ten pieces", bill.Details.Single(d => d.GLAccount == purchases).DetailDescriptionHolder);
+        }
     }
 }
