@@ -188,5 +188,25 @@ namespace PelriNo.Tests
 
             Assert.Equal("Office chairs, blue, ten pieces", bill.Details.Single(d => d.GLAccount == purchases).DetailDescriptionHolder);
         }
+
+        [Fact]
+        public void ASupplierListingFiltersCodeRangeSelectsItsRows()
+        {
+            IObjectSpace os = Start();
+            foreach (string code in new[] { "S-001", "S-002", "S-003" })
+            {
+                Creditors other = os.CreateObject<Creditors>();
+                other.CompanyName = "Supplier " + code; other.CompanyCode = code;
+                other.ControlAccount = creditor.ControlAccount; other.Currency = local; other.Term = creditor.Term;
+            }
+            os.CommitChanges();
+            var filter = new PelriNo.AP.Filters.CreditorListingFilter(application.ObjectSpaceProvider);
+            filter.Filters["CompanyCode"].Value1 = "S-002";
+            filter.Filters["CompanyCode"].Value2 = "S-003";
+
+            var rows = application.CreateObjectSpace().GetObjects<Creditors>(filter.GetCriteria());
+
+            Assert.Equal(new[] { "S-002", "S-003" }, rows.Select(c => c.CompanyCode).OrderBy(c => c));
+        }
     }
 }
