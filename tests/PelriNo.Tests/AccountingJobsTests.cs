@@ -1,0 +1,258 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Xpo;
+using PelriNo.BO;
+using PelriNo.BO.AR;
+using PelriNo.BO.GL;
+using PelriNo.BO.Maint;
+using PelriNo.BO.Posting;
+using PelriNo.Common;
+using PelriNo.Win;
+using Xunit;
+
+namespace PelriNo.Tests
+{
+    public class AccountingJobsTests
+    {
+        PelriNoWinApplication application;
+        AccountType type;
+        Currencies local;
+
+        IObjectSpace Start()
+        {
+            application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
+            type.AccountCode = "CA"; type.Description = "Current Assets";
+            local = os.CreateObject<Currencies>();
+            local.CurrencyCode = "MYR"; local.Description = "Ringgit"; local.IsForeign = false;
+            local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;
+            os.CommitChanges();
+            return os;
+        }
+
+        GLAccount Account(IObjectSpace os, string code)
+        {
+            GLAccount account = os.CreateObject<GLAccount>();
+            account.Currency = local; account.AccountType = type;
+            account.GLAccountCode = code; account.Description = "Account " + code;
+            return account;
+        }
+
+        Debtors Customer(IObjectSpace os, GLAccount control)
+        {
+            Terms term = os.CreateObject<Terms>();
+            term.Term = "C.O.D."; term.Description = "Cash on delivery";
+            Debtors debtor = os.CreateObject<Debtors>();
+            debtor.CompanyName = "First Customer";
+            debtor.ControlAccount = control; debtor.Currency = local; debtor.Term = term;
+            return debtor;
+        }
+
+        Invoices Invoice(IObjectSpace os, Debtors debtor, GLAccount sales, decimal amount)
+        {
+            Invoices invoice = os.CreateObject<Invoices>();
+            invoice.Debtor = debtor;
+            InvoiceDetails line = os.CreateObject<InvoiceDetails>();
+            invoice.Details.Add(line);
+            line.GLAccount = sales; line.Amount = amount;
+            return invoice;
+        }
+
+        Window Open(IObjectSpace os, object obj)
+        {
+            DetailView view = application.CreateDetailView(os, obj, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, true);
+            window.SetView(view);
+            view.CreateControls();
+            return window;
+        }
+
+        [Fact]
+        public void AutoMatchAndClearMatchOnAReceiptsKnockoff()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            os.CommitChanges();
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 60m;
+            Window window = Open(os, receipt.ARMatch);
+            var controller = window.GetController<PelriNo.Accounting.Controllers.AutoMatchKnockoffItemsViewController>();
+            KnockoffDetailItem item = receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice);
+
+            controller.ActionAutoMatch.DoExecute();
+            Assert.Equal(60m, item.Payment);
+            ((DevExpress.ExpressApp.Actions.SimpleAction)controller.Actions["Clear Match"]).DoExecute();
+            Assert.Equal(0m, item.Payment);
+        }
+
+        [Fact]
+        public void SavingAnOvermatchedReceiptIsRefusedAndZeroPaymentMatchesAreRemoved()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            os.CommitChanges();
+            Invoices first = Invoice(os, debtor, sales, 100m), second = Invoice(os, debtor, sales, 50m);
+            os.CommitChanges();
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            // A receipt entered with no amount yet lets the lines be matched beyond it.
+            receipt.Debtor = debtor; receipt.GLAccount = bank;
+            Open(os, receipt.ARMatch);
+            receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == first).Payment = 60m;
+            KnockoffDetailItem item = receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == second);
+            item.Payment = 30m;
+
+            var refused = Assert.ThrowsAny<Exception>(() => os.CommitChanges());
+            Assert.Contains("less than Zero", refused.Message);
+
+            receipt.Amount = 60m;
+            item.Payment = 0m;
+            os.CommitChanges();
+            Assert.Null(item.MatchedData);
+            Assert.DoesNotContain(os.GetObjects<ARMatchedData>(), m => m.PayForId == second.Id);
+            Assert.Contains(os.GetObjects<ARMatchedData>(), m => m.PayForId == first.Id);
+        }
+
+        [Fact]
+        public void PaymentDetailsListsAnInvoicesMatches()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // dialogs stay open, not modal
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100"), control = Account(os, "300-100");
+            // Special accounts are reference rows of the database (internal constructor).
+            var ar = (PelriNo.BO.Others.SpecialAccounts)Activator.CreateInstance(typeof(PelriNo.BO.Others.SpecialAccounts), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
+            ar.Id = (int)SAType.AR; ar.SpecialAccountCode = "AR";
+            control.SpecialAccount = ar;
+            Debtors debtor = Customer(os, control);
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m), other = Invoice(os, debtor, sales, 50m);
+            os.CommitChanges();
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 150m;
+            receipt.ARMatch.AutoMatch();
+            os.CommitChanges();
+            Window window = Open(os, invoice);
+
+            var action = window.GetController<PelriNo.Accounting.Controllers.ShowKnockoffDetailsViewController>().ActionShowPaymentDetails;
+            Assert.True(action.DoExecute());
+
+            ListView list = (ListView)application.ShowViewStrategy.Windows.Last().View;
+            ARMatchedData match = Assert.Single(list.CollectionSource.List.Cast<ARMatchedData>());
+            Assert.Equal(receipt.Id, match.PaymentId);
+            Assert.Equal(100m, match.Payment);
+        }
+
+        [Fact]
+        public void DeletingAnInvoiceRemovesItsGLPostings()
+        {
+            IObjectSpace os = Start();
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            GLAccount sales = Account(os, "500-100");
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            os.CommitChanges();
+            Assert.NotEmpty(os.GetObjects<GLTransaction>().Where(t => t.DocumentId == invoice.Id));
+            Window window = Open(os, invoice);
+            // The controller runs in the nested frames of the document's view (its detail lines).
+            var nested = ((DetailView)window.View).GetItems<DevExpress.ExpressApp.Editors.ListPropertyEditor>().Select(e => e.Frame).First(f => f != null);
+            Assert.True(nested.GetController<PelriNo.Accounting.Controllers.GLPostingDeleteController>().Active.ResultValue);
+
+            os.Delete(invoice);
+            os.CommitChanges();
+
+            Assert.DoesNotContain(os.GetObjects<GLTransaction>(), t => t.DocumentId == invoice.Id);
+        }
+
+        [Fact]
+        public void GLJournalsShowsAnInvoicesLedgerLines()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // dialogs stay open, not modal
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            GLAccount sales = Account(os, "500-100");
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m), other = Invoice(os, debtor, sales, 40m);
+            os.CommitChanges();
+            Window window = Open(os, invoice);
+
+            Assert.True(window.GetController<PelriNo.Accounting.Controllers.GLJournalViewController>().ActionShowJournal.DoExecute());
+
+            ListView list = (ListView)application.ShowViewStrategy.Windows.Last().View;
+            var lines = list.CollectionSource.List.Cast<GLTransaction>().ToList();
+            Assert.Equal(2, lines.Count);
+            Assert.All(lines, t => Assert.Equal(invoice.Id, t.DocumentId));
+            Assert.Equal(100m, lines.Single(t => t.GLAccount.GLAccountCode == sales.GLAccountCode).CreditLocal);
+        }
+
+        [Fact]
+        public void PriceHistoryInquiryListsTheCustomersPastPostings()
+        {
+            IObjectSpace os = Start();
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            GLAccount sales = Account(os, "500-100");
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            os.CommitChanges();
+            PriceHistoryInquiry inquiry = new PriceHistoryInquiry(debtor);
+            Window window = Open(os, inquiry);
+
+            Assert.True(window.GetController<PelriNo.Accounting.Controllers.PriceHistoryInquiryViewController>().ActionAPPriceHistoryInquiry.DoExecute());
+
+            GLTransaction line = Assert.Single(inquiry.History);
+            Assert.Equal(invoice.Id, line.DocumentId);
+            Assert.Equal(100m, line.DebitLocal);
+        }
+
+        [Fact]
+        public void OneCentLocalDifferenceGoesToTheLastLine()
+        {
+            IObjectSpace os = Start();
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            GLAccount sales = Account(os, "500-100");
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 50m);
+            InvoiceDetails last = os.CreateObject<InvoiceDetails>();
+            invoice.Details.Add(last);
+            last.GLAccount = sales; last.Amount = 50m;
+            invoice.Details[0].Pos = 1; last.Pos = 2; // the detail grid numbers the lines
+            // 50 x 4.12345 = 206.17 a line, 412.34 in all, while 100 x 4.12345 rounds to 412.35.
+            invoice.CurrencyRate = 4.12345m;
+            Open(os, invoice);
+
+            os.CommitChanges();
+
+            Assert.Equal(0m, invoice.Details[0].LocalOneCentsDiff);
+            Assert.Equal(0.01m, last.LocalOneCentsDiff);
+        }
+
+        [Fact]
+        public void AutoMatchAndClearMatchSplitAMatchOverTheInvoicesProjects()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            os.CommitChanges();
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 60m;
+            KnockoffDetailItem item = receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice);
+            item.Payment = 60m;
+            PelriNo.Common.PayForProject split = new PelriNo.Common.PayForProject(receipt, invoice, item.MatchedData);
+            split.RefreshData();
+            Window window = Open(os, split);
+            var controller = window.GetController<PelriNo.Accounting.Controllers.Knockoff.AutoMatchProjectKnockoffItemsViewController>();
+
+            controller.ActionAutoMatch.DoExecute();
+            Assert.Equal(60m, split.TotalPayment);
+            ((DevExpress.ExpressApp.Actions.SimpleAction)controller.Actions["Clear Match Project"]).DoExecute();
+            Assert.Equal(0m, split.TotalPayment);
+        }
+    }
+}

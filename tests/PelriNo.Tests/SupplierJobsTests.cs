@@ -1,0 +1,212 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Xpo;
+using DevExpress.Xpo;
+using PelriNo.BO;
+using PelriNo.AP;
+using PelriNo.BO.AP;
+using PelriNo.BO.GL;
+using PelriNo.BO.Maint;
+using PelriNo.Win;
+using Xunit;
+
+namespace PelriNo.Tests
+{
+    public class SupplierJobsTests
+    {
+        PelriNoWinApplication application;
+        AccountType type;
+        Currencies local;
+        GLAccount bank, purchases;
+        Creditors creditor;
+
+        IObjectSpace Start()
+        {
+            application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
+            type.AccountCode = "CA"; type.Description = "Current Assets";
+            local = os.CreateObject<Currencies>();
+            local.CurrencyCode = "MYR"; local.Description = "Ringgit"; local.IsForeign = false;
+            local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;
+            local.ForexGainAccount = Account(os, "530-000");
+            local.ForexLossAccount = Account(os, "930-000");
+            bank = Account(os, "310-000"); purchases = Account(os, "610-000");
+            Terms term = os.CreateObject<Terms>();
+            term.Term = "30 Days"; term.Description = "30 days";
+            creditor = os.CreateObject<Creditors>();
+            creditor.CompanyName = "First Supplier";
+            creditor.ControlAccount = Account(os, "400-000"); creditor.Currency = local; creditor.Term = term;
+            os.CommitChanges();
+            return os;
+        }
+
+        GLAccount Account(IObjectSpace os, string code)
+        {
+            GLAccount account = os.CreateObject<GLAccount>();
+            account.Currency = local; account.AccountType = type;
+            account.GLAccountCode = code; account.Description = "Account " + code;
+            return account;
+        }
+
+        Bills Bill(IObjectSpace os, decimal amount)
+        {
+            Bills bill = os.CreateObject<Bills>();
+            bill.Creditor = creditor;
+            BillDetails line = os.CreateObject<BillDetails>();
+            bill.Details.Add(line);
+            line.GLAccount = purchases; line.Amount = amount;
+            os.CommitChanges();
+            return bill;
+        }
+
+        Window OpenDetailView(IObjectSpace os, object obj)
+        {
+            DetailView view = application.CreateDetailView(os, obj, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, true);
+            window.SetView(view);
+            view.CreateControls();
+            return window;
+        }
+
+        [Fact]
+        public void PayBillKeepsOnePaymentLineAndMatchingUpdatesTheBillsTotalPaid()
+        {
+            IObjectSpace os = Start();
+            Bills first = Bill(os, 100m), second = Bill(os, 50m);
+            APPayment payment = os.CreateObject<APPayment>();
+            OpenDetailView(os, payment);
+            payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 120m;
+            payment.APMatch.KnockoffItems.Single(i => i.PayFor == first).Payment = 100m;
+            payment.APMatch.KnockoffItems.Single(i => i.PayFor == second).Payment = 20m;
+            os.CommitChanges();
+            Assert.Equal(120m, payment.Details.Single(d => d.GLAccount == creditor.GLAccount).Amount);
+
+            payment.Amount = 130m;
+            payment.APMatch.KnockoffItems.Single(i => i.PayFor == second).Payment = 30m;
+            os.CommitChanges();
+            Assert.Equal(130m, payment.Details.Single().Amount);
+            Assert.Equal(creditor.GLAccount, payment.Details.Single().GLAccount);
+
+            // The knock-off's UPDATE is read back by a new object space.
+            IObjectSpace fresh = application.CreateObjectSpace();
+            Assert.Equal(100m, fresh.GetObjectByKey<Bills>(first.Id).TotalPaid);
+            Assert.Equal(30m, fresh.GetObjectByKey<Bills>(second.Id).TotalPaid);
+        }
+
+        [Fact]
+        public void BatchKnockOffMatchesAPaymentAndAJournalToABillAndUpdatesItsTotalPaid()
+        {
+            IObjectSpace os = Start();
+            Bills bill = Bill(os, 100m);
+            APPayment payment = os.CreateObject<APPayment>();
+            payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 60m;
+            Journal jv = os.CreateObject<Journal>();
+            foreach (var (account, debit, credit) in new[] { (creditor.GLAccount, 40m, 0m), (bank, 0m, 40m) })
+            {
+                JournalDetail line = os.CreateObject<JournalDetail>();
+                jv.Details.Add(line);
+                line.GLAccount = account; line.DebitForeign = debit; line.CreditForeign = credit;
+            }
+            os.CommitChanges();
+
+            APBatchKnockoff knockoff = new APBatchKnockoff();
+            OpenDetailView(os, knockoff);
+            knockoff.Creditor = creditor;
+            Assert.Equal(2, knockoff.BatchKnockoffItems.Count);
+            Assert.Equal(100m, knockoff.UnmatchedAmountToDisplay);
+            foreach (BatchKnockoffItem item in knockoff.BatchKnockoffItems)
+            {
+                item.GetKnockoff();
+                item.Knockoff.KnockoffItems.Single(i => i.PayFor == bill).Payment = item.UnmatchedAmount;
+            }
+            os.CommitChanges();
+
+            Assert.Equal(100m, application.CreateObjectSpace().GetObjectByKey<Bills>(bill.Id).TotalPaid);
+        }
+
+        [Fact]
+        public void ASavedPaymentOutsideTheUsersPostingPeriodIsRefused()
+        {
+            IObjectSpace os = Start();
+            APPayment payment = os.CreateObject<APPayment>();
+            payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 60m;
+            os.CommitChanges();
+            using (UnitOfWork uow = new UnitOfWork(((XPObjectSpace)os).Session.DataLayer))
+            {
+                ValidPostingPeriods period = new ValidPostingPeriods(uow);
+                period.UserId = SecuritySystem.CurrentUserId.ToString();
+                period.ValidDateFrom = payment.DocDate.AddYears(-2); period.ValidDateTo = payment.DocDate.AddYears(-1);
+                uow.CommitChanges();
+            }
+
+            IObjectSpace edit = application.CreateObjectSpace();
+            APPayment saved = edit.GetObjectByKey<APPayment>(payment.Id);
+            OpenDetailView(edit, saved);
+            saved.Amount = 70m;
+            var refused = Assert.Throws<UserFriendlyException>(() => edit.CommitChanges());
+            Assert.Equal("Couldn't Save Invalid Posting Period.", refused.Message);
+        }
+
+        [Fact]
+        public void CopyingASupplierPaymentOpensANewPaymentForTheSameSupplier()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application);
+            APPayment payment = os.CreateObject<APPayment>();
+            payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 60m;
+            os.CommitChanges();
+            Window window = OpenDetailView(os, payment);
+            var clone = window.GetController<DevExpress.ExpressApp.CloneObject.CloneObjectViewController>().CloneObjectAction;
+
+            clone.DoExecute(clone.Items.Single());
+
+            APPayment copy = Assert.IsType<APPayment>(application.ShowViewStrategy.Windows.Last().View.CurrentObject);
+            Assert.NotEqual(payment.Id, copy.Id);
+            Assert.Equal(creditor.Id, copy.Creditor.Id);
+            Assert.Equal(60m, copy.Amount);
+        }
+
+        [Fact]
+        public void ABillsDescriptionLinesAreCombinedIntoTheAccountLineOnSave()
+        {
+            IObjectSpace os = Start();
+            Bills bill = os.CreateObject<Bills>();
+            OpenDetailView(os, bill);
+            bill.Creditor = creditor;
+            int pos = 0;
+            foreach (var (account, text) in new[] { (purchases, "Office chairs"), (null, "blue"), (null, "ten pieces") })
+            {
+                BillDetails line = os.CreateObject<BillDetails>();
+                bill.Details.Add(line);
+                line.Pos = ++pos; line.GLAccount = account; line.Description = text;
+                if (account != null) line.Amount = 100m;
+            }
+            os.CommitChanges();
+
+            Assert.Equal("Office chairs, blue, ten pieces", bill.Details.Single(d => d.GLAccount == purchases).DetailDescriptionHolder);
+        }
+
+        [Fact]
+        public void ASupplierListingFiltersCodeRangeSelectsItsRows()
+        {
+            IObjectSpace os = Start();
+            foreach (string code in new[] { "S-001", "S-002", "S-003" })
+            {
+                Creditors other = os.CreateObject<Creditors>();
+                other.CompanyName = "Supplier " + code; other.CompanyCode = code;
+                other.ControlAccount = creditor.ControlAccount; other.Currency = local; other.Term = creditor.Term;
+            }
+            os.CommitChanges();
+            var filter = new PelriNo.AP.Filters.CreditorListingFilter(application.ObjectSpaceProvider);
+            filter.Filters["CompanyCode"].Value1 = "S-002";
+            filter.Filters["CompanyCode"].Value2 = "S-003";
+
+            var rows = application.CreateObjectSpace().GetObjects<Creditors>(filter.GetCriteria());
+
+            Assert.Equal(new[] { "S-002", "S-003" }, rows.Select(c => c.CompanyCode).OrderBy(c => c));
+        }
+    }
+}
