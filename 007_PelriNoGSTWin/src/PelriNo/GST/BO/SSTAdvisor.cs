@@ -1,48 +1,14 @@
-using System;
-using System.ComponentModel;
 using DevExpress.Xpo;
-using PelriNo.BO.GST;
 
 namespace PelriNo.GST.BO
 {
     /// <summary>
-    /// Wizard object run before a new SST return: the taxable period the return starts with,
-    /// by default the current taxable period.
+    /// Wizard object run before a new SST return: the same taxable period as the GST advisor's,
+    /// under its own type so the SST wizard has its own view.
     /// </summary>
     [NonPersistent]
-    public class SSTAdvisor : XPBaseObject
+    public class SSTAdvisor : GSTAdvisor
     {
         public SSTAdvisor(Session session) : base(session) { }
-
-        public override void AfterConstruction()
-        {
-            base.AfterConstruction();
-            DateTime dateFrom, dateTo;
-            GSTSetting.GetTaxablePeriod(Session, out dateFrom, out dateTo);
-            DateFrom = dateFrom;
-            DateTo = dateTo;
-        }
-
-        int fId;
-        [Key, Browsable(false)]
-        public int Id
-        {
-            get { return fId; }
-            set { SetPropertyValue<int>(nameof(Id), ref fId, value); }
-        }
-
-        DateTime fDateFrom;
-        public DateTime DateFrom
-        {
-            get { return fDateFrom; }
-            set { SetPropertyValue<DateTime>(nameof(DateFrom), ref fDateFrom, value); }
-        }
-
-        DateTime fDateTo;
-        public DateTime DateTo
-        {
-            get { return fDateTo; }
-            set { SetPropertyValue<DateTime>(nameof(DateTo), ref fDateTo, value); }
-        }
     }
 }
