@@ -1,13 +1,18 @@
+using System.Drawing;
 using System.Linq;
+using System.Windows.Forms;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Security;
 using DevExpress.ExpressApp.Security.Strategy;
+using DevExpress.ExpressApp.Templates;
 using DevExpress.ExpressApp.Win;
+using DevExpress.ExpressApp.Win.Core;
+using PelriNo.Sys.Interfaces;
 
 namespace PelriNo.Win
 {
     /// <summary>The program's own application: its name, the modules of the parts in the build, and the user it works as.</summary>
-    public class PelriNoWinApplication : WinApplication
+    public class PelriNoWinApplication : WinApplication, ISysaVelApplication
     {
         public const string AdminUserName = "Admin";
 
@@ -25,6 +30,28 @@ namespace PelriNo.Win
             Modules.Add(new PelriNo.Accounting.AccountingModule());
             Modules.Add(new PelriNo.AP.APModule());
         }
+
+        /// <summary>Sizes a window's form, centred on the screen when asked.</summary>
+        public void Resize(IFrameTemplate template, int width, int height, bool center)
+        {
+            if (!(template is Form form)) return;
+            form.Size = new Size(width, height);
+            if (center) form.StartPosition = FormStartPosition.CenterScreen;
+        }
+
+        /// <summary>Asks the user a Yes/No/Cancel question in a message box.</summary>
+        public ConfirmationResult AskConfirmation(string message)
+        {
+            switch (Messaging.DefaultMessaging.Show(message, Title, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question))
+            {
+                case DialogResult.Yes: return ConfirmationResult.Yes;
+                case DialogResult.No: return ConfirmationResult.No;
+                default: return ConfirmationResult.Cancel;
+            }
+        }
+
+        /// <summary>Tells the user something in a message box.</summary>
+        public void ShowInformation(string message) => Messaging.DefaultMessaging.Show(Title, message);
 
         /// <summary>Logs the administrator on, creating the user and its administrative role in a new database.</summary>
         public void LogonAdministrator()

@@ -34,20 +34,19 @@ namespace PelriNo.Tests
         public void SuspendedSupplierOnABillAsksAndNoLeavesItCleared()
         {
             PelriNoWinApplication application = Program.CreateApplication();
-            application.ShowViewStrategy = new ShowViewStrategyBase(application); // dialogs stay open, not modal
             IObjectSpace os = application.CreateObjectSpace();
             Creditors creditor = os.CreateObject<Creditors>();
             creditor.CompanyName = "Suspended Supplier";
             creditor.Status = CreditorStatus.SUSPENDED;
             Bills bill = os.CreateObject<Bills>();
             OpenDetailView(application, os, bill);
-            int windows = application.ShowViewStrategy.Windows.Count;
+            AnsweringMessaging.Instance.Answer = System.Windows.Forms.DialogResult.No;
+            AnsweringMessaging.Instance.Messages.Clear();
 
             bill.Creditor = creditor;
 
-            Window dialog = application.ShowViewStrategy.Windows.Last();
-            Assert.Equal(windows + 1, application.ShowViewStrategy.Windows.Count);
-            Assert.IsType<PelriNo.Accounting.BO.ConfirmationDialog>(dialog.View.CurrentObject);
+            AnsweringMessaging.Instance.Answer = System.Windows.Forms.DialogResult.Yes;
+            Assert.Equal("This creditor was suspended. Do you still want to continue?", AnsweringMessaging.Instance.Messages.Single());
             Assert.Null(bill.Creditor);
         }
     

@@ -92,7 +92,7 @@ namespace PelriNo.Tests
         }
 
         [Fact]
-        public void SavingAnOvermatchedReceiptIsRefusedAndZeroPaymentMatchesAreRemoved()
+        public void SavingAnOvermatchedReceiptOffersTheAdvanceAndZeroPaymentMatchesAreRemoved()
         {
             IObjectSpace os = Start();
             GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100");
@@ -108,12 +108,16 @@ namespace PelriNo.Tests
             KnockoffDetailItem item = receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == second);
             item.Payment = 30m;
 
-            var refused = Assert.ThrowsAny<Exception>(() => os.CommitChanges());
-            Assert.Contains("less than Zero", refused.Message);
+            // Declining the offer to raise the total to the matched amount cancels the save.
+            AnsweringMessaging.Instance.Answer = System.Windows.Forms.DialogResult.No;
+            os.CommitChanges();
+            AnsweringMessaging.Instance.Answer = System.Windows.Forms.DialogResult.Yes;
+            Assert.True(os.IsModified);
+            Assert.Equal(0m, receipt.Amount);
 
-            receipt.Amount = 60m;
             item.Payment = 0m;
             os.CommitChanges();
+            Assert.Equal(60m, receipt.Amount);
             Assert.Null(item.MatchedData);
             Assert.DoesNotContain(os.GetObjects<ARMatchedData>(), m => m.PayForId == second.Id);
             Assert.Contains(os.GetObjects<ARMatchedData>(), m => m.PayForId == first.Id);
