@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.ExpressApp;
+using PelriNo.BO.Maint;
+using PelriNo.GST.BO;
+using PelriNo.Win;
+using Xunit;
+
+namespace PelriNo.Tests
+{
+    public class GSTJobsTests
+    {
+        static Window OpenDetailView(XafApplication application, IObjectSpace os, object obj)
+        {
+            DetailView view = application.CreateDetailView(os, obj, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, false);
+            window.SetView(view);
+            view.CreateControls();
+            return window;
+        }
+
+        static string TempFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "gst-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        // The user's answer to the next file or folder dialog: a file typed into a save dialog
+        // (a name alone keeps the folder's) or a folder chosen, then OK, as a person would.
+        static void AnswerNextDialog(string folder, string fileName = null)
+        {
+            EventHandler idle = null;
+            idle = (s, e) =>
+            {
+                var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.GetType().DeclaringType == typeof(CommonDialog));
+                if (form == null) return;
+                Application.Idle -= idle;
+                var dialog = (CommonDialog)form.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                if (dialog is FileDialog)
+                {
+                    Field<ComboBox>(typeof(FileDialog), dialog, "fileNameComboBox").Text = Path.Combine(folder, fileName ?? ((FileDialog)dialog).FileName);
+                    Field<Button>(typeof(FileDialog), dialog, "openSaveButton").PerformClick();
+                }
+                else
+                {
+                    typeof(FolderBrowserDialog).GetField("selectedPath", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dialog, folder);
+                    form.DialogResult = DialogResult.OK;
+                }
+            };
+            Application.Idle += idle;
+        }
+
+        static T Field<T>(Type type, object obj, string name) => (T)type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(obj);
+
+        [Fact]
+        public void BIRImportationDATFileHasItsHeaderAndANoneDetailAndIsNamedFromTINTypeMonthAndYear()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            var profile = os.CreateObject<CompanyProfile>();
+            profile.Id = 1; profile.CompanyName = "Sample Trading"; profile.RegNo = "123-456-789";
+            os.CommitChanges();
+            var dat = os.CreateObject<GenerateBIRDAT>();
+            dat.TaxableMonth = 3; dat.TaxableYear = 2026; dat.TransactionType = TransactionType.Importation;
+            Window window = OpenDetailView(application, os, dat);
+            string folder = TempFolder();
+            AnswerNextDialog(folder);
+            AnsweringMessaging.Instance.Answer = DialogResult.No;
+            AnsweringMessaging.Instance.Messages.Clear();
+
+            ((DevExpress.ExpressApp.Actions.SimpleAction)window.Actions.Single(a => a.Id == "GenerateBIRDAT")).DoExecute();
+
+            AnsweringMessaging.Instance.Answer = DialogResult.Yes;
+            Assert.StartsWith("DAT file has been generated successfully!", AnsweringMessaging.Instance.Messages.Single());
+            string[] lines = File.ReadAllLines(Path.Combine(folder, "123456789I032026.DAT"));
+            Assert.Equal(2, lines.Length);
+            Assert.StartsWith("H,I,", lines[0]);
+            Assert.StartsWith("D,I,", lines[1]);
+            Assert.Contains("NONE", lines[1]);
+        }
+    }
+}
