@@ -56,8 +56,11 @@ namespace PelriNo.Tests
 
         static T Field<T>(Type type, object obj, string name) => (T)type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(obj);
 
-        [Fact]
-        public void BIRImportationDATFileHasItsHeaderAndANoneDetailAndIsNamedFromTINTypeMonthAndYear()
+        [Theory]
+        [InlineData(TransactionType.Importation, "I")]
+        [InlineData(TransactionType.VATSales, "S")]
+        [InlineData(TransactionType.VATPurchases, "P")]
+        public void BIRDATFileHasItsHeaderAndDetailAndIsNamedFromTINTypeMonthAndYear(TransactionType type, string letter)
         {
             PelriNoWinApplication application = Program.CreateApplication();
             IObjectSpace os = application.CreateObjectSpace();
@@ -65,7 +68,7 @@ namespace PelriNo.Tests
             profile.Id = 1; profile.CompanyName = "Sample Trading"; profile.RegNo = "123-456-789";
             os.CommitChanges();
             var dat = os.CreateObject<GenerateBIRDAT>();
-            dat.TaxableMonth = 3; dat.TaxableYear = 2026; dat.TransactionType = TransactionType.Importation;
+            dat.TaxableMonth = 3; dat.TaxableYear = 2026; dat.TransactionType = type;
             Window window = OpenDetailView(application, os, dat);
             string folder = TempFolder();
             AnswerNextDialog(folder);
@@ -76,10 +79,11 @@ namespace PelriNo.Tests
 
             AnsweringMessaging.Instance.Answer = DialogResult.Yes;
             Assert.StartsWith("DAT file has been generated successfully!", AnsweringMessaging.Instance.Messages.Single());
-            string[] lines = File.ReadAllLines(Path.Combine(folder, "123456789I032026.DAT"));
+            // With nothing taxable in the month, the header is followed by one NONE detail line.
+            string[] lines = File.ReadAllLines(Path.Combine(folder, "123456789" + letter + "032026.DAT"));
             Assert.Equal(2, lines.Length);
-            Assert.StartsWith("H,I,", lines[0]);
-            Assert.StartsWith("D,I,", lines[1]);
+            Assert.StartsWith("H," + letter + ",", lines[0]);
+            Assert.StartsWith("D," + letter + ",", lines[1]);
             Assert.Contains("NONE", lines[1]);
         }
     }
