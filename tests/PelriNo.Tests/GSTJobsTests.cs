@@ -86,5 +86,34 @@ namespace PelriNo.Tests
             Assert.StartsWith("D," + letter + ",", lines[1]);
             Assert.Contains("NONE", lines[1]);
         }
+
+        [Fact]
+        public void GST03TextFileIsWrittenFromTheReturnThroughItsSaveDialog()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // dialogs stay open, not modal
+            IObjectSpace os = application.CreateObjectSpace();
+            var profile = os.CreateObject<CompanyProfile>();
+            profile.Id = 1; profile.CompanyName = "Sample Trading"; profile.GSTRegNo = "001122334455";
+            var taxReturn = os.CreateObject<TaxReturns>();
+            taxReturn.Status = TaxReturnStatus.Inquiry;
+            taxReturn.TaxableStartDate = new DateTime(2026, 1, 1); taxReturn.TaxableEndDate = new DateTime(2026, 3, 31);
+            taxReturn.OutputTax = 600m; taxReturn.InputTax = 250.5m;
+            os.CommitChanges();
+            Window window = OpenDetailView(application, os, taxReturn);
+            ((DevExpress.ExpressApp.Actions.SimpleAction)window.Actions.Single(a => a.Id == "TaxReturnGenerateTxtFile")).DoExecute();
+            var dialog = application.ShowViewStrategy.Windows.Last();
+            Assert.IsType<TapReturnFile>(dialog.View.CurrentObject);
+            string folder = TempFolder();
+            AnswerNextDialog(folder);
+            AnsweringMessaging.Instance.Answer = DialogResult.No;
+            AnsweringMessaging.Instance.Messages.Clear();
+
+            dialog.GetController<DevExpress.ExpressApp.SystemModule.DialogController>().AcceptAction.DoExecute();
+
+            AnsweringMessaging.Instance.Answer = DialogResult.Yes;
+            Assert.StartsWith("GST TAP Return file has been generated successfully!", AnsweringMessaging.Instance.Messages.Single());
+            Assert.Equal("001122334455|01012026|31032026|600.00|250.50|349.50", File.ReadAllText(Path.Combine(folder, "GST03.txt")));
+        }
     }
 }
