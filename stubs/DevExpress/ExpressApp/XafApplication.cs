@@ -240,17 +240,18 @@ namespace DevExpress.ExpressApp
         }
     }
 
-    /// <summary>The project's property editors by the alias of their PropertyEditor attribute.</summary>
+    /// <summary>The project's property editors by the alias of their PropertyEditor attribute, else the default editor of the member's type.</summary>
     static class EditorTypes
     {
         static Dictionary<string, Type> byAlias;
+        static Dictionary<Type, Type> byDefault;
 
         internal static Type Find(IModelMemberViewItem item, Type objectType)
         {
-            if (string.IsNullOrEmpty(item.PropertyEditorType)) return null;
             if (byAlias == null)
             {
                 var found = new Dictionary<string, Type>();
+                var defaults = new Dictionary<Type, Type>();
                 foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
                 {
                     Type[] types;
@@ -258,9 +259,13 @@ namespace DevExpress.ExpressApp
                     foreach (Type type in types.Where(t => typeof(PropertyEditor).IsAssignableFrom(t) && !t.IsAbstract))
                         foreach (PropertyEditorAttribute attribute in type.GetCustomAttributes(typeof(PropertyEditorAttribute), false))
                             if (attribute.Alias != null) found[attribute.Alias] = type;
+                            else if (attribute.IsDefaultEditor) defaults[attribute.PropertyType] = type;
                 }
                 byAlias = found;
+                byDefault = defaults;
             }
+            if (string.IsNullOrEmpty(item.PropertyEditorType))
+                return item.MemberInfo != null && byDefault.TryGetValue(item.MemberInfo.MemberType, out Type byType) ? byType : null;
             return byAlias.TryGetValue(item.PropertyEditorType, out Type editor) ? editor : null;
         }
     }
