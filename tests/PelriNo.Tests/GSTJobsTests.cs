@@ -115,5 +115,36 @@ namespace PelriNo.Tests
             Assert.StartsWith("GST TAP Return file has been generated successfully!", AnsweringMessaging.Instance.Messages.Single());
             Assert.Equal("001122334455|01012026|31032026|600.00|250.50|349.50", File.ReadAllText(Path.Combine(folder, "GST03.txt")));
         }
+
+        [Fact]
+        public void GAFFilesAreWrittenOnePerMonthOrOneCombinedNamedAfterTheirMonth()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            var profile = os.CreateObject<CompanyProfile>();
+            profile.Id = 1; profile.CompanyName = "Sample Trading"; profile.GSTRegNo = "001122334455";
+            os.CommitChanges();
+            var gaf = new GenerateGAF(Guid.Empty);
+            Window window = OpenDetailView(application, os, gaf);
+            var months = Enumerable.Range(0, gaf.Month).Select(m => gaf.FromDate.AddMonths(m)).ToArray();
+            Assert.Equal("Sample Trading", gaf.CompanyName);
+            var xml = (DevExpress.ExpressApp.Actions.SimpleAction)window.Actions.Single(a => a.Id == "GenerateGAFXML");
+            AnsweringMessaging.Instance.Answer = DialogResult.No;
+            AnsweringMessaging.Instance.Messages.Clear();
+
+            string perMonth = TempFolder();
+            AnswerNextDialog(perMonth);
+            xml.DoExecute();
+            gaf.PrintInOneFile = true;
+            string combined = TempFolder();
+            AnswerNextDialog(combined);
+            xml.DoExecute();
+
+            AnsweringMessaging.Instance.Answer = DialogResult.Yes;
+            Assert.Equal(2, AnsweringMessaging.Instance.Messages.Count(m => m.StartsWith("GAF file(s) has been generated successfully!")));
+            Assert.Equal(months.Select(m => string.Format("GAF - {0:MMM, yyyy}.xml", m)), Directory.GetFiles(perMonth).Select(Path.GetFileName).OrderBy(n => DateTime.ParseExact(n.Substring(6, 9), "MMM, yyyy", System.Globalization.CultureInfo.CurrentCulture)));
+            Assert.Equal(new[] { string.Format("GAF - {0:MMM, yyyy}.xml", months[0]) }, Directory.GetFiles(combined).Select(Path.GetFileName));
+            Assert.Contains("Sample Trading", File.ReadAllText(Directory.GetFiles(combined)[0]));
+        }
     }
 }
