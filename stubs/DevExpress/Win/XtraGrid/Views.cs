@@ -317,22 +317,34 @@ namespace DevExpress.XtraGrid.Views.Grid
             syncing = true;
             try
             {
-                Grid.Columns.Clear();
                 PropertyDescriptorCollection properties = ItemProperties();
-                foreach (GridColumn column in Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex))
+                List<GridColumn> shown = Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex).ToList();
+                // Only the grid columns that differ are removed or added: the bound rows and the
+                // current row stay, even when this runs while the grid changes its selection.
+                foreach (DataGridViewColumn old in Grid.Columns.Cast<DataGridViewColumn>().Where(c => !shown.Contains(c.Tag as GridColumn)).ToList())
+                    Grid.Columns.Remove(old);
+                for (int i = 0; i < shown.Count; i++)
                 {
+                    GridColumn column = shown[i];
                     Type type = properties == null ? null : FindProperty(properties, column.FieldName)?.PropertyType;
-                    DataGridViewColumn gridColumn = type == typeof(bool) || type == typeof(bool?) || column.ColumnEdit is RepositoryItemCheckEdit || column.UnboundType == DevExpress.Data.UnboundColumnType.Boolean
-                        ? new DataGridViewCheckBoxColumn() : (DataGridViewColumn)new DataGridViewTextBoxColumn();
-                    if (type != null && !column.FieldName.Contains(".") && string.IsNullOrEmpty(column.UnboundExpression)) gridColumn.DataPropertyName = column.FieldName;
+                    bool check = type == typeof(bool) || type == typeof(bool?) || column.ColumnEdit is RepositoryItemCheckEdit || column.UnboundType == DevExpress.Data.UnboundColumnType.Boolean;
+                    string dataProperty = type != null && !column.FieldName.Contains(".") && string.IsNullOrEmpty(column.UnboundExpression) ? column.FieldName : "";
+                    DataGridViewColumn gridColumn = GridColumnOf(column);
+                    if (gridColumn == null || gridColumn is DataGridViewCheckBoxColumn != check || gridColumn.DataPropertyName != dataProperty)
+                    {
+                        if (gridColumn != null) Grid.Columns.Remove(gridColumn);
+                        gridColumn = check ? new DataGridViewCheckBoxColumn() : (DataGridViewColumn)new DataGridViewTextBoxColumn();
+                        gridColumn.DataPropertyName = dataProperty;
+                        gridColumn.Tag = column;
+                        Grid.Columns.Add(gridColumn);
+                    }
                     gridColumn.Name = column.Name ?? column.FieldName;
                     gridColumn.HeaderText = column.Caption;
                     gridColumn.ToolTipText = column.ToolTip;
-                    gridColumn.Tag = column;
+                    if (gridColumn.DisplayIndex != i) gridColumn.DisplayIndex = i;
                     gridColumn.Frozen = column.Fixed == FixedStyle.Left;
                     if (!OptionsView.ColumnAutoWidth) gridColumn.Width = column.Width;
                     if (column.MinWidth > 2) gridColumn.MinimumWidth = column.MinWidth;
-                    Grid.Columns.Add(gridColumn);
                 }
                 ApplyOptions();
             }
