@@ -163,6 +163,10 @@ namespace DevExpress.ExpressApp.Model
                 items.Add(item);
                 columns.Add(item);
             }
+            // A list view keeps the members hidden from it as columns out of sight (Index -1).
+            if (listView)
+                foreach (IMemberInfo member in modelClass.TypeInfo.Members.Where(m => m.IsPublic && m.IsVisible && !m.IsList && !ModelApplication.VisibleIn(m, true)))
+                    columns.Add(new ModelMemberViewItem(member, -1));
             AllowEdit = AllowNew = AllowDelete = true;
             foreach (ModelDefaultAttribute setting in modelClass.TypeInfo.Type.GetCustomAttributes(typeof(ModelDefaultAttribute), true))
             {

@@ -211,7 +211,7 @@ namespace DevExpress.ExpressApp.Win.Editors
             return Grid;
         }
 
-        /// <summary>Shows the model's visible columns in their order.</summary>
+        /// <summary>Shows the model's visible columns in their order; the hidden ones are kept out of sight.</summary>
         public override void ApplyModel()
         {
             if (GridView == null) return;
@@ -224,6 +224,13 @@ namespace DevExpress.ExpressApp.Win.Editors
                 gridColumn.Name = column.Id;
                 gridColumn.VisibleIndex = index++;
                 if (!string.IsNullOrEmpty(column.Model.DisplayFormat)) gridColumn.DisplayFormat.FormatString = column.Model.DisplayFormat;
+            }
+            foreach (IModelColumn column in Model.Columns.Where(c => c.Index < 0 && (c.MemberInfo == null || !c.MemberInfo.IsList)))
+            {
+                GridColumn gridColumn = GridView.Columns.AddField(column.PropertyName);
+                gridColumn.Caption = column.Caption;
+                gridColumn.Name = column.Id;
+                gridColumn.Visible = false;
             }
         }
 

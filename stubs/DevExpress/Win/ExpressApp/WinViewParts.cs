@@ -90,7 +90,7 @@ namespace DevExpress.ExpressApp.PivotGrid.Win
         protected override object CreateControlsCore()
         {
             PivotGridControl = new PivotGridControl { Dock = DockStyle.Fill };
-            foreach (IModelColumn column in Model?.Columns ?? Enumerable.Empty<IModelColumn>())
+            foreach (IModelColumn column in Model?.Columns.Where(c => (c.Index ?? 0) >= 0) ?? Enumerable.Empty<IModelColumn>())
                 PivotGridControl.Fields.Add(new PivotGridField(column.PropertyName, PivotArea.RowArea) { Caption = column.Caption, Name = column.Id });
             PivotGridControl.DataSource = DataSource;
             return PivotGridControl;
