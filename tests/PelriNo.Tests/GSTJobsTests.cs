@@ -4,6 +4,9 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.ExpressApp;
+using ListView = DevExpress.ExpressApp.ListView;
+using PelriNo.BO.GL;
+using PelriNo.BO.GST;
 using PelriNo.BO.Maint;
 using PelriNo.GST.BO;
 using PelriNo.Win;
@@ -145,6 +148,88 @@ namespace PelriNo.Tests
             Assert.Equal(months.Select(m => string.Format("GAF - {0:MMM, yyyy}.xml", m)), Directory.GetFiles(perMonth).Select(Path.GetFileName).OrderBy(n => DateTime.ParseExact(n.Substring(6, 9), "MMM, yyyy", System.Globalization.CultureInfo.CurrentCulture)));
             Assert.Equal(new[] { string.Format("GAF - {0:MMM, yyyy}.xml", months[0]) }, Directory.GetFiles(combined).Select(Path.GetFileName));
             Assert.Contains("Sample Trading", File.ReadAllText(Directory.GetFiles(combined)[0]));
+        }
+
+        // A local currency and two accounts of one type, as a journal needs.
+        static GLAccount[] Accounts(IObjectSpace os, params string[] codes)
+        {
+            var session = ((DevExpress.ExpressApp.Xpo.XPObjectSpace)os).Session;
+            var type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { session }, null);
+            type.AccountCode = "CA"; type.Description = "Current Assets";
+            var local = os.CreateObject<Currencies>();
+            local.CurrencyCode = "MYR"; local.Description = "Ringgit"; local.IsForeign = false;
+            local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;
+            return codes.Select(code =>
+            {
+                var account = os.CreateObject<GLAccount>();
+                account.Currency = local; account.AccountType = type;
+                account.GLAccountCode = code; account.Description = "Account " + code;
+                return account;
+            }).ToArray();
+        }
+
+        static JournalDetail Line(IObjectSpace os, Journal jv, GLAccount account, decimal debit, decimal credit)
+        {
+            var line = os.CreateObject<JournalDetail>();
+            jv.Details.Add(line);
+            line.GLAccount = account; line.DebitForeign = debit; line.CreditForeign = credit;
+            return line;
+        }
+
+        [Fact]
+        public void SavingAJournalWithAnImportedServiceLineAsksWhetherToPostItsEntry()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            GLAccount[] accounts = Accounts(os, "900-000", "310-000");
+            os.CommitChanges();
+            var jv = os.CreateObject<Journal>();
+            Line(os, jv, accounts[0], 100m, 0m).TaxClass = PelriNo.Common.TaxClass.ImportedServices;
+            Line(os, jv, accounts[1], 0m, 100m);
+            OpenDetailView(application, os, jv);
+            AnsweringMessaging.Instance.Messages.Clear();
+
+            // Cancel stops the save; Yes marks the entry to be posted and saves.
+            AnsweringMessaging.Instance.Answer = DialogResult.Cancel;
+            os.CommitChanges();
+            Assert.True(os.IsModified);
+            AnsweringMessaging.Instance.Answer = DialogResult.Yes;
+            os.CommitChanges();
+
+            Assert.False(os.IsModified);
+            Assert.True(jv.IsImportedServicePosted);
+            Assert.Equal(2, AnsweringMessaging.Instance.Messages.Count(m => m.StartsWith("Transaction consists imported service item(s).")));
+        }
+
+        [Fact]
+        public void AZeroRatedExportLineCaptionsItsTaxClassColumnsAsCountryAndK2()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            var zda = os.CreateObject<TaxCodes>();
+            zda.TaxCode = "ZDA"; zda.Description = "Zero-rated export"; zda.TaxDescription = PelriNo.Common.TaxDescription.ZDA;
+            var line = os.CreateObject<JournalDetail>();
+            os.CreateObject<Journal>().Details.Add(line);
+            var source = new NonPersistentCollectionSource(os, typeof(JournalDetail));
+            source.Add(line);
+            ListView view = application.CreateListView(application.GetListViewId(typeof(JournalDetail)), source, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, false);
+            window.SetView(view);
+            view.CreateControls();
+            var grid = ((DevExpress.ExpressApp.Win.Editors.GridListEditor)view.Editor).GridView;
+            using (var form = new Form())
+            {
+                form.Controls.Add((Control)view.Control);
+                form.Show();
+                Assert.False(grid.Columns["TaxClassValue"].Visible);
+
+                line.TaxCode = zda;
+
+                Assert.Equal("Country", grid.Columns["TaxClassValue"].Caption);
+                Assert.Equal("K2/Export Declaration #", grid.Columns["TaxClassValueRef"].Caption);
+                Assert.True(grid.Columns["TaxClassValue"].Visible && grid.Columns["TaxClassValueRef"].Visible);
+                Assert.Same(line, grid.GetFocusedRow());
+            }
         }
     }
 }
