@@ -231,5 +231,55 @@ namespace PelriNo.Tests
                 Assert.Same(line, grid.GetFocusedRow());
             }
         }
+
+        // New on a list view of returns, the bank reconciliation question answered OK: the wizard's
+        // window (shown, not modal here) and the new return's.
+        static (GSTAdvisor, Window) NewReturnThroughTheWizard(PelriNoWinApplication application, Type returnType, string wizardAction)
+        {
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // dialogs stay open, not modal
+            ListView list = application.CreateListView(application.CreateObjectSpace(), returnType, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, true);
+            window.SetView(list);
+            if (wizardAction != null)
+                ((DevExpress.ExpressApp.Actions.SimpleAction)window.Actions.Single(a => a.Id == wizardAction)).DoExecute();
+            AnsweringMessaging.Instance.Answer = DialogResult.OK;
+            AnsweringMessaging.Instance.Messages.Clear();
+            var newAction = window.GetController<DevExpress.ExpressApp.SystemModule.NewObjectViewController>().NewObjectAction;
+
+            newAction.DoExecute(newAction.Items.Single());
+
+            AnsweringMessaging.Instance.Answer = DialogResult.Yes;
+            Assert.StartsWith("Have you done the bank reconciliation", AnsweringMessaging.Instance.Messages.Single());
+            var advisor = (GSTAdvisor)application.ShowViewStrategy.Windows.Single(w => w.View?.CurrentObject is GSTAdvisor).View.CurrentObject;
+            return (advisor, application.ShowViewStrategy.Windows.Last());
+        }
+
+        [Fact]
+        public void NewGSTReturnRunsTheWizardAndStartsAsAnInquiryOfItsPeriod()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+
+            var (advisor, shown) = NewReturnThroughTheWizard(application, typeof(TaxReturns), null);
+
+            var created = Assert.IsType<TaxReturns>(shown.View.CurrentObject);
+            Assert.NotEqual(DateTime.MinValue, advisor.DateFrom);
+            Assert.Equal(advisor.DateFrom, created.TaxableStartDate);
+            Assert.Equal(advisor.DateTo, created.TaxableEndDate);
+            Assert.Equal(TaxReturnStatus.Inquiry, created.Status);
+        }
+
+        [Fact]
+        public void NewSSTReturnTakesItsWizardsPeriodAndStartsAsADraft()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+
+            var (advisor, shown) = NewReturnThroughTheWizard(application, typeof(SSTReturns), "SST Wizard");
+
+            var created = Assert.IsType<SSTReturns>(shown.View.CurrentObject);
+            Assert.IsType<SSTAdvisor>(advisor);
+            Assert.Equal(advisor.DateFrom, created.TaxableStartDate);
+            Assert.Equal(advisor.DateTo, created.TaxableEndDate);
+            Assert.Equal(TaxReturnStatus.Draft, created.Status);
+        }
     }
 }
