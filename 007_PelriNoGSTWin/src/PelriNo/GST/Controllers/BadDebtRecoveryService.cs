@@ -34,7 +34,7 @@ namespace PelriNo.GST.Controllers
 
         public void ValidateBadDebtRecover(IPaymentOwner owner, CancelEventArgs e)
         {
-            bool paysBadDebt = owner.KnockoffItems.Any(o => o.Payment != 0 && o.PayFor is IBadDebt badDebt && badDebt.IsBadDebt);
+            bool paysBadDebt = owner.KnockoffItems.Any(o => o.Payment != 0 && o.PayFor.Doc is IBadDebt badDebt && badDebt.IsBadDebt);
             if (paysBadDebt && !(owner.Payment.Doc is IBadDebtRecovery recovery && recovery.IsBadDebtRecovery))
                 throw new UserFriendlyException("The payment knocks off a document written off as bad debt: post it as a bad debt recovery.");
         }
