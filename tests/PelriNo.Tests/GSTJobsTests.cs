@@ -281,5 +281,31 @@ namespace PelriNo.Tests
             Assert.Equal(advisor.DateTo, created.TaxableEndDate);
             Assert.Equal(TaxReturnStatus.Draft, created.Status);
         }
+
+        [Fact]
+        public void AReceiptKnockingOffABadDebtReliefIsRefusedOnSaving()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            GLAccount[] accounts = Accounts(os, "300-100", "900-000", "310-000");
+            var term = os.CreateObject<PelriNo.BO.Maint.Terms>();
+            term.Term = "C.O.D."; term.Description = "Cash on delivery";
+            var debtor = os.CreateObject<PelriNo.BO.AR.Debtors>();
+            debtor.CompanyName = "First Customer"; debtor.ControlAccount = accounts[0]; debtor.Currency = accounts[0].Currency; debtor.Term = term;
+            os.CommitChanges();
+            var relief = os.CreateObject<Journal>();
+            relief.IsBadDebtRelief = true;
+            JournalDetail written = Line(os, relief, debtor.GLAccount, 100m, 0m);
+            Line(os, relief, accounts[1], 0m, 100m);
+            os.CommitChanges();
+            var receipt = os.CreateObject<PelriNo.BO.AR.ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = accounts[2]; receipt.Amount = 100m;
+            OpenDetailView(application, os, receipt.ARMatch);
+
+            receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == written).Payment = 100m;
+
+            var refused = Assert.Throws<UserFriendlyException>(() => os.CommitChanges());
+            Assert.Contains("post it as a bad debt recovery", refused.Message);
+        }
     }
 }
