@@ -307,5 +307,32 @@ namespace PelriNo.Tests
             var refused = Assert.Throws<UserFriendlyException>(() => os.CommitChanges());
             Assert.Contains("post it as a bad debt recovery", refused.Message);
         }
+
+        [Fact]
+        public void GSTGroupRefusesANewReturnWhileACompanysDatabaseVersionDiffers()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // dialogs stay open, not modal
+            IObjectSpace os = application.CreateObjectSpace();
+            var group = os.CreateObject<GSTGroupProfile>();
+            group.CompanyName = "Sample Group"; group.GSTRegNo = "001122334455";
+            // A company with no connection string keeps the version it has; the current
+            // database's version is read through its own connection, which the in-memory store
+            // has not, so it reads as none.
+            var company = os.CreateObject<GSTDbItem>();
+            company.CompanyName = "Sample Trading"; company.DbVersion = "20.1";
+            group.Companies.Add(company);
+            os.CommitChanges();
+            Window window = OpenDetailView(application, os, group);
+            var controller = window.GetController<PelriNo.GST.Win.Controllers.GSTGroupViewController>();
+
+            var refused = Assert.Throws<UserFriendlyException>(() => controller.ActionGSTReturn.DoExecute());
+            Assert.StartsWith("Database [Sample Trading::20.1] is not consistent with current database version", refused.Message);
+
+            company.DbVersion = null;
+            controller.ActionGSTReturn.DoExecute();
+            var created = Assert.IsType<TaxReturns>(application.ShowViewStrategy.Windows.Last().View.CurrentObject);
+            Assert.Equal(group.Id, created.GSTGroup.Id);
+        }
     }
 }
