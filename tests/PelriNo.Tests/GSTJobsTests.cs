@@ -334,5 +334,42 @@ namespace PelriNo.Tests
             var created = Assert.IsType<TaxReturns>(application.ShowViewStrategy.Windows.Last().View.CurrentObject);
             Assert.Equal(group.Id, created.GSTGroup.Id);
         }
+
+        [Fact]
+        public void DecliningTheBankReconciliationQuestionCreatesNoReturnAndOpensNoWizard()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // dialogs stay open, not modal
+            ListView list = application.CreateListView(application.CreateObjectSpace(), typeof(TaxReturns), true);
+            Window window = application.CreateWindow(TemplateContext.View, null, true);
+            window.SetView(list);
+            var newAction = window.GetController<DevExpress.ExpressApp.SystemModule.NewObjectViewController>().NewObjectAction;
+            AnsweringMessaging.Instance.Answer = DialogResult.Cancel;
+
+            newAction.DoExecute(newAction.Items.Single());
+
+            AnsweringMessaging.Instance.Answer = DialogResult.Yes;
+            Assert.DoesNotContain(application.ShowViewStrategy.Windows, w => w.View?.CurrentObject is TaxReturns || w.View?.CurrentObject is GSTAdvisor);
+        }
+
+        [Fact]
+        public void AJournalWithNoImportedServiceLineIsSavedUnpostedWithoutAsking()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            GLAccount[] accounts = Accounts(os, "900-000", "310-000");
+            os.CommitChanges();
+            var jv = os.CreateObject<Journal>();
+            jv.IsImportedServicePosted = true;
+            Line(os, jv, accounts[0], 100m, 0m);
+            Line(os, jv, accounts[1], 0m, 100m);
+            OpenDetailView(application, os, jv);
+            AnsweringMessaging.Instance.Messages.Clear();
+
+            os.CommitChanges();
+
+            Assert.False(jv.IsImportedServicePosted);
+            Assert.Empty(AnsweringMessaging.Instance.Messages);
+        }
     }
 }
