@@ -49,6 +49,7 @@ namespace PelriNo.BO.Posting
         private Guid fDocumentId;
         private GLAccount fFromAccount;
         private bool fIsPostDatedCheque;
+        private bool fIsCancelled;
         private CostCentre fCostCentre;
         private string fJournalType;
         private string fDocType;
@@ -126,6 +127,8 @@ namespace PelriNo.BO.Posting
         public GLAccount FromAccount { get { return fFromAccount; } set { SetPropertyValue("FromAccount", ref fFromAccount, value); } }
         [VisibleInListView(false)]
         public bool IsPostDatedCheque { get { return fIsPostDatedCheque; } set { SetPropertyValue("IsPostDatedCheque", ref fIsPostDatedCheque, value); } }
+        [VisibleInListView(false)]
+        public bool IsCancelled { get { return fIsCancelled; } set { SetPropertyValue("IsCancelled", ref fIsCancelled, value); } }
         [Persistent("CostCentreId"), VisibleInListView(false)]
         public CostCentre CostCentre { get { return fCostCentre; } set { SetPropertyValue("CostCentre", ref fCostCentre, value); } }
         [VisibleInListView(false)]
