@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Editors;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Xpo;
 using PelriNo.BO;
@@ -207,6 +208,102 @@ namespace PelriNo.Tests
             var rows = application.CreateObjectSpace().GetObjects<Creditors>(filter.GetCriteria());
 
             Assert.Equal(new[] { "S-002", "S-003" }, rows.Select(c => c.CompanyCode).OrderBy(c => c));
+        }
+
+        [Fact]
+        public void TheMarkAsReceivedChoiceOfTheLastSavedBillIsTheNextBillsDefault()
+        {
+            IObjectSpace os = Start();
+            Bills bill = os.CreateObject<Bills>();
+            OpenDetailView(os, bill);
+            Assert.False(bill.IsReceived);
+            bill.Creditor = creditor; bill.IsReceived = true;
+            os.CommitChanges();
+            IObjectSpace next = application.CreateObjectSpace();
+            Bills nextBill = next.CreateObject<Bills>();
+            OpenDetailView(next, nextBill);
+
+            Assert.True(nextBill.IsReceived);
+        }
+
+        [Fact]
+        public void ASuppliersPostingGroupIsShownWhileTheGLLicenceRefusesAndPHMasksTheRegistrationNo()
+        {
+            IObjectSpace os = Start();
+            var provider = (PelriNo.Common.GlobalDataProvider)PelriNo.Sys.GlobalData.Instance;
+            provider.CountryCode = "PH";
+            try
+            {
+                DetailView view = (DetailView)OpenDetailView(os, creditor).View;
+
+                Assert.Equal(ViewItemVisibility.Show, ((IAppearanceVisibility)view.FindItem("PostingAccountGroup")).Visibility);
+                Assert.Equal("###-###-###", ((PropertyEditor)view.FindItem("RegistrationNo")).EditMask);
+            }
+            finally { provider.CountryCode = null; }
+        }
+
+        [Fact]
+        public void MatchingDepositsToABillStopsAtTheAPDepositLicenceCheck()
+        {
+            IObjectSpace os = Start();
+            Window window = OpenDetailView(os, Bill(os, 100m));
+            var deposit = window.GetController<PelriNo.AP.Controllers.BillDepositViewController>().Actions.Single(a => a.Id == "Bill_Deposit");
+
+            Assert.False(deposit.Active["IsModuleEnabled"]);
+            Assert.False(deposit.Active.ResultValue);
+        }
+
+        [Fact]
+        public void APDocumentsOpenTheirSourcePurchaseDocuments()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application);
+            PelriNo.BO.Purchase.PurchaseDN dn = os.CreateObject<PelriNo.BO.Purchase.PurchaseDN>();
+            dn.Creditor = creditor;
+            var line = os.CreateObject<PelriNo.BO.Purchase.PurchaseDNDetails>();
+            dn.PurchaseDNDetailsCollection.Add(line);
+            line.GLAccount = purchases; line.Qty = 2; line.UnitPrice = 10m;
+            os.CommitChanges();
+            Window window = OpenDetailView(os, os.GetObjectByKey<APDN>(dn.Id));
+
+            Assert.True(window.GetController<PelriNo.AP.Controllers.OpenPurchaseDNController>().ActionOpenPurchaseDN.DoExecute());
+
+            Assert.Equal(dn.Id, Assert.IsType<PelriNo.BO.Purchase.PurchaseDN>(application.ShowViewStrategy.Windows.Last().View.CurrentObject).Id);
+        }
+
+        [Fact]
+        public void ANewRefundInADepositsNestedListIsAddedToTheDepositWithoutADetailView()
+        {
+            IObjectSpace os = Start();
+            CreditorDeposits deposit = os.CreateObject<CreditorDeposits>();
+            DetailView view = (DetailView)OpenDetailView(os, deposit).View;
+            Frame refunds = view.GetItems<ListPropertyEditor>().Single(e => e.PropertyName == "Refund").Frame;
+            var newAction = refunds.GetController<DevExpress.ExpressApp.SystemModule.NewObjectViewController>().NewObjectAction;
+
+            application.ShowViewStrategy = new ShowViewStrategyBase(application);
+
+            newAction.DoExecute(newAction.Items.Single());
+
+            Assert.True(os.IsNewObject(Assert.Single(deposit.Refund)));
+            Assert.Empty(application.ShowViewStrategy.Windows);
+        }
+
+        [Fact]
+        public void RecalculateBalanceSetsTheSuppliersBalanceFromItsGLPostings()
+        {
+            IObjectSpace os = Start();
+            Bill(os, 100m); Bill(os, 50m);
+            creditor.CurrentBalance = 0m;
+            os.CommitChanges();
+            ListView list = application.CreateListView(os, typeof(Creditors), true);
+            Window window = application.CreateWindow(TemplateContext.View, null, true);
+            window.SetView(list);
+            list.SetSelection(new[] { creditor });
+
+            Assert.True(window.GetController<PelriNo.AP.Controllers.RecalculateAPBalanceViewController>().Actions.OfType<DevExpress.ExpressApp.Actions.SimpleAction>().Single().DoExecute());
+
+            Assert.Equal(150m, creditor.CurrentBalance);
+            Assert.Equal(150m, application.CreateObjectSpace().GetObjectByKey<Creditors>(creditor.Id).CurrentBalance);
         }
     }
 }
