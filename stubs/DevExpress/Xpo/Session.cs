@@ -92,6 +92,8 @@ namespace DevExpress.Xpo
         public event SessionManipulationEventHandler AfterCommitTransaction;
         public event SessionOperationFailEventHandler FailedCommitTransaction;
         public event ObjectChangeEventHandler ObjectChanged;
+        /// <summary>Raised for each object that a commit saves, before its OnSaving.</summary>
+        internal event Action<object> SavingObject;
 
         internal void RaiseObjectChanged(object obj, ObjectChangeEventArgs args) => ObjectChanged?.Invoke(obj, args);
 
@@ -336,6 +338,7 @@ namespace DevExpress.Xpo
                     {
                         processed.Add(o);
                         if (o.isDeleted) continue;
+                        SavingObject?.Invoke(o);
                         o.isSaving = true;
                         try { o.CallOnSaving(); }
                         finally { o.isSaving = false; }

@@ -183,8 +183,11 @@ namespace DevExpress.ExpressApp.Xpo
             if (!custom.Handled)
             {
                 List<object> saving = Session.GetObjectsToSave().Cast<object>().ToList();
-                foreach (object obj in saving) ObjectSaving?.Invoke(this, new ObjectManipulatingEventArgs(obj));
-                Session.CommitChanges();
+                // Raised for each object as the session saves it, also for the objects that others' OnSaving adds.
+                Action<object> raise = obj => ObjectSaving?.Invoke(this, new ObjectManipulatingEventArgs(obj));
+                Session.SavingObject += raise;
+                try { Session.CommitChanges(); }
+                finally { Session.SavingObject -= raise; }
                 foreach (object obj in saving) ObjectSaved?.Invoke(this, new ObjectManipulatingEventArgs(obj));
             }
             isModified = false;
