@@ -234,9 +234,14 @@ namespace PelriNo.Tests
             provider.CountryCode = "PH";
             try
             {
-                DetailView view = (DetailView)OpenDetailView(os, creditor).View;
+                Window window = OpenDetailView(os, creditor);
+                DetailView view = (DetailView)window.View;
+                var appearance = window.GetController<DevExpress.ExpressApp.ConditionalAppearance.AppearanceController>();
+                ViewItemVisibility? postingGroup = null;
+                appearance.CustomApplyAppearance += (s, e) => { if (e.ItemName == "PostingAccountGroup") postingGroup = e.AppearanceObject.Visibility; };
+                appearance.Refresh();
 
-                Assert.Equal(ViewItemVisibility.Show, ((IAppearanceVisibility)view.FindItem("PostingAccountGroup")).Visibility);
+                Assert.Equal(ViewItemVisibility.Show, postingGroup);
                 Assert.Equal("###-###-###", ((PropertyEditor)view.FindItem("RegistrationNo")).EditMask);
             }
             finally { provider.CountryCode = null; }
@@ -304,6 +309,36 @@ namespace PelriNo.Tests
 
             Assert.Equal(150m, creditor.CurrentBalance);
             Assert.Equal(150m, application.CreateObjectSpace().GetObjectByKey<Creditors>(creditor.Id).CurrentBalance);
+        }
+
+        [Fact]
+        public void ABankReconClearDateSurvivesMatchingASavedPayment()
+        {
+            IObjectSpace os = Start();
+            // Special accounts are reference rows of the database (internal constructor).
+            var bac = (PelriNo.BO.Others.SpecialAccounts)Activator.CreateInstance(typeof(PelriNo.BO.Others.SpecialAccounts), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
+            bac.Id = (int)PelriNo.Common.SAType.BAC; bac.SpecialAccountCode = "BAC";
+            bank.SpecialAccount = bac;
+            Bills bill = Bill(os, 100m);
+            APPayment payment = os.CreateObject<APPayment>();
+            payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 60m;
+            os.CommitChanges();
+            DateTime cleared = payment.DocDate.Date;
+            using (UnitOfWork uow = new UnitOfWork(((XPObjectSpace)os).Session.DataLayer))
+            {
+                uow.FindObject<BankReconciliation>(new DevExpress.Data.Filtering.BinaryOperator("DocumentId", payment.Id)).ClearDate = cleared;
+                uow.CommitChanges();
+            }
+
+            IObjectSpace edit = application.CreateObjectSpace();
+            APPayment saved = edit.GetObjectByKey<APPayment>(payment.Id);
+            OpenDetailView(edit, saved);
+            saved.APMatch.KnockoffItems.Single(i => i.PayFor.KnockoffRefId == bill.Id).Payment = 60m;
+            edit.CommitChanges();
+
+            var recon = application.CreateObjectSpace().FindObject<BankReconciliation>(new DevExpress.Data.Filtering.BinaryOperator("DocumentId", payment.Id));
+            Assert.Equal(cleared, recon.ClearDate);
+            Assert.Equal(60m, application.CreateObjectSpace().GetObjectByKey<Bills>(bill.Id).TotalPaid);
         }
     }
 }
