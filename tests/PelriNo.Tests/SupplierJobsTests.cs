@@ -340,5 +340,43 @@ namespace PelriNo.Tests
             Assert.Equal(cleared, recon.ClearDate);
             Assert.Equal(60m, application.CreateObjectSpace().GetObjectByKey<Bills>(bill.Id).TotalPaid);
         }
+
+        [Fact]
+        public void PhilippineImportVATReliefPostsTaxableGoodsTimesTheRateOnTheTaxCodesAccount()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application);
+            var provider = (PelriNo.Common.GlobalDataProvider)PelriNo.Sys.GlobalData.Instance;
+            provider.CountryCode = "PH";
+            try
+            {
+                PelriNo.BO.GST.TaxTypes taxType = os.CreateObject<PelriNo.BO.GST.TaxTypes>();
+                taxType.TaxType = "Importation"; taxType.Description = "Importation";
+                PelriNo.BO.GST.TaxCodes ert = os.CreateObject<PelriNo.BO.GST.TaxCodes>();
+                ert.TaxCode = "ERT"; ert.TaxType = taxType; ert.TaxDescriptionPH = PelriNo.Enums.TaxDescriptionPH.ERT;
+                GLAccount vatAccount = Account(os, "150-000");
+                ert.GLAccount = vatAccount;
+                Bills first = Bill(os, 1000m), second = Bill(os, 500m);
+                first.Details.Single().TaxCode = second.Details.Single().TaxCode = ert;
+                os.CommitChanges();
+                Window window = OpenDetailView(os, first);
+
+                Assert.True(window.GetController<PelriNo.AP.Controllers.ReliefImportationViewController>().Actions.OfType<DevExpress.ExpressApp.Actions.SimpleAction>().Single(a => a.Id == "ReliefImportation").DoExecute());
+                Window dialog = application.ShowViewStrategy.Windows.Last();
+                var relief = (PelriNo.AP.BO.ReliefImportation)dialog.View.CurrentObject;
+                Assert.Equal(1000m, relief.TotalLandedCost);
+                dialog.GetController<PelriNo.AP.Controllers.ReliefImportationViewController>().Actions.OfType<DevExpress.ExpressApp.Actions.SimpleAction>().Single(a => a.Id == "ReliefImportDtlInquiry").DoExecute();
+                Assert.Equal(2, relief.Details.Count);
+                foreach (var line in relief.Details) line.Match = true;
+                relief.VatRate = PelriNo.AP.BO.VATRate.Twelve; relief.Exempt = 0m; relief.ReleaseDate = relief.TaxMonth;
+                dialog.GetController<DevExpress.ExpressApp.SystemModule.DialogController>().AcceptAction.DoExecute();
+
+                Assert.Equal(1500m, relief.TotalLandedCost);
+                BillDetails vat = first.Details.Single(d => d.FromReliefImportation);
+                Assert.Equal(180m, vat.Amount);
+                Assert.Equal(vatAccount, vat.GLAccount);
+            }
+            finally { provider.CountryCode = null; }
+        }
     }
 }
