@@ -1,4 +1,9 @@
+using System;
+using System.Linq;
+using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.ReportsV2;
+using DevExpress.ExpressApp.SystemModule;
 using DevExpress.XtraReports.UI;
 using PelriNo.Sys;
 using PelriNo.Sys.Helpers;
@@ -12,12 +17,32 @@ namespace PelriNo.Report.Helpers
     public static class ReportServiceHelper
     {
         /// <summary>
-        /// Shows the filter object in a detail view over the object space, where the user sets it
-        /// and runs the report.
+        /// Shows the filter object in a detail view over the object space, where the user sets it;
+        /// OK runs the report registered for the filter and previews the rows the filter selects.
         /// </summary>
         public static void ShowReportFilterForm(IObjectSpace objectSpace, object filter, bool showAsDialog)
         {
-            ViewHelper.ShowDetailView(objectSpace, filter);
+            XafApplication application = GlobalData.Application;
+            var parameters = new ShowViewParameters(application.CreateDetailView(objectSpace, filter, true));
+            if (showAsDialog) parameters.TargetWindow = TargetWindow.NewModalWindow;
+            DialogController dialog = application.CreateController<DialogController>();
+            dialog.SaveOnAccept = false;
+            dialog.Accepting += (s, e) => ShowPreview(CreateReport(objectSpace, filter), true, true, null);
+            parameters.Controllers.Add(dialog);
+            application.ShowViewStrategy.ShowView(parameters, new ShowViewSource(null, null));
+        }
+
+        /// <summary>
+        /// The first report registered with the filter's type (or the filter itself when it is the
+        /// report), over the rows of its data type that the filter's criteria select.
+        /// </summary>
+        private static XtraReport CreateReport(IObjectSpace objectSpace, object filter)
+        {
+            PredefinedReport registered = PredefinedReportsUpdater.Reports.First(r => r.ParametersObjectType == filter.GetType() || r.ReportType == filter.GetType());
+            XtraReport report = filter as XtraReport ?? (XtraReport)Activator.CreateInstance(registered.ReportType);
+            var criteria = filter.GetType().GetMethod("GetCriteria", Type.EmptyTypes)?.Invoke(filter, null) as CriteriaOperator;
+            report.DataSource = objectSpace.GetObjects(registered.DataType, criteria);
+            return report;
         }
 
         /// <summary>
