@@ -378,5 +378,60 @@ namespace PelriNo.Tests
             }
             finally { provider.CountryCode = null; }
         }
+
+        /// <summary>Runs the action and gives the rows the report preview window shows (the window is closed as it opens).</summary>
+        static System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>> PreviewRows(Action run)
+        {
+            var rows = new System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>>();
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                var form = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Controls.OfType<System.Windows.Forms.DataGridView>().Any());
+                if (form == null) return;
+                timer.Stop();
+                var grid = form.Controls.OfType<System.Windows.Forms.DataGridView>().Single();
+                foreach (System.Windows.Forms.DataGridViewRow row in grid.Rows)
+                    rows.Add(row.Cells.Cast<System.Windows.Forms.DataGridViewCell>().ToDictionary(c => c.OwningColumn.Name, c => c.Value));
+                form.Close();
+            };
+            timer.Start();
+            try { run(); }
+            finally { timer.Dispose(); }
+            return rows;
+        }
+
+        [Fact]
+        public void LedgerAndPaymentListingShortcutsOpenTheirFiltersPrefilledAndOKShowsTheSelectedPayments()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application);
+            creditor.CompanyCode = "S-001";
+            Creditors other = os.CreateObject<Creditors>();
+            other.CompanyName = "Other Supplier"; other.CompanyCode = "S-002";
+            other.ControlAccount = creditor.ControlAccount; other.Currency = local; other.Term = creditor.Term;
+            var payments = new[] { creditor, other }.Select(supplier =>
+            {
+                APPayment payment = os.CreateObject<APPayment>();
+                payment.Creditor = supplier; payment.GLAccount = bank; payment.Amount = 60m;
+                return payment;
+            }).ToList();
+            os.CommitChanges();
+            DateTime from = new DateTime(DateTime.Today.Year, 1, 1), to = new DateTime(DateTime.Today.Year, 12, 31);
+            string[] link = { "S-001", from.ToString("yyyy-MM-dd"), to.ToString("yyyy-MM-dd") };
+
+            application.ProcessShortcut(new ViewShortcut("CreditorLedgerFilter", null) { ["Account"] = link[0], ["DateFrom"] = link[1], ["DateTo"] = link[2] });
+            var ledger = Assert.IsType<SYSAVEL.ERP.Reports.Creditors.Filters.CreditorLedgerFilter>(application.ShowViewStrategy.Windows.Last().View.CurrentObject);
+            Assert.Equal(creditor.Id, ledger.SupplierFrom.Id);
+            Assert.Equal(creditor.Id, ledger.SupplierTo.Id);
+            Assert.Equal((from, to), (ledger.DateFrom, ledger.DateTo));
+
+            application.ProcessShortcut(new ViewShortcut("PayBillListingReportFilter", null) { ["Account"] = link[0], ["DateFrom"] = link[1], ["DateTo"] = link[2] });
+            Window dialog = application.ShowViewStrategy.Windows.Last();
+            var listing = Assert.IsType<PelriNo.AP.Filters.PayBillListingReportFilter>(dialog.View.CurrentObject);
+            Assert.Equal(new object[] { "S-001", "S-001", from, to }, new[] { listing.Filters["Creditor.CompanyCode"].Value1, listing.Filters["Creditor.CompanyCode"].Value2, listing.Filters["DocDate"].Value1, listing.Filters["DocDate"].Value2 });
+            var rows = PreviewRows(() => dialog.GetController<DevExpress.ExpressApp.SystemModule.DialogController>().AcceptAction.DoExecute());
+
+            Assert.Equal(payments[0].DocCode, Assert.Single(rows)["DocCode"]);
+        }
     }
 }
