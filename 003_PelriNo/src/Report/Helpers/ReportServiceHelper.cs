@@ -27,18 +27,24 @@ namespace PelriNo.Report.Helpers
             if (showAsDialog) parameters.TargetWindow = TargetWindow.NewModalWindow;
             DialogController dialog = application.CreateController<DialogController>();
             dialog.SaveOnAccept = false;
-            dialog.Accepting += (s, e) => ShowPreview(CreateReport(objectSpace, filter), true, true, null);
+            dialog.Accepting += (s, e) =>
+            {
+                XtraReport report = CreateReport(objectSpace, filter);
+                if (report != null) ShowPreview(report, true, true, null);
+            };
             parameters.Controllers.Add(dialog);
             application.ShowViewStrategy.ShowView(parameters, new ShowViewSource(null, null));
         }
 
         /// <summary>
         /// The first report registered with the filter's type (or the filter itself when it is the
-        /// report), over the rows of its data type that the filter's criteria select.
+        /// report), over the rows of its data type that the filter's criteria select; null when no
+        /// report is registered with the filter.
         /// </summary>
         private static XtraReport CreateReport(IObjectSpace objectSpace, object filter)
         {
-            PredefinedReport registered = PredefinedReportsUpdater.Reports.First(r => r.ParametersObjectType == filter.GetType() || r.ReportType == filter.GetType());
+            PredefinedReport registered = PredefinedReportsUpdater.Reports.FirstOrDefault(r => r.ParametersObjectType == filter.GetType() || r.ReportType == filter.GetType());
+            if (registered == null) return null;
             XtraReport report = filter as XtraReport ?? (XtraReport)Activator.CreateInstance(registered.ReportType);
             var criteria = filter.GetType().GetMethod("GetCriteria", Type.EmptyTypes)?.Invoke(filter, null) as CriteriaOperator;
             report.DataSource = objectSpace.GetObjects(registered.DataType, criteria);
