@@ -433,5 +433,49 @@ namespace PelriNo.Tests
 
             Assert.Equal(payments[0].DocCode, Assert.Single(rows)["DocCode"]);
         }
+
+        [Fact]
+        public void EachSupplierReportFamilyIsRegisteredWithItsFilterAndTheFilterPicksTheRowsTheReportShows()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application);
+            creditor.CompanyCode = "S-001";
+            Creditors other = os.CreateObject<Creditors>();
+            other.CompanyName = "Other Supplier"; other.CompanyCode = "S-002";
+            other.ControlAccount = creditor.ControlAccount; other.Currency = local; other.Term = creditor.Term;
+            Bills own = Bill(os, 100m), others = Bill(os, 50m);
+            others.Creditor = other;
+            os.CommitChanges();
+            var families = new[]
+            {
+                typeof(PelriNo.AP.Filters.CreditorListingFilter), typeof(PelriNo.AP.Filters.BillListingReportFilter), typeof(PelriNo.AP.Filters.BillBatchReportFilter),
+                typeof(PelriNo.AP.Filters.CreditorAgingFilter), typeof(PelriNo.AP.Filters.CreditorLedgerDetailFilter),
+                typeof(SYSAVEL.ERP.Reports.Creditors.Filters.DueBillsFilter), typeof(SYSAVEL.ERP.Reports.Creditors.Filters.OutstandingBillsFilter),
+                typeof(SYSAVEL.ERP.Reports.Creditors.Filters.PurchasesAuditTrailFilter), typeof(PelriNo.AP.Filters.CreditorControlSummaryFilter),
+                typeof(SYSAVEL.ERP.Reports.Creditors.Filters.CreditorPurchaseAndPaymentFilter), typeof(SYSAVEL.ERP.Reports.Creditors.Filters.CreditorPurchasesAndBudgetFilter),
+            };
+            Assert.Empty(families.Where(f => !DevExpress.ExpressApp.ReportsV2.PredefinedReportsUpdater.Reports.Any(r => r.ParametersObjectType == f)));
+
+            // The families over stored documents: the filter form's OK shows the rows of the first supplier only.
+            var menu = application.CreateController<PelriNo.Report.Controllers.ShowReportFilterFormWindowController>();
+            foreach (var (family, member, expected) in new[] { (families[0], "CompanyCode", "S-001"), (families[1], "DocCode", own.DocCode), (families[2], "DocCode", own.DocCode) })
+            {
+                menu.ShowReportFilterForm(family);
+                Window dialog = application.ShowViewStrategy.Windows.Last();
+                switch (dialog.View.CurrentObject)
+                {
+                    case PelriNo.AP.Filters.ListingReportFilter listing:
+                        var code = listing.Filters.Single(f => f.FieldName.EndsWith("CompanyCode"));
+                        code.Value1 = code.Value2 = "S-001";
+                        break;
+                    case PelriNo.AP.Filters.CreditorReportFilter supplier:
+                        supplier.SupplierFrom = supplier.SupplierTo = dialog.View.ObjectSpace.GetObject(creditor);
+                        break;
+                }
+                var rows = PreviewRows(() => dialog.GetController<DevExpress.ExpressApp.SystemModule.DialogController>().AcceptAction.DoExecute());
+
+                Assert.Equal(expected, Assert.Single(rows)[member]);
+            }
+        }
     }
 }
