@@ -477,5 +477,49 @@ namespace PelriNo.Tests
                 Assert.Equal(expected, Assert.Single(rows)[member]);
             }
         }
+
+        /// <summary>Shows a report result list on screen with the rows, and puts the mouse on the cell of the row's column, as a user zooming in does.</summary>
+        Window ResultListUnderMouse<T>(IObjectSpace os, T row, string column, System.Windows.Forms.Form form)
+        {
+            var source = new NonPersistentCollectionSource(os, typeof(T));
+            source.SetSource(new object[] { row });
+            ListView list = application.CreateListView(application.GetListViewId(typeof(T)), source, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, true);
+            window.SetView(list);
+            list.CreateControls();
+            var grid = (DevExpress.XtraGrid.GridControl)((DevExpress.ExpressApp.Win.Editors.GridListEditor)list.Editor).Grid;
+            form.Controls.Clear();
+            form.Controls.Add(grid);
+            form.Show();
+            System.Windows.Forms.Application.DoEvents();
+            int index = grid.Columns.Cast<System.Windows.Forms.DataGridViewColumn>().Single(c => ((DevExpress.XtraGrid.Columns.GridColumn)c.Tag).Name == column).Index;
+            var cell = grid.GetCellDisplayRectangle(index, 0, false);
+            System.Windows.Forms.Cursor.Position = grid.PointToScreen(new System.Drawing.Point(cell.X + cell.Width / 2, cell.Y + cell.Height / 2));
+            return window;
+        }
+
+        [Fact]
+        public void ZoomingIntoReportResultsOpensTheSupplierOrTheSuppliersAgingFilter()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application);
+            creditor.CompanyCode = "S-001";
+            os.CommitChanges();
+            using (var form = new System.Windows.Forms.Form { Width = 900, Height = 300 })
+            {
+                var purchases = new PelriNo.AP.BO.CreditorPurchaseAndPaymentsResults(((XPObjectSpace)os).Session) { CompanyCode = "S-001", CompanyName = creditor.CompanyName };
+                Window window = ResultListUnderMouse(os, purchases, "CompanyCode", form);
+
+                Assert.True(window.GetController<PelriNo.AP.Controllers.ZoomInCreditorPurchasesAndPayments>().Actions.OfType<DevExpress.ExpressApp.Actions.SimpleAction>().Single().DoExecute());
+                Assert.Equal(creditor.Id, Assert.IsType<Creditors>(application.ShowViewStrategy.Windows.Last().View.CurrentObject).Id);
+
+                var aging = new PelriNo.AP.BO.CreditorAgingSummaryResult(((XPObjectSpace)os).Session) { CompanyCode = "S-001", AsOfDate = new DateTime(2026, 6, 30), MonthNo = 6, Balance = 100m };
+                window = ResultListUnderMouse(os, aging, "Balance", form);
+
+                Assert.True(window.GetController<PelriNo.AP.Controllers.ZoomInCreditorAgingController>().ZoomInCreditorAging.DoExecute());
+                var filter = Assert.IsType<PelriNo.AP.Filters.CreditorAgingFilter>(application.ShowViewStrategy.Windows.Last().View.CurrentObject);
+                Assert.Equal((creditor.Id, creditor.Id, aging.AsOfDate), (filter.SupplierFrom.Id, filter.SupplierTo.Id, filter.AsOfDate));
+            }
+        }
     }
 }
