@@ -263,17 +263,35 @@ namespace PelriNo.Tests
         {
             IObjectSpace os = Start();
             application.ShowViewStrategy = new ShowViewStrategyBase(application);
-            PelriNo.BO.Purchase.PurchaseDN dn = os.CreateObject<PelriNo.BO.Purchase.PurchaseDN>();
+            var invoice = os.CreateObject<PelriNo.BO.Purchase.PurchaseInvoices>();
+            invoice.Creditor = creditor;
+            var invoiceLine = os.CreateObject<PelriNo.BO.Purchase.PurchaseInvoiceDetails>();
+            invoice.PurchaseInvoiceDetailsCollection.Add(invoiceLine);
+            invoiceLine.GLAccount = purchases; invoiceLine.Qty = 2; invoiceLine.UnitPrice = 10m;
+            var dn = os.CreateObject<PelriNo.BO.Purchase.PurchaseDN>();
             dn.Creditor = creditor;
-            var line = os.CreateObject<PelriNo.BO.Purchase.PurchaseDNDetails>();
-            dn.PurchaseDNDetailsCollection.Add(line);
-            line.GLAccount = purchases; line.Qty = 2; line.UnitPrice = 10m;
+            var dnLine = os.CreateObject<PelriNo.BO.Purchase.PurchaseDNDetails>();
+            dn.PurchaseDNDetailsCollection.Add(dnLine);
+            dnLine.GLAccount = purchases; dnLine.Qty = 2; dnLine.UnitPrice = 10m;
+            var purchaseReturn = os.CreateObject<PelriNo.BO.Purchase.PurchaseReturns>();
+            purchaseReturn.Creditor = creditor;
+            var returnLine = os.CreateObject<PelriNo.BO.Purchase.PurchaseReturnDetails>();
+            purchaseReturn.PurchaseReturnDetailsCollection.Add(returnLine);
+            returnLine.GLAccount = purchases; returnLine.Qty = 1; returnLine.UnitPrice = 10m;
             os.CommitChanges();
-            Window window = OpenDetailView(os, os.GetObjectByKey<APDN>(dn.Id));
 
-            Assert.True(window.GetController<PelriNo.AP.Controllers.OpenPurchaseDNController>().ActionOpenPurchaseDN.DoExecute());
+            foreach (var (source, apDocument, open) in new (PelriNo.BO.Purchase.PurchaseBaseObject, object, Func<Window, DevExpress.ExpressApp.Actions.SimpleAction>)[]
+            {
+                (invoice, os.GetObjectByKey<Bills>(invoice.Id), w => w.GetController<PelriNo.AP.Controllers.OpenPurchaseInvController>().ActionOpenPurchaseInv),
+                (dn, os.GetObjectByKey<APDN>(dn.Id), w => w.GetController<PelriNo.AP.Controllers.OpenPurchaseDNController>().ActionOpenPurchaseDN),
+                (purchaseReturn, os.GetObjectByKey<APCN>(purchaseReturn.Id), w => w.GetController<PelriNo.AP.Controllers.OpenPurchaseReturnController>().ActionOpenPurchaseReturn),
+            })
+            {
+                Assert.True(open(OpenDetailView(os, apDocument)).DoExecute());
 
-            Assert.Equal(dn.Id, Assert.IsType<PelriNo.BO.Purchase.PurchaseDN>(application.ShowViewStrategy.Windows.Last().View.CurrentObject).Id);
+                object shown = application.ShowViewStrategy.Windows.Last().View.CurrentObject;
+                Assert.Equal((source.GetType(), source.Id), (shown.GetType(), ((PelriNo.BO.Purchase.PurchaseBaseObject)shown).Id));
+            }
         }
 
         [Fact]
