@@ -418,6 +418,35 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void ATaxedJournalInsideASubmittedTaxReturnIsRefused()
+        {
+            IObjectSpace os = Start();
+            GLAccount cash = Account(os, "300-000"), sales = Account(os, "500-000"), taxAccount = Account(os, "400-100");
+            TaxCodes tax = OutputTax(os, taxAccount);
+            PelriNo.GST.BO.TaxReturns taxReturn = os.CreateObject<PelriNo.GST.BO.TaxReturns>();
+            taxReturn.TaxableStartDate = new DateTime(2026, 1, 1);
+            taxReturn.TaxableEndDate = new DateTime(2026, 1, 31);
+            // The rule reads status 2 as submitted; this build's status enum names only Draft and Inquiry.
+            taxReturn.Status = (PelriNo.GST.BO.TaxReturnStatus)2;
+            os.CommitChanges();
+
+            // A journal without tax in the period is not a tax transaction: it posts.
+            Journal untaxed = os.CreateObject<Journal>();
+            untaxed.DocDate = new DateTime(2026, 1, 15);
+            Line(os, untaxed, cash, 100m, 0m);
+            Line(os, untaxed, sales, 0m, 100m);
+            os.CommitChanges();
+
+            Journal jv = os.CreateObject<Journal>();
+            jv.DocDate = new DateTime(2026, 1, 15);
+            Line(os, jv, cash, 106m, 0m);
+            JournalDetail line = Line(os, jv, sales, 0m, 0m);
+            line.TaxCode = tax; line.TaxRate = tax.TaxRate; line.CreditForeign = 100m;
+            var refused = Assert.Throws<ValidationException>(() => os.CommitChanges());
+            Assert.Contains("Create/modify tax transaction in submitted taxable period is not allowed.", refused.Message);
+        }
+
+        [Fact]
         public void AnAccountUsedByACurrencyLinkIsInUse()
         {
             IObjectSpace os = Start();
