@@ -274,7 +274,7 @@ namespace DevExpress.ExpressApp.Xpo
                 if (info.Table == null || key == null) continue;
                 StoreTable table = store.GetTable(info.Table, true);
                 table.KeyColumn = key.MappingField;
-                foreach (XPMemberInfo member in info.Members.Where(m => m.IsPersistent && !m.IsCollection && m.MappingField != null)) table.Columns.Add(member.MappingField);
+                foreach (XPMemberInfo member in info.Members.Where(m => m.IsPersistent && !m.IsCollection && m.MappingField != null && !table.Columns.Contains(m.MappingField, StringComparer.OrdinalIgnoreCase))) table.Columns.Add(member.MappingField);
                 Type keyType = Nullable.GetUnderlyingType(key.MemberType) ?? key.MemberType;
                 if (key.IsAutoGenerate && (keyType == typeof(int) || keyType == typeof(long) || keyType == typeof(short))) table.IdentityType = keyType;
             }

@@ -38,8 +38,8 @@ namespace DevExpress.Xpo.DB
         /// <summary>The type of an auto-generated integer key, which numbers the rows that direct SQL inserts without one; else null.</summary>
         public Type IdentityType { get; set; }
         public readonly List<StoreRow> Rows = new List<StoreRow>();
-        /// <summary>The columns the schema gives the table (its class's persistent members).</summary>
-        public readonly HashSet<string> Columns = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>The columns the schema gives the table (its class's persistent members), in their order.</summary>
+        public readonly List<string> Columns = new List<string>();
         /// <summary>Default constraints by name: the column and the value an INSERT that leaves the column out gives it.</summary>
         public readonly Dictionary<string, (string Column, object Value)> Defaults = new Dictionary<string, (string, object)>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<object, StoreRow> byKey = new Dictionary<object, StoreRow>();

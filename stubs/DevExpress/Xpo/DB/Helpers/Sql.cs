@@ -475,7 +475,8 @@ namespace DevExpress.Xpo.DB.Helpers
             {
                 Result r = Select(ins.Select, null);
                 rows = r.Rows;
-                if (columns.Count == 0) columns = r.Columns;
+                // without a column list the values go to the table's columns in their order
+                if (columns.Count == 0) columns = table.Columns.Count > 0 ? table.Columns : r.Columns;
             }
             else rows = ins.Rows.Select(vals => vals.Select(v => Eval(v, new Ctx())).ToArray()).ToList();
             if (columns.Count == 0) throw new NotSupportedException("INSERT without a column list: " + text);
@@ -561,7 +562,7 @@ namespace DevExpress.Xpo.DB.Helpers
         }
 
         bool ColumnKnown(string table, string column) =>
-            store.GetTable(table, false) is StoreTable t && (t.Columns.Contains(column) || t.Rows.Any(r => r.Values.ContainsKey(column)));
+            store.GetTable(table, false) is StoreTable t && (t.Columns.Contains(column, StringComparer.OrdinalIgnoreCase) || t.Rows.Any(r => r.Values.ContainsKey(column)));
 
         object Eval(SqlExpr e, Ctx ctx)
         {
