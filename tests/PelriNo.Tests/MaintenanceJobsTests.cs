@@ -263,6 +263,7 @@ namespace PelriNo.Tests
             var session = ((XPObjectSpace)objectSpace).Session;
 
             Assert.Equal("True", objectSpace.FindObject<SystemData>(new BinaryOperator("SystemDataCode", "ShowCancelledWatermark")).SystemDataValue);
+            Assert.Equal("Footer", SystemData.GetSystemData<string>(session, "ReportDateTimeStampLocation")); // its INSERT names no columns
             Assert.NotEmpty(objectSpace.GetObjects<TransactionCodes>());
             Assert.Equal("SALES", objectSpace.FindObject<Descriptions>(new BinaryOperator("OwnerCode", "CashSales.Title")).Description);
             Assert.NotNull(objectSpace.FindObject<ValidPostingPeriods>(new BinaryOperator("UserName", "~ DEFAULT POSTING PERIOD")));
