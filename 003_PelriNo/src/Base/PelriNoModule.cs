@@ -32,6 +32,25 @@ namespace PelriNo.Base
                 .ToArray();
         }
 
+        /// <summary>A member that a licensed module offers (SysaVelModule1/2/3Member) is not offered while that module is not licensed.</summary>
+        public override void Setup(ApplicationModulesManager moduleManager)
+        {
+            base.Setup(moduleManager);
+            foreach (Type type in moduleManager.ExportedTypes)
+                foreach (IMemberInfo member in XafTypesInfo.Instance.FindTypeInfo(type).Members)
+                    if (member.IsVisible && !IsLicensed(member)) member.AddAttribute(new System.ComponentModel.BrowsableAttribute(false));
+        }
+
+        static bool IsLicensed(IMemberInfo member)
+        {
+            SysaVelModule1MemberAttribute module1 = member.FindAttribute<SysaVelModule1MemberAttribute>();
+            SysaVelModule2MemberAttribute module2 = member.FindAttribute<SysaVelModule2MemberAttribute>();
+            SysaVelModule3MemberAttribute module3 = member.FindAttribute<SysaVelModule3MemberAttribute>();
+            return (module1 == null || SysaVelModuleHelper.IsModuleEnabled(module1.Module))
+                && (module2 == null || SysaVelModuleHelper.IsModuleEnabled(module2.Module))
+                && (module3 == null || SysaVelModuleHelper.IsModuleEnabled(module3.Module));
+        }
+
         public override void Setup(XafApplication application)
         {
             base.Setup(application);
