@@ -73,6 +73,9 @@ namespace PelriNo.Tests
             try
             {
                 DetailView view = OpenShortcut(application, "SystemOptions_ListView");
+                Assert.NotNull(view.FindItem("GeneralOptions"));
+                Assert.False(SysaVelModuleHelper.IsModuleEnabled(ModuleValue2.PackingUOM));
+                Assert.Null(view.FindItem("PackingUOMOptions")); // its panel's licence check refuses
                 ((SystemOptions)view.CurrentObject).GeneralOptions.AllowModifyAfterKnockOff = true;
                 view.ObjectSpace.CommitChanges();
                 listener.Flush();
