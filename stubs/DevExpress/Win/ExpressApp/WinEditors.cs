@@ -145,7 +145,7 @@ namespace DevExpress.ExpressApp.Win.Editors
         protected override object CreateControlCore() => new BoolComboBoxEdit();
     }
 
-    /// <summary>The default editor of a member by its type: numbers, dates, enums, references to other objects and text.</summary>
+    /// <summary>The default editor of a member by its type: numbers, dates, enums (as radio buttons where the EnumRadioGroupPropertyEditor alias names them), references to other objects and text.</summary>
     internal class DefaultPropertyEditor : DXPropertyEditor, IComplexViewItem
     {
         IObjectSpace objectSpace;
@@ -161,6 +161,12 @@ namespace DevExpress.ExpressApp.Win.Editors
             if (type == typeof(DateTime)) return new RepositoryItemDateEdit();
             if (type == typeof(decimal) || type == typeof(double) || type == typeof(float) || type == typeof(int) || type == typeof(long) || type == typeof(short))
                 return new RepositoryItemSpinEdit { IsFloatValue = type == typeof(decimal) || type == typeof(double) || type == typeof(float) };
+            if (type.IsEnum && Model?.PropertyEditorType == "EnumRadioGroupPropertyEditor")
+            {
+                var radio = new RepositoryItemRadioGroup();
+                foreach (object value in Enum.GetValues(type)) radio.Items.Add(value, value.ToString());
+                return radio;
+            }
             if (type.IsEnum)
             {
                 var combo = new RepositoryItemComboBox();
