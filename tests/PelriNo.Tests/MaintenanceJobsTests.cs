@@ -252,10 +252,15 @@ namespace PelriNo.Tests
             var options = new FinanceChargeOptions(((XPObjectSpace)objectSpace).Session);
             DetailView view = application.CreateDetailView(objectSpace, options);
             application.CreateWindow(TemplateContext.View, null, true).SetView(view);
+            options.LatePaymentCharges = true;
             options.LatePaymentCharges = false;
             Assert.False(((PropertyEditor)view.FindItem("AnnualInterestRate")).Enabled);
+            // the choice of date to charge from is a radio group that the program's controller switches
+            var calculateFrom = (DevExpress.XtraEditors.RadioGroup)((PropertyEditor)view.FindItem("CalculateLatePaymentChargesFrom")).Control;
+            Assert.False(calculateFrom.Enabled);
             options.LatePaymentCharges = true;
             Assert.True(((PropertyEditor)view.FindItem("AnnualInterestRate")).Enabled);
+            Assert.True(calculateFrom.Enabled);
         }
 
         [Fact]
