@@ -70,6 +70,23 @@ namespace PelriNo.Tests
             return window;
         }
 
+        /// <summary>Shows windows without forms; a dialog is answered at once: OK when it may be accepted, else Cancel.</summary>
+        class AnsweringDialogs : ShowViewStrategyBase
+        {
+            public AnsweringDialogs(XafApplication application) : base(application) { }
+            public readonly System.Collections.Generic.List<object> Shown = new System.Collections.Generic.List<object>();
+
+            protected override void ShowWindow(Window window, bool modal)
+            {
+                base.ShowWindow(window, modal);
+                Shown.Add(window.View.CurrentObject);
+                var dialog = window.GetController<DevExpress.ExpressApp.SystemModule.DialogController>();
+                if (!modal || dialog == null) return;
+                if (dialog.AcceptAction.Active.ResultValue) dialog.AcceptAction.DoExecute();
+                else dialog.CancelAction.DoExecute();
+            }
+        }
+
         [Fact]
         public void AutoMatchAndClearMatchOnAReceiptsKnockoff()
         {
@@ -257,6 +274,36 @@ namespace PelriNo.Tests
             Assert.Equal(60m, split.TotalPayment);
             ((DevExpress.ExpressApp.Actions.SimpleAction)controller.Actions["Clear Match Project"]).DoExecute();
             Assert.Equal(0m, split.TotalPayment);
+        }
+
+        [Fact]
+        public void SavingAReceiptNotFullyKnockedOffWarnsOrBlocksAsTheOptionSays()
+        {
+            IObjectSpace os = Start();
+            var dialogs = new AnsweringDialogs(application);
+            application.ShowViewStrategy = dialogs;
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            os.CommitChanges();
+            Invoice(os, debtor, sales, 60m);
+            SystemData.SetSystemData(((XPObjectSpace)os).Session, "CustomerPaymentNotFullyKnockOff", PelriNo.Enums.AllowBlockWarningControl.Warning);
+            os.CommitChanges();
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 100m;
+            receipt.ARMatch.AutoMatch();
+            Open(os, receipt);
+
+            // A warning lets the user continue: the save goes ahead.
+            os.CommitChanges();
+            Assert.False(os.IsModified);
+            Assert.Equal("The amount is not fully knock-off!", Assert.IsType<PelriNo.Accounting.BO.ConfirmationDialog>(dialogs.Shown.Single()).message);
+
+            // A block leaves only Cancel: the save stays undone.
+            SystemData.SetSystemData(((XPObjectSpace)os).Session, "CustomerPaymentNotFullyKnockOff", PelriNo.Enums.AllowBlockWarningControl.Block);
+            receipt.Notes = "changed";
+            os.CommitChanges();
+            Assert.True(os.IsModified);
+            Assert.Equal(2, dialogs.Shown.Count);
         }
     }
 }
