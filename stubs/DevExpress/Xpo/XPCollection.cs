@@ -131,13 +131,15 @@ namespace DevExpress.Xpo
             }
         }
 
+        /// <summary>The loaded objects not marked deleted, narrowed by the filter.</summary>
         IEnumerable<object> Visible
         {
             get
             {
-                if (ReferenceEquals(Filter, null)) return Items;
+                IEnumerable<object> live = Items.Where(o => !(o is PersistentBase pb && pb.isDeleted));
+                if (ReferenceEquals(Filter, null)) return live;
                 var evaluator = new ExpressionEvaluator(ObjectClassInfo.GetEvaluatorContextDescriptor(), Filter, Session.CaseSensitive);
-                return Items.Where(evaluator.Fit);
+                return live.Where(evaluator.Fit);
             }
         }
 
