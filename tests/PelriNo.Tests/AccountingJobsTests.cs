@@ -305,5 +305,39 @@ namespace PelriNo.Tests
             Assert.True(os.IsModified);
             Assert.Equal(2, dialogs.Shown.Count);
         }
+
+        [Fact]
+        public void ChangingTheBankOfAClearedMatchedReceiptAsksThenRestoresOrClearsTheMatches()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), other = Account(os, "310-100"), sales = Account(os, "500-100");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            os.CommitChanges();
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 100m;
+            receipt.ARMatch.AutoMatch();
+            os.CommitChanges();
+            GLTransaction posting = os.GetObjects<GLTransaction>().First(t => t.DocumentId == receipt.Id && t.GLAccount == bank);
+            new BankReconciliation(posting) { ClearDate = posting.TransactionDate };
+            os.CommitChanges();
+            Open(os, receipt);
+            AnsweringMessaging.Instance.Messages.Clear();
+
+            AnsweringMessaging.Instance.Answer = System.Windows.Forms.DialogResult.No;
+            receipt.GLAccount = other;
+            AnsweringMessaging.Instance.Answer = System.Windows.Forms.DialogResult.Yes;
+            Assert.Single(AnsweringMessaging.Instance.Messages);
+            Assert.Equal(bank, receipt.GLAccount);
+            Assert.Equal(100m, receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice).Payment);
+
+            receipt.GLAccount = other;
+            SystemData.SetSystemData(((XPObjectSpace)os).Session, "AllowModifyAfterBankRecon", true); // a cleared document may be saved again
+            os.CommitChanges();
+            Assert.Equal(2, AnsweringMessaging.Instance.Messages.Count);
+            Assert.Equal(0m, receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice).Payment);
+            Assert.DoesNotContain(os.GetObjects<ARMatchedData>(), m => m.PaymentId == receipt.Id);
+        }
     }
 }
