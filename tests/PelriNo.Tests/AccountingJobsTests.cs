@@ -339,5 +339,35 @@ namespace PelriNo.Tests
             Assert.Equal(0m, receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice).Payment);
             Assert.DoesNotContain(os.GetObjects<ARMatchedData>(), m => m.PaymentId == receipt.Id);
         }
+
+        [Fact]
+        public void CloningABillingsInvoiceOffersOnlyItsOwnTypeAndIsNotRefusedOutsideTheStarterPack()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // windows stay open, not modal
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            GLAccount sales = Account(os, "500-100");
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            invoice.Description = "Monthly billing";
+            PropertyManagementBilling billing = os.CreateObject<PropertyManagementBilling>();
+            billing.Details.Add(invoice);
+            os.CommitChanges();
+            Window window = Open(os, billing);
+            // The clone action of the nested list of the billing's invoices.
+            var editor = ((DetailView)window.View).GetItems<DevExpress.ExpressApp.Editors.ListPropertyEditor>().Single(e => e.Frame?.View?.ObjectTypeInfo.Type == typeof(Invoices));
+            editor.ListView.CurrentObject = invoice;
+            var clone = editor.Frame.GetController<DevExpress.ExpressApp.CloneObject.CloneObjectViewController>().CloneObjectAction;
+
+            Assert.True(editor.Frame.GetController<PelriNo.Accounting.Controllers.MyCloneObjectController>().Active.ResultValue);
+            Assert.Equal(typeof(Invoices), clone.Items.Single().Data);
+            Assert.Equal("BO_Bill", clone.Items.Single().ImageName); // the type's image, as the accounting module sets the choice
+            Assert.True(clone.Active["IsModuleEnabled"]);
+            Assert.True(clone.DoExecute(clone.Items.Single()));
+
+            Invoices copy = Assert.IsType<Invoices>(application.ShowViewStrategy.Windows.Last().View.CurrentObject);
+            Assert.NotEqual(invoice.Id, copy.Id);
+            Assert.Equal("Monthly billing", copy.Description);
+        }
     }
 }
