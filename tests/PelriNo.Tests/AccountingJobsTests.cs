@@ -369,5 +369,41 @@ namespace PelriNo.Tests
             Assert.NotEqual(invoice.Id, copy.Id);
             Assert.Equal("Monthly billing", copy.Description);
         }
+
+        [Fact]
+        public void ASupplierKnockOffRowLoadsItsKnockOffWhenCurrentAndCopiesTheRemark()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // windows stay open, not modal
+            GLAccount bank = Account(os, "310-000"), purchases = Account(os, "610-000");
+            PelriNo.BO.AP.Creditors creditor = os.CreateObject<PelriNo.BO.AP.Creditors>();
+            creditor.CompanyName = "First Supplier"; creditor.ControlAccount = Account(os, "400-000"); creditor.Currency = local;
+            creditor.Term = os.CreateObject<Terms>(); creditor.Term.Term = "30 Days"; creditor.Term.Description = "30 days";
+            os.CommitChanges();
+            PelriNo.BO.AP.Bills bill = os.CreateObject<PelriNo.BO.AP.Bills>();
+            bill.Creditor = creditor;
+            PelriNo.BO.AP.BillDetails line = os.CreateObject<PelriNo.BO.AP.BillDetails>();
+            bill.Details.Add(line);
+            line.GLAccount = purchases; line.Amount = 100m;
+            PelriNo.BO.AP.APPayment payment = os.CreateObject<PelriNo.BO.AP.APPayment>();
+            payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 60m;
+            os.CommitChanges();
+            PelriNo.AP.APBatchKnockoff batch = new PelriNo.AP.APBatchKnockoff();
+            Window window = Open(os, batch);
+            batch.Creditor = creditor;
+            var editor = ((DetailView)window.View).GetItems<DevExpress.ExpressApp.Editors.ListPropertyEditor>().Single(e => e.PropertyName == "BatchKnockoffItems");
+            BatchKnockoffItem row = batch.BatchKnockoffItems.Single();
+
+            editor.ListView.CurrentObject = row;
+            Assert.Equal(bill.Id, row.Knockoff.KnockoffItems.Single().PayFor.KnockoffRefId);
+            row.Remark = "Cheque 123";
+            Assert.Equal("Cheque 123", row.Knockoff.KnockoffItems.Single().ARRemark);
+
+            // Opening the row is taken over by the knock-off list: the row's own view never opens. The
+            // payment is looked up by key in the database view VW_Documents, which the in-memory
+            // store does not have, so no document opens here.
+            Assert.True(editor.Frame.GetController<DevExpress.ExpressApp.SystemModule.ListViewProcessCurrentObjectController>().ProcessCurrentObjectAction.DoExecute());
+            Assert.Empty(application.ShowViewStrategy.Windows);
+        }
     }
 }
