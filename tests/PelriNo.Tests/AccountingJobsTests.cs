@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Xpo;
+using DevExpress.Xpo;
 using PelriNo.BO;
 using PelriNo.BO.AR;
 using PelriNo.BO.GL;
@@ -404,6 +405,52 @@ namespace PelriNo.Tests
             // store does not have, so no document opens here.
             Assert.True(editor.Frame.GetController<DevExpress.ExpressApp.SystemModule.ListViewProcessCurrentObjectController>().ProcessCurrentObjectAction.DoExecute());
             Assert.Empty(application.ShowViewStrategy.Windows);
+        }
+
+        [Fact]
+        public void AForexMatchGetsTheLaterDocumentDateAsPostingDateAndDatesBeforeTheCutoffOrOutsideThePeriodAreRefused()
+        {
+            IObjectSpace os = Start();
+            var dialogs = new AnsweringDialogs(application);
+            application.ShowViewStrategy = dialogs;
+            Currencies usd = os.CreateObject<Currencies>();
+            usd.CurrencyCode = "USD"; usd.Description = "US Dollar"; usd.IsForeign = true;
+            usd.DefaultPurchaseRate = usd.DefaultSalesRate = 4m;
+            usd.ForexGainAccount = Account(os, "530-000"); usd.ForexLossAccount = Account(os, "930-000");
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            debtor.Currency = usd;
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            invoice.DocDate = new DateTime(2026, 3, 2); invoice.CurrencyRate = 4m;
+            os.CommitChanges();
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 100m;
+            receipt.DocDate = new DateTime(2026, 3, 20); receipt.CurrencyRate = 4.2m;
+            Open(os, receipt.ARMatch);
+            KnockoffDetailItem item = receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice);
+            item.Payment = 100m;
+
+            os.CommitChanges();
+            var forex = Assert.IsType<PelriNo.Accounting.SetForexGainLossPostingDate>(dialogs.Shown.Single());
+            Assert.Equal(new DateTime(2026, 3, 20), Assert.Single(forex.Items).ForexPostingDate);
+            Assert.False(os.IsModified);
+
+            item.MatchedData.ForexPostingDate = new DateTime(1999, 12, 31); // before the accounts' cut-off (January 2000)
+            AnsweringMessaging.Instance.Messages.Clear();
+            os.CommitChanges();
+            Assert.True(os.IsModified);
+            Assert.Equal("InvalidForexPostingDate", AnsweringMessaging.Instance.Messages.Single()); // the message's key: no localized texts here
+
+            // A date outside the default posting period is refused (by the match's posting-period rule, checked first).
+            item.MatchedData.ForexPostingDate = new DateTime(2026, 3, 25);
+            using (UnitOfWork uow = new UnitOfWork(((XPObjectSpace)os).Session.DataLayer))
+            {
+                uow.Query<ValidPostingPeriods>().Single(p => p.IsFirstLevel).ValidDateFrom = new DateTime(2026, 4, 1); // the default period the updater made
+                uow.CommitChanges();
+            }
+            var refused = Assert.Throws<DevExpress.Persistent.Validation.ValidationException>(() => os.CommitChanges());
+            Assert.Contains("Forex Posting Date  is not in valid posting period", refused.Message);
         }
     }
 }
