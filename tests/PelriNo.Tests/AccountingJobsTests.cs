@@ -452,5 +452,35 @@ namespace PelriNo.Tests
             var refused = Assert.Throws<DevExpress.Persistent.Validation.ValidationException>(() => os.CommitChanges());
             Assert.Contains("Forex Posting Date  is not in valid posting period", refused.Message);
         }
+
+        [Fact]
+        public void PickingACustomerOverTheCreditLimitIsNotCheckedWhileTheLicenceCheckRefuses()
+        {
+            IObjectSpace os = Start();
+            var dialogs = new AnsweringDialogs(application);
+            application.ShowViewStrategy = dialogs;
+            GLAccount sales = Account(os, "500-100");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            os.CommitChanges();
+            PelriNo.BO.Others.CreditControl limit = os.CreateObject<PelriNo.BO.Others.CreditControl>();
+            limit.GLAccount = debtor.GLAccount; limit.CreditLimit = 10m;
+            SystemData.SetSystemData(((XPObjectSpace)os).Session, "CreditLimitCheckingAfterSelectCustomer", true);
+            os.CommitChanges();
+            Assert.Equal(10m, debtor.CreditLimit);
+            Invoices invoice = Invoice(os, null, sales, 100m);
+            // The check works in nested document views, as in a list's detail pane.
+            DetailView view = application.CreateDetailView(os, invoice, false);
+            Window window = application.CreateWindow(TemplateContext.View, null, true);
+            window.SetView(view);
+            view.CreateControls();
+            Assert.True(window.GetController<PelriNo.Accounting.Controllers.CreditLimitController>().Active.ResultValue);
+            Assert.False(PelriNo.Sys.SysaVelModuleHelper.IsModuleEnabled(PelriNo.Sys.ModuleValue2.AdvancedAccountingModules, SYSAVEL.ERP.Sys.Plugin.Base.ModuleType.ERP));
+
+            invoice.Debtor = debtor;
+            os.CommitChanges();
+
+            Assert.Empty(dialogs.Shown);
+            Assert.False(os.IsModified);
+        }
     }
 }
