@@ -482,5 +482,33 @@ namespace PelriNo.Tests
             Assert.Empty(dialogs.Shown);
             Assert.False(os.IsModified);
         }
+
+        [Fact]
+        public void SavingRecordsTheLastModifierAndAPrintedQuotationIsRefusedToAUserWithoutTheRight()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // the supervisor's dialog stays open, unanswered
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            os.CommitChanges();
+            PelriNo.BO.Sales.Quotations quotation = os.CreateObject<PelriNo.BO.Sales.Quotations>();
+            quotation.Debtor = debtor;
+            Open(os, quotation);
+            os.CommitChanges();
+            DocumentInfo info = os.GetObjects<DocumentInfo>().Single(i => i.DocumentId == quotation.Id.ToString());
+            Assert.Equal(SecuritySystem.CurrentUserId.ToString(), info.LastModifiedUserId);
+            info.PrintCount = 1;
+            os.CommitChanges();
+
+            var clerk = os.CreateObject<DevExpress.ExpressApp.Security.Strategy.SecuritySystemUser>();
+            clerk.UserName = "Clerk";
+            clerk.Roles.Add(os.CreateObject<DevExpress.ExpressApp.Security.Strategy.SecuritySystemRole>());
+            os.CommitChanges();
+            SecuritySystem.SetInstance(new DevExpress.ExpressApp.Security.SecurityStrategy { User = clerk, UserId = clerk.Oid, UserName = clerk.UserName });
+            quotation.Notes = "changed after printing";
+
+            var refused = Assert.Throws<UserFriendlyException>(() => os.CommitChanges());
+            Assert.Equal("Printed documents are not allowed to be modify. Please check User's access right.", refused.Message);
+            Assert.IsType<PelriNo.Security.PermissionVerification>(application.ShowViewStrategy.Windows.Single().View.CurrentObject);
+        }
     }
 }
