@@ -6,7 +6,6 @@ using DevExpress.ExpressApp.ReportsV2;
 using DevExpress.ExpressApp.SystemModule;
 using DevExpress.XtraReports.UI;
 using PelriNo.Sys;
-using PelriNo.Sys.Helpers;
 using SYSAVEL.ERP.Sys.Plugin.Interfaces;
 
 namespace PelriNo.Report.Helpers
