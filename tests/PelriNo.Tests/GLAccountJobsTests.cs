@@ -16,6 +16,7 @@ using System.Linq;
 using PelriNo.Win;
 using PelriNo.Interfaces;
 using DevExpress.ExpressApp.Templates;
+using DevExpress.ExpressApp.Editors;
 using Xunit;
 
 namespace PelriNo.Tests
@@ -144,6 +145,89 @@ namespace PelriNo.Tests
             view.SetRowCellValue(0, "TakenAmt", 90m);
             Assert.Equal(30m, item.TakenAmt);
             Assert.True(item.Checked);
+        }
+    
+        class FilePayrollImport : PelriNo.GL.Win.Controllers.WinImportFromSysaVelPayrollController
+        {
+            public string FileName;
+            protected override System.IO.Stream GetFileStream() => System.IO.File.OpenRead(FileName);
+        }
+
+        [Fact]
+        public void PayrollJournalFileBecomesANewGeneralJournalWithItsLines()
+        {
+            IObjectSpace os = Start();
+            Account(os, "900-100", "Salaries"); Account(os, "300-100", "Bank");
+            os.CommitChanges();
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
+            System.IO.File.WriteAllText(file, "<PayrollJournal Date=\"2026-03-31\" Description=\"March payroll\">" +
+                "<Line Account=\"900-100\" Description=\"Salaries\" Debit=\"5000\"/><Line Account=\"300-100\" Description=\"Net pay\" Credit=\"5000\"/></PayrollJournal>");
+            application.ShowViewStrategy = new ShowViewStrategyBase(application);
+            Window window = application.CreateWindow(TemplateContext.View, null, true);
+            window.SetView(application.CreateListView(os, typeof(Journal), true));
+            var import = new FilePayrollImport { FileName = file };
+            window.RegisterControllers(new[] { import });
+
+            Assert.True(((DevExpress.ExpressApp.Actions.SimpleAction)import.Actions["ImportFromSysaVelPayroll"]).DoExecute());
+            System.IO.File.Delete(file);
+
+            Journal journal = (Journal)application.ShowViewStrategy.Windows.Last().View.CurrentObject;
+            Assert.Equal(new DateTime(2026, 3, 31), journal.DocDate);
+            Assert.Equal("March payroll", journal.Description);
+            Assert.Equal(new[] { "900-100:5000:0", "300-100:0:5000" }, journal.Details.Select(d => d.GLAccount.GLAccountCode + ":" + d.DebitForeign.ToString("0") + ":" + d.CreditForeign.ToString("0")).ToArray());
+        }
+
+        [Fact]
+        public void AccountCodeMaskRateOptionPaymentInfoAndStockValueEditorsWork()
+        {
+            IObjectSpace os = Start();
+            var session = ((XPObjectSpace)os).Session;
+            SystemData.SetSystemData(session, "AccountCodeFormat", "000-000");
+            PaymentReceiptInfo info = os.CreateObject<PaymentReceiptInfo>();
+            info.Description = "Ace Supplies";
+            os.CommitChanges();
+
+            // The account code takes the mask of the system options.
+            var code = (DevExpress.XtraEditors.BaseEdit)((PropertyEditor)OpenDetailView(os, Account(os, "300-000")).FindItem("GLAccountCode")).Control;
+            Assert.Equal("000-000", ((DevExpress.XtraEditors.Repository.RepositoryItemTextEdit)code.Properties).Mask.EditMask);
+
+            // The rate option offers every rate type but NONE as a radio button and writes the choice at once.
+            var option = os.CreateObject<JournalCurrencyRateOption>();
+            var rate = (PelriNo.GL.Win.Editors.JournalCurrencyRateOptionRadioGroupPropertyEditor)OpenDetailView(os, option).FindItem("RateType");
+            Assert.Equal(new object[] { RateType.Purchase, RateType.Sales, RateType.PurchaseDate, RateType.SalesDate },
+                rate.Control.Properties.Items.Cast<DevExpress.XtraEditors.Controls.RadioGroupItem>().Select(i => i.Value).ToArray());
+            rate.Control.EditValue = RateType.Sales;
+            Assert.Equal(RateType.Sales, option.RateType);
+
+            // The payment info lists the saved descriptions; a name typed as one of them links it.
+            var payment = os.CreateObject<Payment>();
+            var name = (PelriNo.GL.Win.Controls.PaymentReceiptInfoEdit)((PropertyEditor)OpenDetailView(os, payment).FindItem("CreditorName")).Control;
+            typeof(System.Windows.Forms.Control).GetMethod("OnCreateControl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(name, null); // as when the form shows
+            Assert.Equal(new object[] { "Ace Supplies" }, name.Properties.Items.Cast<object>().ToArray());
+            name.EditValue = "Ace Supplies";
+            payment.CreditorName = "Ace Supplies";
+            Assert.Equal(info.Id, payment.PaymentReceiptInfo.Id);
+
+            // The month-end stock value button asks first; its balance comes from a server function.
+            var link = os.CreateObject<StockAccountLink>();
+            link.StockYear = 2026;
+            MonthlyStockValueDataItem march = link.MonthlyStockValueCollection[2];
+            var stock = (PelriNo.Base.Win.Editors.ButtonEditEx)((PropertyEditor)OpenDetailView(os, march).FindItem("StockValue")).Control;
+            AnsweringMessaging.Instance.Messages.Clear();
+            AnsweringMessaging.Instance.Answer = System.Windows.Forms.DialogResult.No;
+            stock.PerformClick(stock.Properties.Buttons[0]);
+            AnsweringMessaging.Instance.Answer = System.Windows.Forms.DialogResult.Yes;
+            Assert.Contains("[March 2026]", AnsweringMessaging.Instance.Messages.Single());
+            Assert.Equal(0m, march.StockValue);
+        }
+
+        DetailView OpenDetailView(IObjectSpace os, object obj)
+        {
+            DetailView view = application.CreateDetailView(os, obj, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, false);
+            window.SetView(view);
+            view.CreateControls();
+            return view;
         }
     }
 }
