@@ -221,10 +221,29 @@ namespace PelriNo.Tests
             Assert.Equal(0m, march.StockValue);
         }
 
+        [Fact]
+        public void CashFlowForecastAdvisorInquiryLaysOutItsRowsAndNamesTheColumnsAfterThePeriods()
+        {
+            IObjectSpace os = Start();
+            var advisor = os.CreateObject<CashFlowForecastAdvisor>();
+            advisor.Date = new DateTime(2026, 3, 2); advisor.Frequency = PelriNo.Enums.ForecastFrequency.Weekly; advisor.ColumnNumber = 3;
+            os.CommitChanges();
+            DetailView view = OpenDetailView(os, advisor);
+
+            Assert.True(((DevExpress.ExpressApp.Actions.SimpleAction)window.GetController<PelriNo.GL.Win.Controllers.CashFlowForecastAdvisorInquiryMasterColumnCaptionViewController>().Actions["CashFlowForecastAdvisorInquiry"]).DoExecute());
+
+            Assert.Equal(new[] { "CASH BALANCE B/F", "CASH INFLOWS", "EXPENSES", "CASH AVAILABLE", "CASH OUTFLOWS", "CASH BALANCE C/F" }, advisor.InquiryData.Select(d => d.ForecastType).ToArray());
+            var columns = ((ListView)((ListPropertyEditor)view.FindItem("InquiryData")).Frame.View).Model.Columns;
+            Assert.Equal(new[] { "Current", "09-Mar-26", "16-Mar-26" }, new[] { "Amount1", "Amount2", "Amount3" }.Select(c => columns[c].Caption).ToArray());
+            Assert.Equal(-1, columns["Amount4"].Index);
+        }
+
+        Window window;
+
         DetailView OpenDetailView(IObjectSpace os, object obj)
         {
             DetailView view = application.CreateDetailView(os, obj, true);
-            Window window = application.CreateWindow(TemplateContext.View, null, false);
+            window = application.CreateWindow(TemplateContext.View, null, false);
             window.SetView(view);
             view.CreateControls();
             return view;
