@@ -270,7 +270,7 @@ namespace DevExpress.ExpressApp.Model
         {
             object visible = AttributeValue(member.Attributes, listView ? "VisibleInListViewAttribute" : "VisibleInDetailViewAttribute", "Value");
             if (visible is bool b) return b;
-            return !member.IsKey && !(listView && member.IsList);
+            return !member.IsKey && !(listView && (member.IsList || !member.MemberType.IsArray && typeof(System.Collections.IList).IsAssignableFrom(member.MemberType)));
         }
     }
 }
