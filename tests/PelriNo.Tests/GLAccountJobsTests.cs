@@ -238,6 +238,58 @@ namespace PelriNo.Tests
             Assert.Equal(-1, columns["Amount4"].Index);
         }
 
+        [Fact]
+        public void ChartOfAccountsTreeMovesADroppedAccountAndRefusesARootAUsedAccountOrADifferentType()
+        {
+            IObjectSpace os = Start();
+            var sa = (SpecialAccounts)Activator.CreateInstance(typeof(SpecialAccounts), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
+            sa.Id = (int)SAType.BAC; sa.SpecialAccountCode = nameof(SAType.BAC);
+            os.CommitChanges();
+            GLAccount parent = Account(os, "300-000", "Cash"), leaf = Account(os, "300-100", "Petty cash"), other = Account(os, "310-000", "Deposits"), bank = Account(os, "320-000", "Bank");
+            parent.ParentId = other.ParentId = bank.ParentId = type.Id;
+            leaf.ParentId = parent.Id;
+            bank.SACode = SAType.BAC;
+            os.CommitChanges();
+
+            var chart = new ChartOfAccountTree();
+            chart.PopulateNodes(os);
+            var source = new NonPersistentCollectionSource(os, typeof(ChartOfAccountTreeDataItem));
+            source.SetSource(chart.AllNodes);
+            ListView view = application.CreateListView(application.GetListViewId(typeof(ChartOfAccountTreeDataItem)), source, true);
+            window = application.CreateWindow(TemplateContext.View, null, true);
+            window.SetView(view);
+            view.CreateControls();
+            var tree = ((DevExpress.ExpressApp.TreeListEditors.Win.TreeListEditor)view.Editor).TreeList;
+            using (var form = new System.Windows.Forms.Form { Width = 600, Height = 400 })
+            {
+                form.Controls.Add(tree);
+                form.Show();
+                DevExpress.XtraTreeList.Nodes.TreeListNode Node(string name) => tree.Nodes.SelectMany(r => new[] { r }.Concat(r.Nodes.SelectMany(n => new[] { n }.Concat(n.Nodes)))).Single(n => ((ChartOfAccountTreeDataItem)((DevExpress.ExpressApp.TreeListEditors.Win.ObjectTreeListNode)n).Object).Name == name);
+                string Drop(string dragged, string target)
+                {
+                    AnsweringMessaging.Instance.Messages.Clear();
+                    tree.ExpandAll();
+                    var bounds = Node(target).Bounds;
+                    System.Windows.Forms.Cursor.Position = tree.PointToScreen(new System.Drawing.Point(bounds.X + 5, bounds.Y + bounds.Height / 2));
+                    var data = new System.Windows.Forms.DataObject();
+                    data.SetData(typeof(DevExpress.ExpressApp.TreeListEditors.Win.ObjectTreeListNode), Node(dragged));
+                    typeof(System.Windows.Forms.Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, new object[] { new System.Windows.Forms.DragEventArgs(data, 0, 0, 0, System.Windows.Forms.DragDropEffects.Move, System.Windows.Forms.DragDropEffects.Move) });
+                    return string.Join("|", AnsweringMessaging.Instance.Messages);
+                }
+
+                Assert.Equal("You cannot move Current Assets because it is a system default GLAccount", Drop("Current Assets", "Deposits"));
+                Assert.Equal("Are you sure you want to move Petty cash to Deposits", Drop("Petty cash", "Deposits"));
+                Assert.Equal(other.Id, new Session().GetObjectByKey<GLAccount>(leaf.Id).ParentId);
+
+                local.ForexGainAccount = leaf;
+                os.CommitChanges();
+                Assert.Equal("This account is being used as Foreign Gain/Loss account.", Drop("Petty cash", "Cash"));
+                // A parent whose account is in use below it goes only under an account of its own kind.
+                Assert.StartsWith("Can not hook a GL Account", Drop("Deposits", "Bank"));
+                Assert.Equal(type.Id, new Session().GetObjectByKey<GLAccount>(other.Id).ParentId);
+            }
+        }
+
         Window window;
 
         DetailView OpenDetailView(IObjectSpace os, object obj)
