@@ -290,6 +290,52 @@ namespace PelriNo.Tests
             }
         }
 
+        [Fact]
+        public void TrialBalanceSumsTheMonthsAndZoomsIntoTheLedgerOfTheRowUnderTheMouse()
+        {
+            IObjectSpace os = Start();
+            SystemData.SetSystemData(((XPObjectSpace)os).Session, "CountryCode", "MY");
+            GLAccount cash = Account(os, "300-000", "Cash"), sales = Account(os, "500-000", "Sales");
+            DateTime working = PelriNo.Sys.GlobalData.AccountDate.CurrentWorkingDate.Date;
+            foreach (var (account, debit, credit, date) in new[] { (cash, 100m, 0m, working), (sales, 0m, 100m, working), (sales, 0m, 40m, working.AddYears(-1)) })
+            {
+                var posting = os.CreateObject<PelriNo.BO.Posting.GLTransaction>();
+                posting.GLAccount = account; posting.Currency = local; posting.PostingDate = date;
+                posting.DocumentId = posting.SourceKey = Guid.NewGuid(); posting.DebitLocal = debit; posting.CreditLocal = credit;
+            }
+            os.CommitChanges();
+
+            var monthly = new SYSAVEL.ERP.Reports.GL.Filters.MonthlyTrialBalanceFilter { Year = working.Year };
+            monthly.Inquiry();
+            string month = working.ToString("MMM", System.Globalization.CultureInfo.InvariantCulture);
+            Assert.Equal(new[] { "300-000 " + month + " 100/0", "500-000 " + month + " 0/100", "300-000 YEAR-TO-DATE 100/0", "500-000 YEAR-TO-DATE 0/100" },
+                monthly.InquiryResult.Select(r => r.AccountCode + " " + r.Category + " " + r.Debit.ToString("0") + "/" + r.Credit.ToString("0")).ToArray());
+
+            application.ShowViewStrategy = new ShowViewStrategyBase(application);
+            var source = new NonPersistentCollectionSource(os, typeof(SYSAVEL.ERP.Reports.GL.BO.TrialBalanceResults));
+            source.SetSource(new[] { "300-000", "500-000" }.Select(c => new SYSAVEL.ERP.Reports.GL.BO.TrialBalanceResults { GLAccountCode = c }).ToList());
+            ListView view = application.CreateListView(application.GetListViewId(typeof(SYSAVEL.ERP.Reports.GL.BO.TrialBalanceResults)), source, true);
+            window = application.CreateWindow(TemplateContext.View, null, true);
+            window.SetView(view);
+            view.CreateControls();
+            var grid = ((DevExpress.ExpressApp.Win.Editors.GridListEditor)view.Editor).Grid;
+            using (var form = new System.Windows.Forms.Form { Width = 600, Height = 400 })
+            {
+                form.Controls.Add(grid);
+                form.Show();
+                var cell = grid.GetCellDisplayRectangle(0, 1, false);
+                System.Windows.Forms.Cursor.Position = grid.PointToScreen(new System.Drawing.Point(cell.X + cell.Width / 2, cell.Y + cell.Height / 2));
+
+                Assert.True(window.GetController<PelriNo.GL.Win.Controllers.ZoomInTrialBalanceController>().ZoomInTrialBalance.DoExecute());
+            }
+
+            var ledgerFilter = (SYSAVEL.ERP.Reports.GL.Filters.GeneralLedgerFilter)application.ShowViewStrategy.Windows[0].View.CurrentObject;
+            Assert.Equal(new DateTime(working.Year, working.Month, 1), ledgerFilter.DateFrom);
+            Assert.Equal(sales.Id, ledgerFilter.AccountFrom.Id);
+            var ledger = (ListView)application.ShowViewStrategy.Windows[1].View;
+            Assert.Equal(new[] { 100m }, ledger.CollectionSource.List.Cast<PelriNo.BO.Posting.GLTransaction>().Select(t => t.CreditLocal).ToArray());
+        }
+
         Window window;
 
         DetailView OpenDetailView(IObjectSpace os, object obj)
