@@ -1,17 +1,19 @@
 using System;
 using System.Globalization;
 using System.Windows.Forms;
+using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Xpo;
+using DevExpress.Persistent.Base;
 using DevExpress.Spreadsheet;
 
 namespace PelriNo.ImportExport.Win.Wizard
 {
     /// <summary>
     /// Imports objects of a type from a spreadsheet: the first row names the members (by member
-    /// name), each further row creates one object with the values of its plain (not reference)
-    /// members. The changes are committed every BatchCommitCount objects (0: once, at the end).
+    /// name), each further row creates one object with the values of its plain members and its
+    /// references given by their friendly key (e.g. an account type by its code). The changes are committed every BatchCommitCount objects (0: once, at the end).
     /// </summary>
     public class ExcelmportWizard : Form
     {
@@ -56,6 +58,9 @@ namespace PelriNo.ImportExport.Win.Wizard
                 {
                     var member = _typeInfo.FindMember(sheet.Cells[0, column].DisplayText.Trim());
                     string text = sheet.Cells[row, column].DisplayText;
+                    var key = member?.MemberTypeInfo?.FindAttribute<FriendlyKeyPropertyAttribute>();
+                    if (key != null && !string.IsNullOrEmpty(text))
+                        member.SetValue(obj, _objectSpace.FindObject(member.MemberType, new BinaryOperator(key.MemberName, text)));
                     if (member == null || !(member.MemberType.IsPrimitive || member.MemberType.IsEnum || member.MemberType == typeof(string) || member.MemberType == typeof(decimal) || member.MemberType == typeof(DateTime)) || string.IsNullOrEmpty(text))
                         continue;
                     member.SetValue(obj, member.MemberType.IsEnum ? Enum.Parse(member.MemberType, text, true) : Convert.ChangeType(text, member.MemberType, CultureInfo.InvariantCulture));
