@@ -336,6 +336,31 @@ namespace PelriNo.Tests
             Assert.Equal(new[] { 100m }, ledger.CollectionSource.List.Cast<PelriNo.BO.Posting.GLTransaction>().Select(t => t.CreditLocal).ToArray());
         }
 
+        [Fact]
+        public void ChartOfAccountImportWizardCreatesAnAccountPerSpreadsheetRow()
+        {
+            IObjectSpace os = Start();
+            os.CommitChanges();
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+            var book = new DevExpress.Spreadsheet.Workbook();
+            var rows = new DataTable();
+            rows.Columns.Add("GLAccountCode"); rows.Columns.Add("Description"); rows.Columns.Add("AccountType"); rows.Columns.Add("Currency");
+            rows.Rows.Add("400-100", "Sales", "CA", "MYR"); rows.Rows.Add("400-200", "Sales returns", "CA", "MYR");
+            book.Worksheets[0].Import(rows, true, 0, 0);
+            book.SaveDocument(file);
+
+            // The controller shows this wizard as a dialog; here the file is typed in and Import pressed.
+            using (var wizard = new PelriNo.ImportExport.Win.Wizard.ExcelmportWizard((XPObjectSpace)application.CreateObjectSpace(typeof(GLAccount)), DevExpress.ExpressApp.XafTypesInfo.Instance.FindTypeInfo(typeof(GLAccount)), application, null))
+            {
+                wizard.Show();
+                wizard.Controls.OfType<System.Windows.Forms.TextBox>().Single().Text = file;
+                wizard.Controls.OfType<System.Windows.Forms.Button>().Single(b => b.Text == "Import").PerformClick();
+            }
+            System.IO.File.Delete(file);
+
+            Assert.Equal(new[] { "400-100 Sales CA", "400-200 Sales returns CA" }, new XPQuery<GLAccount>(new Session()).OrderBy(a => a.GLAccountCode).Select(a => a.GLAccountCode + " " + a.Description + " " + a.AccountType.AccountCode).ToArray());
+        }
+
         Window window;
 
         DetailView OpenDetailView(IObjectSpace os, object obj)
