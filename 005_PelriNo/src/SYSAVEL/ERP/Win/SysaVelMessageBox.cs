@@ -3,7 +3,8 @@ using System.Windows.Forms;
 namespace SYSAVEL.ERP.Win
 {
     /// <summary>
-    /// The program's message box, captioned with the program's name unless a caption is given.
+    /// The program's message box, captioned with the program's name unless a caption is given;
+    /// shown through the application's messaging.
     /// </summary>
     public static class SysaVelMessageBox
     {
@@ -29,7 +30,7 @@ namespace SYSAVEL.ERP.Win
 
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
         {
-            return MessageBox.Show(text, caption, buttons, icon, defaultButton);
+            return DevExpress.ExpressApp.Win.Core.Messaging.DefaultMessaging.Show(text, caption, buttons, icon);
         }
     }
 }
