@@ -361,6 +361,43 @@ namespace PelriNo.Tests
             Assert.Equal(new[] { "400-100 Sales CA", "400-200 Sales returns CA" }, new XPQuery<GLAccount>(new Session()).OrderBy(a => a.GLAccountCode).Select(a => a.GLAccountCode + " " + a.Description + " " + a.AccountType.AccountCode).ToArray());
         }
 
+        [Fact]
+        public void BudgetFormSavesAYearByMonthAndExportsAndImportsIt()
+        {
+            IObjectSpace os = Start();
+            var session = ((XPObjectSpace)os).Session;
+            SystemData.SetSystemData(session, "FiscalStartYear", 2026);
+            SystemData.SetSystemData(session, "FiscalStartMonth", 1);
+            type.Id = Guid.NewGuid();
+            GLAccount sales = Account(os, "500-000", "Sales");
+            sales.ParentId = type.Id;
+            os.CommitChanges();
+            application.ProcessShortcut(new ViewShortcut("MonthlyBudget_ListView", null));
+            using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance.BudgetForm>().Single())
+            {
+                var budgets = (SYSAVEL.ERP.BusinessObjects.GL.MonthlyBudgetObjects)typeof(SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance.BudgetForm).GetField("_dataSource", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                DataRow row = budgets.Source.Cast<DataRowView>().Single(r => "500-000".Equals(r["GLAccountCode"])).Row;
+                row["Jan"] = 1000m; row["Feb"] = 1200m;
+                AnsweringMessaging.Instance.Messages.Clear();
+                form.Save();
+                Assert.Equal("Budget has been updated successfully.", AnsweringMessaging.Instance.Messages.Single());
+                Assert.Equal(new[] { "1:1000", "2:1200" }, new XPQuery<MonthlyBudget>(new Session()).Where(b => b.BudgetYear == budgets.BudgetYear).OrderBy(b => b.BudgetMonth).Select(b => b.BudgetMonth + ":" + b.BudgetValue.ToString("0")).ToArray());
+
+                // What is exported comes back on import, over the months cleared since.
+                foreach (var (export, import, extension) in new[] { ("ExportXml", "ImportXml", ".xml"), ("ExportExcel", "ImportExcel", ".xlsx") })
+                {
+                    string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + extension);
+                    typeof(SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance.BudgetForm).GetMethod(export, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { file });
+                    row["Jan"] = DBNull.Value; row["Feb"] = 5m;
+                    typeof(SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance.BudgetForm).GetMethod(import, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { file, false });
+                    System.IO.File.Delete(file);
+                    Assert.Equal(new[] { 1000m, 5m }, new[] { Convert.ToDecimal(row["Jan"]), Convert.ToDecimal(row["Feb"]) });
+                    row["Feb"] = 1200m;
+                }
+                form.Close();
+            }
+        }
+
         Window window;
 
         DetailView OpenDetailView(IObjectSpace os, object obj)
