@@ -91,7 +91,9 @@ namespace PelriNo.Sys.Helpers
 
         public static void ShowForm<TForm>(System.Windows.Forms.IWin32Window owner) where TForm : System.Windows.Forms.Form, new()
         {
-            new TForm().Show(owner);
+            TForm form = new TForm();
+            (form as SYSAVEL.ERP.Win.Forms.IApplicationForm)?.Setup(GlobalData.Application);
+            form.Show(owner);
         }
     }
 }
