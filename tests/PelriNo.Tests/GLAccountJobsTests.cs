@@ -264,28 +264,15 @@ namespace PelriNo.Tests
             {
                 form.Controls.Add(tree);
                 form.Show();
-                DevExpress.XtraTreeList.Nodes.TreeListNode Node(string name) => tree.Nodes.SelectMany(r => new[] { r }.Concat(r.Nodes.SelectMany(n => new[] { n }.Concat(n.Nodes)))).Single(n => ((ChartOfAccountTreeDataItem)((DevExpress.ExpressApp.TreeListEditors.Win.ObjectTreeListNode)n).Object).Name == name);
-                string Drop(string dragged, string target)
-                {
-                    AnsweringMessaging.Instance.Messages.Clear();
-                    tree.ExpandAll();
-                    var bounds = Node(target).Bounds;
-                    System.Windows.Forms.Cursor.Position = tree.PointToScreen(new System.Drawing.Point(bounds.X + 5, bounds.Y + bounds.Height / 2));
-                    var data = new System.Windows.Forms.DataObject();
-                    data.SetData(typeof(DevExpress.ExpressApp.TreeListEditors.Win.ObjectTreeListNode), Node(dragged));
-                    typeof(System.Windows.Forms.Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, new object[] { new System.Windows.Forms.DragEventArgs(data, 0, 0, 0, System.Windows.Forms.DragDropEffects.Move, System.Windows.Forms.DragDropEffects.Move) });
-                    return string.Join("|", AnsweringMessaging.Instance.Messages);
-                }
-
-                Assert.Equal("You cannot move Current Assets because it is a system default GLAccount", Drop("Current Assets", "Deposits"));
-                Assert.Equal("Are you sure you want to move Petty cash to Deposits", Drop("Petty cash", "Deposits"));
+                Assert.Equal("You cannot move Current Assets because it is a system default GLAccount", Drop(tree, "Name", "Current Assets", "Deposits"));
+                Assert.Equal("Are you sure you want to move Petty cash to Deposits", Drop(tree, "Name", "Petty cash", "Deposits"));
                 Assert.Equal(other.Id, new Session().GetObjectByKey<GLAccount>(leaf.Id).ParentId);
 
                 local.ForexGainAccount = leaf;
                 os.CommitChanges();
-                Assert.Equal("This account is being used as Foreign Gain/Loss account.", Drop("Petty cash", "Cash"));
+                Assert.Equal("This account is being used as Foreign Gain/Loss account.", Drop(tree, "Name", "Petty cash", "Cash"));
                 // A parent whose account is in use below it goes only under an account of its own kind.
-                Assert.StartsWith("Can not hook a GL Account", Drop("Deposits", "Bank"));
+                Assert.StartsWith("Can not hook a GL Account", Drop(tree, "Name", "Deposits", "Bank"));
                 Assert.Equal(type.Id, new Session().GetObjectByKey<GLAccount>(other.Id).ParentId);
             }
         }
@@ -396,6 +383,56 @@ namespace PelriNo.Tests
                 }
                 form.Close();
             }
+        }
+
+        [Fact]
+        public void ChartOfAccountsFormMovesADroppedAccountAndRefusesARootAUsedTargetOrADifferentType()
+        {
+            IObjectSpace os = Start();
+            var session = ((XPObjectSpace)os).Session;
+            SystemData.SetSystemData(session, "FiscalStartYear", 2026);
+            SystemData.SetSystemData(session, "FiscalStartMonth", 1);
+            var sa = (SpecialAccounts)Activator.CreateInstance(typeof(SpecialAccounts), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { session }, null);
+            sa.Id = (int)SAType.BAC; sa.SpecialAccountCode = nameof(SAType.BAC);
+            type.Id = Guid.NewGuid();
+            os.CommitChanges();
+            GLAccount cash = Account(os, "300-000", "Cash"), petty = Account(os, "300-100", "Petty cash"), deposits = Account(os, "310-000", "Deposits"), bank = Account(os, "320-000", "Bank");
+            cash.ParentId = deposits.ParentId = bank.ParentId = type.Id;
+            petty.ParentId = cash.Id;
+            bank.SACode = SAType.BAC;
+            local.ForexGainAccount = petty;
+            os.CommitChanges();
+
+            // The tree's look-up lists read through a database connection (see README): that failure is kept from the message box.
+            System.Threading.ThreadExceptionEventHandler handler = (o, e) => { };
+            System.Windows.Forms.Application.ThreadException += handler;
+            try { application.ProcessShortcut(new ViewShortcut("ChartOfAccountTreeDataItem_ListView", null)); }
+            finally { System.Windows.Forms.Application.ThreadException -= handler; }
+            using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.ChartOfAccounts>().Single())
+            {
+                var tree = form.Controls.Find("GLAccounts_tree", true).OfType<DevExpress.XtraTreeList.TreeList>().Single();
+                Assert.Equal("You cannot move Current Assets because it is a system default GLAccount", Drop(tree, "Description", "Current Assets", "Cash"));
+                Assert.Equal("Are you sure you want to move Deposits to Cash", Drop(tree, "Description", "Deposits", "Cash"));
+                Assert.Equal(cash.Id, new Session().GetObjectByKey<GLAccount>(deposits.Id).ParentId);
+                Assert.Equal("This account is being used as Foreign Gain/Loss account.", Drop(tree, "Description", "Bank", "Petty cash"));
+                Assert.StartsWith("Can not hook a GL Account", Drop(tree, "Description", "Cash", "Bank"));
+                Assert.Equal(type.Id, new Session().GetObjectByKey<GLAccount>(cash.Id).ParentId);
+                form.Close();
+            }
+        }
+
+        static string Drop(DevExpress.XtraTreeList.TreeList tree, string column, string dragged, string target)
+        {
+            DevExpress.XtraTreeList.Nodes.TreeListNode Node(string name) => tree.Nodes.SelectMany(r => new[] { r }.Concat(r.Nodes.SelectMany(n => new[] { n }.Concat(n.Nodes)))).Single(n => name.Equals(n.GetValue(column)));
+            AnsweringMessaging.Instance.Messages.Clear();
+            tree.ExpandAll();
+            var bounds = Node(target).Bounds;
+            System.Windows.Forms.Cursor.Position = tree.PointToScreen(new System.Drawing.Point(bounds.X + 5, bounds.Y + bounds.Height / 2));
+            var data = new System.Windows.Forms.DataObject();
+            data.SetData(typeof(DevExpress.XtraTreeList.Nodes.TreeListNode), Node(dragged));
+            data.SetData(Node(dragged).GetType(), Node(dragged));
+            typeof(System.Windows.Forms.Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, new object[] { new System.Windows.Forms.DragEventArgs(data, 0, 0, 0, System.Windows.Forms.DragDropEffects.Move, System.Windows.Forms.DragDropEffects.Move) });
+            return string.Join("|", AnsweringMessaging.Instance.Messages);
         }
 
         Window window;
