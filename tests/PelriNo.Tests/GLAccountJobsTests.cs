@@ -153,28 +153,40 @@ namespace PelriNo.Tests
             protected override System.IO.Stream GetFileStream() => System.IO.File.OpenRead(FileName);
         }
 
+        class FileCloudPayrollImport : PelriNo.GL.Win.Controllers.WinImportFromCloudPayrollController
+        {
+            public string FileName;
+            protected override string GetContent() => System.IO.File.ReadAllText(FileName);
+        }
+
         [Fact]
         public void PayrollJournalFileBecomesANewGeneralJournalWithItsLines()
         {
             IObjectSpace os = Start();
             Account(os, "900-100", "Salaries"); Account(os, "300-100", "Bank");
             os.CommitChanges();
-            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
-            System.IO.File.WriteAllText(file, "<PayrollJournal Date=\"2026-03-31\" Description=\"March payroll\">" +
-                "<Line Account=\"900-100\" Description=\"Salaries\" Debit=\"5000\"/><Line Account=\"300-100\" Description=\"Net pay\" Credit=\"5000\"/></PayrollJournal>");
             application.ShowViewStrategy = new ShowViewStrategyBase(application);
-            Window window = application.CreateWindow(TemplateContext.View, null, true);
+            window = application.CreateWindow(TemplateContext.View, null, true);
             window.SetView(application.CreateListView(os, typeof(Journal), true));
-            var import = new FilePayrollImport { FileName = file };
-            window.RegisterControllers(new[] { import });
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            var xml = new FilePayrollImport { FileName = file + ".xml" };
+            var json = new FileCloudPayrollImport { FileName = file + ".json" };
+            System.IO.File.WriteAllText(xml.FileName, "<PayrollJournal Date=\"2026-03-31\" Description=\"March payroll\">" +
+                "<Line Account=\"900-100\" Description=\"Salaries\" Debit=\"5000\"/><Line Account=\"300-100\" Description=\"Net pay\" Credit=\"5000\"/></PayrollJournal>");
+            System.IO.File.WriteAllText(json.FileName, "{\"Date\": \"2026-03-31\", \"Description\": \"March payroll\", \"Lines\": [" +
+                "{\"Account\": \"900-100\", \"Description\": \"Salaries\", \"Debit\": 5000}, {\"Account\": \"300-100\", \"Description\": \"Net pay\", \"Credit\": 5000}]}");
+            window.RegisterControllers(new ViewController[] { xml, json });
 
-            Assert.True(((DevExpress.ExpressApp.Actions.SimpleAction)import.Actions["ImportFromSysaVelPayroll"]).DoExecute());
-            System.IO.File.Delete(file);
-
-            Journal journal = (Journal)application.ShowViewStrategy.Windows.Last().View.CurrentObject;
-            Assert.Equal(new DateTime(2026, 3, 31), journal.DocDate);
-            Assert.Equal("March payroll", journal.Description);
-            Assert.Equal(new[] { "900-100:5000:0", "300-100:0:5000" }, journal.Details.Select(d => d.GLAccount.GLAccountCode + ":" + d.DebitForeign.ToString("0") + ":" + d.CreditForeign.ToString("0")).ToArray());
+            foreach (var (import, action) in new[] { ((ViewController)xml, "ImportFromSysaVelPayroll"), (json, "ImportFromCloudPayroll") })
+            {
+                Assert.True(((DevExpress.ExpressApp.Actions.SimpleAction)import.Actions[action]).DoExecute());
+                Journal journal = (Journal)application.ShowViewStrategy.Windows.Last().View.CurrentObject;
+                Assert.Equal(new DateTime(2026, 3, 31), journal.DocDate);
+                Assert.Equal("March payroll", journal.Description);
+                Assert.Equal(new[] { "900-100:5000:0", "300-100:0:5000" }, journal.Details.Select(d => d.GLAccount.GLAccountCode + ":" + d.DebitForeign.ToString("0") + ":" + d.CreditForeign.ToString("0")).ToArray());
+            }
+            System.IO.File.Delete(xml.FileName);
+            System.IO.File.Delete(json.FileName);
         }
 
         [Fact]
