@@ -25,7 +25,7 @@ namespace DevExpress.ExpressApp.Win
         readonly Panel viewHost = new Panel { Dock = DockStyle.Fill };
         readonly FlowLayoutPanel dialogButtons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36, Visible = false };
         View view;
-        bool closingByFrame;
+        bool closingByFrame, closing;
 
         public FrameTemplate(WinApplication application, Frame frame)
         {
@@ -71,7 +71,7 @@ namespace DevExpress.ExpressApp.Win
         /// <summary>Shows the frame's (new) view.</summary>
         public void SetView(View newView)
         {
-            if (view != null) view.SelectionChanged -= OnViewChanged;
+            if (view != null) { view.SelectionChanged -= OnViewChanged; view.Closed -= OnViewClosed; }
             viewHost.Controls.Clear();
             view = newView;
             if (view == null) { UpdateActions(); return; }
@@ -82,11 +82,24 @@ namespace DevExpress.ExpressApp.Win
             if (frame is Window) Text = view.Caption ?? Text;
             view.SelectionChanged += OnViewChanged;
             view.CurrentObjectChanged += OnViewChanged;
+            view.Closed += OnViewClosed;
             if (view.ObjectSpace != null) view.ObjectSpace.ObjectChanged += (s, e) => UpdateActions();
             UpdateActions();
         }
 
         void OnViewChanged(object sender, EventArgs e) => UpdateActions();
+
+        /// <summary>A view closed by the program (Save and Close, Delete) closes the window it is shown in, unless the window is closing already.</summary>
+        void OnViewClosed(object sender, EventArgs e)
+        {
+            if (!(frame is Window window) || window.IsMain || !IsHandleCreated) return;
+            BeginInvoke((Action)(() =>
+            {
+                if (closing || window.IsDisposed) return;
+                closing = true;
+                window.Close();
+            }));
+        }
 
         /// <summary>The control of a view: a list view's grid, or a detail view's editors in a layout.</summary>
         Control ControlOf(View shown, Frame owner)
