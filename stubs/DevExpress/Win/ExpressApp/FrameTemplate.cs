@@ -148,6 +148,7 @@ namespace DevExpress.ExpressApp.Win
                     continue;
                 }
                 ToolStripItem item = ItemFor(action);
+                if (item == null) continue;
                 item.Enabled = action.Enabled;
                 item.ToolTipText = action.ToolTip;
                 bar.Items.Add(item);
@@ -156,7 +157,7 @@ namespace DevExpress.ExpressApp.Win
             bar.Visible = bar.Items.Count > 0;
         }
 
-        /// <summary>A toolbar entry that runs the action when clicked.</summary>
+        /// <summary>A toolbar entry that runs the action when clicked; none for a choice action without items.</summary>
         ToolStripItem ItemFor(ActionBase action)
         {
             string caption = action.Caption ?? action.Id;
@@ -166,8 +167,7 @@ namespace DevExpress.ExpressApp.Win
                     var menu = new ToolStripDropDownButton(caption);
                     foreach (ChoiceActionItem choiceItem in choice.Items.Where(i => i.Active))
                         menu.DropDownItems.Add(MenuItemFor(choice, choiceItem));
-                    if (menu.DropDownItems.Count == 0) return new ToolStripButton(caption, null, (s, e) => Run(() => choice.DoExecute(choice.SelectedItem)));
-                    return menu;
+                    return menu.DropDownItems.Count == 0 ? null : menu;
                 case ParametrizedAction parametrized:
                     var host = new ToolStripTextBox { ToolTipText = caption };
                     host.KeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) Run(() => parametrized.DoExecute(ParameterValue(parametrized, host.Text))); };
