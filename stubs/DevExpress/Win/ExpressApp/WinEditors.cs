@@ -247,7 +247,7 @@ namespace DevExpress.ExpressApp.Win.Editors
             {
                 if (ReferenceEquals(focusedObject, value)) return;
                 focusedObject = value;
-                if (GridView != null && !syncing)
+                if (GridView != null && !syncing && value != null)
                 {
                     syncing = true;
                     try

@@ -562,7 +562,12 @@ namespace DevExpress.XtraGrid.Views.Grid
         public override void RefreshData()
         {
             if (Grid?.DataSource == null) return;
-            if (Grid.BindingContext?[Grid.DataSource] is CurrencyManager manager) manager.Refresh();
+            if (Grid.BindingContext?[Grid.DataSource] is CurrencyManager manager)
+            {
+                // The focused row is gone from a shorter list: leave it before the rows are rebuilt (Mono's grid leaves it after).
+                if (Grid.CurrentCellAddress.Y >= manager.List.Count) Grid.CurrentCell = null;
+                manager.Refresh();
+            }
             Grid.Invalidate();
         }
         public void RefreshRow(int rowHandle) { if (IsValidRowHandle(rowHandle)) Grid.InvalidateRow(rowHandle); }
