@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Xpo;
+using DevExpress.Xpo;
 using PelriNo.BO;
 using PelriNo.BO.AR;
 using PelriNo.BO.GL;
@@ -68,6 +69,23 @@ namespace PelriNo.Tests
             window.SetView(view);
             view.CreateControls();
             return window;
+        }
+
+        /// <summary>Shows windows without forms; a dialog is answered at once: OK when it may be accepted, else Cancel.</summary>
+        class AnsweringDialogs : ShowViewStrategyBase
+        {
+            public AnsweringDialogs(XafApplication application) : base(application) { }
+            public readonly System.Collections.Generic.List<object> Shown = new System.Collections.Generic.List<object>();
+
+            protected override void ShowWindow(Window window, bool modal)
+            {
+                base.ShowWindow(window, modal);
+                Shown.Add(window.View.CurrentObject);
+                var dialog = window.GetController<DevExpress.ExpressApp.SystemModule.DialogController>();
+                if (!modal || dialog == null) return;
+                if (dialog.AcceptAction.Active.ResultValue) dialog.AcceptAction.DoExecute();
+                else dialog.CancelAction.DoExecute();
+            }
         }
 
         [Fact]
@@ -257,6 +275,240 @@ namespace PelriNo.Tests
             Assert.Equal(60m, split.TotalPayment);
             ((DevExpress.ExpressApp.Actions.SimpleAction)controller.Actions["Clear Match Project"]).DoExecute();
             Assert.Equal(0m, split.TotalPayment);
+        }
+
+        [Fact]
+        public void SavingAReceiptNotFullyKnockedOffWarnsOrBlocksAsTheOptionSays()
+        {
+            IObjectSpace os = Start();
+            var dialogs = new AnsweringDialogs(application);
+            application.ShowViewStrategy = dialogs;
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            os.CommitChanges();
+            Invoice(os, debtor, sales, 60m);
+            SystemData.SetSystemData(((XPObjectSpace)os).Session, "CustomerPaymentNotFullyKnockOff", PelriNo.Enums.AllowBlockWarningControl.Warning);
+            os.CommitChanges();
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 100m;
+            receipt.ARMatch.AutoMatch();
+            Open(os, receipt);
+
+            // A warning lets the user continue: the save goes ahead.
+            os.CommitChanges();
+            Assert.False(os.IsModified);
+            Assert.Equal("The amount is not fully knock-off!", Assert.IsType<PelriNo.Accounting.BO.ConfirmationDialog>(dialogs.Shown.Single()).message);
+
+            // A block leaves only Cancel: the save stays undone.
+            SystemData.SetSystemData(((XPObjectSpace)os).Session, "CustomerPaymentNotFullyKnockOff", PelriNo.Enums.AllowBlockWarningControl.Block);
+            receipt.Notes = "changed";
+            os.CommitChanges();
+            Assert.True(os.IsModified);
+            Assert.Equal(2, dialogs.Shown.Count);
+        }
+
+        [Fact]
+        public void ChangingTheBankOfAClearedMatchedReceiptAsksThenRestoresOrClearsTheMatches()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), other = Account(os, "310-100"), sales = Account(os, "500-100");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            os.CommitChanges();
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 100m;
+            receipt.ARMatch.AutoMatch();
+            os.CommitChanges();
+            GLTransaction posting = os.GetObjects<GLTransaction>().First(t => t.DocumentId == receipt.Id && t.GLAccount == bank);
+            new BankReconciliation(posting) { ClearDate = posting.TransactionDate };
+            os.CommitChanges();
+            Open(os, receipt);
+            AnsweringMessaging.Instance.Messages.Clear();
+
+            AnsweringMessaging.Instance.Answer = System.Windows.Forms.DialogResult.No;
+            receipt.GLAccount = other;
+            AnsweringMessaging.Instance.Answer = System.Windows.Forms.DialogResult.Yes;
+            Assert.Single(AnsweringMessaging.Instance.Messages);
+            Assert.Equal(bank, receipt.GLAccount);
+            Assert.Equal(100m, receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice).Payment);
+
+            receipt.GLAccount = other;
+            SystemData.SetSystemData(((XPObjectSpace)os).Session, "AllowModifyAfterBankRecon", true); // a cleared document may be saved again
+            os.CommitChanges();
+            Assert.Equal(2, AnsweringMessaging.Instance.Messages.Count);
+            Assert.Equal(0m, receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice).Payment);
+            Assert.DoesNotContain(os.GetObjects<ARMatchedData>(), m => m.PaymentId == receipt.Id);
+        }
+
+        [Fact]
+        public void CloningABillingsInvoiceOffersOnlyItsOwnTypeAndIsNotRefusedOutsideTheStarterPack()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // windows stay open, not modal
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            GLAccount sales = Account(os, "500-100");
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            invoice.Description = "Monthly billing";
+            PropertyManagementBilling billing = os.CreateObject<PropertyManagementBilling>();
+            billing.Details.Add(invoice);
+            os.CommitChanges();
+            Window window = Open(os, billing);
+            // The clone action of the nested list of the billing's invoices.
+            var editor = ((DetailView)window.View).GetItems<DevExpress.ExpressApp.Editors.ListPropertyEditor>().Single(e => e.Frame?.View?.ObjectTypeInfo.Type == typeof(Invoices));
+            editor.ListView.CurrentObject = invoice;
+            var clone = editor.Frame.GetController<DevExpress.ExpressApp.CloneObject.CloneObjectViewController>().CloneObjectAction;
+
+            Assert.True(editor.Frame.GetController<PelriNo.Accounting.Controllers.MyCloneObjectController>().Active.ResultValue);
+            Assert.Equal(typeof(Invoices), clone.Items.Single().Data);
+            Assert.Equal("BO_Bill", clone.Items.Single().ImageName); // the type's image, as the accounting module sets the choice
+            Assert.True(clone.Active["IsModuleEnabled"]);
+            Assert.True(clone.DoExecute(clone.Items.Single()));
+
+            Invoices copy = Assert.IsType<Invoices>(application.ShowViewStrategy.Windows.Last().View.CurrentObject);
+            Assert.NotEqual(invoice.Id, copy.Id);
+            Assert.Equal("Monthly billing", copy.Description);
+        }
+
+        [Fact]
+        public void ASupplierKnockOffRowLoadsItsKnockOffWhenCurrentAndCopiesTheRemark()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // windows stay open, not modal
+            GLAccount bank = Account(os, "310-000"), purchases = Account(os, "610-000");
+            PelriNo.BO.AP.Creditors creditor = os.CreateObject<PelriNo.BO.AP.Creditors>();
+            creditor.CompanyName = "First Supplier"; creditor.ControlAccount = Account(os, "400-000"); creditor.Currency = local;
+            creditor.Term = os.CreateObject<Terms>(); creditor.Term.Term = "30 Days"; creditor.Term.Description = "30 days";
+            os.CommitChanges();
+            PelriNo.BO.AP.Bills bill = os.CreateObject<PelriNo.BO.AP.Bills>();
+            bill.Creditor = creditor;
+            PelriNo.BO.AP.BillDetails line = os.CreateObject<PelriNo.BO.AP.BillDetails>();
+            bill.Details.Add(line);
+            line.GLAccount = purchases; line.Amount = 100m;
+            PelriNo.BO.AP.APPayment payment = os.CreateObject<PelriNo.BO.AP.APPayment>();
+            payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 60m;
+            os.CommitChanges();
+            PelriNo.AP.APBatchKnockoff batch = new PelriNo.AP.APBatchKnockoff();
+            Window window = Open(os, batch);
+            batch.Creditor = creditor;
+            var editor = ((DetailView)window.View).GetItems<DevExpress.ExpressApp.Editors.ListPropertyEditor>().Single(e => e.PropertyName == "BatchKnockoffItems");
+            BatchKnockoffItem row = batch.BatchKnockoffItems.Single();
+
+            editor.ListView.CurrentObject = row;
+            Assert.Equal(bill.Id, row.Knockoff.KnockoffItems.Single().PayFor.KnockoffRefId);
+            row.Remark = "Cheque 123";
+            Assert.Equal("Cheque 123", row.Knockoff.KnockoffItems.Single().ARRemark);
+
+            // Opening the row is taken over by the knock-off list: the row's own view never opens. The
+            // payment is looked up by key in the database view VW_Documents, which the in-memory
+            // store does not have, so no document opens here.
+            Assert.True(editor.Frame.GetController<DevExpress.ExpressApp.SystemModule.ListViewProcessCurrentObjectController>().ProcessCurrentObjectAction.DoExecute());
+            Assert.Empty(application.ShowViewStrategy.Windows);
+        }
+
+        [Fact]
+        public void AForexMatchGetsTheLaterDocumentDateAsPostingDateAndDatesBeforeTheCutoffOrOutsideThePeriodAreRefused()
+        {
+            IObjectSpace os = Start();
+            var dialogs = new AnsweringDialogs(application);
+            application.ShowViewStrategy = dialogs;
+            Currencies usd = os.CreateObject<Currencies>();
+            usd.CurrencyCode = "USD"; usd.Description = "US Dollar"; usd.IsForeign = true;
+            usd.DefaultPurchaseRate = usd.DefaultSalesRate = 4m;
+            usd.ForexGainAccount = Account(os, "530-000"); usd.ForexLossAccount = Account(os, "930-000");
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            debtor.Currency = usd;
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            invoice.DocDate = new DateTime(2026, 3, 2); invoice.CurrencyRate = 4m;
+            os.CommitChanges();
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 100m;
+            receipt.DocDate = new DateTime(2026, 3, 20); receipt.CurrencyRate = 4.2m;
+            Open(os, receipt.ARMatch);
+            KnockoffDetailItem item = receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice);
+            item.Payment = 100m;
+
+            os.CommitChanges();
+            var forex = Assert.IsType<PelriNo.Accounting.SetForexGainLossPostingDate>(dialogs.Shown.Single());
+            Assert.Equal(new DateTime(2026, 3, 20), Assert.Single(forex.Items).ForexPostingDate);
+            Assert.False(os.IsModified);
+
+            item.MatchedData.ForexPostingDate = new DateTime(1999, 12, 31); // before the accounts' cut-off (January 2000)
+            AnsweringMessaging.Instance.Messages.Clear();
+            os.CommitChanges();
+            Assert.True(os.IsModified);
+            Assert.Equal("InvalidForexPostingDate", AnsweringMessaging.Instance.Messages.Single()); // the message's key: no localized texts here
+
+            // A date outside the default posting period is refused (by the match's posting-period rule, checked first).
+            item.MatchedData.ForexPostingDate = new DateTime(2026, 3, 25);
+            using (UnitOfWork uow = new UnitOfWork(((XPObjectSpace)os).Session.DataLayer))
+            {
+                uow.Query<ValidPostingPeriods>().Single(p => p.IsFirstLevel).ValidDateFrom = new DateTime(2026, 4, 1); // the default period the updater made
+                uow.CommitChanges();
+            }
+            var refused = Assert.Throws<DevExpress.Persistent.Validation.ValidationException>(() => os.CommitChanges());
+            Assert.Contains("Forex Posting Date  is not in valid posting period", refused.Message);
+        }
+
+        [Fact]
+        public void PickingACustomerOverTheCreditLimitIsNotCheckedWhileTheLicenceCheckRefuses()
+        {
+            IObjectSpace os = Start();
+            var dialogs = new AnsweringDialogs(application);
+            application.ShowViewStrategy = dialogs;
+            GLAccount sales = Account(os, "500-100");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            os.CommitChanges();
+            PelriNo.BO.Others.CreditControl limit = os.CreateObject<PelriNo.BO.Others.CreditControl>();
+            limit.GLAccount = debtor.GLAccount; limit.CreditLimit = 10m;
+            SystemData.SetSystemData(((XPObjectSpace)os).Session, "CreditLimitCheckingAfterSelectCustomer", true);
+            os.CommitChanges();
+            Assert.Equal(10m, debtor.CreditLimit);
+            Invoices invoice = Invoice(os, null, sales, 100m);
+            // The check works in nested document views, as in a list's detail pane.
+            DetailView view = application.CreateDetailView(os, invoice, false);
+            Window window = application.CreateWindow(TemplateContext.View, null, true);
+            window.SetView(view);
+            view.CreateControls();
+            Assert.True(window.GetController<PelriNo.Accounting.Controllers.CreditLimitController>().Active.ResultValue);
+            Assert.False(PelriNo.Sys.SysaVelModuleHelper.IsModuleEnabled(PelriNo.Sys.ModuleValue2.AdvancedAccountingModules, SYSAVEL.ERP.Sys.Plugin.Base.ModuleType.ERP));
+
+            invoice.Debtor = debtor;
+            os.CommitChanges();
+
+            Assert.Empty(dialogs.Shown);
+            Assert.False(os.IsModified);
+        }
+
+        [Fact]
+        public void SavingRecordsTheLastModifierAndAPrintedQuotationIsRefusedToAUserWithoutTheRight()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // the supervisor's dialog stays open, unanswered
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            os.CommitChanges();
+            PelriNo.BO.Sales.Quotations quotation = os.CreateObject<PelriNo.BO.Sales.Quotations>();
+            quotation.Debtor = debtor;
+            Open(os, quotation);
+            os.CommitChanges();
+            DocumentInfo info = os.GetObjects<DocumentInfo>().Single(i => i.DocumentId == quotation.Id.ToString());
+            Assert.Equal(SecuritySystem.CurrentUserId.ToString(), info.LastModifiedUserId);
+            info.PrintCount = 1;
+            os.CommitChanges();
+
+            var clerk = os.CreateObject<DevExpress.ExpressApp.Security.Strategy.SecuritySystemUser>();
+            clerk.UserName = "Clerk";
+            clerk.Roles.Add(os.CreateObject<DevExpress.ExpressApp.Security.Strategy.SecuritySystemRole>());
+            os.CommitChanges();
+            SecuritySystem.SetInstance(new DevExpress.ExpressApp.Security.SecurityStrategy { User = clerk, UserId = clerk.Oid, UserName = clerk.UserName });
+            quotation.Notes = "changed after printing";
+
+            var refused = Assert.Throws<UserFriendlyException>(() => os.CommitChanges());
+            Assert.Equal("Printed documents are not allowed to be modify. Please check User's access right.", refused.Message);
+            Assert.IsType<PelriNo.Security.PermissionVerification>(application.ShowViewStrategy.Windows.Single().View.CurrentObject);
         }
     }
 }
