@@ -73,6 +73,9 @@ namespace PelriNo.Tests
             try
             {
                 DetailView view = OpenShortcut(application, "SystemOptions_ListView");
+                Assert.NotNull(view.FindItem("GeneralOptions"));
+                Assert.False(SysaVelModuleHelper.IsModuleEnabled(ModuleValue2.PackingUOM));
+                Assert.Null(view.FindItem("PackingUOMOptions")); // its panel's licence check refuses
                 ((SystemOptions)view.CurrentObject).GeneralOptions.AllowModifyAfterKnockOff = true;
                 view.ObjectSpace.CommitChanges();
                 listener.Flush();
@@ -249,10 +252,15 @@ namespace PelriNo.Tests
             var options = new FinanceChargeOptions(((XPObjectSpace)objectSpace).Session);
             DetailView view = application.CreateDetailView(objectSpace, options);
             application.CreateWindow(TemplateContext.View, null, true).SetView(view);
+            options.LatePaymentCharges = true;
             options.LatePaymentCharges = false;
             Assert.False(((PropertyEditor)view.FindItem("AnnualInterestRate")).Enabled);
+            // the choice of date to charge from is a radio group that the program's controller switches
+            var calculateFrom = (DevExpress.XtraEditors.RadioGroup)((PropertyEditor)view.FindItem("CalculateLatePaymentChargesFrom")).Control;
+            Assert.False(calculateFrom.Enabled);
             options.LatePaymentCharges = true;
             Assert.True(((PropertyEditor)view.FindItem("AnnualInterestRate")).Enabled);
+            Assert.True(calculateFrom.Enabled);
         }
 
         [Fact]
@@ -263,6 +271,7 @@ namespace PelriNo.Tests
             var session = ((XPObjectSpace)objectSpace).Session;
 
             Assert.Equal("True", objectSpace.FindObject<SystemData>(new BinaryOperator("SystemDataCode", "ShowCancelledWatermark")).SystemDataValue);
+            Assert.Equal("Footer", SystemData.GetSystemData<string>(session, "ReportDateTimeStampLocation")); // its INSERT names no columns
             Assert.NotEmpty(objectSpace.GetObjects<TransactionCodes>());
             Assert.Equal("SALES", objectSpace.FindObject<Descriptions>(new BinaryOperator("OwnerCode", "CashSales.Title")).Description);
             Assert.NotNull(objectSpace.FindObject<ValidPostingPeriods>(new BinaryOperator("UserName", "~ DEFAULT POSTING PERIOD")));

@@ -183,8 +183,11 @@ namespace DevExpress.ExpressApp.Xpo
             if (!custom.Handled)
             {
                 List<object> saving = Session.GetObjectsToSave().Cast<object>().ToList();
-                foreach (object obj in saving) ObjectSaving?.Invoke(this, new ObjectManipulatingEventArgs(obj));
-                Session.CommitChanges();
+                // Raised for each object as the session saves it, also for the objects that others' OnSaving adds.
+                Action<object> raise = obj => ObjectSaving?.Invoke(this, new ObjectManipulatingEventArgs(obj));
+                Session.SavingObject += raise;
+                try { Session.CommitChanges(); }
+                finally { Session.SavingObject -= raise; }
                 foreach (object obj in saving) ObjectSaved?.Invoke(this, new ObjectManipulatingEventArgs(obj));
             }
             isModified = false;
@@ -274,7 +277,7 @@ namespace DevExpress.ExpressApp.Xpo
                 if (info.Table == null || key == null) continue;
                 StoreTable table = store.GetTable(info.Table, true);
                 table.KeyColumn = key.MappingField;
-                foreach (XPMemberInfo member in info.Members.Where(m => m.IsPersistent && !m.IsCollection && m.MappingField != null)) table.Columns.Add(member.MappingField);
+                foreach (XPMemberInfo member in info.Members.Where(m => m.IsPersistent && !m.IsCollection && m.MappingField != null && !table.Columns.Contains(m.MappingField, StringComparer.OrdinalIgnoreCase))) table.Columns.Add(member.MappingField);
                 Type keyType = Nullable.GetUnderlyingType(key.MemberType) ?? key.MemberType;
                 if (key.IsAutoGenerate && (keyType == typeof(int) || keyType == typeof(long) || keyType == typeof(short))) table.IdentityType = keyType;
             }

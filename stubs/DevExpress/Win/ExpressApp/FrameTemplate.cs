@@ -25,7 +25,7 @@ namespace DevExpress.ExpressApp.Win
         readonly Panel viewHost = new Panel { Dock = DockStyle.Fill };
         readonly FlowLayoutPanel dialogButtons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36, Visible = false };
         View view;
-        bool closingByFrame;
+        bool closingByFrame, closing;
 
         public FrameTemplate(WinApplication application, Frame frame)
         {
@@ -71,7 +71,7 @@ namespace DevExpress.ExpressApp.Win
         /// <summary>Shows the frame's (new) view.</summary>
         public void SetView(View newView)
         {
-            if (view != null) view.SelectionChanged -= OnViewChanged;
+            if (view != null) { view.SelectionChanged -= OnViewChanged; view.Closed -= OnViewClosed; }
             viewHost.Controls.Clear();
             view = newView;
             if (view == null) { UpdateActions(); return; }
@@ -82,11 +82,24 @@ namespace DevExpress.ExpressApp.Win
             if (frame is Window) Text = view.Caption ?? Text;
             view.SelectionChanged += OnViewChanged;
             view.CurrentObjectChanged += OnViewChanged;
+            view.Closed += OnViewClosed;
             if (view.ObjectSpace != null) view.ObjectSpace.ObjectChanged += (s, e) => UpdateActions();
             UpdateActions();
         }
 
         void OnViewChanged(object sender, EventArgs e) => UpdateActions();
+
+        /// <summary>A view closed by the program (Save and Close, Delete) closes the window it is shown in, unless the window is closing already.</summary>
+        void OnViewClosed(object sender, EventArgs e)
+        {
+            if (!(frame is Window window) || window.IsMain || !IsHandleCreated) return;
+            BeginInvoke((Action)(() =>
+            {
+                if (closing || window.IsDisposed) return;
+                closing = true;
+                window.Close();
+            }));
+        }
 
         /// <summary>The control of a view: a list view's grid, or a detail view's editors in a layout.</summary>
         Control ControlOf(View shown, Frame owner)
@@ -135,6 +148,7 @@ namespace DevExpress.ExpressApp.Win
                     continue;
                 }
                 ToolStripItem item = ItemFor(action);
+                if (item == null) continue;
                 item.Enabled = action.Enabled;
                 item.ToolTipText = action.ToolTip;
                 bar.Items.Add(item);
@@ -143,7 +157,7 @@ namespace DevExpress.ExpressApp.Win
             bar.Visible = bar.Items.Count > 0;
         }
 
-        /// <summary>A toolbar entry that runs the action when clicked.</summary>
+        /// <summary>A toolbar entry that runs the action when clicked; none for a choice action without items.</summary>
         ToolStripItem ItemFor(ActionBase action)
         {
             string caption = action.Caption ?? action.Id;
@@ -153,8 +167,7 @@ namespace DevExpress.ExpressApp.Win
                     var menu = new ToolStripDropDownButton(caption);
                     foreach (ChoiceActionItem choiceItem in choice.Items.Where(i => i.Active))
                         menu.DropDownItems.Add(MenuItemFor(choice, choiceItem));
-                    if (menu.DropDownItems.Count == 0) return new ToolStripButton(caption, null, (s, e) => Run(() => choice.DoExecute(choice.SelectedItem)));
-                    return menu;
+                    return menu.DropDownItems.Count == 0 ? null : menu;
                 case ParametrizedAction parametrized:
                     var host = new ToolStripTextBox { ToolTipText = caption };
                     host.KeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) Run(() => parametrized.DoExecute(ParameterValue(parametrized, host.Text))); };
