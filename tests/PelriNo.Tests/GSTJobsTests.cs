@@ -371,5 +371,41 @@ namespace PelriNo.Tests
             Assert.False(jv.IsImportedServicePosted);
             Assert.Empty(AnsweringMessaging.Instance.Messages);
         }
+
+        [Fact]
+        public void BIRImportationNetsAMatchedCreditNotesLandedCostIntoItsImportAndLeavesTheCreditNoteOut()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            var profile = os.CreateObject<CompanyProfile>();
+            profile.Id = 1; profile.CompanyName = "Sample Trading"; profile.RegNo = "123-456-789";
+            Guid invoiceId = Guid.NewGuid(), creditNoteId = Guid.NewGuid();
+            var imported = os.CreateObject<PelriNo.AP.BO.ReliefImportation>();
+            imported.TransactionType = "PI"; imported.TransactionId = invoiceId; imported.TaxMonth = imported.ReleaseDate = new DateTime(2026, 3, 10);
+            imported.SellerName = "Overseas Seller"; imported.TotalLandedCost = 1000m; imported.Exempt = 0m; imported.VAT = 120m;
+            os.CommitChanges(); // each entry takes the next free sequence number, its key
+            var returned = os.CreateObject<PelriNo.AP.BO.ReliefImportation>();
+            returned.TransactionType = "CCN"; returned.TransactionId = creditNoteId; returned.TaxMonth = returned.ReleaseDate = new DateTime(2026, 3, 20);
+            returned.SellerName = "Overseas Seller"; returned.TotalLandedCost = 200m; returned.Exempt = 0m; returned.VAT = 24m;
+            var match = os.CreateObject<PelriNo.BO.AP.APMatchedData>();
+            match.PaymentId = creditNoteId; match.PaymentType = "CCN"; match.PayForId = invoiceId; match.PayForType = "PI";
+            os.CommitChanges();
+            var dat = os.CreateObject<GenerateBIRDAT>();
+            dat.TaxableMonth = 3; dat.TaxableYear = 2026; dat.TransactionType = TransactionType.Importation;
+            Window window = OpenDetailView(application, os, dat);
+            string folder = TempFolder();
+            AnswerNextDialog(folder);
+            AnsweringMessaging.Instance.Answer = DialogResult.No;
+
+            ((DevExpress.ExpressApp.Actions.SimpleAction)window.Actions.Single(a => a.Id == "GenerateBIRDAT")).DoExecute();
+
+            AnsweringMessaging.Instance.Answer = DialogResult.Yes;
+            string[] lines = File.ReadAllLines(Path.Combine(folder, "123456789I032026.DAT"));
+            Assert.Equal(2, lines.Length);
+            string[] detail = lines[1].Split(',');
+            Assert.Equal("Overseas Seller", detail[4]);
+            // Dutiable value and charges add up to the landed cost: 1,000 less the credit note's 200.
+            Assert.Equal(800m, decimal.Parse(detail[10], System.Globalization.CultureInfo.InvariantCulture) + decimal.Parse(detail[11], System.Globalization.CultureInfo.InvariantCulture));
+        }
     }
 }
