@@ -32,9 +32,9 @@ namespace PelriNo.Tests
             return folder;
         }
 
-        // The user's answer to the next file or folder dialog: a file typed into a save dialog
-        // (a name alone keeps the folder's) or a folder chosen, then OK, as a person would.
-        static void AnswerNextDialog(string folder, string fileName = null)
+        // The user's answer to the next file or folder dialog: the offered file name typed into a
+        // save dialog with the folder before it, or the folder chosen, then OK, as a person would.
+        static void AnswerNextDialog(string folder)
         {
             EventHandler idle = null;
             idle = (s, e) =>
@@ -45,7 +45,7 @@ namespace PelriNo.Tests
                 var dialog = (CommonDialog)form.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
                 if (dialog is FileDialog)
                 {
-                    Field<ComboBox>(typeof(FileDialog), dialog, "fileNameComboBox").Text = Path.Combine(folder, fileName ?? ((FileDialog)dialog).FileName);
+                    Field<ComboBox>(typeof(FileDialog), dialog, "fileNameComboBox").Text = Path.Combine(folder, ((FileDialog)dialog).FileName);
                     Field<Button>(typeof(FileDialog), dialog, "openSaveButton").PerformClick();
                 }
                 else
@@ -142,15 +142,22 @@ namespace PelriNo.Tests
             string combined = TempFolder();
             AnswerNextDialog(combined);
             xml.DoExecute();
+            AnswerNextDialog(combined);
+            ((DevExpress.ExpressApp.Actions.SimpleAction)window.Actions.Single(a => a.Id == "GenerateGAFTXT")).DoExecute();
 
             AnsweringMessaging.Instance.Answer = DialogResult.Yes;
-            Assert.Equal(2, AnsweringMessaging.Instance.Messages.Count(m => m.StartsWith("GAF file(s) has been generated successfully!")));
-            Assert.Equal(months.Select(m => string.Format("GAF - {0:MMM, yyyy}.xml", m)), Directory.GetFiles(perMonth).Select(Path.GetFileName).OrderBy(n => DateTime.ParseExact(n.Substring(6, 9), "MMM, yyyy", System.Globalization.CultureInfo.CurrentCulture)));
-            Assert.Equal(new[] { string.Format("GAF - {0:MMM, yyyy}.xml", months[0]) }, Directory.GetFiles(combined).Select(Path.GetFileName));
-            Assert.Contains("Sample Trading", File.ReadAllText(Directory.GetFiles(combined)[0]));
+            Assert.Equal(3, AnsweringMessaging.Instance.Messages.Count(m => m.StartsWith("GAF file(s) has been generated successfully!")));
+            Assert.Equal(months.Select(m => string.Format("GAF - {0:MMM, yyyy}.xml", m)).OrderBy(n => n), Directory.GetFiles(perMonth).Select(Path.GetFileName).OrderBy(n => n));
+            string name = Path.Combine(combined, string.Format("GAF - {0:MMM, yyyy}", months[0]));
+            Assert.Equal(new[] { name + ".txt", name + ".xml" }, Directory.GetFiles(combined).OrderBy(n => n));
+            Assert.Contains("Sample Trading", File.ReadAllText(name + ".xml"));
+            // The text file: the company line first and the footer of counts and sums last.
+            string[] lines = File.ReadAllLines(name + ".txt");
+            Assert.StartsWith("C|Sample Trading|", lines.First());
+            Assert.StartsWith("F|0|", lines.Last());
         }
 
-        // A local currency and two accounts of one type, as a journal needs.
+        // A local currency and accounts of one type with the codes given, as a journal needs.
         static GLAccount[] Accounts(IObjectSpace os, params string[] codes)
         {
             var session = ((DevExpress.ExpressApp.Xpo.XPObjectSpace)os).Session;
