@@ -163,10 +163,12 @@ namespace PelriNo.GST.Win.Controllers
                         // the matched transaction further down; keeping it would count it twice.
                         if (o.TransactionType == "CCN")
                         {
+                            // A new entry's landed cost change resets its dutiable value,
+                            // exempt and VAT, so these are taken from the loaded record.
                             o.TotalLandedCost = o.TotalLandedCost * -1;
-                            o.DutiableValue = o.DutiableValue * -1;
-                            o.Exempt = o.Exempt * -1;
-                            o.VAT = o.VAT * -1;
+                            o.DutiableValue = reliefImport.DutiableValue * -1;
+                            o.Exempt = reliefImport.Exempt * -1;
+                            o.VAT = reliefImport.VAT * -1;
 
                             var matches = q.Where(a => a.PaymentId == o.TransactionId && a.PaymentType == o.TransactionType);
 
@@ -191,9 +193,9 @@ namespace PelriNo.GST.Win.Controllers
                                     if (cnImport != null)
                                     {
                                         o.TotalLandedCost -= cnImport.TotalLandedCost;
-                                        o.DutiableValue -= cnImport.DutiableValue;
-                                        o.Exempt -= cnImport.Exempt;
-                                        o.VAT -= cnImport.VAT;
+                                        o.DutiableValue = reliefImport.DutiableValue - cnImport.DutiableValue;
+                                        o.Exempt = reliefImport.Exempt - cnImport.Exempt;
+                                        o.VAT = reliefImport.VAT - cnImport.VAT;
                                         break;
                                     }
                                 }
