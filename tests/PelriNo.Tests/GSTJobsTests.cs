@@ -380,7 +380,7 @@ namespace PelriNo.Tests
         }
 
         [Fact]
-        public void BIRImportationNetsAMatchedCreditNotesLandedCostIntoItsImportAndLeavesTheCreditNoteOut()
+        public void BIRImportationNetsAMatchedCreditNoteIntoItsImportAndLeavesTheCreditNoteOut()
         {
             PelriNoWinApplication application = Program.CreateApplication();
             IObjectSpace os = application.CreateObjectSpace();
@@ -394,6 +394,10 @@ namespace PelriNo.Tests
             var returned = os.CreateObject<PelriNo.AP.BO.ReliefImportation>();
             returned.TransactionType = "CCN"; returned.TransactionId = creditNoteId; returned.TaxMonth = returned.ReleaseDate = new DateTime(2026, 3, 20);
             returned.SellerName = "Overseas Seller"; returned.TotalLandedCost = 200m; returned.Exempt = 0m; returned.VAT = 24m;
+            os.CommitChanges();
+            var unmatched = os.CreateObject<PelriNo.AP.BO.ReliefImportation>();
+            unmatched.TransactionType = "CCN"; unmatched.TransactionId = Guid.NewGuid(); unmatched.TaxMonth = unmatched.ReleaseDate = new DateTime(2026, 3, 25);
+            unmatched.SellerName = "Another Seller"; unmatched.TotalLandedCost = 50m; unmatched.Exempt = 0m; unmatched.VAT = 6m;
             var match = os.CreateObject<PelriNo.BO.AP.APMatchedData>();
             match.PaymentId = creditNoteId; match.PaymentType = "CCN"; match.PayForId = invoiceId; match.PayForType = "PI";
             os.CommitChanges();
@@ -408,11 +412,13 @@ namespace PelriNo.Tests
 
             AnsweringMessaging.Instance.Answer = DialogResult.Yes;
             string[] lines = File.ReadAllLines(Path.Combine(folder, "123456789I032026.DAT"));
-            Assert.Equal(2, lines.Length);
-            string[] detail = lines[1].Split(',');
-            Assert.Equal("Overseas Seller", detail[4]);
-            // Dutiable value and charges add up to the landed cost: 1,000 less the credit note's 200.
-            Assert.Equal(800m, decimal.Parse(detail[10], System.Globalization.CultureInfo.InvariantCulture) + decimal.Parse(detail[11], System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Equal(3, lines.Length);
+            Func<int, int, decimal> value = (line, field) => decimal.Parse(lines[line].Split(',')[field], System.Globalization.CultureInfo.InvariantCulture);
+            // Dutiable value, charges and VAT: an unmatched credit note's as negative amounts; the
+            // import's less its matched credit note's (1,000 - 200 and 120 - 24).
+            Assert.Equal(new[] { "Another Seller", "Overseas Seller" }, lines.Skip(1).Select(l => l.Split(',')[4]));
+            Assert.Equal(new[] { -50m, 0m, -6m }, new[] { 10, 11, 14 }.Select(f => value(1, f)));
+            Assert.Equal(new[] { 800m, 0m, 96m }, new[] { 10, 11, 14 }.Select(f => value(2, f)));
         }
     }
 }
