@@ -426,8 +426,7 @@ namespace PelriNo.Tests
             PelriNo.GST.BO.TaxReturns taxReturn = os.CreateObject<PelriNo.GST.BO.TaxReturns>();
             taxReturn.TaxableStartDate = new DateTime(2026, 1, 1);
             taxReturn.TaxableEndDate = new DateTime(2026, 1, 31);
-            // The rule reads status 2 as submitted; this build's status enum names only Draft and Inquiry.
-            taxReturn.Status = (PelriNo.GST.BO.TaxReturnStatus)2;
+            taxReturn.Status = PelriNo.GST.BO.TaxReturnStatus.Submitted;
             os.CommitChanges();
 
             // A journal without tax in the period is not a tax transaction: it posts.

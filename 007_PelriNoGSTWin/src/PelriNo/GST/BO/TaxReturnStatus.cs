@@ -3,6 +3,7 @@ namespace PelriNo.GST.BO
     public enum TaxReturnStatus
     {
         Draft,
-        Inquiry
+        Inquiry,
+        Submitted
     }
 }
