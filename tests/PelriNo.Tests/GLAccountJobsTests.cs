@@ -447,6 +447,60 @@ namespace PelriNo.Tests
             return string.Join("|", AnsweringMessaging.Instance.Messages);
         }
 
+        [Fact]
+        public void CIMBStatementFileClearsTheReconLinesWhoseReferenceAndAmountMatch()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "300-100", "Bank");
+            foreach (var (refNo, debit, credit) in new[] { ("CHQ1", 0m, 100m), ("CHQ2", 0m, 250m), ("DEP1", 80m, 0m) })
+            {
+                var line = os.CreateObject<BankReconciliation>();
+                line.GLAccount = bank; line.EntryDate = new DateTime(2026, 3, 10); line.DocumentCode = line.ReferenceNo = refNo;
+                line.DebitLocal = debit; line.CreditLocal = credit;
+            }
+            os.CommitChanges();
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+            var book = new DevExpress.Spreadsheet.Workbook();
+            var rows = new DataTable();
+            rows.Columns.Add("DocRefNo"); rows.Columns.Add("TranType"); rows.Columns.Add("TranAmt");
+            rows.Rows.Add("CHQ1", "Debit", "100.00"); rows.Rows.Add("CHQ2", "Debit", "205.00"); rows.Rows.Add("DEP1", "Credit", "80.00"); rows.Rows.Add("CHQ9", "Debit", "5.00");
+            book.Worksheets[0].Import(rows, true, 0, 0);
+            book.SaveDocument(file);
+
+            var provider = (GlobalDataProvider)PelriNo.Sys.GlobalData.Instance;
+            provider.CountryCode = "MY";
+            // The file dialog (Mono's own) is answered with the statement file as soon as it shows.
+            EventHandler pick = (s, e) =>
+            {
+                var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(f => f.AcceptButton != null && f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm");
+                if (dialog == null) return;
+                var owner = dialog.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                ((System.Windows.Forms.Control)typeof(System.Windows.Forms.FileDialog).GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner)).Text = file;
+                dialog.AcceptButton.PerformClick();
+            };
+            System.Windows.Forms.Application.Idle += pick;
+            try
+            {
+                application.ShowViewStrategy = new ShowViewStrategyBase(application);
+                var recon = os.CreateObject<PelriNo.GL.BO.BankRecon>();
+                recon.GLAccount = bank; recon.StatementDate = new DateTime(2026, 3, 31);
+                OpenDetailView(os, recon);
+                ((DevExpress.ExpressApp.Actions.SimpleAction)window.Actions.Single(a => a.Id == "BankReconInquiry")).DoExecute();
+                var autoRecon = window.GetController<PelriNo.GL.Win.Controllers.WinAutoReconController>().AutoRecon;
+                Assert.True(autoRecon.DoExecute(autoRecon.Items.Single()));
+                var shown = ((ListView)application.ShowViewStrategy.Windows.Last().View).CollectionSource.List.Cast<PelriNo.GL.BO.CIMBBizChannelDataItem>();
+                Assert.Equal("Cleared InvalidAmount Cleared OutOfSync", string.Join(" ", shown.Select(i => i.Status)));
+                os.CommitChanges(); // saving clears the ticked lines on the statement date
+            }
+            finally
+            {
+                System.Windows.Forms.Application.Idle -= pick;
+                provider.CountryCode = null;
+                System.IO.File.Delete(file);
+            }
+            Assert.Equal(new[] { "CHQ1:2026-03-31", "CHQ2:", "DEP1:2026-03-31" }, application.CreateObjectSpace().GetObjects<BankReconciliation>().OrderBy(l => l.ReferenceNo).Select(l => l.ReferenceNo + ":" + l.ClearDate?.ToString("yyyy-MM-dd")).ToArray());
+        }
+
         Window window;
 
         DetailView OpenDetailView(IObjectSpace os, object obj)
