@@ -414,7 +414,7 @@ namespace DevExpress.XtraTreeList
             CloseEditor();
             object old = node.GetValue(column);
             object value = text;
-            Type type = old?.GetType() ?? node.ValueType(column.FieldName);
+            Type type = (old == DBNull.Value ? null : old?.GetType()) ?? node.ValueType(column.FieldName);
             if (type != null && type != typeof(string))
                 try { value = string.IsNullOrEmpty(text) ? (type.IsValueType ? Activator.CreateInstance(type) : null) : Convert.ChangeType(text, Nullable.GetUnderlyingType(type) ?? type); }
                 catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException) { return; }
