@@ -501,6 +501,52 @@ namespace PelriNo.Tests
             Assert.Equal(new[] { "CHQ1:2026-03-31", "CHQ2:", "DEP1:2026-03-31" }, application.CreateObjectSpace().GetObjects<BankReconciliation>().OrderBy(l => l.ReferenceNo).Select(l => l.ReferenceNo + ":" + l.ClearDate?.ToString("yyyy-MM-dd")).ToArray());
         }
 
+        [Fact]
+        public void OpeningBalanceFormShowsTheDifferenceAndSavesTheBalances()
+        {
+            IObjectSpace os = Start();
+            var session = ((XPObjectSpace)os).Session;
+            SystemData.SetSystemData(session, "FiscalStartYear", 2026);
+            SystemData.SetSystemData(session, "FiscalStartMonth", 1);
+            type.Id = Guid.NewGuid(); type.ChartSequence = 10;
+            Account(os, "300-000", "Cash").ParentId = type.Id;
+            Account(os, "100-000", "Capital").ParentId = type.Id;
+            foreach (var (code, tranxType) in new[] { ("OB-1", PelriNo.Common.TranxType.OB), ("JV-1", PelriNo.Common.TranxType.GL) })
+            {
+                var posting = os.CreateObject<PelriNo.BO.Posting.GLTransaction>();
+                posting.DocumentCode = code; posting.TransactionType = tranxType; posting.Currency = local; posting.SourceKey = posting.DocumentId = Guid.NewGuid();
+            }
+            os.CommitChanges();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application);
+            application.ProcessShortcut(new ViewShortcut("GLOpeningBalance_ListView", null));
+            using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.OpeningBalance>().Single())
+            {
+                var tree = form.Controls.Find("GLAccounts_tree", true).OfType<DevExpress.XtraTreeList.TreeList>().Single();
+                void Enter(string code, string column, string amount)
+                {
+                    tree.FocusedNode = tree.Nodes[0].Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Single(n => code.Equals(n.GetValue("AccountCode")));
+                    tree.FocusedColumn = tree.Columns[column];
+                    tree.ShowEditor();
+                    tree.Controls.OfType<System.Windows.Forms.TextBox>().Single().Text = amount;
+                    tree.PostEditor();
+                }
+                Enter("300-000", "Debit", "1000");
+                Enter("100-000", "Credit", "600");
+                Assert.Equal(400m, tree.GetSummaryValue(tree.Columns["AccountCode"]));
+                AnsweringMessaging.Instance.Messages.Clear();
+                form.Save();
+                Assert.Equal("Opening Balance has been saved successfully!", AnsweringMessaging.Instance.Messages.Single());
+                // Journals lists the opening-balance GL transactions.
+                var navBar = form.Controls.Find("navBar", true).OfType<SYSAVEL.ERP.Win.UserControls.GenericNavBar>().Single();
+                navBar.NavButtons.Single(b => b.BarItem.Caption == "Journals").Action.Execute(null, new SYSAVEL.ERP.Sys.Utils.Interfaces.ActionExecuteEventArgs());
+                var journals = ((ListView)application.ShowViewStrategy.Windows.Last().View).CollectionSource.List.Cast<PelriNo.BO.Posting.GLTransaction>();
+                Assert.Equal("OB-1", journals.Single().DocumentCode);
+                form.Close();
+            }
+            Assert.Equal(new[] { "100-000:0:600", "300-000:1000:0" }, application.CreateObjectSpace().GetObjects<GLOpeningBalance>().OrderBy(b => b.GLAccount.GLAccountCode)
+                .Select(b => b.GLAccount.GLAccountCode + ":" + b.DebitLocal.ToString("0") + ":" + b.CreditLocal.ToString("0")).ToArray());
+        }
+
         Window window;
 
         DetailView OpenDetailView(IObjectSpace os, object obj)
