@@ -318,6 +318,8 @@ namespace DevExpress.XtraTreeList
         protected override void OnAfterSelect(TreeViewEventArgs e)
         {
             base.OnAfterSelect(e);
+            // The bound source's current row follows the focused node.
+            if (dataSource is BindingSource source && FocusedNode?.Row != null) source.Position = source.IndexOf(FocusedNode.Row);
             FocusedNodeChanged?.Invoke(this, EventArgs.Empty);
         }
 
