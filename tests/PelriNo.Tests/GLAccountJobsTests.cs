@@ -547,6 +547,50 @@ namespace PelriNo.Tests
                 .Select(b => b.GLAccount.GLAccountCode + ":" + b.DebitLocal.ToString("0") + ":" + b.CreditLocal.ToString("0")).ToArray());
         }
 
+        [Fact]
+        public void ChartOfAccountsEditOpensTheEditFormOverTheFocusedAccount()
+        {
+            IObjectSpace os = Start();
+            var session = ((XPObjectSpace)os).Session;
+            SystemData.SetSystemData(session, "FiscalStartYear", 2026);
+            SystemData.SetSystemData(session, "FiscalStartMonth", 1);
+            type.Id = Guid.NewGuid();
+            Account(os, "300-000", "Cash").ParentId = type.Id;
+            Account(os, "310-000", "Deposits").ParentId = type.Id;
+            os.CommitChanges();
+            // The look-up lists (of the tree and the edit form) read through a database connection (see README): that failure is kept from the message box.
+            System.Threading.ThreadExceptionEventHandler handler = (o, e) => { };
+            System.Windows.Forms.Application.ThreadException += handler;
+            string shown = null;
+            // The edit form is a dialog: what it shows is noted and it is closed.
+            EventHandler close = (s, e) =>
+            {
+                var edit = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.GLAccountEdit>().FirstOrDefault();
+                if (edit == null) return;
+                shown = edit.GLAccount.GLAccountCode + " " + edit.GLAccount.Description;
+                edit.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            };
+            System.Windows.Forms.Application.Idle += close;
+            try
+            {
+                application.ProcessShortcut(new ViewShortcut("ChartOfAccountTreeDataItem_ListView", null));
+                using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.ChartOfAccounts>().Single())
+                {
+                    var tree = form.Controls.Find("GLAccounts_tree", true).OfType<DevExpress.XtraTreeList.TreeList>().Single();
+                    tree.ExpandAll();
+                    tree.FocusedNode = tree.Nodes[0].Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Single(n => "Deposits".Equals(n.GetValue("Description")));
+                    form.Edit();
+                    form.Close();
+                }
+            }
+            finally
+            {
+                System.Windows.Forms.Application.Idle -= close;
+                System.Windows.Forms.Application.ThreadException -= handler;
+            }
+            Assert.Equal("310-000 Deposits", shown);
+        }
+
         Window window;
 
         DetailView OpenDetailView(IObjectSpace os, object obj)
