@@ -8,17 +8,8 @@ using Xunit;
 
 namespace PelriNo.Tests
 {
-    public class AccountingAndSupplierJobsTests
+    public class AccountingAndSupplierJobsTests : ProgramTests
     {
-        private static Window OpenDetailView(XafApplication application, IObjectSpace os, object obj)
-        {
-            DetailView view = application.CreateDetailView(os, obj, true);
-            Window window = application.CreateWindow(TemplateContext.View, null, true);
-            window.SetView(view);
-            view.CreateControls();
-            return window;
-        }
-
         [Fact]
         public void StartLoadsAccountingAndSupplierModulesAndTheirUpdatersSeedMalaysianBanks()
         {

@@ -15,60 +15,13 @@ using Xunit;
 
 namespace PelriNo.Tests
 {
-    public class AccountingJobsTests
+    public class AccountingJobsTests : ProgramTests
     {
-        PelriNoWinApplication application;
-        AccountType type;
-        Currencies local;
-
-        IObjectSpace Start()
+        protected override IObjectSpace Start()
         {
-            application = Program.CreateApplication();
-            IObjectSpace os = application.CreateObjectSpace();
-            type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
-            type.AccountCode = "CA"; type.Description = "Current Assets";
-            local = os.CreateObject<Currencies>();
-            local.CurrencyCode = "MYR"; local.Description = "Ringgit"; local.IsForeign = false;
-            local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;
+            IObjectSpace os = base.Start();
             os.CommitChanges();
             return os;
-        }
-
-        GLAccount Account(IObjectSpace os, string code)
-        {
-            GLAccount account = os.CreateObject<GLAccount>();
-            account.Currency = local; account.AccountType = type;
-            account.GLAccountCode = code; account.Description = "Account " + code;
-            return account;
-        }
-
-        Debtors Customer(IObjectSpace os, GLAccount control)
-        {
-            Terms term = os.CreateObject<Terms>();
-            term.Term = "C.O.D."; term.Description = "Cash on delivery";
-            Debtors debtor = os.CreateObject<Debtors>();
-            debtor.CompanyName = "First Customer";
-            debtor.ControlAccount = control; debtor.Currency = local; debtor.Term = term;
-            return debtor;
-        }
-
-        Invoices Invoice(IObjectSpace os, Debtors debtor, GLAccount sales, decimal amount)
-        {
-            Invoices invoice = os.CreateObject<Invoices>();
-            invoice.Debtor = debtor;
-            InvoiceDetails line = os.CreateObject<InvoiceDetails>();
-            invoice.Details.Add(line);
-            line.GLAccount = sales; line.Amount = amount;
-            return invoice;
-        }
-
-        Window Open(IObjectSpace os, object obj)
-        {
-            DetailView view = application.CreateDetailView(os, obj, true);
-            Window window = application.CreateWindow(TemplateContext.View, null, true);
-            window.SetView(view);
-            view.CreateControls();
-            return window;
         }
 
         /// <summary>Shows windows without forms; a dialog is answered at once: OK when it may be accepted, else Cancel.</summary>
@@ -99,7 +52,7 @@ namespace PelriNo.Tests
             os.CommitChanges();
             ARReceipt receipt = os.CreateObject<ARReceipt>();
             receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 60m;
-            Window window = Open(os, receipt.ARMatch);
+            Window window = OpenDetailView(application, os, receipt.ARMatch);
             var controller = window.GetController<PelriNo.Accounting.Controllers.AutoMatchKnockoffItemsViewController>();
             KnockoffDetailItem item = receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice);
 
@@ -121,7 +74,7 @@ namespace PelriNo.Tests
             ARReceipt receipt = os.CreateObject<ARReceipt>();
             // A receipt entered with no amount yet lets the lines be matched beyond it.
             receipt.Debtor = debtor; receipt.GLAccount = bank;
-            Open(os, receipt.ARMatch);
+            OpenDetailView(application, os, receipt.ARMatch);
             receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == first).Payment = 60m;
             KnockoffDetailItem item = receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == second);
             item.Payment = 30m;
@@ -159,7 +112,7 @@ namespace PelriNo.Tests
             receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 150m;
             receipt.ARMatch.AutoMatch();
             os.CommitChanges();
-            Window window = Open(os, invoice);
+            Window window = OpenDetailView(application, os, invoice);
 
             var action = window.GetController<PelriNo.Accounting.Controllers.ShowKnockoffDetailsViewController>().ActionShowPaymentDetails;
             Assert.True(action.DoExecute());
@@ -180,7 +133,7 @@ namespace PelriNo.Tests
             Invoices invoice = Invoice(os, debtor, sales, 100m);
             os.CommitChanges();
             Assert.NotEmpty(os.GetObjects<GLTransaction>().Where(t => t.DocumentId == invoice.Id));
-            Window window = Open(os, invoice);
+            Window window = OpenDetailView(application, os, invoice);
             // The controller runs in the nested frames of the document's view (its detail lines).
             var nested = ((DetailView)window.View).GetItems<DevExpress.ExpressApp.Editors.ListPropertyEditor>().Select(e => e.Frame).First(f => f != null);
             Assert.True(nested.GetController<PelriNo.Accounting.Controllers.GLPostingDeleteController>().Active.ResultValue);
@@ -201,7 +154,7 @@ namespace PelriNo.Tests
             os.CommitChanges();
             Invoices invoice = Invoice(os, debtor, sales, 100m), other = Invoice(os, debtor, sales, 40m);
             os.CommitChanges();
-            Window window = Open(os, invoice);
+            Window window = OpenDetailView(application, os, invoice);
 
             Assert.True(window.GetController<PelriNo.Accounting.Controllers.GLJournalViewController>().ActionShowJournal.DoExecute());
 
@@ -222,7 +175,7 @@ namespace PelriNo.Tests
             Invoices invoice = Invoice(os, debtor, sales, 100m);
             os.CommitChanges();
             PriceHistoryInquiry inquiry = new PriceHistoryInquiry(debtor);
-            Window window = Open(os, inquiry);
+            Window window = OpenDetailView(application, os, inquiry);
 
             Assert.True(window.GetController<PelriNo.Accounting.Controllers.PriceHistoryInquiryViewController>().ActionAPPriceHistoryInquiry.DoExecute());
 
@@ -245,7 +198,7 @@ namespace PelriNo.Tests
             invoice.Details[0].Pos = 1; last.Pos = 2; // the detail grid numbers the lines
             // 50 x 4.12345 = 206.17 a line, 412.34 in all, while 100 x 4.12345 rounds to 412.35.
             invoice.CurrencyRate = 4.12345m;
-            Open(os, invoice);
+            OpenDetailView(application, os, invoice);
 
             os.CommitChanges();
 
@@ -268,7 +221,7 @@ namespace PelriNo.Tests
             item.Payment = 60m;
             PelriNo.Common.PayForProject split = new PelriNo.Common.PayForProject(receipt, invoice, item.MatchedData);
             split.RefreshData();
-            Window window = Open(os, split);
+            Window window = OpenDetailView(application, os, split);
             var controller = window.GetController<PelriNo.Accounting.Controllers.Knockoff.AutoMatchProjectKnockoffItemsViewController>();
 
             controller.ActionAutoMatch.DoExecute();
@@ -292,7 +245,7 @@ namespace PelriNo.Tests
             ARReceipt receipt = os.CreateObject<ARReceipt>();
             receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 100m;
             receipt.ARMatch.AutoMatch();
-            Open(os, receipt);
+            OpenDetailView(application, os, receipt);
 
             // A warning lets the user continue: the save goes ahead.
             os.CommitChanges();
@@ -323,7 +276,7 @@ namespace PelriNo.Tests
             GLTransaction posting = os.GetObjects<GLTransaction>().First(t => t.DocumentId == receipt.Id && t.GLAccount == bank);
             new BankReconciliation(posting) { ClearDate = posting.TransactionDate };
             os.CommitChanges();
-            Open(os, receipt);
+            OpenDetailView(application, os, receipt);
             AnsweringMessaging.Instance.Messages.Clear();
 
             AnsweringMessaging.Instance.Answer = System.Windows.Forms.DialogResult.No;
@@ -354,7 +307,7 @@ namespace PelriNo.Tests
             PropertyManagementBilling billing = os.CreateObject<PropertyManagementBilling>();
             billing.Details.Add(invoice);
             os.CommitChanges();
-            Window window = Open(os, billing);
+            Window window = OpenDetailView(application, os, billing);
             // The clone action of the nested list of the billing's invoices.
             var editor = ((DetailView)window.View).GetItems<DevExpress.ExpressApp.Editors.ListPropertyEditor>().Single(e => e.Frame?.View?.ObjectTypeInfo.Type == typeof(Invoices));
             editor.ListView.CurrentObject = invoice;
@@ -390,7 +343,7 @@ namespace PelriNo.Tests
             payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 60m;
             os.CommitChanges();
             PelriNo.AP.APBatchKnockoff batch = new PelriNo.AP.APBatchKnockoff();
-            Window window = Open(os, batch);
+            Window window = OpenDetailView(application, os, batch);
             batch.Creditor = creditor;
             var editor = ((DetailView)window.View).GetItems<DevExpress.ExpressApp.Editors.ListPropertyEditor>().Single(e => e.PropertyName == "BatchKnockoffItems");
             BatchKnockoffItem row = batch.BatchKnockoffItems.Single();
@@ -427,7 +380,7 @@ namespace PelriNo.Tests
             ARReceipt receipt = os.CreateObject<ARReceipt>();
             receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 100m;
             receipt.DocDate = new DateTime(2026, 3, 20); receipt.CurrencyRate = 4.2m;
-            Open(os, receipt.ARMatch);
+            OpenDetailView(application, os, receipt.ARMatch);
             KnockoffDetailItem item = receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == invoice);
             item.Payment = 100m;
 
@@ -492,7 +445,7 @@ namespace PelriNo.Tests
             os.CommitChanges();
             PelriNo.BO.Sales.Quotations quotation = os.CreateObject<PelriNo.BO.Sales.Quotations>();
             quotation.Debtor = debtor;
-            Open(os, quotation);
+            OpenDetailView(application, os, quotation);
             os.CommitChanges();
             DocumentInfo info = os.GetObjects<DocumentInfo>().Single(i => i.DocumentId == quotation.Id.ToString());
             Assert.Equal(SecuritySystem.CurrentUserId.ToString(), info.LastModifiedUserId);

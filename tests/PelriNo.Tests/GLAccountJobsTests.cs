@@ -21,35 +21,8 @@ using Xunit;
 
 namespace PelriNo.Tests
 {
-    public class GLAccountJobsTests
+    public class GLAccountJobsTests : ProgramTests
     {
-        IObjectSpace Start()
-        {
-            application = Program.CreateApplication();
-            IObjectSpace os = application.CreateObjectSpace();
-            // Account types are reference rows that no user creates (protected constructor).
-            type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
-            type.AccountCode = "CA"; type.Description = "Current Assets";
-            local = os.CreateObject<Currencies>();
-            local.CurrencyCode = "MYR"; local.Description = "Ringgit"; local.IsForeign = false;
-            local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;
-            return os;
-        }
-
-        PelriNoWinApplication application;
-        AccountType type;
-        Currencies local;
-
-        GLAccount Account(IObjectSpace os, string code, string description = "Account")
-        {
-            GLAccount account = os.CreateObject<GLAccount>();
-            account.Currency = local;
-            account.AccountType = type;
-            account.GLAccountCode = code;
-            account.Description = description;
-            return account;
-        }
-
         [Fact]
         public void EditAccountNeedsCodeAndDescriptionAUniqueCodeAndOneAccumulatedProfitAndLoss()
         {
@@ -58,7 +31,7 @@ namespace PelriNo.Tests
             SpecialAccounts apl = (SpecialAccounts)Activator.CreateInstance(typeof(SpecialAccounts), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
             apl.Id = (int)SAType.APLAC; apl.SpecialAccountCode = nameof(SAType.APLAC);
             os.CommitChanges();
-            GLAccount first = Account(os, "300-000");
+            GLAccount first = Account(os, "300-000", "Account");
             first.SACode = SAType.APLAC;
             os.CommitChanges();
 
@@ -77,9 +50,9 @@ namespace PelriNo.Tests
         public void ChartOfAccountsDeletesALeafWithItsBankSettingsAndTaxLinksAndRefusesAParentOrUsedAccount()
         {
             IObjectSpace os = Start();
-            GLAccount parent = Account(os, "300-000"), used = Account(os, "530-000");
+            GLAccount parent = Account(os, "300-000", "Account"), used = Account(os, "530-000", "Account");
             local.ForexGainAccount = used;
-            GLAccount leaf = Account(os, "300-100");
+            GLAccount leaf = Account(os, "300-100", "Account");
             leaf.ParentId = parent.Id;
             os.CreateObject<BankAccountSettings>().GLAccount = leaf;
             os.CreateObject<GLAccountTaxCodeLinks>().GLAccount = leaf;
@@ -200,7 +173,7 @@ namespace PelriNo.Tests
             os.CommitChanges();
 
             // The account code takes the mask of the system options.
-            var code = (DevExpress.XtraEditors.BaseEdit)((PropertyEditor)OpenDetailView(os, Account(os, "300-000")).FindItem("GLAccountCode")).Control;
+            var code = (DevExpress.XtraEditors.BaseEdit)((PropertyEditor)OpenDetailView(os, Account(os, "300-000", "Account")).FindItem("GLAccountCode")).Control;
             Assert.Equal("000-000", ((DevExpress.XtraEditors.Repository.RepositoryItemTextEdit)code.Properties).Mask.EditMask);
 
             // The rate option offers every rate type but NONE as a radio button and writes the choice at once.
@@ -595,11 +568,8 @@ namespace PelriNo.Tests
 
         DetailView OpenDetailView(IObjectSpace os, object obj)
         {
-            DetailView view = application.CreateDetailView(os, obj, true);
-            window = application.CreateWindow(TemplateContext.View, null, false);
-            window.SetView(view);
-            view.CreateControls();
-            return view;
+            window = OpenDetailView(application, os, obj, false);
+            return (DetailView)window.View;
         }
     }
 }

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace PelriNo.Tests
 {
-    public class GLWinAndGSTJobsTests
+    public class GLWinAndGSTJobsTests : ProgramTests
     {
         [Fact]
         public void StartLoadsTheGLAndGSTWindowsModules()
@@ -208,7 +208,7 @@ namespace PelriNo.Tests
             draft.OutputTax = 99m;
             draft.InputTax = 11m;
 
-            Window window = OpenDetailView(application, os, draft);
+            Window window = OpenDetailView(application, os, draft, false);
 
             Assert.True(window.GetController<PelriNo.GST.Win.Controllers.WinVATDeclarationDetailViewController>().Active.ResultValue);
             Assert.Equal(0m, draft.OutputTax);
@@ -244,15 +244,6 @@ namespace PelriNo.Tests
                 Assert.Equal("Cash at Bank", tree.Nodes[0].Nodes[0].GetValue("Description"));
                 form.Close();
             }
-        }
-
-        private static Window OpenDetailView(XafApplication application, IObjectSpace os, object obj)
-        {
-            DetailView view = application.CreateDetailView(os, obj, true);
-            Window window = application.CreateWindow(TemplateContext.View, null, false);
-            window.SetView(view);
-            view.CreateControls();
-            return window;
         }
     }
 }

@@ -14,17 +14,8 @@ using Xunit;
 
 namespace PelriNo.Tests
 {
-    public class GSTJobsTests
+    public class GSTJobsTests : ProgramTests
     {
-        static Window OpenDetailView(XafApplication application, IObjectSpace os, object obj)
-        {
-            DetailView view = application.CreateDetailView(os, obj, true);
-            Window window = application.CreateWindow(TemplateContext.View, null, false);
-            window.SetView(view);
-            view.CreateControls();
-            return window;
-        }
-
         static string TempFolder()
         {
             string folder = Path.Combine(Path.GetTempPath(), "gst-" + Guid.NewGuid().ToString("N"));
@@ -72,7 +63,7 @@ namespace PelriNo.Tests
             os.CommitChanges();
             var dat = os.CreateObject<GenerateBIRDAT>();
             dat.TaxableMonth = 3; dat.TaxableYear = 2026; dat.TransactionType = type;
-            Window window = OpenDetailView(application, os, dat);
+            Window window = OpenDetailView(application, os, dat, false);
             string folder = TempFolder();
             AnswerNextDialog(folder);
             AnsweringMessaging.Instance.Answer = DialogResult.No;
@@ -103,7 +94,7 @@ namespace PelriNo.Tests
             taxReturn.TaxableStartDate = new DateTime(2026, 1, 1); taxReturn.TaxableEndDate = new DateTime(2026, 3, 31);
             taxReturn.OutputTax = 600m; taxReturn.InputTax = 250.5m;
             os.CommitChanges();
-            Window window = OpenDetailView(application, os, taxReturn);
+            Window window = OpenDetailView(application, os, taxReturn, false);
             ((DevExpress.ExpressApp.Actions.SimpleAction)window.Actions.Single(a => a.Id == "TaxReturnGenerateTxtFile")).DoExecute();
             var dialog = application.ShowViewStrategy.Windows.Last();
             Assert.IsType<TapReturnFile>(dialog.View.CurrentObject);
@@ -128,7 +119,7 @@ namespace PelriNo.Tests
             profile.Id = 1; profile.CompanyName = "Sample Trading"; profile.GSTRegNo = "001122334455";
             os.CommitChanges();
             var gaf = new GenerateGAF(Guid.Empty);
-            Window window = OpenDetailView(application, os, gaf);
+            Window window = OpenDetailView(application, os, gaf, false);
             var months = Enumerable.Range(0, gaf.Month).Select(m => gaf.FromDate.AddMonths(m)).ToArray();
             Assert.Equal("Sample Trading", gaf.CompanyName);
             var xml = (DevExpress.ExpressApp.Actions.SimpleAction)window.Actions.Single(a => a.Id == "GenerateGAFXML");
@@ -157,43 +148,16 @@ namespace PelriNo.Tests
             Assert.StartsWith("F|0|", lines.Last());
         }
 
-        // A local currency and accounts of one type with the codes given, as a journal needs.
-        static GLAccount[] Accounts(IObjectSpace os, params string[] codes)
-        {
-            var session = ((DevExpress.ExpressApp.Xpo.XPObjectSpace)os).Session;
-            var type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { session }, null);
-            type.AccountCode = "CA"; type.Description = "Current Assets";
-            var local = os.CreateObject<Currencies>();
-            local.CurrencyCode = "MYR"; local.Description = "Ringgit"; local.IsForeign = false;
-            local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;
-            return codes.Select(code =>
-            {
-                var account = os.CreateObject<GLAccount>();
-                account.Currency = local; account.AccountType = type;
-                account.GLAccountCode = code; account.Description = "Account " + code;
-                return account;
-            }).ToArray();
-        }
-
-        static JournalDetail Line(IObjectSpace os, Journal jv, GLAccount account, decimal debit, decimal credit)
-        {
-            var line = os.CreateObject<JournalDetail>();
-            jv.Details.Add(line);
-            line.GLAccount = account; line.DebitForeign = debit; line.CreditForeign = credit;
-            return line;
-        }
-
         [Fact]
         public void SavingAJournalWithAnImportedServiceLineAsksWhetherToPostItsEntry()
         {
-            PelriNoWinApplication application = Program.CreateApplication();
-            IObjectSpace os = application.CreateObjectSpace();
-            GLAccount[] accounts = Accounts(os, "900-000", "310-000");
+            IObjectSpace os = Start();
+            GLAccount[] accounts = { Account(os, "900-000"), Account(os, "310-000") };
             os.CommitChanges();
             var jv = os.CreateObject<Journal>();
             Line(os, jv, accounts[0], 100m, 0m).TaxClass = PelriNo.Common.TaxClass.ImportedServices;
             Line(os, jv, accounts[1], 0m, 100m);
-            OpenDetailView(application, os, jv);
+            OpenDetailView(application, os, jv, false);
             AnsweringMessaging.Instance.Messages.Clear();
 
             // Cancel stops the save; Yes marks the entry to be posted and saves.
@@ -292,13 +256,9 @@ namespace PelriNo.Tests
         [Fact]
         public void AReceiptKnockingOffABadDebtReliefIsRefusedOnSaving()
         {
-            PelriNoWinApplication application = Program.CreateApplication();
-            IObjectSpace os = application.CreateObjectSpace();
-            GLAccount[] accounts = Accounts(os, "300-100", "900-000", "310-000");
-            var term = os.CreateObject<PelriNo.BO.Maint.Terms>();
-            term.Term = "C.O.D."; term.Description = "Cash on delivery";
-            var debtor = os.CreateObject<PelriNo.BO.AR.Debtors>();
-            debtor.CompanyName = "First Customer"; debtor.ControlAccount = accounts[0]; debtor.Currency = accounts[0].Currency; debtor.Term = term;
+            IObjectSpace os = Start();
+            GLAccount[] accounts = { Account(os, "300-100"), Account(os, "900-000"), Account(os, "310-000") };
+            var debtor = Customer(os, accounts[0]);
             os.CommitChanges();
             var relief = os.CreateObject<Journal>();
             relief.IsBadDebtRelief = true;
@@ -307,7 +267,7 @@ namespace PelriNo.Tests
             os.CommitChanges();
             var receipt = os.CreateObject<PelriNo.BO.AR.ARReceipt>();
             receipt.Debtor = debtor; receipt.GLAccount = accounts[2]; receipt.Amount = 100m;
-            OpenDetailView(application, os, receipt.ARMatch);
+            OpenDetailView(application, os, receipt.ARMatch, false);
 
             receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == written).Payment = 100m;
 
@@ -330,7 +290,7 @@ namespace PelriNo.Tests
             company.CompanyName = "Sample Trading"; company.DbVersion = "20.1";
             group.Companies.Add(company);
             os.CommitChanges();
-            Window window = OpenDetailView(application, os, group);
+            Window window = OpenDetailView(application, os, group, false);
             var controller = window.GetController<PelriNo.GST.Win.Controllers.GSTGroupViewController>();
 
             var refused = Assert.Throws<UserFriendlyException>(() => controller.ActionGSTReturn.DoExecute());
@@ -362,15 +322,14 @@ namespace PelriNo.Tests
         [Fact]
         public void AJournalWithNoImportedServiceLineIsSavedUnpostedWithoutAsking()
         {
-            PelriNoWinApplication application = Program.CreateApplication();
-            IObjectSpace os = application.CreateObjectSpace();
-            GLAccount[] accounts = Accounts(os, "900-000", "310-000");
+            IObjectSpace os = Start();
+            GLAccount[] accounts = { Account(os, "900-000"), Account(os, "310-000") };
             os.CommitChanges();
             var jv = os.CreateObject<Journal>();
             jv.IsImportedServicePosted = true;
             Line(os, jv, accounts[0], 100m, 0m);
             Line(os, jv, accounts[1], 0m, 100m);
-            OpenDetailView(application, os, jv);
+            OpenDetailView(application, os, jv, false);
             AnsweringMessaging.Instance.Messages.Clear();
 
             os.CommitChanges();
@@ -403,7 +362,7 @@ namespace PelriNo.Tests
             os.CommitChanges();
             var dat = os.CreateObject<GenerateBIRDAT>();
             dat.TaxableMonth = 3; dat.TaxableYear = 2026; dat.TransactionType = TransactionType.Importation;
-            Window window = OpenDetailView(application, os, dat);
+            Window window = OpenDetailView(application, os, dat, false);
             string folder = TempFolder();
             AnswerNextDialog(folder);
             AnsweringMessaging.Instance.Answer = DialogResult.No;

@@ -17,49 +17,15 @@ using Xunit;
 
 namespace PelriNo.Tests
 {
-    public class LedgerJobsTests
+    public class LedgerJobsTests : ProgramTests
     {
-        IObjectSpace Start()
+        protected override IObjectSpace Start()
         {
-            application = Program.CreateApplication();
-            IObjectSpace os = application.CreateObjectSpace();
-            // Account types are reference rows of the database that no user creates (protected constructor).
-            type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
-            type.AccountCode = "CA"; type.Description = "Current Assets";
-            local = os.CreateObject<Currencies>();
-            local.CurrencyCode = "MYR";
-            local.Description = "Ringgit";
-            local.IsForeign = false;
-            local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;
+            IObjectSpace os = base.Start();
             local.ForexGainAccount = Account(os, "530-000");
             local.ForexLossAccount = Account(os, "930-000");
             os.CommitChanges();
             return os;
-        }
-
-        PelriNoWinApplication application;
-        AccountType type;
-        Currencies local;
-
-        GLAccount Account(IObjectSpace os, string code)
-        {
-            GLAccount account = os.CreateObject<GLAccount>();
-            account.Currency = local;
-            account.AccountType = type;
-            account.GLAccountCode = code;
-            account.Description = "Account " + code;
-            return account;
-        }
-
-        // A line is added to the journal first and then filled in, as in the journal's detail grid.
-        JournalDetail Line(IObjectSpace os, Journal jv, GLAccount account, decimal debit, decimal credit)
-        {
-            JournalDetail line = os.CreateObject<JournalDetail>();
-            jv.Details.Add(line);
-            line.GLAccount = account;
-            line.DebitForeign = debit;
-            line.CreditForeign = credit;
-            return line;
         }
 
         [Fact]
@@ -128,16 +94,6 @@ namespace PelriNo.Tests
             tax.TaxCode = "SR"; tax.Description = "Standard-rated";
             tax.TaxType = standard; tax.TaxRate = 0.06m; tax.IsOutputTax = true; tax.GLAccount = account;
             return tax;
-        }
-
-        Debtors Customer(IObjectSpace os, GLAccount control)
-        {
-            Terms term = os.CreateObject<Terms>();
-            term.Term = "C.O.D."; term.Description = "Cash on delivery";
-            Debtors debtor = os.CreateObject<Debtors>();
-            debtor.CompanyName = "First Customer";
-            debtor.ControlAccount = control; debtor.Currency = local; debtor.Term = term;
-            return debtor;
         }
 
         [Fact]
@@ -243,16 +199,6 @@ namespace PelriNo.Tests
             os.CommitChanges();
             Assert.False(PelriNo.Sys.SysaVelModuleHelper.IsModuleEnabled(PelriNo.Sys.ModuleValue2.PurchaseAccruedAP));
             Assert.Empty(Postings(os, grn.Id));
-        }
-
-        Invoices Invoice(IObjectSpace os, Debtors debtor, GLAccount sales, decimal amount)
-        {
-            Invoices invoice = os.CreateObject<Invoices>();
-            invoice.Debtor = debtor;
-            InvoiceDetails line = os.CreateObject<InvoiceDetails>();
-            invoice.Details.Add(line);
-            line.GLAccount = sales; line.Amount = amount;
-            return invoice;
         }
 
         [Fact]

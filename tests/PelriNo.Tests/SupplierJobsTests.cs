@@ -15,23 +15,14 @@ using Xunit;
 
 namespace PelriNo.Tests
 {
-    public class SupplierJobsTests
+    public class SupplierJobsTests : ProgramTests
     {
-        PelriNoWinApplication application;
-        AccountType type;
-        Currencies local;
         GLAccount bank, purchases;
         Creditors creditor;
 
-        IObjectSpace Start()
+        protected override IObjectSpace Start()
         {
-            application = Program.CreateApplication();
-            IObjectSpace os = application.CreateObjectSpace();
-            type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
-            type.AccountCode = "CA"; type.Description = "Current Assets";
-            local = os.CreateObject<Currencies>();
-            local.CurrencyCode = "MYR"; local.Description = "Ringgit"; local.IsForeign = false;
-            local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;
+            IObjectSpace os = base.Start();
             local.ForexGainAccount = Account(os, "530-000");
             local.ForexLossAccount = Account(os, "930-000");
             bank = Account(os, "310-000"); purchases = Account(os, "610-000");
@@ -42,14 +33,6 @@ namespace PelriNo.Tests
             creditor.ControlAccount = Account(os, "400-000"); creditor.Currency = local; creditor.Term = term;
             os.CommitChanges();
             return os;
-        }
-
-        GLAccount Account(IObjectSpace os, string code)
-        {
-            GLAccount account = os.CreateObject<GLAccount>();
-            account.Currency = local; account.AccountType = type;
-            account.GLAccountCode = code; account.Description = "Account " + code;
-            return account;
         }
 
         Bills Bill(IObjectSpace os, decimal amount)
@@ -63,22 +46,13 @@ namespace PelriNo.Tests
             return bill;
         }
 
-        Window OpenDetailView(IObjectSpace os, object obj)
-        {
-            DetailView view = application.CreateDetailView(os, obj, true);
-            Window window = application.CreateWindow(TemplateContext.View, null, true);
-            window.SetView(view);
-            view.CreateControls();
-            return window;
-        }
-
         [Fact]
         public void PayBillKeepsOnePaymentLineAndMatchingUpdatesTheBillsTotalPaid()
         {
             IObjectSpace os = Start();
             Bills first = Bill(os, 100m), second = Bill(os, 50m);
             APPayment payment = os.CreateObject<APPayment>();
-            OpenDetailView(os, payment);
+            OpenDetailView(application, os, payment);
             payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 120m;
             payment.APMatch.KnockoffItems.Single(i => i.PayFor == first).Payment = 100m;
             payment.APMatch.KnockoffItems.Single(i => i.PayFor == second).Payment = 20m;
@@ -114,7 +88,7 @@ namespace PelriNo.Tests
             os.CommitChanges();
 
             APBatchKnockoff knockoff = new APBatchKnockoff();
-            OpenDetailView(os, knockoff);
+            OpenDetailView(application, os, knockoff);
             knockoff.Creditor = creditor;
             Assert.Equal(2, knockoff.BatchKnockoffItems.Count);
             Assert.Equal(100m, knockoff.UnmatchedAmountToDisplay);
@@ -145,7 +119,7 @@ namespace PelriNo.Tests
 
             IObjectSpace edit = application.CreateObjectSpace();
             APPayment saved = edit.GetObjectByKey<APPayment>(payment.Id);
-            OpenDetailView(edit, saved);
+            OpenDetailView(application, edit, saved);
             saved.Amount = 70m;
             var refused = Assert.Throws<UserFriendlyException>(() => edit.CommitChanges());
             Assert.Equal("Couldn't Save Invalid Posting Period.", refused.Message);
@@ -159,7 +133,7 @@ namespace PelriNo.Tests
             APPayment payment = os.CreateObject<APPayment>();
             payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 60m;
             os.CommitChanges();
-            Window window = OpenDetailView(os, payment);
+            Window window = OpenDetailView(application, os, payment);
             var clone = window.GetController<DevExpress.ExpressApp.CloneObject.CloneObjectViewController>().CloneObjectAction;
 
             clone.DoExecute(clone.Items.Single());
@@ -175,7 +149,7 @@ namespace PelriNo.Tests
         {
             IObjectSpace os = Start();
             Bills bill = os.CreateObject<Bills>();
-            OpenDetailView(os, bill);
+            OpenDetailView(application, os, bill);
             bill.Creditor = creditor;
             int pos = 0;
             foreach (var (account, text) in new[] { (purchases, "Office chairs"), (null, "blue"), (null, "ten pieces") })
@@ -215,13 +189,13 @@ namespace PelriNo.Tests
         {
             IObjectSpace os = Start();
             Bills bill = os.CreateObject<Bills>();
-            OpenDetailView(os, bill);
+            OpenDetailView(application, os, bill);
             Assert.False(bill.IsReceived);
             bill.Creditor = creditor; bill.IsReceived = true;
             os.CommitChanges();
             IObjectSpace next = application.CreateObjectSpace();
             Bills nextBill = next.CreateObject<Bills>();
-            OpenDetailView(next, nextBill);
+            OpenDetailView(application, next, nextBill);
 
             Assert.True(nextBill.IsReceived);
         }
@@ -234,7 +208,7 @@ namespace PelriNo.Tests
             provider.CountryCode = "PH";
             try
             {
-                Window window = OpenDetailView(os, creditor);
+                Window window = OpenDetailView(application, os, creditor);
                 DetailView view = (DetailView)window.View;
                 var appearance = window.GetController<DevExpress.ExpressApp.ConditionalAppearance.AppearanceController>();
                 ViewItemVisibility? postingGroup = null;
@@ -251,7 +225,7 @@ namespace PelriNo.Tests
         public void MatchingDepositsToABillStopsAtTheAPDepositLicenceCheck()
         {
             IObjectSpace os = Start();
-            Window window = OpenDetailView(os, Bill(os, 100m));
+            Window window = OpenDetailView(application, os, Bill(os, 100m));
             var deposit = window.GetController<PelriNo.AP.Controllers.BillDepositViewController>().Actions.Single(a => a.Id == "Bill_Deposit");
 
             Assert.False(deposit.Active["IsModuleEnabled"]);
@@ -287,7 +261,7 @@ namespace PelriNo.Tests
                 (purchaseReturn, os.GetObjectByKey<APCN>(purchaseReturn.Id), w => w.GetController<PelriNo.AP.Controllers.OpenPurchaseReturnController>().ActionOpenPurchaseReturn),
             })
             {
-                Assert.True(open(OpenDetailView(os, apDocument)).DoExecute());
+                Assert.True(open(OpenDetailView(application, os, apDocument)).DoExecute());
 
                 object shown = application.ShowViewStrategy.Windows.Last().View.CurrentObject;
                 Assert.Equal((source.GetType(), source.Id), (shown.GetType(), ((PelriNo.BO.Purchase.PurchaseBaseObject)shown).Id));
@@ -299,7 +273,7 @@ namespace PelriNo.Tests
         {
             IObjectSpace os = Start();
             CreditorDeposits deposit = os.CreateObject<CreditorDeposits>();
-            DetailView view = (DetailView)OpenDetailView(os, deposit).View;
+            DetailView view = (DetailView)OpenDetailView(application, os, deposit).View;
             Frame refunds = view.GetItems<ListPropertyEditor>().Single(e => e.PropertyName == "Refund").Frame;
             var newAction = refunds.GetController<DevExpress.ExpressApp.SystemModule.NewObjectViewController>().NewObjectAction;
 
@@ -350,7 +324,7 @@ namespace PelriNo.Tests
 
             IObjectSpace edit = application.CreateObjectSpace();
             APPayment saved = edit.GetObjectByKey<APPayment>(payment.Id);
-            OpenDetailView(edit, saved);
+            OpenDetailView(application, edit, saved);
             saved.APMatch.KnockoffItems.Single(i => i.PayFor.KnockoffRefId == bill.Id).Payment = 60m;
             edit.CommitChanges();
 
@@ -377,7 +351,7 @@ namespace PelriNo.Tests
                 Bills first = Bill(os, 1000m), second = Bill(os, 500m);
                 first.Details.Single().TaxCode = second.Details.Single().TaxCode = ert;
                 os.CommitChanges();
-                Window window = OpenDetailView(os, first);
+                Window window = OpenDetailView(application, os, first);
 
                 Assert.True(window.GetController<PelriNo.AP.Controllers.ReliefImportationViewController>().Actions.OfType<DevExpress.ExpressApp.Actions.SimpleAction>().Single(a => a.Id == "ReliefImportation").DoExecute());
                 Window dialog = application.ShowViewStrategy.Windows.Last();

@@ -1,0 +1,79 @@
+using System;
+using System.Reflection;
+using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Xpo;
+using PelriNo.BO.AR;
+using PelriNo.BO.GL;
+using PelriNo.BO.Maint;
+using PelriNo.Win;
+
+namespace PelriNo.Tests
+{
+    /// <summary>The setup the job tests share: the program started, an account type and the local currency.</summary>
+    public abstract class ProgramTests
+    {
+        protected PelriNoWinApplication application;
+        protected AccountType type;
+        protected Currencies local;
+
+        /// <summary>Starts the program and creates the account type and the local currency (not saved).</summary>
+        protected virtual IObjectSpace Start()
+        {
+            application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            // Account types are reference rows of the database that no user creates (protected constructor).
+            type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
+            type.AccountCode = "CA"; type.Description = "Current Assets";
+            local = os.CreateObject<Currencies>();
+            local.CurrencyCode = "MYR"; local.Description = "Ringgit"; local.IsForeign = false;
+            local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;
+            return os;
+        }
+
+        protected GLAccount Account(IObjectSpace os, string code, string description = null)
+        {
+            GLAccount account = os.CreateObject<GLAccount>();
+            account.Currency = local; account.AccountType = type;
+            account.GLAccountCode = code; account.Description = description ?? "Account " + code;
+            return account;
+        }
+
+        protected Debtors Customer(IObjectSpace os, GLAccount control)
+        {
+            Terms term = os.CreateObject<Terms>();
+            term.Term = "C.O.D."; term.Description = "Cash on delivery";
+            Debtors debtor = os.CreateObject<Debtors>();
+            debtor.CompanyName = "First Customer";
+            debtor.ControlAccount = control; debtor.Currency = local; debtor.Term = term;
+            return debtor;
+        }
+
+        protected static Invoices Invoice(IObjectSpace os, Debtors debtor, GLAccount sales, decimal amount)
+        {
+            Invoices invoice = os.CreateObject<Invoices>();
+            invoice.Debtor = debtor;
+            InvoiceDetails line = os.CreateObject<InvoiceDetails>();
+            invoice.Details.Add(line);
+            line.GLAccount = sales; line.Amount = amount;
+            return invoice;
+        }
+
+        // A line is added to the journal first and then filled in, as in the journal's detail grid.
+        protected static JournalDetail Line(IObjectSpace os, Journal jv, GLAccount account, decimal debit, decimal credit)
+        {
+            JournalDetail line = os.CreateObject<JournalDetail>();
+            jv.Details.Add(line);
+            line.GLAccount = account; line.DebitForeign = debit; line.CreditForeign = credit;
+            return line;
+        }
+
+        protected static Window OpenDetailView(XafApplication application, IObjectSpace os, object obj, bool isMain = true)
+        {
+            DetailView view = application.CreateDetailView(os, obj, true);
+            Window window = application.CreateWindow(TemplateContext.View, null, isMain);
+            window.SetView(view);
+            view.CreateControls();
+            return window;
+        }
+    }
+}
