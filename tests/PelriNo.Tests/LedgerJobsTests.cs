@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
