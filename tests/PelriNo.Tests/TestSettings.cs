@@ -20,8 +20,14 @@ namespace PelriNo.Tests
 
         public override DialogResult Show(string message, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) { Messages.Add(message); return Answer; }
 
+        /// <summary>Also points the desktop folder, where Mono's file dialogs start and which they require, at one that exists.</summary>
         [System.Runtime.CompilerServices.ModuleInitializer]
-        internal static void Install() => DefaultMessaging = Instance;
+        internal static void Install()
+        {
+            DefaultMessaging = Instance;
+            if (!System.IO.Directory.Exists(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop)))
+                System.Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", System.IO.Path.GetTempPath());
+        }
     }
 }
 
