@@ -148,6 +148,73 @@ namespace PelriNo.Tests
             Assert.StartsWith("F|0|", lines.Last());
         }
 
+        // A code of 6% posted to its own tax account.
+        TaxCodes SixPercent(IObjectSpace os, string code, bool output, TaxTypes standard, GLAccount account)
+        {
+            TaxCodes tax = os.CreateObject<TaxCodes>();
+            tax.TaxCode = code; tax.Description = code; tax.TaxType = standard;
+            tax.TaxRate = 0.06m; tax.IsOutputTax = output; tax.GLAccount = account;
+            return tax;
+        }
+
+        [Fact]
+        public void TaxDetailTakesEachTaxableLineWithItsPostedTaxAndItsDocumentsCustomerOrSupplier()
+        {
+            IObjectSpace os = Start();
+            var profile = os.CreateObject<CompanyProfile>();
+            profile.Id = 1; profile.CompanyName = "Sample Trading"; profile.RegNo = "123-456-789";
+            TaxTypes standard = os.CreateObject<TaxTypes>();
+            standard.TaxType = "Standard-rated"; standard.Description = "Standard-rated";
+            TaxCodes sr = SixPercent(os, "SR", true, standard, Account(os, "400-100")), tx = SixPercent(os, "TX", false, standard, Account(os, "300-200"));
+            var debtor = Customer(os, Account(os, "300-100"));
+            debtor.RegistrationNo = "111-222-333"; debtor.Address1 = "1 Jalan Satu";
+            var creditor = os.CreateObject<PelriNo.BO.AP.Creditors>();
+            creditor.CompanyName = "First Supplier"; creditor.RegistrationNo = "444-555-666";
+            creditor.ControlAccount = Account(os, "400-000"); creditor.Currency = local; creditor.Term = debtor.Term;
+            GLAccount sales = Account(os, "500-000", "Sales Hardware"), purchases = Account(os, "610-000");
+            os.CommitChanges();
+            var gaf = new GenerateGAF(Guid.Empty);
+            Window gafWindow = OpenDetailView(application, os, gaf, false);
+            DateTime day = gaf.FromDate.AddDays(1);
+            // A sale: customer Dr 1,060, sales Cr 1,000 SR; a purchase: purchases Dr 400 TX, supplier Cr 424.
+            Journal sale = os.CreateObject<Journal>(), purchase = os.CreateObject<Journal>();
+            sale.DocDate = purchase.DocDate = day;
+            Line(os, sale, debtor.GLAccount, 1060m, 0m);
+            JournalDetail line = Line(os, sale, sales, 0m, 0m);
+            line.TaxCode = sr; line.TaxRate = sr.TaxRate; line.CreditForeign = 1000m;
+            line = Line(os, purchase, purchases, 0m, 0m);
+            line.TaxCode = tx; line.TaxRate = tx.TaxRate; line.DebitForeign = 400m;
+            Line(os, purchase, creditor.GLAccount, 0m, 424m);
+            var draft = os.CreateObject<TaxReturns>();
+            draft.TaxableStartDate = gaf.FromDate; draft.TaxableEndDate = gaf.FromDate.AddMonths(1).AddDays(-1);
+            var dat = os.CreateObject<GenerateBIRDAT>();
+            dat.TaxableMonth = day.Month; dat.TaxableYear = day.Year; dat.TransactionType = TransactionType.VATSales;
+            os.CommitChanges();
+            string folder = TempFolder();
+            AnsweringMessaging.Instance.Answer = DialogResult.No;
+
+            OpenDetailView(application, os, draft, false);
+            gaf.PrintInOneFile = true;
+            AnswerNextDialog(folder);
+            ((DevExpress.ExpressApp.Actions.SimpleAction)gafWindow.Actions.Single(a => a.Id == "GenerateGAFTXT")).DoExecute();
+            Window datWindow = OpenDetailView(application, os, dat, false);
+            AnswerNextDialog(folder);
+            ((DevExpress.ExpressApp.Actions.SimpleAction)datWindow.Actions.Single(a => a.Id == "GenerateBIRDAT")).DoExecute();
+
+            AnsweringMessaging.Instance.Answer = DialogResult.Yes;
+            Assert.Equal(new[] { 60m, 24m }, new[] { draft.OutputTax, draft.InputTax });
+            string[] gafLines = File.ReadAllLines(Directory.GetFiles(folder, "GAF*.txt").Single());
+            Assert.Equal(new[] { "P|First Supplier|444-555-666", "S|First Customer|111-222-333" }, gafLines.Where(l => l[0] == 'P' || l[0] == 'S').Select(l => string.Join("|", l.Split('|').Take(3))));
+            Assert.Contains("|400.00|24.00|TX|", gafLines.Single(l => l[0] == 'P'));
+            Assert.Contains("|1000.00|60.00|SR|", gafLines.Single(l => l[0] == 'S'));
+            string[] dats = File.ReadAllLines(Directory.GetFiles(folder, "*.DAT").Single());
+            // One detail line: the customer's TIN, name and address, its sales and output tax.
+            Assert.Equal(2, dats.Length);
+            string[] detail = dats[1].Split(',');
+            Assert.Equal(new[] { "111222333", "First Customer", "1 Jalan Satu" }, new[] { detail[2], detail[3], detail[7] });
+            Assert.Equal(new[] { 1000m, 60m }, new[] { 11, 12 }.Select(f => decimal.Parse(detail[f], System.Globalization.CultureInfo.InvariantCulture)));
+        }
+
         [Fact]
         public void SavingAJournalWithAnImportedServiceLineAsksWhetherToPostItsEntry()
         {

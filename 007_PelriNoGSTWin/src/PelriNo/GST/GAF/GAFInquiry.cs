@@ -66,10 +66,10 @@ namespace PelriNo.GST.GAF
                 foreach (var o in new VATDetailInquiry(session).GetTaxDetail(filter))
                 {
                     if (o.TaxCode.IsOutputTax)
-                        supplies.Add(new SupplyListingSupply { CustomerName = o.BIRCompanyName, InvoiceDate = o.TaxDate, InvoiceNo = o.DocCode, DocCode = o.DocCode,
+                        supplies.Add(new SupplyListingSupply { CustomerName = o.BIRCompanyName, CustomerBRN = o.BIRRegNo, InvoiceDate = o.TaxDate, InvoiceNo = o.DocCode, DocCode = o.DocCode,
                             LineNo = supplies.Count + 1, ProductDescription = o.Description, SupplyValueMYR = o.TaxableAmountLocal, SupplyGSTValueMYR = o.TaxAmountLocal, TaxCode = o.TaxCode.TaxCode });
                     else
-                        purchases.Add(new PurchaseListingPurchase { SupplierName = o.BIRCompanyName, InvoiceDate = o.TaxDate, InvoiceNo = o.DocCode, DocCode = o.DocCode,
+                        purchases.Add(new PurchaseListingPurchase { SupplierName = o.BIRCompanyName, SupplierBRN = o.BIRRegNo, InvoiceDate = o.TaxDate, InvoiceNo = o.DocCode, DocCode = o.DocCode,
                             LineNo = purchases.Count + 1, ProductDescription = o.Description, PurchaseValueMYR = o.TaxableAmountLocal, PurchaseGSTValueMYR = o.TaxAmountLocal, TaxCode = o.TaxCode.TaxCode });
                 }
                 decimal balance = 0;
