@@ -70,6 +70,42 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void TaxCodeUpdateWizardListsTheCodesThatDifferFromTheShippedListAndUpdatesThem()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            var session = ((DevExpress.ExpressApp.Xpo.XPObjectSpace)os).Session;
+            PelriNo.BO.Maint.SystemData.SetSystemData(session, "CountryCode", "MY");
+            PelriNo.BO.Maint.SystemData.SetSystemData(session, "CountryTax", "GST");
+            // The company's SR at a wrong rate; every other official code is missing.
+            TaxCodes sr = os.CreateObject<TaxCodes>();
+            sr.TaxCode = "SR"; sr.Description = "Standard-rated supplies with GST charged"; sr.IsOutputTax = true; sr.TaxRate = 0.05m;
+            sr.TaxType = os.GetObjects<TaxTypes>().FirstOrDefault() ?? os.CreateObject<TaxTypes>();
+            os.CommitChanges();
+            ListView list = application.CreateListView(os, typeof(TaxCodes), true);
+            Window window = application.CreateWindow(TemplateContext.View, null, true);
+            window.SetView(list);
+
+            ((DevExpress.ExpressApp.Actions.SimpleAction)window.Actions.Single(a => a.Id == "Tax Codes Update Wizard")).DoExecute();
+
+            using (var form = System.Windows.Forms.Application.OpenForms.OfType<PelriNo.GST.Win.Forms.TaxCodeUpdateWizard.TaxCodeUpdateWizardForm>().Single())
+            {
+                var rows = form.Controls.OfType<System.Windows.Forms.ListView>().Single().Items;
+                Assert.Equal(23, rows.Count);
+                Assert.Equal("UpdateRate", rows.Cast<System.Windows.Forms.ListViewItem>().Single(r => r.Text == "SR").SubItems[2].Text);
+                Assert.Equal("Create", rows.Cast<System.Windows.Forms.ListViewItem>().Single(r => r.Text == "TX").SubItems[2].Text);
+
+                form.Controls.OfType<System.Windows.Forms.FlowLayoutPanel>().Single().Controls.OfType<System.Windows.Forms.Button>().Single(b => b.Text == "Update").PerformClick();
+
+                Assert.Empty(rows);
+                IObjectSpace after = application.CreateObjectSpace();
+                Assert.Equal(0.06m, after.GetObjectByKey<TaxCodes>(sr.Id).TaxRate);
+                Assert.Equal(23, after.GetObjects<TaxCodes>().Count);
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void MarginSchemeCostColumnStaysHiddenWhileTheLicenceCheckRefuses()
         {
             PelriNoWinApplication application = Program.CreateApplication();

@@ -10,6 +10,7 @@ namespace PelriNo.GST.Win.Forms.TaxCodeUpdateWizard.ViewModels
         ChangeCode,
         UpdateDescription,
         UpdateActive,
-        UpdateSRA
+        UpdateSRA,
+        UpdateRate
     }
 }

@@ -44,6 +44,7 @@ namespace PelriNo.GST.SSTTaxCodeUpdate
             if (current.TaxCode != TaxCode.TaxCode) return TaxCodeUpdateAction.ChangeCode;
             if (current.Description != TaxCode.Description) return TaxCodeUpdateAction.UpdateDescription;
             if (current.IsActive != TaxCode.IsActive) return TaxCodeUpdateAction.UpdateActive;
+            if (current.TaxRate != TaxCode.TaxRate) return TaxCodeUpdateAction.UpdateRate;
             return TaxCodeUpdateAction.UpToDate;
         }
 
@@ -57,10 +58,11 @@ namespace PelriNo.GST.SSTTaxCodeUpdate
                 return;
             using (var uow = string.IsNullOrEmpty(_connectionString) ? new UnitOfWork() : new UnitOfWork(XpoDefault.GetDataLayer(_connectionString, AutoCreateOption.SchemaAlreadyExists)))
             {
-                var current = FindTaxCode(uow) ?? new TaxCodes(uow) { IsOutputTax = TaxCode.IsOutputTax, TaxRate = TaxCode.TaxRate };
+                var current = FindTaxCode(uow) ?? new TaxCodes(uow) { IsOutputTax = TaxCode.IsOutputTax };
                 current.TaxCode = TaxCode.TaxCode;
                 current.Description = TaxCode.Description;
                 current.IsActive = TaxCode.IsActive;
+                current.TaxRate = TaxCode.TaxRate;
                 uow.CommitChanges();
             }
             UpdateAction = TaxCodeUpdateAction.UpToDate;
