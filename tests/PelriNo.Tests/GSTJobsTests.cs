@@ -216,6 +216,38 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void ANewTaxReturnsOutputTaxIsALinkThatListsTheSalesTaxableLines()
+        {
+            IObjectSpace os = Start();
+            TaxTypes standard = os.CreateObject<TaxTypes>();
+            standard.TaxType = "Standard-rated"; standard.Description = "Standard-rated";
+            TaxCodes sr = SixPercent(os, "SR", true, standard, Account(os, "400-100"));
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-000", "Sales Hardware");
+            os.CommitChanges();
+            GSTSetting.GetTaxablePeriod(((DevExpress.ExpressApp.Xpo.XPObjectSpace)os).Session, out DateTime from, out DateTime to);
+            // The sale in the wizard's period: bank Dr 1,060, sales Cr 1,000 SR.
+            Journal sale = os.CreateObject<Journal>();
+            sale.DocDate = from;
+            Line(os, sale, bank, 1060m, 0m);
+            JournalDetail line = Line(os, sale, sales, 0m, 0m);
+            line.TaxCode = sr; line.TaxRate = sr.TaxRate; line.CreditForeign = 1000m;
+            os.CommitChanges();
+            var (_, shown) = NewReturnThroughTheWizard(application, typeof(TaxReturns), null);
+            var view = (DetailView)shown.View;
+            view.CreateControls();
+            var link = Assert.IsType<PelriNo.GST.Win.Editors.TaxReturnLinkPropertyEditor>(view.FindItem(nameof(TaxReturns.OutputTax)));
+            Assert.IsType<PelriNo.GST.Win.Editors.TaxReturnLinkPropertyEditor>(view.FindItem(nameof(TaxReturns.InputTax)));
+            Assert.Equal(60m.ToString("N2"), link.Control.Text);
+
+            // Double-clicking the link opens its lines.
+            typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(link.Control, new object[] { EventArgs.Empty });
+
+            var item = (GSTTaxDetailItem)((ListView)application.ShowViewStrategy.Windows.Last().View).CollectionSource.List.Cast<object>().Single();
+            Assert.Equal(new[] { 1000m, 60m }, new[] { item.TaxableAmountLocal, item.TaxAmountLocal });
+            Assert.Equal(sale.Id, item.DocumentId);
+        }
+
+        [Fact]
         public void SavingAJournalWithAnImportedServiceLineAsksWhetherToPostItsEntry()
         {
             IObjectSpace os = Start();

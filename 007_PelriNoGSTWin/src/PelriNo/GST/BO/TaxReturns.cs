@@ -55,6 +55,7 @@ namespace PelriNo.GST.BO
         }
 
         decimal fOutputTax;
+        [EditorAlias("TaxReturnLinkPropertyEditor")]
         public decimal OutputTax
         {
             get { return fOutputTax; }
@@ -62,6 +63,7 @@ namespace PelriNo.GST.BO
         }
 
         decimal fInputTax;
+        [EditorAlias("TaxReturnLinkPropertyEditor")]
         public decimal InputTax
         {
             get { return fInputTax; }
