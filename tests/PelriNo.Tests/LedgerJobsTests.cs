@@ -391,6 +391,51 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void DepositRefundsAndForfeitsPostOnceWithOneDepositAccountLinePerDate()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), deposits = Account(os, "410-000"), income = Account(os, "520-000");
+            DateTime day = new DateTime(2026, 1, 5);
+            DebtorDeposits customer = os.CreateObject<DebtorDeposits>();
+            customer.Debtor = Customer(os, Account(os, "300-100")); customer.DocCode = "DP-0001"; customer.DocDate = day;
+            customer.GLAccount = bank; customer.Deposit = deposits; customer.Amount = 250m;
+            customer.UseRefund = customer.UseForfeit = true;
+            Creditors creditor = os.CreateObject<Creditors>();
+            creditor.CompanyName = "First Supplier"; creditor.ControlAccount = Account(os, "400-000"); creditor.Currency = local; creditor.Term = customer.Debtor.Term;
+            CreditorDeposits supplier = os.CreateObject<CreditorDeposits>();
+            supplier.Creditor = creditor; supplier.DocCode = "SD-0001"; supplier.DocDate = day;
+            supplier.GLAccount = bank; supplier.Deposit = deposits; supplier.Amount = 250m;
+            supplier.UseRefund = supplier.UseForfeit = true;
+            // Two refunds and two forfeits on one day, one refund on the next.
+            foreach (var (amount, date) in new[] { (60m, day), (40m, day), (30m, day.AddDays(1)) })
+            {
+                ARRefund refund = os.CreateObject<ARRefund>();
+                refund.PaymentBy = bank; refund.RefundDate = date; refund.RefundAmount = amount;
+                customer.Refund.Add(refund);
+                APRefund paid = os.CreateObject<APRefund>();
+                paid.PaymentBy = bank; paid.RefundDate = date; paid.RefundAmount = amount;
+                supplier.Refund.Add(paid);
+            }
+            foreach (decimal amount in new[] { 20m, 50m })
+            {
+                ARForfeit forfeit = os.CreateObject<ARForfeit>();
+                forfeit.PostToAccount = income; forfeit.ForfeitDate = day; forfeit.ForfeitAmount = amount;
+                customer.Forfeit.Add(forfeit);
+                APForfeit lost = os.CreateObject<APForfeit>();
+                lost.PostToAccount = income; lost.ForfeitDate = day; lost.ForfeitAmount = amount;
+                supplier.Forfeit.Add(lost);
+            }
+            os.CommitChanges();
+
+            string[] Ledger(Guid id, int sign) => Postings(os, id).Select(t => t.GLAccount.GLAccountCode + " " + sign * (t.DebitLocal - t.CreditLocal) + " " + t.PostingDate.Day)
+                .OrderBy(l => l, StringComparer.Ordinal).ToArray();
+            var expected = new[] { "310-000 -30 6", "310-000 -40 5", "310-000 -60 5", "310-000 250 5", "410-000 -250 5", "410-000 100 5", "410-000 30 6", "410-000 70 5", "520-000 -20 5", "520-000 -50 5" };
+            Assert.Equal(expected, Ledger(customer.Id, 1));
+            // A supplier's deposit posts the same lines on the opposite sides.
+            Assert.Equal(expected, Ledger(supplier.Id, -1));
+        }
+
+        [Fact]
         public void AnAccountUsedByACurrencyLinkIsInUse()
         {
             IObjectSpace os = Start();

@@ -259,17 +259,13 @@ namespace PelriNo.BO.AP
                         aPBPAdi2.Description = refund.Description;
                         aPBPAdi2.SetAmount(totalSum, totalSumLocal);
 
-                        // This check depends on how AccountDetailItem defines equality, which is
-                        // not part of this class. A new instance is created each time, so the
-                        // check only blocks a repeat if that type compares by value.
-                        if (!lGLPost_GroupDetailItems2.Contains(aPBPAdi2)) lGLPost_GroupDetailItems2.Add(aPBPAdi2);
-
-
-                        // The list is not cleared between rows, and it is posted again after each
-                        // refund row is added.
-                        if (lGLPost_GroupDetailItems2.Count > 0) GLTransactionHelper.CreateGLTransactions(Session, doc, lGLPost_GroupDetailItems2);
+                        // The deposit side of a date is added once, with the date's first refund.
+                        if (Refund.First(a => a.RefundDate == refund.RefundDate) == refund) lGLPost_GroupDetailItems2.Add(aPBPAdi2);
 
                     }
+
+                    // The refunds are posted once, after every row is added.
+                    if (lGLPost_GroupDetailItems2.Count > 0) GLTransactionHelper.CreateGLTransactions(Session, doc, lGLPost_GroupDetailItems2);
                 }
 
                 if (UseForfeit)
@@ -298,12 +294,11 @@ namespace PelriNo.BO.AP
                         aPBPAdi2.Description = forfeit.Description;
                         aPBPAdi2.SetAmount(totalSum, totalSumLocal);
 
-                        if (!lGLPost_GroupDetailItems2.Contains(aPBPAdi2)) lGLPost_GroupDetailItems2.Add(aPBPAdi2);
-
-
-                        if (lGLPost_GroupDetailItems2.Count > 0) GLTransactionHelper.CreateGLTransactions(Session, doc, lGLPost_GroupDetailItems2);
+                        if (Forfeit.First(a => a.ForfeitDate == forfeit.ForfeitDate) == forfeit) lGLPost_GroupDetailItems2.Add(aPBPAdi2);
 
                     }
+
+                    if (lGLPost_GroupDetailItems2.Count > 0) GLTransactionHelper.CreateGLTransactions(Session, doc, lGLPost_GroupDetailItems2);
                 }
 
 

@@ -211,7 +211,7 @@ namespace PelriNo.BO.AR
                     {
                         // Refunds on the same date are totalled, so the deposit-account line for
                         // that date carries the combined amount in both document and local
-                        // currency.
+                        // currency, added once with the date's first refund.
                         decimal amount = Refund.Where(a => a.RefundDate == refund.RefundDate).Sum(b => b.RefundAmount);
                         decimal amountLocal = Refund.Where(a => a.RefundDate == refund.RefundDate).Sum(b => b.RefundAmountLocal);
                         var item = new AccountDetailItem(Id);
@@ -219,7 +219,7 @@ namespace PelriNo.BO.AR
                         item.Doc = refund;
                         item.Description = refund.Description;
                         item.SetAmount(-amount, -amountLocal);
-                        if (!refundItems.Contains(item))
+                        if (Refund.First(a => a.RefundDate == refund.RefundDate) == refund)
                             refundItems.Add(item);
 
                         var depositItem = new AccountDetailItem(Id);
@@ -230,10 +230,10 @@ namespace PelriNo.BO.AR
                         depositItem.Description = refund.Description;
                         depositItem.SetAmount(refund.RefundAmount, refund.RefundAmountLocal);
                         refundItems.Add(depositItem);
-
-                        if (refundItems.Count > 0)
-                            GLTransactionHelper.CreateGLTransactions(Session, doc, refundItems);
                     }
+
+                    if (refundItems.Count > 0)
+                        GLTransactionHelper.CreateGLTransactions(Session, doc, refundItems);
                 }
 
                 if (UseForfeit)
@@ -249,7 +249,7 @@ namespace PelriNo.BO.AR
                         item.Doc = forfeit;
                         item.Description = forfeit.Description;
                         item.SetAmount(-amount, -amountLocal);
-                        if (!forfeitItems.Contains(item))
+                        if (Forfeit.First(a => a.ForfeitDate == forfeit.ForfeitDate) == forfeit)
                             forfeitItems.Add(item);
 
                         var depositItem = new AccountDetailItem(Id);
@@ -260,10 +260,10 @@ namespace PelriNo.BO.AR
                         depositItem.Description = forfeit.Description;
                         depositItem.SetAmount(forfeit.ForfeitAmount, forfeit.ForfeitAmountLocal);
                         forfeitItems.Add(depositItem);
-
-                        if (forfeitItems.Count > 0)
-                            GLTransactionHelper.CreateGLTransactions(Session, doc, forfeitItems);
                     }
+
+                    if (forfeitItems.Count > 0)
+                        GLTransactionHelper.CreateGLTransactions(Session, doc, forfeitItems);
                 }
             }
             base.OnSaving();
