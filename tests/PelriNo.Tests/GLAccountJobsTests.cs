@@ -47,6 +47,36 @@ namespace PelriNo.Tests
         }
     
         [Fact]
+        public void TheAccountEditFormSetsAnAccumulatedProfitAndLossAccountCreditAndRefusesASecondOne()
+        {
+            IObjectSpace os = Start();
+            type.AccountCode = "BEQ";
+            SpecialAccounts apl = (SpecialAccounts)Activator.CreateInstance(typeof(SpecialAccounts), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
+            apl.Id = (int)SAType.APLAC; apl.SpecialAccountCode = nameof(SAType.APLAC); apl.Description = "Accumulated Profit & Loss";
+            Account(os, "100-000", "Retained profit").SpecialAccount = apl;
+            GLAccount second = Account(os, "110-000", "Reserve");
+            os.CommitChanges();
+            using (var form = new SYSAVEL.ERP.Win.Forms.GL.GLAccountEdit(second.Id))
+            {
+                // The form's look-up lists read through a database connection (see README): that failure ends its Load and is kept from the message box.
+                System.Threading.ThreadExceptionEventHandler handler = (o, e) => { };
+                System.Windows.Forms.Application.ThreadException += handler;
+                form.Show();
+                System.Windows.Forms.Application.ThreadException -= handler;
+                T Editor<T>(string name) => form.Controls.Find(name, true).OfType<T>().Single();
+                Editor<DevExpress.XtraEditors.TextEdit>("GLAccountCodeTextEdit").Text = "110-000";
+                Editor<DevExpress.XtraEditors.TextEdit>("DescriptionTextEdit").Text = "Reserve";
+                Editor<DevExpress.XtraEditors.LookUpEdit>("AccountIdLookUpEdit").EditValue = type.Id;
+                Editor<DevExpress.XtraEditors.LookUpEdit>("specialAccountId_le").EditValue = (int)SAType.APLAC;
+                Assert.Equal(1, Editor<DevExpress.XtraEditors.RadioGroup>("DRCRRadioGroup").SelectedIndex);
+                AnsweringMessaging.Instance.Messages.Clear();
+                form.Save();
+                Assert.Equal("You can only have one Accumulated Profit & Loss Account!", AnsweringMessaging.Instance.Messages.Single());
+            }
+            Assert.Null(application.CreateObjectSpace().GetObjectByKey<GLAccount>(second.Id).SpecialAccount);
+        }
+
+        [Fact]
         public void ChartOfAccountsDeletesALeafWithItsBankSettingsAndTaxLinksAndRefusesAParentOrUsedAccount()
         {
             IObjectSpace os = Start();

@@ -385,7 +385,7 @@ namespace PelriNo.Common
         AR,
         [XafDisplayName("Deposit Account")]
         DP,
-        APL = 17,
+        APL = APLAC,
         ARAdvance = 18,
         ARAllowance = 19,
         Bank = 20,

@@ -356,8 +356,8 @@ namespace SYSAVEL.ERP.Win.Forms.GL
 			}
 			else
 			{
-				// The APL check runs only when the account itself is set to APL.
-				if (GLAccount.SACode == SAType.APL)
+				// The APLAC check runs only when the account itself is set to APLAC.
+				if (GLAccount.SACode == SAType.APLAC)
 				{
 					if (!GLAccount.ValidateAPLAC())
 					{
@@ -1041,7 +1041,7 @@ namespace SYSAVEL.ERP.Win.Forms.GL
 			switch (specialAccount)
 			{
 				case SAType.AP:
-				case SAType.APL:
+				case SAType.APLAC:
 				case SAType.Receipt:
 				case SAType.ARAdvance:
 				case SAType.ARAllowance:
