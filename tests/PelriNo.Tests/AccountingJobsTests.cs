@@ -166,6 +166,38 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void GLJournalsUnderTheWriteOffStrategyNetsForexLinesAndKeepsThoseWithNothingToNetInto()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // dialogs stay open, not modal
+            SystemData.SetSystemData(((XPObjectSpace)os).Session, "ForexPostingStrategy", ForexPostingStrategy.WriteOffForex.ToString());
+            Currencies usd = os.CreateObject<Currencies>();
+            usd.CurrencyCode = "USD"; usd.Description = "US Dollar"; usd.IsForeign = true; usd.DefaultSalesRate = usd.DefaultPurchaseRate = 4.2m;
+            usd.ForexGainAccount = Account(os, "530-000"); usd.ForexLossAccount = Account(os, "930-000");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            debtor.Currency = usd;
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100");
+            bank.Currency = usd;
+            os.CommitChanges();
+            Invoices first = Invoice(os, debtor, sales, 100m), second = Invoice(os, debtor, sales, 100m);
+            os.CommitChanges();
+            // Received at 4.5: each of the two matches posts a forex line to the customer's account and one to the forex account.
+            usd.DefaultSalesRate = 4.5m;
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 200m;
+            receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == first).Payment = 100m;
+            receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == second).Payment = 100m;
+            os.CommitChanges();
+            Window window = OpenDetailView(application, os, receipt);
+
+            Assert.True(window.GetController<PelriNo.Accounting.Controllers.GLJournalViewController>().ActionShowJournal.DoExecute());
+
+            var lines = ((ListView)application.ShowViewStrategy.Windows.Last().View).CollectionSource.List.Cast<GLTransaction>();
+            // The customer's forex lines net into its receipt line; the forex account's have nothing to net into.
+            Assert.Equal(new[] { debtor.GLAccount.GLAccountCode + " 0 960", "310-000 900 0", "930-000 30 0", "930-000 30 0" }, lines.Select(t => t.GLAccount.GLAccountCode + " " + t.DebitLocal.ToString("0.##") + " " + t.CreditLocal.ToString("0.##")).OrderBy(l => l, StringComparer.Ordinal));
+        }
+
+        [Fact]
         public void PriceHistoryInquiryListsTheCustomersPastPostings()
         {
             IObjectSpace os = Start();

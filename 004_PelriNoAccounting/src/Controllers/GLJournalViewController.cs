@@ -129,9 +129,9 @@ namespace PelriNo.Accounting.Controllers
                             if (allTransactions.Where(a => a.TransactionType == TranxType.ForexGL).Any())
                             {
                                 List<GLTransaction> ff = new List<GLTransaction>();
-                                // Only accounts with more than one line are looked at, so a forex
-                                // line alone on its account stays as it is.
-                                var toRemove = allTransactions.GroupBy(gl => gl.GLAccount).Where(grp => grp.Count() > 1);
+                                // Only accounts with a line other than forex are looked at, so a
+                                // forex line with nothing to net into stays as it is.
+                                var toRemove = allTransactions.GroupBy(gl => gl.GLAccount).Where(grp => grp.Any(gl => gl.TransactionType != TranxType.ForexGL));
 
                                 foreach (var toRemoveItem in toRemove)
                                 {
