@@ -493,14 +493,15 @@ namespace PelriNo.AP
                 typeof(SYSAVEL.ERP.Reports.Creditors.BO.CreditorAgingByProjectSummaryResult),
                 typeof(SYSAVEL.ERP.Reports.Creditors.Filters.CreditorAging12MonthsByProjectSummaryFilter));
 
-            // The ledger detail reports use CreditorLedgerDetailFilter. This is a different filter
-            // from the CreditorLedgerFilter that the ledger shortcut link opens.
+            // The ledger detail reports use CreditorLedgerDetailFilter; the Supplier Ledger uses the
+            // CreditorLedgerFilter that the ledger shortcut link and the Reports menu open.
             var creditorLedgerMasterData = typeof(CreditorLedgerMasterData);
             var creditorLedgerFilter = typeof(CreditorLedgerDetailFilter);
             updater.AddPredefinedReport<CreditorLedgerDetail>("Supplier Ledger Detail", creditorLedgerMasterData, creditorLedgerFilter);
             updater.AddPredefinedReport<CreditorLedgerDetailByArea>("Supplier Ledger Detail By Area", creditorLedgerMasterData, creditorLedgerFilter);
             updater.AddPredefinedReport<CreditorLedgerDetailByCategory>("Supplier Ledger Detail By Category", creditorLedgerMasterData, creditorLedgerFilter);
             updater.AddPredefinedReport<CreditorLedgerDetailByPurchaser>("Supplier Ledger Detail By Purchaser", creditorLedgerMasterData, creditorLedgerFilter);
+            updater.AddPredefinedReport<CreditorLedger>("Supplier Ledger", typeof(SYSAVEL.ERP.Reports.Creditors.BO.CreditorLedgerResult), typeof(CreditorLedgerFilter));
 
             var dueBillsResult = typeof(SYSAVEL.ERP.Reports.Creditors.BO.DueBillsResults);
             var dueBillsFilter = typeof(SYSAVEL.ERP.Reports.Creditors.Filters.DueBillsFilter);

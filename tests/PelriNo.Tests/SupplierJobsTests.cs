@@ -371,16 +371,17 @@ namespace PelriNo.Tests
             finally { provider.CountryCode = null; }
         }
 
-        /// <summary>Runs the action and gives the rows the report preview window shows (the window is closed as it opens).</summary>
+        /// <summary>Runs the action and gives the rows the report preview window shows (the window is closed as it opens); null when no preview opens.</summary>
         static System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>> PreviewRows(Action run)
         {
-            var rows = new System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>>();
+            System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>> rows = null;
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 var form = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Controls.OfType<System.Windows.Forms.DataGridView>().Any());
                 if (form == null) return;
                 timer.Stop();
+                rows = new System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>>();
                 var grid = form.Controls.OfType<System.Windows.Forms.DataGridView>().Single();
                 foreach (System.Windows.Forms.DataGridViewRow row in grid.Rows)
                     rows.Add(row.Cells.Cast<System.Windows.Forms.DataGridViewCell>().ToDictionary(c => c.OwningColumn.Name, c => c.Value));
@@ -424,6 +425,21 @@ namespace PelriNo.Tests
             var rows = PreviewRows(() => dialog.GetController<DevExpress.ExpressApp.SystemModule.DialogController>().AcceptAction.DoExecute());
 
             Assert.Equal(payments[0].DocCode, Assert.Single(rows)["DocCode"]);
+        }
+
+        [Fact]
+        public void TheSupplierLedgerFiltersOKPreviewsTheSupplierLedgerReport()
+        {
+            Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application);
+            Type filter = typeof(SYSAVEL.ERP.Reports.Creditors.Filters.CreditorLedgerFilter);
+            var registered = DevExpress.ExpressApp.ReportsV2.PredefinedReportsUpdater.Reports.Single(r => r.ParametersObjectType == filter);
+            Assert.Equal((typeof(SYSAVEL.ERP.Reports.Creditors.Files.Main.CreditorLedger), typeof(SYSAVEL.ERP.Reports.Creditors.BO.CreditorLedgerResult)), (registered.ReportType, registered.DataType));
+
+            application.CreateController<PelriNo.Report.Controllers.ShowReportFilterFormWindowController>().ShowReportFilterForm(filter);
+            Window dialog = application.ShowViewStrategy.Windows.Last();
+            // The ledger's rows come from the server function FN_GetAPLedger, which is not in the repository (see README): its preview is empty.
+            Assert.Empty(PreviewRows(() => dialog.GetController<DevExpress.ExpressApp.SystemModule.DialogController>().AcceptAction.DoExecute()));
         }
 
         [Fact]
