@@ -164,13 +164,13 @@ namespace DevExpress.ExpressApp.Win.Editors
             if (type.IsEnum && Model?.PropertyEditorType == "EnumRadioGroupPropertyEditor")
             {
                 var radio = new RepositoryItemRadioGroup();
-                foreach (object value in Enum.GetValues(type)) radio.Items.Add(value, value.ToString());
+                foreach (object value in Enum.GetValues(type).Cast<object>().Distinct()) radio.Items.Add(value, value.ToString());
                 return radio;
             }
             if (type.IsEnum)
             {
                 var combo = new RepositoryItemComboBox();
-                combo.Items.AddRange(Enum.GetValues(type));
+                combo.Items.AddRange(Enum.GetValues(type).Cast<object>().Distinct().ToArray());
                 return combo;
             }
             if (type != typeof(string) && !type.IsValueType && objectSpace != null)
