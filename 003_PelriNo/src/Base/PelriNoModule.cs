@@ -32,6 +32,11 @@ namespace PelriNo.Base
                 .ToArray();
         }
 
+        public override IEnumerable<DevExpress.ExpressApp.Updating.ModuleUpdater> GetModuleUpdaters(IObjectSpace objectSpace, Version versionFromDB)
+        {
+            return new DevExpress.ExpressApp.Updating.ModuleUpdater[] { new DatabaseUpdate.Updater(objectSpace, versionFromDB) };
+        }
+
         /// <summary>A member that a licensed module offers (SysaVelModule1/2/3Member) is not offered while that module is not licensed.</summary>
         public override void Setup(ApplicationModulesManager moduleManager)
         {
