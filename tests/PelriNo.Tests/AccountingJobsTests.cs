@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Xpo;
@@ -100,10 +99,7 @@ namespace PelriNo.Tests
             IObjectSpace os = Start();
             application.ShowViewStrategy = new ShowViewStrategyBase(application); // dialogs stay open, not modal
             GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100"), control = Account(os, "300-100");
-            // Special accounts are reference rows of the database (internal constructor).
-            var ar = (PelriNo.BO.Others.SpecialAccounts)Activator.CreateInstance(typeof(PelriNo.BO.Others.SpecialAccounts), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
-            ar.Id = (int)SAType.AR; ar.SpecialAccountCode = "AR";
-            control.SpecialAccount = ar;
+            control.SACode = SAType.AR;
             Debtors debtor = Customer(os, control);
             os.CommitChanges();
             Invoices invoice = Invoice(os, debtor, sales, 100m), other = Invoice(os, debtor, sales, 50m);

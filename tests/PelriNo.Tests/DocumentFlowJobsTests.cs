@@ -10,7 +10,6 @@ using PelriNo.BO.AP;
 using PelriNo.BO.AR;
 using PelriNo.BO.GL;
 using PelriNo.BO.Maint;
-using PelriNo.BO.Others;
 using PelriNo.BO.Posting;
 using PelriNo.BO.Purchase;
 using PelriNo.BO.Sales;
@@ -35,19 +34,13 @@ namespace PelriNo.Tests
 
         GLAccount Account(string code)
         {
-            AccountType type = Seeded<AccountType>();
-            type.Description = "Type " + code;
-            type.AccountCode = "T" + code;
             GLAccount account = os.CreateObject<GLAccount>();
             account.GLAccountCode = code;
             account.Description = "Account " + code;
-            account.AccountType = type;
+            account.AccountType = os.FindObject<AccountType>(new BinaryOperator("AccountCode", nameof(AccType.BCA)));
             account.Currency = currency;
             return account;
         }
-
-        /// <summary>A row that comes with the database, not from a user: its class's constructor is not public.</summary>
-        T Seeded<T>() => (T)Activator.CreateInstance(typeof(T), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
 
         void MasterData()
         {
@@ -465,12 +458,9 @@ namespace PelriNo.Tests
             Assert.Equal(new[] { foreignDebtor.GLAccount.GLAccountCode + " 420 100 USD", "5000-0000 -420 -100 USD" }, Ledger(invoice.Id));
 
             // USD 100 received into a USD bank account at 4.2, revalued at 4.5 at the month's end.
-            SpecialAccounts bankType = Seeded<SpecialAccounts>();
-            bankType.Id = (int)SAType.BAC;
-            bankType.SpecialAccountCode = "BAC";
             GLAccount bank = Account("3200-0000");
             bank.Currency = usd;
-            bank.SpecialAccount = bankType;
+            bank.SACode = SAType.BAC;
             bank.IsRevaluation = true;
             DebtorDeposits deposit = os.CreateObject<DebtorDeposits>();
             deposit.Debtor = foreignDebtor;

@@ -24,13 +24,23 @@ namespace PelriNo.Tests
     public class GLAccountJobsTests : ProgramTests
     {
         [Fact]
+        public void ANewDatabaseHasTheAccountTypesAndSpecialAccountsAnAccountIsSavedWith()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "320-000", "Bank");
+            bank.AccountType = os.FindObject<AccountType>(new BinaryOperator("Description", "CURRENT ASSETS"));
+            bank.SpecialAccount = os.GetObjects<SpecialAccounts>(bank.SpecialAccountLookUpCriteria).Single(s => s.Description == "Bank Account");
+            os.CommitChanges();
+
+            GLAccount saved = new Session().GetObjectByKey<GLAccount>(bank.Id);
+            Assert.Equal("BCA DR", saved.AccountType.AccountCode + " " + saved.AccountType.DRCR);
+            Assert.Equal(SAType.BAC, saved.SACode);
+        }
+
+        [Fact]
         public void EditAccountNeedsCodeAndDescriptionAUniqueCodeAndOneAccumulatedProfitAndLoss()
         {
             IObjectSpace os = Start();
-            // The special-account roles are reference rows (Id 2 is the accumulated profit and loss).
-            SpecialAccounts apl = (SpecialAccounts)Activator.CreateInstance(typeof(SpecialAccounts), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
-            apl.Id = (int)SAType.APLAC; apl.SpecialAccountCode = nameof(SAType.APLAC);
-            os.CommitChanges();
             GLAccount first = Account(os, "300-000", "Account");
             first.SACode = SAType.APLAC;
             os.CommitChanges();
@@ -227,9 +237,6 @@ namespace PelriNo.Tests
         public void ChartOfAccountsTreeMovesADroppedAccountAndRefusesARootAUsedAccountOrADifferentType()
         {
             IObjectSpace os = Start();
-            var sa = (SpecialAccounts)Activator.CreateInstance(typeof(SpecialAccounts), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
-            sa.Id = (int)SAType.BAC; sa.SpecialAccountCode = nameof(SAType.BAC);
-            os.CommitChanges();
             GLAccount parent = Account(os, "300-000", "Cash"), leaf = Account(os, "300-100", "Petty cash"), other = Account(os, "310-000", "Deposits"), bank = Account(os, "320-000", "Bank");
             parent.ParentId = other.ParentId = bank.ParentId = type.Id;
             leaf.ParentId = parent.Id;
@@ -249,7 +256,7 @@ namespace PelriNo.Tests
             {
                 form.Controls.Add(tree);
                 form.Show();
-                Assert.Equal("You cannot move Current Assets because it is a system default GLAccount", Drop(tree, "Name", "Current Assets", "Deposits"));
+                Assert.Equal("You cannot move CURRENT ASSETS because it is a system default GLAccount", Drop(tree, "Name", "CURRENT ASSETS", "Deposits"));
                 Assert.Equal("Are you sure you want to move Petty cash to Deposits", Drop(tree, "Name", "Petty cash", "Deposits"));
                 Assert.Equal(other.Id, new Session().GetObjectByKey<GLAccount>(leaf.Id).ParentId);
 
@@ -317,7 +324,7 @@ namespace PelriNo.Tests
             var book = new DevExpress.Spreadsheet.Workbook();
             var rows = new DataTable();
             rows.Columns.Add("GLAccountCode"); rows.Columns.Add("Description"); rows.Columns.Add("AccountType"); rows.Columns.Add("Currency");
-            rows.Rows.Add("400-100", "Sales", "CA", "MYR"); rows.Rows.Add("400-200", "Sales returns", "CA", "MYR");
+            rows.Rows.Add("400-100", "Sales", "BCA", "MYR"); rows.Rows.Add("400-200", "Sales returns", "BCA", "MYR");
             book.Worksheets[0].Import(rows, true, 0, 0);
             book.SaveDocument(file);
 
@@ -330,7 +337,7 @@ namespace PelriNo.Tests
             }
             System.IO.File.Delete(file);
 
-            Assert.Equal(new[] { "400-100 Sales CA", "400-200 Sales returns CA" }, new XPQuery<GLAccount>(new Session()).OrderBy(a => a.GLAccountCode).Select(a => a.GLAccountCode + " " + a.Description + " " + a.AccountType.AccountCode).ToArray());
+            Assert.Equal(new[] { "400-100 Sales BCA", "400-200 Sales returns BCA" }, new XPQuery<GLAccount>(new Session()).OrderBy(a => a.GLAccountCode).Select(a => a.GLAccountCode + " " + a.Description + " " + a.AccountType.AccountCode).ToArray());
         }
 
         [Fact]
@@ -340,7 +347,6 @@ namespace PelriNo.Tests
             var session = ((XPObjectSpace)os).Session;
             SystemData.SetSystemData(session, "FiscalStartYear", 2026);
             SystemData.SetSystemData(session, "FiscalStartMonth", 1);
-            type.Id = Guid.NewGuid();
             GLAccount sales = Account(os, "500-000", "Sales");
             sales.ParentId = type.Id;
             os.CommitChanges();
@@ -377,9 +383,6 @@ namespace PelriNo.Tests
             var session = ((XPObjectSpace)os).Session;
             SystemData.SetSystemData(session, "FiscalStartYear", 2026);
             SystemData.SetSystemData(session, "FiscalStartMonth", 1);
-            var sa = (SpecialAccounts)Activator.CreateInstance(typeof(SpecialAccounts), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { session }, null);
-            sa.Id = (int)SAType.BAC; sa.SpecialAccountCode = nameof(SAType.BAC);
-            type.Id = Guid.NewGuid();
             os.CommitChanges();
             GLAccount cash = Account(os, "300-000", "Cash"), petty = Account(os, "300-100", "Petty cash"), deposits = Account(os, "310-000", "Deposits"), bank = Account(os, "320-000", "Bank");
             cash.ParentId = deposits.ParentId = bank.ParentId = type.Id;
@@ -396,7 +399,7 @@ namespace PelriNo.Tests
             using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.ChartOfAccounts>().Single())
             {
                 var tree = form.Controls.Find("GLAccounts_tree", true).OfType<DevExpress.XtraTreeList.TreeList>().Single();
-                Assert.Equal("You cannot move Current Assets because it is a system default GLAccount", Drop(tree, "Description", "Current Assets", "Cash"));
+                Assert.Equal("You cannot move CURRENT ASSETS because it is a system default GLAccount", Drop(tree, "Description", "CURRENT ASSETS", "Cash"));
                 Assert.Equal("Are you sure you want to move Deposits to Cash", Drop(tree, "Description", "Deposits", "Cash"));
                 Assert.Equal(cash.Id, new Session().GetObjectByKey<GLAccount>(deposits.Id).ParentId);
                 Assert.Equal("This account is being used as Foreign Gain/Loss account.", Drop(tree, "Description", "Bank", "Petty cash"));
@@ -481,7 +484,6 @@ namespace PelriNo.Tests
             var session = ((XPObjectSpace)os).Session;
             SystemData.SetSystemData(session, "FiscalStartYear", 2026);
             SystemData.SetSystemData(session, "FiscalStartMonth", 1);
-            type.Id = Guid.NewGuid(); type.ChartSequence = 10;
             Account(os, "300-000", "Cash").ParentId = type.Id;
             Account(os, "100-000", "Capital").ParentId = type.Id;
             foreach (var (code, tranxType) in new[] { ("OB-1", PelriNo.Common.TranxType.OB), ("JV-1", PelriNo.Common.TranxType.GL) })
@@ -497,7 +499,7 @@ namespace PelriNo.Tests
                 var tree = form.Controls.Find("GLAccounts_tree", true).OfType<DevExpress.XtraTreeList.TreeList>().Single();
                 void Enter(string code, string column, string amount)
                 {
-                    tree.FocusedNode = tree.Nodes[0].Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Single(n => code.Equals(n.GetValue("AccountCode")));
+                    tree.FocusedNode = tree.FindNodeByKeyID(type.Id).Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Single(n => code.Equals(n.GetValue("AccountCode")));
                     tree.FocusedColumn = tree.Columns[column];
                     tree.ShowEditor();
                     tree.Controls.OfType<System.Windows.Forms.TextBox>().Single().Text = amount;
@@ -527,7 +529,6 @@ namespace PelriNo.Tests
             var session = ((XPObjectSpace)os).Session;
             SystemData.SetSystemData(session, "FiscalStartYear", 2026);
             SystemData.SetSystemData(session, "FiscalStartMonth", 1);
-            type.Id = Guid.NewGuid();
             Account(os, "300-000", "Cash").ParentId = type.Id;
             Account(os, "310-000", "Deposits").ParentId = type.Id;
             os.CommitChanges();
@@ -551,7 +552,7 @@ namespace PelriNo.Tests
                 {
                     var tree = form.Controls.Find("GLAccounts_tree", true).OfType<DevExpress.XtraTreeList.TreeList>().Single();
                     tree.ExpandAll();
-                    tree.FocusedNode = tree.Nodes[0].Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Single(n => "Deposits".Equals(n.GetValue("Description")));
+                    tree.FocusedNode = tree.FindNodeByKeyID(type.Id).Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Single(n => "Deposits".Equals(n.GetValue("Description")));
                     form.Edit();
                     form.Close();
                 }

@@ -51,7 +51,7 @@ namespace PelriNo.Tests
             IObjectSpace os = application.CreateObjectSpace();
             TaxCodes sr = os.CreateObject<TaxCodes>();
             sr.TaxCode = "SR-T"; sr.Description = "Old text"; sr.IsActive = true;
-            sr.TaxType = os.GetObjects<TaxTypes>().FirstOrDefault() ?? os.CreateObject<TaxTypes>();
+            sr.TaxType = os.GetObjectByKey<TaxTypes>(TaxTypes.StandardRatedKey);
             os.CommitChanges();
             var official = new TaxCodeData
             {
@@ -225,8 +225,7 @@ namespace PelriNo.Tests
             PelriNo.BO.Maint.SystemData.SetSystemData(session, "FiscalStartMonth", 1);
             var local = os.CreateObject<PelriNo.BO.Maint.Currencies>();
             local.CurrencyCode = "MYR"; local.ISOCurrencyCode = "MYR"; local.Description = "Ringgit"; local.DefaultPurchaseRate = 1; local.DefaultSalesRate = 1; local.IsForeign = false;
-            var type = (PelriNo.BO.GL.AccountType)Activator.CreateInstance(typeof(PelriNo.BO.GL.AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { session }, null);
-            type.Id = Guid.NewGuid(); type.AccountCode = "CA"; type.Description = "Current Assets";
+            var type = os.FindObject<PelriNo.BO.GL.AccountType>(new DevExpress.Data.Filtering.BinaryOperator("AccountCode", nameof(PelriNo.Common.AccType.BCA)));
             var cash = new PelriNo.BO.GL.GLAccount(session) { GLAccountCode = "300-000", Description = "Cash at Bank", AccountType = type, ParentId = type.Id, Currency = local };
             os.CommitChanges();
 
@@ -240,8 +239,9 @@ namespace PelriNo.Tests
             using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.ChartOfAccounts>().Single())
             {
                 var tree = form.Controls.Find("GLAccounts_tree", true).OfType<DevExpress.XtraTreeList.TreeList>().Single();
-                Assert.Equal("Current Assets", tree.Nodes[0].GetValue("Description"));
-                Assert.Equal("Cash at Bank", tree.Nodes[0].Nodes[0].GetValue("Description"));
+                // The account types are the roots, in chart order.
+                Assert.Equal(new[] { "SALES", "SALES ADJUSTMENT", "LESS: COST OF SALES" }, tree.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Take(3).Select(n => n.GetValue("Description")).ToArray());
+                Assert.Equal("Cash at Bank", tree.FindNodeByKeyID(type.Id).Nodes[0].GetValue("Description"));
                 form.Close();
             }
         }

@@ -87,11 +87,9 @@ namespace PelriNo.Tests
 
         TaxCodes OutputTax(IObjectSpace os, GLAccount account)
         {
-            TaxTypes standard = os.CreateObject<TaxTypes>();
-            standard.TaxType = "Standard-rated"; standard.Description = "Standard-rated";
             TaxCodes tax = os.CreateObject<TaxCodes>();
             tax.TaxCode = "SR"; tax.Description = "Standard-rated";
-            tax.TaxType = standard; tax.TaxRate = 0.06m; tax.IsOutputTax = true; tax.GLAccount = account;
+            tax.TaxType = os.GetObjectByKey<TaxTypes>(TaxTypes.StandardRatedKey); tax.TaxRate = 0.06m; tax.IsOutputTax = true; tax.GLAccount = account;
             return tax;
         }
 

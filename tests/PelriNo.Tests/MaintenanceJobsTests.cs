@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Actions;
@@ -55,10 +54,7 @@ namespace PelriNo.Tests
             account.GLAccountCode = code;
             account.Description = "Account " + code;
             account.Currency = currency;
-            // account types are reference rows of the database that no user creates (protected constructor)
-            account.AccountType = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { session }, null);
-            account.AccountType.AccountCode = "CA" + code;
-            account.AccountType.Description = "Current Assets";
+            account.AccountType = objectSpace.FindObject<AccountType>(new BinaryOperator("AccountCode", nameof(AccType.BCA)));
             return account;
         }
 

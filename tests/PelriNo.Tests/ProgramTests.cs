@@ -1,7 +1,5 @@
-using System;
-using System.Reflection;
+using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
-using DevExpress.ExpressApp.Xpo;
 using PelriNo.BO.AR;
 using PelriNo.BO.GL;
 using PelriNo.BO.Maint;
@@ -9,21 +7,19 @@ using PelriNo.Win;
 
 namespace PelriNo.Tests
 {
-    /// <summary>The setup the job tests share: the program started, an account type and the local currency.</summary>
+    /// <summary>The setup the job tests share: the program started, the current assets account type and the local currency.</summary>
     public abstract class ProgramTests
     {
         protected PelriNoWinApplication application;
         protected AccountType type;
         protected Currencies local;
 
-        /// <summary>Starts the program and creates the account type and the local currency (not saved).</summary>
+        /// <summary>Starts the program, finds the current assets account type of the new database and creates the local currency (not saved).</summary>
         protected virtual IObjectSpace Start()
         {
             application = Program.CreateApplication();
             IObjectSpace os = application.CreateObjectSpace();
-            // Account types are reference rows of the database that no user creates (protected constructor).
-            type = (AccountType)Activator.CreateInstance(typeof(AccountType), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
-            type.AccountCode = "CA"; type.Description = "Current Assets";
+            type = os.FindObject<AccountType>(new BinaryOperator("AccountCode", nameof(PelriNo.Common.AccType.BCA)));
             local = os.CreateObject<Currencies>();
             local.CurrencyCode = "MYR"; local.Description = "Ringgit"; local.IsForeign = false;
             local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Editors;
 using DevExpress.ExpressApp.Xpo;
@@ -307,10 +306,7 @@ namespace PelriNo.Tests
         public void ABankReconClearDateSurvivesMatchingASavedPayment()
         {
             IObjectSpace os = Start();
-            // Special accounts are reference rows of the database (internal constructor).
-            var bac = (PelriNo.BO.Others.SpecialAccounts)Activator.CreateInstance(typeof(PelriNo.BO.Others.SpecialAccounts), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
-            bac.Id = (int)PelriNo.Common.SAType.BAC; bac.SpecialAccountCode = "BAC";
-            bank.SpecialAccount = bac;
+            bank.SACode = PelriNo.Common.SAType.BAC;
             Bills bill = Bill(os, 100m);
             APPayment payment = os.CreateObject<APPayment>();
             payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 60m;
@@ -342,10 +338,8 @@ namespace PelriNo.Tests
             provider.CountryCode = "PH";
             try
             {
-                PelriNo.BO.GST.TaxTypes taxType = os.CreateObject<PelriNo.BO.GST.TaxTypes>();
-                taxType.TaxType = "Importation"; taxType.Description = "Importation";
                 PelriNo.BO.GST.TaxCodes ert = os.CreateObject<PelriNo.BO.GST.TaxCodes>();
-                ert.TaxCode = "ERT"; ert.TaxType = taxType; ert.TaxDescriptionPH = PelriNo.Enums.TaxDescriptionPH.ERT;
+                ert.TaxCode = "ERT"; ert.TaxType = os.GetObjectByKey<PelriNo.BO.GST.TaxTypes>(PelriNo.BO.GST.TaxTypes.StandardRatedKey); ert.TaxDescriptionPH = PelriNo.Enums.TaxDescriptionPH.ERT;
                 GLAccount vatAccount = Account(os, "150-000");
                 ert.GLAccount = vatAccount;
                 Bills first = Bill(os, 1000m), second = Bill(os, 500m);
