@@ -60,9 +60,8 @@ namespace PelriNo.Tests
         public void TheAccountEditFormSetsAnAccumulatedProfitAndLossAccountCreditAndRefusesASecondOne()
         {
             IObjectSpace os = Start();
-            type.AccountCode = "BEQ";
-            SpecialAccounts apl = (SpecialAccounts)Activator.CreateInstance(typeof(SpecialAccounts), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { ((XPObjectSpace)os).Session }, null);
-            apl.Id = (int)SAType.APLAC; apl.SpecialAccountCode = nameof(SAType.APLAC); apl.Description = "Accumulated Profit & Loss";
+            type = os.FindObject<AccountType>(new BinaryOperator("AccountCode", nameof(AccType.BEQ)));
+            SpecialAccounts apl = os.GetObjectByKey<SpecialAccounts>((int)SAType.APLAC);
             Account(os, "100-000", "Retained profit").SpecialAccount = apl;
             GLAccount second = Account(os, "110-000", "Reserve");
             os.CommitChanges();

@@ -80,7 +80,7 @@ namespace PelriNo.Tests
             // The company's SR at a wrong rate; every other official code is missing.
             TaxCodes sr = os.CreateObject<TaxCodes>();
             sr.TaxCode = "SR"; sr.Description = "Standard-rated supplies with GST charged"; sr.IsOutputTax = true; sr.TaxRate = 0.05m;
-            sr.TaxType = os.GetObjects<TaxTypes>().FirstOrDefault() ?? os.CreateObject<TaxTypes>();
+            sr.TaxType = os.GetObjectByKey<TaxTypes>(TaxTypes.StandardRatedKey);
             os.CommitChanges();
             ListView list = application.CreateListView(os, typeof(TaxCodes), true);
             Window window = application.CreateWindow(TemplateContext.View, null, true);

@@ -163,8 +163,7 @@ namespace PelriNo.Tests
             IObjectSpace os = Start();
             var profile = os.CreateObject<CompanyProfile>();
             profile.Id = 1; profile.CompanyName = "Sample Trading"; profile.RegNo = "123-456-789";
-            TaxTypes standard = os.CreateObject<TaxTypes>();
-            standard.TaxType = "Standard-rated"; standard.Description = "Standard-rated";
+            TaxTypes standard = os.GetObjectByKey<TaxTypes>(TaxTypes.StandardRatedKey);
             TaxCodes sr = SixPercent(os, "SR", true, standard, Account(os, "400-100")), tx = SixPercent(os, "TX", false, standard, Account(os, "300-200"));
             var debtor = Customer(os, Account(os, "300-100"));
             debtor.RegistrationNo = "111-222-333"; debtor.Address1 = "1 Jalan Satu";
@@ -219,8 +218,7 @@ namespace PelriNo.Tests
         public void ANewTaxReturnsOutputTaxIsALinkThatListsTheSalesTaxableLines()
         {
             IObjectSpace os = Start();
-            TaxTypes standard = os.CreateObject<TaxTypes>();
-            standard.TaxType = "Standard-rated"; standard.Description = "Standard-rated";
+            TaxTypes standard = os.GetObjectByKey<TaxTypes>(TaxTypes.StandardRatedKey);
             TaxCodes sr = SixPercent(os, "SR", true, standard, Account(os, "400-100"));
             GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-000", "Sales Hardware");
             os.CommitChanges();
