@@ -7,6 +7,7 @@ using DevExpress.ExpressApp.Security.Strategy;
 using DevExpress.ExpressApp.Templates;
 using DevExpress.ExpressApp.Win;
 using DevExpress.ExpressApp.Win.Core;
+using PelriNo.Security.BO;
 using PelriNo.Sys.Interfaces;
 
 namespace PelriNo.Win
@@ -58,13 +59,13 @@ namespace PelriNo.Win
         {
             using (IObjectSpace objectSpace = CreateObjectSpace())
             {
-                SecuritySystemUser user = objectSpace.GetObjects<SecuritySystemUser>().FirstOrDefault(u => u.UserName == AdminUserName);
+                SysaVelUser user = objectSpace.GetObjects<SysaVelUser>().FirstOrDefault(u => u.UserName == AdminUserName);
                 if (user == null)
                 {
                     SecuritySystemRole role = objectSpace.CreateObject<SecuritySystemRole>();
                     role.Name = "Administrators";
                     role.IsAdministrative = true;
-                    user = objectSpace.CreateObject<SecuritySystemUser>();
+                    user = objectSpace.CreateObject<SysaVelUser>();
                     user.UserName = AdminUserName;
                     user.Roles.Add(role);
                     objectSpace.CommitChanges();
