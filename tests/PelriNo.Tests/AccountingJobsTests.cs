@@ -437,6 +437,21 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void ASavedInvoiceOpensAgainInItsDetailViewAndShowsWhoCreatedIt()
+        {
+            IObjectSpace os = Start();
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            GLAccount sales = Account(os, "500-100");
+            os.CommitChanges();
+            Window window = OpenDetailView(application, os, Invoice(os, debtor, sales, 100m));
+            window.GetController<DevExpress.ExpressApp.SystemModule.ModificationsController>().SaveAction.DoExecute();
+
+            IObjectSpace again = application.CreateObjectSpace();
+            var view = (DetailView)OpenDetailView(application, again, again.GetObject(window.View.CurrentObject)).View;
+            Assert.Equal(PelriNoWinApplication.AdminUserName, ((DevExpress.ExpressApp.Editors.PropertyEditor)view.FindItem("FirstCreatedUser")).PropertyValue);
+        }
+
+        [Fact]
         public void SavingRecordsTheLastModifierAndAPrintedQuotationIsRefusedToAUserWithoutTheRight()
         {
             IObjectSpace os = Start();

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
@@ -11,6 +13,7 @@ using PelriNo.BO.GL;
 using PelriNo.BO.GST;
 using PelriNo.BO.Maint;
 using PelriNo.BO.Posting;
+using PelriNo.BO.Purchase;
 using PelriNo.Win;
 using Xunit;
 
@@ -388,6 +391,35 @@ namespace PelriNo.Tests
             line.TaxCode = tax; line.TaxRate = tax.TaxRate; line.CreditForeign = 100m;
             var refused = Assert.Throws<ValidationException>(() => os.CommitChanges());
             Assert.Contains("Create/modify tax transaction in submitted taxable period is not allowed.", refused.Message);
+        }
+
+        [Fact]
+        public void AValidPostingPeriodSavedFromItsScreenRefusesAJournalDatedOutsideIt()
+        {
+            IObjectSpace os = Start();
+            GLAccount cash = Account(os, "300-000"), sales = Account(os, "500-000");
+            os.CommitChanges();
+            IObjectSpace periods = application.CreateObjectSpace();
+            ValidPostingPeriods period = periods.CreateObject<ValidPostingPeriods>();
+            Window window = OpenDetailView(application, periods, period);
+            // The user is picked from the list that the User editor offers (the member its DataSourceProperty names).
+            var users = (IEnumerable<SystemUser>)typeof(ValidPostingPeriods).GetProperty("UsersLookup", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(period);
+            period.User = users.Single(u => u.UserName == PelriNoWinApplication.AdminUserName);
+            period.ValidDateFrom = new DateTime(2026, 1, 1);
+            period.ValidDateTo = new DateTime(2026, 12, 31);
+            window.GetController<DevExpress.ExpressApp.SystemModule.ModificationsController>().SaveAction.DoExecute();
+
+            // A saved AP payment's view that another test left open keeps its skip of the posting-period
+            // rule hooked to the shared rule set; this program run starts without it.
+            typeof(RuleSet).GetField(nameof(RuleSet.CustomNeedToValidateRule), BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Journal jv = os.CreateObject<Journal>();
+            jv.DocDate = new DateTime(2025, 12, 31);
+            Line(os, jv, cash, 100m, 0m);
+            Line(os, jv, sales, 0m, 100m);
+            var refused = Assert.Throws<ValidationException>(() => os.CommitChanges());
+            Assert.Contains("is not in valid posting period", refused.Message);
+            jv.DocDate = new DateTime(2026, 1, 15);
+            os.CommitChanges();
         }
 
         [Fact]
