@@ -170,13 +170,13 @@ namespace DevExpress.ExpressApp
         /// <summary>The list editor of a list view; the UI host creates a grid.</summary>
         public virtual ListEditor CreateListEditor(IModelListView modelListView, ListView listView) => new ColumnsListEditor(modelListView);
 
-        /// <summary>Opens the view a shortcut names: a module's handler first, else a list or detail view of the class it names.</summary>
+        /// <summary>Opens the view a shortcut names: a module's handler first, else a list or detail view of the exported class it names.</summary>
         public View ProcessShortcut(ViewShortcut shortcut)
         {
             var args = new CustomProcessShortcutEventArgs(shortcut);
             CustomProcessShortcut?.Invoke(this, args);
             if (args.Handled) return args.View;
-            ITypeInfo typeInfo = XafTypesInfo.Instance.PersistentTypes.FirstOrDefault(t =>
+            ITypeInfo typeInfo = ModulesManager.ExportedTypes.Select(XafTypesInfo.Instance.FindTypeInfo).FirstOrDefault(t =>
                 shortcut.ViewId == GetListViewId(t.Type) || shortcut.ViewId == GetDetailViewId(t.Type));
             if (typeInfo == null) return null;
             IObjectSpace objectSpace = CreateObjectSpace();

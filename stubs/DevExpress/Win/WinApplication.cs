@@ -38,11 +38,12 @@ namespace DevExpress.ExpressApp.Win
                 .OrderBy(t => t.Group).ThenBy(t => t.Type.Name)
                 .GroupBy(t => t.Group, t => t.Type);
 
-        /// <summary>Opens a class's list view in the main window.</summary>
-        internal void ShowListView(Type type)
+        /// <summary>Opens a class's navigation item in the main window: the view its list view shortcut gives
+        /// (a module's handler first), nothing more where the handler showed a form itself.</summary>
+        internal void ShowNavigationItem(Type type)
         {
-            IObjectSpace objectSpace = CreateObjectSpace(type);
-            MainWindow.SetView(CreateListView(objectSpace, type, true));
+            View view = ProcessShortcut(new ViewShortcut(GetListViewId(type), null));
+            if (view != null) MainWindow.SetView(view);
         }
 
         public void StartSplash() => Cursor.Current = Cursors.WaitCursor;

@@ -50,7 +50,7 @@ namespace DevExpress.ExpressApp.Win
                 Run(() => { list.ObjectSpace.Refresh(); list.Refresh(); });
         }
 
-        /// <summary>Adds the navigation of the main window: a tree of groups and classes that opens a class's list view.</summary>
+        /// <summary>Adds the navigation of the main window: a tree of groups and classes that opens a class's navigation item.</summary>
         public void AddNavigation(IEnumerable<IGrouping<string, Type>> groups)
         {
             var tree = new TreeView { Dock = DockStyle.Left, Width = 220, HideSelection = false };
@@ -60,13 +60,13 @@ namespace DevExpress.ExpressApp.Win
                 foreach (Type type in group) node.Nodes.Add(new TreeNode(CaptionOf(type)) { Tag = type });
             }
             tree.ExpandAll();
-            tree.AfterSelect += (s, e) => { if (e.Node.Tag is Type type) Run(() => application.ShowListView(type)); };
+            tree.AfterSelect += (s, e) => { if (e.Node.Tag is Type type) Run(() => application.ShowNavigationItem(type)); };
             Controls.Add(new Splitter { Dock = DockStyle.Left });
             Controls.Add(tree);
             toolbar.SendToBack();
         }
 
-        string CaptionOf(Type type) => application.Model.BOModel[type.FullName]?.Caption ?? type.Name;
+        string CaptionOf(Type type) => ((Model.ModelApplication)application.Model)[type].Caption;
 
         /// <summary>Shows the frame's (new) view.</summary>
         public void SetView(View newView)
