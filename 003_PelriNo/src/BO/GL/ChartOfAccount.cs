@@ -74,6 +74,7 @@ namespace PelriNo.BO.GL
         public IList<ChartOfAccountTreeDataItem> AllNodes { get { return _Tree; } }
     }
 
+    [NavigationItem("GL")]
     [XafDisplayName("Chart of Accounts"),
     ImageName("BO_COA"),
     NonPersistent,
