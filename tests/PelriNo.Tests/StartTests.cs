@@ -1,5 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Win;
 using PelriNo.Win;
 using Xunit;
 
@@ -26,6 +30,29 @@ namespace PelriNo.Tests
             PelriNo.BO.Maint.SystemData.SetSystemData(((DevExpress.ExpressApp.Xpo.XPObjectSpace)objectSpace).Session, "CountryCode", "PH");
             objectSpace.CommitChanges();
             Assert.Equal("PH", PelriNo.Sys.GlobalData.CountryCode);
+        }
+
+        [Fact]
+        public void NavigationOpensTheScreenOfTheModuleThatHandlesTheItemsShortcut()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace objectSpace = application.CreateObjectSpace();
+            var session = ((DevExpress.ExpressApp.Xpo.XPObjectSpace)objectSpace).Session;
+            PelriNo.BO.Maint.SystemData.SetSystemData(session, "FiscalStartYear", 2026);
+            PelriNo.BO.Maint.SystemData.SetSystemData(session, "FiscalStartMonth", 1);
+            objectSpace.CommitChanges();
+
+            // GL -> Chart of Accounts in the main window's navigation, as a click on it opens it. The
+            // tree's look-up lists read through a database connection (see README): that failure is
+            // kept from the message box.
+            const BindingFlags navigation = BindingFlags.Instance | BindingFlags.NonPublic;
+            var groups = (IEnumerable<IGrouping<string, Type>>)typeof(WinApplication).GetMethod("NavigationItems", navigation).Invoke(application, null);
+            Assert.Contains(typeof(PelriNo.BO.GL.ChartOfAccountTreeDataItem), groups.Single(g => g.Key == "GL"));
+            System.Threading.ThreadExceptionEventHandler handler = (o, e) => { };
+            System.Windows.Forms.Application.ThreadException += handler;
+            try { typeof(WinApplication).GetMethod("ShowNavigationItem", navigation).Invoke(application, new object[] { typeof(PelriNo.BO.GL.ChartOfAccountTreeDataItem) }); }
+            finally { System.Windows.Forms.Application.ThreadException -= handler; }
+            using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.ChartOfAccounts>().Single()) form.Close();
         }
     }
 }
