@@ -353,7 +353,8 @@ namespace PelriNo.Tests
                 AnsweringMessaging.Instance.Messages.Clear();
                 form.Save();
                 Assert.Equal("Budget has been updated successfully.", AnsweringMessaging.Instance.Messages.Single());
-                Assert.Equal(new[] { "1:1000", "2:1200" }, new XPQuery<MonthlyBudget>(new Session()).Where(b => b.BudgetYear == budgets.BudgetYear).OrderBy(b => b.BudgetMonth).Select(b => b.BudgetMonth + ":" + b.BudgetValue.ToString("0")).ToArray());
+                // The amounts are stored under the working year that the form's year editor shows.
+                Assert.Equal(new[] { "1:1000", "2:1200" }, new XPQuery<MonthlyBudget>(new Session()).Where(b => b.BudgetYear == DateTime.Today.Year).OrderBy(b => b.BudgetMonth).Select(b => b.BudgetMonth + ":" + b.BudgetValue.ToString("0")).ToArray());
 
                 // What is exported comes back on import, over the months cleared since.
                 foreach (var (export, import, extension) in new[] { ("ExportXml", "ImportXml", ".xml"), ("ExportExcel", "ImportExcel", ".xlsx") })
