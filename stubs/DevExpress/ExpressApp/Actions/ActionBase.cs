@@ -131,5 +131,7 @@ namespace DevExpress.ExpressApp.Actions
     public class ActionList : List<ActionBase>
     {
         public ActionBase this[string id] => this.FirstOrDefault(a => a.Id == id);
+        /// <summary>Adds an action; one that the list already holds stays listed once.</summary>
+        public new void Add(ActionBase action) { if (!Contains(action)) base.Add(action); }
     }
 }
