@@ -387,7 +387,9 @@ namespace PelriNo.Tests
             JournalDetail line = Line(os, jv, sales, 0m, 0m);
             line.TaxCode = tax; line.TaxRate = tax.TaxRate; line.CreditForeign = 100m;
             var refused = Assert.Throws<ValidationException>(() => os.CommitChanges());
-            Assert.Contains("Create/modify tax transaction in submitted taxable period is not allowed.", refused.Message);
+            // The refusal names the return's period, in the short date format.
+            Assert.Contains("Create/modify tax transaction in submitted taxable period is not allowed. Taxable period: "
+                + new DateTime(2026, 1, 1).ToString("d") + " - " + new DateTime(2026, 1, 31).ToString("d") + ".", refused.Message);
         }
 
         [Fact]

@@ -59,17 +59,17 @@ namespace DevExpress.Persistent.Validation
             return new RuleValidationResult(this, target, valid ? ValidationState.Valid : ValidationState.Invalid, message);
         }
 
-        /// <summary>Fills "{Name}" from the rule, then its properties, then the target's members.</summary>
+        /// <summary>Fills "{Name}" (or "{Name:format}") from the rule, then its properties, then the target's members.</summary>
         internal string FormatMessage(string template, object target)
         {
             if (template == null) return Id;
-            return Regex.Replace(template, @"\{([^{}]+)\}", match =>
+            return Regex.Replace(template, @"\{([^{}:]+)(:[^{}]*)?\}", match =>
             {
-                string name = match.Groups[1].Value.Trim();
+                string name = match.Groups[1].Value.Trim(), format = "{0" + match.Groups[2].Value + "}";
                 if (name == "TargetObject") return DisplayText(target);
                 foreach (object source in new object[] { this, properties })
-                    if (RuleCriteriaHelper.TryGetMemberValue(source, name, out object ruleValue)) return Convert.ToString(ruleValue);
-                return RuleCriteriaHelper.TryGetMemberValue(target, name, out object value) ? Convert.ToString(value) : match.Value;
+                    if (RuleCriteriaHelper.TryGetMemberValue(source, name, out object ruleValue)) return string.Format(format, ruleValue);
+                return RuleCriteriaHelper.TryGetMemberValue(target, name, out object value) ? string.Format(format, value) : match.Value;
             });
         }
 
