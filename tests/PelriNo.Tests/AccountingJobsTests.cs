@@ -295,7 +295,7 @@ namespace PelriNo.Tests
         }
 
         [Fact]
-        public void CloningABillingsInvoiceOffersOnlyItsOwnTypeAndIsNotRefusedOutsideTheStarterPack()
+        public void CloningABillingsInvoiceOffersOnlyItsOwnTypeIsNotRefusedOutsideTheStarterPackAndCopiesItsLines()
         {
             IObjectSpace os = Start();
             application.ShowViewStrategy = new ShowViewStrategyBase(application); // windows stay open, not modal
@@ -304,6 +304,9 @@ namespace PelriNo.Tests
             os.CommitChanges();
             Invoices invoice = Invoice(os, debtor, sales, 100m);
             invoice.Description = "Monthly billing";
+            InvoiceDetails second = os.CreateObject<InvoiceDetails>();
+            invoice.Details.Add(second);
+            second.GLAccount = sales; second.Amount = 40m;
             PropertyManagementBilling billing = os.CreateObject<PropertyManagementBilling>();
             billing.Details.Add(invoice);
             os.CommitChanges();
@@ -322,6 +325,9 @@ namespace PelriNo.Tests
             Invoices copy = Assert.IsType<Invoices>(application.ShowViewStrategy.Windows.Last().View.CurrentObject);
             Assert.NotEqual(invoice.Id, copy.Id);
             Assert.Equal("Monthly billing", copy.Description);
+            Assert.Equal(new[] { 40m, 100m }, copy.Details.Select(d => d.Amount).OrderBy(a => a).ToArray());
+            Assert.Equal(140m, copy.TotalAmount);
+            Assert.DoesNotContain(copy.Details, d => invoice.Details.Contains(d));
         }
 
         [Fact]

@@ -1,10 +1,10 @@
 // Stand-in for the vendor's application framework (DevExpress.ExpressApp.CloneObject): the Clone
-// action, copying the current object's writable members into a new object of the chosen type.
+// action, copying the current object (with its aggregated collections) into a new object of the chosen type.
 using System;
 using System.ComponentModel;
 using System.Linq;
 using DevExpress.ExpressApp.Actions;
-using DevExpress.ExpressApp.DC;
+using DevExpress.Persistent.Base;
 
 namespace DevExpress.ExpressApp.CloneObject
 {
@@ -50,24 +50,8 @@ namespace DevExpress.ExpressApp.CloneObject
             var args = new CustomCloneObjectEventArgs(Application, source, targetType);
             CustomCloneObject?.Invoke(this, args);
             IObjectSpace objectSpace = args.TargetObjectSpace ?? Application.CreateObjectSpace();
-            object clone = args.ClonedObject ?? CloneObject(source, targetType, objectSpace);
+            object clone = args.ClonedObject ?? new Cloner().CloneTo(objectSpace.GetObject(source), targetType);
             if (clone != null) e.ShowViewParameters.CreatedView = Application.CreateDetailView(objectSpace, clone, true);
-        }
-
-        /// <summary>A new object with the source's writable, non-key, non-collection members (references taken into the target object space).</summary>
-        static object CloneObject(object source, Type targetType, IObjectSpace objectSpace)
-        {
-            object clone = objectSpace.CreateObject(targetType);
-            ITypeInfo target = XafTypesInfo.Instance.FindTypeInfo(targetType);
-            foreach (IMemberInfo member in XafTypesInfo.Instance.FindTypeInfo(source.GetType()).Members.Where(m => !m.IsKey && !m.IsList && !m.IsReadOnly && m.IsPersistent))
-            {
-                if (member.Attributes.Any(a => a.GetType().Name == "NonCloneableAttribute")) continue;
-                IMemberInfo to = target.FindMember(member.Name);
-                if (to == null || to.IsReadOnly) continue;
-                object value = member.GetValue(source);
-                to.SetValue(clone, value != null && XafTypesInfo.Instance.FindTypeInfo(value.GetType()).IsPersistent ? objectSpace.GetObject(value) : value);
-            }
-            return clone;
         }
     }
 }
