@@ -204,6 +204,26 @@ namespace PelriNo.Tests
             Assert.Equal("910-000", DefaultInterfaceAccounts.GetDIA(DIAType.BankCharges, ((XPObjectSpace)application.CreateObjectSpace()).Session).GLAccountCode);
         }
 
+        [Fact]
+        public void EditingADefaultInterfaceAccountInItsDialogShowsTheSavedAccountInTheList()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application);
+            IObjectSpace listSpace = application.CreateObjectSpace();
+            ListView list = application.CreateListView(listSpace, typeof(DefaultInterfaceAccounts), true);
+            Window window = application.CreateWindow(TemplateContext.View, null, true);
+            window.SetView(list);
+            var row = listSpace.GetObjectByKey<DefaultInterfaceAccounts>((int)DIAType.BankCharges);
+            list.CurrentObject = row;
+
+            Assert.True(window.GetController<DIACustomProcessController>().Actions.OfType<SimpleAction>().Single(a => a.Id == "EditDIAAccount").DoExecute());
+            Window dialog = application.ShowViewStrategy.Windows.Last();
+            ((DefaultInterfaceAccounts)dialog.View.CurrentObject).GLAccount = LocalAccount(dialog.View.ObjectSpace, "910-000");
+            dialog.GetController<DialogController>().AcceptAction.DoExecute();
+
+            Assert.Equal("910-000", row.GLAccount?.GLAccountCode);
+        }
+
         static UserDefaultReportFormats ReportFormat(IObjectSpace objectSpace, ReportForm form, SysaVelReportData report, SysaVelUser user)
         {
             var format = objectSpace.CreateObject<UserDefaultReportFormats>();

@@ -533,6 +533,9 @@ namespace DevExpress.Xpo
             if (key != null && info.Table != null && identityMap.TryGetValue(info.Table, out var map)) map.Remove(key);
         }
 
+        /// <summary>The objects this session has read from the store (or saved to it).</summary>
+        internal List<PersistentBase> LoadedObjects => identityMap.Values.SelectMany(m => m.Values).Distinct().ToList();
+
         PersistentBase FromMap(string table, object key)
         {
             key = StoreTable.NormalizeKey(key);

@@ -215,9 +215,8 @@ namespace DevExpress.ExpressApp.Xpo
             CustomRefresh?.Invoke(this, custom);
             if (!custom.Handled)
             {
-                List<object> loaded = Session.GetObjectsToSave().Cast<object>().Where(o => !Session.IsNewObject(o)).ToList();
                 Session.DropChanges();
-                foreach (object obj in loaded) Session.Reload(obj);
+                foreach (object obj in Session.LoadedObjects) Session.Reload(obj);
             }
             isModified = false;
             modifiedNonPersistent.Clear();
