@@ -360,12 +360,16 @@ namespace PelriNo.Tests
                 dialog.GetController<PelriNo.AP.Controllers.ReliefImportationViewController>().Actions.OfType<DevExpress.ExpressApp.Actions.SimpleAction>().Single(a => a.Id == "ReliefImportDtlInquiry").DoExecute();
                 Assert.Equal(2, relief.Details.Count);
                 foreach (var line in relief.Details) line.Match = true;
-                relief.VatRate = PelriNo.AP.BO.VATRate.Twelve; relief.Exempt = 0m; relief.ReleaseDate = relief.TaxMonth;
+                // The exempt amount and the rate are typed and picked in the dialog's editors.
+                foreach (var (member, value) in new (string, object)[] { ("Exempt", 500m), ("VatRate", PelriNo.AP.BO.VATRate.Twelve) })
+                    ((DevExpress.XtraEditors.BaseEdit)((DevExpress.ExpressApp.Editors.PropertyEditor)((DetailView)dialog.View).FindItem(member)).Control).EditValue = value;
+                Assert.Equal(60m, relief.VAT);
+                relief.ReleaseDate = relief.TaxMonth;
                 dialog.GetController<DevExpress.ExpressApp.SystemModule.DialogController>().AcceptAction.DoExecute();
 
                 Assert.Equal(1500m, relief.TotalLandedCost);
                 BillDetails vat = first.Details.Single(d => d.FromReliefImportation);
-                Assert.Equal(180m, vat.Amount);
+                Assert.Equal(120m, vat.Amount);
                 Assert.Equal(vatAccount, vat.GLAccount);
             }
             finally { provider.CountryCode = null; }

@@ -76,6 +76,7 @@ namespace DevExpress.ExpressApp
         }
 
         public void SetModified(object obj) { if (obj != null && !modified.Contains(obj)) modified.Add(obj); }
+        public void SetModified(object obj, DC.IMemberInfo memberInfo) => SetModified(obj);
         public void RemoveFromModifiedObjects(object obj) => modified.Remove(obj);
         public bool IsNewObject(object obj) => false;
         public bool IsObjectToSave(object obj) => modified.Contains(obj);

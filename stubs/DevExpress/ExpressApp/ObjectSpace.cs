@@ -47,6 +47,7 @@ namespace DevExpress.ExpressApp
         IList<T> GetObjects<T>(CriteriaOperator criteria, bool inTransaction);
         void Delete(object obj);
         void SetModified(object obj);
+        void SetModified(object obj, DC.IMemberInfo memberInfo);
         void RemoveFromModifiedObjects(object obj);
         bool IsNewObject(object obj);
         bool IsObjectToSave(object obj);

@@ -140,6 +140,9 @@ namespace DevExpress.Xpo
 
         protected void OnChanged(string propertyName) => OnChanged(propertyName, null, null);
 
+        /// <summary>Raises the change of a member from outside the object (an editor's object space).</summary>
+        internal void FireChanged(string propertyName, object newValue) => OnChanged(propertyName, null, newValue);
+
         protected void OnChanged() => OnChanged(string.Empty, null, null);
 
         protected virtual void TriggerObjectChanged(ObjectChangeEventArgs args)

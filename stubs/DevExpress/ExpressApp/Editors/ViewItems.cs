@@ -137,11 +137,18 @@ namespace DevExpress.ExpressApp.Editors
 
         protected virtual void ReadValueCore() { }
 
-        /// <summary>Writes the editor's value to the member.</summary>
+        /// <summary>Writes the editor's value to the member; a change that the object told no one of, its object space tells the object.</summary>
         public void WriteValue()
         {
             if (!AllowEdit.ResultValue) return;
-            WriteValueCore();
+            IObjectSpace objectSpace = View?.ObjectSpace;
+            object old = PropertyValue;
+            bool told = false;
+            EventHandler<ObjectChangedEventArgs> changed = (s, e) => told |= e.Object == CurrentObject && e.PropertyName == PropertyName;
+            if (objectSpace != null) objectSpace.ObjectChanged += changed;
+            try { WriteValueCore(); }
+            finally { if (objectSpace != null) objectSpace.ObjectChanged -= changed; }
+            if (!told && !Equals(old, PropertyValue)) objectSpace?.SetModified(CurrentObject, MemberInfo);
         }
 
         protected virtual void WriteValueCore() => PropertyValue = ControlValue;

@@ -153,6 +153,12 @@ namespace DevExpress.ExpressApp.Xpo
             if (obj is IXPSimpleObject && !Session.IsObjectToSave(obj)) Session.Save(obj);
         }
 
+        /// <summary>An editor changed a member that told no one (its setter assigns a field): the object is told, its OnChanged runs.</summary>
+        public void SetModified(object obj, DC.IMemberInfo memberInfo)
+        {
+            if (obj is PersistentBase persistent && memberInfo != null) persistent.FireChanged(memberInfo.Name, memberInfo.GetValue(obj));
+        }
+
         public void RemoveFromModifiedObjects(object obj)
         {
             modifiedNonPersistent.Remove(obj);
