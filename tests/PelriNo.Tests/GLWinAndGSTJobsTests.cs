@@ -5,6 +5,7 @@ using System.Reflection;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Utils;
 using DevExpress.ExpressApp.Win.Editors;
+using PelriNo.BO.GL;
 using PelriNo.BO.GST;
 using PelriNo.GST.BO;
 using PelriNo.GST.Win.Forms.TaxCodeUpdateWizard.ViewModels;
@@ -213,6 +214,30 @@ namespace PelriNo.Tests
             Assert.True(window.GetController<PelriNo.GST.Win.Controllers.WinVATDeclarationDetailViewController>().Active.ResultValue);
             Assert.Equal(0m, draft.OutputTax);
             Assert.Equal(0m, draft.InputTax);
+        }
+
+        [Fact]
+        public void BankChargesEnteredInTheirPopupAreWrittenBackIntoTheCashPurchase()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application);
+            GLAccount charges = Account(os, "920-000", "Bank charges");
+            os.CommitChanges();
+            var purchase = os.CreateObject<PelriNo.BO.Purchase.CashPurchases>();
+            Window window = OpenDetailView(application, os, purchase);
+            var editor = ((DetailView)window.View).GetItems<PelriNo.GL.Win.Editors.BankChargesPropertyEditorEx>().Single();
+
+            foreach (decimal amount in new[] { 12.50m, 7.25m })
+            {
+                editor.Control.PerformClick(editor.Control.Properties.Buttons[0]);
+                Window popup = application.ShowViewStrategy.Windows.Last();
+                var popupCharges = (PelriNo.BO.GL.BankCharges)popup.View.CurrentObject;
+                popupCharges.GLAccount = popup.View.ObjectSpace.GetObject(charges); popupCharges.Amount = amount;
+                popup.GetController<DevExpress.ExpressApp.SystemModule.DialogController>().AcceptAction.DoExecute();
+
+                Assert.Equal(amount, editor.Control.EditValue);
+                Assert.Equal(amount, purchase.BankChargesAmount);
+            }
         }
 
         [Fact]

@@ -348,7 +348,8 @@ namespace DevExpress.Xpo
                 saving.RemoveAll(o => o.isDeleted);
                 var deleting = toDelete.ToList();
                 InMemoryDataStore store = Store;
-                lock (store.SyncRoot)
+                if (this is NestedUnitOfWork nested) nested.CommitToParent(saving);
+                else lock (store.SyncRoot)
                 {
                     foreach (PersistentBase o in saving) AssignKey(o, store);
                     foreach (PersistentBase o in saving) WriteRows(o, store);
@@ -897,10 +898,48 @@ namespace DevExpress.Xpo
         public override void RollbackTransaction() => DropChanges();
     }
 
+    /// <summary>A unit of work inside another session: it works on copies of the parent's objects and its commit
+    /// writes their values into the parent's objects (the parent's own commit writes them to the store).</summary>
     public class NestedUnitOfWork : UnitOfWork
     {
-        NestedUnitOfWork(Session parent) : base(parent.DataLayer) { Parent = parent; }
+        readonly Dictionary<PersistentBase, PersistentBase> parentObjects = new Dictionary<PersistentBase, PersistentBase>();
+        internal NestedUnitOfWork(Session parent) : base(parent.DataLayer) { Parent = parent; }
         public Session Parent { get; }
+
+        /// <summary>This unit of work's object for a parent's one: a saved, unchanged object as the store has it, else a copy with the parent's values.</summary>
+        internal object GetNestedObject(object obj)
+        {
+            if (!(obj is PersistentBase p) || p.Session != Parent || !GetClassInfo(p).IsPersistent) return obj;
+            if (!p.isNew && !Parent.IsObjectToSave(p)) return GetObjectByKey(p.GetType(), GetKeyValue(p));
+            PersistentBase copy = parentObjects.FirstOrDefault(e => e.Value == p).Key;
+            if (copy != null) return copy;
+            parentObjects[copy = (PersistentBase)CreateLoaded(GetClassInfo(p))] = p;
+            CopyValues(p, copy, GetNestedObject);
+            copy.loadingCount = 0;
+            return copy;
+        }
+
+        internal void CommitToParent(IEnumerable<PersistentBase> saving)
+        {
+            foreach (PersistentBase o in saving) CopyValues(o, ParentObject(o), r => ParentObject((PersistentBase)r));
+        }
+
+        /// <summary>The parent's object for one of this unit of work (a new one made there for an object new here).</summary>
+        PersistentBase ParentObject(PersistentBase o)
+        {
+            if (!parentObjects.TryGetValue(o, out PersistentBase p))
+                parentObjects[o] = p = (PersistentBase)Parent.GetObjectByKey(o.GetType(), GetKeyValue(o)) ?? (PersistentBase)GetClassInfo(o).CreateNewObject(Parent);
+            return p;
+        }
+
+        void CopyValues(PersistentBase from, PersistentBase to, Func<object, object> counterpart)
+        {
+            foreach (XPMemberInfo m in GetClassInfo(from).StorageMap.Keys)
+            {
+                object value = m.GetValue(from);
+                m.SetValue(to, value is PersistentBase ? counterpart(value) : value);
+            }
+        }
     }
 
     internal static class ValueComparer

@@ -85,6 +85,7 @@ namespace DevExpress.ExpressApp.Xpo
         public object GetObject(object obj)
         {
             if (!(obj is IXPSimpleObject provider) || provider.Session == Session) return obj;
+            if (Session is NestedUnitOfWork nested && provider.Session == nested.Parent) return nested.GetNestedObject(obj);
             if (provider.Session.IsNewObject(obj) || !XafTypesInfo.Instance.FindTypeInfo(obj.GetType()).IsPersistent) return obj;
             return Session.GetObjectByKey(obj.GetType(), provider.Session.GetKeyValue(obj));
         }
@@ -229,8 +230,8 @@ namespace DevExpress.ExpressApp.Xpo
             Reloaded?.Invoke(this, EventArgs.Empty);
         }
 
-        /// <summary>A nested object space: a further unit of work over the same store (its commit is seen here after a refresh).</summary>
-        public IObjectSpace CreateNestedObjectSpace() => new XPNestedObjectSpace(new UnitOfWork(Session.DataLayer));
+        /// <summary>A nested object space: a unit of work inside this one's, whose commit writes into this object space's objects.</summary>
+        public IObjectSpace CreateNestedObjectSpace() => new XPNestedObjectSpace(new NestedUnitOfWork(Session));
 
         public void Dispose()
         {
