@@ -85,6 +85,7 @@ namespace DevExpress.ExpressApp.Xpo
         public object GetObject(object obj)
         {
             if (!(obj is IXPSimpleObject provider) || provider.Session == Session) return obj;
+            if (Session is NestedUnitOfWork nested && provider.Session == nested.Parent) return nested.GetNestedObject(obj);
             if (provider.Session.IsNewObject(obj) || !XafTypesInfo.Instance.FindTypeInfo(obj.GetType()).IsPersistent) return obj;
             return Session.GetObjectByKey(obj.GetType(), provider.Session.GetKeyValue(obj));
         }
@@ -153,6 +154,12 @@ namespace DevExpress.ExpressApp.Xpo
             if (obj is IXPSimpleObject && !Session.IsObjectToSave(obj)) Session.Save(obj);
         }
 
+        /// <summary>An editor changed a member that told no one (its setter assigns a field): the object is told, its OnChanged runs.</summary>
+        public void SetModified(object obj, DC.IMemberInfo memberInfo)
+        {
+            if (obj is PersistentBase persistent && memberInfo != null) persistent.FireChanged(memberInfo.Name, memberInfo.GetValue(obj));
+        }
+
         public void RemoveFromModifiedObjects(object obj)
         {
             modifiedNonPersistent.Remove(obj);
@@ -215,17 +222,16 @@ namespace DevExpress.ExpressApp.Xpo
             CustomRefresh?.Invoke(this, custom);
             if (!custom.Handled)
             {
-                List<object> loaded = Session.GetObjectsToSave().Cast<object>().Where(o => !Session.IsNewObject(o)).ToList();
                 Session.DropChanges();
-                foreach (object obj in loaded) Session.Reload(obj);
+                foreach (object obj in Session.LoadedObjects) Session.Reload(obj);
             }
             isModified = false;
             modifiedNonPersistent.Clear();
             Reloaded?.Invoke(this, EventArgs.Empty);
         }
 
-        /// <summary>A nested object space: a further unit of work over the same store (its commit is seen here after a refresh).</summary>
-        public IObjectSpace CreateNestedObjectSpace() => new XPNestedObjectSpace(new UnitOfWork(Session.DataLayer));
+        /// <summary>A nested object space: a unit of work inside this one's, whose commit writes into this object space's objects.</summary>
+        public IObjectSpace CreateNestedObjectSpace() => new XPNestedObjectSpace(new NestedUnitOfWork(Session));
 
         public void Dispose()
         {
