@@ -189,8 +189,8 @@ namespace PelriNo.Tests
             Assert.True(window.GetController<PelriNo.Accounting.Controllers.GLJournalViewController>().ActionShowJournal.DoExecute());
 
             var lines = ((ListView)application.ShowViewStrategy.Windows.Last().View).CollectionSource.List.Cast<GLTransaction>();
-            // The customer's forex lines net into its receipt line; the forex account's have nothing to net into.
-            Assert.Equal(new[] { debtor.GLAccount.GLAccountCode + " 0 960", "310-000 900 0", "930-000 30 0", "930-000 30 0" }, lines.Select(t => t.GLAccount.GLAccountCode + " " + t.DebitLocal.ToString("0.##") + " " + t.CreditLocal.ToString("0.##")).OrderBy(l => l, StringComparer.Ordinal));
+            // The customer's forex lines net into its receipt line; the gain account's have nothing to net into.
+            Assert.Equal(new[] { debtor.GLAccount.GLAccountCode + " 0 840", "310-000 900 0", "530-000 0 30", "530-000 0 30" }, lines.Select(t => t.GLAccount.GLAccountCode + " " + t.DebitLocal.ToString("0.##") + " " + t.CreditLocal.ToString("0.##")).OrderBy(l => l, StringComparer.Ordinal));
         }
 
         [Fact]
