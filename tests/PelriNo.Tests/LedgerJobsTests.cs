@@ -439,6 +439,17 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void ANewCustomerDepositOpensWithoutItsEditorsChangingIt()
+        {
+            IObjectSpace os = Start();
+            DebtorDeposits deposit = os.CreateObject<DebtorDeposits>();
+            var changes = new List<string>();
+            os.ObjectChanged += (s, e) => changes.Add(e.Object.GetType().Name + "." + e.PropertyName);
+            OpenDetailView(application, os, deposit);
+            Assert.Empty(changes);
+        }
+
+        [Fact]
         public void AValidPostingPeriodSavedFromItsScreenRefusesAJournalDatedOutsideIt()
         {
             IObjectSpace os = Start();

@@ -169,7 +169,7 @@ namespace DevExpress.ExpressApp.Editors
 
         protected override void OnControlCreated()
         {
-            if (IsControlCreated) ReadValueCore();
+            ReadValue();
             base.OnControlCreated();
         }
     }
