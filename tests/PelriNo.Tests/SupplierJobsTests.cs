@@ -358,6 +358,8 @@ namespace PelriNo.Tests
                 foreach (var (member, value) in new (string, object)[] { ("Exempt", 500m), ("VatRate", PelriNo.AP.BO.VATRate.Twelve) })
                     ((DevExpress.XtraEditors.BaseEdit)((DevExpress.ExpressApp.Editors.PropertyEditor)((DetailView)dialog.View).FindItem(member)).Control).EditValue = value;
                 Assert.Equal(60m, relief.VAT);
+                // The dialog's VAT box shows the VAT computed.
+                Assert.Equal(60m, ((DevExpress.XtraEditors.BaseEdit)((DevExpress.ExpressApp.Editors.PropertyEditor)((DetailView)dialog.View).FindItem("VAT")).Control).EditValue);
                 relief.ReleaseDate = relief.TaxMonth;
                 dialog.GetController<DevExpress.ExpressApp.SystemModule.DialogController>().AcceptAction.DoExecute();
 

@@ -16,7 +16,17 @@ namespace DevExpress.ExpressApp.Win
     internal class WinDetailView : DetailView
     {
         public WinDetailView(IModelDetailView model, IObjectSpace objectSpace, object obj, XafApplication application, bool isRoot)
-            : base(model, objectSpace, obj, application, isRoot) { }
+            : base(model, objectSpace, obj, application, isRoot)
+        {
+            // A change the current object reports (a computed amount set by itself) is shown: each editor
+            // whose value differs from its member's reads it again.
+            if (objectSpace != null)
+                objectSpace.ObjectChanged += (s, e) =>
+                {
+                    if (IsControlCreated && e.Object == CurrentObject)
+                        foreach (PropertyEditor editor in GetItems<PropertyEditor>().Where(i => !Equals(i.ControlValue, i.PropertyValue))) editor.ReadValue();
+                };
+        }
 
         /// <summary>The toolbar of each collection's nested list, for the window to fill with the nested frame's actions.</summary>
         public Dictionary<ListPropertyEditor, ToolStrip> NestedToolbars { get; } = new Dictionary<ListPropertyEditor, ToolStrip>();
