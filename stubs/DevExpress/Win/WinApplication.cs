@@ -70,7 +70,6 @@ namespace DevExpress.ExpressApp.Win
         internal void SetTemplate(Window window, FrameTemplate form)
         {
             window.SetTemplate(form);
-            if (window.View != null) form.SetView(window.View);
             var handler = typeof(XafApplication).GetField(nameof(CustomizeTemplate), BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(this) as EventHandler<CustomizeTemplateEventArgs>;
             handler?.Invoke(this, new CustomizeTemplateEventArgs(window, window.Context));
         }

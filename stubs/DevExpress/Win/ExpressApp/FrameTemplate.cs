@@ -214,8 +214,6 @@ namespace DevExpress.ExpressApp.Win
             public NestedTemplate(FrameTemplate owner, Frame nested, ToolStrip bar)
             {
                 this.owner = owner; this.nested = nested; this.bar = bar;
-                if (nested.View != null) Watch(nested.View);
-                owner.FillToolbar(bar, nested, null);
             }
             void Watch(View shown)
             {
