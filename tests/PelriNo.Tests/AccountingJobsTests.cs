@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.SystemModule;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Xpo;
 using PelriNo.BO;
@@ -483,6 +484,43 @@ namespace PelriNo.Tests
             IObjectSpace again = application.CreateObjectSpace();
             var view = (DetailView)OpenDetailView(application, again, again.GetObject(window.View.CurrentObject)).View;
             Assert.Equal(PelriNoWinApplication.AdminUserName, ((DevExpress.ExpressApp.Editors.PropertyEditor)view.FindItem("FirstCreatedUser")).PropertyValue);
+        }
+
+        [Fact]
+        public void AnInvoiceLineOpenedOrAddedInItsOwnWindowIsSavedAndClosedIntoTheInvoiceOnlyUntilTheInvoiceIsSaved()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // windows stay open, not modal
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            GLAccount sales = Account(os, "500-100");
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            os.CommitChanges();
+            Window window = OpenDetailView(application, os, invoice);
+            Frame details = ((DetailView)window.View).GetItems<DevExpress.ExpressApp.Editors.ListPropertyEditor>().Single(e => e.PropertyName == "Details").Frame;
+            ((ListView)details.View).CurrentObject = invoice.Details.Single();
+            var add = details.GetController<NewObjectViewController>().NewObjectAction;
+
+            // The line opened as the list opens it, then a new one, each saved and closed in its own window.
+            Assert.True(details.GetController<ListViewProcessCurrentObjectController>().ProcessCurrentObjectAction.DoExecute());
+            SaveAndClose(150m);
+            Assert.Equal(150m, invoice.NetTotalAmountLocal);
+            Assert.True(add.DoExecute(add.Items.Single()));
+            SaveAndClose(40m);
+
+            Assert.Equal(new[] { 40m, 150m }, invoice.Details.Select(d => d.NetAmountLocal).OrderBy(a => a).ToArray());
+            Assert.Equal(190m, invoice.NetTotalAmountLocal);
+            Assert.Equal(100m, application.CreateObjectSpace().GetObjectByKey<Invoices>(invoice.Id).NetTotalAmountLocal);
+            window.GetController<ModificationsController>().SaveAction.DoExecute();
+            Assert.Equal(190m, application.CreateObjectSpace().GetObjectByKey<Invoices>(invoice.Id).NetTotalAmountLocal);
+
+            void SaveAndClose(decimal amount)
+            {
+                Window line = application.ShowViewStrategy.Windows.Last();
+                var detail = (InvoiceDetails)line.View.CurrentObject;
+                detail.GLAccount = line.View.ObjectSpace.GetObject(sales); detail.Amount = amount;
+                line.GetController<ModificationsController>().SaveAndCloseAction.DoExecute();
+            }
         }
 
         [Fact]

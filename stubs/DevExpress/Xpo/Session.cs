@@ -899,7 +899,7 @@ namespace DevExpress.Xpo
     }
 
     /// <summary>A unit of work inside another session: it works on copies of the parent's objects and its commit
-    /// writes their values into the parent's objects (the parent's own commit writes them to the store).</summary>
+    /// writes the values changed in it into the parent's objects (the parent's own commit writes them to the store).</summary>
     public class NestedUnitOfWork : UnitOfWork
     {
         readonly Dictionary<PersistentBase, PersistentBase> parentObjects = new Dictionary<PersistentBase, PersistentBase>();
@@ -916,13 +916,24 @@ namespace DevExpress.Xpo
             parentObjects[copy = (PersistentBase)CreateLoaded(GetClassInfo(p))] = p;
             CopyValues(p, copy, GetNestedObject);
             copy.loadingCount = 0;
+            copy.snapshot = Snapshot(copy);
             return copy;
         }
 
+        /// <summary>Writes the members changed here (of a new object, those that differ from the parent's new one) into the
+        /// parent's objects, whose own object space works out what follows from them.</summary>
         internal void CommitToParent(IEnumerable<PersistentBase> saving)
         {
-            foreach (PersistentBase o in saving) CopyValues(o, ParentObject(o), r => ParentObject((PersistentBase)r));
+            foreach (PersistentBase o in saving)
+            {
+                PersistentBase to = ParentObject(o);
+                if (o.isNew) o.snapshot = Snapshot(to);
+                CopyValues(o, to, r => ParentObject((PersistentBase)r), o.snapshot);
+                o.snapshot = Snapshot(o);
+            }
         }
+
+        Dictionary<string, object> Snapshot(PersistentBase o) => GetClassInfo(o).StorageMap.Keys.ToDictionary(m => m.Name, m => StorageValue(o, m));
 
         /// <summary>The parent's object for one of this unit of work (a new one made there for an object new here).</summary>
         PersistentBase ParentObject(PersistentBase o)
@@ -932,10 +943,13 @@ namespace DevExpress.Xpo
             return p;
         }
 
-        void CopyValues(PersistentBase from, PersistentBase to, Func<object, object> counterpart)
+        /// <summary>Copies the members that differ from the unchanged values given (all without them), references first: a new line
+        /// is linked to its document before its amounts are worked out there.</summary>
+        void CopyValues(PersistentBase from, PersistentBase to, Func<object, object> counterpart, Dictionary<string, object> unchanged = null)
         {
-            foreach (XPMemberInfo m in GetClassInfo(from).StorageMap.Keys)
+            foreach (XPMemberInfo m in GetClassInfo(from).StorageMap.Keys.OrderBy(m => m.ReferenceType == null))
             {
+                if (unchanged != null && Equals(StorageValue(from, m), unchanged.TryGetValue(m.Name, out object stored) ? stored : null)) continue;
                 object value = m.GetValue(from);
                 m.SetValue(to, value is PersistentBase ? counterpart(value) : value);
             }

@@ -107,7 +107,7 @@ namespace DevExpress.ExpressApp.SystemModule
         public IList Collection { get; }
     }
 
-    /// <summary>New: creates an object of the view's type (in its own object space for a root view) and shows it in a detail view.</summary>
+    /// <summary>New: creates an object of the view's type (in its own object space for a root view, in a nested one of the owner's for an aggregated collection) and shows it in a detail view.</summary>
     public class NewObjectViewController : ViewController
     {
         public NewObjectViewController()
@@ -139,8 +139,8 @@ namespace DevExpress.ExpressApp.SystemModule
         {
             Type type = e.SelectedChoiceActionItem?.Data as Type ?? (View as ObjectView)?.ObjectTypeInfo?.Type;
             if (type == null) return;
-            bool nested = !View.IsRoot;
-            IObjectSpace objectSpace = nested ? View.ObjectSpace : Application.CreateObjectSpace();
+            bool nested = !View.IsRoot, aggregated = ListViewProcessCurrentObjectController.IsAggregated(View);
+            IObjectSpace objectSpace = aggregated ? View.ObjectSpace.CreateNestedObjectSpace() : nested ? View.ObjectSpace : Application.CreateObjectSpace();
             var creating = new ObjectCreatingEventArgs(type, objectSpace);
             ObjectCreating?.Invoke(this, creating);
             if (creating.Cancel) return;
@@ -149,10 +149,12 @@ namespace DevExpress.ExpressApp.SystemModule
             {
                 var add = new ProcessNewObjectEventArgs(obj, creating.ObjectSpace, listView.CollectionSource.List);
                 CustomAddObjectToCollection?.Invoke(this, add);
-                if (!add.Handled) listView.CollectionSource.Add(obj);
+                var source = listView.CollectionSource as PropertyCollectionSource;
+                if (!add.Handled && aggregated) ((IList)source.MemberInfo.GetValue(creating.ObjectSpace.GetObject(source.MasterObject))).Add(obj);
+                else if (!add.Handled) listView.CollectionSource.Add(obj);
             }
             ObjectCreated?.Invoke(this, new ObjectCreatedEventArgs(obj, creating.ObjectSpace));
-            if (creating.ShowDetailView) e.ShowViewParameters.CreatedView = Application.CreateDetailView(creating.ObjectSpace, obj, !nested);
+            if (creating.ShowDetailView) e.ShowViewParameters.CreatedView = Application.CreateDetailView(creating.ObjectSpace, obj, !nested || aggregated);
         }
     }
 
@@ -266,6 +268,8 @@ namespace DevExpress.ExpressApp.SystemModule
 
         public SimpleAction ProcessCurrentObjectAction { get; }
 
+        internal static bool IsAggregated(View view) => (view as ListView)?.CollectionSource is PropertyCollectionSource source && source.MemberInfo.IsAggregated;
+
         public event EventHandler<CustomProcessListViewSelectedItemEventArgs> CustomProcessSelectedItem;
 
         protected virtual void Process(SimpleActionExecuteEventArgs e)
@@ -273,7 +277,8 @@ namespace DevExpress.ExpressApp.SystemModule
             var args = new CustomProcessListViewSelectedItemEventArgs(e);
             CustomProcessSelectedItem?.Invoke(this, args);
             if (args.Handled || e.CurrentObject == null) return;
-            IObjectSpace objectSpace = Application.CreateObjectSpace();
+            // An item of an aggregated collection opens in a nested object space of its owner's: its save writes into the owner's objects.
+            IObjectSpace objectSpace = IsAggregated(View) ? View.ObjectSpace.CreateNestedObjectSpace() : Application.CreateObjectSpace();
             e.ShowViewParameters.CreatedView = Application.CreateDetailView(objectSpace, objectSpace.GetObject(e.CurrentObject), true);
         }
     }
