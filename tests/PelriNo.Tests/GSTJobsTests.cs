@@ -180,9 +180,9 @@ namespace PelriNo.Tests
             sale.DocDate = purchase.DocDate = day;
             Line(os, sale, debtor.GLAccount, 1060m, 0m);
             JournalDetail line = Line(os, sale, sales, 0m, 0m);
-            line.TaxCode = sr; line.TaxRate = sr.TaxRate; line.CreditForeign = 1000m;
+            line.TaxCode = sr; line.CreditForeign = 1000m;
             line = Line(os, purchase, purchases, 0m, 0m);
-            line.TaxCode = tx; line.TaxRate = tx.TaxRate; line.DebitForeign = 400m;
+            line.TaxCode = tx; line.DebitForeign = 400m;
             Line(os, purchase, creditor.GLAccount, 0m, 424m);
             var draft = os.CreateObject<TaxReturns>();
             draft.TaxableStartDate = gaf.FromDate; draft.TaxableEndDate = gaf.FromDate.AddMonths(1).AddDays(-1);
@@ -228,7 +228,7 @@ namespace PelriNo.Tests
             sale.DocDate = from;
             Line(os, sale, bank, 1060m, 0m);
             JournalDetail line = Line(os, sale, sales, 0m, 0m);
-            line.TaxCode = sr; line.TaxRate = sr.TaxRate; line.CreditForeign = 1000m;
+            line.TaxCode = sr; line.CreditForeign = 1000m;
             os.CommitChanges();
             var (_, shown) = NewReturnThroughTheWizard(application, typeof(TaxReturns), null);
             var view = (DetailView)shown.View;

@@ -353,7 +353,7 @@ namespace PelriNo.Tests
             foreach (decimal amount in new[] { 50m, 50m })
             {
                 JournalDetail line = Line(os, jv, sales, 0m, 0m);
-                line.TaxCode = tax; line.TaxRate = tax.TaxRate; line.CreditForeign = amount;
+                line.TaxCode = tax; line.CreditForeign = amount;
             }
             os.CommitChanges();
 
@@ -386,7 +386,7 @@ namespace PelriNo.Tests
             jv.DocDate = new DateTime(2026, 1, 15);
             Line(os, jv, cash, 106m, 0m);
             JournalDetail line = Line(os, jv, sales, 0m, 0m);
-            line.TaxCode = tax; line.TaxRate = tax.TaxRate; line.CreditForeign = 100m;
+            line.TaxCode = tax; line.CreditForeign = 100m;
             var refused = Assert.Throws<ValidationException>(() => os.CommitChanges());
             // The refusal names the return's period, in the short date format.
             Assert.Contains("Create/modify tax transaction in submitted taxable period is not allowed. Taxable period: "

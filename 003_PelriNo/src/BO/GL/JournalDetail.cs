@@ -932,6 +932,11 @@ TargetItems = "*", Enabled = false)]
 					}
 				}
 			}
+			else if (propertyName == nameof(TaxCode))
+			{
+				// TaxRate cannot be edited and follows TaxCode; no code gives a rate of zero.
+				TaxRate = TaxCode != null ? TaxCode.TaxRate : 0;
+			}
 			else if (propertyName == nameof(DebitForeign) || propertyName == nameof(CreditForeign))
 			{
 				// The line is creditable when the credit side is larger than the debit side. A
