@@ -24,13 +24,21 @@ namespace PelriNo.Tests
     public class GLAccountJobsTests : ProgramTests
     {
         [Fact]
-        public void ANewDatabaseHasTheAccountTypesAndSpecialAccountsAnAccountIsSavedWith()
+        public void ANewDatabaseHasTheAccountTypesAndSpecialAccountsThatAUserPicksByTheirText()
         {
             IObjectSpace os = Start();
-            GLAccount bank = Account(os, "320-000", "Bank");
-            bank.AccountType = os.FindObject<AccountType>(new BinaryOperator("Description", "CURRENT ASSETS"));
-            bank.SpecialAccount = os.GetObjects<SpecialAccounts>(bank.SpecialAccountLookUpCriteria).Single(s => s.Description == "Bank Account");
             os.CommitChanges();
+            GLAccount bank = os.CreateObject<GLAccount>();
+            bank.GLAccountCode = "320-000"; bank.Description = "Bank";
+            DetailView view = OpenDetailView(os, bank);
+            using (var form = new System.Windows.Forms.Form())
+            {
+                form.Controls.Add((System.Windows.Forms.Control)view.Control);
+                form.Show();
+                Pick(view, "AccountType", "CURRENT ASSETS");
+                Pick(view, "SpecialAccount", "BAC");
+            }
+            window.GetController<DevExpress.ExpressApp.SystemModule.ModificationsController>().SaveAction.DoExecute();
 
             GLAccount saved = new Session().GetObjectByKey<GLAccount>(bank.Id);
             Assert.Equal("BCA DR", saved.AccountType.AccountCode + " " + saved.AccountType.DRCR);

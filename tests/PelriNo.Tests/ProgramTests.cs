@@ -1,3 +1,4 @@
+using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
 using PelriNo.BO.AR;
@@ -61,6 +62,13 @@ namespace PelriNo.Tests
             jv.Details.Add(line);
             line.GLAccount = account; line.DebitForeign = debit; line.CreditForeign = credit;
             return line;
+        }
+
+        /// <summary>Picks in a detail view's look-up editor the item that shows the text, as a user does.</summary>
+        protected static void Pick(DetailView view, string member, string text)
+        {
+            var edit = (DevExpress.XtraEditors.LookUpEdit)((DevExpress.ExpressApp.Editors.PropertyEditor)view.FindItem(member)).Control;
+            edit.SelectedIndex = Enumerable.Range(0, edit.Items.Count).Single(i => edit.GetItemText(edit.Items[i]) == text);
         }
 
         protected static Window OpenDetailView(XafApplication application, IObjectSpace os, object obj, bool isMain = true)

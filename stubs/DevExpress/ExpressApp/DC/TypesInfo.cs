@@ -35,6 +35,7 @@ namespace DevExpress.ExpressApp.DC
         bool IsPersistent { get; }
         IEnumerable<IMemberInfo> Members { get; }
         IMemberInfo KeyMember { get; }
+        IMemberInfo DefaultMember { get; }
         IMemberInfo FindMember(string name);
         T FindAttribute<T>() where T : Attribute;
         void AddAttribute(Attribute attribute);
@@ -106,6 +107,11 @@ namespace DevExpress.ExpressApp.DC
         static int Depth(Type t) { int d = 0; for (; t != null; t = t.BaseType) d++; return d; }
 
         public IMemberInfo KeyMember => Members.FirstOrDefault(m => m.IsKey);
+
+        /// <summary>The member that shows an object to a user: the class's XafDefaultProperty or DefaultProperty, else the first member its look-up list shows.</summary>
+        public IMemberInfo DefaultMember =>
+            FindMember(FindAttribute<XafDefaultPropertyAttribute>()?.Name ?? FindAttribute<DefaultPropertyAttribute>()?.Name)
+            ?? Members.FirstOrDefault(m => m.Attributes.Any(a => a.GetType().Name == "VisibleInLookupListViewAttribute" && Equals(a.GetType().GetProperty("Value")?.GetValue(a), true)));
 
         public IMemberInfo FindMember(string name)
         {

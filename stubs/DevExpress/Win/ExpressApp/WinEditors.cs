@@ -174,7 +174,7 @@ namespace DevExpress.ExpressApp.Win.Editors
                 return combo;
             }
             if (type != typeof(string) && !type.IsValueType && objectSpace != null)
-                return new RepositoryItemLookUpEdit { DataSource = objectSpace.GetObjects(type), NullText = "" };
+                return new RepositoryItemLookUpEdit { DataSource = objectSpace.GetObjects(type), NullText = "", DisplayMember = XafTypesInfo.Instance.FindTypeInfo(type).DefaultMember?.Name ?? "" };
             return new RepositoryItemTextEdit();
         }
 
