@@ -35,6 +35,7 @@ namespace PelriNo.Tests
             {
                 form.Controls.Add((System.Windows.Forms.Control)view.Control);
                 form.Show();
+                Assert.Null(bank.AccountType ?? bank.SpecialAccount ?? (object)bank.SubAccount);
                 Pick(view, "AccountType", "CURRENT ASSETS");
                 Pick(view, "SpecialAccount", "BAC");
             }

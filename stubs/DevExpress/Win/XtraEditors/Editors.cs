@@ -536,6 +536,14 @@ namespace DevExpress.XtraEditors
         }
         protected override void OnDropDown(EventArgs e) { Bind(); base.OnDropDown(e); }
         protected override void OnCreateControl() { base.OnCreateControl(); Bind(); }
+        /// <summary>A new binding context (raised again inside, for the parent's) puts the list on its first row: the editor's own value is shown again, none written.</summary>
+        protected override void OnBindingContextChanged(EventArgs e)
+        {
+            bool was = setting;
+            setting = true;
+            try { base.OnBindingContextChanged(e); } finally { setting = was; }
+            if (!was) ShowValue();
+        }
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
             base.OnSelectedIndexChanged(e);
