@@ -447,9 +447,12 @@ namespace PelriNo.Tests
             IObjectSpace periods = application.CreateObjectSpace();
             ValidPostingPeriods period = periods.CreateObject<ValidPostingPeriods>();
             Window window = OpenDetailView(application, periods, period);
-            // The user is picked from the list that the User editor offers (the member its DataSourceProperty names).
-            var users = (IEnumerable<SystemUser>)typeof(ValidPostingPeriods).GetProperty("UsersLookup", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(period);
-            period.User = users.Single(u => u.UserName == PelriNoWinApplication.AdminUserName);
+            using (var form = new System.Windows.Forms.Form())
+            {
+                form.Controls.Add((System.Windows.Forms.Control)window.View.Control);
+                form.Show();
+                Pick((DetailView)window.View, "User", PelriNoWinApplication.AdminUserName);
+            }
             period.ValidDateFrom = new DateTime(2026, 1, 1);
             period.ValidDateTo = new DateTime(2026, 12, 31);
             window.GetController<DevExpress.ExpressApp.SystemModule.ModificationsController>().SaveAction.DoExecute();

@@ -183,6 +183,16 @@ namespace DevExpress.ExpressApp.Win.Editors
             base.SetupRepositoryItem(item);
             if (item is RepositoryItemComboBox && Control is ComboBoxEdit combo) combo.DropDownStyle = ComboBoxStyle.DropDownList;
         }
+
+        /// <summary>A look-up whose member names a DataSourceProperty offers the objects that member (a path, public or not) of the current object gives.</summary>
+        protected override void ReadValueCore()
+        {
+            string source = MemberInfo?.FindAttribute<DevExpress.Persistent.Base.DataSourcePropertyAttribute>()?.DataSourceProperty;
+            if (source != null && Control is LookUpEdit edit)
+                edit.Properties.DataSource = source.Split('.').Aggregate(CurrentObject, (o, name) =>
+                    o?.GetType().GetProperty(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)?.GetValue(o));
+            base.ReadValueCore();
+        }
     }
 
     /// <summary>A list editor with columns from the list view's model, shown in a grid.</summary>
