@@ -358,7 +358,10 @@ namespace PelriNo.Tests
                 foreach (var (member, value) in new (string, object)[] { ("Exempt", 500m), ("VatRate", PelriNo.AP.BO.VATRate.Twelve) })
                     ((DevExpress.XtraEditors.BaseEdit)((DevExpress.ExpressApp.Editors.PropertyEditor)((DetailView)dialog.View).FindItem(member)).Control).EditValue = value;
                 Assert.Equal(60m, relief.VAT);
-                relief.ReleaseDate = relief.TaxMonth;
+                // The empty release date's box is ticked: the tick reaches the editor as the mouse button is released.
+                var release = (DevExpress.XtraEditors.DateEdit)((DevExpress.ExpressApp.Editors.PropertyEditor)((DetailView)dialog.View).FindItem("ReleaseDate")).Control;
+                release.Checked = true;
+                typeof(System.Windows.Forms.Control).GetMethod("OnMouseUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(release, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 5, 5, 0) });
                 dialog.GetController<DevExpress.ExpressApp.SystemModule.DialogController>().AcceptAction.DoExecute();
 
                 Assert.Equal(1500m, relief.TotalLandedCost);

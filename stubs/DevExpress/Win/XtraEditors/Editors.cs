@@ -353,6 +353,10 @@ namespace DevExpress.XtraEditors
             IsModified = true;
             OnEditValueChanged();
         }
+        /// <summary>Mono's picker tells no change when its check box is ticked or cleared (by mouse or key): ticking gives the date shown, clearing none.</summary>
+        protected override void OnMouseUp(MouseEventArgs e) { base.OnMouseUp(e); OnCheckedChanged(); }
+        protected override void OnKeyUp(KeyEventArgs e) { base.OnKeyUp(e); OnCheckedChanged(); }
+        void OnCheckedChanged() { if (Checked != (editValue is DateTime d && d >= MinDate && d <= MaxDate)) OnValueChanged(EventArgs.Empty); }
         public void BeginInit() { }
         public void EndInit() { }
     }
