@@ -38,9 +38,16 @@ namespace PelriNo.Tests
                 Assert.Null(bank.AccountType ?? bank.SpecialAccount ?? (object)bank.SubAccount);
                 Pick(view, "AccountType", "CURRENT ASSETS");
                 Pick(view, "SpecialAccount", "BAC");
-            }
-            window.GetController<DevExpress.ExpressApp.SystemModule.ModificationsController>().SaveAction.DoExecute();
+                window.GetController<DevExpress.ExpressApp.SystemModule.ModificationsController>().SaveAction.DoExecute();
 
+                // The list shows the saved account's type and special account by the same text.
+                ListView list = application.CreateListView(os, typeof(GLAccount), true);
+                list.CreateControls();
+                form.Controls.Clear();
+                form.Controls.Add((System.Windows.Forms.Control)list.Control);
+                var grid = ((DevExpress.ExpressApp.Win.Editors.GridListEditor)list.Editor).GridView;
+                Assert.Equal("CURRENT ASSETS BAC", grid.GetRowCellDisplayText(0, "AccountType") + " " + grid.GetRowCellDisplayText(0, "SpecialAccount"));
+            }
             GLAccount saved = new Session().GetObjectByKey<GLAccount>(bank.Id);
             Assert.Equal("BCA DR", saved.AccountType.AccountCode + " " + saved.AccountType.DRCR);
             Assert.Equal(SAType.BAC, saved.SACode);

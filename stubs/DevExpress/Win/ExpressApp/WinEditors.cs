@@ -240,6 +240,9 @@ namespace DevExpress.ExpressApp.Win.Editors
                 gridColumn.Name = column.Id;
                 gridColumn.VisibleIndex = index++;
                 if (!string.IsNullOrEmpty(column.Model.DisplayFormat)) gridColumn.DisplayFormat.FormatString = column.Model.DisplayFormat;
+                // A reference shows by its class's default member, as in its look-up.
+                string display = column.Model.MemberInfo?.MemberTypeInfo?.DefaultMember?.Name;
+                if (display != null) gridColumn.ColumnEdit = new RepositoryItemLookUpEdit { DisplayMember = display };
             }
             foreach (IModelColumn column in Model.Columns.Where(c => c.Index < 0 && (c.MemberInfo == null || !c.MemberInfo.IsList)))
             {

@@ -122,6 +122,10 @@ namespace DevExpress.XtraEditors.Repository
         public string DisplayMember { get; set; } = "";
         public string ValueMember { get; set; } = "";
         public int DropDownRows { get; set; } = 7;
+
+        /// <summary>An object value (with no ValueMember) shows its DisplayMember.</summary>
+        public override string GetDisplayText(object value) =>
+            base.GetDisplayText(value == null || string.IsNullOrEmpty(DisplayMember) || !string.IsNullOrEmpty(ValueMember) ? value : TypeDescriptor.GetProperties(value)[DisplayMember]?.GetValue(value));
     }
 
     public class RepositoryItemLookUpEdit : RepositoryItemLookUpEditBase
