@@ -24,14 +24,30 @@ namespace PelriNo.Tests
     public class GLAccountJobsTests : ProgramTests
     {
         [Fact]
-        public void ANewDatabaseHasTheAccountTypesAndSpecialAccountsAnAccountIsSavedWith()
+        public void ANewDatabaseHasTheAccountTypesAndSpecialAccountsThatAUserPicksByTheirText()
         {
             IObjectSpace os = Start();
-            GLAccount bank = Account(os, "320-000", "Bank");
-            bank.AccountType = os.FindObject<AccountType>(new BinaryOperator("Description", "CURRENT ASSETS"));
-            bank.SpecialAccount = os.GetObjects<SpecialAccounts>(bank.SpecialAccountLookUpCriteria).Single(s => s.Description == "Bank Account");
             os.CommitChanges();
+            GLAccount bank = os.CreateObject<GLAccount>();
+            bank.GLAccountCode = "320-000"; bank.Description = "Bank";
+            DetailView view = OpenDetailView(os, bank);
+            using (var form = new System.Windows.Forms.Form())
+            {
+                form.Controls.Add((System.Windows.Forms.Control)view.Control);
+                form.Show();
+                Assert.Null(bank.AccountType ?? bank.SpecialAccount ?? (object)bank.SubAccount);
+                Pick(view, "AccountType", "CURRENT ASSETS");
+                Pick(view, "SpecialAccount", "BAC");
+                window.GetController<DevExpress.ExpressApp.SystemModule.ModificationsController>().SaveAction.DoExecute();
 
+                // The list shows the saved account's type and special account by the same text.
+                ListView list = application.CreateListView(os, typeof(GLAccount), true);
+                list.CreateControls();
+                form.Controls.Clear();
+                form.Controls.Add((System.Windows.Forms.Control)list.Control);
+                var grid = ((DevExpress.ExpressApp.Win.Editors.GridListEditor)list.Editor).GridView;
+                Assert.Equal("CURRENT ASSETS BAC", grid.GetRowCellDisplayText(0, "AccountType") + " " + grid.GetRowCellDisplayText(0, "SpecialAccount"));
+            }
             GLAccount saved = new Session().GetObjectByKey<GLAccount>(bank.Id);
             Assert.Equal("BCA DR", saved.AccountType.AccountCode + " " + saved.AccountType.DRCR);
             Assert.Equal(SAType.BAC, saved.SACode);

@@ -360,7 +360,10 @@ namespace PelriNo.Tests
                 Assert.Equal(60m, relief.VAT);
                 // The dialog's VAT box shows the VAT computed.
                 Assert.Equal(60m, ((DevExpress.XtraEditors.BaseEdit)((DevExpress.ExpressApp.Editors.PropertyEditor)((DetailView)dialog.View).FindItem("VAT")).Control).EditValue);
-                relief.ReleaseDate = relief.TaxMonth;
+                // The empty release date's box is ticked: the tick reaches the editor as the mouse button is released.
+                var release = (DevExpress.XtraEditors.DateEdit)((DevExpress.ExpressApp.Editors.PropertyEditor)((DetailView)dialog.View).FindItem("ReleaseDate")).Control;
+                release.Checked = true;
+                typeof(System.Windows.Forms.Control).GetMethod("OnMouseUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(release, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 5, 5, 0) });
                 dialog.GetController<DevExpress.ExpressApp.SystemModule.DialogController>().AcceptAction.DoExecute();
 
                 Assert.Equal(1500m, relief.TotalLandedCost);

@@ -174,7 +174,7 @@ namespace DevExpress.ExpressApp.Win.Editors
                 return combo;
             }
             if (type != typeof(string) && !type.IsValueType && objectSpace != null)
-                return new RepositoryItemLookUpEdit { DataSource = objectSpace.GetObjects(type), NullText = "" };
+                return new RepositoryItemLookUpEdit { DataSource = objectSpace.GetObjects(type), NullText = "", DisplayMember = XafTypesInfo.Instance.FindTypeInfo(type).DefaultMember?.Name ?? "" };
             return new RepositoryItemTextEdit();
         }
 
@@ -182,6 +182,16 @@ namespace DevExpress.ExpressApp.Win.Editors
         {
             base.SetupRepositoryItem(item);
             if (item is RepositoryItemComboBox && Control is ComboBoxEdit combo) combo.DropDownStyle = ComboBoxStyle.DropDownList;
+        }
+
+        /// <summary>A look-up whose member names a DataSourceProperty offers the objects that member (a path, public or not) of the current object gives.</summary>
+        protected override void ReadValueCore()
+        {
+            string source = MemberInfo?.FindAttribute<DevExpress.Persistent.Base.DataSourcePropertyAttribute>()?.DataSourceProperty;
+            if (source != null && Control is LookUpEdit edit)
+                edit.Properties.DataSource = source.Split('.').Aggregate(CurrentObject, (o, name) =>
+                    o?.GetType().GetProperty(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)?.GetValue(o));
+            base.ReadValueCore();
         }
     }
 
@@ -230,6 +240,9 @@ namespace DevExpress.ExpressApp.Win.Editors
                 gridColumn.Name = column.Id;
                 gridColumn.VisibleIndex = index++;
                 if (!string.IsNullOrEmpty(column.Model.DisplayFormat)) gridColumn.DisplayFormat.FormatString = column.Model.DisplayFormat;
+                // A reference shows by its class's default member, as in its look-up.
+                string display = column.Model.MemberInfo?.MemberTypeInfo?.DefaultMember?.Name;
+                if (display != null) gridColumn.ColumnEdit = new RepositoryItemLookUpEdit { DisplayMember = display };
             }
             foreach (IModelColumn column in Model.Columns.Where(c => c.Index < 0 && (c.MemberInfo == null || !c.MemberInfo.IsList)))
             {

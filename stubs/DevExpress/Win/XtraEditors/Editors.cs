@@ -353,6 +353,10 @@ namespace DevExpress.XtraEditors
             IsModified = true;
             OnEditValueChanged();
         }
+        /// <summary>Mono's picker tells no change when its check box is ticked or cleared (by mouse or key): ticking gives the date shown, clearing none.</summary>
+        protected override void OnMouseUp(MouseEventArgs e) { base.OnMouseUp(e); OnCheckedChanged(); }
+        protected override void OnKeyUp(KeyEventArgs e) { base.OnKeyUp(e); OnCheckedChanged(); }
+        void OnCheckedChanged() { if (Checked != (editValue is DateTime d && d >= MinDate && d <= MaxDate)) OnValueChanged(EventArgs.Empty); }
         public void BeginInit() { }
         public void EndInit() { }
     }
@@ -536,6 +540,14 @@ namespace DevExpress.XtraEditors
         }
         protected override void OnDropDown(EventArgs e) { Bind(); base.OnDropDown(e); }
         protected override void OnCreateControl() { base.OnCreateControl(); Bind(); }
+        /// <summary>A new binding context (raised again inside, for the parent's) puts the list on its first row: the editor's own value is shown again, none written.</summary>
+        protected override void OnBindingContextChanged(EventArgs e)
+        {
+            bool was = setting;
+            setting = true;
+            try { base.OnBindingContextChanged(e); } finally { setting = was; }
+            if (!was) ShowValue();
+        }
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
             base.OnSelectedIndexChanged(e);
