@@ -9,6 +9,7 @@ using System.Linq;
 using System.Windows.Forms;
 using DevExpress.ExpressApp.Editors;
 using DevExpress.ExpressApp.Model;
+using DevExpress.ExpressApp.Utils;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
@@ -164,7 +165,7 @@ namespace DevExpress.ExpressApp.Win.Editors
             if (type.IsEnum && Model?.PropertyEditorType == "EnumRadioGroupPropertyEditor")
             {
                 var radio = new RepositoryItemRadioGroup();
-                foreach (object value in Enum.GetValues(type).Cast<object>().Distinct()) radio.Items.Add(value, value.ToString());
+                foreach (object value in Enum.GetValues(type).Cast<object>().Distinct()) radio.Items.Add(value, CaptionHelper.GetDisplayText(value));
                 return radio;
             }
             if (type.IsEnum)
@@ -182,6 +183,8 @@ namespace DevExpress.ExpressApp.Win.Editors
         {
             base.SetupRepositoryItem(item);
             if (item is RepositoryItemComboBox && Control is ComboBoxEdit combo) combo.DropDownStyle = ComboBoxStyle.DropDownList;
+            // An enum value shows its display name, as its caption in the model.
+            if (item is RepositoryItemComboBox && MemberType.IsEnum && Control is ComboBoxEdit values) { values.FormattingEnabled = true; values.Format += (s, e) => e.Value = CaptionHelper.GetDisplayText(e.ListItem); }
         }
 
         /// <summary>A look-up whose member names a DataSourceProperty offers the objects that member (a path, public or not) of the current object gives.</summary>
