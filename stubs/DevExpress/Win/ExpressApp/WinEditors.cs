@@ -246,6 +246,13 @@ namespace DevExpress.ExpressApp.Win.Editors
                 // A reference shows by its class's default member, as in its look-up.
                 string display = column.Model.MemberInfo?.MemberTypeInfo?.DefaultMember?.Name;
                 if (display != null) gridColumn.ColumnEdit = new RepositoryItemLookUpEdit { DisplayMember = display };
+                // An enum value shows its display name, as in its editor.
+                else if (column.Model.MemberInfo != null && (Nullable.GetUnderlyingType(column.Model.MemberInfo.MemberType) ?? column.Model.MemberInfo.MemberType).IsEnum)
+                {
+                    var names = new RepositoryItemComboBox();
+                    names.CustomDisplayText += (s, e) => { if (e.Value != null) e.DisplayText = CaptionHelper.GetDisplayText(e.Value); };
+                    gridColumn.ColumnEdit = names;
+                }
             }
             foreach (IModelColumn column in Model.Columns.Where(c => c.Index < 0 && (c.MemberInfo == null || !c.MemberInfo.IsList)))
             {
