@@ -9,6 +9,7 @@ using DevExpress.ExpressApp.Xpo;
 using DevExpress.Xpo;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
+using PelriNo.BO.Maint;
 using PelriNo.BO.Others;
 using PelriNo.Common;
 
@@ -16,7 +17,8 @@ namespace PelriNo.Base.DatabaseUpdate
 {
     /// <summary>
     /// Writes the reference rows that no screen creates, each where it is missing: the account types
-    /// (AccType INC to BOL), the special accounts (SAType ADA to DP) and the GST tax types of the fixed keys.
+    /// (AccType INC to BOL), the special accounts (SAType ADA to DP), the GST tax types of the fixed keys,
+    /// the local currency (MYR) and the company profile row (Id 1, its fields left for the user).
     /// </summary>
     public class Updater : ModuleUpdater
     {
@@ -54,6 +56,16 @@ namespace PelriNo.Base.DatabaseUpdate
                     TaxTypes taxType = ObjectSpace.CreateObject<TaxTypes>();
                     taxType.Id = key; taxType.Pos = (int)pos; taxType.TaxType = name;
                 }
+
+            // A new currency is foreign and the screen cannot change that, so the local one is written here.
+            if (Currencies.GetLocalCurrency(ObjectSpace) == null)
+            {
+                Currencies local = ObjectSpace.CreateObject<Currencies>();
+                local.CurrencyCode = local.ISOCurrencyCode = "MYR"; local.Description = "Malaysian Ringgit"; local.IsForeign = false;
+                local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;
+            }
+            if (ObjectSpace.GetObjectByKey<CompanyProfile>(1) == null)
+                ObjectSpace.CreateObject<CompanyProfile>().Id = 1;
             ObjectSpace.CommitChanges();
         }
     }
