@@ -21,6 +21,7 @@ namespace PelriNo.BO.Maint
     /// editing them.
     /// </summary>
     [NonPersistent]
+    [NavigationItem("System")]
     [Appearance("ReadOnly", Enabled = false, Criteria = "HasTransactions = True And AllowEdit = False", TargetItems = "AccountStartMonth;AccountStartYear;FiscalStartYear;FiscalStartMonth;FirstFinancialPeriodLength")]
     [Appearance("Highlight_Red", FontColor = "Red", Criteria = "HasTransactions = True And AllowEdit = True", TargetItems = "AccountStartMonth;AccountStartYear;FiscalStartYear;FiscalStartMonth;FirstFinancialPeriodLength")]
     [RuleCriteria("FirstFinancialPeriodStartDate <= CutoffDate", CustomMessageTemplate = "Financial start date cannot later than cut off date.")]

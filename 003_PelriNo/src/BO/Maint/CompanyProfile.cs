@@ -27,6 +27,7 @@ namespace PelriNo.BO.Maint
     /// <summary>
     /// Setting Company profile
     /// </summary>
+    [NavigationItem("System")]
     [DefaultProperty("CompanyName")]
     [RuleCriteria("PictureSize <= 512000",CustomMessageTemplate ="Please upload image sized 500KB or smaller.",TargetContextIDs = "Save")]
     [CreatableItem(false)]
