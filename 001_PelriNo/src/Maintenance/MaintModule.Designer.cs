@@ -149,6 +149,14 @@ namespace PelriNo.Maintenance {
                 PelriNo.BO.Maint.FinancialPeriod currentObj = new PelriNo.BO.Maint.FinancialPeriod(session);
 
                 DetailView detailView = Application.CreateDetailView(objectSpace, currentObj, true);
+                // Only changed options are written and a new database has no fiscal start, which the
+                // account tree reads with no default: a save stores the one shown, changed or not.
+                objectSpace.Committing += (s, a) =>
+                {
+                    var period = (PelriNo.BO.Maint.FinancialPeriod)detailView.CurrentObject;
+                    PelriNo.BO.Maint.SystemData.SetSystemData(session, "FiscalStartYear", period.FiscalStartYear);
+                    PelriNo.BO.Maint.SystemData.SetSystemData(session, "FiscalStartMonth", period.FiscalStartMonth);
+                };
                 bool allowEdit = DataManipulationRight.CanEdit(typeof(PelriNo.BO.Maint.FinancialPeriod), null, null, null, null);
                 if (allowEdit)
                     detailView.ViewEditMode = DevExpress.ExpressApp.Editors.ViewEditMode.Edit;
