@@ -46,11 +46,7 @@ namespace PelriNo.Tests
         {
             application = Program.CreateApplication();
             os = application.CreateObjectSpace();
-            currency = os.CreateObject<Currencies>();
-            currency.CurrencyCode = "MYR";
-            currency.Description = "Ringgit";
-            currency.IsForeign = false; // the local currency comes with the database
-            currency.DefaultSalesRate = currency.DefaultPurchaseRate = 1;
+            currency = Currencies.GetLocalCurrency(os);
             term = os.CreateObject<Terms>();
             term.Term = "C.O.D.";
             term.Description = "Cash";

@@ -154,10 +154,6 @@ namespace PelriNo.Tests
         public void GAFFormOpensOverTheStartsApplication()
         {
             PelriNoWinApplication application = Program.CreateApplication();
-            IObjectSpace os = application.CreateObjectSpace();
-            var local = os.CreateObject<PelriNo.BO.Maint.Currencies>();
-            local.CurrencyCode = "MYR"; local.ISOCurrencyCode = "MYR"; local.Description = "Ringgit"; local.DefaultPurchaseRate = 1; local.DefaultSalesRate = 1; local.IsForeign = false;
-            os.CommitChanges();
 
             using (var form = new PelriNo.GST.Win.GAFForm())
             {
@@ -284,10 +280,8 @@ namespace PelriNo.Tests
             var session = ((DevExpress.ExpressApp.Xpo.XPObjectSpace)os).Session;
             PelriNo.BO.Maint.SystemData.SetSystemData(session, "FiscalStartYear", 2026);
             PelriNo.BO.Maint.SystemData.SetSystemData(session, "FiscalStartMonth", 1);
-            var local = os.CreateObject<PelriNo.BO.Maint.Currencies>();
-            local.CurrencyCode = "MYR"; local.ISOCurrencyCode = "MYR"; local.Description = "Ringgit"; local.DefaultPurchaseRate = 1; local.DefaultSalesRate = 1; local.IsForeign = false;
             var type = os.FindObject<PelriNo.BO.GL.AccountType>(new DevExpress.Data.Filtering.BinaryOperator("AccountCode", nameof(PelriNo.Common.AccType.BCA)));
-            var cash = new PelriNo.BO.GL.GLAccount(session) { GLAccountCode = "300-000", Description = "Cash at Bank", AccountType = type, ParentId = type.Id, Currency = local };
+            var cash = new PelriNo.BO.GL.GLAccount(session) { GLAccountCode = "300-000", Description = "Cash at Bank", AccountType = type, ParentId = type.Id };
             os.CommitChanges();
 
             // The tree's currency look-up reads through a database connection, which the in-memory

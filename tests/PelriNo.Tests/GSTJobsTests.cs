@@ -58,8 +58,8 @@ namespace PelriNo.Tests
         {
             PelriNoWinApplication application = Program.CreateApplication();
             IObjectSpace os = application.CreateObjectSpace();
-            var profile = os.CreateObject<CompanyProfile>();
-            profile.Id = 1; profile.CompanyName = "Sample Trading"; profile.RegNo = "123-456-789";
+            var profile = os.GetObjectByKey<CompanyProfile>(1);
+            profile.CompanyName = "Sample Trading"; profile.RegNo = "123-456-789";
             os.CommitChanges();
             var dat = os.CreateObject<GenerateBIRDAT>();
             dat.TaxableMonth = 3; dat.TaxableYear = 2026; dat.TransactionType = type;
@@ -87,8 +87,8 @@ namespace PelriNo.Tests
             PelriNoWinApplication application = Program.CreateApplication();
             application.ShowViewStrategy = new ShowViewStrategyBase(application); // dialogs stay open, not modal
             IObjectSpace os = application.CreateObjectSpace();
-            var profile = os.CreateObject<CompanyProfile>();
-            profile.Id = 1; profile.CompanyName = "Sample Trading"; profile.GSTRegNo = "001122334455";
+            var profile = os.GetObjectByKey<CompanyProfile>(1);
+            profile.CompanyName = "Sample Trading"; profile.GSTRegNo = "001122334455";
             var taxReturn = os.CreateObject<TaxReturns>();
             taxReturn.Status = TaxReturnStatus.Inquiry;
             taxReturn.TaxableStartDate = new DateTime(2026, 1, 1); taxReturn.TaxableEndDate = new DateTime(2026, 3, 31);
@@ -115,8 +115,8 @@ namespace PelriNo.Tests
         {
             PelriNoWinApplication application = Program.CreateApplication();
             IObjectSpace os = application.CreateObjectSpace();
-            var profile = os.CreateObject<CompanyProfile>();
-            profile.Id = 1; profile.CompanyName = "Sample Trading"; profile.GSTRegNo = "001122334455";
+            var profile = os.GetObjectByKey<CompanyProfile>(1);
+            profile.CompanyName = "Sample Trading"; profile.GSTRegNo = "001122334455";
             os.CommitChanges();
             var gaf = new GenerateGAF(Guid.Empty);
             Window window = OpenDetailView(application, os, gaf, false);
@@ -161,8 +161,8 @@ namespace PelriNo.Tests
         public void TaxDetailTakesEachTaxableLineWithItsPostedTaxAndItsDocumentsCustomerOrSupplier()
         {
             IObjectSpace os = Start();
-            var profile = os.CreateObject<CompanyProfile>();
-            profile.Id = 1; profile.CompanyName = "Sample Trading"; profile.RegNo = "123-456-789";
+            var profile = os.GetObjectByKey<CompanyProfile>(1);
+            profile.CompanyName = "Sample Trading"; profile.RegNo = "123-456-789";
             TaxTypes standard = os.GetObjectByKey<TaxTypes>(TaxTypes.StandardRatedKey);
             TaxCodes sr = SixPercent(os, "SR", true, standard, Account(os, "400-100")), tx = SixPercent(os, "TX", false, standard, Account(os, "300-200"));
             var debtor = Customer(os, Account(os, "300-100"));
@@ -440,8 +440,8 @@ namespace PelriNo.Tests
         {
             PelriNoWinApplication application = Program.CreateApplication();
             IObjectSpace os = application.CreateObjectSpace();
-            var profile = os.CreateObject<CompanyProfile>();
-            profile.Id = 1; profile.CompanyName = "Sample Trading"; profile.RegNo = "123-456-789";
+            var profile = os.GetObjectByKey<CompanyProfile>(1);
+            profile.CompanyName = "Sample Trading"; profile.RegNo = "123-456-789";
             Guid invoiceId = Guid.NewGuid(), creditNoteId = Guid.NewGuid();
             var imported = os.CreateObject<PelriNo.AP.BO.ReliefImportation>();
             imported.TransactionType = "PI"; imported.TransactionId = invoiceId; imported.TaxMonth = imported.ReleaseDate = new DateTime(2026, 3, 10);

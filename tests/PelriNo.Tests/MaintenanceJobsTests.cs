@@ -37,23 +37,12 @@ namespace PelriNo.Tests
             return (DetailView)view;
         }
 
-        /// <summary>A GL account in a local currency (made once per database).</summary>
+        /// <summary>A GL account in the local currency (a new account's).</summary>
         static GLAccount LocalAccount(IObjectSpace objectSpace, string code)
         {
-            var session = ((XPObjectSpace)objectSpace).Session;
-            Currencies currency = Currencies.GetLocalCurrency(session) ?? objectSpace.FindObject<Currencies>(new BinaryOperator("IsForeign", false), true);
-            if (currency == null)
-            {
-                currency = objectSpace.CreateObject<Currencies>();
-                currency.CurrencyCode = "MYR";
-                currency.Description = "Ringgit";
-                currency.IsForeign = false;
-                currency.DefaultPurchaseRate = currency.DefaultSalesRate = 1m;
-            }
             var account = objectSpace.CreateObject<GLAccount>();
             account.GLAccountCode = code;
             account.Description = "Account " + code;
-            account.Currency = currency;
             account.AccountType = objectSpace.FindObject<AccountType>(new BinaryOperator("AccountCode", nameof(AccType.BCA)));
             return account;
         }

@@ -15,15 +15,13 @@ namespace PelriNo.Tests
         protected AccountType type;
         protected Currencies local;
 
-        /// <summary>Starts the program, finds the current assets account type of the new database and creates the local currency (not saved).</summary>
+        /// <summary>Starts the program and finds the current assets account type and the local currency of the new database.</summary>
         protected virtual IObjectSpace Start()
         {
             application = Program.CreateApplication();
             IObjectSpace os = application.CreateObjectSpace();
             type = os.FindObject<AccountType>(new BinaryOperator("AccountCode", nameof(PelriNo.Common.AccType.BCA)));
-            local = os.CreateObject<Currencies>();
-            local.CurrencyCode = "MYR"; local.Description = "Ringgit"; local.IsForeign = false;
-            local.DefaultPurchaseRate = local.DefaultSalesRate = 1m;
+            local = Currencies.GetLocalCurrency(os);
             return os;
         }
 

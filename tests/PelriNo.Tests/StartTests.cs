@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Win;
+using PelriNo.BO.GL;
+using PelriNo.BO.Maint;
 using PelriNo.Win;
 using Xunit;
 
@@ -53,6 +56,34 @@ namespace PelriNo.Tests
             try { typeof(WinApplication).GetMethod("ShowNavigationItem", navigation).Invoke(application, new object[] { typeof(PelriNo.BO.GL.ChartOfAccountTreeDataItem) }); }
             finally { System.Windows.Forms.Application.ThreadException -= handler; }
             using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.ChartOfAccounts>().Single()) form.Close();
+        }
+
+        [Fact]
+        public void NewDatabaseHasTheLocalCurrencyAndTheFinancialPeriodFromNavigationStoresTheFiscalStart()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace objectSpace = application.CreateObjectSpace();
+            Currencies local = Currencies.GetLocalCurrency(objectSpace);
+            Assert.Equal("MYR", local.CurrencyCode);
+            var account = objectSpace.CreateObject<GLAccount>();
+            account.GLAccountCode = "300-000"; account.Description = "Cash at Bank";
+            account.AccountType = objectSpace.FindObject<AccountType>(new BinaryOperator("AccountCode", nameof(PelriNo.Common.AccType.BCA)));
+            objectSpace.CommitChanges();
+            Assert.Equal(local.Id, application.CreateObjectSpace().FindObject<GLAccount>(new BinaryOperator("GLAccountCode", "300-000")).Currency.Id);
+
+            // System -> Financial Period in the main window's navigation; the start month shown (1) is saved unchanged.
+            const BindingFlags navigation = BindingFlags.Instance | BindingFlags.NonPublic;
+            var groups = (IEnumerable<IGrouping<string, Type>>)typeof(WinApplication).GetMethod("NavigationItems", navigation).Invoke(application, null);
+            Assert.Contains(typeof(FinancialPeriod), groups.Single(g => g.Key == "System"));
+            typeof(XafApplication).GetProperty(nameof(XafApplication.MainWindow)).SetValue(application, application.CreateWindow(TemplateContext.ApplicationWindow, null, true));
+            typeof(WinApplication).GetMethod("ShowNavigationItem", navigation).Invoke(application, new object[] { typeof(FinancialPeriod) });
+            DetailView view = (DetailView)application.MainWindow.View;
+            var period = (FinancialPeriod)view.CurrentObject;
+            period.FiscalStartYear = period.AccountStartYear = 2026;
+            view.ObjectSpace.CommitChanges();
+            IObjectSpace check = application.CreateObjectSpace();
+            Assert.Equal("2026", check.FindObject<SystemData>(new BinaryOperator("SystemDataCode", "FiscalStartYear")).SystemDataValue);
+            Assert.Equal("1", check.FindObject<SystemData>(new BinaryOperator("SystemDataCode", "FiscalStartMonth")).SystemDataValue);
         }
     }
 }
