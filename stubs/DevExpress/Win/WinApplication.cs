@@ -39,10 +39,12 @@ namespace DevExpress.ExpressApp.Win
                 .GroupBy(t => t.Group, t => t.Type);
 
         /// <summary>Opens a class's navigation item in the main window: the view its list view shortcut gives
-        /// (a module's handler first), nothing more where the handler showed a form itself.</summary>
+        /// (a module's handler first), nothing more where the handler showed a form itself; a non-persistent
+        /// class that no handler opens has nothing to list, so its item opens a new object's detail view.</summary>
         internal void ShowNavigationItem(Type type)
         {
             View view = ProcessShortcut(new ViewShortcut(GetListViewId(type), null));
+            if (view is ListView && !view.ObjectTypeInfo.IsPersistent) view = ProcessShortcut(new ViewShortcut(GetDetailViewId(type), null));
             if (view != null) MainWindow.SetView(view);
         }
 
