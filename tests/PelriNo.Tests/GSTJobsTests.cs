@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Templates;
+using DevExpress.ExpressApp.Win;
 using ListView = DevExpress.ExpressApp.ListView;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
@@ -61,9 +63,17 @@ namespace PelriNo.Tests
             var profile = os.CreateObject<CompanyProfile>();
             profile.Id = 1; profile.CompanyName = "Sample Trading"; profile.RegNo = "123-456-789";
             os.CommitChanges();
-            var dat = os.CreateObject<GenerateBIRDAT>();
-            dat.TaxableMonth = 3; dat.TaxableYear = 2026; dat.TransactionType = type;
-            Window window = OpenDetailView(application, os, dat, false);
+            // GST -> the BIR .DAT entry in the main window's navigation opens the working month's settings.
+            const BindingFlags navigation = BindingFlags.Instance | BindingFlags.NonPublic;
+            var groups = (System.Collections.Generic.IEnumerable<IGrouping<string, Type>>)typeof(WinApplication).GetMethod("NavigationItems", navigation).Invoke(application, null);
+            Assert.Contains(typeof(GenerateBIRDAT), groups.Single(g => g.Key == "GST"));
+            Window window = application.CreateWindow(TemplateContext.ApplicationWindow, null, true);
+            typeof(XafApplication).GetProperty(nameof(XafApplication.MainWindow)).SetValue(application, window);
+            typeof(WinApplication).GetMethod("ShowNavigationItem", navigation).Invoke(application, new object[] { typeof(GenerateBIRDAT) });
+            var dat = (GenerateBIRDAT)window.View.CurrentObject;
+            DateTime month = PelriNo.Sys.GlobalData.AccountDate.CurrentWorkingDate;
+            Assert.Equal(new[] { month.Month, month.Year }, new[] { dat.TaxableMonth, dat.TaxableYear });
+            dat.TransactionType = type;
             string folder = TempFolder();
             AnswerNextDialog(folder);
             AnsweringMessaging.Instance.Answer = DialogResult.No;
@@ -74,7 +84,7 @@ namespace PelriNo.Tests
             AnsweringMessaging.Instance.Answer = DialogResult.Yes;
             Assert.StartsWith("DAT file has been generated successfully!", AnsweringMessaging.Instance.Messages.Single());
             // With nothing taxable in the month, the header is followed by one NONE detail line.
-            string[] lines = File.ReadAllLines(Path.Combine(folder, "123456789" + letter + "032026.DAT"));
+            string[] lines = File.ReadAllLines(Path.Combine(folder, "123456789" + letter + month.ToString("MMyyyy") + ".DAT"));
             Assert.Equal(2, lines.Length);
             Assert.StartsWith("H," + letter + ",", lines[0]);
             Assert.StartsWith("D," + letter + ",", lines[1]);

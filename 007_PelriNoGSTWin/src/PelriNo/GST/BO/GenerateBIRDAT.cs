@@ -9,6 +9,7 @@ namespace PelriNo.GST.BO
     /// Settings of the BIR .DAT file of one taxable month (by default the working month): its kind
     /// and, for purchases, the input tax split into creditable and non-creditable amounts.
     /// </summary>
+    [NavigationItem("GST")]
     [NonPersistent]
     public class GenerateBIRDAT : XPBaseObject
     {
