@@ -4,8 +4,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.ExpressApp;
-using DevExpress.ExpressApp.Templates;
-using DevExpress.ExpressApp.Win;
 using ListView = DevExpress.ExpressApp.ListView;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
@@ -64,13 +62,8 @@ namespace PelriNo.Tests
             profile.CompanyName = "Sample Trading"; profile.RegNo = "123-456-789";
             os.CommitChanges();
             // GST -> the BIR .DAT entry in the main window's navigation opens the working month's settings.
-            const BindingFlags navigation = BindingFlags.Instance | BindingFlags.NonPublic;
-            var groups = (System.Collections.Generic.IEnumerable<IGrouping<string, Type>>)typeof(WinApplication).GetMethod("NavigationItems", navigation).Invoke(application, null);
-            Assert.Contains(typeof(GenerateBIRDAT), groups.Single(g => g.Key == "GST"));
-            Window window = application.CreateWindow(TemplateContext.ApplicationWindow, null, true);
-            typeof(XafApplication).GetProperty(nameof(XafApplication.MainWindow)).SetValue(application, window);
-            typeof(WinApplication).GetMethod("ShowNavigationItem", navigation).Invoke(application, new object[] { typeof(GenerateBIRDAT) });
-            var dat = (GenerateBIRDAT)window.View.CurrentObject;
+            var dat = (GenerateBIRDAT)Navigate(application, "GST", typeof(GenerateBIRDAT)).CurrentObject;
+            Window window = application.MainWindow;
             DateTime month = PelriNo.Sys.GlobalData.AccountDate.CurrentWorkingDate;
             Assert.Equal(new[] { month.Month, month.Year }, new[] { dat.TaxableMonth, dat.TaxableYear });
             dat.TransactionType = type;

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
 using PelriNo.BO.AR;
@@ -76,6 +78,17 @@ namespace PelriNo.Tests
             window.SetView(view);
             view.CreateControls();
             return window;
+        }
+
+        /// <summary>Clicks the class's entry in the main window's navigation group, as a user does, and gives the main window's view.</summary>
+        internal static View Navigate(DevExpress.ExpressApp.Win.WinApplication application, string group, System.Type type)
+        {
+            const BindingFlags navigation = BindingFlags.Instance | BindingFlags.NonPublic;
+            var groups = (IEnumerable<IGrouping<string, System.Type>>)typeof(DevExpress.ExpressApp.Win.WinApplication).GetMethod("NavigationItems", navigation).Invoke(application, null);
+            Xunit.Assert.Contains(type, groups.Single(g => g.Key == group));
+            typeof(XafApplication).GetProperty(nameof(XafApplication.MainWindow)).SetValue(application, application.CreateWindow(TemplateContext.ApplicationWindow, null, true));
+            typeof(DevExpress.ExpressApp.Win.WinApplication).GetMethod("ShowNavigationItem", navigation).Invoke(application, new object[] { type });
+            return application.MainWindow.View;
         }
     }
 }

@@ -48,12 +48,9 @@ namespace PelriNo.Tests
             // GL -> Chart of Accounts in the main window's navigation, as a click on it opens it. The
             // tree's look-up lists read through a database connection (see README): that failure is
             // kept from the message box.
-            const BindingFlags navigation = BindingFlags.Instance | BindingFlags.NonPublic;
-            var groups = (IEnumerable<IGrouping<string, Type>>)typeof(WinApplication).GetMethod("NavigationItems", navigation).Invoke(application, null);
-            Assert.Contains(typeof(PelriNo.BO.GL.ChartOfAccountTreeDataItem), groups.Single(g => g.Key == "GL"));
             System.Threading.ThreadExceptionEventHandler handler = (o, e) => { };
             System.Windows.Forms.Application.ThreadException += handler;
-            try { typeof(WinApplication).GetMethod("ShowNavigationItem", navigation).Invoke(application, new object[] { typeof(PelriNo.BO.GL.ChartOfAccountTreeDataItem) }); }
+            try { ProgramTests.Navigate(application, "GL", typeof(PelriNo.BO.GL.ChartOfAccountTreeDataItem)); }
             finally { System.Windows.Forms.Application.ThreadException -= handler; }
             using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.ChartOfAccounts>().Single()) form.Close();
         }
@@ -72,12 +69,7 @@ namespace PelriNo.Tests
             Assert.Equal(local.Id, application.CreateObjectSpace().FindObject<GLAccount>(new BinaryOperator("GLAccountCode", "300-000")).Currency.Id);
 
             // System -> Financial Period in the main window's navigation; the start month shown (1) is saved unchanged.
-            const BindingFlags navigation = BindingFlags.Instance | BindingFlags.NonPublic;
-            var groups = (IEnumerable<IGrouping<string, Type>>)typeof(WinApplication).GetMethod("NavigationItems", navigation).Invoke(application, null);
-            Assert.Contains(typeof(FinancialPeriod), groups.Single(g => g.Key == "System"));
-            typeof(XafApplication).GetProperty(nameof(XafApplication.MainWindow)).SetValue(application, application.CreateWindow(TemplateContext.ApplicationWindow, null, true));
-            typeof(WinApplication).GetMethod("ShowNavigationItem", navigation).Invoke(application, new object[] { typeof(FinancialPeriod) });
-            DetailView view = (DetailView)application.MainWindow.View;
+            DetailView view = (DetailView)ProgramTests.Navigate(application, "System", typeof(FinancialPeriod));
             var period = (FinancialPeriod)view.CurrentObject;
             period.FiscalStartYear = period.AccountStartYear = 2026;
             view.ObjectSpace.CommitChanges();
