@@ -251,7 +251,7 @@ namespace DevExpress.XtraEditors
             if (!Properties.IsFloatValue || mask == "d" || mask == "D") DecimalPlaces = 0;
             else if (mask.Length > 1 && "nNfF".IndexOf(mask[0]) >= 0 && int.TryParse(mask.Substring(1), out int places)) DecimalPlaces = places;
             // a mask of digit placeholders ("0000", as a year) shows whole numbers with no separator
-            else if (mask.Length > 0 && mask.Trim('0', '#').Length == 0) { DecimalPlaces = 0; ThousandsSeparator = false; }
+            if (mask.Length > 0 && mask.Trim('0', '#').Length == 0) { DecimalPlaces = 0; ThousandsSeparator = false; }
         }
     }
 
