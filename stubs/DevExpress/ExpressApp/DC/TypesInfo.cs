@@ -108,9 +108,9 @@ namespace DevExpress.ExpressApp.DC
 
         public IMemberInfo KeyMember => Members.FirstOrDefault(m => m.IsKey);
 
-        /// <summary>The member that shows an object to a user: the class's XafDefaultProperty or DefaultProperty, else the first member its look-up list shows.</summary>
+        /// <summary>The member that shows an object to a user: the class's XafDefaultProperty or DefaultProperty, else its friendly key, else the first member its look-up list shows.</summary>
         public IMemberInfo DefaultMember =>
-            FindMember(FindAttribute<XafDefaultPropertyAttribute>()?.Name ?? FindAttribute<DefaultPropertyAttribute>()?.Name)
+            FindMember(FindAttribute<XafDefaultPropertyAttribute>()?.Name ?? FindAttribute<DefaultPropertyAttribute>()?.Name ?? FindAttribute<DevExpress.Persistent.Base.FriendlyKeyPropertyAttribute>()?.MemberName)
             ?? Members.FirstOrDefault(m => m.Attributes.Any(a => a.GetType().Name == "VisibleInLookupListViewAttribute" && Equals(a.GetType().GetProperty("Value")?.GetValue(a), true)));
 
         public IMemberInfo FindMember(string name)
