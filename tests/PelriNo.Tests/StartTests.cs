@@ -1,10 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
-using DevExpress.ExpressApp.Win;
 using PelriNo.BO.GL;
 using PelriNo.BO.Maint;
 using PelriNo.Win;
