@@ -101,16 +101,15 @@ namespace PelriNo.BO.Maint
                 SystemData d = systemData.FirstOrDefault(o => o.SystemDataCode == "CountryCode");
                 if (d != null)
                 {
-                    // For a country code other than PH or CN the format stays empty; only a
-                    // missing CountryCode row gives dd/MM/yyyy.
+                    // For a country code other than PH or CN the format is dd/MM/yyyy, the same
+                    // as when the CountryCode row is missing.
                     if (d.SystemDataValue == "PH") _DateFormat = "MM/dd/yyyy";
                     else if (d.SystemDataValue == "CN") _DateFormat = "yyyy-MM-dd";
+                    else _DateFormat = "dd/MM/yyyy";
                 }
                 else _DateFormat = "dd/MM/yyyy";
 
             }
-            // With an empty format, ToString uses the general pattern of the current culture, so
-            // the preview still shows a date.
             DatePreview = DateTime.Now.ToString(_DateFormat);
         }
 
