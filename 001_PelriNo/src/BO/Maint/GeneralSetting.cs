@@ -29,7 +29,7 @@ namespace PelriNo.BO.Maint
     {
         public QlsIdleTimeConverter()
         {
-            StorageType = typeof(QlsIdleTime);
+            StorageType = typeof(TimeSpan);
         }
         public override object ConvertToStorageType(object value)
         {
