@@ -80,7 +80,15 @@ namespace PelriNo.Maintenance.Controllers
             // After a reload a fresh options object takes the place of the current one and is
             // filled from the reloaded system data.
             View.CurrentObject = os.CreateObject(View.ObjectTypeInfo.Type);
-            LoadData(os);
+            os.ObjectChanged -= ObjectSpace_ObjectChanged;
+            try
+            {
+                LoadData(os);
+            }
+            finally
+            {
+                os.ObjectChanged += ObjectSpace_ObjectChanged;
+            }
         }
 
         private void LoadData(IObjectSpace objectSpace)
