@@ -60,7 +60,8 @@ namespace PelriNo.Maintenance.Controllers
                         {
                             foreach (UserDefaultReportFormatDetails existingUserDefaultReportFormatDetail in existingUserReportFormat.UserDefaultReportFormatDetailsCollection)
                             {
-                                existingUserDefaultReportFormatDetail.IsDefault = false;
+                                if (existingUserDefaultReportFormatDetail.User.Oid.Equals(SecuritySystem.CurrentUserId))
+                                    existingUserDefaultReportFormatDetail.IsDefault = false;
                             }
                         }
                         // The commit raises ObjectSaved again and re-enters this handler, so a
