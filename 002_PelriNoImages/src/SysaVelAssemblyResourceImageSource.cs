@@ -177,13 +177,13 @@ namespace PelriNo.Images
         {
 
             List<string> result = new List<string>();
-            Assembly asm = ReflectionHelper.LoadAssembly(this.AssemblyName, @"");
+            Assembly asm = String.IsNullOrEmpty(this.AssemblyName) ? Assembly.GetExecutingAssembly() : ReflectionHelper.LoadAssembly(this.AssemblyName, @"");
             string[] resourceNames = asm.GetManifestResourceNames();
             foreach (string resourceName in resourceNames)
             {
                 // Removes the ".v20.1" suffix from the assembly name to build the prefix, e.g.
                 // "A.v20.1" and "Images" give "A.Images.".
-                string find = this.AssemblyName.Replace(".v20.1", "") + "." + this.imagesFolder + ".";
+                string find = (String.IsNullOrEmpty(this.AssemblyName) ? asm.GetName().Name : this.AssemblyName).Replace(".v20.1", "") + "." + this.imagesFolder + ".";
                 if (resourceName.StartsWith(find))
                 {
                     int pindex = resourceName.IndexOf(find) + find.Length;
