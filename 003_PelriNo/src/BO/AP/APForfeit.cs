@@ -120,6 +120,7 @@ namespace PelriNo.BO.AP
 
         protected override void OnChanged(string propertyName, object oldValue, object newValue)
         {
+            base.OnChanged(propertyName, oldValue, newValue);
             // Skipped while loading or saving so stored values are not overwritten.
             if (!IsLoading && !IsSaving)
             {
