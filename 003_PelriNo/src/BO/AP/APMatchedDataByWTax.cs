@@ -93,7 +93,7 @@ namespace PelriNo.BO.AP
                             WTaxAmount = AdjustmentHelper.RoundUp(PayForWTaxCode.Rate * Payment);
                     }
                     else if (propertyName == "MatchedData")
-                        APMatchedData = Session.QueryInTransaction<APMatchedData>().Where(o => o.Id == MatchedData.Id).FirstOrDefault();
+                        APMatchedData = MatchedData == null ? null : Session.QueryInTransaction<APMatchedData>().Where(o => o.Id == MatchedData.Id).FirstOrDefault();
 
                 }
             }
