@@ -289,6 +289,7 @@ namespace PelriNo.BO.AP
                                         }
                                         else
                                         {
+                                            depositLinks.Deposit.TransferredAmount -= depositLinks.DepositAmount;
                                             depositLinks.APPayment = this;
                                             depositLinks.DepositAmount = dtl.DepositAmount;
                                             depositLinks.DepositAmountLocal = dtl.DepositAmountLocal;
