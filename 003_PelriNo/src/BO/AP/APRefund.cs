@@ -139,6 +139,7 @@ namespace PelriNo.BO.AP
 
         protected override void OnChanged(string propertyName, object oldValue, object newValue)
         {
+            base.OnChanged(propertyName, oldValue, newValue);
             // Skipped while loading or saving so stored values are not overwritten by the defaults
             // below.
             if (!IsLoading && !IsSaving)
