@@ -61,8 +61,7 @@ namespace PelriNo.BO.AP
             {
                 SetPropertyValue("Bill", ref fBill, value);
                 // The audit flag is set only when a user or code assigns the bill, not while XPO
-                // loads or saves the object, so a loaded line keeps the default false until Bill
-                // is assigned again.
+                // loads or saves the object; IsObjectToAudit reads a loaded line's bill itself.
                 if (!IsLoading && !IsSaving && Bill != null)
                 {
                     // Lines whose bill has no FromDocType are audited; a bill generated from
@@ -155,12 +154,12 @@ namespace PelriNo.BO.AP
         }
 
         /// <summary>
-        /// Returns the flag last set by the Bill setter; false when Bill was never assigned outside
-        /// loading.
+        /// Returns whether the line's bill has no FromDocType; without a bill, returns the flag
+        /// last set by the Bill setter.
         /// </summary>
         bool IIsObjectToAudit.IsObjectToAudit()
         {
-            return _isObjectToAudit;
+            return Bill != null ? string.IsNullOrEmpty(Bill.FromDocType) : _isObjectToAudit;
         }
 
         private GLAccount _OldGLAccount;
