@@ -64,9 +64,9 @@ namespace PelriNo.BO.AP
 
         public void ReloadData()
         {
-            // Totals taken from each deposit by other active payments. The current payment is
-            // excluded by id, yet 364 still subtracts its links.
-            var linkInCreditorDeposit = new XPQuery<CreditorDepositLink>(Session).Where(m => m.APPayment.IsCancelled == false && m.APPayment.Id != _CurrentDocumentId);
+            // Totals taken from each deposit by all active payments. The current payment's links
+            // are subtracted below.
+            var linkInCreditorDeposit = new XPQuery<CreditorDepositLink>(Session).Where(m => m.APPayment.IsCancelled == false);
             var depositsInCreditorDeposit = linkInCreditorDeposit.GroupBy(m => m.Deposit.Id).Select(g => new
             {
                 PaymentId = g.Key,
