@@ -92,7 +92,7 @@ namespace PelriNo.BO.AP
             var journals = this.Session.Query<JournalDetail>()
                .Where(o => o.GLAccount == creditor.GLAccount && o.GLAccount != null && o.NetCreditForeign > 0 && (int)o.TaxCode.TaxDescription==(int)TaxDescription.IMS&&o.Journal.IsImportedServicePosted==false)
                .OrderBy(o => o.Journal.DocDate).ThenBy(o => o.Journal.DocCode)
-               .Select(o => new { Doc = o.Journal, Item = o, ItemOutstanding = !imsMatched.ContainsKey(o.Id) ? o.NetDebitForeign : (o.NetDebitForeign - imsMatched[o.Id]), Outstanding = !paidDoc.ContainsKey(o.Id) ? o.NetDebitForeign : (o.NetDebitForeign - paidDoc[o.Id]) }).ToList();
+               .Select(o => new { Doc = o.Journal, Item = o, ItemOutstanding = !imsMatched.ContainsKey(o.Id) ? o.NetCreditForeign : (o.NetCreditForeign - imsMatched[o.Id]), Outstanding = !paidDoc.ContainsKey(o.Id) ? o.NetCreditForeign : (o.NetCreditForeign - paidDoc[o.Id]) }).ToList();
 
             // Only lines with both their own remaining amount and their document's remaining
             // balance above zero are listed; a line left open on a fully paid document is dropped.
