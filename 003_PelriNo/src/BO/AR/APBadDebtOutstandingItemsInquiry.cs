@@ -183,7 +183,7 @@ namespace PelriNo.BO.AR
 
             //Dr. Other debtors account
             var otherDebtorSummaries = session.Query<GL.BadDebtReliefDetail>().Where(o => o.BadDebtRelief != null && o.BadDebtRelief.Journal != null && (currentBadDebtReliefJournalId == Guid.Empty || o.BadDebtRelief.Journal.Id != currentBadDebtReliefJournalId) && o.FromJournalDetail != null && (glaccountId == Guid.Empty || o.FromJournalDetail.GLAccount.Id == glaccountId))
-    .GroupBy(o => o.FromJournalDetail.Journal.Id)
+    .GroupBy(o => o.FromJournalDetail.Id)
   .Select(g => new ReliefSummary
   {
       KnockoffRefId = g.Key,
