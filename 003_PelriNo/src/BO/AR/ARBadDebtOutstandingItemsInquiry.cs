@@ -166,7 +166,7 @@ namespace PelriNo.BO.AR
             && (currentBadDebtReliefJournalId == Guid.Empty || o.BadDebtRelief.Journal.Id != currentBadDebtReliefJournalId)
                 && o.FromJournalDetail != null
                 && (glaccountId == Guid.Empty || o.FromJournalDetail.GLAccount.Id == glaccountId))
-                .GroupBy(o => o.FromJournalDetail.Journal.Id)
+                .GroupBy(o => o.FromJournalDetail.Id)
                 .Select(g => new ReliefSummary
                 {
                     KnockoffRefId = g.Key,
