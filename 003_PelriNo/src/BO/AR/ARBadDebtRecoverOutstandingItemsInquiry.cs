@@ -124,17 +124,16 @@ namespace PelriNo.BO.AR
                                                           Outstanding = o.ARCN.DueAmount,
                                                           ItemOutstanding = o.NetAmount })
                                                         .ToList();
-            // Outstanding and ItemOutstanding are replaced here by the sums recovered from debit
+            // Outstanding and ItemOutstanding are reduced here by the sums recovered from debit
             // notes, per line and per credit note. A line or note with no recovering debit note
-            // gets zero.
+            // keeps its full amount.
             foreach(var i in xQr)
             {
-                i.ItemOutstanding = items.Where(o=>o.DetailItemId == i.DetailItemId).Sum(o => o.RecoveredAmount);
-                i.Outstanding = items.Where(o => o.DocId== i.DocId).Sum(o => o.RecoveredAmount);
+                i.ItemOutstanding = i.ItemOutstanding - items.Where(o=>o.DetailItemId == i.DetailItemId).Sum(o => o.RecoveredAmount);
+                i.Outstanding = i.Outstanding - items.Where(o => o.DocId== i.DocId).Sum(o => o.RecoveredAmount);
             }
 
-            // Sums of positive net amounts are never below zero, so this keeps every row unless a
-            // recovered amount is negative.
+            // This keeps every row whose remaining outstanding amount is not below zero.
             _OutstandingItems = xQr.Where(o => o.Outstanding >= 0).Select(o => new AccountOutstandingItem(o.Doc, o.Item, o.Outstanding, o.ItemOutstanding)).ToList();
         }
 
