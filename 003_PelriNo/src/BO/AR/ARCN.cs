@@ -219,6 +219,8 @@ namespace PelriNo.BO.AR
                     // belong to other documents. Rows owned by this credit note are left out, so
                     // its own earlier share is never counted against it.
                     var list = Session.QueryInTransaction<SSTMatched>().Where(o => ((o.Invoice.Id == dtl.PayFor.KnockoffRefId && o.ARDN == null) || (o.ARDN.Id == dtl.PayFor.KnockoffRefId && o.Invoice == null)) && o.ARCN.Id != Id).ToList();
+                    sumMatchTax = 0m;
+                    sumMatchPayment = 0m;
                     foreach (var obj in list)
                     {
                         // Receipt rows store no tax, so their share is worked out again from the
