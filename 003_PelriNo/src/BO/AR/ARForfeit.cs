@@ -55,6 +55,7 @@ namespace PelriNo.BO.AR
         }
         protected override void OnChanged(string propertyName, object oldValue, object newValue)
         {
+            base.OnChanged(propertyName, oldValue, newValue);
             // The loading and saving guard stops values read from the database or written during
             // save from overwriting the date and the local amount.
             if (!IsLoading && !IsSaving)
