@@ -218,12 +218,12 @@ namespace PelriNo.BO.AR
                                              else
                                              {
                                                   changedddl.ARReceipt = this;
+                                                  changedddl.Deposit.TransferredAmount -= changedddl.DepositAmount;
                                                   changedddl.DepositAmount = dtl.DepositAmount;
                                                   changedddl.DepositAmountLocal = dtl.DepositAmountLocal;
-                                                  // The previous amount of an existing link is not
-                                                  // subtracted before the new amount is added. Running
-                                                  // this branch twice adds the full amount to
-                                                  // TransferredAmount each time.
+                                                  // The previous amount of an existing link is
+                                                  // subtracted before the new amount is added, so
+                                                  // TransferredAmount reflects only the current amount.
                                                   changedddl.Deposit.TransferredAmount += changedddl.DepositAmount;
                                              }
                                         }
