@@ -55,6 +55,7 @@ namespace PelriNo.BO.AR
 
         protected override void OnChanged(string propertyName, object oldValue, object newValue)
         {
+            base.OnChanged(propertyName, oldValue, newValue);
             if (!IsLoading && !IsSaving)
             {
                 if ((propertyName == "PaymentBy"))
