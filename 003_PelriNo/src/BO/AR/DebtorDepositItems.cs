@@ -185,10 +185,10 @@ namespace PelriNo.BO.AR
 
         public void ReloadData()
         {
-            // Sum what every other live receipt has already drawn from each deposit; the receipt
-            // being edited is left out so its own links are not counted as used.
+            // Sum what every live receipt has already drawn from each deposit; the receipt
+            // being edited is counted here and taken back out below.
             var depositsDocs = new XPQuery<DebtorDepositLink>(Session)
-                .Where(m => m.ARReceipt.IsCancelled == false && m.ARReceipt.Id != _CurrentDocumentId)
+                .Where(m => m.ARReceipt.IsCancelled == false)
                 .GroupBy(m => m.Deposit.Id)
                 .Select(g => new { PaymentId = g.Key, TotalPaid = g.Sum(m => m.DepositAmount) })
                 .ToDictionary(o => o.PaymentId, o => o.TotalPaid);
@@ -196,9 +196,8 @@ namespace PelriNo.BO.AR
             //now check for current opened candidates
             var list = new XPQuery<DebtorDepositLink>(Session)
                  .Where(o => o.ARReceipt != null && o.ARReceipt.IsCancelled == false && o.ARReceipt.Id == _CurrentDocumentId).Select(o => new { Deposit = o }).ToList();
-            // The current receipt is already excluded above, so any amount found here is taken
-            // back out of the total to keep the deposit's remaining balance from being reduced
-            // twice.
+            // The current receipt is counted above, so any amount found here is taken back out
+            // of the total so its own links are not counted as used.
             foreach (var o in list)
             {
                 if (depositsDocs.ContainsKey(o.Deposit.Deposit.Id))
