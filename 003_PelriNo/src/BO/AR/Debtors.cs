@@ -65,7 +65,7 @@ namespace PelriNo.BO.AR
     [UserDefaultValue("Category", "DebtorCategory")]
     [CopyAlias("COMPANY")]
     [OnlineVideo(typeof(Debtors))]
-    [Appearance("HideARCreditInfoButton", AppearanceItemType.ViewItem, "ShowActionContainer = False", Visibility = ViewItemVisibility.Show, Context = "DetailView", TargetItems = "ARCreditInfoButton")]
+    [Appearance("HideARCreditInfoButton", AppearanceItemType.ViewItem, "ShowActionContainer = False", Visibility = ViewItemVisibility.Hide, Context = "DetailView", TargetItems = "ARCreditInfoButton")]
     [Appearance("Classification_TotalPoints", Criteria = "IsComputedByTotalAvailablePoints = true", TargetItems = "TotalPoints", Visibility = ViewItemVisibility.Show)]
     [Appearance("Classification_TotalAvailablePoints", Criteria = "IsComputedByTotalAvailablePoints = false", TargetItems = "TotalAvailablePoints", Visibility = ViewItemVisibility.Show)]
     public class Debtors : XPBaseObject, ICompany, IUserDefineField, ICreditLimitOwner, IEntityName, IAutoCode, IDefaultWTaxCode, IDefaultWVatCode, ISupportZoomInMaster, IExcelAllowEmptyKey, INotifyMessage, IMergableValidation, IMergable, IMergableUpdateBalance, IMergableLinkObject, ISupportGroupFooter,ISupportCountryTaxMY, ISupportCountryTax
@@ -1211,8 +1211,8 @@ namespace PelriNo.BO.AR
         [VisibleInListView(false), SysaVelModule1Member(ModuleValue.Point), System.ComponentModel.DisplayName("Point Expired"), ExcelTemplateMember]
         public DateTime PointExpiryDate
         {
-            get { return GetDelayedPropertyValue<DateTime>("PointExpiryDate"); }
-            set { SetDelayedPropertyValue<DateTime>("PointExpiryDate", value); }
+            get { return GetPropertyValue<DateTime>("PointExpiryDate"); }
+            set { SetPropertyValue<DateTime>("PointExpiryDate", value); }
         }
 
         [NonPersistent, Browsable(false)]
