@@ -324,7 +324,7 @@ namespace PelriNo.BO.AR
                             {
                                 foreach (var ARMatch in inv.MatchedDataCollection)
                                 {
-                                    if (ARMatch.PaymentDate.Value > inv.DueDate)
+                                    if (ARMatch.PaymentDate != null && ARMatch.PaymentDate.Value > inv.DueDate)
                                     {
                                         decimal interest = Convert.ToDecimal(GlobalData.Instance.SystemOptions["AnnualInterestRate"]);
                                         decimal noOfDays = Convert.ToDecimal((ARMatch.PaymentDate.Value - inv.DueDate).TotalDays);
@@ -385,7 +385,7 @@ namespace PelriNo.BO.AR
                             {
                                 foreach (var ARMatch in inv.MatchedDataCollection)
                                 {
-                                    if (ARMatch.PaymentDate.Value > inv.DueDate)
+                                    if (ARMatch.PaymentDate != null && ARMatch.PaymentDate.Value > inv.DueDate)
                                     {
                                         decimal interest = Convert.ToDecimal(GlobalData.Instance.SystemOptions["AnnualInterestRate"]);
                                         decimal noOfDays = Convert.ToDecimal((ARMatch.PaymentDate.Value - inv.DueDate).TotalDays);
@@ -438,8 +438,8 @@ namespace PelriNo.BO.AR
                     }
                     decimal chargeableAmount = outstanding;
                     // A fully settled debit note sets isFirstCharge, so ComputeChargesWithMatch
-                    // skips the per-payment charges. Interest is still charged on the remaining
-                    // zero balance, which can come to the minimum charge.
+                    // skips the per-payment charges. No interest is charged on the remaining
+                    // zero balance.
                     if (chargeableAmount == 0) isFirstCharge = true;
 
                     if (latePaymentCharges && includeOverdueCharges)
@@ -474,10 +474,10 @@ namespace PelriNo.BO.AR
                                 Debtor = ardn.Debtor
                             };
 
-                            // Past debit notes with a last run date always start from that date
-                            // and ignore calcFrom.
+                            // Past debit notes with a last run date start from the later of that
+                            // date and calcFrom.
                             if (ardn is PastARDN && lastCharRunDate > DateTime.MinValue) fcDtl.Charge += ComputeChargesWithMatch(ardn.MatchedDataCollection, chargeableAmount,
-                                ardn.DueDate, lastCharRunDate, cr, isFirstCharge);
+                                ardn.DueDate, calcFrom < lastCharRunDate ? lastCharRunDate : calcFrom, cr, isFirstCharge);
                             else fcDtl.Charge += ComputeChargesWithMatch(ardn.MatchedDataCollection, chargeableAmount,
                                 ardn.DueDate, calcFrom, cr, isFirstCharge);
 
@@ -501,7 +501,7 @@ namespace PelriNo.BO.AR
                             };
 
                             if (ardn is PastARDN && lastCharRunDate > DateTime.MinValue) fcd.Charge = ComputeChargesWithMatch(ardn.MatchedDataCollection, chargeableAmount,
-                                ardn.DueDate, lastCharRunDate, cr, isFirstCharge);
+                                ardn.DueDate, calcFrom < lastCharRunDate ? lastCharRunDate : calcFrom, cr, isFirstCharge);
                             else fcd.Charge = ComputeChargesWithMatch(ardn.MatchedDataCollection, chargeableAmount,
                                 ardn.DueDate, calcFrom, cr, isFirstCharge);
 
@@ -554,7 +554,7 @@ namespace PelriNo.BO.AR
                     {
                         // A payment made after the due date earns interest from dateCalculatedFrom
                         // to the day it was paid, and only while ApplyLatePaymentCharges is on.
-                        if (GlobalData.Instance.SystemOptions["ApplyLatePaymentCharges"] == "True" && data.PaymentDate.Value > dueDate)
+                        if (GlobalData.Instance.SystemOptions["ApplyLatePaymentCharges"] == "True" && data.PaymentDate > dueDate && data.PaymentDate > dateCalculatedFrom)
                         {
                             charge += ComputeForCharge(data.Payment, dateCalculatedFrom, data.PaymentDate.Value);
                             if (ChargeRecord != null) ChargeRecord.TotalAmount += data.Payment;
@@ -588,7 +588,7 @@ namespace PelriNo.BO.AR
                     if (data.PaymentDate > AssessmentDate) outstanding += data.Payment;
                     else
                     {
-                        if (chrgApply == "True" && data.PaymentDate.Value > dueDate)
+                        if (chrgApply == "True" && data.PaymentDate > dueDate && data.PaymentDate > dateCalculatedFrom)
                         {
                             charge += ComputeForCharge(data.Payment, dateCalculatedFrom, data.PaymentDate.Value);
                             if (chargeRecord != null) chargeRecord.TotalAmount += data.Payment;
@@ -614,12 +614,13 @@ namespace PelriNo.BO.AR
                 // TotalDays can hold a fraction of a day, and it is negative when the end date
                 // comes before the start date.
                 decimal noOfDays = Convert.ToDecimal((dateCalculatedTo - dateCalculatedFrom).TotalDays);
+                if (outstanding <= 0 || noOfDays <= 0) return 0;
                 // Simple interest on a 365-day year. For example, 1000 at 12% for 30 days gives
                 // 1000 × 0.12 / 365 × 30 = 9.86.
                 charge = outstanding * (interest / 100) / 365 * noOfDays;
 
                 // The minimum is enforced on each call, so every paid slice and the remaining
-                // balance each get at least the minimum charge, even when the amount is zero. With
+                // balance each get at least the minimum charge when the amount and days are positive. With
                 // an interest rate of zero or less there is no charge at all, and the minimum is
                 // ignored too.
                 if (minCharge > 0 && minCharge > charge) charge = minCharge;
