@@ -226,7 +226,7 @@ namespace PelriNo.BO.AR {
 
         [ModelDefault("AllowEdit", "false")]
         [VisibleInListView(false), VisibleInDetailView(false)]
-        [CalculatedValue(typeof(WVatTotalAmountCalculator))]
+        [CalculatedValue(typeof(WVatTotalAmountLocalCalculator))]
         [SysaVelModule2Member(ModuleValue2.PHFinance)]
         public decimal WVatTotalAmountLocal {
             get => GetPropertyValue<decimal>(nameof(WVatTotalAmountLocal));
