@@ -125,7 +125,7 @@ namespace PelriNo.BO.AR
         {
             base.OnChanged(propertyName, oldValue, newValue);
 
-            if (propertyName == nameof(MeterCode))
+            if (propertyName == nameof(MeterCode) && !IsLoading)
             {
                 if (MeterCode != null)
                 {
