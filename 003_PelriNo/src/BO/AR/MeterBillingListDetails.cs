@@ -307,6 +307,8 @@ namespace PelriNo.BO.AR
         protected override void OnChanged(string propertyName, object oldValue, object newValue)
         {
             base.OnChanged(propertyName, oldValue, newValue);
+            if (IsLoading)
+                return;
             if (propertyName == "Debtor")
             {
                 // Setting CurrentDate here re-enters OnChanged and fills CurrDateDescription;
