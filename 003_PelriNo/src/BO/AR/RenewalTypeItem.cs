@@ -139,7 +139,7 @@ namespace PelriNo.BO.AR
                     XPClassInfo currentClassInfo = ((DevExpress.Xpo.Helpers.IXPClassInfoProvider)this).ClassInfo;
                     CriteriaOperator co = CriteriaOperator.Parse(CustomFormula);
                     ExpressionEvaluator evaluator = new ExpressionEvaluator(currentClassInfo.GetEvaluatorContextDescriptor(), co);
-                    RenewalCharges = (decimal)evaluator.Evaluate(this);
+                    RenewalCharges = Convert.ToDecimal(evaluator.Evaluate(this));
                 }
                 else RenewalCharges = 0;
             }
