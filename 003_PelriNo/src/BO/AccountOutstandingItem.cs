@@ -389,7 +389,7 @@ namespace PelriNo.BO
         {
             get
             {
-                if (_TaxClassValue == String.Empty)
+                if (String.IsNullOrEmpty(_TaxClassValue))
                     return _K1Doc == null ? _Item == null ? _DocItem.TaxCode.TaxClassValue : _Item.TaxClassValue : _K1Doc.K1GoodsRemoved.TaxCode.TaxClassValue ;
 
                 else return _TaxClassValue;
@@ -407,7 +407,7 @@ namespace PelriNo.BO
         {
             get
             {
-                if (_TaxClassValueRef == String.Empty)
+                if (String.IsNullOrEmpty(_TaxClassValueRef))
                     return _Item == null ? "" : _Item.TaxClassValueRef;
                 else return _TaxClassValueRef;
             }
