@@ -205,7 +205,8 @@ namespace PelriNo.BO.AdvanceCurrency
 			else {
 				var insertPos = insertBefore.Pos;
 				// Rows at or after the insert position shift down one to make room. The new
-				// detail's Pos is never set in this branch and keeps its default.
+				// detail takes the freed position.
+				newDetail.Pos = insertPos;
 				var toUpdates = from o in Details
 								where o.Pos >= insertPos
 								select o;
