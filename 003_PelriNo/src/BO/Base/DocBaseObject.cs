@@ -72,7 +72,7 @@ namespace PelriNo.BO.Base {
             if (Id != Guid.Empty) {
                 // Audit rows point back by DocumentId value, not by an association, so they must
                 // be removed explicitly or they stay orphaned.
-                Session.Delete(_DocumentInfo);
+                Session.Delete(DocumentInfo);
             }
             base.OnDeleting();
         }
@@ -105,11 +105,11 @@ namespace PelriNo.BO.Base {
 
         public int PrintCount => DocumentInfo.Select(o => o.PrintCount).FirstOrDefault();
 
-        public DateTime? FirstCreatedDate => DocumentInfo.Select(o => o.FirstCreatedDate).FirstOrDefault();
+        public DateTime? FirstCreatedDate => DocumentInfo.Select(o => (DateTime?)o.FirstCreatedDate).FirstOrDefault();
 
         public string LastModifiedUser => DocumentInfo.Select(o => o.LastModifiedUser).FirstOrDefault()?.UserName;
 
-        public DateTime? LastModifiedDate => DocumentInfo.Select(o => o.LastModifiedDate).FirstOrDefault();
+        public DateTime? LastModifiedDate => DocumentInfo.Select(o => (DateTime?)o.LastModifiedDate).FirstOrDefault();
 
         [Aggregated
         , VisibleInListView(false)
