@@ -66,6 +66,8 @@ namespace PelriNo.BO.Base
                 
                 case "Stock":
                     {
+                        if (IsLoading)
+                            break;
                         if (Stock != null)
                         {
                             Note = Stock.FurtherDescription;
@@ -284,6 +286,7 @@ namespace PelriNo.BO.Base
         }
 
         [Persistent("CommissionGroupId")]
+        [Delayed]
         [SysaVelModule2Member(ModuleValue2.Cocama)]
         [XafDisplayName("Commission")]
         public StockCommissionGroups CommissionGroup
