@@ -116,7 +116,7 @@ namespace PelriNo.BO
                         var userSettingProject = session.Query<Project>().Where(o => o.Id == userSettings.ProjectId).FirstOrDefault();
                         dummy = CreateFakeKnockoff(new FakePayment(GLAccount, userSettingProject));
                         if (_BatchKnockoffItems.Count > 0)
-                           empty = !BatchKnockoffItems.Where(o => o.ProjectId == userSettingProject.Id).Any();
+                           empty = !BatchKnockoffItems.Where(o => o.ProjectId == userSettings.ProjectId).Any();
                     }
             }
 
