@@ -134,6 +134,6 @@ namespace PelriNo.BO
         #endregion
 
         [Browsable(false)]
-        string ISupportZoomIn.ZoomInObjectKey => Pay.Doc.Id.ToString();
+        string ISupportZoomIn.ZoomInObjectKey => Pay.Doc == null ? null : Pay.Doc.Id.ToString();
     }
 }
