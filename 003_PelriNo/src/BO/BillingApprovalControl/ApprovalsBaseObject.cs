@@ -61,13 +61,13 @@ namespace PelriNo.BO.BillingApprovalControl
 
                 // Approving stamps today's date and clears Rejected. That clear fires the
                 // IsRejected branch, which nulls RejectedDate, so the two states stay mutually
-                // exclusive. Unticking, or setting an already-dated row, clears ApprovedDate.
+                // exclusive. Unticking clears ApprovedDate; an already-dated row keeps its date.
                 if ((bool)newValue && !ApprovedDate.HasValue)
                 {
                     ApprovedDate = DateTime.Today;
                     IsRejected = false;
                 }
-                else
+                else if (!(bool)newValue)
                     ApprovedDate = null;
             }
             else if (propertyName == nameof(IsRejected))
