@@ -161,13 +161,13 @@ namespace PelriNo.BO.BillingApprovalControl
             {
                 if (value != null)
                 {
-                    // Re-resolves the Oid by UserName among users not marked deleted. The user
-                    // must exist, since the scalar result is converted with ToString.
+                    // Re-resolves the Oid by UserName among users not marked deleted. When no such
+                    // user exists, the approver is left empty.
                     var ApproverUserIdStr = "SELECT TOP 1 Oid FROM SecuritySystemUser WHERE UserName = @UserName And GCRecord is null";
                     object approverUserOid = Session.ExecuteScalar(ApproverUserIdStr, new[] { "@UserName" }, new object[] { value.UserName });
 
-                    ApproverUserId = approverUserOid.ToString();
-                    fApproverUser = value;
+                    ApproverUserId = approverUserOid?.ToString();
+                    fApproverUser = approverUserOid != null ? value : null;
                 }
                 else
                 {
