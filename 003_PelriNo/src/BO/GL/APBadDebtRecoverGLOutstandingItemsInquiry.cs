@@ -24,7 +24,7 @@ namespace PelriNo.BO.GL {
             // Sums recoveries per relieved journal detail, debit side only. The current document
             // is left out so that its own lines do not reduce the balance it is recovering
             // against.
-            var recovered = new XPQuery<JournalDetail>(Session).Where(o => o.Journal.Id != DocumentId && o.RecoveredJournalDetail != null && o.NetDebitForeign > 0)
+            var recovered = new XPQuery<JournalDetail>(Session).Where(o => o.Journal.Id != DocumentId && o.Journal.IsCancelled == false && o.RecoveredJournalDetail != null && o.NetDebitForeign > 0)
                 .GroupBy(o => o.RecoveredJournalDetail.Id)
                    .Select(g => new { DocId = g.Key, RecoveredAmount = g.Sum(m => m.NetDebitForeign) });
             foreach (var item in recovered) {
