@@ -25,18 +25,19 @@ namespace PelriNo.BO.GL
         protected override void ReloadDataCore()
         {
             Debtors debtor = Session.GetObjectByKey<Debtors>(CompanyId);
+            var debtorAccount = debtor != null ? debtor.GLAccount : null;
             Dictionary<Guid, decimal> recoveredDic = null;
 
             // Credits already posted against each relieved journal line, from every journal except
             // the one being edited, so its own lines are not counted as already recovered.
             var q1 = from o in Session.Query<JournalDetail>()
-                     where o.Journal.Id != this.DocumentId && o.RecoveredJournalDetail != null && o.NetCreditForeign > 0
+                     where o.Journal.Id != this.DocumentId && o.RecoveredJournalDetail != null && o.NetCreditForeign > 0 && o.Journal.IsCancelled == false
                      group o by o.RecoveredJournalDetail.Id into g
                      select new { DocId = g.Key, RecoveredAmount = g.Sum(m => m.NetCreditForeign) };
             // Same sum keyed by past invoice; both groupings share one dictionary because journal
             // detail ids and past invoice ids are looked up the same way.
             var q2 = from o in Session.Query<JournalDetail>()
-                     where o.Journal.Id != this.DocumentId && o.RecoveredPastInvoice != null && o.NetCreditForeign > 0
+                     where o.Journal.Id != this.DocumentId && o.RecoveredPastInvoice != null && o.NetCreditForeign > 0 && o.Journal.IsCancelled == false
                      group o by o.RecoveredPastInvoice.Id into g
                      select new { DocId = g.Key, RecoveredAmount = g.Sum(m => m.NetCreditForeign) };
 
@@ -59,7 +60,7 @@ namespace PelriNo.BO.GL
                 .Where(o => o.t1.Journal.DocDate <= this._ToDate && o.t1.Journal.IsBadDebtRelief == true
                 && o.t1.GLAccount != null
                 && o.t1.NetDebitForeign > 0
-                && o.t2.BadDebtRelief.GLAccount == debtor.GLAccount
+                && (this.CompanyId == Guid.Empty || o.t2.BadDebtRelief.GLAccount == debtorAccount)
                 && o.t1.Journal.IsCancelled == false)
                 .OrderBy(o => o.t1.Journal.DocDate).ThenBy(o => o.t1.Journal.DocCode).Select(o => new ReliefDetails()
                 {
@@ -79,8 +80,8 @@ namespace PelriNo.BO.GL
             if (badDebtReliefItems.Count > 0)
                 _OutstandingItems.AddRange(badDebtReliefItems);
 
-            // An empty CompanyId takes migrated invoices of every debtor, while the journal query
-            // above still filters by the debtor loaded from CompanyId.
+            // An empty CompanyId takes migrated invoices of every debtor, as the journal query
+            // above does for relief lines.
             var q4 = this.Session.Query<PastInvoices>().Where(o => o.TaxDate <= this._ToDate && (this.CompanyId == Guid.Empty || o.Debtor.Id == this.CompanyId)
                 && o.Debtor.GLAccount != null && o.DueAmount > 0
                 && o.IsMigratedBadDebtRelief && o.MigratedReliefAmount > 0
