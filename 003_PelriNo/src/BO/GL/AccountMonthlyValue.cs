@@ -829,18 +829,23 @@ namespace PelriNo.BO.GL
         /// </summary>
         public static void AddBankReconToUpdate(Guid documentId, DateTime? clearDate)
         {
-            if (!bankReconToUpdate.ContainsKey(documentId))
-                bankReconToUpdate.Add(documentId, clearDate);
+            lock (bankReconToUpdateLock)
+            {
+                if (!bankReconToUpdate.ContainsKey(documentId))
+                    bankReconToUpdate.Add(documentId, clearDate);
+            }
         }
 
         public static bool IsBankReconToUpdate(Guid documentId)
         {
-            return bankReconToUpdate.ContainsKey(documentId);
+            lock (bankReconToUpdateLock)
+                return bankReconToUpdate.ContainsKey(documentId);
         }
 
         public static void ClearBankReconToUpdate()
         {
-            bankReconToUpdate.Clear();
+            lock (bankReconToUpdateLock)
+                bankReconToUpdate.Clear();
         }
 
         /// <summary>
@@ -849,8 +854,11 @@ namespace PelriNo.BO.GL
         /// </summary>
         public static DateTime? GetClearDateToUpdate(Guid documentId)
         {
-            if (bankReconToUpdate.ContainsKey(documentId))
-                return bankReconToUpdate[documentId];
+            lock (bankReconToUpdateLock)
+            {
+                if (bankReconToUpdate.ContainsKey(documentId))
+                    return bankReconToUpdate[documentId];
+            }
 
             return null;
         }
@@ -861,6 +869,8 @@ namespace PelriNo.BO.GL
         /// cleared-entry delete check.
         /// </summary>
         static Dictionary<Guid, DateTime?> bankReconToUpdate = new Dictionary<Guid, DateTime?>();
+
+        static readonly object bankReconToUpdateLock = new object();
     }
 
     /// <summary>
