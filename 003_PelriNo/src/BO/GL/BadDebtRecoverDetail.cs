@@ -89,7 +89,7 @@ namespace PelriNo.BO.GL
                 JournalDetail fromDetail = FromJournalDetail;
                 if (fromDetail != null)
                 {
-                    if (fromDetail.BDJournalDetail != null) return fromDetail.Journal;
+                    if (fromDetail.BDJournalDetail != null) return fromDetail.BDJournalDetail.Journal;
                     if (fromDetail.BDAPDNDetail != null) return fromDetail.BDAPDNDetail.APDN;
                     if (fromDetail.BDARDNDetail != null) return fromDetail.BDARDNDetail.ARDN;
                     if (fromDetail.BDBillDetail != null) return fromDetail.BDBillDetail.Bill;
@@ -167,8 +167,11 @@ namespace PelriNo.BO.GL
                 PelriNo.BO.AR.PastInvoices pastInvoice = Session.GetObjectByKey<PelriNo.BO.AR.PastInvoices>(value);
                 Receipt receipt = Session.GetObjectByKey<Receipt>(value);
                 PelriNo.BO.AR.ARCN arcn = Session.GetObjectByKey<PelriNo.BO.AR.ARCN>(value);
-                // Only the matched link is assigned; links set earlier are not cleared unless
-                // nothing matches, so an older source can stay attached.
+                // Links set earlier are cleared first, then only the matched link is assigned.
+                FromJournalDetail = null;
+                FromPastInvoice = null;
+                FromReceipt = null;
+                FromARCN = null;
                 if (journalDetail != null) FromJournalDetail = journalDetail;
                 else if (pastInvoice != null) FromPastInvoice = pastInvoice;
                 else if (receipt != null) FromReceipt = receipt;
