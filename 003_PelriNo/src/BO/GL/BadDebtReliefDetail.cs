@@ -54,7 +54,7 @@ namespace PelriNo.BO.GL
         public PelriNo.BO.AP.BillDetails FromBillDetail
         {
             get { return GetDelayedPropertyValue<PelriNo.BO.AP.BillDetails>("FromBillDetail"); }
-            set { SetPropertyValue<PelriNo.BO.AP.BillDetails>("FromBillDetail", value); }
+            set { SetDelayedPropertyValue<PelriNo.BO.AP.BillDetails>("FromBillDetail", value); }
         }
 
         [Persistent("FromAPDNDetailId"), VisibleInListView(false), VisibleInDetailView(false), Delayed()]
@@ -85,7 +85,7 @@ namespace PelriNo.BO.GL
         public PelriNo.BO.AP.PastBills FromPastBill
         {
             get { return GetDelayedPropertyValue<PelriNo.BO.AP.PastBills>("FromPastBill"); }
-            set { SetPropertyValue<PelriNo.BO.AP.PastBills>("FromPastBill", value); }
+            set { SetDelayedPropertyValue<PelriNo.BO.AP.PastBills>("FromPastBill", value); }
         }
 
         [Persistent("FromPastAPDNId"), VisibleInListView(false), VisibleInDetailView(false), Delayed()]
@@ -99,14 +99,14 @@ namespace PelriNo.BO.GL
         public PelriNo.BO.AP.Bills FromBill
         {
             get { return GetDelayedPropertyValue<PelriNo.BO.AP.Bills>("FromBill"); }
-            set { SetPropertyValue<PelriNo.BO.AP.Bills>("FromBill", value); }
+            set { SetDelayedPropertyValue<PelriNo.BO.AP.Bills>("FromBill", value); }
         }
 
         [Persistent("FromCashSalesDetailId"), VisibleInListView(false), VisibleInDetailView(false), Delayed()]
         public PelriNo.BO.Sales.CashSalesDetails FromCashSalesDetail
         {
             get { return GetDelayedPropertyValue<PelriNo.BO.Sales.CashSalesDetails>("FromCashSalesDetail"); }
-            set { SetPropertyValue<PelriNo.BO.Sales.CashSalesDetails>("FromCashSalesDetail", value); }
+            set { SetDelayedPropertyValue<PelriNo.BO.Sales.CashSalesDetails>("FromCashSalesDetail", value); }
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace PelriNo.BO.GL
         public PelriNo.BO.Sales.CashSales FromCashSales
         {
             get { return GetDelayedPropertyValue<PelriNo.BO.Sales.CashSales>("FromCashSales"); }
-            set { SetPropertyValue<PelriNo.BO.Sales.CashSales>("FromCashSales", value); }
+            set { SetDelayedPropertyValue<PelriNo.BO.Sales.CashSales>("FromCashSales", value); }
         }
 
         /// <summary>
