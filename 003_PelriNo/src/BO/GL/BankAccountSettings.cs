@@ -66,7 +66,7 @@ namespace PelriNo.BO.GL
         /// admits only digits, '.' and '%', and the column holds 20 characters.
         /// </summary>
         string fBankCharges;
-        [ModelDefault("EditMask", "[\\%\\.0-9]"), ModelDefault("EditMaskType", "RegEx"), ExcelTemplateMember, Size(20)]
+        [ModelDefault("EditMask", "[\\%\\.0-9]*"), ModelDefault("EditMaskType", "RegEx"), ExcelTemplateMember, Size(20)]
         public string BankCharges
         {
             get { return fBankCharges; }
