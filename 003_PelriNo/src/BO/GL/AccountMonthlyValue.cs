@@ -173,9 +173,8 @@ namespace PelriNo.BO.GL
 
         public void SetMonthValue(byte month, decimal value)
         {
-            // Negative values and writes to parent nodes are silently dropped, as are months
-            // outside 1 to 12. Stored leaf values are never negative.
-            if (value < 0 || HasChildren) return;
+            // Writes to parent nodes are silently dropped, as are months outside 1 to 12.
+            if (HasChildren) return;
             switch (month)
             {
                 case 1:

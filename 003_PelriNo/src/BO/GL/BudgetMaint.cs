@@ -206,9 +206,8 @@ namespace PelriNo.BO.GL
                     // FirstOrDefault gives 0 when nothing matches.
                     decimal r = _MonthlyBudgets.Where(o => o.BudgetMonth == i && o.GLAccount == dataItem.GLAccount).
                         GroupBy(o => o.GLAccount).Select(g => g.Sum(o => o.BudgetValue)).FirstOrDefault();
-                    // Only positive totals are written. A month whose total is zero or negative
-                    // keeps its current value.
-                    if (r > 0) dataItem.SetMonthValue(i, r);
+                    // Every month's total is written, including zero and negative totals.
+                    dataItem.SetMonthValue(i, r);
                 }
             }
             RaisePropertyChangedEvent(nameof(BudgetDataItems));
