@@ -81,7 +81,9 @@ namespace PelriNo.BO.GL
                 // owning document.
                 this.PaymentOwner = this.Payment;
             }
-            if(propertyName == "PaymentMethodMaintenance")
+            if (IsLoading)
+                return;
+            if(propertyName == "PaymentMethodMaintenance" && this.Payment != null)
             {
                 if(oldValue != null)
                 {
@@ -121,7 +123,7 @@ namespace PelriNo.BO.GL
             }
             // An Amount edit is applied as a delta. The old value comes off and the current Amount
             // goes on, so 100 changed to 120 under Cash raises TotalCash by 20.
-            if(propertyName == "Amount")
+            if(propertyName == "Amount" && this.Payment != null)
             {
                 if(oldValue != null)
                 {
