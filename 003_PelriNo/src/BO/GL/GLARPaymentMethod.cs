@@ -60,7 +60,11 @@ namespace PelriNo.BO.GL
                 // PaymentOwner is kept equal to Receipt, so the base class sees the same owner.
                 PaymentOwner = Receipt;
             }
-            if (propertyName == nameof(PaymentMethodMaintenance))
+            if (IsLoading)
+            {
+                return;
+            }
+            if (propertyName == nameof(PaymentMethodMaintenance) && Receipt != null)
             {
                 // The old method's share is taken out before the new method's share is added, so
                 // switching methods moves the amount. For example, 100 moved from Cash to Cheque
@@ -71,8 +75,6 @@ namespace PelriNo.BO.GL
                     // method leaves both totals unchanged.
                     if (oldValue.ToString() == "Cash")
                     {
-                        // Receipt is dereferenced without a null check. These branches run only
-                        // when a method changes on a line that belongs to a receipt.
                         Receipt.GetTotalMultiplePaymentAmount(out TotalCash, out TotalCheque);
                         TotalCash -= Amount;
                         Receipt.SetTotalMultiplePaymentAmount(TotalCash, TotalCheque);
@@ -100,7 +102,7 @@ namespace PelriNo.BO.GL
                     }
                 }
             }
-            if (propertyName == nameof(Amount))
+            if (propertyName == nameof(Amount) && Receipt != null)
             {
                 // On an amount change the old amount is subtracted first and the new one added
                 // after. For example, going from 50 to 80 on a Cash line gives cash −50 then +80,
