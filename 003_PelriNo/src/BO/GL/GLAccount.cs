@@ -162,13 +162,13 @@ namespace PelriNo.BO.GL
             // roles are.
             if (childAccount.AccountType.Id == Guid.Parse("1E20F94B-4DF1-493E-89F7-C7963B09CA14"))
             {
-                if ((isAccountType && childAccount.AccountType == (AccountType)parent) || (childAccount.AccountType == ((GLAccount)parent).AccountType))
+                if ((isAccountType && childAccount.AccountType == (AccountType)parent) || (!isAccountType && childAccount.AccountType == ((GLAccount)parent).AccountType))
                     return true;
             }
 
             // Otherwise the child's special role must equal the parent GLAccount's role. When
-            // parent is an AccountType, the cast here throws.
-            bool match = childAccount.SACode == ((GLAccount)parent).SACode;
+            // parent is an AccountType, there is no match.
+            bool match = !isAccountType && childAccount.SACode == ((GLAccount)parent).SACode;
 
             return match;
         }
