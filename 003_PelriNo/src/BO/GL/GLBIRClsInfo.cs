@@ -257,17 +257,17 @@ namespace PelriNo.BO.GL
                         Address = debtors.Address1;
                         DistrictCode = debtors.Address2;
                         ZipCode = debtors.ZipCode;
-                        // The names, classification and category are written to the backing
-                        // fields, so OnChanged does not run and the names just set are not
-                        // cleared. RegTIN and the address go through the setters.
+                        // Classification is set before the names, so the clearing in OnChanged
+                        // runs first and the names set after it are kept. All fields go through
+                        // the setters.
                         if (birClassification != null)
                         {                           
-                            _CompanyName = birClassification.CompanyName;
-                            _LastName = birClassification.LastName;
-                            _MiddleName = birClassification.MiddleName;
-                            _FirstName = birClassification.FirstName;
-                            _Classification = (GLBIRClsInfo.TaxpayerClassification)birClassification.Classification;
-                            _WACate = (GLBIRClsInfo.WithholdingAgentCategory)birClassification.WACate;
+                            Classification = (GLBIRClsInfo.TaxpayerClassification)birClassification.Classification;
+                            CompanyName = birClassification.CompanyName;
+                            LastName = birClassification.LastName;
+                            MiddleName = birClassification.MiddleName;
+                            FirstName = birClassification.FirstName;
+                            WACate = (GLBIRClsInfo.WithholdingAgentCategory)birClassification.WACate;
                         }
                     }
                 }
@@ -282,16 +282,14 @@ namespace PelriNo.BO.GL
                         Address = creditors.Address1;
                         DistrictCode = creditors.Address2;
                         ZipCode = creditors.ZipCode;
+                        // As in the AR branch, Classification is set before the names.
                         if (birClassification != null)
                         { 
-                            _CompanyName = birClassification.CompanyName;
-                            _LastName = birClassification.LastName;
-                            _MiddleName = birClassification.MiddleName;
-                            _FirstName = birClassification.FirstName;
-                            _Classification = (GLBIRClsInfo.TaxpayerClassification)birClassification.Classification;
-                            // Unlike the AR branch, this line uses the WACate setter. That setter
-                            // raises change notification, but the Classification clearing logic is
-                            // not involved.
+                            Classification = (GLBIRClsInfo.TaxpayerClassification)birClassification.Classification;
+                            CompanyName = birClassification.CompanyName;
+                            LastName = birClassification.LastName;
+                            MiddleName = birClassification.MiddleName;
+                            FirstName = birClassification.FirstName;
                             WACate = (GLBIRClsInfo.WithholdingAgentCategory)birClassification.WACate;
                         }
 
