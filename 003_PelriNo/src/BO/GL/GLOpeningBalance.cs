@@ -45,6 +45,7 @@ namespace PelriNo.BO.GL
             // The key is assigned only when the object is first created. Objects loaded from the
             // database keep their stored Id.
             Id = Guid.NewGuid();
+            CurrencyRate = 1;
         }
 
         /// <summary>
