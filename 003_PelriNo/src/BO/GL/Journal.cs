@@ -717,7 +717,7 @@ namespace PelriNo.BO.GL
         bool IBadDebt.IsBadDebt => IsBadDebtRelief;
 
         // With no insertBefore, the new line is appended at Count + 1. Otherwise the later lines
-        // are shifted down by one, but the new line keeps its default Pos.
+        // are shifted down by one and the new line takes the position of insertBefore.
         public void InsertNew(IPosition insertBefore)
         {
             var detail = new JournalDetail(Session);
@@ -733,6 +733,7 @@ namespace PelriNo.BO.GL
                 {
                     sa.Pos = sa.Pos + 1;
                 }
+                detail.Pos = insertPos;
             }
             Details.Add(detail);
         }
