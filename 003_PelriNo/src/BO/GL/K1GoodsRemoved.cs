@@ -74,7 +74,7 @@ namespace PelriNo.BO.GL
         /// Offers tax codes only after an account is chosen, and only with tax description 2 and a
         /// rate above zero, or with description 3.
         /// </summary>
-        [Persistent("TaxCodeId"), DataSourceCriteria("GLAccount is not null And ((TaxDescription = 2 And TaxRate > 0) Or TaxDescription = 3)")]
+        [Persistent("TaxCodeId"), DataSourceCriteria("'@This.GLAccount' is not null And ((TaxDescription = 2 And TaxRate > 0) Or TaxDescription = 3)")]
         public TaxCodes TaxCode
         {
             get { return _TaxCode; }
