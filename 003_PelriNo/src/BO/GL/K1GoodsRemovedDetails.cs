@@ -78,6 +78,10 @@ namespace PelriNo.BO.GL
                     else if (value is BillDetails)
                         fFromBillDetail = (BillDetails)value;
                 }
+                OnChanged(nameof(fFromJournalDetail));
+                OnChanged(nameof(fFromBillDetail));
+                OnChanged(nameof(fFromAPDNDetail));
+                OnChanged(nameof(AccountItem));
             }
         }
         public decimal RemoveAmount
