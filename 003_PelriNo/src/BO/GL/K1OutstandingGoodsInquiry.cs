@@ -155,15 +155,15 @@ namespace PelriNo.BO.GL
                           && (int)o.TaxClass != 6
                      orderby o.Journal.DocDate, o.Journal.DocCode
                      select o;
-            // Journal lines are selected on NetCreditForeign > 0, but both their outstanding
-            // values are computed from NetDebitLocal, less only the per-line removed total.
+            // Journal lines are selected on NetCreditForeign > 0, and both their outstanding
+            // values are computed from NetCreditForeign, less only the per-line removed total.
             // Document-level removals in totalPaid are not applied to journals.
             var r2 = (from o in q2
                       select new ac<Journal, JournalDetail, decimal, decimal>(
                           o.Journal,
                           o,
-                          dictPaid.ContainsKey(o.Id) ? o.NetDebitLocal - dictPaid[o.Id] : o.NetDebitLocal,
-                         dictPaid.ContainsKey(o.Id) ? o.NetDebitLocal - dictPaid[o.Id] : o.NetDebitLocal)).ToList();
+                          dictPaid.ContainsKey(o.Id) ? o.NetCreditForeign - dictPaid[o.Id] : o.NetCreditForeign,
+                         dictPaid.ContainsKey(o.Id) ? o.NetCreditForeign - dictPaid[o.Id] : o.NetCreditForeign)).ToList();
 
 
             // A row stays only while both the line and its document still have a positive balance.
