@@ -148,7 +148,7 @@ namespace PelriNo.BO.GL
         private DevExpress.Data.Filtering.CriteriaOperator GetCurrentCriteria()
         {
             var projectCriteria = GetCriteria("Project", Project);
-            var departmentCriteria = GetCriteria("Department", Department);
+            var departmentCriteria = GetCriteria("Department", (object)Department ?? 0);
             var costCentreCriteria = GetCriteria("CostCentre", CostCentre);
             var accountCriteria = GetCriteria("GLAccount", StockAccount);
             var yearCriteria = GetCriteria("StockYear", Year);
