@@ -45,7 +45,7 @@ namespace PelriNo.BO.GL
     [Persistent("Payments"), ListViewFilter("All records", "")]
     [ListViewFilter("Cancelled", "[IsCancelled] = True")]
     [ListViewFilter("Today", "[DocDate] = LocalDateTimeToday()")]
-    [ListViewFilter("This week", "[DocDate] > LocalDateTimeThisWeek() AND [DocDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+    [ListViewFilter("This week", "[DocDate] >= LocalDateTimeThisWeek() AND [DocDate] < LocalDateTimeNextWeek()")]
     [ListViewFilter("This month", "[DocDate] >= LocalDateTimeThisMonth() AND [DocDate] < LocalDateTimeNextMonth()")]
     [DefaultClassOptions]
     [ModelDefault("IsCloneable", "True")]
@@ -280,7 +280,11 @@ namespace PelriNo.BO.GL
                         PayTo = null;
                         Currency = null;
                         Purchaser = null;
-                        BankCharges = null;
+                        if (BankCharges != null)
+                        {
+                            BankCharges.Currency = Currency;
+                            BankCharges.CurrencyRate = CurrencyRate;
+                        }
                         return;
                     }
 
@@ -1848,7 +1852,7 @@ namespace PelriNo.BO.GL
                 // With a foreign-currency bank account, a chosen supplier must use that same
                 // currency. Without a supplier, no detail line may use an account in a different
                 // foreign currency; local-currency accounts are allowed.
-                if (GLAccount != null && GLAccount.Currency.IsForeign)
+                if (GLAccount != null && GLAccount.Currency != null && GLAccount.Currency.IsForeign)
                 {
                     if (Creditor != null)
                     {
@@ -1857,7 +1861,7 @@ namespace PelriNo.BO.GL
                     else
                     {
                         PaymentDetail det = Details.Where(o => o.GLAccount != null
-                        && o.GLAccount.Currency.IsForeign &&
+                        && o.GLAccount.Currency != null && o.GLAccount.Currency.IsForeign &&
                         o.GLAccount.Currency != GLAccount.Currency).FirstOrDefault();
                         return det == null;
                     }
