@@ -58,7 +58,7 @@ namespace PelriNo.BO.GL {
     [ListViewFilter("All records", "")]
     [ListViewFilter("Cancelled", "[IsCancelled] = True")]
     [ListViewFilter("Today", "[DocDate] = LocalDateTimeToday()")]
-    [ListViewFilter("This week", "[DocDate] > LocalDateTimeThisWeek() AND [DocDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+    [ListViewFilter("This week", "[DocDate] >= LocalDateTimeThisWeek() AND [DocDate] < LocalDateTimeNextWeek()")]
     [ListViewFilter("This month", "[DocDate] >= LocalDateTimeThisMonth() AND [DocDate] < LocalDateTimeNextMonth()")]
     [Appearance("UseMultiPayment_True", Enabled = false, Criteria = "UseMultiPayment = True", TargetItems = "GLAccount")]
     [Appearance("UseMultiPayment_True_Hide", Visibility = ViewItemVisibility.Hide, Criteria = "UseMultiPayment = True", TargetItems = "BankChargesAmount;BankCharges;BankChargesAccount")]
@@ -224,7 +224,10 @@ namespace PelriNo.BO.GL {
                         ReceivedFrom = null;
                         Currency = null;
                         SalesPerson = null;
-                        BankCharges = null;
+                        if (BankCharges != null) {
+                            BankCharges.Currency = Currency;
+                            BankCharges.CurrencyRate = CurrencyRate;
+                        }
                         return;
                     }
 
@@ -1260,12 +1263,12 @@ namespace PelriNo.BO.GL {
                 // A foreign bank account must match the customer's currency. Without a customer,
                 // no detail may use a foreign account in a different foreign currency. A local
                 // bank account always passes.
-                if (this.GLAccount != null && this.GLAccount.Currency.IsForeign) {
+                if (this.GLAccount != null && this.GLAccount.Currency != null && this.GLAccount.Currency.IsForeign) {
                     if (Debtor != null) {
                         return this.GLAccount.Currency == Debtor.Currency;
                     } else {
                         // Details without a GL account are ignored by this check.
-                        var invalidDetail = Details.Where(o => o.GLAccount != null && o.GLAccount.Currency.IsForeign && o.GLAccount.Currency != this.GLAccount.Currency).FirstOrDefault();
+                        var invalidDetail = Details.Where(o => o.GLAccount != null && o.GLAccount.Currency != null && o.GLAccount.Currency.IsForeign && o.GLAccount.Currency != this.GLAccount.Currency).FirstOrDefault();
                         return invalidDetail == null;
                     }
                 } else
