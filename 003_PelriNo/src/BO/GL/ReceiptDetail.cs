@@ -198,7 +198,7 @@ namespace PelriNo.BO.GL
         [CalculatedValue(typeof(TaxExclusiveAmountLocalCalculator))]
         [XafDisplayName("Tax Excl.L")]
         [ToolTip("Tax Exclusive Amount Local")]
-        public decimal TaxExclusiveAmountLocal { get { return _TaxableAmountLocal; } set { SetPropertyValue("TaxableAmountLocal", ref _TaxableAmountLocal, value); } }
+        public decimal TaxExclusiveAmountLocal { get { return _TaxableAmountLocal; } set { SetPropertyValue(nameof(TaxExclusiveAmountLocal), ref _TaxableAmountLocal, value); } }
         [ExcelTemplateMember]
         [Appearance("WTaxCode", Enabled = false, Criteria = "IsNull(GLAccount)")]
         [DataSourceCriteria("IsActive = True And Not IsNull(CreditableAccount) And IsWVat = False")]
