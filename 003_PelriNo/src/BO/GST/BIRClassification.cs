@@ -194,23 +194,23 @@ namespace PelriNo.BO.GST
             get
             {
                 // Every address part comes from the linked creditor. With no creditor linked,
-                // Creditor is null and this getter throws, and so do DistrictCode and the
-                // interface members below.
+                // this getter returns an empty string, and DistrictCode and the creditor-based
+                // interface members below return null.
                 string[] arrAddress = {
-                    Creditor.Address1,
-                    Creditor.Address2,
-                    Creditor.Address3,
-                    Creditor.Address4
+                    Creditor?.Address1,
+                    Creditor?.Address2,
+                    Creditor?.Address3,
+                    Creditor?.Address4
                 };
                 return string.Join(", ", arrAddress.Where(o => !string.IsNullOrEmpty(o)));
             }
         }
         [NonPersistent, Browsable(false)]
-        public string DistrictCode => Creditor.Address2;
-        string IBIRClassification.ZipCode => Creditor.ZipCode;
-        string IBIRClassification.RegTIN => Creditor.RegistrationNo;
+        public string DistrictCode => Creditor?.Address2;
+        string IBIRClassification.ZipCode => Creditor?.ZipCode;
+        string IBIRClassification.RegTIN => Creditor?.RegistrationNo;
         string IBIRClassification.CompanyName => this.CompanyName;
-        string IBIRClassification.BranchCode => Creditor.BranchCode;
+        string IBIRClassification.BranchCode => Creditor?.BranchCode;
         [NonPersistent, VisibleInDetailView(false)]
         public string DisplayName
         {
