@@ -101,7 +101,9 @@ namespace PelriNo.BO.GST
         public void Dispose()
         {
             if (_DbSession == null) return;
+            var dataLayer = _DbSession.DataLayer as IDisposable;
             _DbSession.Dispose();
+            dataLayer?.Dispose();
             _DbSession = null;
         }
     }
