@@ -103,15 +103,15 @@ namespace PelriNo.BO.GST
 
         /// <summary>
         /// After any change of child, the parent's rate is reset to the sum of all its children's
-        /// rates. For example, children at 8 and 2.5 give 10.5. This needs ParentTaxCode to be set
-        /// first, and every child in the collection must have a TaxCode.
+        /// rates. For example, children at 8 and 2.5 give 10.5. Nothing is done while loading or
+        /// before ParentTaxCode is set, and a child without a TaxCode counts as zero.
         /// </summary>
         protected override void OnChanged(string propertyName, object oldValue, object newValue)
         {
             base.OnChanged(propertyName, oldValue, newValue);
-            if (propertyName == nameof(TaxCode))
+            if (propertyName == nameof(TaxCode) && !IsLoading && ParentTaxCode != null)
             {
-                ParentTaxCode.TaxRate = ParentTaxCode.TaxCodeChildLinksCollection.Sum(o => o.TaxCode.TaxRate);
+                ParentTaxCode.TaxRate = ParentTaxCode.TaxCodeChildLinksCollection.Sum(o => o.TaxCode?.TaxRate ?? 0);
             }
         }
 
@@ -135,7 +135,7 @@ namespace PelriNo.BO.GST
         {
             base.OnDeleted();
             var tax = Session.QueryInTransaction<TaxCodes>().Where(o => o.Id == deletedTaxParent.Id).FirstOrDefault();
-            tax.TaxRate = tax.TaxCodeChildLinksCollection.Sum(o => o.TaxCode.TaxRate);
+            tax.TaxRate = tax.TaxCodeChildLinksCollection.Sum(o => o.TaxCode?.TaxRate ?? 0);
         }
     }
 }
