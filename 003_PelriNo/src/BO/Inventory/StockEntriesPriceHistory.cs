@@ -46,7 +46,7 @@ namespace PelriNo.BO.Inventory
             // One history row is kept per Stock, UOM and PriceType combination, so at most one row
             // should match.
             var historyPrice = session.FindObject<StockEntriesPriceHistory>
-                                                        (historyCriteria);
+                                                        (PersistentCriteriaEvaluationBehavior.InTransaction, historyCriteria);
 
             if (historyPrice == null)
             {
