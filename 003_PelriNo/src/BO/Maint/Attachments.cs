@@ -81,10 +81,16 @@ namespace PelriNo.BO.Maint
             Guard.ArgumentNotNull(stream, "stream");
             Guard.ArgumentNotNullOrEmpty(fileName, "fileName");
             this.FileName = fileName;
-            // Reads the whole stream in a single call, sized by stream.Length, so the stream must
+            // Reads the whole stream from its start, sized by stream.Length, so the stream must
             // be seekable.
             byte[] buffer = new byte[stream.Length];
-            stream.Read(buffer, 0, buffer.Length);
+            stream.Position = 0;
+            int offset = 0;
+            int read;
+            while (offset < buffer.Length && (read = stream.Read(buffer, offset, buffer.Length - offset)) > 0)
+                offset += read;
+            if (offset < buffer.Length)
+                Array.Resize(ref buffer, offset);
             this.Content = buffer;
         }
 
