@@ -232,6 +232,7 @@ namespace PelriNo.BO.MultiPayment
 
         protected override void OnChanged(string propertyName, object oldValue, object newValue)
         {
+            base.OnChanged(propertyName, oldValue, newValue);
             // Changes made while the object is being loaded or saved are not user edits, so none
             // of the derived fields below are recomputed then.
             if (IsLoading || IsSaving) return;
