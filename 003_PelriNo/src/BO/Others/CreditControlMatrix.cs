@@ -116,6 +116,16 @@ namespace PelriNo.BO.Others
                     OverdueMoreThan = _CreditControl.OverDueDays;
                 }
             }
+            else
+            {
+                AdditionalCreditLimit = 0;
+                AdditionalCreditLimitExpiryDate = default(DateTime);
+                OverDueLimit = 0;
+                CreditLimit = 0;
+                IncludePDCheque = false;
+                OverdueType = PeriodType.Days;
+                OverdueMoreThan = 0;
+            }
             foreach (CreditControlMatrixItem item in _CreditControlMatrixItems)
             {
                 if (_CreditControl == null)
