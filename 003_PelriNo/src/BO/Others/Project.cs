@@ -49,6 +49,7 @@ namespace PelriNo.BO.Others
             // New projects copy their company details from the first CompanyProfile in the
             // session. Later edits to the profile do not reach projects that already exist.
             var compProf = Project.GetInstance(this.Session);
+            if (compProf == null) return;
             CompanyName = compProf.CompanyName;
             RegNo = compProf.RegNo;
             Address1 = compProf.Address1;
