@@ -76,12 +76,17 @@ namespace PelriNo.BO.PriceGroup
             get => fDescription;
             set { SetPropertyValue(nameof(Description), ref fDescription, value); }
         }
+        private bool fShowToEveryone;
         /// <summary>
-        /// This is a plain auto-property and is not wired through SetPropertyValue.
+        /// This property is wired through SetPropertyValue.
         /// </summary>
         [DisplayName("Show To Everyone in Apply Pricing Rules")]
         [VisibleInListView(false)]
-        public bool ShowToEveryone { get; set; }
+        public bool ShowToEveryone
+        {
+            get => fShowToEveryone;
+            set => SetPropertyValue(nameof(ShowToEveryone), ref fShowToEveryone, value);
+        }
 
         /// <summary>
         /// Aggregated, so the rules belong to the group and are deleted with it. The association
