@@ -246,7 +246,7 @@ namespace PelriNo.BO.Purchase
             get
             {
                 if (PackingUOM2 > 0)
-                    return ((int)PackingUOM2).ToString() + " " + Stock.BaseUOM.UOMCode;
+                    return ((int)PackingUOM2).ToString() + " " + Stock?.BaseUOM.UOMCode;
                 else return "";
             }
         }
