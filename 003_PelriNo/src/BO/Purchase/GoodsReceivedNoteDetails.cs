@@ -180,8 +180,8 @@ namespace PelriNo.BO.Purchase
                 // Rejects a cancelled quantity larger than the line quantity, or larger than the
                 // base-unit quantity still untransferred. The old value is written straight to the
                 // field to avoid firing OnChanged again. Example: Qty 10, rate 1, Transferred 8
-                // means a CancelledQty above 2 reverts. UOM must be set, or this throws.
-                if (CancelledQty > Qty || CancelledQty * UOM.Rate > (Qty * UOM.Rate) - Transferred)
+                // means a CancelledQty above 2 reverts. Without a UOM only the line quantity is checked.
+                if (CancelledQty > Qty || (UOM != null && CancelledQty * UOM.Rate > (Qty * UOM.Rate) - Transferred))
                     fCancelledQty = decimal.Parse(oldValue.ToString());
 
             }
