@@ -329,8 +329,8 @@ namespace PelriNo.BO.Purchase
                 // field, skipping change notification, when it exceeds the ordered quantity or
                 // exceeds what is still untransferred in base units. Example: Qty 10 at UOM rate
                 // 12 with Transferred 60 leaves 60 base units, so at most 5 may be cancelled; 6
-                // reverts. This assumes UOM is set.
-                if (this.CancelledQty > this.Qty || CancelledQty * UOM.Rate > Qty * UOM.Rate - Transferred)
+                // reverts. Without a UOM only the ordered quantity is checked.
+                if (this.CancelledQty > this.Qty || (UOM != null && CancelledQty * UOM.Rate > Qty * UOM.Rate - Transferred))
                     fCancelledQty = decimal.Parse(oldValue.ToString());
             }
             else if (propertyName == nameof(RefTransferFrom) ||
