@@ -96,7 +96,7 @@ namespace PelriNo.BO.Purchase
                     ApprovedDate = DateTime.Today;
                     IsRejected = false;
                 }
-                else ApprovedDate = null;
+                else if ((bool)newValue == false) ApprovedDate = null;
             }
             else if (propertyName == nameof(IsRejected))
             {
@@ -239,8 +239,8 @@ namespace PelriNo.BO.Purchase
                     var GetUserOid = "SELECT TOP 1 Oid FROM SecuritySystemUser WHERE UserName = @UserName And GCRecord is null";
                     var ApprUserId = Session.ExecuteScalar(GetUserOid, new string[] { "@UserName" }, new object[] { value.UserName });
 
-                    ApproverUserId = ApprUserId.ToString();
-                    fApproverUser = value;
+                    ApproverUserId = ApprUserId?.ToString();
+                    fApproverUser = ApprUserId != null ? value : null;
                 }
                 else
                 {
