@@ -57,7 +57,7 @@ namespace PelriNo.BO.Sales
     [ManagerPermissions("Navigate;Read")]
     [ListViewFilter("All", "")]
     [ListViewFilter("Today", "[CashSalesDate] = LocalDateTimeToday()")]
-    [ListViewFilter("This week", "[CashSalesDate] > LocalDateTimeThisWeek() AND [CashSalesDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+    [ListViewFilter("This week", "[CashSalesDate] >= LocalDateTimeThisWeek() AND [CashSalesDate] < LocalDateTimeNextWeek()")]
     [ListViewFilter("This month", "[CashSalesDate] >= LocalDateTimeThisMonth() AND [CashSalesDate] < LocalDateTimeNextMonth()")]
     [UserDefaultValue("ReceiveAccount", "DepositTo")]
     [RuleCriteria("CashSales.Debtor_Required", "Save", "Not IsNull(Debtor)", "Customer is required.", TargetCriteria = "IsPostToAR = True")]
@@ -450,7 +450,7 @@ namespace PelriNo.BO.Sales
                             ResetCurrencyIfAdvanceCurrency();
                         else
                         {
-                            decimal spotRateByPeriod = Currencies.GetSalesCurrencyRateByPeriod(Session, Debtor.Currency.Id, CashSalesDate);
+                            decimal spotRateByPeriod = Currencies.GetSalesCurrencyRateByPeriod(Session, Currency.Id, CashSalesDate);
                             // A zero or negative period rate means no rate was defined. In that
                             // case the customer-default rate set above stays in effect.
                             if (spotRateByPeriod > 0) CurrencyRate = spotRateByPeriod;
