@@ -80,10 +80,10 @@ namespace PelriNo.BO.Sales
                     this.GLAccount = null;
 
                 #region Batch No
-                // Batch-required is worked out only for lines that the transfer helper is
-                // currently processing. When a line is entered by hand, IsBatchNoRequired keeps
-                // its previous value.
-                if (PelriNo.Helpers.TransferHelper.ProcessingObjects.Contains(this) && this.Stock != null)
+                // Batch-required is worked out whenever a stock is chosen, whether the line is
+                // entered by hand or by the transfer helper. When Stock is cleared,
+                // IsBatchNoRequired keeps its previous value.
+                if (this.Stock != null)
                 {
                     if (this.Stock.UseBatchNo)
                     {
