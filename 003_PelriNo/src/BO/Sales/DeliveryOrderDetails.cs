@@ -79,14 +79,14 @@ namespace PelriNo.BO.Sales
                 // base units, is rolled back by writing the backing field directly, so no second
                 // change notification fires. Example: Qty 10, UOM.Rate 1, Transferred 7 leaves 3
                 // cancellable; setting 4 reverts to the old value.
-                if (CancelledQty > Qty || (CancelledQty * UOM.Rate) > ((Qty * UOM.Rate) - Transferred))
+                if (CancelledQty > Qty || (UOM != null && (CancelledQty * UOM.Rate) > ((Qty * UOM.Rate) - Transferred)))
                     fCancelledQty = decimal.Parse(oldValue.ToString());                
             }
             else if (propertyName == nameof(Stock))
             {
-                // Batch requirement is only recomputed while this line is being processed by
-                // TransferHelper; at other times IsBatchNoRequired keeps its last value.
-                if (TransferHelper.ProcessingObjects.Contains(this) && Stock != null)
+                // Batch requirement is recomputed whenever a stock is chosen, by hand or by
+                // TransferHelper; clearing Stock leaves IsBatchNoRequired at its last value.
+                if (Stock != null)
                 {
                     if (Stock.UseBatchNo)
                     {
