@@ -322,7 +322,7 @@ namespace PelriNo.BO.Sales
             {
                 // Shows the whole-number part with the stock's base unit code. Zero or negative
                 // values show as empty text.
-                return PackingUOM2 > 0 ? ((int)PackingUOM2).ToString() + " " + Stock.BaseUOM.UOMCode : "";
+                return PackingUOM2 > 0 && Stock != null ? ((int)PackingUOM2).ToString() + " " + Stock.BaseUOM.UOMCode : "";
             }
         }
     }
