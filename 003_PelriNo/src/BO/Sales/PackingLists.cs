@@ -677,7 +677,7 @@ namespace PelriNo.BO.Sales
                                 // The smallest active unit takes whatever remains, even a
                                 // fraction, so the total in base units is kept exactly and nothing
                                 // is dropped by the floor.
-                                if (UOM == lastestUOM) updatingQty = remainQty;
+                                if (UOM == lastestUOM) updatingQty = remainQty / UOM.Rate;
 
                                 if (updatingQty != 0)
                                 {
@@ -811,7 +811,7 @@ namespace PelriNo.BO.Sales
                                 decimal updatingQty = Math.Floor(remainQty / UOM.Rate);
                                 // The smallest active unit takes whatever remains, even a
                                 // fraction, so the total in base units is kept exactly.
-                                if (UOM == lastestUOM) updatingQty = remainQty;
+                                if (UOM == lastestUOM) updatingQty = remainQty / UOM.Rate;
 
                                 if (updatingQty != 0)
                                 {
