@@ -44,7 +44,7 @@ namespace PelriNo.BO.Sales
     [PelriNo.Sys.Security.SalesPermissions]
     [PelriNo.Sys.Security.ManagerPermissions("Navigate;Read")]
     [ListViewFilter("All", ""), ListViewFilter("Today", "[QuotationDate] = LocalDateTimeToday()")]
-    [ListViewFilter("This week", "[QuotationDate] > LocalDateTimeThisWeek() AND [QuotationDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+    [ListViewFilter("This week", "[QuotationDate] >= LocalDateTimeThisWeek() AND [QuotationDate] < LocalDateTimeNextWeek()")]
     [ListViewFilter("This month", "[QuotationDate] >= LocalDateTimeThisMonth() AND [QuotationDate] < LocalDateTimeNextMonth()")]
     [PelriNo.Attributes.OnlineVideo(typeof(Quotations))]
     public class Quotations : SalesBaseObject, IDocBase, IDocDate, IUserDefineField, IMasterProject, IMasterCostCentre, IDebtorCreditControl, ICreditControl, IMasterLocation,
@@ -217,10 +217,9 @@ namespace PelriNo.BO.Sales
                         // is kept.
                         if (isNew && Currency.IsForeign && !IsLoading && !IsSaving && QuotationDate != DateTime.MinValue)
                         {
-                            // The lookup uses the customer's currency, which matches Currency here
-                            // because a Debtor change has just copied it; after a date-only change
-                            // a manually chosen currency is not consulted.
-                            decimal rate = PelriNo.BO.Maint.Currencies.GetSalesCurrencyRateByPeriod(Session, Debtor.Currency.Id, QuotationDate);
+                            // The lookup uses the quotation's own currency, so a manually chosen
+                            // currency is respected after a date-only change.
+                            decimal rate = PelriNo.BO.Maint.Currencies.GetSalesCurrencyRateByPeriod(Session, Currency.Id, QuotationDate);
                             if (rate > 0)
                                 CurrencyRate = rate;
                         }
