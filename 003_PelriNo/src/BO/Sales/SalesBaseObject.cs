@@ -116,7 +116,7 @@ public abstract class SalesBaseObject : XPBaseObject, ITaxInclusive, IObjectStat
         // keyed to it to remove.
         if (Id != Guid.Empty)
         {
-            Session.Delete(_DocumentInfo);
+            Session.Delete(DocumentInfo);
         }
         base.OnDeleting();
     }
@@ -491,7 +491,7 @@ public abstract class SalesBaseObject : XPBaseObject, ITaxInclusive, IObjectStat
     public string Notes
     {
         get => _Notes;
-        set => _Notes = value;
+        set => SetPropertyValue(nameof(Notes), ref _Notes, value);
     }
 
     Project fProject;
@@ -903,7 +903,7 @@ public abstract class SalesBaseObject : XPBaseObject, ITaxInclusive, IObjectStat
     }
     public DateTime? FirstCreatedDate
     {
-        get => DocumentInfo.Select(o => o.FirstCreatedDate).FirstOrDefault();
+        get => DocumentInfo.Select(o => (DateTime?)o.FirstCreatedDate).FirstOrDefault();
     }
     public string LastModifiedUser
     {
@@ -911,7 +911,7 @@ public abstract class SalesBaseObject : XPBaseObject, ITaxInclusive, IObjectStat
     }
     public DateTime? LastModifiedDate
     {
-        get => DocumentInfo.Select(o => o.LastModifiedDate).FirstOrDefault();
+        get => DocumentInfo.Select(o => (DateTime?)o.LastModifiedDate).FirstOrDefault();
     }
     public int PrintCount
     {
