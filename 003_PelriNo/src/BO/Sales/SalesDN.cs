@@ -41,7 +41,7 @@ namespace PelriNo.BO.Sales
     [FriendlyKeyProperty("DNCode")]
     [ListViewFilter("All", "")]
     [ListViewFilter("Today", "[DNDate] = LocalDateTimeToday()")]
-    [ListViewFilter("This week", "[DNDate] > LocalDateTimeThisWeek() AND [DNDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+    [ListViewFilter("This week", "[DNDate] >= LocalDateTimeThisWeek() AND [DNDate] < LocalDateTimeNextWeek()")]
     [ListViewFilter("This month", "[DNDate] >= LocalDateTimeThisMonth() AND [DNDate] < LocalDateTimeNextMonth()")]
     [XafDefaultProperty("DNCode")]
     [DefaultClassOptions]
@@ -156,7 +156,7 @@ namespace PelriNo.BO.Sales
                     // rate of zero or less means none was found, and the default is kept.
                     if (isNew && this.Currency.IsForeign && !IsLoading && !IsSaving && DNDate != DateTime.MinValue)
                     {
-                        decimal theRate = Currencies.GetSalesCurrencyRateByPeriod(Session, this.Debtor.Currency.Id, DNDate);
+                        decimal theRate = Currencies.GetSalesCurrencyRateByPeriod(Session, this.Currency.Id, DNDate);
                         if (theRate > 0)
                             CurrencyRate = theRate;
                     }
