@@ -239,9 +239,9 @@ namespace PelriNo.BO.Sales
                 // the base-unit quantity not yet transferred, by writing the old value straight
                 // into the field. Writing the field bypasses SetPropertyValue, so no new change
                 // notification is raised. Example: Qty 10, UOM.Rate 2, Transferred 12 leaves 8
-                // base units, so the largest accepted CancelledQty is 4. UOM must be set here, or
-                // the Rate lookup throws.
-                if (CancelledQty > Qty || CancelledQty * UOM.Rate > ((Qty * UOM.Rate)) - Transferred)
+                // base units, so the largest accepted CancelledQty is 4. Without a UOM only the
+                // Qty limit applies, and nothing is checked while the object is loading.
+                if (!IsLoading && (CancelledQty > Qty || (UOM != null && CancelledQty * UOM.Rate > ((Qty * UOM.Rate)) - Transferred)))
                     fCancelledQty = decimal.Parse(oldValue.ToString());
             }
             else if (propertyName == nameof(RefTransferFrom) || propertyName == nameof(TransferLink))
