@@ -71,7 +71,7 @@ namespace PelriNo.BO.Sales
     [ManagerPermissions("Navigate;Read")]
     [ListViewFilter("All", "")]
     [ListViewFilter("Today", "[SalesOrderDate] = LocalDateTimeToday()")]
-    [ListViewFilter("This week", "[SalesOrderDate] > LocalDateTimeThisWeek() AND [SalesOrderDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+    [ListViewFilter("This week", "[SalesOrderDate] >= LocalDateTimeThisWeek() AND [SalesOrderDate] < LocalDateTimeNextWeek()")]
     [ListViewFilter("This month", "[SalesOrderDate] >= LocalDateTimeThisMonth() AND [SalesOrderDate] < LocalDateTimeNextMonth()")]
     [OnlineVideo(typeof(SalesOrders))]
     public class SalesOrders : SalesBaseObject, IUserDefineField, ISupportInventorySalesTransferByDoc, ISupportInventoryTransferByDoc, IMasterProject, IMasterCostCentre, ISerialNumberDocStockOut, IDebtorCreditControl, ICreditControl, ISerialNumberDoc, IMasterLocation, ITransferFromInfo, ITransferToInfo, ISupportDocBase, IBillingApprovalControl, IRecurring, ISupportInventorySalesToPurchase, ISupportBatchEmail, ITransferToPurchaseInfo, ISupportGroupFooter, IAfterKnockoffControl, ISupportPricingRule, IUniqueKey, ITransferableSalesDoc, ISupportRulePosting
@@ -370,7 +370,7 @@ namespace PelriNo.BO.Sales
                     // default rate as it is. Saved orders keep their stored rate.
                     if (IsNewObject && Currency.IsForeign && !IsLoading && !IsSaving && fSalesOrderDate != DateTime.MinValue)
                     {
-                        decimal Rate = Currencies.GetSalesCurrencyRateByPeriod(this.Session, Debtor.Currency.Id, SalesOrderDate);
+                        decimal Rate = Currencies.GetSalesCurrencyRateByPeriod(this.Session, Currency.Id, SalesOrderDate);
                         if (Rate > 0)
                             this.CurrencyRate = Rate;
                     }
