@@ -103,8 +103,9 @@ namespace PelriNo.BO.Stock
                 // stored BOM and Cost are kept as they are.
                 if (!IsLoading && !IsSaving)
                 {
-                    // A BOM from the previous stock would not match the new stock, so it is
-                    // cleared before the default BOM is looked up.
+                    // A unit or BOM from the previous stock would not match the new stock, so
+                    // they are cleared before the default BOM is looked up.
+                    if (UOM != null && UOM.Stock != fStock) UOM = null;
                     BOM = null;
                     if (fStock != null)
                     {
