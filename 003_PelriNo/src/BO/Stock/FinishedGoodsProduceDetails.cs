@@ -691,9 +691,8 @@ namespace PelriNo.BO.Stock
         {
             get
             {
-                // Reads Stock.BaseUOM without a null check; a positive PackingUOM2 implies a stock
-                // is set.
-                if (PackingUOM2 > 0) return ((int)PackingUOM2).ToString() + " " + Stock.BaseUOM.UOMCode;
+                // A line without a stock shows no unit after the count.
+                if (PackingUOM2 > 0) return ((int)PackingUOM2).ToString() + " " + Stock?.BaseUOM.UOMCode;
                 else return "";
             }
         }
@@ -716,8 +715,9 @@ namespace PelriNo.BO.Stock
 
                 // Packing breakdown works in base units. Example: Qty 3 in a UOM of rate 12 gives
                 // 36 base units; with a highest UOM of rate 10 that is 3 major packs (PackingUOM1)
-                // and 6 loose base units (PackingUOM2). Assumes UOM and Stock.BaseUOM are set
-                // whenever the stock has more than one active UOM.
+                // and 6 loose base units (PackingUOM2). Assumes Stock.BaseUOM is set whenever the
+                // stock has more than one active UOM; with no UOM chosen both slots show 0.
+                if (this.UOM == null) return display;
                 decimal minorQty = this.Qty * this.UOM.Rate;
                 int packingMajor = (int)(minorQty / majorUOM.Rate);
                 // The remainder is truncated to a whole number, so fractional base units are
