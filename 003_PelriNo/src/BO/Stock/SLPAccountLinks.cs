@@ -175,15 +175,15 @@ namespace PelriNo.BO.Stock
                         ICollection<LocationFilterItem> Stocks = uow.GetObjectsFromQuery<LocationFilterItem>($@"Declare @results table (Id uniqueidentifier, LocationCode varchar(max), Description varchar(max)) Insert into @results Select 'B8FB9318-E6F0-40C4-9DF8-20F4A6AD4E91' as Id, 'NONE' as LocationCode, 'NO Location' as Description Insert into @results Select Id, LocationCode, Description from StockLocations Select * from @results where Id not in (Select StockLocationId from SLPAccountLinks) {(!StockLocation.HasValue ? "" : " or Id = @stockLocation ")} order by LocationCode ", new[] { "@stockLocation" }, new object[] { StockLocation });
 
                         // When the user has a MultiLocations default, this query fully replaces
-                        // the one above. The 'NONE' row and the current-value exception are lost
-                        // there, so an already linked current location drops out of the list.
+                        // the one above. The 'NONE' row is lost there, but the current location
+                        // stays visible through the same "or Id = @stockLocation" exception.
                         if (defaultUsers != null && defaultUsers.MultiLocations.Count() > 0)
                         {
                             // Builds one named parameter per location code, for example three
                             // codes give @loc0,@loc1,@loc2. The values are passed as parameters
                             // and never spliced into the SQL text.
                             string[] locationParams = defaultUsers.MultiLocations.Select((o, i) => "@loc" + i).ToArray();
-                            Stocks = uow.GetObjectsFromQuery<LocationFilterItem>($@"Select Id, LocationCode, Description from StockLocations Where LocationCode in ({string.Join(",", locationParams)}) and Id not in (Select StockLocationId from SLPAccountLinks) ", locationParams, defaultUsers.MultiLocations.Cast<object>().ToArray());
+                            Stocks = uow.GetObjectsFromQuery<LocationFilterItem>($@"Select Id, LocationCode, Description from StockLocations Where LocationCode in ({string.Join(",", locationParams)}) and Id not in (Select StockLocationId from SLPAccountLinks) {(!StockLocation.HasValue ? "" : " or Id = @stockLocation ")}", locationParams.Concat(new[] { "@stockLocation" }).ToArray(), defaultUsers.MultiLocations.Cast<object>().Concat(new object[] { StockLocation }).ToArray());
                         }
                         foreach (LocationFilterItem Stock in Stocks)
                         {
