@@ -465,7 +465,7 @@ namespace PelriNo.BO.Stock
         [NonCloneable]
         [DevExpress.Xpo.DisplayName("Batch No")]
         [SysaVelModule2Member(ModuleValue2.DistributionXV3YFeb23)]
-        [RuleRequiredField("StockAdjustmentDetails_StockBatchNumber_Required", DefaultContexts.Delete, TargetCriteria = "IsBatchNoRequired")]
+        [RuleRequiredField("StockAdjustmentDetails_StockBatchNumber_Required", DefaultContexts.Save, TargetCriteria = "IsBatchNoRequired")]
         [EditorAlias("StockBatchNumberPropertyEditor")]
         public StockBatchNumbers StockBatchNumber
         {
@@ -644,8 +644,9 @@ namespace PelriNo.BO.Stock
         {
             get
             {
-                // Needs Stock and its BaseUOM to be non-null whenever PackingUOM2 is positive.
-                if (PackingUOM2 > 0) return ((int)PackingUOM2) + " " + Stock.BaseUOM.UOMCode;
+                // Needs the stock's BaseUOM to be non-null whenever a stock is set and
+                // PackingUOM2 is positive.
+                if (PackingUOM2 > 0) return ((int)PackingUOM2) + " " + Stock?.BaseUOM.UOMCode;
                 else return "";
             }
         }
@@ -666,9 +667,8 @@ namespace PelriNo.BO.Stock
             {
                 var stockBae = Stock.BaseUOM;
                 var uom = list.OrderByDescending(a => a.Rate).FirstOrDefault();
-                // Needs UOM set whenever there is more than one active UOM, because UOM.Rate is
-                // read without a null check. The result is in base units.
-                var x = Qty * UOM.Rate;
+                // Without a UOM the total is 0. The result is in base units.
+                var x = UOM == null ? 0 : Qty * UOM.Rate;
                 // The casts to int truncate toward zero. A negative Qty gives a negative whole
                 // count and a negative or zero remainder rather than a floored split. A fractional
                 // remainder such as 12.5 base units is cut to 12.
