@@ -70,9 +70,9 @@ namespace PelriNo.BO.Stock {
                 var InSNList = new XPCollection<BO.SerialNumber.StockInSerialNo>(Session, new BinaryOperator("DocId", this.Id));
                 Session.Delete(InSNList);
 
-                // This deletes the cached field directly, so it holds only the DocumentInfo
-                // collection that was already created through the DocumentInfo property.
-                Session.Delete(this._DocumentInfo);
+                // This deletes through the DocumentInfo property, so the collection is created
+                // if it was not read yet.
+                Session.Delete(this.DocumentInfo);
             }
 
 
@@ -204,11 +204,11 @@ namespace PelriNo.BO.Stock {
 
         public string FirstCreatedUser => DocumentInfo.Select(o => o.FirstCreatedUser).FirstOrDefault()?.UserName;
 
-        public DateTime? FirstCreatedDate => DocumentInfo.Select(o => o.FirstCreatedDate).FirstOrDefault();
+        public DateTime? FirstCreatedDate => DocumentInfo.Select(o => (DateTime?)o.FirstCreatedDate).FirstOrDefault();
 
         public string LastModifiedUser => DocumentInfo.Select(o => o.LastModifiedUser).FirstOrDefault()?.UserName;
 
-        public DateTime? LastModifiedDate => DocumentInfo.Select(o => o.LastModifiedDate).FirstOrDefault();
+        public DateTime? LastModifiedDate => DocumentInfo.Select(o => (DateTime?)o.LastModifiedDate).FirstOrDefault();
 
         public int DocInfoPrintCount => DocumentInfo.Select(o => o.PrintCount).FirstOrDefault();
 
