@@ -178,11 +178,11 @@ namespace PelriNo.BO.Stock
             {
                 return _Notes;
             }
-            // Assigned directly without SetPropertyValue, so no change notification is raised for
+            // Assigned through SetPropertyValue, so a change notification is raised for
             // Notes.
             set
             {
-                _Notes = value;
+                SetPropertyValue("Notes", ref _Notes, value);
             }
         }
 
