@@ -190,9 +190,9 @@ namespace PelriNo.BO.Stock
 
         protected override void OnChanged(string propertyName, object oldValue, object newValue)
         {
-            // Every change of Stock, including one made during loading, resets the location to the
+            // Every change of Stock, except one made during loading, resets the location to the
             // item's default.
-            if (propertyName == nameof(Stock))
+            if (propertyName == nameof(Stock) && !IsLoading)
             {
                 GetLocationFromStock();
             }
