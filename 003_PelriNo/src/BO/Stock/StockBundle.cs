@@ -160,12 +160,13 @@ namespace PelriNo.BO.Stock
         [ExcelTemplateMember]
         public decimal UnitPrice
         {
-            // The getter returns SalesPrice, so a value written here is stored in fUnitPrice but
-            // never read back through this property.
+            // The getter returns SalesPrice, so a value written here is also passed on to
+            // SalesPrice to be read back through this property.
             get { return fSalesPrice; }
             set
             {
                 SetPropertyValue(nameof(UnitPrice), ref fUnitPrice, value);
+                SalesPrice = value;
             }
         }
         [NonPersistent]
@@ -175,11 +176,13 @@ namespace PelriNo.BO.Stock
         [ExcelTemplateMember]
         public decimal UnitCost
         {
-            // The getter returns PurchasesCost, so reads always follow that persisted field.
+            // The getter returns PurchasesCost, so a value written here is also passed on to
+            // PurchasesCost to be read back through this property.
             get { return fPurchasesCost; }
             set
             {
                 SetPropertyValue(nameof(UnitCost), ref fUnitCost, value);
+                PurchasesCost = value;
             }
         }
 
