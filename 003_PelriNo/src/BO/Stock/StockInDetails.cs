@@ -674,10 +674,10 @@ namespace PelriNo.BO.Stock
         {
             get
             {
-                // Shows the remainder against the item's base unit. This needs Stock and its
-                // BaseUOM to be set whenever PackingUOM2 is positive.
+                // Shows the remainder against the item's base unit. This needs the stock's
+                // BaseUOM to be set whenever a stock is set and PackingUOM2 is positive.
                 if (PackingUOM2 > 0)
-                    return ((int)PackingUOM2).ToString() + " " +  this.Stock.BaseUOM.UOMCode;
+                    return ((int)PackingUOM2).ToString() + " " +  this.Stock?.BaseUOM.UOMCode;
                 else
                     return "";
             }
@@ -698,9 +698,9 @@ namespace PelriNo.BO.Stock
             {
                 var baseUOM = this.Stock.BaseUOM;
                 var largestUOM = uoms.OrderByDescending(a => a.Rate).FirstOrDefault();
-                // Needs Stock and UOM to be set. The largest UOM is taken from active units only,
-                // so an inactive larger unit never appears in the split.
-                var totalQty = Qty * this.UOM.Rate;                
+                // Needs Stock to be set; with no UOM the total is 0. The largest UOM is taken from
+                // active units only, so an inactive larger unit never appears in the split.
+                var totalQty = this.UOM == null ? 0 : Qty * this.UOM.Rate;                
                 var pUOM = (int)(totalQty / largestUOM.Rate);
                 var pUOMStock = (int)(totalQty - ((decimal)pUOM * largestUOM.Rate));
                 if (PackingUOMNo == 1)
