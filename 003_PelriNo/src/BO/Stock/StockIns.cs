@@ -129,9 +129,9 @@ namespace PelriNo.BO.Stock
             {
                 XPCollection<PelriNo.BO.SerialNumber.StockInSerialNo> StockSerialNoCollection = new XPCollection<PelriNo.BO.SerialNumber.StockInSerialNo>(this.Session, new BinaryOperator("DocId", this.Id));
                 this.Session.Delete(StockSerialNoCollection);
-                // This deletes the cached document info field directly, so it holds rows only if
-                // the DocumentInfo property was read earlier in this session.
-                this.Session.Delete(_DocumentInfo);
+                // This deletes through the DocumentInfo property, which loads the rows by id if
+                // they were not read earlier in this session.
+                this.Session.Delete(DocumentInfo);
             }
             base.OnDeleting();
         }
@@ -449,7 +449,7 @@ namespace PelriNo.BO.Stock
         {
             get 
             {
-                var val = DocumentInfo.Select(o => o.FirstCreatedDate).FirstOrDefault();
+                var val = DocumentInfo.Select(o => (DateTime?)o.FirstCreatedDate).FirstOrDefault();
                 return val;
             }
         }
@@ -465,7 +465,7 @@ namespace PelriNo.BO.Stock
         {
             get 
             {
-                var val = DocumentInfo.Select(o => o.LastModifiedDate).FirstOrDefault();
+                var val = DocumentInfo.Select(o => (DateTime?)o.LastModifiedDate).FirstOrDefault();
                 return val;
             }
         }
