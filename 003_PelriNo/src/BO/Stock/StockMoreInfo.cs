@@ -94,7 +94,7 @@ TransactionDate,
 DocumentCode, 
 Description,
 Qty,
-NetAmount/Qty As Price,
+NetAmount/NullIf(Qty,0) As Price,
 NetAmount As Amount,
 0 As IsBF
 From StockTransactions 
