@@ -89,7 +89,7 @@ namespace PelriNo.BO.Stock
 
                 // Deleting the collection also loads it if it has not been read yet, because the
                 // getter builds it on demand.
-                Session.Delete(_DocumentInfo);
+                Session.Delete(DocumentInfo);
             }
             base.OnDeleting();
         }
