@@ -777,9 +777,8 @@ namespace PelriNo.BO.Stock
             {
                 if (PackingUOM2 > 0)
                 {
-                    // This reads Stock.BaseUOM, so a positive PackingUOM2 is expected only on
-                    // lines with an item.
-                    return ((int)PackingUOM2).ToString() + " " + this.Stock.BaseUOM.UOMCode;
+                    // A line without an item shows no unit after the count.
+                    return ((int)PackingUOM2).ToString() + " " + this.Stock?.BaseUOM.UOMCode;
                 }
                 return "";
             }
@@ -806,9 +805,9 @@ namespace PelriNo.BO.Stock
                                     orderby u.Rate descending
                                     select u).FirstOrDefault();
 
-                // This needs both UOM and Stock to be set. It runs only when the item has more
-                // than one active UOM.
-                decimal TotalBaseQty = Qty * UOM.Rate;
+                // This needs Stock to be set, and a line without a UOM counts as zero base units.
+                // It runs only when the item has more than one active UOM.
+                decimal TotalBaseQty = UOM == null ? 0 : Qty * UOM.Rate;
                 int pUOM1 = (int)(TotalBaseQty / greatestUOM.Rate);
                 int pUOM2 = (int)(TotalBaseQty - pUOM1 * greatestUOM.Rate);
                 if (PackingUOMNo == 1)
