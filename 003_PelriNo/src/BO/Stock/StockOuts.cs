@@ -103,7 +103,7 @@ namespace PelriNo.BO.Stock
             {
                 var serialNumbers = new XPCollection<StockOutSerialNo>(Session, new BinaryOperator("DocId", Id));
                 Session.Delete(serialNumbers);
-                Session.Delete(_DocumentInfo);
+                Session.Delete(DocumentInfo);
             }
             base.OnDeleting();
         }
@@ -217,7 +217,7 @@ namespace PelriNo.BO.Stock
             {
                 // When there is no DocumentInfo row this returns null. When a row has a null date,
                 // Convert.ToDateTime gives DateTime.MinValue rather than null.
-                var date = DocumentInfo.Select(o => Convert.ToDateTime(o.FirstCreatedDate)).FirstOrDefault();
+                var date = DocumentInfo.Select(o => (DateTime?)Convert.ToDateTime(o.FirstCreatedDate)).FirstOrDefault();
                 return date;
             }
         }
@@ -233,7 +233,7 @@ namespace PelriNo.BO.Stock
         {
             get
             {
-                var date = DocumentInfo.Select(o => Convert.ToDateTime(o.LastModifiedDate)).FirstOrDefault();
+                var date = DocumentInfo.Select(o => (DateTime?)Convert.ToDateTime(o.LastModifiedDate)).FirstOrDefault();
                 return date;
             }
         }
