@@ -141,10 +141,12 @@ namespace PelriNo.BO.UserSetting
                         string query2 = "SELECT TOP 1 Oid, Name FROM SecuritySystemRole WHERE Oid = @Oid and GCRecord is null";
                         object resultCount2 = Session.ExecuteScalar(query2, new string[] { "@Oid" }, new object[] { value.RoleId });
                         // ExecuteScalar returns the first column of the first row, which is Oid
-                        // here. It is parsed straight into the backing field, so no OnChanged
-                        // notification is raised for SystemRoleId on this path. If the value does
-                        // not parse, TryParse leaves the field as Guid.Empty.
-                        Guid.TryParse(resultCount2.ToString(), out fSystemRoleId);
+                        // here. It is parsed and stored through the SystemRoleId setter, so the
+                        // change is tracked. If the value does not parse, the id becomes
+                        // Guid.Empty.
+                        Guid parsedRoleId;
+                        Guid.TryParse(resultCount2.ToString(), out parsedRoleId);
+                        this.SystemRoleId = parsedRoleId;
                     }
                     else
                     {
