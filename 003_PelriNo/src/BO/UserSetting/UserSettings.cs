@@ -117,15 +117,16 @@ namespace PelriNo.BO.UserSetting
             set
             {
                 // A chosen user is looked up by its UserId, and the Oid that comes back is parsed
-                // into the backing id field. If the text does not parse as a Guid, TryParse sets
-                // the field to Guid.Empty.
+                // and assigned through SystemUserId. If the text does not parse as a Guid, the id
+                // is set to Guid.Empty.
                 if (value != null)
                 {
                     string sql = "SELECT TOP 1 Oid FROM SecuritySystemUser WHERE Oid = @Oid";
 
                     var result = Session.ExecuteScalar(sql, new[] { "@Oid" }, new object[] { value.UserId });
 
-                    Guid.TryParse(result.ToString(), out fUserId);
+                    Guid.TryParse(result.ToString(), out Guid parsedUserId);
+                    SystemUserId = parsedUserId;
                 }
                 else
                 {
