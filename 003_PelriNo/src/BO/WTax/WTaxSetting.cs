@@ -110,9 +110,8 @@ namespace PelriNo.BO.WTax {
             // Values assigned by XPO while loading or saving are ignored, so only user edits
             // create or change preset rows.
             if (!IsLoading && !IsSaving) {
-                // Relies on GetPresetAccount having created _PresetAccounts; the view reads the
-                // property before any edit, but a direct first call here would hit a null
-                // collection.
+                // Creates _PresetAccounts here too, since a first call may come before any read.
+                if (_PresetAccounts == null) _PresetAccounts = new XPCollection<WTaxPresetAccount>(Session);
                 var presetAccount = _PresetAccounts.Where(o => o.Id == (int) presetType).SingleOrDefault();
                 if (presetAccount == null) {
                     // The first assignment for a type creates its row; later ones reuse it.
