@@ -33,8 +33,8 @@ namespace BS.BO.POS
 		public override void AfterConstruction()
 		{
 			var ed = from o in Session.Query<POSAccountPreset>()
-					 select o.Pos;
-			this.Pos = ed.Max() + 1;
+					 select (Int32?)o.Pos;
+			this.Pos = (ed.Max() ?? 0) + 1;
 			base.AfterConstruction();
 		}
 
