@@ -90,7 +90,7 @@ namespace BS.BO.POS {
         }
         /// <summary>
         /// Each user default is applied only when its key is set, so a missing key keeps the value
-        /// assigned earlier. The DepositToId default fills BankChargesAccount here. Nothing changes
+        /// assigned earlier. The DepositToId default fills ReceiveAccount here. Nothing changes
         /// unless the personal-settings module is enabled and the user has a setting.
         /// </summary>
         private void SetUserDefaultSettings(DevExpress.ExpressApp.Security.ISecurityUserWithRoles user) {
@@ -103,7 +103,7 @@ namespace BS.BO.POS {
                 if(userDefaultValueSetting.CostCentreId != null) CostCentre = uow.GetObjectByKey<CostCentre>(userDefaultValueSetting.CostCentreId);
                 if(userDefaultValueSetting.LocationId != null) StockLocation = uow.GetObjectByKey<Stock.StockLocations>(userDefaultValueSetting.LocationId);
                 if(userDefaultValueSetting.SalesPersonId != null) SalesPerson = uow.GetObjectByKey<AR.SalesPersons>(userDefaultValueSetting.SalesPersonId);
-                if(userDefaultValueSetting.DepositToId != null) BankChargesAccount = uow.GetObjectByKey<GL.GLAccount>(userDefaultValueSetting.DepositToId);
+                if(userDefaultValueSetting.DepositToId != null) ReceiveAccount = uow.GetObjectByKey<GL.GLAccount>(userDefaultValueSetting.DepositToId);
             }
         }
         /// <summary>
