@@ -198,7 +198,7 @@ namespace BS.BO.POS
             // The backing field is written directly, so no change notification fires. The
             // timestamp is replaced on every save, not only the first.
             _fCreatedDateTime = DateTime.Now;
-            OnSaved();
+            base.OnSaving();
         }
         #endregion
     }
