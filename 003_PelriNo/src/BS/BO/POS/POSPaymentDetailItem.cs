@@ -336,6 +336,7 @@ namespace BS.BO.POS
 
             if (this.BankSetting != null && !string.IsNullOrEmpty(this.BankSetting.BankCharges))
             {
+                EnsureBankCharges();
                 // A value ending in "%" is a percentage of Amount, worked out by DiscountHelper.
                 // Otherwise it is a fixed amount, so "1.50" gives 1.50. Text that is not numeric
                 // makes decimal.Parse throw.
@@ -345,7 +346,7 @@ namespace BS.BO.POS
                 else
                     BankCharges.Amount = decimal.Parse(this.BankSetting.BankCharges);
             }
-            else
+            else if (BankCharges != null)
                 BankCharges.Amount = decimal.Zero;
 
             // Uses the name of the ISupportBankCharges member so views bound to it refresh.
