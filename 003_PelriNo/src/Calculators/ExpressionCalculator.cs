@@ -80,6 +80,7 @@ namespace PelriNo.Calculators {
                 result = eval.Evaluate(subject);
             }
             catch (Exception) {
+                throw;
             }
             return result;
         }
