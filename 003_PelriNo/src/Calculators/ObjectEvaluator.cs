@@ -104,7 +104,11 @@ namespace PelriNo.Calculators
         /// </summary>
         public void AddCalculator(ITypeInfo typeInfo, IMemberInfo member)
         {
-            if (!_calculators.ContainsKey(typeInfo)) _calculators[typeInfo] = new List<IEvaluateExpression>();
+            if (!_calculators.ContainsKey(typeInfo))
+            {
+                _calculators[typeInfo] = new List<IEvaluateExpression>();
+                CollectCalculators(typeInfo);
+            }
             List<IEvaluateExpression> calcList = _calculators[typeInfo];
             calcList.Add(EvaluateExpressionHelper.GetCalculator(typeInfo, member));
         }
