@@ -100,6 +100,8 @@ namespace PelriNo.Common.Calculators
                 if (fieldName == "TaxAmount")
                 {
                     var doc = InventoryHelper.GetAssociatedDoc(detailItem);
+                    if (doc == null)
+                        return 0M;
 
                     var previousDetailItem = doc.DetailItems.Where(o => o.Stock != null && o.Stock.ItemTypeCode != "D" && !o.Stock.IsBundled && o.Pos < currentItemPos).OrderByDescending(o => o.Pos).FirstOrDefault();
                     if (previousDetailItem != null)
