@@ -79,8 +79,8 @@ namespace PelriNo.Common.Calculators
                 }
                 else
                 {
-                    // The range starts at the group header before the previous subtotal.
-                    prevGroupPos = GetPreviousItemPosition(doc, prevSubtotalPos, "T");
+                    // The range starts at the group header of the current group.
+                    prevGroupPos = GetPreviousItemPosition(doc, currentPos, "T");
                     filterCriteria = "(Stock.ItemTypeCode Is Null Or Stock.ItemTypeCode = 'D') And Not IsBundled" +
                         string.Format(" And Pos > {0} And Pos < {1}", prevGroupPos, currentPos);
                 }
