@@ -49,10 +49,10 @@ namespace PelriNo.Common.Helpers
                 if (taxableDetailItem.TaxCode.GLAccount == null)
                     throw new TaxCodeGLAccountNotDefinedException(taxableDetailItem.TaxCode.Id, taxableDetailItem.TaxCode.TaxCode);
 
-                // Share already transferred, in base units: Transferred 4 of Qty 2 at rate 5 gives
-                // 0.4. A zero Qty or rate throws a divide-by-zero.
-                var adjustmentRate = (taxableDetailItem.Transferred / (taxableDetailItem.UOM.Rate * taxableDetailItem.Qty));
-                // With transfers, tax is scaled by that share: 10.00 at 0.4 gives 4.00; with none,
+                // Share not yet transferred, in base units: Transferred 4 of Qty 2 at rate 5 gives
+                // 0.6. A zero Qty or rate throws a divide-by-zero.
+                var adjustmentRate = 1m - (taxableDetailItem.Transferred / (taxableDetailItem.UOM.Rate * taxableDetailItem.Qty));
+                // With transfers, tax is scaled by that share: 10.00 at 0.6 gives 6.00; with none,
                 // the full tax is used.
                 var taxAmount = taxableDetailItem.Transferred > 0 ? AdjustmentHelper.RoundUp((taxableDetailItem.TaxAmount * adjustmentRate), 2, MidpointRounding.AwayFromZero) : taxableDetailItem.TaxAmount;
                 var taxAmountLocal = taxableDetailItem.Transferred > 0 ? AdjustmentHelper.RoundUp((taxableDetailItem.TaxAmountLocal * adjustmentRate), 2, MidpointRounding.AwayFromZero) : taxableDetailItem.TaxAmountLocal;
@@ -118,8 +118,8 @@ namespace PelriNo.Common.Helpers
                     // Invoiced base quantity over the DO line's base quantity: invoicing 3 of 10
                     // gives 0.3.
                     var adjustmentRate = (invoiceDetail.UOM.Rate * invoiceDetail.Qty) / (invoiceDetail.TransferLink.DeliveryOrderDetail.UOM.Rate * invoiceDetail.TransferLink.DeliveryOrderDetail.Qty);
-                    var taxAmount = AdjustmentHelper.RoundUp((invoiceDetail.TaxAmount * adjustmentRate), 2, MidpointRounding.AwayFromZero);
-                    var taxAmountLocal = AdjustmentHelper.RoundUp((invoiceDetail.TaxAmountLocal * adjustmentRate), 2, MidpointRounding.AwayFromZero);
+                    var taxAmount = AdjustmentHelper.RoundUp((invoiceDetail.TransferLink.DeliveryOrderDetail.TaxAmount * adjustmentRate), 2, MidpointRounding.AwayFromZero);
+                    var taxAmountLocal = AdjustmentHelper.RoundUp((invoiceDetail.TransferLink.DeliveryOrderDetail.TaxAmountLocal * adjustmentRate), 2, MidpointRounding.AwayFromZero);
 
                     var transferOutGstItem = new VatATCAccountDetailItem(invoiceDetail.Id)
                     {
