@@ -49,11 +49,17 @@ namespace PelriNo.Common
             if (modifiedObject.KnockoffAccount != account)
                 return true;
 
-            // A pay-for amount change clears only when the matched payment exceeds the new amount.
+            // A pay-for amount change clears only when the total matched payment exceeds the new amount.
             // For example, with 300 matched, going from 500 to 400 keeps the match, while going to
             // 250 clears it.
-            if (modifiedObject.Amount != amt && i.Payment > modifiedObject.Amount)
-                return true;
+            if (modifiedObject.Amount != amt)
+            {
+                decimal matched = decimal.Zero;
+                foreach (T m in new XPCollection<T>(session, new BinaryOperator("PayForId", modifiedObject.KnockoffRefId)))
+                    matched += m.Payment;
+                if (matched > modifiedObject.Amount)
+                    return true;
+            }
 
             if (modifiedObject.Doc != null)
             {
