@@ -43,7 +43,8 @@ namespace PelriNo.Common
             set
             {
                 ILookUpField o = Get(fieldName);
-                o = value;
+                if (o != null)
+                    List[List.IndexOf(o)] = value;
             }
         }
         public ILookUpField this[int index]
