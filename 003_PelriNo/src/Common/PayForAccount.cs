@@ -136,16 +136,17 @@ namespace PelriNo.Common
                             if (ExistMatchedDetail != null)
                             {
                                 DetailMatched = ExistMatchedDetail;
-                                item.SetPayForAccountDetail(DetailMatched, 0, fMatched, this);
+                                decimal paidElsewhere = session.Query<ARMatchedDetailData>().Where(o => o.PayForId == fPayFor.Doc.Id && o.PayForType == item.PayForType && o.PayForDocDetailId == item.PayForDocDetailId).ToList().Where(o => !ReferenceEquals(o, ExistMatchedDetail)).Sum(o => o.PayAmount);
+                                item.SetPayForAccountDetail(DetailMatched, paidElsewhere, fMatched, this);
                             }
                             else
                             {
-                                // A record found only through the session is counted as paid
-                                // before: its amount becomes the row's prior total. The row gets
+                                // Records found only through the session are counted as paid
+                                // before: their amounts become the row's prior total. The row gets
                                 // no detail record of its own, so its Payment starts at 0.
-                                ARMatchedDetailData matchedDetailObj = session.Query<ARMatchedDetailData>().SingleOrDefault(o => o.PayForId == fPayFor.Doc.Id && o.PayForType == item.PayForType && o.PayForDocDetailId == item.PayForDocDetailId);
-                                if (matchedDetailObj != null)
-                                    item.SetPayForAccountDetail(DetailMatched, matchedDetailObj.PayAmount, fMatched, this);
+                                List<ARMatchedDetailData> matchedDetailObjs = session.Query<ARMatchedDetailData>().Where(o => o.PayForId == fPayFor.Doc.Id && o.PayForType == item.PayForType && o.PayForDocDetailId == item.PayForDocDetailId).ToList();
+                                if (matchedDetailObjs.Count > 0)
+                                    item.SetPayForAccountDetail(DetailMatched, matchedDetailObjs.Sum(o => o.PayAmount), fMatched, this);
                                 else
                                     item.SetPayForAccountDetail(DetailMatched, 0, fMatched, this);
                             }
@@ -205,7 +206,7 @@ namespace PelriNo.Common
                     {
                         // Journal rows are limited to lines with a positive net foreign debit
                         // posted to the match's GL account.
-                        Objects = session.Query<JournalDetail>().Where(o=>o.Journal.Id==Doc.Id && o.NetDebitForeign>0 && o.GLAccount==MatchedData.GLAccount).Select(o => new PayForAccountDetail(session, o, false)).ToArray<PayForAccountDetail>();
+                        Objects = session.Query<JournalDetail>().Where(o=>o.Journal.Id==Doc.Id && o.NetDebitForeign>0 && o.GLAccount==MatchedData.GLAccount).Select(o => new PayForAccountDetail(session, o, true)).ToArray<PayForAccountDetail>();
                         isAR = true;
                     }
                     break;
@@ -431,6 +432,7 @@ namespace PelriNo.Common
                             {
                                 (fMatchedData as ARMatchedData).ARMatchedDetailData.DeleteObjectOnRemove = true;
                                 (fMatchedData as ARMatchedData).ARMatchedDetailData.BaseRemove(fMatchedDetailData as ARMatchedDetailData);
+                                fMatchedDetailData = null;
                             }
                         }
                     }
