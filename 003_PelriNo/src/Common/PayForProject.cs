@@ -64,7 +64,7 @@ namespace PelriNo.Common
                 }
                 // Example: matched 1,000 with rows of 600 and 250 gives 150. The result goes
                 // negative when the rows add up to more than the matched payment.
-                return fMatched.Payment - totalMatched;
+                return (fMatched != null ? fMatched.Payment : 0m) - totalMatched;
             }
             // The assigned value is discarded, and setting this only tells bound views to read the
             // computed value again.
