@@ -211,12 +211,14 @@ namespace PelriNo.Common
                         }
                         else
                         {
-                            // On an existing record only Payment is set, so PaymentLocal and
-                            // PayForAmountLocal stay at the zero written above.
+                            // On an existing record Payment, PaymentLocal and PayForAmountLocal
+                            // are set again from the new value.
                             if (p > b)
                                 value = b;
                          
                             fMatchedProjectData.Payment = value;
+                            fMatchedProjectData.PaymentLocal = AdjustmentHelper.RoundUp(value * fMatchedData.GetPaymentObject().Doc.CurrencyRate, 2, MidpointRounding.AwayFromZero);
+                            fMatchedProjectData.PayForAmountLocal = AdjustmentHelper.RoundUp(value * fDoc.CurrencyRate, 2, MidpointRounding.AwayFromZero);
                         }
                     }
                 }
@@ -233,6 +235,7 @@ namespace PelriNo.Common
                             {
                                 (fMatchedData as BO.AR.ARMatchedData).ARMatchedDataByProject.DeleteObjectOnRemove = true;
                                 (fMatchedData as BO.AR.ARMatchedData).ARMatchedDataByProject.BaseRemove(fMatchedProjectData as BO.AR.ARMatchedDataByProject); 
+                                fMatchedProjectData = null;
                             }
                         }
                         else
@@ -241,6 +244,7 @@ namespace PelriNo.Common
                             {
                                 (fMatchedData as BO.AP.APMatchedData).APMatchedDataByProject.DeleteObjectOnRemove = true;
                                 (fMatchedData as BO.AP.APMatchedData).APMatchedDataByProject.BaseRemove(fMatchedProjectData as BO.AP.APMatchedDataByProject); 
+                                fMatchedProjectData = null;
                             }
                         }
                     }
