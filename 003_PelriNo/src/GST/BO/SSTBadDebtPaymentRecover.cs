@@ -63,7 +63,7 @@ namespace PelriNo.GST.BO
             }
             set
             {
-                value = _Item.Company;
+                _Company = value;
             }
         }
         [Browsable(false)]
