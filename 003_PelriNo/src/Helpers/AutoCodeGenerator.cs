@@ -192,21 +192,20 @@ namespace PelriNo.Helpers
                         switch (formatCode)
                         {
                             case "{d}":
-                                // "{d}" becomes one "_" while the real day may have one or two
-                                // digits, so codes with the other width are not matched.
-                                str = str.Replace(formatCode, "_");
+                                // Day and month are fixed to the date so numbering restarts each day.
+                                str = str.Replace(formatCode, date.Day.ToString());
                                 break;
 
                             case "{dd}":
-                                str = str.Replace(formatCode, "__");
+                                str = str.Replace(formatCode, date.ToString("dd"));
                                 break;
 
                             case "{m}":
-                                str = str.Replace(formatCode, "_");
+                                str = str.Replace(formatCode, date.Month.ToString());
                                 break;
 
                             case "{mm}":
-                                str = str.Replace(formatCode, "__");
+                                str = str.Replace(formatCode, date.ToString("MM"));
                                 break;
 
                             case "{yy}":
@@ -453,15 +452,17 @@ namespace PelriNo.Helpers
                 //As this is the only link, the docode change cause the doccode out of sync with
                 //Some actual PDC docs
                 int matched = session.Query<ForeignAccountAdjustment>().Where(a => a.DocCode == possibleCode).Count();
-                // This is only one re-check. The second number comes from the adjustment table
-                // alone and is not checked against Journals again.
-                if (matched > 0)
+                // Repeats until the code is free in both the adjustment table and Journals.
+                while (matched > 0)
                 {
                     //increase 1 and regenerate the possible code as the DocCode has been taken by another foreign account adjustment
-                    nextSequence = GetNextSequence(session, formatString, "ForeignAccAdjustment", "DocCode",
-                                 date, startSequence, currentDocCode, resetMonthly);
+                    nextSequence = Math.Max(nextSequence + 1, GetNextSequence(session, formatString, "ForeignAccAdjustment", "DocCode",
+                                 date, startSequence, currentDocCode, resetMonthly));
 
                     possibleCode = GetTransactionCode(formatString, nextSequence, spaceHolder, date);
+                    matched = session.Query<ForeignAccountAdjustment>().Where(a => a.DocCode == possibleCode).Count()
+                        + Convert.ToInt32(session.ExecuteScalar(string.Format("Select Count(*) From {0} Where {1} = @p0", tableName, docCodeField),
+                            new QueryParameterCollection(new OperandValue(possibleCode))));
                 }
 
 
@@ -491,7 +492,7 @@ namespace PelriNo.Helpers
 
             // Also searches codes written under the CashSales format so that numbering continues
             // across a format change.
-            int nextSequence = GetNextSequence(session, formatString, setting.Format, tableName, docCodeField,
+            int nextSequence = GetNextSequence(session, formatString, setting?.Format, tableName, docCodeField,
                            date, startSequence, currentDocCode, resetMonthly);
 
             string possibleCode = GetTransactionCode(formatString, nextSequence, spaceHolder, date);
