@@ -35,10 +35,10 @@ namespace PelriNo.Helpers
             List<string> journals = new List<string>();
             foreach (SelectStatementResultRow row in badDebts.ResultSet[0].Rows)
             {
-                // GetObjectByKey is not checked for null here, unlike the credit note lookup
-                // further down. A missing relief record throws at the Journal access.
+                // GetObjectByKey is checked for null here, like the credit note lookup
+                // further down. A missing relief record is skipped.
                 BadDebtRelief badDebt = session.GetObjectByKey<BadDebtRelief>((Guid)row.Values[0]);
-                if (badDebt.Journal != null)
+                if (badDebt != null && badDebt.Journal != null)
                     journals.Add(badDebt.Journal.DocCode);
             }
             
