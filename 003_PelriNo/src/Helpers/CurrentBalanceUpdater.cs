@@ -42,15 +42,18 @@ namespace PelriNo.Helpers
         }
         public void BeginUpdate(Session session)
         {
-            // Repeated calls for a tracked session return early so handlers are not attached
-            // twice.
-            if (dict.ContainsKey(session)) return;
-            session.BeforeCommitTransaction += new SessionManipulationEventHandler(session_BeforeCommitTransaction);
-            session.AfterCommitTransaction += new SessionManipulationEventHandler(session_AfterCommitTransaction);
-            session.FailedCommitTransaction += new SessionOperationFailEventHandler(session_FailedCommitTransaction);
-            dict.Add(session, new List<object>());
-            if (stockbatch_dict.ContainsKey(session)) return;
-            stockbatch_dict.Add(session, new List<Tuple<object, object>>());
+            lock (lockObject)
+            {
+                // Repeated calls for a tracked session return early so handlers are not attached
+                // twice.
+                if (dict.ContainsKey(session)) return;
+                session.BeforeCommitTransaction += new SessionManipulationEventHandler(session_BeforeCommitTransaction);
+                session.AfterCommitTransaction += new SessionManipulationEventHandler(session_AfterCommitTransaction);
+                session.FailedCommitTransaction += new SessionOperationFailEventHandler(session_FailedCommitTransaction);
+                dict.Add(session, new List<object>());
+                if (stockbatch_dict.ContainsKey(session)) return;
+                stockbatch_dict.Add(session, new List<Tuple<object, object>>());
+            }
         }
         public bool UseBackgroundWorker { get; set; }
         /// <summary>
@@ -59,15 +62,18 @@ namespace PelriNo.Helpers
         /// </summary>
         public void EndUpdate(Session session)
         {
-            // The failed-commit handler is not detached here.
-            session.BeforeCommitTransaction -= new SessionManipulationEventHandler(session_BeforeCommitTransaction);
-            session.AfterCommitTransaction -= new SessionManipulationEventHandler(session_AfterCommitTransaction);
-            if (dict.ContainsKey(session))
-                dict[session].Clear();
-            dict.Remove(session);
-            if (stockbatch_dict.ContainsKey(session))
-                stockbatch_dict[session].Clear();
-            stockbatch_dict.Remove(session);
+            lock (lockObject)
+            {
+                // The failed-commit handler is not detached here.
+                session.BeforeCommitTransaction -= new SessionManipulationEventHandler(session_BeforeCommitTransaction);
+                session.AfterCommitTransaction -= new SessionManipulationEventHandler(session_AfterCommitTransaction);
+                if (dict.ContainsKey(session))
+                    dict[session].Clear();
+                dict.Remove(session);
+                if (stockbatch_dict.ContainsKey(session))
+                    stockbatch_dict[session].Clear();
+                stockbatch_dict.Remove(session);
+            }
         }
         static readonly object lockObject = new object();
         /// <summary>
@@ -77,6 +83,8 @@ namespace PelriNo.Helpers
         void session_BeforeCommitTransaction(object sender, SessionManipulationEventArgs e)
         {
             Session session = e.Session;
+            lock (lockObject)
+            {
             List<object> list = dict[session];
             var gls = session.GetObjectsToSave(false).OfType<GLTransaction>().Where(o => o.GLAccount != null);
             var gld = session.GetObjectsToDelete(false).OfType<GLTransaction>().Where(o => o.GLAccount != null);
@@ -92,6 +100,7 @@ namespace PelriNo.Helpers
             stsbatch_dict.AddRange(
                 sts.Where(o => o.StockBatchNumber != null).Union(std.Where(o => o.StockBatchNumber != null)).ToList().Select(o => new Tuple<object, object>(o.Stock, o.StockBatchNumber)).Distinct()
                 );
+            }
         }
         void session_AfterCommitTransaction(object sender, SessionManipulationEventArgs e)
         {
