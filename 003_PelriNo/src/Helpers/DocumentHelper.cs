@@ -29,10 +29,10 @@ namespace PelriNo.Helpers
         /// </summary>
         public static Type GetDocumentTypeByKey(object keyOrUniqueCode)
         {
-			// The integration types are resolved by name at run time. Type.GetType returns null
+			// The integration types are resolved by name at run time. The lookup returns null
 			// when their assembly is not loaded, so MBCB and JP then resolve to null.
-			Type typeMaybank2e = Type.GetType("BS.Integrations.BO.Maybank2eDataExport");
-			Type typeJomPay = Type.GetType("BS.Integrations.BO.JomPayDataExport");
+			Type typeMaybank2e = FindLoadedType("BS.Integrations.BO.Maybank2eDataExport");
+			Type typeJomPay = FindLoadedType("BS.Integrations.BO.JomPayDataExport");
 
 			// Opens its own short-lived session, separate from any caller's unit of work.
 			using (Session session = new Session())
@@ -130,6 +130,20 @@ namespace PelriNo.Helpers
 					case "JP":
 						return typeJomPay;
 				}
+            }
+            return null;
+        }
+
+        private static Type FindLoadedType(string fullName)
+        {
+            Type type = Type.GetType(fullName);
+            if (type != null)
+                return type;
+            foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                type = assembly.GetType(fullName);
+                if (type != null)
+                    return type;
             }
             return null;
         }
