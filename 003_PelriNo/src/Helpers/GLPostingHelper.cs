@@ -422,8 +422,8 @@ namespace PelriNo.Helpers
 			return detailItems;
 		}
 		/// <summary>
-		/// A persistent detail line without a key has its key set to Guid.Empty here. Only the
-		/// document itself receives a new Guid.
+		/// A persistent detail line without a key receives a new Guid here, as does the
+		/// document itself.
 		/// </summary>
 		private static void AssignPrimaryKey(Session session, IAccountDoc doc, IAccountDetailItem[] detailItems)
 		{
@@ -441,7 +441,7 @@ namespace PelriNo.Helpers
 				{
 					if (((IAccountDetailItem)objLine).Id == Guid.Empty)
 					{
-						session.SetKeyValue(objLine, Guid.Empty);
+						session.SetKeyValue(objLine, Guid.NewGuid());
 					}
 				}
 			}
@@ -1481,7 +1481,7 @@ namespace PelriNo.Helpers
 				//for MYSST to be totally separate with MYWTax
 				if (GlobalData.CountryCode == "MY" && doc is ISelfBearWTax && (doc as ISelfBearWTax).IsSelfBearWTax)
 				{
-					wtaxItems = wtaxItems.Where(a => a.WTaxCode.Code != "ROYALTY-10%" && a.WTaxCode.SelfBearWTaxAccount == null);
+					wtaxItems = wtaxItems.Where(a => a.WTaxCode != null && a.WTaxCode.Code != "ROYALTY-10%" && a.WTaxCode.SelfBearWTaxAccount == null);
 				}
 
 				foreach (var detailItem in wtaxItems)
