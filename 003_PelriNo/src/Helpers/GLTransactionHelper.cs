@@ -48,7 +48,7 @@ namespace PelriNo.Helpers
                         // zero, or when the line is matched to withholding tax and the document
                         // has no WTax date yet.
                         var glTransaction = CreateGLTransaction(session, doc, item);
-                        if (doc is ARReceipt || doc is APPayment)
+                        if (glTransaction != null && (doc is ARReceipt || doc is APPayment))
                         {
                             // The class info decides DocType and TableType. A persistent item uses
                             // its own class, while a non-persistent item falls back to the
@@ -329,8 +329,8 @@ namespace PelriNo.Helpers
                 var data = session.QueryInTransaction<SSTMatched>().Where(o => o.ReceiptDetail.Id == item.Id || o.JournalDetail.Id == item.Id).FirstOrDefault();
                 if (item is ITaxableAccountDetailItem)
                 {
-                    // For receipts and journals, service tax is posted only for matched lines. For
-                    // every other document type, it is posted only for unmatched lines.
+                    // Receipts and journals post service tax for matched lines here and for
+                    // unmatched lines below; other document types post it for unmatched lines.
                     if ((doc is ARReceipt || doc is Journal) && data != null)
                     {
                         var tc = (item as ITaxableAccountDetailItem).TaxCode;
@@ -793,7 +793,7 @@ namespace PelriNo.Helpers
 
                         // Only detail items with the same qualifying code are summed. If there are
                         // none, both entries carry zero amounts.
-                        var tempWTax = gl.DetailItems.OfType<IWTax>().Where(a => a.WTaxCode.Code == "ROYALTY-10%" && a.WTaxCode.SelfBearWTaxAccount != null);
+                        var tempWTax = gl.DetailItems.OfType<IWTax>().Where(a => a.WTaxCode != null && a.WTaxCode.Code == "ROYALTY-10%" && a.WTaxCode.SelfBearWTaxAccount != null);
                         decimal totalWTaxAmount = tempWTax.Sum(a => a.WTaxAmount);
                         decimal totalWTaxLocalAmount = tempWTax.Sum(a => a.WTaxAmountLocal);
 
