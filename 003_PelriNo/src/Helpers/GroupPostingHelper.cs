@@ -39,8 +39,8 @@ namespace PelriNo.Helpers {
             // and that line keeps the first Id.
             var posted = new List<WTaxAccountDetailItem>();
             foreach (var g in refItems) {
-                // This match leaves out WTaxRate, while the groupItems filter below includes it.
-                if (posted.Any(o => o.GLAccount == g.GLAccount && o.Project == g.Project && o.Department == g.Department && o.CostCentre == g.CostCentre && o.TaxCode == g.TaxCode && o.TaxRate == g.TaxRate && o.IsTaxInclusive == g.IsTaxInclusive && o.TaxClass == g.TaxClass && o.TaxClassValue == g.TaxClassValue && o.WTaxCode == g.WTaxCode))
+                // This match compares WTaxRate, as the groupItems filter below does.
+                if (posted.Any(o => o.GLAccount == g.GLAccount && o.Project == g.Project && o.Department == g.Department && o.CostCentre == g.CostCentre && o.TaxCode == g.TaxCode && o.TaxRate == g.TaxRate && o.IsTaxInclusive == g.IsTaxInclusive && o.TaxClass == g.TaxClass && o.TaxClassValue == g.TaxClassValue && o.WTaxCode == g.WTaxCode && o.WTaxRate == g.WTaxRate))
                     continue;
                 var item = new WTaxAccountDetailItem(g.Id) {
                     CostCentre = g.CostCentre,
@@ -436,9 +436,9 @@ namespace PelriNo.Helpers {
                            group o by new { o.Id, o.GLAccount, o.Project, o.Department, o.CostCentre, o.TaxCode, o.TaxRate, o.IsTaxInclusive, o.TaxClass, o.TaxClassValue, o.WTaxCode, o.WTaxRate, o.ATCCode } into g select g.Key;
             var posted = new List<VatATCWTaxAccountDetailItem>();
             foreach (var g in refItems) {
-                // As in GroupWTaxDetailItems, WTaxRate is not compared here, while the groupItems
+                // As in GroupWTaxDetailItems, WTaxRate is compared here, as the groupItems
                 // filter compares it.
-                if (posted.Any(o => o.GLAccount == g.GLAccount && o.Project == g.Project && o.Department == g.Department && o.CostCentre == g.CostCentre && o.TaxCode == g.TaxCode && o.TaxRate == g.TaxRate && o.IsTaxInclusive == g.IsTaxInclusive && o.TaxClass == g.TaxClass && o.TaxClassValue == g.TaxClassValue && o.WTaxCode == g.WTaxCode && o.ATCCode == g.ATCCode))
+                if (posted.Any(o => o.GLAccount == g.GLAccount && o.Project == g.Project && o.Department == g.Department && o.CostCentre == g.CostCentre && o.TaxCode == g.TaxCode && o.TaxRate == g.TaxRate && o.IsTaxInclusive == g.IsTaxInclusive && o.TaxClass == g.TaxClass && o.TaxClassValue == g.TaxClassValue && o.WTaxCode == g.WTaxCode && o.WTaxRate == g.WTaxRate && o.ATCCode == g.ATCCode))
                     continue;
                 var item = new VatATCWTaxAccountDetailItem(g.Id) {
                     CostCentre = g.CostCentre,
