@@ -474,16 +474,14 @@ namespace PelriNo.Helpers
                 // filled from Oid so that the picker can bind to a string value member.
                 LoadData(_dtSysaVelUsers, "Select * From SecuritySystemUser");
                 if (!_dtSysaVelUsers.Columns.Contains("UserId"))
-                {
                     _dtSysaVelUsers.Columns.Add("UserId", typeof(string)).ColumnMapping = MappingType.Hidden;
-                    foreach (DataRow dataRow in _dtSysaVelUsers.Rows)
-                    {
-                        dataRow["UserId"] = dataRow["Oid"].ToString();
-                    }
-                    // The filled UserId values are accepted so that the table does not report the
-                    // rows as modified.
-                    _dtSysaVelUsers.AcceptChanges();
+                foreach (DataRow dataRow in _dtSysaVelUsers.Rows)
+                {
+                    dataRow["UserId"] = dataRow["Oid"].ToString();
                 }
+                // The filled UserId values are accepted so that the table does not report the
+                // rows as modified.
+                _dtSysaVelUsers.AcceptChanges();
                 if (lf.LookUpSource.DataSource.Equals(_dtSysaVelUsers)) lf.LookUpSource.DataSource = _dtSysaVelUsers;
             };
             lf.Caption = "User Name";
@@ -544,10 +542,10 @@ namespace PelriNo.Helpers
             get
             {
                 var lf = GetLookUpFieldInfo(TableType.GLAccounts);
-                lf.PopupFilterString = GetSpecialAccountFilter(GLAccountType.Leaf, false, SAType.DAC,
+                lf.PopupFilterString = GetSpecialAccountFilter(GLAccountType.Both, false, SAType.DAC,
                     SAType.CCAC, SAType.SAC, SAType.OST, SAType.CST);
-                // The JournalEntry filter is built with Leaf, so it already ends with IsSubAccount
-                // = True. Appending IsSubAccount = False makes the filter contradict itself.
+                // The JournalEntry filter is built with Both, so it has no sub-account clause and
+                // the appended IsSubAccount = False decides it.
                 lf.PopupFilterString += " AND IsSubAccount = False";
                 return lf;
             }
@@ -1430,9 +1428,8 @@ namespace PelriNo.Helpers
                 var date = DateTime.Now;
                 var format = formatObj == null ? "" : formatObj.ToString();
                 var fillChar = fillCharObj == null ? "" : fillCharObj.ToString();
-                // A DB NULL is a DBNull, not null, so a null NextNumber reaches Convert.ToInt32
-                // and throws instead of falling back to 1.
-                var nextNumber = nextNumObj == null ? 1 : Convert.ToInt32(nextNumObj);
+                // A DB NULL is a DBNull, not null, so it is tested as well and falls back to 1.
+                var nextNumber = nextNumObj == null || nextNumObj == DBNull.Value ? 1 : Convert.ToInt32(nextNumObj);
                 var sample = TransactionCodeHelper.GetTransactionCode(format, nextNumber, fillChar, date, "", "");
                 row["Sample"] = sample;
             }
@@ -1455,7 +1452,7 @@ namespace PelriNo.Helpers
                 var date = DateTime.Now;
                 var format = formatObj == null ? "" : formatObj.ToString();
                 var fillChar = fillCharObj == null ? "" : fillCharObj.ToString();
-                var nextNumber = nextNumObj == null ? 1 : Convert.ToInt32(nextNumObj);
+                var nextNumber = nextNumObj == null || nextNumObj == DBNull.Value ? 1 : Convert.ToInt32(nextNumObj);
                 var sample = TransactionCodeHelper.GetTransactionCode(format, nextNumber, fillChar, date, "", "");
                 row["Sample"] = sample;
             }
@@ -1478,7 +1475,7 @@ namespace PelriNo.Helpers
                 var date = DateTime.Now;
                 var format = formatObj == null ? "" : formatObj.ToString();
                 var fillChar = fillCharObj == null ? "" : fillCharObj.ToString();
-                var nextNumber = nextNumObj == null ? 1 : Convert.ToInt32(nextNumObj);
+                var nextNumber = nextNumObj == null || nextNumObj == DBNull.Value ? 1 : Convert.ToInt32(nextNumObj);
                 var sample = TransactionCodeHelper.GetTransactionCode(format, nextNumber, fillChar, date, "", "");
                 row["Sample"] = sample;
             }
@@ -1607,18 +1604,23 @@ namespace PelriNo.Helpers
             if (_queue.Contains(dataTable)) return;
             _queue.Add(dataTable);
 
-            // Clear keeps the existing columns. Fill then adds only the columns the table lacks,
-            // so extra columns added after a load (Sample, UserId) survive later reloads.
-            dataTable.Clear();
-            using (IDbConnection cn = ConnectionHelper.CreateConnection())
+            try
             {
-                using (SqlDataAdapter adpCurrency = new SqlDataAdapter(sql, (SqlConnection)cn))
+                // Clear keeps the existing columns. Fill then adds only the columns the table lacks,
+                // so extra columns added after a load (Sample, UserId) survive later reloads.
+                dataTable.Clear();
+                using (IDbConnection cn = ConnectionHelper.CreateConnection())
                 {
-                    adpCurrency.Fill(dataTable);
+                    using (SqlDataAdapter adpCurrency = new SqlDataAdapter(sql, (SqlConnection)cn))
+                    {
+                        adpCurrency.Fill(dataTable);
+                    }
                 }
-                // Removal sits inside the using but outside any finally. If Fill throws, the table
-                // stays in _queue and every later LoadData or DelayLoadData call for it returns
-                // without loading.
+            }
+            finally
+            {
+                // The table leaves the queue in finally, so a failed query does not block every
+                // later load of it.
                 _queue.Remove(dataTable);
             }
         }
