@@ -107,15 +107,15 @@ namespace PelriNo.Helpers
 
         /// <summary>
         /// A row counts as blank when every editable, visible, persistent reference or string
-        /// member is null or points back to the master. Numbers, flags, Guids and enums are ignored
-        /// because they always hold a value.
+        /// member is null or points back to the master. Numbers, flags, Guids, enums and other
+        /// non-nullable values are ignored because they always hold a value.
         /// </summary>
         private static bool IsEmptyItem(object masterObject, ITypeInfo typeInfo, object obj)
         {
             IEnumerable<IMemberInfo> memberInfos = typeInfo.Members.Where(o => o.IsPersistent && !o.IsReadOnly && o.IsPublic && o.IsVisible
                 && o.MemberType != typeof(bool) && o.MemberType != typeof(bool?)
                 && o.MemberType != typeof(decimal) && o.MemberType != typeof(double) && o.MemberType != typeof(int) && o.MemberType != typeof(Guid)
-                && !o.MemberType.IsEnum);
+                && !o.MemberType.IsEnum && !(o.MemberType.IsValueType && Nullable.GetUnderlyingType(o.MemberType) == null));
             foreach (IMemberInfo memberInfo in memberInfos)
             {
                 object val = memberInfo.GetValue(obj);
