@@ -275,6 +275,9 @@ namespace PelriNo.Helpers
                     // added to it. It is not built from AmountLocal, so it can differ from
                     // NetAmountLocal by rounding.
                     transaction.NetAmountLocalWithDp = (detail as ISupportAmount).Amount * rate + (detail as ILandingCost).CostALocal + (detail as ILandingCost).CostBLocal + (detail as ILandingCost).CostCLocal + (detail as ILandingCost).CostDLocal;
+                    transaction.TaxExclusiveAmount = (detail as ISupportAmount).Amount + (detail as ILandingCost).CostA + (detail as ILandingCost).CostB + (detail as ILandingCost).CostC + (detail as ILandingCost).CostD;
+                    transaction.TaxExclusiveAmountLocal = (detail as ISupportAmount).AmountLocal + (detail as ILandingCost).CostALocal + (detail as ILandingCost).CostBLocal + (detail as ILandingCost).CostCLocal + (detail as ILandingCost).CostDLocal;
+                    transaction.TaxExclusiveAmountLocalWithDp = (detail as ISupportAmount).Amount * rate + (detail as ILandingCost).CostALocal + (detail as ILandingCost).CostBLocal + (detail as ILandingCost).CostCLocal + (detail as ILandingCost).CostDLocal;
                 }
 
                 // When the line has its own net amount, it replaces the values just derived from
