@@ -300,8 +300,8 @@ namespace PelriNo.Helpers
                 {
                     TaxCodeChildLinks taxCtr = item.TaxCode.TaxCodeChildLinksCollection[i];
                     TaxCodes taxCode = taxCtr.TaxCode;
-                    if (!session.IsNewObject(taxCode) && !session.IsObjectToSave(item.TaxCode) && taxCode.GLAccount == null)
-                        taxCode = session.GetObjectByKey<TaxCodes>(item.TaxCode.Id, true);
+                    if (!session.IsNewObject(taxCode) && !session.IsObjectToSave(taxCode) && taxCode.GLAccount == null)
+                        taxCode = session.GetObjectByKey<TaxCodes>(taxCode.Id, true);
                     if (taxCode != null && taxCode.PostGSTExpenseToSameAccount && (taxCode.TaxDescription == TaxDescription.BL || taxCode.TaxDescription == TaxDescription.TXN43 || taxCode.TaxDescription == TaxDescription.PT || taxCode.TaxDescription == TaxDescription.ESVT))
                         return null;
 
