@@ -11,14 +11,14 @@ namespace PelriNo.Helpers
     public class TransactionCodeFormat
     {
         /// <summary>
-        /// The left join plus ordering puts a row saved by the current user ahead of the default; a
-        /// NULL LastSavedUserId sorts last under DESC, so the default wins only when no user row
+        /// The left join plus ordering puts a row saved by the current user ahead of the default; rows
+        /// saved by other users or with no detail sort after it, so the default wins only when no user row
         /// matches.
         /// </summary>
         internal const string QuerySql = @"SELECT TOP 1 TC.TableId ,TC.Format ,TC.SuffixFillChar ,TC.DateType ,TC.ResetMonthly ,
 TC.UseProjectCode ,TC.UseCounterCode, TC.NextNumber FROM dbo.TransactionCodes TC LEFT JOIN dbo.TransactionCodeDetails TCD ON TCD.TransactionCodeId = TC.Id
 WHERE TC.TableId = @p0 AND (TCD.LastSavedUserId = @p1 OR TC.IsDefault = 1)
-ORDER BY TCD.LastSavedUserId DESC, TC.IsDefault DESC";
+ORDER BY CASE WHEN TCD.LastSavedUserId = @p1 THEN 0 ELSE 1 END, TC.IsDefault DESC";
         public PelriNo.Common.TableType TableId { get; set; }
         public string Format { get; set; }
         public string SuffixFillChar { get; set; }
