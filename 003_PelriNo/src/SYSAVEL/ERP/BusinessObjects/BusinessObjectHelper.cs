@@ -81,9 +81,9 @@ namespace SYSAVEL.ERP.BusinessObjects
                 }
                 catch
                 {
-                    // Any error, such as a bad column name or a failed connection, yields an empty
-                    // list, so a failure looks the same as finding no rows.
-                    return new List<TBusinessObject>();
+                    // Any error, such as a bad column name or a failed connection, is passed on to
+                    // the caller, so a failure is not mistaken for finding no rows.
+                    throw;
                 }
             }
         }
@@ -223,9 +223,11 @@ namespace SYSAVEL.ERP.BusinessObjects
                     else fieldNames.Add(stmt);
                 }
 
+                if (wcs.Count == 0)
+                    throw new InvalidOperationException(typeof(TBusinessObject).Name + " has no primary-key property");
                 cmd.CommandText = string.Format("UPDATE {0} SET {1}", tableName, string.Join(",", fieldNames));
-                // Without any key property the UPDATE has no WHERE clause and changes every row.
-                // The {0} argument is ignored by the format.
+                // A type without any key property is rejected above, so the UPDATE always has a
+                // WHERE clause. The {0} argument is ignored by the format.
                 if (wcs.Count > 0) cmd.CommandText += string.Format(" WHERE {1}", tableName, string.Join(" AND ", wcs));
 
                 var returnValue = cmd.ExecuteNonQuery();
@@ -310,9 +312,9 @@ namespace SYSAVEL.ERP.BusinessObjects
                     {
                         char ch = str[i];
                         var uc = char.GetUnicodeCategory(ch);
-                        // A string becomes NVarChar only if it holds an OtherLetter character;
-                        // other non-ASCII text, such as accented Latin letters, stays VarChar.
-                        if (uc == System.Globalization.UnicodeCategory.OtherLetter)
+                        // A string becomes NVarChar if it holds an OtherLetter character or any
+                        // other non-ASCII character; plain ASCII text stays VarChar.
+                        if (uc == System.Globalization.UnicodeCategory.OtherLetter || ch > '\u007F')
                         {
                             parameter.SqlDbType = SqlDbType.NVarChar;
                             break;
@@ -373,7 +375,7 @@ namespace SYSAVEL.ERP.BusinessObjects
                     if (propertyInfo.PropertyType == typeof(String)) value = dataReader.GetString(ordinal);
                     else if (propertyInfo.PropertyType == typeof(Boolean)) value = dataReader.GetBoolean(ordinal);
                     else if (propertyInfo.PropertyType == typeof(Byte)) value = dataReader.GetByte(ordinal);
-                    else if (propertyInfo.PropertyType == typeof(Char)) value = dataReader.GetChar(ordinal);
+                    else if (propertyInfo.PropertyType == typeof(Char)) value = dataReader.GetString(ordinal)[0];
                     else if (propertyInfo.PropertyType == typeof(DateTime)) value = dataReader.GetDateTime(ordinal);
                     else if (propertyInfo.PropertyType == typeof(Decimal)) value = dataReader.GetDecimal(ordinal);
                     else if (propertyInfo.PropertyType == typeof(Double)) value = dataReader.GetDouble(ordinal);
