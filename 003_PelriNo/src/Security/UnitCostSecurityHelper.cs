@@ -20,7 +20,7 @@ namespace PelriNo.Security
             }
             catch
             {
-                return true;
+                return false;
             }
         }
         public static bool CanView()
@@ -32,7 +32,7 @@ namespace PelriNo.Security
             }
             catch
             {
-                return true;
+                return false;
             }
         }
         public static bool CanChangeUnitCost(IObjectSpace objectSpace, Type type)
@@ -44,7 +44,7 @@ namespace PelriNo.Security
             }
             catch
             {
-                return true;
+                return false;
             }
         }
         public static string[] PurchaseCostPropertyNames => new string[] { "CostA"
