@@ -16,10 +16,10 @@ public class RuleIsTransferredAttribute : RuleCriteriaAttribute
     /// <summary>
     /// Initializes a new instance of the RuleIsTransferredAttribute class.
     /// </summary>
-    public RuleIsTransferredAttribute() : base(DefaultContexts.Delete, "Transferred > 0")
+    public RuleIsTransferredAttribute() : base(DefaultContexts.Delete, "Transferred <= 0")
     {
         // The rule only targets objects with Transferred above zero, and the rule criteria
-        // requires the same condition, so every targeted object satisfies it.
+        // requires the opposite condition, so every targeted object raises the warning.
         TargetCriteria = "Transferred > 0";
         CustomMessageTemplate = "Item is already transferred!";
         ResultType = ValidationResultType.Warning;
