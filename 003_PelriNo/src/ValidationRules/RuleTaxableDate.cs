@@ -123,11 +123,14 @@ namespace PelriNo.ValidationRules
                 if (recursive && !isNew)
                 {
                     object key = session.GetKeyValue(targetObject);
-                    object refetchedObject = session.GetObjectByKey(targetObject.GetType(), key);
-                    var bObj = this.TargetMember.GetValue(refetchedObject);
-                    // A null stored date becomes MinValue, which is then checked as 1899-01-01.
-                    if (refetchedObject != null)
-                        return IsInValidCore(session, refetchedObject, bObj != null ? (DateTime)bObj : DateTime.MinValue, false);
+                    using (Session freshSession = new Session(session.DataLayer))
+                    {
+                        object refetchedObject = freshSession.GetObjectByKey(targetObject.GetType(), key);
+                        var bObj = this.TargetMember.GetValue(refetchedObject);
+                        // A null stored date becomes MinValue, which is then checked as 1899-01-01.
+                        if (refetchedObject != null)
+                            return IsInValidCore(freshSession, refetchedObject, bObj != null ? (DateTime)bObj : DateTime.MinValue, false);
+                    }
                 }
             }
 
