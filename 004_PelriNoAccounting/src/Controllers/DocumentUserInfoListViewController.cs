@@ -85,7 +85,7 @@ namespace PelriNo.Accounting.Controllers
             {
                 var column = e.Item as DevExpress.ExpressApp.Editors.ColumnWrapper;
                 if (column != null && (column.Id == "LastModifiedUser" || column.Id == "LastModifiedDate"))
-                    e.AppearanceObject.Visibility = (isEnabled ? ViewItemVisibility.ShowEmptySpace : ViewItemVisibility.Show);
+                    e.AppearanceObject.Visibility = (isEnabled ? ViewItemVisibility.Show : ViewItemVisibility.ShowEmptySpace);
             }
         }
     }
