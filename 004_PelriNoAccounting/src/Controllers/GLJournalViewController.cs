@@ -96,11 +96,11 @@ namespace PelriNo.Accounting.Controllers
                     }).ToList();
 
 
-                    // Every original line in a merged group's dimensions is removed, not just the
-                    // tax lines, so the merged row stands in for all of them; ToList copies the
+                    // Only the tax lines in a merged group's dimensions are removed, so the merged
+                    // row stands in for them and other lines keep their own rows; ToList copies the
                     // matches first because the list is changed inside the loop.
                     foreach (var amt3 in consolidTransactions)
-                        foreach (var amt4 in allTransactions.Where(a => a.GLAccount == amt3.GLAccount && a.Project == amt3.Project && a.CostCentre == amt3.CostCentre && a.Department == amt3.Department).ToList())
+                        foreach (var amt4 in tax.Where(a => a.GLAccount == amt3.GLAccount && a.Project == amt3.Project && a.CostCentre == amt3.CostCentre && a.Department == amt3.Department).ToList())
                             allTransactions.Remove(amt4);
                     foreach (var amt5 in consolidTransactions)
                         allTransactions.Add(amt5);
