@@ -81,6 +81,7 @@ namespace PelriNo.Accounting.Controllers
                         else
                         {
                             (Application as ISysaVelApplication).ShowInformation(templateInformation);
+                            e.Cancel = true;
                         }
 
                     }
