@@ -87,16 +87,18 @@ namespace PelriNo.Accounting.Controllers
                 }
             }
 
-            // Assumes the controller runs inside a nested frame whose parent is a detail view. The
-            // dialog then uses that view's edit mode.
-            DetailView dview = (this.Frame as NestedFrame).ViewItem.View as DetailView;
+            // In a nested frame the dialog uses the parent detail view's edit mode; in a root frame
+            // it uses the current view's edit mode when that view is a detail view.
+            NestedFrame nestedFrame = this.Frame as NestedFrame;
+            DetailView dview = nestedFrame != null ? nestedFrame.ViewItem.View as DetailView : View as DetailView;
             SetForexGainLossPostingDate setPostingDate = new SetForexGainLossPostingDate() { Items = matchedDetails };
             DialogController dlc = new DialogController();
             dlc.SaveOnAccept = false;            
 
             ShowViewParameters showViewParameters = new ShowViewParameters();
             DetailView createdView = Application.CreateDetailView(ObjectSpace, setPostingDate, false);
-            createdView.ViewEditMode = dview.ViewEditMode;
+            if (dview != null)
+                createdView.ViewEditMode = dview.ViewEditMode;
             showViewParameters.CreatedView = createdView;
             showViewParameters.TargetWindow = TargetWindow.NewModalWindow;
             showViewParameters.Controllers.Add(dlc);
