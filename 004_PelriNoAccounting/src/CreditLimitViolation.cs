@@ -329,9 +329,9 @@ namespace PelriNo.Accounting
                 var amountInDO = excludeDOCreditControl ? decimal.Zero : GetAmountInDO(session, docId);
                 OutstandingInSO = amountInSO;
                 OutstandingInDO = amountInDO;
-                OutstandingInAR = GetOutstanding(session, debtor.Id, docId);
-                OutstandingInPDCheque = (decimal)session.ExecuteScalar(
-                    string.Format("Select IsNull(SUM(NetTotalAmountLocal),0) from Receipts where IsPostDatedCheque = 1 and DebtorId = '{0}' ", Doc.Debtor.Id));
+                OutstandingInAR = debtor != null ? GetOutstanding(session, debtor.Id, docId) : decimal.Zero;
+                OutstandingInPDCheque = debtor != null ? (decimal)session.ExecuteScalar(
+                    string.Format("Select IsNull(SUM(NetTotalAmountLocal),0) from Receipts where IsPostDatedCheque = 1 and DebtorId = '{0}' ", Doc.Debtor.Id)) : decimal.Zero;
 
                 OverdueDays = creditControl.OverDueDays;
                 // Zero or less months becomes -1. The overdue query keeps rows whose DATEDIFF in
@@ -343,7 +343,7 @@ namespace PelriNo.Accounting
 
                 // Overdue is measured against TransDate, while the outstanding AR total takes
                 // AccountDateHelper.Today().
-                OverdueInAR = GetOverdue(session, debtor.Id, docId, OverdueMonths, OverdueDays, TransDate);
+                OverdueInAR = debtor != null ? GetOverdue(session, debtor.Id, docId, OverdueMonths, OverdueDays, TransDate) : decimal.Zero;
 
                 // Suspension is checked only after all amounts are loaded, so the dialog still
                 // shows the figures. It then ends the save whatever the limits are.
