@@ -56,7 +56,7 @@ namespace PelriNo.GL.Win.Controllers
                     DevExpress.ExpressApp.ListView childListView = li.Frame.View as DevExpress.ExpressApp.ListView;
                     ColumnsListEditor dle = childListView.Editor as ColumnsListEditor;
                     GridListEditor gle = childListView.Editor as GridListEditor;
-                    GridView gridView = gle.GridView;
+                    GridView gridView = gle != null ? gle.GridView : null;
 
                     CashFlowForecastAdvisor obj = this.ViewCurrentObject;
                     if (dle != null)
