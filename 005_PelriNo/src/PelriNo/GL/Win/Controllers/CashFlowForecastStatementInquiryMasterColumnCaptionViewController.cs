@@ -113,7 +113,7 @@ namespace PelriNo.GL.Win.Controllers
                             ColumnsListEditor listEditor = lv.Editor as ColumnsListEditor;
 
                             GridListEditor gridListEditor = lv.Editor as GridListEditor;
-                            GridView grid = gridListEditor.GridView;
+                            GridView grid = gridListEditor?.GridView;
 
                             CashFlowForecastStatementFilter filter = ViewCurrentObject;
                             if (listEditor != null)
