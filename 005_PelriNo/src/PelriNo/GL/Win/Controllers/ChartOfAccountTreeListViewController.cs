@@ -151,24 +151,28 @@ namespace PelriNo.GL.Win.Controllers
                 ObjectTreeListNode oldParentNode = (ObjectTreeListNode) node.ParentNode;
                 ObjectTreeListNode newParentNode = targetNode;
                 // Node reloads stay locked while the tree items are relinked. The lock is released
-                // only after both parents are rebuilt.
+                // once both parents are rebuilt, or when the move fails.
                 treeList.LockReloadNodes();
+                try
+                {
+                    ObjectSpace.CommitChanges();
 
-                // The in-memory tree items are relinked to match the new ParentId. Removing from
-                // the old parent first keeps the item from sitting under two parents.
-                nodeStoredDataObject.Parent.Children.Remove(nodeStoredDataObject);
-                targetNodeStoredDataObject.Children.Add(nodeStoredDataObject);
-                nodeStoredDataObject.Parent = targetNodeStoredDataObject;
-
-                ObjectSpace.CommitChanges();
+                    // The in-memory tree items are relinked to match the new ParentId. Removing from
+                    // the old parent first keeps the item from sitting under two parents.
+                    nodeStoredDataObject.Parent.Children.Remove(nodeStoredDataObject);
+                    targetNodeStoredDataObject.Children.Add(nodeStoredDataObject);
+                    nodeStoredDataObject.Parent = targetNodeStoredDataObject;
 
 
-                // Both parents are rebuilt, so the node leaves the old branch and appears under
-                // the new one.
-                treeList.ReBuildChildNodes(oldParentNode);
-                treeList.ReBuildChildNodes(newParentNode);
-
-                treeList.UnlockReloadNodes();
+                    // Both parents are rebuilt, so the node leaves the old branch and appears under
+                    // the new one.
+                    treeList.ReBuildChildNodes(oldParentNode);
+                    treeList.ReBuildChildNodes(newParentNode);
+                }
+                finally
+                {
+                    treeList.UnlockReloadNodes();
+                }
 
                 //  Focus the corresponding node automatically:
                 foreach (ObjectTreeListNode child in newParentNode.Nodes)
