@@ -140,7 +140,7 @@ namespace PelriNo.GL.Win.Controllers
     }
 
     /// <summary>
-    /// A single left click on a row value opens the ledger for that account, from the period's
+    /// A single left click on an account code column value opens the ledger for that account, from the period's
     /// first date to the report date.
     /// </summary>
     public class MonthlyTrialBalanceZoomInController : ObjectViewController<ListView, MonthlyTrialBalanceResult>
@@ -160,9 +160,6 @@ namespace PelriNo.GL.Win.Controllers
         {
             PivotGridListEditor pivotListEditor = (PivotGridListEditor)View.Editor;
             PivotGridControl gridControl = pivotListEditor.PivotGridControl;
-            PivotDrillDownDataSource dataSource = gridControl.CreateDrillDownDataSource();
-            // The ledger end date is the filterDate of the first underlying record.
-            DateTime reportDate = DateTime.Parse(dataSource.GetValue(0, "filterDate").ToString());
             if (e.Button == MouseButtons.Left && e.Clicks == 1)
             {
                 PivotGridHitInfo ghi = gridControl.CalcHitInfo(e.Location);
@@ -170,10 +167,14 @@ namespace PelriNo.GL.Win.Controllers
                 {
                     bool isColumn = ghi.ValueInfo.IsColumn;
                     String colName = ghi.ValueInfo.Field.ToString();
-                    // Column-area values and the Account Name field are ignored. Any other row
+                    // Row-area values and the Account Name field are ignored. Any other column
                     // value clicked is passed on as the account code.
-                    if (!isColumn && !colName.Equals("Account Name"))
+                    if (isColumn && !colName.Equals("Account Name"))
                     {
+                        PivotDrillDownDataSource dataSource = gridControl.CreateDrillDownDataSource();
+                        if (dataSource.RowCount == 0) return;
+                        // The ledger end date is the filterDate of the first underlying record.
+                        DateTime reportDate = DateTime.Parse(dataSource.GetValue(0, "filterDate").ToString());
                         String accountCode = ghi.ValueInfo.Value.ToString();
                         GeneralLedgerHelper.ZoomInLedger(accountCode, SYSAVEL.ERP.Reports.GL.Helpers.GLDataHelper.GetCurrentPeriodFirstDate(reportDate), reportDate, false);
                     }
