@@ -92,7 +92,7 @@ namespace PelriNo.GL.Win.Controllers
 		protected virtual void ShowPrint(SysaVelReportDataContainer reportFormat)
 		{
 			XtraReport obj = SetupReport(reportFormat);
-			obj.ShowPreview();
+			ReportServiceHelper.ShowPreview(obj, ReportOperationRight.CanPrint(typeof(GLTransaction)), ReportOperationRight.CanExport(typeof(GLTransaction)), base.Frame);
 		}
 
 		/// <summary>
@@ -262,11 +262,15 @@ namespace PelriNo.GL.Win.Controllers
 
 		/// <summary>
 		/// Rebuilds the print choices for the current posting; with no current GLTransaction the
-		/// existing items are left as they are.
+		/// existing items are removed.
 		/// </summary>
 		protected void Initialize()
 		{
 			GLTransaction currentObject = base.View.CurrentObject as GLTransaction;
+			if (currentObject == null)
+			{
+				_actionPrintInPlaceAction.Items.Clear();
+			}
 			if (currentObject != null)
 			{
 				TableType tableType = currentObject.TableType;
