@@ -141,8 +141,9 @@ namespace PelriNo.GL.Win.Editors
                     // The date goes into the SQL text as yyyy-MM-dd so it does not depend on the
                     // current culture's date format.
                     string SQL = "Select Sum(StockAmount) from dbo.FN_MonthEndStockBalance('" + asOfDate + "',0,0,NULL,NULL,NULL,NULL,NULL,NULL,NULL,NULL,NULL,NULL,NULL,0,0,0)";
-                    var session = ((XPObjectSpace)objectSpace).Session;
-                    SelectedData sproc = session.ExecuteQuery(SQL);
+                    SelectedData sproc;
+                    using (IObjectSpace queryObjectSpace = application.CreateObjectSpace(typeof(StockAccountLink)))
+                        sproc = ((XPObjectSpace)queryObjectSpace).Session.ExecuteQuery(SQL);
                     decimal balance = 0;
                     // An empty result set or a NULL sum (no stock rows) leaves the balance at
                     // zero.
