@@ -57,12 +57,12 @@ namespace SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            DispatchFormObjectEvent(FormEventType.BeforeDataBinding, features_lcg, _dataSource);
-            // Every item is cleared between the two binding events, including the designer's empty
-            // space item. Removing from the end keeps the remaining indexes valid. EnableSave
+            // Every designer item is cleared before the binding events, including the designer's
+            // empty space item. Removing from the end keeps the remaining indexes valid. EnableSave
             // later scans whatever this group holds.
             for (int i = features_lcg.Items.Count - 1; i >= 0; i--)
                 features_lcg.Items.RemoveAt(i);
+            DispatchFormObjectEvent(FormEventType.BeforeDataBinding, features_lcg, _dataSource);
             formBanner1.BannerPanel.Appearance.BackColor2 = this.BackColor;
             formBanner1.BannerPanel.ContentImage = null;
             formBanner1.Title.Text = this.Text;
@@ -576,7 +576,7 @@ namespace SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance
         {
             List<MonthlyBudgetMapping> monthlyBudgets;
             XmlSerializer ser = new XmlSerializer(typeof(List<MonthlyBudgetMapping>));
-            using (FileStream stream = new FileStream(targetFile, FileMode.Open))
+            using (FileStream stream = new FileStream(targetFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 monthlyBudgets = ser.Deserialize(stream) as List<MonthlyBudgetMapping>;
             }
@@ -588,13 +588,16 @@ namespace SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance
                 {
                     var updateData = filteredData.Where(a => a.GLAccount == row["GLAccountCode"].ToString() && a.Year == _dataSource.BudgetYear.ToString());
 
-                    // Unlike ImportExcel, an empty project or cost-centre filter adds no condition
-                    // here, so the first row for the account and year is taken whatever its
-                    // project or cost centre.
+                    // As in ImportExcel, an empty project or cost-centre filter matches only file
+                    // rows with an empty project or cost centre.
                     if (!string.IsNullOrEmpty(ProjectFilter))
                         updateData = updateData.Where(a => a.Project == ProjectFilter);
+                    else
+                        updateData = updateData.Where(a => string.IsNullOrEmpty(a.Project));
                     if (!string.IsNullOrEmpty(CostCentreFilter))
                         updateData = updateData.Where(a => a.CostCentre == CostCentreFilter);
+                    else
+                        updateData = updateData.Where(a => string.IsNullOrEmpty(a.CostCentre));
 
                     var dataExist = updateData.FirstOrDefault();
                     if (dataExist != null)
