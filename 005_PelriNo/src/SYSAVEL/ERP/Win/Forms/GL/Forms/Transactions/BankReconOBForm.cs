@@ -161,7 +161,7 @@ namespace SYSAVEL.ERP.Win.Forms.GL.Forms.Transactions
             ///Delete
             if (e.KeyCode == Keys.Delete && bankRecon_gv.FocusedRowHandle >= 0 && !bankRecon_gv.IsEditorFocused)
             {
-                bankRecon_gv.DeleteRow(bankRecon_gv.FocusedRowHandle);
+                Delete();
                 return;
             }
             // When the grid is empty, any key press starts a first row.
