@@ -195,6 +195,34 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void GLJournalsWithConsolidatedTaxPostingMergesTheTaxLinesAndKeepsTheOtherLinesOfTheTaxAccount()
+        {
+            IObjectSpace os = Start();
+            application.ShowViewStrategy = new ShowViewStrategyBase(application); // dialogs stay open, not modal
+            SystemData.SetSystemData(((XPObjectSpace)os).Session, "ConsolidateTaxPosting", "True");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            GLAccount sales = Account(os, "500-100"), taxAccount = Account(os, "400-100");
+            PelriNo.BO.GST.TaxCodes tax = os.CreateObject<PelriNo.BO.GST.TaxCodes>();
+            tax.TaxCode = "SR"; tax.Description = "Standard-rated";
+            tax.TaxType = os.GetObjectByKey<PelriNo.BO.GST.TaxTypes>(PelriNo.BO.GST.TaxTypes.StandardRatedKey); tax.TaxRate = 0.06m; tax.IsOutputTax = true; tax.GLAccount = taxAccount;
+            os.CommitChanges();
+            Invoices invoice = Invoice(os, debtor, sales, 100m);
+            InvoiceDetails taxed = invoice.Details.Single();
+            taxed.TaxCode = tax; taxed.TaxRate = tax.TaxRate;
+            // A line charged straight to the tax account, with no tax of its own.
+            InvoiceDetails charge = os.CreateObject<InvoiceDetails>();
+            invoice.Details.Add(charge);
+            charge.GLAccount = taxAccount; charge.Amount = 10m;
+            os.CommitChanges();
+            Window window = OpenDetailView(application, os, invoice);
+
+            Assert.True(window.GetController<PelriNo.Accounting.Controllers.GLJournalViewController>().ActionShowJournal.DoExecute());
+
+            var lines = ((ListView)application.ShowViewStrategy.Windows.Last().View).CollectionSource.List.Cast<GLTransaction>();
+            Assert.Equal(new[] { debtor.GLAccount.GLAccountCode + " 116 0", "400-100 0 10", "400-100 0 6", "500-100 0 100" }.OrderBy(l => l, StringComparer.Ordinal), lines.Select(t => t.GLAccount.GLAccountCode + " " + t.DebitLocal.ToString("0.##") + " " + t.CreditLocal.ToString("0.##")).OrderBy(l => l, StringComparer.Ordinal));
+        }
+
+        [Fact]
         public void PriceHistoryInquiryListsTheCustomersPastPostings()
         {
             IObjectSpace os = Start();
