@@ -423,6 +423,32 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void BudgetFormWithoutAProjectFilterImportsNoRowOfAProjectFromAnXmlFile()
+        {
+            IObjectSpace os = Start();
+            GLAccount sales = Account(os, "500-000", "Sales");
+            sales.ParentId = type.Id;
+            os.CommitChanges();
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
+            // A file exported from the budget of project P1.
+            var rows = new System.Collections.Generic.List<SYSAVEL.ERP.BusinessObjects.GL.MonthlyBudgetMapping> { new SYSAVEL.ERP.BusinessObjects.GL.MonthlyBudgetMapping { GLAccount = "500-000", Year = DateTime.Today.Year.ToString(), Project = "P1", Jan = "700" } };
+            using (var stream = System.IO.File.Create(file))
+                new System.Xml.Serialization.XmlSerializer(rows.GetType()).Serialize(stream, rows);
+            application.ProcessShortcut(new ViewShortcut("MonthlyBudget_ListView", null));
+            using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance.BudgetForm>().Single())
+            {
+                var budgets = (SYSAVEL.ERP.BusinessObjects.GL.MonthlyBudgetObjects)typeof(SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance.BudgetForm).GetField("_dataSource", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                DataRow row = budgets.Source.Cast<DataRowView>().Single(r => "500-000".Equals(r["GLAccountCode"])).Row;
+                row["Jan"] = 1000m;
+
+                typeof(SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance.BudgetForm).GetMethod("ImportXml", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { file, true });
+                System.IO.File.Delete(file);
+                Assert.Equal(1000m, Convert.ToDecimal(row["Jan"]));
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void ChartOfAccountsFormMovesADroppedAccountAndRefusesARootAUsedTargetOrADifferentType()
         {
             IObjectSpace os = Start();
