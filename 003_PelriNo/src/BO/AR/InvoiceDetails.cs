@@ -65,8 +65,8 @@ namespace PelriNo.BO.AR
             set
             {
                 SetPropertyValue("Invoice", ref _invoice, value);
-                // Skipped while loading or saving so stored objects keep their audit flag instead
-                // of recomputing it from the master.
+                // Skipped while loading or saving; IsObjectToAudit reads a loaded line's invoice
+                // itself.
                 if (!IsLoading && !IsSaving && Invoice != null)
                 {
                     // Only lines on invoices not created from another document are audited; an
@@ -84,7 +84,7 @@ namespace PelriNo.BO.AR
             return Invoice.IsDeferredVAT;
         }
 
-        bool IIsObjectToAudit.IsObjectToAudit() => _isObjectToAudit;
+        bool IIsObjectToAudit.IsObjectToAudit() => Invoice != null ? string.IsNullOrEmpty(Invoice.FromDocType) : _isObjectToAudit;
 
         /// <summary>
         /// Offers only active withholding VAT codes that have a creditable account, so an amount
