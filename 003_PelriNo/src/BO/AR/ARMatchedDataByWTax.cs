@@ -87,7 +87,7 @@ namespace PelriNo.BO.AR
                         WTaxAmount = (PayForWTaxCode.Rate * Payment).RoundUp(2, MidpointRounding.AwayFromZero);
                 }
                 else if (propertyName == "MatchedData")
-                    ARMatchedData = Session.QueryInTransaction<ARMatchedData>()
+                    ARMatchedData = MatchedData == null ? null : Session.QueryInTransaction<ARMatchedData>()
                         .FirstOrDefault(o => o.Id == MatchedData.Id);
             }
         }
