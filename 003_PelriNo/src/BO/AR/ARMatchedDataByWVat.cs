@@ -88,7 +88,7 @@ namespace PelriNo.BO.AR
                         WVatAmount = (PayForWVatCode.Rate * Payment).RoundUp(2, MidpointRounding.AwayFromZero);
                 }
                 else if (propertyName == "MatchedData")
-                    ARMatchedData = Session.QueryInTransaction<ARMatchedData>()
+                    ARMatchedData = MatchedData == null ? null : Session.QueryInTransaction<ARMatchedData>()
                         .FirstOrDefault(o => o.Id == MatchedData.Id);
             }
         }
