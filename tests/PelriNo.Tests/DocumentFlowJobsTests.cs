@@ -423,6 +423,43 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void AnOverdueInvoicePaidInFullAddsNoMinimumLateCharge()
+        {
+            MasterData();
+            Session session = ((XPObjectSpace)os).Session;
+            SystemData.SetSystemData(session, "LatePaymentCharges", true);
+            SystemData.SetSystemData(session, "AnnualInterestRate", 12m);
+            SystemData.SetSystemData(session, "MinimumLatePaymentCharge", 5m);
+            term.TermDays = 30;
+            Invoices[] invoices = new[] { 365m, 100m }.Select(price =>
+            {
+                SalesInvoices invoice = os.CreateObject<SalesInvoices>();
+                invoice.Debtor = debtor;
+                invoice.Term = term;
+                invoice.SalesInvoiceDate = invoice.PostingDate = new DateTime(2026, 1, 1);
+                SalesInvoiceDetails line = os.CreateObject<SalesInvoiceDetails>();
+                invoice.SalesInvoiceDetailsCollection.Add(line);
+                line.Stock = stock; line.Qty = 1; line.UnitPrice = price;
+                os.CommitChanges();
+                return os.GetObjects<Invoices>().Single(i => i.Id == invoice.Id);
+            }).ToArray();
+
+            // The 100.00 invoice is paid in full before it falls due.
+            ARReceipt receipt = os.CreateObject<ARReceipt>();
+            receipt.Debtor = debtor; receipt.GLAccount = Account("3100-0000"); receipt.Amount = 100m;
+            receipt.DocDate = new DateTime(2026, 1, 15);
+            receipt.ARMatch.KnockoffItems.Single(i => i.PayFor == invoices[1]).Payment = 100m;
+            os.CommitChanges();
+
+            // Only the unpaid 365.00 is charged: 3.60 for 30 days, raised to the minimum of 5.00.
+            FinanceCharge charge = new FinanceCharge(session) { AssessmentDate = new DateTime(2026, 3, 2) };
+            charge.FinanceChargeInquiry(session);
+            FinanceChargeDetail detail = Assert.Single(charge.FinanceChargeDetails);
+            Assert.Equal(365m, detail.OverdueBalance);
+            Assert.Equal(5m, detail.Charge);
+        }
+
+        [Fact]
         public void AForeignInvoiceConvertsAtTheRateAndRevaluationPostsTheUnrealisedGain()
         {
             MasterData();
