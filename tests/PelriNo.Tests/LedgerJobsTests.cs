@@ -343,6 +343,28 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void ReceiptKeepsItsBankChargeWhenItsCustomerIsCleared()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), income = Account(os, "510-000"), charges = Account(os, "905-000");
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            os.CommitChanges();
+
+            Receipt receipt = os.CreateObject<Receipt>();
+            receipt.GLAccount = bank;
+            receipt.Debtor = debtor;
+            ReceiptDetail received = os.CreateObject<ReceiptDetail>();
+            receipt.Details.Add(received);
+            received.GLAccount = income;
+            received.Amount = 200m;
+            receipt.BankChargesAccount = charges;
+            receipt.BankChargesAmount = 2m;
+            receipt.Debtor = null;
+            os.CommitChanges();
+            Assert.Equal(2m, Postings(os, receipt.Id).Where(t => t.GLAccount == charges).Sum(t => t.DebitLocal));
+        }
+
+        [Fact]
         public void AJournalOffByOneCentIsBalancedInTheTaxOfItsLastCreditLine()
         {
             IObjectSpace os = Start();
