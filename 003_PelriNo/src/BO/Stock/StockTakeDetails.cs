@@ -638,10 +638,9 @@ namespace PelriNo.BO.Stock
         {
             get
             {
-                // This reads Stock.BaseUOM without a null check, so it needs a stock whenever
-                // PackingUOM2 is positive.
+                // A line without a stock shows no unit after the count.
                 if (PackingUOM2 > 0)
-                    return ((int)PackingUOM2) + " " + this.Stock.BaseUOM.UOMCode;
+                    return ((int)PackingUOM2) + " " + this.Stock?.BaseUOM.UOMCode;
                 return "";
             }
         }
@@ -660,10 +659,10 @@ namespace PelriNo.BO.Stock
             {
                 UOMs BaseUOM = this.Stock.BaseUOM;
                 UOMs HighestUOM = limitedUOM.OrderByDescending(a => a.Rate).FirstOrDefault();
-                // Qty is converted to base units through the line's UOM Rate, which needs UOM to
-                // be set. Example: Qty 3 with Rate 12 gives 36 base units. If the highest Rate is
+                // Qty is converted to base units through the line's UOM Rate; without a UOM it is
+                // 0. Example: Qty 3 with Rate 12 gives 36 base units. If the highest Rate is
                 // 10, that is 3 boxes and 6 loose units.
-                decimal QtyInBase = this.Qty * this.UOM.Rate;
+                decimal QtyInBase = this.UOM == null ? 0 : this.Qty * this.UOM.Rate;
                 // This divides by the highest UOM's Rate, so that rate must not be zero. The int
                 // cast truncates any partial box.
                 int BoxCount = (int)(QtyInBase / HighestUOM.Rate);
