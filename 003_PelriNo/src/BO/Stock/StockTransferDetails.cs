@@ -309,8 +309,8 @@ namespace PelriNo.BO.Stock
         {
             get
             {
-                // Needs Stock and its BaseUOM whenever PackingUOM2 is positive.
-                if (PackingUOM2 > 0) return ((int)PackingUOM2) + " " + this.Stock.BaseUOM.UOMCode;
+                // Needs the stock's BaseUOM whenever a stock is set and PackingUOM2 is positive.
+                if (PackingUOM2 > 0) return ((int)PackingUOM2) + " " + this.Stock?.BaseUOM.UOMCode;
                 return "";
             }
         }
