@@ -332,9 +332,8 @@ namespace PelriNo.BO.Purchase
             get
             {
 
-                // Shown only when positive. Stock and its BaseUOM are dereferenced without a
-                // check, so a positive PackingUOM2 needs a stock set.
-                if (PackingUOM2 > 0) return ((int)PackingUOM2).ToString() + " " + Stock.BaseUOM.UOMCode;
+                // Shown only when positive. A line without a stock shows no unit after the count.
+                if (PackingUOM2 > 0) return ((int)PackingUOM2).ToString() + " " + Stock?.BaseUOM.UOMCode;
                 else return "";
             }
         }
