@@ -243,9 +243,9 @@ namespace PelriNo.BO.Purchase
                 // so no second change notification fires. It is refused when it exceeds Qty, or
                 // when, in base units, it exceeds what has not yet been transferred. For example,
                 // with Qty 10, UOM rate 12 and Transferred 60, at most 5 can be cancelled, because
-                // 5 × 12 = 120 − 60.
+                // 5 × 12 = 120 − 60. Without a UOM only Qty is checked.
                 if (CancelledQty > Qty
-                    || CancelledQty * UOM.Rate > Qty * UOM.Rate - Transferred)
+                    || (UOM != null && CancelledQty * UOM.Rate > Qty * UOM.Rate - Transferred))
                     fCancelledQty = decimal.Parse(oldValue.ToString());
             }
 
