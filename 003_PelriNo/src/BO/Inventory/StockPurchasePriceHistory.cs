@@ -53,7 +53,7 @@ namespace PelriNo.BO.Inventory
                     new BinaryOperator("UOM", historyItem.UOM),
                     new BinaryOperator("Creditor", historyItem.Creditor),
                     new BinaryOperator("PriceType", historyItem.PriceType));
-                StockPurchasePriceHistory priceHistory = session.FindObject<StockPurchasePriceHistory>(filter);
+                StockPurchasePriceHistory priceHistory = session.FindObject<StockPurchasePriceHistory>(PersistentCriteriaEvaluationBehavior.InTransaction, filter);
                 if (priceHistory == null)
                 {
                     priceHistory = new StockPurchasePriceHistory(session)
