@@ -50,7 +50,7 @@ namespace PelriNo.BO.Inventory
 				new BinaryOperator("Debtor", historyItem.Debtor),
 				new BinaryOperator("PriceType", historyItem.PriceType));
 
-			var item = session.FindObject<StockSalesPriceHistory>(norm);
+			var item = session.FindObject<StockSalesPriceHistory>(PersistentCriteriaEvaluationBehavior.InTransaction, norm);
 			if (item == null)
 			{
 				item = new StockSalesPriceHistory(session)
