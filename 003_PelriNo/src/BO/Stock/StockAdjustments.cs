@@ -413,7 +413,7 @@ namespace PelriNo.BO.Stock {
         }
         public DateTime? FirstCreatedDate {
             get {
-                var result = DocumentInfo.Select(o => o.FirstCreatedDate).FirstOrDefault();
+                var result = DocumentInfo.Select(o => (DateTime?)o.FirstCreatedDate).FirstOrDefault();
                 if (result == null) return null;
                 return result;
             }
@@ -429,7 +429,7 @@ namespace PelriNo.BO.Stock {
             get {
                 // Null when there is no document info row, because the nullable date defaults to
                 // null.
-                var result = DocumentInfo.Select(o => o.LastModifiedDate).FirstOrDefault();
+                var result = DocumentInfo.Select(o => (DateTime?)o.LastModifiedDate).FirstOrDefault();
                 if (result == null) return null;
 
                 return result;
