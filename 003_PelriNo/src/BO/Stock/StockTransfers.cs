@@ -629,9 +629,9 @@ namespace PelriNo.BO.Stock
         // Audit fields come from the first document info row; they return null when no row exists
         // yet.
         public String FirstCreatedUser { get => this.DocumentInfo.Select(o => o.FirstCreatedUser).FirstOrDefault()?.UserName; }
-        public DateTime? FirstCreatedDate { get => this.DocumentInfo.Select(o => o.FirstCreatedDate).FirstOrDefault(); }
+        public DateTime? FirstCreatedDate { get => this.DocumentInfo.Select(o => (DateTime?)o.FirstCreatedDate).FirstOrDefault(); }
         public String LastModifiedUser { get => this.DocumentInfo.Select(o => o.LastModifiedUser).FirstOrDefault()?.UserName; }
-        public DateTime? LastModifiedDate { get => this.DocumentInfo.Select(o => o.LastModifiedDate).FirstOrDefault(); }
+        public DateTime? LastModifiedDate { get => this.DocumentInfo.Select(o => (DateTime?)o.LastModifiedDate).FirstOrDefault(); }
         public Int32 DocInfoPrintCount { get => this.DocumentInfo.Select(o => o.PrintCount).FirstOrDefault(); }
     }
 }
