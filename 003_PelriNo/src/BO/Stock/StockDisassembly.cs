@@ -478,11 +478,11 @@ namespace PelriNo.BO.Stock
         #region IDocumentInfo
         public string FirstCreatedUser => DocumentInfo.Select(o => o.FirstCreatedUser).FirstOrDefault()?.UserName;
 
-        public DateTime? FirstCreatedDate => DocumentInfo.Select(o => o.FirstCreatedDate).FirstOrDefault();
+        public DateTime? FirstCreatedDate => DocumentInfo.Select(o => (DateTime?)o.FirstCreatedDate).FirstOrDefault();
 
         public string LastModifiedUser => DocumentInfo.Select(o => o.LastModifiedUser).FirstOrDefault()?.UserName;
 
-        public DateTime? LastModifiedDate => DocumentInfo.Select(o => o.LastModifiedDate).FirstOrDefault();
+        public DateTime? LastModifiedDate => DocumentInfo.Select(o => (DateTime?)o.LastModifiedDate).FirstOrDefault();
 
         public int DocInfoPrintCount => DocumentInfo.Select(o => o.PrintCount).FirstOrDefault();
         #endregion IDocumentInfo
