@@ -616,7 +616,7 @@ namespace PelriNo.BO.Purchase
         {
             get
             {
-                var firstCreated = DocumentInfo.Select((o) => o.FirstCreatedDate).FirstOrDefault();
+                var firstCreated = DocumentInfo.Select((o) => (DateTime?)o.FirstCreatedDate).FirstOrDefault();
                 return firstCreated;
             }
         }
@@ -633,7 +633,7 @@ namespace PelriNo.BO.Purchase
         {
             get
             {
-                var lastCreated = DocumentInfo.Select((o) => o.LastModifiedDate).FirstOrDefault();
+                var lastCreated = DocumentInfo.Select((o) => (DateTime?)o.LastModifiedDate).FirstOrDefault();
                 return lastCreated;
             }
         }
