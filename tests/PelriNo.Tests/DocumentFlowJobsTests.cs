@@ -203,6 +203,43 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void ChangingTheAssembledStockDropsTheOldStocksUnitFromTheCost()
+        {
+            MasterData();
+            UOMs box = os.CreateObject<UOMs>();
+            box.UOMCode = "BOX";
+            box.Rate = 12;
+            stock.UOMsCollection.Add(box);
+            Stocks kit = os.CreateObject<Stocks>();
+            kit.StockCode = "K1";
+            kit.Description = kit.StockName = "Kit K1";
+            kit.StockAccountPreset = stock.StockAccountPreset;
+            kit.UOMCode = "PCS";
+            os.CommitChanges();
+            StockBOM bom = os.CreateObject<StockBOM>();
+            bom.Stock = kit;
+            bom.BOMCode = "STD";
+            bom.IsDefault = true;
+            bom.AssemblyCost = 2.5m;
+            StockBOMDetail part = os.CreateObject<StockBOMDetail>();
+            bom.BOMDetails.Add(part);
+            part.Stock = stock;
+            part.UOM = stock.BaseUOM;
+            part.Qty = 1;
+            os.CommitChanges();
+
+            StockAssemblyOrder order = os.CreateObject<StockAssemblyOrder>();
+            order.Stock = stock;
+            order.UOM = box;
+            order.Qty = 1;
+            order.Stock = kit;
+            Assert.Null(order.UOM);
+            order.UOM = kit.BaseUOM;
+            Assert.Same(bom, order.BOM);
+            Assert.Equal(2.5m, order.Cost);
+        }
+
+        [Fact]
         public void TwoNewDocumentsGetConsecutiveCodesFromTheirTransactionCodeFormat()
         {
             MasterData();
