@@ -240,6 +240,30 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void AnOrderLineWithoutAUnitTakesACancelledQuantity()
+        {
+            MasterData();
+            Creditors creditor = os.CreateObject<Creditors>();
+            creditor.CompanyName = "Supplier B";
+            creditor.ControlAccount = Account("4000-0000");
+            creditor.Currency = currency;
+            creditor.Term = term;
+            PurchaseOrders order = os.CreateObject<PurchaseOrders>();
+            order.Creditor = creditor;
+            order.Term = term;
+            PurchaseOrderDetails line = os.CreateObject<PurchaseOrderDetails>();
+            order.PurchaseOrderDetailsCollection.Add(line);
+            line.Description = "Freight";
+            line.Qty = 6;
+            line.UnitPrice = 3;
+            os.CommitChanges();
+
+            line.CancelledQty = 2;
+            os.CommitChanges();
+            Assert.Equal(2, line.CancelledQty);
+        }
+
+        [Fact]
         public void TwoNewDocumentsGetConsecutiveCodesFromTheirTransactionCodeFormat()
         {
             MasterData();
