@@ -154,8 +154,8 @@ namespace PelriNo.BO.BillingApprovalControl
                     // MaxAmountLimit.
                     String _SQLScript = "SELECT TOP 1 Oid FROM SecuritySystemUser WHERE UserName = @UserName And GCRecord is null";
                     Object UserId = Session.ExecuteScalar(_SQLScript, new String[] { "@UserName" }, new Object[] { value.UserName });
-                    ApproverUserId = UserId.ToString();
-                    fApproverUser = value;
+                    ApproverUserId = UserId?.ToString();
+                    fApproverUser = (UserId != null) ? value : null;
                 }
                 else
                 {
