@@ -131,13 +131,13 @@ namespace PelriNo.BO.BillingApprovalControl
             set
             {
                 // The stored id is looked up again by user name among users that are not deleted;
-                // if none matches, the scalar is null and ToString throws.
+                // if none matches, the approver is left empty.
                 if (value != null)
                 {
                     var query = "SELECT TOP 1 Oid FROM SecuritySystemUser WHERE UserName = @UserName And GCRecord is null";
                     var result = this.Session.ExecuteScalar(query, new string[] { "@UserName" }, new object[] { value.UserName });
-                    this.ApproverUserId = result.ToString();
-                    fApproverUser = value;
+                    this.ApproverUserId = result?.ToString();
+                    fApproverUser = result != null ? value : null;
                 }
                 else
                 {
