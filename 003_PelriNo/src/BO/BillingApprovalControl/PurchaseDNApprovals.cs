@@ -87,13 +87,13 @@ namespace PelriNo.BO.BillingApprovalControl
             {
                 // The stored id is read again from SecuritySystemUser by user name, and deleted
                 // rows are skipped. If no active user has that name, the scalar is null and
-                // ToString throws.
+                // the approver is cleared.
                 if (value != null)
                 {
                     const string sql = "SELECT TOP 1 Oid FROM SecuritySystemUser WHERE UserName = @UserName And GCRecord is null";
                     var userOid = Session.ExecuteScalar(sql, new[] { "@UserName" }, new object[] { value.UserName });
-                    ApproverUserId = userOid.ToString();
-                    fApproverUser = value;
+                    ApproverUserId = userOid?.ToString();
+                    fApproverUser = userOid != null ? value : null;
                 }
                 else
                 {
