@@ -193,10 +193,10 @@ namespace PelriNo.BO.BillingApprovalControl
                     fRole = value;
                     string cmd = "SELECT TOP 1 Oid, Name FROM SecuritySystemRole WHERE Oid = @Oid";
                     var result = Session.ExecuteScalar(cmd, new[] { "@Oid" }, new object[] { value.RoleId });
-                    // Writes the backing field directly, bypassing SetPropertyValue, so the change
-                    // raises no notification. An empty or unparsable result leaves SystemRoleId as
-                    // Guid.Empty.
-                    Guid.TryParse(result.ToString(), out fSystemRoleId);
+                    // Goes through SystemRoleId, so the change is tracked. An empty or unparsable
+                    // result sets SystemRoleId to Guid.Empty.
+                    Guid.TryParse(result.ToString(), out Guid roleId);
+                    SystemRoleId = roleId;
                 }
                 else
                 {
@@ -317,8 +317,8 @@ namespace PelriNo.BO.BillingApprovalControl
                     // it matches the string compare in approvals.
                     string cmd = "SELECT TOP 1 Oid FROM SecuritySystemUser WHERE UserName = @UserName And GCRecord is null";
                     var result = Session.ExecuteScalar(cmd, new[] { "@UserName" }, new object[] { value.UserName });
-                    ApproverUserId = result.ToString();
-                    fApproverUser = value;
+                    ApproverUserId = result?.ToString();
+                    fApproverUser = result != null ? value : null;
                 }
                 else
                 {
