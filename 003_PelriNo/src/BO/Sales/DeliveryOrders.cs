@@ -57,7 +57,7 @@ namespace PelriNo.BO.Sales
     [OnlineVideo(typeof(DeliveryOrders))]
     [ListViewFilter("All", "")]
     [ListViewFilter("Today", "[DeliveryOrderDate] = LocalDateTimeToday()")]
-    [ListViewFilter("This week", "[DeliveryOrderDate] > LocalDateTimeThisWeek() AND [DeliveryOrderDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+    [ListViewFilter("This week", "[DeliveryOrderDate] >= LocalDateTimeThisWeek() AND [DeliveryOrderDate] < LocalDateTimeNextWeek()")]
     [ListViewFilter("This month", "[DeliveryOrderDate] >= LocalDateTimeThisMonth() AND [DeliveryOrderDate] < LocalDateTimeNextMonth()")]
     public class DeliveryOrders : SalesBaseObject, ITaxableAccountDoc, IAccountDoc, IDocBase, IBaseObject, IDocDate, IReferenceSimple, IUserDefineField, ISupportInventorySalesTransferByDoc, ISupportInventoryTransferByDoc, IStockDocBase, ISupportStockPosting, IMultiLocation, ICancellable, IGLPostingHistory, IMasterProject, IMasterCostCentre, ISerialNumberDoc, ISerialNumberDocBase, ISerialNumberDocStockOut, IDebtorCreditControl, ICreditControl, ITaxableDoc, IMasterLocation, ITransferFromInfo, ITransferToInfo, IGLPosting, ISupportDocBase, IBillingApprovalControl, ISupportZoomIn, IRecurring, ISupportBatchEmail, ISupportGroupFooter, IAfterKnockoffControl, IUniqueKey, ITransferableSalesDoc, ITransferableDoc, ISupportRulePosting
     {
