@@ -35,7 +35,7 @@ namespace PelriNo.BO.Sales
 	Enabled = false)]
 	[ListViewFilter("All", "")]
 	[ListViewFilter("Today", "[CNDate] = LocalDateTimeToday()")]
-	[ListViewFilter("This week", "[CNDate] > LocalDateTimeThisWeek() AND [CNDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+	[ListViewFilter("This week", "[CNDate] >= LocalDateTimeThisWeek() AND [CNDate] < LocalDateTimeNextWeek()")]
 	[ListViewFilter("This month", "[CNDate] >= LocalDateTimeThisMonth() AND [CNDate] < LocalDateTimeNextMonth()")]
 	[Attributes.OnlineVideo(typeof(SalesCN))]
 	public class SalesCN : SalesBaseObject, IDocBase, IDocDate, Common.IUserDefineField,
@@ -98,7 +98,7 @@ namespace PelriNo.BO.Sales
 					// the default in place.
 					if (isNew && Currency.IsForeign && !IsLoading && !IsSaving && CNDate != DateTime.MinValue) // Foreign Currency
 					{
-						var rate = Maint.Currencies.GetSalesCurrencyRateByPeriod(Session, Debtor.Currency.Id, CNDate);
+						var rate = Maint.Currencies.GetSalesCurrencyRateByPeriod(Session, Currency.Id, CNDate);
 						if (rate > 0) CurrencyRate = rate;
 					};
 					// Deferred VAT is copied from the debtor only while the note is new, so a
