@@ -61,7 +61,7 @@ namespace PelriNo.BO.Sales
     [PelriNo.Sys.Security.ManagerPermissions("Navigate;Read")]
     [ListViewFilter("All","")]
     [ListViewFilter("Today", "[SalesInvoiceDate] = LocalDateTimeToday()")]
-    [ListViewFilter("This week", "[SalesInvoiceDate] > LocalDateTimeThisWeek() AND [SalesInvoiceDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+    [ListViewFilter("This week", "[SalesInvoiceDate] >= LocalDateTimeThisWeek() AND [SalesInvoiceDate] < LocalDateTimeNextWeek()")]
     [ListViewFilter("This month", "[SalesInvoiceDate] >= LocalDateTimeThisMonth() AND [SalesInvoiceDate] < LocalDateTimeNextMonth()")]    
     [PelriNo.Attributes.OnlineVideo(typeof(SalesInvoices))] 
     public class SalesInvoices : SalesBaseObject, IUserDefineField, IStockDocBase, ISupportStockPosting, ISupportInventorySalesTransferByDoc
@@ -976,7 +976,7 @@ namespace PelriNo.BO.Sales
                 // found and the default is kept.
                 if (isNew && !IsLoading && !IsSaving && Currency.IsForeign && SalesInvoiceDate != DateTime.MinValue)
                 {
-                    decimal rateByPeriod = Currencies.GetSalesCurrencyRateByPeriod(Session, Debtor.Currency.Id, SalesInvoiceDate);
+                    decimal rateByPeriod = Currencies.GetSalesCurrencyRateByPeriod(Session, Currency.Id, SalesInvoiceDate);
                     if (rateByPeriod > 0)
                         CurrencyRate = rateByPeriod;
                 }
