@@ -143,9 +143,9 @@ namespace PelriNo.BO.Sales
         // The batch lookup criteria depend on Stock, so the batch editor is told to refresh.
         RaisePropertyChangedEvent(nameof(StockBatchNumber));
 
-        // The batch-required flag is set only for lines being processed by TransferHelper. For
-        // other lines the flag keeps its current value.
-        if(TransferHelper.ProcessingObjects.Contains(this) && Stock != null)
+        // The batch-required flag is set whenever a stock is chosen, by hand or by
+        // TransferHelper. Clearing Stock leaves the flag at its current value.
+        if(Stock != null)
         {
           if (Stock.UseBatchNo)
           {
