@@ -242,9 +242,9 @@ namespace PelriNo.BO.Sales
                 // A cancelled quantity is rejected, and the old value restored without raising a
                 // new change, when it exceeds the line quantity or exceeds what remains
                 // untransferred in base units. Example: Qty 10, UOM.Rate 12, Transferred 60 leaves
-                // 120 - 60 = 60 base units, so at most 5 may be cancelled. A null UOM or a null
-                // old value throws here.
-                if (CancelledQty > Qty || CancelledQty * UOM.Rate > Qty * UOM.Rate - Transferred) this.fCancelledQty = decimal.Parse(oldValue.ToString());
+                // 120 - 60 = 60 base units, so at most 5 may be cancelled. Without a UOM only the
+                // Qty limit applies; a null old value throws here.
+                if (CancelledQty > Qty || (UOM != null && CancelledQty * UOM.Rate > Qty * UOM.Rate - Transferred)) this.fCancelledQty = decimal.Parse(oldValue.ToString());
             }
             base.OnChanged(propertyName, oldValue, newValue);
         }
