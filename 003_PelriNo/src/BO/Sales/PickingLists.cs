@@ -358,11 +358,11 @@ namespace PelriNo.BO.Sales
                                 // unit.
                                 decimal stockDetailQty = Math.Floor(qty / muom.Rate);
 
-                                // The last, smallest-rate active unit takes the whole remainder
-                                // without dividing by its rate. Nothing left over is dropped.
+                                // The last, smallest-rate active unit takes the whole remainder,
+                                // counted in that unit. Nothing left over is dropped.
                                 if (muom == lastUOM)
                                 {
-                                    stockDetailQty = qty;
+                                    stockDetailQty = qty / muom.Rate;
                                 }
 
                                 // Skips units that receive zero, so no empty lines are printed.
@@ -499,11 +499,11 @@ namespace PelriNo.BO.Sales
                                 // then 0, then 2.
                                 decimal stockDetailQty = Math.Floor(qty / muom.Rate);
 
-                                // The last, smallest-rate active unit takes the whole remainder
-                                // without dividing by its rate. Nothing left over is dropped.
+                                // The last, smallest-rate active unit takes the whole remainder,
+                                // counted in that unit. Nothing left over is dropped.
                                 if (muom == lastUOM)
                                 {
-                                    stockDetailQty = qty;
+                                    stockDetailQty = qty / muom.Rate;
                                 }
 
                                 // Skips units that receive zero, so no empty lines are printed.
