@@ -586,6 +586,43 @@ namespace PelriNo.Tests
             Assert.Equal(new[] { "3200-0000 30 0 MYR", "7000-" + (int)DIAType.UnrealisedForexGainGL + " -30 0 MYR" }, Ledger(journal.Id));
         }
 
+        [Fact]
+        public void ANewInvoiceInAnotherCurrencyThanItsCustomersTakesThatCurrencysPeriodRate()
+        {
+            MasterData();
+            Currencies usd = os.CreateObject<Currencies>(), sgd = os.CreateObject<Currencies>();
+            usd.CurrencyCode = "USD"; usd.Description = "US Dollar"; usd.DefaultSalesRate = usd.DefaultPurchaseRate = 4.2m;
+            sgd.CurrencyCode = "SGD"; sgd.Description = "Singapore Dollar"; sgd.DefaultSalesRate = sgd.DefaultPurchaseRate = 3m;
+            int id = 1;
+            foreach (var (currency, rate) in new[] { (usd, 4.4m), (sgd, 3.1m) })
+            {
+                currency.ForexGainAccount = currency.ForexLossAccount = Account("5200-000" + id);
+                CurrencyRateByPeriod period = os.CreateObject<CurrencyRateByPeriod>();
+                period.Id = id++; period.CurrencyId = currency; period.SalesRate = rate;
+                period.DateFrom = new DateTime(2026, 1, 1); period.DateTo = new DateTime(2026, 1, 31);
+            }
+            Debtors foreignDebtor = os.CreateObject<Debtors>();
+            foreignDebtor.CompanyName = "Customer USD";
+            foreignDebtor.ControlAccount = Account("3000-0100");
+            foreignDebtor.Currency = usd;
+            foreignDebtor.Term = term;
+            os.CommitChanges();
+
+            // The user bills this customer in SGD and then sets the invoice date.
+            SalesInvoices invoice = os.CreateObject<SalesInvoices>();
+            invoice.Debtor = foreignDebtor;
+            invoice.Term = term;
+            invoice.Currency = sgd;
+            invoice.SalesInvoiceDate = invoice.PostingDate = new DateTime(2026, 1, 5);
+            SalesInvoiceDetails line = os.CreateObject<SalesInvoiceDetails>();
+            invoice.SalesInvoiceDetailsCollection.Add(line);
+            line.Stock = stock; line.Qty = 1; line.UnitPrice = 100;
+            os.CommitChanges();
+
+            Assert.Equal(3.1m, invoice.CurrencyRate);
+            Assert.Equal(310m, application.CreateObjectSpace().GetObjectByKey<Invoices>(invoice.Id).NetTotalAmountLocal);
+        }
+
         string[] Ledger(Guid document) => application.CreateObjectSpace().GetObjects<GLTransaction>(CriteriaOperator.Parse("DocumentId = ?", document))
             .Select(t => t.GLAccount.GLAccountCode + " " + (t.DebitLocal - t.CreditLocal).ToString("0.##") + " " + (t.DebitForeign - t.CreditForeign).ToString("0.##") + " " + t.Currency.CurrencyCode)
             .OrderBy(t => t).ToArray();
