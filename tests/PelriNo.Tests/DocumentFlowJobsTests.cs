@@ -153,6 +153,22 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void EditingOnlyTheNotesOfASavedSalesOrderSavesThem()
+        {
+            MasterData();
+            SalesOrders order = os.CreateObject<SalesOrders>();
+            order.Debtor = debtor;
+            order.Term = term;
+            os.CommitChanges();
+
+            IObjectSpace editing = application.CreateObjectSpace();
+            editing.GetObjectByKey<SalesOrders>(order.Id).Notes = "Deliver after 5 pm";
+            editing.CommitChanges();
+
+            Assert.Equal("Deliver after 5 pm", application.CreateObjectSpace().GetObjectByKey<SalesOrders>(order.Id).Notes);
+        }
+
+        [Fact]
         public void PurchaseFlowTransfersOrderToGoodsReceivedToInvoiceThatBecomesABill()
         {
             MasterData();
