@@ -70,6 +70,8 @@ namespace PelriNo.BO.Base
                         // Lines that TransferHelper is processing keep the values being copied in,
                         // so Stock changes on them skip the defaults below.
                         if (TransferHelper.ProcessingObjects.Contains(this)) return;
+                        if (IsLoading)
+                            break;
 
                         if (Stock != null)
                         {
@@ -282,6 +284,7 @@ namespace PelriNo.BO.Base
         }
 
         [Persistent("CommissionGroupId")]
+        [Delayed]
         [SysaVelModule2Member(ModuleValue2.Cocama)]
         [XafDisplayName("Commission")]
         public StockCommissionGroups CommissionGroup
