@@ -273,6 +273,26 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void AConsolidatedTaxCodesRateIsTheSumOfItsChildrenAsTheirCodesArePickedOrCleared()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace os = application.CreateObjectSpace();
+            TaxTypes standard = os.GetObjectByKey<TaxTypes>(TaxTypes.StandardRatedKey);
+            TaxCodes vat = SixPercent(os, "VAT", true, standard, null), nbt = SixPercent(os, "NBT", true, standard, null);
+            vat.TaxRate = 0.08m; nbt.TaxRate = 0.025m;
+            TaxCodes both = SixPercent(os, "VAT+NBT", true, os.GetObjectByKey<TaxTypes>(TaxTypes.ConsolidatedKey), null);
+            // Two new child rows; the second one's code is picked first.
+            TaxCodeChildLinks first = os.CreateObject<TaxCodeChildLinks>(), second = os.CreateObject<TaxCodeChildLinks>();
+            both.TaxCodeChildLinksCollection.Add(first); both.TaxCodeChildLinksCollection.Add(second);
+
+            second.TaxCode = nbt;
+            first.TaxCode = vat;
+            Assert.Equal(0.105m, both.TaxRate);
+            first.TaxCode = null;
+            Assert.Equal(0.025m, both.TaxRate);
+        }
+
+        [Fact]
         public void AZeroRatedExportLineCaptionsItsTaxClassColumnsAsCountryAndK2()
         {
             PelriNoWinApplication application = Program.CreateApplication();
