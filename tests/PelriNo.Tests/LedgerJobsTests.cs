@@ -416,6 +416,30 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void ATaxedJournalInsideASubmittedTaxReturnCannotBeMovedOutOfIt()
+        {
+            IObjectSpace os = Start();
+            GLAccount cash = Account(os, "300-000"), sales = Account(os, "500-000"), taxAccount = Account(os, "400-100");
+            TaxCodes tax = OutputTax(os, taxAccount);
+            Journal jv = os.CreateObject<Journal>();
+            jv.DocDate = new DateTime(2026, 1, 15);
+            Line(os, jv, cash, 106m, 0m);
+            JournalDetail line = Line(os, jv, sales, 0m, 0m);
+            line.TaxCode = tax; line.CreditForeign = 100m;
+            os.CommitChanges();
+            PelriNo.GST.BO.TaxReturns taxReturn = os.CreateObject<PelriNo.GST.BO.TaxReturns>();
+            taxReturn.TaxableStartDate = new DateTime(2026, 1, 1);
+            taxReturn.TaxableEndDate = new DateTime(2026, 1, 31);
+            taxReturn.Status = PelriNo.GST.BO.TaxReturnStatus.Submitted;
+            os.CommitChanges();
+
+            // The stored date is in the submitted period, so moving it to an open month is refused too.
+            jv.DocDate = new DateTime(2026, 2, 15);
+            var refused = Assert.Throws<ValidationException>(() => os.CommitChanges());
+            Assert.Contains("Create/modify tax transaction in submitted taxable period is not allowed.", refused.Message);
+        }
+
+        [Fact]
         public void DepositRefundsAndForfeitsPostOnceWithOneDepositAccountLinePerDate()
         {
             IObjectSpace os = Start();
