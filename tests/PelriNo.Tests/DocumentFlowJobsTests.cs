@@ -169,6 +169,48 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void ADeclaredDeliveryPostsTheTaxOfItsUninvoicedShareAndALaterInvoiceTakesBackItsShare()
+        {
+            MasterData();
+            GLAccount taxAccount = Account("4000-0100"), notClaimed = Account("4000-0200");
+            new PelriNo.BO.GST.GSTPresetAccount(((XPObjectSpace)os).Session, PelriNo.BO.GST.GSTPresetAccountType.GSTFromDO) { GLAccount = notClaimed };
+            PelriNo.BO.GST.TaxCodes tax = os.CreateObject<PelriNo.BO.GST.TaxCodes>();
+            tax.TaxCode = "SR"; tax.Description = "Standard-rated";
+            tax.TaxType = os.GetObjectByKey<PelriNo.BO.GST.TaxTypes>(PelriNo.BO.GST.TaxTypes.StandardRatedKey); tax.TaxRate = 0.06m; tax.IsOutputTax = true; tax.GLAccount = taxAccount;
+            DeliveryOrders delivery = os.CreateObject<DeliveryOrders>();
+            delivery.Debtor = debtor;
+            delivery.Term = term;
+            DeliveryOrderDetails line = os.CreateObject<DeliveryOrderDetails>();
+            delivery.DeliveryOrderDetailsCollection.Add(line);
+            line.Stock = stock; line.Qty = 10; line.UnitPrice = 10; line.TaxCode = tax; line.TaxRate = tax.TaxRate;
+            os.CommitChanges();
+            Assert.Equal(6m, line.TaxAmount);
+
+            SalesInvoices first = os.CreateObject<SalesInvoices>();
+            first.Debtor = debtor;
+            first.Term = term;
+            SalesInvoiceDetails invoiced = Transfer(os, first, delivery).SalesInvoiceDetailsCollection.Single();
+            invoiced.GLAccount = stock.StockAccountPreset.SalesAccount;
+            invoiced.Qty = 4;
+            os.CommitChanges();
+
+            // Declared with 4 of 10 invoiced, the delivery holds the tax of the other 6.
+            delivery.IsTaxDeclared = true;
+            os.CommitChanges();
+            Assert.Equal(new[] { "4000-0100 -3.6 -3.6 MYR", "4000-0200 3.6 3.6 MYR" }, Ledger(delivery.Id));
+
+            // An invoice of 3 more takes back 3 tenths of the delivery's tax.
+            SalesInvoices second = os.CreateObject<SalesInvoices>();
+            second.Debtor = debtor;
+            second.Term = term;
+            SalesInvoiceDetails rest = Transfer(os, second, delivery).SalesInvoiceDetailsCollection.Single();
+            rest.GLAccount = stock.StockAccountPreset.SalesAccount;
+            rest.Qty = 3;
+            os.CommitChanges();
+            Assert.Contains("4000-0200 -1.8 -1.8 MYR", Ledger(second.Id));
+        }
+
+        [Fact]
         public void PurchaseFlowTransfersOrderToGoodsReceivedToInvoiceThatBecomesABill()
         {
             MasterData();
