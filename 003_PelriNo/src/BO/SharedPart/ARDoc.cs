@@ -35,7 +35,7 @@ namespace PelriNo.BO.SharedPart
     ListViewFilter("All records", ""),
     ListViewFilter("Cancelled", "[IsCancelled] = True"),
     ListViewFilter("Today", "[DocDate] = LocalDateTimeToday()"),
-    ListViewFilter("This week", "[DocDate] > LocalDateTimeThisWeek() AND [DocDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)"),
+    ListViewFilter("This week", "[DocDate] >= LocalDateTimeThisWeek() AND [DocDate] < LocalDateTimeNextWeek()"),
     ListViewFilter("This month", "[DocDate] >= LocalDateTimeThisMonth() AND [DocDate] < LocalDateTimeNextMonth()"),
     UserDefaultValue(nameof(Project), nameof(Project)),
     UserDefaultValue(nameof(CostCentre), nameof(CostCentre)),
@@ -643,10 +643,9 @@ namespace PelriNo.BO.SharedPart
                 {
                     if (Currency != null && Currency.IsForeign && Date != DateTime.MinValue)
                     {
-                        // The rate is looked up with the debtor's currency, which matches Currency
-                        // because the line above copies Debtor.Currency when the debtor changes; a
-                        // non-positive result keeps the current rate.
-                        decimal rate = Currencies.GetSalesCurrencyRateByPeriod(Session, Debtor.Currency.Id, Date);
+                        // The rate is looked up with the document's own currency; a non-positive
+                        // result keeps the current rate.
+                        decimal rate = Currencies.GetSalesCurrencyRateByPeriod(Session, Currency.Id, Date);
                         if (rate > 0)
                             CurrencyRate = rate;
                     }
