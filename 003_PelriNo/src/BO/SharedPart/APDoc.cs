@@ -38,7 +38,7 @@ namespace PelriNo.BO.SharedPart
     [ListViewFilter("All records", "")]
     [ListViewFilter("Cancelled", "[IsCancelled] = True")]
     [ListViewFilter("Today", "[DocDate] = LocalDateTimeToday()")]
-    [ListViewFilter("This week", "[DocDate] > LocalDateTimeThisWeek() AND [DocDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+    [ListViewFilter("This week", "[DocDate] >= LocalDateTimeThisWeek() AND [DocDate] < LocalDateTimeNextWeek()")]
     [ListViewFilter("This month", "[DocDate] >= LocalDateTimeThisMonth() AND [DocDate] < LocalDateTimeNextMonth()")]
     [NonPersistent]
     [SysaVelModule(ModuleValue.Finance)]
@@ -680,11 +680,9 @@ namespace PelriNo.BO.SharedPart
                             if (currency.IsForeign)
                                 if (Date != DateTime.MinValue)
                                 {
-                                    // The rate is looked up by the creditor's currency, not by
-                                    // Currency, so a currency chosen by hand is not what drives
-                                    // this lookup. A non-positive result leaves the current rate
-                                    // unchanged.
-                                    decimal rate = Currencies.GetPurchaseCurrencyRateByPeriod(Session, Creditor.Currency.Id, Date);
+                                    // The rate is looked up by the document's own Currency. A
+                                    // non-positive result leaves the current rate unchanged.
+                                    decimal rate = Currencies.GetPurchaseCurrencyRateByPeriod(Session, Currency.Id, Date);
                                     if (rate > 0) CurrencyRate = rate;
                                 }
                         if (isNewObject)
