@@ -78,7 +78,7 @@ namespace PelriNo.BO.Purchase {
     [CopyMemberAlias("Remark2","P_Remark2")]
     [ListViewFilter("All", "")]
     [ListViewFilter("Today", "[PurchaseOrderDate] = LocalDateTimeToday()")]
-    [ListViewFilter("This week", "[PurchaseOrderDate] > LocalDateTimeThisWeek() AND [PurchaseOrderDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+    [ListViewFilter("This week", "[PurchaseOrderDate] >= LocalDateTimeThisWeek() AND [PurchaseOrderDate] < LocalDateTimeNextWeek()")]
     [ListViewFilter("This month", "[PurchaseOrderDate] >= LocalDateTimeThisMonth() AND [PurchaseOrderDate] < LocalDateTimeNextMonth()")]
     [OnlineVideo(typeof(PurchaseOrders))]
     public class PurchaseOrders : PurchaseBaseObject, IDocBase, IBaseObject, IDocDate
@@ -590,8 +590,8 @@ namespace PelriNo.BO.Purchase {
                     CurrencyRate = Currency.DefaultPurchaseRate;
                     ReverseRate = Currency.DefaultPurchaseReverseRate;
                 }
-                // Without a creditor there is no supplier currency to look up, so the period-rate
-                // step is skipped. For a date change this also skips it.
+                // Without a creditor the period-rate step is skipped. For a date change this
+                // also skips it.
                 if (this.Creditor == null) return;
                 bool isNew = Session.IsNewObject(this);
                 // The dated rate lookup runs only for unsaved orders that are being edited
@@ -599,7 +599,7 @@ namespace PelriNo.BO.Purchase {
                 // their rate silently changed, and the lookup is not applied during load or save.
                 // A MinValue date means no date has been set yet.
                 if (isNew && !IsLoading && !IsSaving && Currency.IsForeign && PurchaseOrderDate != DateTime.MinValue) {
-                    decimal rate = Currencies.GetPurchaseCurrencyRateByPeriod(Session, Creditor.Currency.Id, PurchaseOrderDate);
+                    decimal rate = Currencies.GetPurchaseCurrencyRateByPeriod(Session, Currency.Id, PurchaseOrderDate);
                     // A lookup result of zero or less means no rate is defined for the period, so
                     // the default purchase rate set above is kept.
                     if (rate > decimal.Zero) CurrencyRate = rate;
