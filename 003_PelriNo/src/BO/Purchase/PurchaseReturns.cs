@@ -52,7 +52,7 @@ namespace PelriNo.BO.Purchase
     [UserDefaultValue("Purchaser", "Purchaser")]
     [ListViewFilter("All", "")]
     [ListViewFilter("Today", "[PurchaseReturnDate] = LocalDateTimeToday()")]
-    [ListViewFilter("This week", "[PurchaseReturnDate] > LocalDateTimeThisWeek() AND [PurchaseReturnDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+    [ListViewFilter("This week", "[PurchaseReturnDate] >= LocalDateTimeThisWeek() AND [PurchaseReturnDate] < LocalDateTimeNextWeek()")]
     [ListViewFilter("This month", "[PurchaseReturnDate] >= LocalDateTimeThisMonth() AND [PurchaseReturnDate] < LocalDateTimeNextMonth()")]
     [OnlineVideo(typeof(PurchaseReturns))]
     [CopyMemberAlias("Address1", "P_Address1")]
@@ -242,7 +242,7 @@ namespace PelriNo.BO.Purchase
                 // that gives 0 keeps the default.
                 if (NewObj && !IsLoading && !IsSaving && Currency.IsForeign && PurchaseReturnDate != DateTime.MinValue)
                 {
-                    decimal r = Currencies.GetPurchaseCurrencyRateByPeriod(Session, Creditor.Currency.Id, PurchaseReturnDate);
+                    decimal r = Currencies.GetPurchaseCurrencyRateByPeriod(Session, Currency.Id, PurchaseReturnDate);
                     if (r > 0) CurrencyRate = r;
                 }
                 // Deferred VAT is copied from the creditor only when a new return is assigned a
