@@ -55,7 +55,7 @@ namespace PelriNo.BO.Purchase
 
     [ListViewFilter("All", "")]
     [ListViewFilter("Today", "[DNDate] = LocalDateTimeToday()")]
-    [ListViewFilter("This week", "[DNDate] > LocalDateTimeThisWeek() AND [DNDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+    [ListViewFilter("This week", "[DNDate] >= LocalDateTimeThisWeek() AND [DNDate] < LocalDateTimeNextWeek()")]
     [ListViewFilter("This month", "[DNDate] >= LocalDateTimeThisMonth() AND [DNDate] < LocalDateTimeNextMonth()")]
     [RuleObjectExists("Id != '@This.Id' And DocCode = '@This.DNCode'", LooksFor = typeof(APDN), SkipNullOrEmptyValues = true, InvertResult = true, CustomMessageTemplate = "Supplier Debit Note '{DNCode}' already exists.")]
     [UserDefaultValue("CostCentre", "CostCentre")]
@@ -193,7 +193,7 @@ namespace PelriNo.BO.Purchase
                 // default rate in place.
                 if (isNewObject && !IsLoading && !IsSaving && Currency.IsForeign && DNDate != DateTime.MinValue)
                 {
-                    var curr = Currencies.GetPurchaseCurrencyRateByPeriod(Session, Creditor.Currency.Id, DNDate);
+                    var curr = Currencies.GetPurchaseCurrencyRateByPeriod(Session, Currency.Id, DNDate);
                     if (curr > 0) CurrencyRate = curr;
                 }
                 // Deferred VAT is copied from the creditor only on new documents, so an existing
