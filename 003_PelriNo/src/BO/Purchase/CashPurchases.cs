@@ -82,7 +82,7 @@ namespace PelriNo.BO.Purchase
     [RuleObjectExists("Id != '@This.Id' And DocCode = '@This.CashPurchaseCode'", InvertResult = true, SkipNullOrEmptyValues = true, CustomMessageTemplate = "Bill '{CashPurchaseCode}' already exists.", LooksFor = typeof(Bills))]
     [ListViewFilter("All", "")]
     [ListViewFilter("Today", "[CashPurchaseDate] = LocalDateTimeToday()")]
-    [ListViewFilter("This week", "[CashPurchaseDate] > LocalDateTimeThisWeek() AND [CashPurchaseDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+    [ListViewFilter("This week", "[CashPurchaseDate] >= LocalDateTimeThisWeek() AND [CashPurchaseDate] < LocalDateTimeNextWeek()")]
     [ListViewFilter("This month", "[CashPurchaseDate] >= LocalDateTimeThisMonth() AND [CashPurchaseDate] < LocalDateTimeNextMonth()")]
     [RuleCriteria("CashPurchases.MultiPayments_CompareDueAmount", "Save", "MultiPayments.Sum(Amount) = DueAmount", CustomMessageTemplate = "Due amount does not equal to the received amount from multi-payments.", TargetCriteria = "UseMultiPayment = True ", TargetContextIDs = "Save", ResultType = ValidationResultType.Error)]
     [Appearance("UseMultiPayment_True", Criteria = "UseMultiPayment = True", Enabled = false, TargetItems = "ReceiveAccount")]
@@ -333,7 +333,7 @@ namespace PelriNo.BO.Purchase
                             ResetCurrencyIfAdvanceCurrency();
                         else
                         {
-                            decimal currencyRate = Currencies.GetPurchaseCurrencyRateByPeriod(this.Session, Creditor.Currency.Id, CashPurchaseDate);
+                            decimal currencyRate = Currencies.GetPurchaseCurrencyRateByPeriod(this.Session, Currency.Id, CashPurchaseDate);
                             if (currencyRate > 0)
                                 this.CurrencyRate = currencyRate;
                         }
