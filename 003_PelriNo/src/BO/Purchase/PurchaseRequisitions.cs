@@ -77,7 +77,7 @@ namespace PelriNo.BO.Purchase {
     [CopyMemberAlias("Remark2", "P_Remark2")]
     [ListViewFilter("All", "")]
     [ListViewFilter("Today", "[PurchaseRequisitionDate] = LocalDateTimeToday()")]
-    [ListViewFilter("This week", "[PurchaseRequisitionDate] > LocalDateTimeThisWeek() AND [PurchaseRequisitionDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+    [ListViewFilter("This week", "[PurchaseRequisitionDate] >= LocalDateTimeThisWeek() AND [PurchaseRequisitionDate] < LocalDateTimeNextWeek()")]
     [ListViewFilter("This month", "[PurchaseRequisitionDate] >= LocalDateTimeThisMonth() AND [PurchaseRequisitionDate] < LocalDateTimeNextMonth()")]
     [OnlineVideo(typeof(PurchaseRequisitions))]
     public class PurchaseRequisitions : PurchaseBaseObject, IDocBase, IDocDate, IUserDefineField,
@@ -234,7 +234,7 @@ namespace PelriNo.BO.Purchase {
                     // for the period. Saved documents keep their rate when the date or creditor
                     // changes later.
                     if (isAddMode && !IsLoading && !IsSaving && this.Currency.IsForeign && this.fPurchaseRequisitionDate != DateTime.MinValue) {
-                        decimal? currentCurrencyRate = Currencies.GetPurchaseCurrencyRateByPeriod(this.Session, this.Creditor.Currency.Id, this.PurchaseRequisitionDate);
+                        decimal? currentCurrencyRate = Currencies.GetPurchaseCurrencyRateByPeriod(this.Session, this.Currency.Id, this.PurchaseRequisitionDate);
                         // A null or zero period rate fails this test, so the default rate set
                         // above stays in place.
                         if (currentCurrencyRate > 0)
