@@ -78,7 +78,7 @@ namespace PelriNo.BO.Purchase
     [CopyMemberAlias("Remark2", "P_Remark2")]
     [ListViewFilter("All", "")]
     [ListViewFilter("Today", "[GoodsReceivedNoteDate] = LocalDateTimeToday()")]
-    [ListViewFilter("This week", "[GoodsReceivedNoteDate] > LocalDateTimeThisWeek() AND [GoodsReceivedNoteDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+    [ListViewFilter("This week", "[GoodsReceivedNoteDate] >= LocalDateTimeThisWeek() AND [GoodsReceivedNoteDate] < LocalDateTimeNextWeek()")]
     [ListViewFilter("This month", "[GoodsReceivedNoteDate] >= LocalDateTimeThisMonth() AND [GoodsReceivedNoteDate] < LocalDateTimeNextMonth()")]
     public class GoodsReceivedNotes : PurchaseBaseObject, IGLPosting, IUserDefineField, IStockDocBase, ISupportInventoryPurchaseTransferByDoc, ISupportInventoryTransferByDoc, IGLPostingHistory, IMultiLocation, ICancellable, IDueDate, IMasterProject, IMasterCostCentre, ISerialNumberDoc, IMasterLocation, ITransferFromInfo, ITransferToInfo, ISuspendedCheck, ITaxableAccountDoc, IBillingApprovalControl, ISupportBatchEmail, ISupportGroupFooter, ISupportPrintBarcode, IUniqueKey, IRecurring, ISupportRulePosting, ITransferablePurchaseDoc
     {
@@ -192,7 +192,7 @@ namespace PelriNo.BO.Purchase
                     // saved document keeps its rate when its date changes.
                     if (_newObject && !IsLoading && !IsSaving && Currency.IsForeign && goodsReceivedNoteDate != DateTime.MinValue)
                     {
-                        decimal _exchangeRate = Currencies.GetPurchaseCurrencyRateByPeriod(Session, Creditor.Currency.Id, GoodsReceivedNoteDate);
+                        decimal _exchangeRate = Currencies.GetPurchaseCurrencyRateByPeriod(Session, Currency.Id, GoodsReceivedNoteDate);
                         // A zero or negative lookup result leaves the default rate set above in
                         // place.
                         if (_exchangeRate > decimal.Zero)
