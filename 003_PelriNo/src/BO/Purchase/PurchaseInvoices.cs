@@ -65,7 +65,7 @@ namespace PelriNo.BO.Purchase
     [RuleObjectExists("Id != '@This.Id' And DocCode = '@This.PurchaseInvoiceCode'", SkipNullOrEmptyValues = true, CustomMessageTemplate = "Bill '{PurchaseInvoiceCode}' already exists.", LooksFor = typeof(Bills), InvertResult = true)]
     [ListViewFilter("All", "")]
     [ListViewFilter("Today", "[PurchaseInvoiceDate] = LocalDateTimeToday()")]
-    [ListViewFilter("This week", "[PurchaseInvoiceDate] > LocalDateTimeThisWeek() AND [PurchaseInvoiceDate] <= ADDDAYS(LocalDateTimeThisWeek(), 5)")]
+    [ListViewFilter("This week", "[PurchaseInvoiceDate] >= LocalDateTimeThisWeek() AND [PurchaseInvoiceDate] < LocalDateTimeNextWeek()")]
     [ListViewFilter("This month", "[PurchaseInvoiceDate] >= LocalDateTimeThisMonth() AND [PurchaseInvoiceDate] < LocalDateTimeNextMonth()")]
     [OnlineVideo(typeof(PurchaseInvoices))]
     public class PurchaseInvoices : PurchaseBaseObject, Interfaces.IDueDate, IStockDocBase
@@ -337,7 +337,7 @@ namespace PelriNo.BO.Purchase
                 // stays.
                 if (IsNew && !IsLoading && !IsSaving && Currency.IsForeign && PurchaseInvoiceDate != DateTime.MinValue)
                 {
-                    decimal rate = PelriNo.BO.Maint.Currencies.GetPurchaseCurrencyRateByPeriod(Session, Creditor.Currency.Id, PurchaseInvoiceDate);
+                    decimal rate = PelriNo.BO.Maint.Currencies.GetPurchaseCurrencyRateByPeriod(Session, Currency.Id, PurchaseInvoiceDate);
                     if (rate > 0)
                         CurrencyRate = rate;
                 }
