@@ -4,8 +4,8 @@ using DevExpress.ExpressApp.DC;
 namespace PelriNo.BO.WTax
 {
     /// <summary>
-    /// The numbers match WTaxType, where 1 is payable and 2 is creditable, though the member order
-    /// is reversed.
+    /// The numbers are stored (a preset account row is keyed by its type) and are the reverse of
+    /// WTaxType's, where 1 is payable and 2 is creditable.
     /// </summary>
     public enum WTaxPresetAccountType
     {
