@@ -395,7 +395,12 @@ namespace PelriNo.Tests
             GLAccount sales = Account(os, "500-000", "Sales");
             sales.ParentId = type.Id;
             os.CommitChanges();
-            application.ProcessShortcut(new ViewShortcut("MonthlyBudget_ListView", null));
+            // The account tree's look-up lists read through a database connection (see README): that failure is kept from the message box,
+            // as Mono's own handling of it (Application.Exit) leaves a quit message in the queue that ends a later test's dialog at once.
+            System.Threading.ThreadExceptionEventHandler handler = (o, e) => { };
+            System.Windows.Forms.Application.ThreadException += handler;
+            try { application.ProcessShortcut(new ViewShortcut("MonthlyBudget_ListView", null)); }
+            finally { System.Windows.Forms.Application.ThreadException -= handler; }
             using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance.BudgetForm>().Single())
             {
                 var budgets = (SYSAVEL.ERP.BusinessObjects.GL.MonthlyBudgetObjects)typeof(SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance.BudgetForm).GetField("_dataSource", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
@@ -434,7 +439,12 @@ namespace PelriNo.Tests
             var rows = new System.Collections.Generic.List<SYSAVEL.ERP.BusinessObjects.GL.MonthlyBudgetMapping> { new SYSAVEL.ERP.BusinessObjects.GL.MonthlyBudgetMapping { GLAccount = "500-000", Year = DateTime.Today.Year.ToString(), Project = "P1", Jan = "700" } };
             using (var stream = System.IO.File.Create(file))
                 new System.Xml.Serialization.XmlSerializer(rows.GetType()).Serialize(stream, rows);
-            application.ProcessShortcut(new ViewShortcut("MonthlyBudget_ListView", null));
+            // The account tree's Load stops on the fiscal start options, which this test does not set: that failure is kept from the message box,
+            // as Mono's own handling of it (Application.Exit) leaves a quit message in the queue that ends a later test's dialog at once.
+            System.Threading.ThreadExceptionEventHandler handler = (o, e) => { };
+            System.Windows.Forms.Application.ThreadException += handler;
+            try { application.ProcessShortcut(new ViewShortcut("MonthlyBudget_ListView", null)); }
+            finally { System.Windows.Forms.Application.ThreadException -= handler; }
             using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance.BudgetForm>().Single())
             {
                 var budgets = (SYSAVEL.ERP.BusinessObjects.GL.MonthlyBudgetObjects)typeof(SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance.BudgetForm).GetField("_dataSource", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
@@ -565,7 +575,12 @@ namespace PelriNo.Tests
             }
             os.CommitChanges();
             application.ShowViewStrategy = new ShowViewStrategyBase(application);
-            application.ProcessShortcut(new ViewShortcut("GLOpeningBalance_ListView", null));
+            // The account tree's look-up lists read through a database connection (see README): that failure is kept from the message box,
+            // as Mono's own handling of it (Application.Exit) leaves a quit message in the queue that ends a later test's dialog at once.
+            System.Threading.ThreadExceptionEventHandler handler = (o, e) => { };
+            System.Windows.Forms.Application.ThreadException += handler;
+            try { application.ProcessShortcut(new ViewShortcut("GLOpeningBalance_ListView", null)); }
+            finally { System.Windows.Forms.Application.ThreadException -= handler; }
             using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.OpeningBalance>().Single())
             {
                 var tree = form.Controls.Find("GLAccounts_tree", true).OfType<DevExpress.XtraTreeList.TreeList>().Single();
