@@ -395,12 +395,7 @@ namespace PelriNo.Tests
             GLAccount sales = Account(os, "500-000", "Sales");
             sales.ParentId = type.Id;
             os.CommitChanges();
-            // The account tree's look-up lists read through a database connection (see README): that failure is kept from the message box,
-            // as Mono's own handling of it (Application.Exit) leaves a quit message in the queue that ends a later test's dialog at once.
-            System.Threading.ThreadExceptionEventHandler handler = (o, e) => { };
-            System.Windows.Forms.Application.ThreadException += handler;
-            try { application.ProcessShortcut(new ViewShortcut("MonthlyBudget_ListView", null)); }
-            finally { System.Windows.Forms.Application.ThreadException -= handler; }
+            OpenForm(application, "MonthlyBudget_ListView");
             using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance.BudgetForm>().Single())
             {
                 var budgets = (SYSAVEL.ERP.BusinessObjects.GL.MonthlyBudgetObjects)typeof(SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance.BudgetForm).GetField("_dataSource", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
@@ -439,12 +434,7 @@ namespace PelriNo.Tests
             var rows = new System.Collections.Generic.List<SYSAVEL.ERP.BusinessObjects.GL.MonthlyBudgetMapping> { new SYSAVEL.ERP.BusinessObjects.GL.MonthlyBudgetMapping { GLAccount = "500-000", Year = DateTime.Today.Year.ToString(), Project = "P1", Jan = "700" } };
             using (var stream = System.IO.File.Create(file))
                 new System.Xml.Serialization.XmlSerializer(rows.GetType()).Serialize(stream, rows);
-            // The account tree's Load stops on the fiscal start options, which this test does not set: that failure is kept from the message box,
-            // as Mono's own handling of it (Application.Exit) leaves a quit message in the queue that ends a later test's dialog at once.
-            System.Threading.ThreadExceptionEventHandler handler = (o, e) => { };
-            System.Windows.Forms.Application.ThreadException += handler;
-            try { application.ProcessShortcut(new ViewShortcut("MonthlyBudget_ListView", null)); }
-            finally { System.Windows.Forms.Application.ThreadException -= handler; }
+            OpenForm(application, "MonthlyBudget_ListView");
             using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance.BudgetForm>().Single())
             {
                 var budgets = (SYSAVEL.ERP.BusinessObjects.GL.MonthlyBudgetObjects)typeof(SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance.BudgetForm).GetField("_dataSource", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
@@ -473,11 +463,7 @@ namespace PelriNo.Tests
             local.ForexGainAccount = petty;
             os.CommitChanges();
 
-            // The tree's look-up lists read through a database connection (see README): that failure is kept from the message box.
-            System.Threading.ThreadExceptionEventHandler handler = (o, e) => { };
-            System.Windows.Forms.Application.ThreadException += handler;
-            try { application.ProcessShortcut(new ViewShortcut("ChartOfAccountTreeDataItem_ListView", null)); }
-            finally { System.Windows.Forms.Application.ThreadException -= handler; }
+            OpenForm(application, "ChartOfAccountTreeDataItem_ListView");
             using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.ChartOfAccounts>().Single())
             {
                 var tree = form.Controls.Find("GLAccounts_tree", true).OfType<DevExpress.XtraTreeList.TreeList>().Single();
@@ -575,12 +561,7 @@ namespace PelriNo.Tests
             }
             os.CommitChanges();
             application.ShowViewStrategy = new ShowViewStrategyBase(application);
-            // The account tree's look-up lists read through a database connection (see README): that failure is kept from the message box,
-            // as Mono's own handling of it (Application.Exit) leaves a quit message in the queue that ends a later test's dialog at once.
-            System.Threading.ThreadExceptionEventHandler handler = (o, e) => { };
-            System.Windows.Forms.Application.ThreadException += handler;
-            try { application.ProcessShortcut(new ViewShortcut("GLOpeningBalance_ListView", null)); }
-            finally { System.Windows.Forms.Application.ThreadException -= handler; }
+            OpenForm(application, "GLOpeningBalance_ListView");
             using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.OpeningBalance>().Single())
             {
                 var tree = form.Controls.Find("GLAccounts_tree", true).OfType<DevExpress.XtraTreeList.TreeList>().Single();

@@ -284,12 +284,7 @@ namespace PelriNo.Tests
             var cash = new PelriNo.BO.GL.GLAccount(session) { GLAccountCode = "300-000", Description = "Cash at Bank", AccountType = type, ParentId = type.Id };
             os.CommitChanges();
 
-            // The tree's currency look-up reads through a database connection, which the in-memory
-            // store has not: its failure is kept from the message box and the tree is checked.
-            System.Threading.ThreadExceptionEventHandler handler = (o, e) => { };
-            System.Windows.Forms.Application.ThreadException += handler;
-            try { application.ProcessShortcut(new ViewShortcut("ChartOfAccountTreeDataItem_ListView", null)); }
-            finally { System.Windows.Forms.Application.ThreadException -= handler; }
+            OpenForm(application, "ChartOfAccountTreeDataItem_ListView");
 
             using (var form = System.Windows.Forms.Application.OpenForms.OfType<SYSAVEL.ERP.Win.Forms.GL.ChartOfAccounts>().Single())
             {

@@ -80,6 +80,17 @@ namespace PelriNo.Tests
             return window;
         }
 
+        /// <summary>Opens the form of a view's shortcut. Its look-up lists read through a database connection (see README), and its Load
+        /// can stop on options a test doesn't set: such a failure is kept from the message box and from Mono's own handling of it, which
+        /// calls Application.Exit and leaves a quit message in the queue that ends a later dialog at once.</summary>
+        protected static void OpenForm(XafApplication application, string viewId)
+        {
+            System.Threading.ThreadExceptionEventHandler handler = (o, e) => { };
+            System.Windows.Forms.Application.ThreadException += handler;
+            try { application.ProcessShortcut(new ViewShortcut(viewId, null)); }
+            finally { System.Windows.Forms.Application.ThreadException -= handler; }
+        }
+
         /// <summary>Clicks the class's entry in the main window's navigation group, as a user does, and gives the main window's view.</summary>
         internal static View Navigate(DevExpress.ExpressApp.Win.WinApplication application, string group, System.Type type)
         {
