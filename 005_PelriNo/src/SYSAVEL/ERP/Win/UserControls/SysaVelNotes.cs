@@ -34,9 +34,11 @@ namespace SYSAVEL.ERP.Win.UserControls
             get { return _masterId; }
             set
             {
+                // A new record's notes are typed before it has an id, and stay when it gets one.
+                string typed = _masterId == Guid.Empty ? _text.Text : string.Empty;
                 _masterId = value;
                 using (var session = new Session())
-                    _text.Text = session.GetObjectByKey<Notes>(value)?.Notes1 ?? string.Empty;
+                    _text.Text = session.GetObjectByKey<Notes>(value)?.Notes1 ?? typed;
             }
         }
 

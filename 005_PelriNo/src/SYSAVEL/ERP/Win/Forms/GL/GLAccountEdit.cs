@@ -190,6 +190,7 @@ namespace SYSAVEL.ERP.Win.Forms.GL
 				// database.
 				_uow.CommitChanges();
 
+				this.sysaVelNotes1.MasterId = GLAccount.Id;
 				this.sysaVelNotes1.SaveNotes();
 
 				//Save audit trails
