@@ -73,10 +73,10 @@ namespace PelriNo.AP.BO
                 {
                     // On a new entry, dutiable value follows the landed cost until edited by hand.
                     // The zero and inequality checks together amount to "not already equal".
-                    if (!isDutiableValueModified && (DutiableValue == 0 || DutiableValue != TotalLandedCost)) DutiableValue = TotalLandedCost;
+                    if (!isDutiableValueModified && (DutiableValue == 0 || DutiableValue != TotalLandedCost)) { DutiableValue = TotalLandedCost; isDutiableValueModified = false; }
                     // Exempt defaults to the full landed cost, which makes TaxableGoods 0 until it
                     // is changed.
-                    if (!isExemptModified && (Exempt == 0 || Exempt != TotalLandedCost)) Exempt = TotalLandedCost;
+                    if (!isExemptModified && (Exempt == 0 || Exempt != TotalLandedCost)) { Exempt = TotalLandedCost; isExemptModified = false; }
                 }
                 // The enum value is the percentage. Example: Twelve with TaxableGoods 1,000 gives
                 // 1,000 × 12 / 100 = 120.
@@ -96,7 +96,7 @@ namespace PelriNo.AP.BO
         {
             // The supplier is matched again on save because SellerName may have been set without
             // raising OnChanged.
-            Supplier = Session.Query<Creditors>().Where(a => a.CompanyName.Replace(" ", "") == _SellerName.Replace(" ", "")).FirstOrDefault();
+            Supplier = _SellerName == null ? null : Session.Query<Creditors>().Where(a => a.CompanyName.Replace(" ", "") == _SellerName.Replace(" ", "")).FirstOrDefault();
             // An unset payment date, DateTime.MinValue, skips both date checks.
             if(VATPaymentDate > DateTime.MinValue)
             {
@@ -164,18 +164,19 @@ namespace PelriNo.AP.BO
         private List<ReliefImportationMatchDetail> _Details = new List<ReliefImportationMatchDetail>();
         [XafDisplayName("VAT Rate")]
         [ImmediatePostData()]
-        public VATRate VatRate { get => _VatRate; set => _VatRate = value; }
+        public VATRate VatRate { get => _VatRate; set => SetPropertyValue(nameof(VatRate), ref _VatRate, value); }
         [ImmediatePostData()]
         public decimal TotalLandedCost { get => _TotalLandedCost; set => SetPropertyValue(nameof(TotalLandedCost), ref _TotalLandedCost, value); }
         /// <summary>
-        /// DutiableValue is an auto-property, so assigning it in OnChanged raises no further change
-        /// event.
+        /// DutiableValue raises a change event, so assigning it in OnChanged resets its modified
+        /// flag afterwards.
         /// </summary>
-        public decimal DutiableValue { get; set; }
+        private decimal _DutiableValue;
+        public decimal DutiableValue { get => _DutiableValue; set => SetPropertyValue(nameof(DutiableValue), ref _DutiableValue, value); }
         [XafDisplayName("All Charges Before Release from Custom’s Custody")]
         [NonPersistent, ModelDefault("AllowEdit", "false")]
         public decimal AllCharges { get => TotalLandedCost - DutiableValue; }
-        public decimal Exempt { get => _Exempt; set => _Exempt = value; }
+        public decimal Exempt { get => _Exempt; set => SetPropertyValue(nameof(Exempt), ref _Exempt, value); }
         [NonPersistent, ModelDefault("AllowEdit", "false")]
         public decimal TaxableGoods { get => TotalLandedCost - Exempt; }
         [XafDisplayName("OR Number")]
