@@ -22,6 +22,7 @@ namespace PelriNo.AP.Controllers
         private int _RefreshCount = 0;
         private RefreshController _RefreshController { get { return Frame.GetController<RefreshController>(); } }
         private List<Interfaces.IPayment> _JournalPaymentList = new List<Interfaces.IPayment>();
+        private List<Tuple<string, string, decimal>> _PendingTotalPaidUpdates = new List<Tuple<string, string, decimal>>();
 
         public APKnockoffViewController()
             : base()
@@ -58,6 +59,12 @@ namespace PelriNo.AP.Controllers
         private void ObjectSpace_Committed(object sender, EventArgs e)
         {
             Session objectSpaceSession = ((XPObjectSpace)ObjectSpace).Session;
+            foreach (var update in _PendingTotalPaidUpdates)
+                objectSpaceSession.ExecuteNonQuery($"UPDATE {update.Item1} SET TotalPaid = @totalPaid WHERE Id = @id",
+                                                   new string[] { "totalPaid", "id" },
+                                                   new object[] { update.Item3, update.Item2 });
+            _PendingTotalPaidUpdates.Clear();
+
             using (var uow = new UnitOfWork(objectSpaceSession.DataLayer))
             {
                 foreach (var item in _JournalPaymentList)
@@ -114,6 +121,7 @@ namespace PelriNo.AP.Controllers
                 // This list is rebuilt on every commit. ObjectSaving and Committed later read it
                 // to touch the affected journals.
                 _JournalPaymentList.Clear();
+                _PendingTotalPaidUpdates.Clear();
 
                 var added = ObjectSpace.GetObjectsToSave(false).OfType<APMatchedData>();
                 List<APMatchedData> matchedItems = added.ToList();
@@ -185,12 +193,10 @@ namespace PelriNo.AP.Controllers
 
                     foreach (var tableName in tableNames)
                     {
-                        // Each bill's TotalPaid is written by raw SQL inside the same session
-                        // before the commit. When the type is not BIL, tableNames stays empty and
+                        // Each bill's TotalPaid is queued here and written by raw SQL once the
+                        // commit has succeeded. When the type is not BIL, tableNames stays empty and
                         // nothing is updated.
-                        objectSpaceSession.ExecuteNonQuery($"UPDATE {tableName} SET TotalPaid = @totalPaid WHERE Id = @id",
-                                                           new string[] { "totalPaid", "id" },
-                                                           new object[] { TotalPayment, Id });
+                        _PendingTotalPaidUpdates.Add(Tuple.Create(tableName, Id, TotalPayment));
                     }
                 }
             }
