@@ -46,8 +46,10 @@ namespace PelriNo.AP.Controllers
                 ObjectSpace.ObjectSaving += ObjectSpace_ObjectSaving; ;
                 // Until a date is edited, the posting-period rule is skipped for these three
                 // fields.
+                DateFieldToNotValidate.Clear();
                 DateFieldToNotValidate.AddRange( new string[] {"DocDate", "TaxDate", "WTaxDate" });
             }
+            IsValidPosting = true;
             checkPosting();
         }
 
