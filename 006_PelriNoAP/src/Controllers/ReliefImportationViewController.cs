@@ -62,11 +62,12 @@ namespace PelriNo.AP.Controllers
 
        
         /// <summary>
-        /// This is cached across executions of the action while the controller is active. When it
-        /// is not null, the commit handlers mark the document as relief imported and rewrite the
-        /// relief's detail rows.
+        /// This is cached across executions of the action for the same document while the
+        /// controller is active. When it is not null and its dialog has been accepted, the commit
+        /// handlers mark the document as relief imported and rewrite the relief's detail rows.
         /// </summary>
         ReliefImportation relief;
+        bool reliefAccepted;
         protected override void OnDeactivated()
         {
             // Unsubscribing mirrors OnActivated, which attaches ObjectChanged and Committed only
@@ -77,6 +78,11 @@ namespace PelriNo.AP.Controllers
                 this.ObjectSpace.Committed -= new EventHandler(ObjectSpace_Committed);
             }
             this.ObjectSpace.Committing -= new System.EventHandler<System.ComponentModel.CancelEventArgs>(ObjectSpace_Committing);
+            var DeleteObjectsController = Frame.GetController<DevExpress.ExpressApp.SystemModule.DeleteObjectsViewController>();
+            if (DeleteObjectsController != null)
+            {
+                DeleteObjectsController.DeleteAction.Executing -= new CancelEventHandler(DeleteAction_Executing);
+            }
             base.OnDeactivated();
         }
         protected override void OnActivated()
@@ -258,10 +264,12 @@ namespace PelriNo.AP.Controllers
                 else if (currObj is BO.Purchase.CashPurchases)
                     doctType2 = "BIL";
 
-                // This lookup runs only the first time. Later executions reuse the cached relief,
-                // including any unsaved dialog edits.
-                if (relief == null)//first time search
+                // This lookup runs the first time and whenever the current document changes. Later
+                // executions for the same document reuse the cached relief, including any unsaved
+                // dialog edits.
+                if (relief == null || relief.TransactionId != docBase.Id)//first time search
                 {
+                    reliefAccepted = false;
                     relief = session.Query<ReliefImportation>().Where(a => a.TransactionId == docBase.Id && (a.TransactionType == docType || a.TransactionType == doctType2)).FirstOrDefault();
                     if (relief == null)
                     {
@@ -627,11 +635,11 @@ namespace PelriNo.AP.Controllers
                                     break;
                                 }
                             }
-                            // After the unticked lines were removed above, lstnmIds is empty, so
-                            // this loop cannot flag anything in this handler.
+                            // A saved document that is no longer ticked also marks the relief
+                            // modified.
                             foreach (string id in lstDtlIds)
                             {
-                                if (lstnmIds.Contains(id))
+                                if (!lstMIds.Contains(id))
                                 {
                                     relief.IsModified = true;
                                     break;
@@ -641,6 +649,7 @@ namespace PelriNo.AP.Controllers
                         if (relief.IsModified)
                             this.ObjectSpace.SetModified(currObj);
                         relief.Save();
+                        reliefAccepted = true;
                     }
                 });
                 e.ShowViewParameters.Controllers.Add(dc);
@@ -786,11 +795,16 @@ namespace PelriNo.AP.Controllers
                 // This uses the same type pair as the action, so a relief stored under either type
                 // is found.
                 var existrelief =  session2.Query<ReliefImportation>().Where(a => a.TransactionId == docBase.Id && (a.TransactionType == docType || a.TransactionType == doctType2)).FirstOrDefault();
-                if (existrelief != null) session2.Delete(existrelief);
+                if (existrelief != null)
+                {
+                    foreach (ReliefImportationDetail dtl in session2.Query<ReliefImportationDetail>().Where(a => a.ReliefImportation == existrelief).ToList())
+                        session2.Delete(dtl);
+                    session2.Delete(existrelief);
+                }
             }
-            // Once a relief has been opened in this view, the document is flagged IsReliefImported
-            // on every later save. This happens even if the dialog was cancelled.
-            if (relief != null)
+            // Once a relief has been accepted in this view, the document is flagged IsReliefImported
+            // on every later save.
+            if (relief != null && reliefAccepted)
             {
                 if (this.View.CurrentObject is BO.GL.Payment)
                 {
@@ -841,7 +855,7 @@ namespace PelriNo.AP.Controllers
                 }
                 _ActionReliefImportation.Enabled.SetItemValue("Enabled", enableddd);
             }
-            if (relief != null)
+            if (relief != null && reliefAccepted)
             {
                 // The old rows are deleted and new rows are created for each ticked line, so the
                 // stored set always equals the ticked set.
