@@ -91,8 +91,8 @@ namespace PelriNo.AP.Controllers
                 string monthEndDate = days + "-" + monthName + "-" + year;
                 // lastDate is the month start and firDate the month end; they feed the report's
                 // start and end values in that order.
-                DateTime lastDate = DateTime.Parse(monthStartDate);
-                DateTime firDate = DateTime.Parse(monthEndDate);
+                DateTime lastDate = DateTime.Parse(monthStartDate, CultureInfo.InvariantCulture);
+                DateTime firDate = DateTime.Parse(monthEndDate, CultureInfo.InvariantCulture);
                 Creditors CompanyName = os.FindObject<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode));
                 // A DocType other than "Purchases" or "Payments" opens nothing.
                 if (docType == "Purchases")
