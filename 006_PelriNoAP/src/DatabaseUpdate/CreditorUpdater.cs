@@ -73,9 +73,12 @@ namespace PelriNo.AP.DatabaseUpdate
 
                     this.ExecuteNonQueryCommand("alter table creditors drop column IsSuspended", true);
                 }
+            }
 
+            if (CurrentDBVersion <= new Version("2021.1.0.5")) this.ExecuteNonQueryCommand("alter table creditors alter column status varchar(20)", false);
 
-                if (CurrentDBVersion <= new Version("2021.1.0.5")) this.ExecuteNonQueryCommand("alter table creditors alter column status varchar(20)", false);
+            if (CurrentDBVersion <= new Version("2018.1.1.4"))
+            {
                 // Fills any status still null after the copy, such as rows added without a status.
                 this.ExecuteNonQueryCommand(@"update creditors set status = 'ACTIVE' where status is null", true);
             }
