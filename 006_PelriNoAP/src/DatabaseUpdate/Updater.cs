@@ -414,9 +414,9 @@ namespace PelriNo.AP.DatabaseUpdate
                 }
                 ObjectSpace.CommitChanges();
 
-                // The type names are written out literally here. This statement retargets
+                // The filter type name is taken from the type itself. This statement retargets
                 // permissions but leaves AllowWrite unchanged.
-                ExecuteNonQueryCommand(@"UPDATE SecuritySystemTypePermissionsObject SET TargetType = 'SYSAVEL.ERP.Reports.Creditors.Files.Main.CreditorControlSummaryFilter' WHERE TargetType = 'SYSAVEL.ERP.Reports.Creditors.Files.Main.CreditorControlSummary'", false);
+                ExecuteNonQueryCommand(string.Format("UPDATE SecuritySystemTypePermissionsObject SET TargetType = '{0}' WHERE TargetType = 'SYSAVEL.ERP.Reports.Creditors.Files.Main.CreditorControlSummary'", typeof(Filters.CreditorControlSummaryFilter)), false);
             }
             base.UpdateDatabaseAfterUpdateSchema();
         }
