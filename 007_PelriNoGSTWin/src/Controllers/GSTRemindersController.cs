@@ -230,7 +230,7 @@ namespace PelriNo.GST.Win.Controllers {
         }
 
         /// <summary>
-        /// True when the query returns any row: an outstanding INV, DN or JV line up to workingDate
+        /// True when the query returns any row: an outstanding INV, DN or JV line dated six months or more before workingDate
         /// that has no open bad-debt relief.
         /// </summary>
         public bool Has6MonthsOutstandingInvoices(DateTime workingDate)
@@ -246,7 +246,7 @@ Join Journals j1 On j1.Id = b1.JournalId
 Left Join BadDebtRecoverDetail r2 On r2.FromJournalDetailId = r1.JournalDetailId
 Left Join BadDebtRecover b2 On b2.Id = r2.BadDebtRecoverId
 Left Join Journals j2 On j2.Id = b2.JournalId
-Where FromInvoiceDetailId is not null And j1.IsCancelled = 0 And j2.IsCancelled = 0
+Where FromInvoiceDetailId is not null And j1.IsCancelled = 0 And ISNULL(j2.IsCancelled, 0) = 0
 Group by FromInvoiceDetailId
 Having SUM(r1.ReliefAmount) > ISNULL(SUM(r2.RecoverAmount), 0)
 Union
@@ -256,7 +256,7 @@ Join Journals j1 On j1.Id = b1.JournalId
 Left Join BadDebtRecoverDetail r2 On r2.FromJournalDetailId = r1.JournalDetailId
 Left Join BadDebtRecover b2 On b2.Id = r2.BadDebtRecoverId
 Left Join Journals j2 On j2.Id = b2.JournalId
-Where FromARDNDetailId is Not null And j1.IsCancelled = 0 And j2.IsCancelled = 0
+Where FromARDNDetailId is Not null And j1.IsCancelled = 0 And ISNULL(j2.IsCancelled, 0) = 0
 Group by FromARDNDetailId
 Having SUM(r1.ReliefAmount) > ISNULL(SUM(r2.RecoverAmount), 0)
 Union
@@ -266,7 +266,7 @@ Join Journals j1 On j1.Id = b1.JournalId
 Left Join BadDebtRecoverDetail r2 On r2.FromJournalDetailId = r1.JournalDetailId
 Left Join BadDebtRecover b2 On b2.Id = r2.BadDebtRecoverId
 Left Join Journals j2 On j2.Id = b2.JournalId
-Where r1.FromJournalDetailId is Not null And j1.IsCancelled = 0 And j2.IsCancelled = 0
+Where r1.FromJournalDetailId is Not null And j1.IsCancelled = 0 And ISNULL(j2.IsCancelled, 0) = 0
 Group by r1.FromJournalDetailId
 Having SUM(r1.ReliefAmount) > ISNULL(SUM(r2.RecoverAmount), 0))
 
@@ -291,7 +291,7 @@ AND ISNULL(L.Balance,0) - ISNULL(ARM.Paid,0) <> 0)
 
 Select TOP 1 DocumentId From OT
 LEFT JOIN BD ON OT.TransactionId = BD.DtlId
-Where DocumentDate <= @date
+Where DocumentDate <= DATEADD(month, -6, @date)
 And BD.DtlId IS NULL", new string[] { "@date" }, new object[] { workingDate });
                 // ExecuteScalar reads only the first column of the first row, so any returned row
                 // gives true.
@@ -313,7 +313,7 @@ Join Journals j1 On j1.Id = b1.JournalId
 Left Join BadDebtRecoverDetail r2 On r2.FromJournalDetailId = r1.JournalDetailId
 Left Join BadDebtRecover b2 On b2.Id = r2.BadDebtRecoverId
 Left Join Journals j2 On j2.Id = b2.JournalId
-Where FromBillDetailId is not null And j1.IsCancelled = 0 And j2.IsCancelled = 0
+Where FromBillDetailId is not null And j1.IsCancelled = 0 And ISNULL(j2.IsCancelled, 0) = 0
 Group by FromBillDetailId
 Having SUM(r1.ReliefAmount) > ISNULL(SUM(r2.RecoverAmount), 0)
 Union
@@ -323,7 +323,7 @@ Join Journals j1 On j1.Id = b1.JournalId
 Left Join BadDebtRecoverDetail r2 On r2.FromJournalDetailId = r1.JournalDetailId
 Left Join BadDebtRecover b2 On b2.Id = r2.BadDebtRecoverId
 Left Join Journals j2 On j2.Id = b2.JournalId
-Where FromAPDNDetailId is Not null And j1.IsCancelled = 0 And j2.IsCancelled = 0
+Where FromAPDNDetailId is Not null And j1.IsCancelled = 0 And ISNULL(j2.IsCancelled, 0) = 0
 Group by FromAPDNDetailId
 Having SUM(r1.ReliefAmount) > ISNULL(SUM(r2.RecoverAmount), 0)
 Union
@@ -333,7 +333,7 @@ Join Journals j1 On j1.Id = b1.JournalId
 Left Join BadDebtRecoverDetail r2 On r2.FromJournalDetailId = r1.JournalDetailId
 Left Join BadDebtRecover b2 On b2.Id = r2.BadDebtRecoverId
 Left Join Journals j2 On j2.Id = b2.JournalId
-Where r1.FromJournalDetailId is Not null And j1.IsCancelled = 0 And j2.IsCancelled = 0
+Where r1.FromJournalDetailId is Not null And j1.IsCancelled = 0 And ISNULL(j2.IsCancelled, 0) = 0
 Group by r1.FromJournalDetailId
 Having SUM(r1.ReliefAmount) > ISNULL(SUM(r2.RecoverAmount), 0))
 
@@ -358,7 +358,7 @@ AND ISNULL(L.Balance,0) - ISNULL(APM.Paid,0) <> 0)
 
 SELECT DocumentId From OT
 LEFT JOIN BD ON OT.TransactionId = BD.DtlId
-Where DocumentDate <= @date
+Where DocumentDate <= DATEADD(month, -6, @date)
 And BD.DtlId IS NULL", new string[] { "@date" }, new object[] { workingDate });
                 return anyInvoice != null;
             }
