@@ -161,6 +161,8 @@ namespace PelriNo.GST.Win.Controllers
                 if (detail.TaxCode != null)
                 {
                     Stocks stock = (View.CurrentObject as IStockTransactionItem).Stock;
+                    if (stock == null)
+                        return;
 
                     XPObjectSpace _os = null;
 
