@@ -36,6 +36,7 @@ namespace PelriNo.GST.Win.Controllers
         {
             _DataChanged = true;
             SetFocusRow();
+            _DataChanged = false;
         }
 
         private void editor_FocusedObjectChanged(object sender, EventArgs e)
@@ -66,7 +67,7 @@ namespace PelriNo.GST.Win.Controllers
         }
         private void CheckRow(MarginSchemePurchaseHistoryItem p)
         {
-            p.Select = true;
+            if (p != null) p.Select = true;
         }
         private void UnCheckAll()
         {
