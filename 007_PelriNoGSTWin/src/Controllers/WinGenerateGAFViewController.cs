@@ -193,10 +193,10 @@ namespace PelriNo.GST.Win.Controllers
                             // own inquiry and company info.
                             foreach (RadioGroupItem item in rgServer.Properties.Items)
                             {
-                                // A month with no value returns at once, so later months are not
-                                // written and no success message is shown.
+                                // A month with no value is skipped, and later months are still
+                                // written.
                                 if (item.Value == null)
-                                    return;
+                                    continue;
                                 YearMonth ym = (YearMonth)item.Value;
                                 DateTime d = new DateTime(ym.Year, ym.Month, 1);
                                 var thisInq = new GAFInquiry(ProductInfo.Instance != null ? ProductInfo.Instance.Product : System.Windows.Forms.Application.ProductName, "GAFv2.0")
@@ -296,7 +296,7 @@ namespace PelriNo.GST.Win.Controllers
                             foreach (RadioGroupItem item in rgServer.Properties.Items)
                             {
                                 if (item.Value == null)
-                                    return;
+                                    continue;
                                 YearMonth ym = (YearMonth)item.Value;
                                 DateTime d = new DateTime(ym.Year, ym.Month, 1);
                                 var thisInq = new GAFInquiry(ProductInfo.Instance != null ? ProductInfo.Instance.Product : System.Windows.Forms.Application.ProductName, "GAFv2.0")
