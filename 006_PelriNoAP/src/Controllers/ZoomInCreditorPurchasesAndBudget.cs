@@ -115,10 +115,10 @@ namespace PelriNo.AP.Controllers
                 string firstDate = "1-" + monthName + "-" + year;// first day of the month
                 string lastDate = monthDays + "-" + monthName + "-" + year;// last day of the month
 
-                // The "d-MMM-yyyy" strings are parsed with the current culture, so they depend on
-                // that culture reading English month abbreviations.
-                DateTime start = DateTime.Parse(firstDate);
-                DateTime end = DateTime.Parse(lastDate);
+                // The "d-MMM-yyyy" strings hold English month abbreviations, so they are parsed
+                // with the invariant culture.
+                DateTime start = DateTime.Parse(firstDate, CultureInfo.InvariantCulture);
+                DateTime end = DateTime.Parse(lastDate, CultureInfo.InvariantCulture);
 
                 var creditor = os.FindObject<Creditors>(new BinaryOperator("CompanyCode", ((CreditorPurchasesAndBudgetResult)(selected)).CompanyCode));
 
