@@ -99,8 +99,8 @@ namespace PelriNo.AP.Controllers
                     string monthEndDate = days + "-" + monthName + "-" + year;
                     // lastDate holds the month start and firDate the month end, despite their
                     // names; they are passed as the report's start and end in that order.
-                    DateTime lastDate = DateTime.Parse(monthStartDate);
-                    DateTime firDate = DateTime.Parse(monthEndDate);
+                    DateTime lastDate = DateTime.Parse(monthStartDate, CultureInfo.InvariantCulture);
+                    DateTime firDate = DateTime.Parse(monthEndDate, CultureInfo.InvariantCulture);
                     Creditors CompanyName = os.FindObject<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorPurchasesAndBudgetResult)budgetLine).CompanyCode));
                     if (docType == "Purchases")
                     {
