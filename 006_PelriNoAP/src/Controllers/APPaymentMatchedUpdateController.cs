@@ -24,6 +24,8 @@ namespace PelriNo.AP.Controllers
     /// </summary>
     public class APPaymentMatchedUpdateController : ViewController<DetailView>
     {
+        private List<Tuple<string, string, decimal>> _PendingTotalPaidUpdates = new List<Tuple<string, string, decimal>>();
+
         public APPaymentMatchedUpdateController()
         {
             TargetObjectType = typeof(APPayment);
@@ -35,20 +37,33 @@ namespace PelriNo.AP.Controllers
             base.OnActivated();
 
             ObjectSpace.Committing += ObjectSpace_Committing;
+            ObjectSpace.Committed += ObjectSpace_Committed;
         }
 
         protected override void OnDeactivated()
         {
             ObjectSpace.Committing -= ObjectSpace_Committing;
+            ObjectSpace.Committed -= ObjectSpace_Committed;
             base.OnDeactivated();
+        }
+
+        private void ObjectSpace_Committed(object sender, EventArgs e)
+        {
+            Session session = ((XPObjectSpace)ObjectSpace).Session;
+            foreach (var update in _PendingTotalPaidUpdates)
+                session.ExecuteNonQuery(String.Format("UPDATE {0} SET TotalPaid = @TotalPaid WHERE Id = @Id", update.Item1),
+                                        new string[] { "@TotalPaid", "@Id" },
+                                        new object[] { update.Item3, update.Item2 });
+            _PendingTotalPaidUpdates.Clear();
         }
 
         private void ObjectSpace_Committing(object sender, CancelEventArgs e)
         {
 
-            // Updates run as raw SQL on the same session, so they join the commit in progress
-            // rather than going through XPO objects.
+            // Updates are queued here and run as raw SQL on the same session once the commit has
+            // succeeded, rather than going through XPO objects.
             Session session = ((XPObjectSpace)ObjectSpace).Session;
+            _PendingTotalPaidUpdates.Clear();
             APPayment apPayment = View.CurrentObject as APPayment;
 
             // First pass covers items checked as matched on this payment; the second pass covers
@@ -94,9 +109,7 @@ namespace PelriNo.AP.Controllers
 
 
                     foreach (string str in strTables)
-                        session.ExecuteNonQuery(String.Format("UPDATE {0} SET TotalPaid = @TotalPaid WHERE Id = @Id", str),
-                                                new string[] { "@TotalPaid", "@Id" },
-                                                new object[] { xTotalPaid, id });
+                        _PendingTotalPaidUpdates.Add(Tuple.Create(str, id, xTotalPaid));
                 }
             }
 
@@ -138,9 +151,7 @@ namespace PelriNo.AP.Controllers
 
 
                     foreach (string str in strTables)
-                        session.ExecuteNonQuery(String.Format("UPDATE {0} SET TotalPaid = @TotalPaid WHERE Id = @Id", str),
-                                                new string[] { "@TotalPaid", "@Id" },
-                                                new object[] { xTotalPaid, id });
+                        _PendingTotalPaidUpdates.Add(Tuple.Create(str, id, xTotalPaid));
                 }
             }
 
