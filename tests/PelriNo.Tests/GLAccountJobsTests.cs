@@ -102,6 +102,26 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void ANewAccountSavedFromTheEditFormKeepsTheNotesTypedBeforeItsFirstSave()
+        {
+            Start();
+            Guid id;
+            using (var form = new SYSAVEL.ERP.Win.Forms.GL.GLAccountEdit(Guid.Empty, type.Id, "DR", 0))
+            {
+                System.Threading.ThreadExceptionEventHandler handler = (o, e) => { };
+                System.Windows.Forms.Application.ThreadException += handler;
+                form.Show();
+                System.Windows.Forms.Application.ThreadException -= handler;
+                form.Controls.Find("GLAccountCodeTextEdit", true).OfType<DevExpress.XtraEditors.TextEdit>().Single().Text = "120-000";
+                form.Controls.Find("DescriptionTextEdit", true).OfType<DevExpress.XtraEditors.TextEdit>().Single().Text = "Petty cash";
+                form.Controls.Find("sysaVelNotes1", true).Single().Controls.OfType<System.Windows.Forms.TextBox>().Single().Text = "Kept in the office safe";
+                form.Save();
+                id = form.GLAccount.Id;
+            }
+            Assert.Equal("Kept in the office safe", application.CreateObjectSpace().GetObjectByKey<PelriNo.BO.Notes>(id)?.Notes1);
+        }
+
+        [Fact]
         public void ChartOfAccountsDeletesALeafWithItsBankSettingsAndTaxLinksAndRefusesAParentOrUsedAccount()
         {
             IObjectSpace os = Start();

@@ -102,11 +102,14 @@ namespace PelriNo.Tests
         }
 
         [Fact]
-        public void ASavedPaymentOutsideTheUsersPostingPeriodIsRefused()
+        public void ASavedPaymentOutsideTheUsersPostingPeriodIsRefusedAndLeavesItsBillsTotalPaid()
         {
             IObjectSpace os = Start();
+            Bills bill = Bill(os, 100m);
             APPayment payment = os.CreateObject<APPayment>();
+            OpenDetailView(application, os, payment);
             payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 60m;
+            payment.APMatch.KnockoffItems.Single(i => i.PayFor == bill).Payment = 60m;
             os.CommitChanges();
             using (UnitOfWork uow = new UnitOfWork(((XPObjectSpace)os).Session.DataLayer))
             {
@@ -120,8 +123,10 @@ namespace PelriNo.Tests
             APPayment saved = edit.GetObjectByKey<APPayment>(payment.Id);
             OpenDetailView(application, edit, saved);
             saved.Amount = 70m;
+            saved.APMatch.KnockoffItems.Single(i => i.PayFor.KnockoffRefId == bill.Id).Payment = 70m;
             var refused = Assert.Throws<UserFriendlyException>(() => edit.CommitChanges());
             Assert.Equal("Couldn't Save Invalid Posting Period.", refused.Message);
+            Assert.Equal(60m, application.CreateObjectSpace().GetObjectByKey<Bills>(bill.Id).TotalPaid);
         }
 
         [Fact]
@@ -330,7 +335,7 @@ namespace PelriNo.Tests
         }
 
         [Fact]
-        public void PhilippineImportVATReliefPostsTaxableGoodsTimesTheRateOnTheTaxCodesAccount()
+        public void PhilippineImportVATReliefPostsTaxableGoodsTimesTheRateOnTheTaxCodesAccountOnceItsDialogIsAccepted()
         {
             IObjectSpace os = Start();
             application.ShowViewStrategy = new ShowViewStrategyBase(application);
@@ -346,8 +351,17 @@ namespace PelriNo.Tests
                 first.Details.Single().TaxCode = second.Details.Single().TaxCode = ert;
                 os.CommitChanges();
                 Window window = OpenDetailView(application, os, first);
+                var action = window.GetController<PelriNo.AP.Controllers.ReliefImportationViewController>().Actions.OfType<DevExpress.ExpressApp.Actions.SimpleAction>().Single(a => a.Id == "ReliefImportation");
 
-                Assert.True(window.GetController<PelriNo.AP.Controllers.ReliefImportationViewController>().Actions.OfType<DevExpress.ExpressApp.Actions.SimpleAction>().Single(a => a.Id == "ReliefImportation").DoExecute());
+                // A cancelled dialog stores no relief when the bill is saved.
+                Assert.True(action.DoExecute());
+                application.ShowViewStrategy.Windows.Last().GetController<DevExpress.ExpressApp.SystemModule.DialogController>().CancelAction.DoExecute();
+                first.Description = "Imported goods";
+                os.CommitChanges();
+                Assert.False(first.IsReliefImported);
+                Assert.Empty(application.CreateObjectSpace().GetObjects<PelriNo.AP.BO.ReliefImportation>());
+
+                Assert.True(action.DoExecute());
                 Window dialog = application.ShowViewStrategy.Windows.Last();
                 var relief = (PelriNo.AP.BO.ReliefImportation)dialog.View.CurrentObject;
                 Assert.Equal(1000m, relief.TotalLandedCost);
