@@ -13,7 +13,7 @@ def reason(msg):
     if m: return f"uses `{m.group(1)}.{m.group(2)}`, which is not there yet"
     return msg.split(': ', 1)[-1].rstrip('.') if msg else "does not compile yet"
 out = []
-for proj in sorted(glob.glob(os.path.join(root, '0*', '*.csproj'))):
+for proj in sorted(glob.glob(os.path.join(root, 'PelriNo*', '*.csproj'))):
     pdir = os.path.dirname(proj)
     excl = set(re.findall(r'<Compile Remove="([^"]+)" />', open(proj).read()))
     if not excl: continue
