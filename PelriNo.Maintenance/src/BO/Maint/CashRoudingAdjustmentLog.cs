@@ -24,7 +24,7 @@ namespace PelriNo.BO.Maint
         {
             get
             {
-                return (Guid)_Id;
+                return _Id;
             }
             set
             {

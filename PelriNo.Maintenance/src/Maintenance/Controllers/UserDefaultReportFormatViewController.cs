@@ -49,7 +49,7 @@ namespace PelriNo.Maintenance.Controllers
                     if (uf.IsDefault)
                     {
                         PelriNo.BO.Report.SysaVelReportDataCollection reportCol = GetReportDataCollection(userReportRecord.Report.ParametersObjectType);
-                        BO.Report.SysaVelReportDataContainer reportContainer = new BO.Report.SysaVelReportDataContainer(userReportRecord.Report as BO.Report.ISysaVelReportData);
+                        BO.Report.SysaVelReportDataContainer reportContainer = new BO.Report.SysaVelReportDataContainer(userReportRecord.Report);
                         // Records the chosen report as the default for its parameters type in the
                         // report data collection.
                         reportCol.SetDefault(reportContainer, userReportRecord.Report.ParametersObjectType);
