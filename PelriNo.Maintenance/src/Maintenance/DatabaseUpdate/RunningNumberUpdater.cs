@@ -197,7 +197,7 @@ namespace PelriNo.Maintenance.DatabaseUpdate
                 case TableType.MemberType:
                 case TableType.DeliveryOrder:
                 case TableType.CashSales:
-                case TableType.CustomerRefund://REF: ERP-356
+                case TableType.CustomerRefund:
                 case TableType.EquityProject:
                 case TableType.MeterReading:
                 case TableType.MeterBilling:
@@ -211,7 +211,7 @@ namespace PelriNo.Maintenance.DatabaseUpdate
                 case TableType.Refund:
                 case TableType.PurchaseReceival:
                 case TableType.PurchaseReturn:
-                case TableType.SupplierRefund://REF: ERP-357
+                case TableType.SupplierRefund:
                 case TableType.CreditorDeposits:
                     return "Purchases";
                 case TableType.StockAdjustment:
