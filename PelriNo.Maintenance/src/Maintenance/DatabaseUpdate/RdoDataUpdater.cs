@@ -27,10 +27,10 @@ namespace PelriNo.Maintenance.DatabaseUpdate
                 // On a fresh database the table does not exist yet, so nothing is converted.
                 if (IsTableExists("RDOData"))
                 {
-                    var babala = ExecuteScalarCommand("SELECT DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'RDOData' AND COLUMN_NAME = 'RDOCode'", true);
+                    var dataType = ExecuteScalarCommand("SELECT DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'RDOData' AND COLUMN_NAME = 'RDOCode'", true);
                     // Only an int column type means the column still has the old type; after conversion
                     // the type is varchar and this block is skipped on a rerun.
-                    if ("int".Equals(babala as string, StringComparison.OrdinalIgnoreCase))
+                    if ("int".Equals(dataType as string, StringComparison.OrdinalIgnoreCase))
                     {
                         ExecuteNonQueryCommand("ALTER TABLE dbo.RDOData ADD StrRDOCode VARCHAR(20)", true);
                         // Left-pads each code to three characters with zeros, so an int 5 becomes
