@@ -36,8 +36,8 @@ namespace PelriNo.BO.Maint
             // A missing choice is stored the same way as Never.
             if (value == null)
                 return TimeSpan.Zero;
-            var qlsSecuritymaintenance = (QlsIdleTime)value;
-            switch(qlsSecuritymaintenance)
+            var idleTime = (QlsIdleTime)value;
+            switch(idleTime)
             {
                 case QlsIdleTime.Interval1:
                     return TimeSpan.FromMinutes(5);
