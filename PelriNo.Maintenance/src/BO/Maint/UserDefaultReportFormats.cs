@@ -106,8 +106,8 @@ namespace PelriNo.BO.Maint
 					}
 					else
 					{
-						foreach (ReportForm oCash in cReportForms)
-							_reportFormTypeLookup.Add(oCash);
+						foreach (ReportForm oReportForm in cReportForms)
+							_reportFormTypeLookup.Add(oReportForm);
 						// The loop stops at the first "Point Of Sales" row; if none exists one is
 						// added in memory so that POS is always on offer.
 						bool blnPOS = false;
