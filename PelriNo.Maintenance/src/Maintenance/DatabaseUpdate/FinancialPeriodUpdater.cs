@@ -20,9 +20,9 @@ namespace PelriNo.Maintenance.DatabaseUpdate
             // keeping the old value when both codes exist.
             if (CurrentDBVersion <= new Version("2015.1.5.9"))
             {
-                bool data = CheckIfRecordExist();
+                bool recordExists = CheckIfRecordExist();
 
-                if (data)
+                if (recordExists)
                 {
                     // Record exist for both FirstFinancialPeriodLength and LengthOfFirstFinancialPeriod
                     if (CheckIfFirstRecordExist())
