@@ -24,12 +24,12 @@ namespace PelriNo.Images
             {
                 // These strings go to the one-argument constructor, so they are folder names
                 // inside the executing assembly, not assembly names.
-                string[] assemblies = {"Images", "DevExpress.Images", "BO" };
+                string[] folderNames = {"Images", "DevExpress.Images", "BO" };
                 _imageSources = new System.Collections.Generic.List<ImageSource>();
                 // Order matters: lookups stop at the first source that has the image.
-                foreach (string assembly in assemblies)
+                foreach (string folderName in folderNames)
                 {
-                    _imageSources.Add(new SysaVelAssemblyResourceImageSource(assembly));
+                    _imageSources.Add(new SysaVelAssemblyResourceImageSource(folderName));
                 }
                 ImageLoader.Init(_imageSources.ToArray());
                 ImageLoader.Instance.CustomGetImageInfo += ImageLoader_CustomGetImageInfo;
