@@ -96,7 +96,7 @@ namespace PelriNo.BO.AP
 
             // Only lines with both their own remaining amount and their document's remaining
             // balance above zero are listed; a line left open on a fully paid document is dropped.
-            this._OutstandingItems = laBills.Where(o => o.ItemOutstanding > 0 && o.Outstanding > 0).Select(o => new AccountOutstandingItem(o.Doc, (ITaxableAccountDetailItem)o.Item, o.Outstanding, o.ItemOutstanding)
+            this._OutstandingItems = laBills.Where(o => o.ItemOutstanding > 0 && o.Outstanding > 0).Select(o => new AccountOutstandingItem(o.Doc, o.Item, o.Outstanding, o.ItemOutstanding)
             {
 
 
@@ -137,7 +137,7 @@ namespace PelriNo.BO.AP
                 }
                 
             }
-            return tmp as IList<AccountOutstandingItem>;
+            return tmp;
         }
 
         /// <summary>

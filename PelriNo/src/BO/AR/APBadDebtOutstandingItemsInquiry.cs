@@ -99,7 +99,7 @@ namespace PelriNo.BO.AR
                 if (typeof(ITaxableAccountPastDoc).IsAssignableFrom(item.ObjectType))
                 {
                     var doc = (ITaxableAccountPastDoc)Session.GetObjectByKey(item.ObjectType, item.DocId);
-                    result.Add(new AccountOutstandingItem((IAccountDoc)doc, doc, item.Outstanding, item.ItemOutstanding));
+                    result.Add(new AccountOutstandingItem(doc, doc, item.Outstanding, item.ItemOutstanding));
                 }
                 else if (typeof(ITaxableAccountDetailItem).IsAssignableFrom(item.ObjectType))
                 {
@@ -109,7 +109,7 @@ namespace PelriNo.BO.AR
                 else if (typeof(Bills).IsAssignableFrom(item.ObjectType))
                 {
                     var bill = (Bills)Session.GetObjectByKey(item.ObjectType, item.DocId);
-                    result.Add(new AccountOutstandingItem((IAccountDoc)bill, bill, item.Outstanding, item.ItemOutstanding));
+                    result.Add(new AccountOutstandingItem(bill, bill, item.Outstanding, item.ItemOutstanding));
                 }
             }
 

@@ -148,7 +148,7 @@ namespace PelriNo.BO.AR
             // allocations still count as available.
             var mg = Session.Query<ARMatchedData>()
                                   .Where(m => m.IsCancelled == false && m.PayForId != _CurrentDocumentId && m.GLAccount.Id == _GLAccountId)
-                                  .GroupBy(m => (Guid)m.PaymentId);
+                                  .GroupBy(m => m.PaymentId);
             var tr = mg.Select(g => new { PaymentId = g.Key, TotalPaid = g.Sum(m => m.Payment) })
                         .ToDictionary(o => o.PaymentId, o => o.TotalPaid);
             // Links that tie deposits to this document when it is a sales order or delivery order.

@@ -69,7 +69,7 @@ namespace PelriNo.BO.GL
 
                         // Running sum up to and including this line's position, over lines with an
                         // account and a nonzero local debit.
-                        documentSumDebitLocal = ((IMasterDetailObject)obj).MasterObject.DetailsCollection.Cast<JournalDetail>().Where(o => o.GLAccount != null && o.NetDebitLocal != 0 && o.Pos <= obj.Pos).Sum(o => (decimal)o.NetDebitLocal);
+                        documentSumDebitLocal = ((IMasterDetailObject)obj).MasterObject.DetailsCollection.Cast<JournalDetail>().Where(o => o.GLAccount != null && o.NetDebitLocal != 0 && o.Pos <= obj.Pos).Sum(o => o.NetDebitLocal);
                         // Same lines, with each foreign amount times the rate rounded to 2 places,
                         // midpoint away from zero. Example: 10.005 at rate 1 gives 10.01.
                         documentSumDebitLocalAmtRecalc = ((IMasterDetailObject)obj).MasterObject.DetailsCollection.Cast<JournalDetail>().Where(o => o.GLAccount != null && o.NetDebitLocal != 0 && o.Pos <= obj.Pos).Sum(o => AdjustmentHelper.RoundUp(o.NetDebitForeign * rate, 2, MidpointRounding.AwayFromZero));
@@ -84,7 +84,7 @@ namespace PelriNo.BO.GL
 
                                 // The whole gap is pushed onto this one line. Example: stored
                                 // total 100.02, recalculated 100.00, so this line drops by 0.02.
-                                obj.SetMemberValue("NetDebitLocal", (decimal)(obj.NetDebitLocal - debitDifference));
+                                obj.SetMemberValue("NetDebitLocal", obj.NetDebitLocal - debitDifference);
 
                             }
 
@@ -141,7 +141,7 @@ namespace PelriNo.BO.GL
 
                         // Running local credit sum over lines with an account and a nonzero local
                         // credit, up to this line's position.
-                        documentSumCreditLocal = ((IMasterDetailObject)obj).MasterObject.DetailsCollection.Cast<JournalDetail>().Where(o => o.GLAccount != null && o.NetCreditLocal != 0 && o.Pos <= obj.Pos).Sum(o => (decimal)o.NetCreditLocal);
+                        documentSumCreditLocal = ((IMasterDetailObject)obj).MasterObject.DetailsCollection.Cast<JournalDetail>().Where(o => o.GLAccount != null && o.NetCreditLocal != 0 && o.Pos <= obj.Pos).Sum(o => o.NetCreditLocal);
                         documentSumCreditLocalAmtRecalc = ((IMasterDetailObject)obj).MasterObject.DetailsCollection.Cast<JournalDetail>().Where(o => o.GLAccount != null && o.NetCreditLocal != 0 && o.Pos <= obj.Pos).Sum(o => AdjustmentHelper.RoundUp(o.NetCreditForeign * rate, 2, MidpointRounding.AwayFromZero));
                         
                         if (documentSumCreditLocal != 0 && documentSumCreditLocalAmtRecalc != 0)
@@ -152,7 +152,7 @@ namespace PelriNo.BO.GL
                                 decimal creditDifference = documentSumCreditLocal - documentSumCreditLocalAmtRecalc;
 
                                 // The rounding gap is absorbed by the current line only.
-                                obj.SetMemberValue("NetCreditLocal", (decimal)(obj.NetCreditLocal - creditDifference));
+                                obj.SetMemberValue("NetCreditLocal", obj.NetCreditLocal - creditDifference);
 
                             }
                         }

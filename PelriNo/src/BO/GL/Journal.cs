@@ -82,7 +82,7 @@ namespace PelriNo.BO.GL
                     if (Session.IsNewObject(this))
                     {
                         if (DocDate == DateTime.MinValue)
-                            DocDate = (System.DateTime)AppData.WorkingDate;
+                            DocDate = AppData.WorkingDate;
                     }
 
                     if (string.IsNullOrEmpty(DocCode))

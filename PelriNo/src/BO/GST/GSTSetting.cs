@@ -129,7 +129,7 @@ namespace PelriNo.BO.GST {
         /// </summary>
         public static decimal GetFreeGiftLimit(Session session) {
             var o = session.Query<GSTSetting>().Select(x => x.FreeGiftLimit).FirstOrDefault();
-            if (o == 0) o = (decimal)500;
+            if (o == 0) o = 500;
             return o;
         }
 

@@ -117,13 +117,13 @@ namespace PelriNo.BO.Maint
             set
             {
                 if (value is Attachments)
-                    this.File = (Attachments)(value as Attachments);
+                    this.File = value as Attachments;
                 else
                 {
                     // Values that are neither attachment type are ignored without an error.
                     if (!(value is AttachmentFileLink))
                         return;
-                    this.Link = (AttachmentFileLink)(value as AttachmentFileLink);
+                    this.Link = value as AttachmentFileLink;
                 }
             }
         }
@@ -154,13 +154,13 @@ namespace PelriNo.BO.Maint
                 if (this.Link != null)
                 {
                     base.Session.Delete((object)this.Link);
-                    this.Link = (AttachmentFileLink)null;
+                    this.Link = null;
                 }
             }
             else if (propertyName == "Link" && newValue != null && this.File != null)
             {
                 base.Session.Delete((object)this.File);
-                this.File = (Attachments)null;
+                this.File = null;
             }
             base.OnChanged(propertyName, oldValue, newValue);
         }

@@ -749,7 +749,7 @@ namespace PelriNo.BO.Maint
                 if (string.IsNullOrEmpty(strFormat))
                     return;
                 // With no account date available, Sample keeps its previous value.
-                if ((object)GlobalData.AccountDate != null)
+                if (GlobalData.AccountDate != null)
                 {
                     DateTime dtToday = GlobalData.AccountDate.CurrentWorkingDate;
                     // Random.Next excludes its upper bound, so the sample number is 1 to 98. Each

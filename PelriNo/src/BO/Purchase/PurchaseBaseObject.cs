@@ -765,7 +765,7 @@ namespace PelriNo.BO.Purchase
             // Details are ordered by Pos and calculated first, and the header is added last,
             // because header totals are computed from the detail values. Every detail must
             // implement IPosition.
-            objs.AddRange(((IList)DetailsCollection).Cast<IPosition>().OrderBy((IPosition dtl) => dtl.Pos).Cast<IXPSimpleObject>());
+            objs.AddRange(DetailsCollection.Cast<IPosition>().OrderBy((IPosition dtl) => dtl.Pos).Cast<IXPSimpleObject>());
             objs.Add(this);
             return objs;
         }

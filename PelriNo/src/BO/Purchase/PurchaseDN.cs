@@ -618,7 +618,7 @@ namespace PelriNo.BO.Purchase
         protected override IInventoryDetailItem[] GetInventoryDetailItems()
         {
             var items = PurchaseDNDetailsCollection.ToArray();
-            return items as IInventoryDetailItem[];
+            return items;
         }
         protected override IList DetailsCollection
         {

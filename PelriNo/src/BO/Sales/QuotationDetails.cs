@@ -270,7 +270,7 @@ namespace PelriNo.BO.Sales
         {
             // These master values are null when the line has no quotation. The appearance rules
             // then leave Project, CostCentre and StockLocation editable.
-            get { return Quotation == null ? null : (Debtors)Quotation.Debtor; }
+            get { return Quotation == null ? null : Quotation.Debtor; }
         }
 
         IDocBase IStockSalesItem.Doc
@@ -346,7 +346,7 @@ namespace PelriNo.BO.Sales
         [Browsable(false)]
         public Project MasterProject
         {
-            get { return Quotation == null ? null : (Project)Quotation.Project; }
+            get { return Quotation == null ? null : Quotation.Project; }
         }
 
         #endregion
@@ -371,7 +371,7 @@ namespace PelriNo.BO.Sales
         [Browsable(false)]
         public CostCentre MasterCostCentre
         {
-            get { return Quotation == null ? null : (CostCentre)Quotation.CostCentre; }
+            get { return Quotation == null ? null : Quotation.CostCentre; }
         }
 
         CostCentre IDetailCostCentre.CostCentre
@@ -401,7 +401,7 @@ namespace PelriNo.BO.Sales
         [Browsable(false)]
         public StockLocations MasterLocation
         {
-            get { return Quotation == null ? null : (StockLocations)Quotation.StockLocation; }
+            get { return Quotation == null ? null : Quotation.StockLocation; }
         }
 
         StockLocations IDetailLocation.Location
@@ -475,7 +475,7 @@ namespace PelriNo.BO.Sales
                 // here.
                 if (Stock != null && Quotation.ComputePoints)
                 {
-                    var d = (Debtors)Quotation.Debtor;
+                    var d = Quotation.Debtor;
                     if (d?.PointStatus == PointMngtStatus.ACTIVE && d.PointCategory != null)
                     {
                         // The points rate applies only once the quantity reaches at least one full

@@ -212,7 +212,7 @@ namespace PelriNo.BO.Stock
         [ExcelTemplateMember]
         [RuleCompulsorySelectProject]
         [DataSourceCriteria("IsActive = True")]
-        [SysaVelModule1Member((ModuleValue)ModuleValue.Projects)]
+        [SysaVelModule1Member(ModuleValue.Projects)]
         public Project Project
         {
             get { return fProject; }
@@ -247,7 +247,7 @@ namespace PelriNo.BO.Stock
         [RuleCompulsorySelectCostCentre]
         [ExcelTemplateMember]
         [DataSourceCriteria("IsActive = True")]
-        [SysaVelModule1Member((ModuleValue)ModuleValue.CostCentres)]
+        [SysaVelModule1Member(ModuleValue.CostCentres)]
         public CostCentre CostCentre
         {
             get { return fCostCentre; }

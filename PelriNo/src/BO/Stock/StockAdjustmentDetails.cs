@@ -674,8 +674,8 @@ namespace PelriNo.BO.Stock
                 // remainder such as 12.5 base units is cut to 12.
                 var l = (int)(x / uom.Rate);
                 var lm = (int)(x - (l * uom.Rate));
-                if (PackingUOMNo == 1) p = (decimal)l;
-                else p = (decimal)lm;
+                if (PackingUOMNo == 1) p = l;
+                else p = lm;
             }
             else
             {

@@ -702,11 +702,11 @@ namespace PelriNo.BO.Stock
                 // active units only, so an inactive larger unit never appears in the split.
                 var totalQty = this.UOM == null ? 0 : Qty * this.UOM.Rate;                
                 var pUOM = (int)(totalQty / largestUOM.Rate);
-                var pUOMStock = (int)(totalQty - ((decimal)pUOM * largestUOM.Rate));
+                var pUOMStock = (int)(totalQty - (pUOM * largestUOM.Rate));
                 if (PackingUOMNo == 1)
-                    pack = (decimal)pUOM;
+                    pack = pUOM;
                 else
-                    pack = (decimal)pUOMStock;
+                    pack = pUOMStock;
                 return pack;
             }
             else if (PackingUOMNo == 2)
