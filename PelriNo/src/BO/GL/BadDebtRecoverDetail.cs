@@ -485,8 +485,7 @@ namespace PelriNo.BO.GL
                 i.TakenGLAccount = gla; 
                 i.TakenTaxCode = tc; 
             } 
-            IList<AccountOutstandingItem> result = marketList; 
-            return result; 
+            return marketList; 
         } 
         public bool IsInputTaxItems { get { return false; } } 
     }

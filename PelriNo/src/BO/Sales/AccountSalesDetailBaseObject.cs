@@ -81,9 +81,8 @@ namespace PelriNo.BO.Sales
                         // When the stock is cleared, the packing fields are reset, and through the
                         // packing cases this also sets Qty to 0 * 0 = 0.
                         PackingUOM = null;
-                        decimal defaultValue = 0;
-                        Packing = defaultValue;
-                        PackingQty = defaultValue;
+                        Packing = 0;
+                        PackingQty = 0;
                     }
                     break;
                 #region Packing

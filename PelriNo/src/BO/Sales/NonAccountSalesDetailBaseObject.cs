@@ -70,9 +70,8 @@ namespace PelriNo.BO.Sales
                     // Clearing the stock also clears the packing. Setting both packing numbers to
                     // zero drives Qty to zero through the packing branch below.
                     UOM = PackingUOM = null;
-                    decimal defVal = 0;
-                    Packing = defVal;
-                    PackingQty = defVal;
+                    Packing = 0;
+                    PackingQty = 0;
                 }
 
             }
