@@ -304,7 +304,7 @@ namespace PelriNo.BO.AR
             && o.Journal.DocDate >= _FromDate
             && (debtorGLAccountId == Guid.Empty || o.GLAccount.Id == debtorGLAccountId)
             && o.GLAccount != null
-            && (int)o.GLAccount.SACode == 15
+            && o.GLAccount.SACode == Common.SAType.AR
             && o.NetDebitForeign > 0
             && o.TaxCode != null
             && (o.TaxRate > 0 || o.TaxDebit > 0)

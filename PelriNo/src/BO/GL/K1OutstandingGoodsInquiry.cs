@@ -108,14 +108,14 @@ namespace PelriNo.BO.GL
             }
 
             // Only bill lines above zero with a ledger account count. Their tax description must
-            // be 2 or 3 and their tax class must not be 6. The bill being edited is left out, and
-            // results are ordered by date and then code.
+            // be IM or IS and their tax class must not be ImportedServices. The bill being edited
+            // is left out, and results are ordered by date and then code.
             var q = from o in this.Session.Query<BillDetails>()
                     where o.Bill.Creditor.Id == _CompanyId
                         && o.GLAccount != null
                      && o.NetAmount > 0
-                         && ((int)o.TaxCode.TaxDescription == 3 || (int)o.TaxCode.TaxDescription == 2)
-                         && (int)o.TaxClass != 6
+                         && (o.TaxCode.TaxDescription == TaxDescription.IS || o.TaxCode.TaxDescription == TaxDescription.IM)
+                         && o.TaxClass != TaxClass.ImportedServices
                          && o.Bill.Id != _CurrentDocumentId
                     orderby o.Bill.DocDate, o.Bill.DocCode
                     select o;
@@ -135,8 +135,8 @@ namespace PelriNo.BO.GL
                      where o.APDN.Creditor.Id == _CompanyId
                          && o.GLAccount != null
                       && o.NetAmount > 0
-                          && ((int)o.TaxCode.TaxDescription == 3 || (int)o.TaxCode.TaxDescription == 2)
-                          && (int)o.TaxClass != 6
+                          && (o.TaxCode.TaxDescription == TaxDescription.IS || o.TaxCode.TaxDescription == TaxDescription.IM)
+                          && o.TaxClass != TaxClass.ImportedServices
                      orderby o.APDN.DocDate, o.APDN.DocCode
                      select o;
             var r1 = (from o in q1
@@ -151,8 +151,8 @@ namespace PelriNo.BO.GL
                      o.GLAccount == creditor.GLAccount
                       && o.GLAccount != null
                       && o.NetCreditForeign > 0
-                          && ((int)o.TaxCode.TaxDescription == 3 || (int)o.TaxCode.TaxDescription == 2)
-                          && (int)o.TaxClass != 6
+                          && (o.TaxCode.TaxDescription == TaxDescription.IS || o.TaxCode.TaxDescription == TaxDescription.IM)
+                          && o.TaxClass != TaxClass.ImportedServices
                      orderby o.Journal.DocDate, o.Journal.DocCode
                      select o;
             // Journal lines are selected on NetCreditForeign > 0, and both their outstanding
