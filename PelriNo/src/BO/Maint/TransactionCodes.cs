@@ -227,17 +227,17 @@ namespace PelriNo.BO.Maint
             bool isMatch = false;
             bool isFirst = false;
 
-            string promosiningCode = code;
+            string processedCode = code;
 
             // A "PROJECTCODE-" prefix is removed before matching, ignoring case, so
             // project-numbered codes are checked against the same pattern. Regex.Replace removes
             // every occurrence, not only a leading one. The project code is used as a regex
             // pattern, so any special characters in it act as regex syntax.
             if (!string.IsNullOrEmpty(ProjectCode))
-                promosiningCode = System.Text.RegularExpressions.Regex.Replace(promosiningCode, ProjectCode + "-", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                processedCode = System.Text.RegularExpressions.Regex.Replace(processedCode, ProjectCode + "-", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
             string exp = TransactionCodeHelper.GetRegExpression(Format, dt);
-            System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(promosiningCode, exp);
+            System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(processedCode, exp);
             isMatch = m.Success;
             if (m.Success)
             {
@@ -246,7 +246,7 @@ namespace PelriNo.BO.Maint
                 // the result is true only when that occurrence begins at index 0. For example,
                 // "JV2401/005" passes, while "XJV2401/005" fails even though the regex finds
                 // "JV2401/005" inside it.
-                isFirst = promosiningCode.IndexOf(m.Value, StringComparison.Ordinal) == 0;
+                isFirst = processedCode.IndexOf(m.Value, StringComparison.Ordinal) == 0;
             }
             return isMatch && isFirst;
         }
