@@ -196,10 +196,10 @@ namespace PelriNo.BO.Sales
             // when none exists, nothing is generated.
             using (var uow = new UnitOfWork())
             {
-                var losats = uow.QueryInTransaction<PelriNo.BO.AR.ARCN>().Where(o => o.Id == this.Id).SingleOrDefault();
-                if (losats != null)
+                var arcn = uow.QueryInTransaction<PelriNo.BO.AR.ARCN>().Where(o => o.Id == this.Id).SingleOrDefault();
+                if (arcn != null)
                 {
-                    losats.GenerateCNKnockoffServicesInfo(true);
+                    arcn.GenerateCNKnockoffServicesInfo(true);
                     uow.CommitChanges();
                 }
             }
