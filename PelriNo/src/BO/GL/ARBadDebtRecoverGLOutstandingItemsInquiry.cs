@@ -132,14 +132,14 @@ namespace PelriNo.BO.GL
 
 
 
-                    Decimal reipaid = this.Session.Query<BadDebtRecoverDetail>().Where(o => o.FromJournalDetail.Journal == badDebtReliefJournal
+                    Decimal itemRepaid = this.Session.Query<BadDebtRecoverDetail>().Where(o => o.FromJournalDetail.Journal == badDebtReliefJournal
                         && o.FromJournalDetail == badDebtReliefJournalDetail
                         && o.BadDebtRecover.Journal.Id != this.DocumentId
                         && o.BadDebtRecover.Journal.IsCancelled == false)
                         .Select(o => o.RecoverAmount).Sum();
 
 
-                    item.ItemOutstanding = relieved - reipaid;
+                    item.ItemOutstanding = relieved - itemRepaid;
 
                     // Outstanding covers the whole relief journal, summed over all its lines, not
                     // just this one.
@@ -181,7 +181,7 @@ namespace PelriNo.BO.GL
 
 
 
-                    Decimal reipaid = this.Session.Query<BadDebtRecoverDetail>().Where(o => o.FromPastInvoice == badDebtReliefInv
+                    Decimal itemRepaid = this.Session.Query<BadDebtRecoverDetail>().Where(o => o.FromPastInvoice == badDebtReliefInv
                         && o.BadDebtRecover.Journal.Id != this.DocumentId
                         && o.BadDebtRecover.Journal.IsCancelled == false)
                         .Select(o => o.RecoverAmount).Sum();
@@ -189,7 +189,7 @@ namespace PelriNo.BO.GL
 
                     // Both outstanding values for a migrated invoice come out the same, since the
                     // two recovery sums use the same filter.
-                    item.ItemOutstanding = badDebtReliefInv.MigratedReliefAmount - reipaid;
+                    item.ItemOutstanding = badDebtReliefInv.MigratedReliefAmount - itemRepaid;
 
                     Decimal repaid = this.Session.Query<BadDebtRecoverDetail>().Where(o => o.FromPastInvoice == badDebtReliefInv
                         && o.BadDebtRecover.Journal.Id != this.DocumentId
