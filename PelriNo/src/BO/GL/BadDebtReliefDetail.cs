@@ -20,7 +20,7 @@ namespace PelriNo.BO.GL
         JournalDetail _JournalDetail;
 
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        private decimal agt = 0;
+        private decimal _LocalOneCentsDiff = 0;
         #endregion
         public BadDebtReliefDetail(Session session) : base(session) { }
 
@@ -753,7 +753,7 @@ namespace PelriNo.BO.GL
         /// </summary>
         [NonPersistent()]
         [System.ComponentModel.Browsable(false)]
-        public decimal LocalOneCentsDiff { get => agt; set => agt = value; }
+        public decimal LocalOneCentsDiff { get => _LocalOneCentsDiff; set => _LocalOneCentsDiff = value; }
         #endregion
     }
 }
