@@ -305,11 +305,11 @@ namespace PelriNo.BO {
                 // stored state before the balance is computed.
                 this.Session.Reload(PayFor);
                 var payForAmountBalance = (TotalPayForAmount - TotalPaid);
-                var tga = Math.Min(unmatchedAmount, payForAmountBalance);
+                var maxPayable = Math.Min(unmatchedAmount, payForAmountBalance);
                 // The entered value is clamped to the smaller of the unmatched payment and the
                 // invoice balance. For example, with 500 unmatched, a balance of 300 and an entry
                 // of 1000, the result is 300.
-                newValue = Math.Min(tga, value);
+                newValue = Math.Min(maxPayable, value);
                 // A zero or negative result leaves the match at zero and never creates a match
                 // record.
                 if (newValue > 0) {
