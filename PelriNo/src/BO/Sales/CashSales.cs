@@ -188,9 +188,9 @@ namespace PelriNo.BO.Sales
             Term = Terms.GetDefault(this.Session);
             // This restores the user's last Post To AR choice, which OnSaving stores as a string.
             // bool.Parse throws if the stored value is not "True" or "False".
-            var push = Session.Query<UserData>().Where(o => o.UserDataCode == "CS_PostToAR" && o.UserId == SecuritySystem.CurrentUserId.ToString()).Select(o => o.UserDataValue).FirstOrDefault();
-            if (push != null)
-                IsPostToAR = bool.Parse(push);
+            var storedPostToAR = Session.Query<UserData>().Where(o => o.UserDataCode == "CS_PostToAR" && o.UserId == SecuritySystem.CurrentUserId.ToString()).Select(o => o.UserDataValue).FirstOrDefault();
+            if (storedPostToAR != null)
+                IsPostToAR = bool.Parse(storedPostToAR);
 
             LoadCompanyProfileJomPay();
         }
