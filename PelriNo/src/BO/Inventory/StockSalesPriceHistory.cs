@@ -45,12 +45,12 @@ namespace PelriNo.BO.Inventory
 			if (historyItem.Debtor == null || historyItem.Stock == null || historyItem.UOM == null)
 				return;
 
-			var norm = CriteriaOperator.And(new BinaryOperator("Stock", historyItem.Stock),
+			var criteria = CriteriaOperator.And(new BinaryOperator("Stock", historyItem.Stock),
 				new BinaryOperator("UOM", historyItem.UOM),
 				new BinaryOperator("Debtor", historyItem.Debtor),
 				new BinaryOperator("PriceType", historyItem.PriceType));
 
-			var item = session.FindObject<StockSalesPriceHistory>(PersistentCriteriaEvaluationBehavior.InTransaction, norm);
+			var item = session.FindObject<StockSalesPriceHistory>(PersistentCriteriaEvaluationBehavior.InTransaction, criteria);
 			if (item == null)
 			{
 				item = new StockSalesPriceHistory(session)
@@ -97,13 +97,13 @@ namespace PelriNo.BO.Inventory
 
 			// DocCode is part of the match, so deleting a document that is not the current source
 			// of the price leaves the history alone.
-			var norm = CriteriaOperator.And(new BinaryOperator("Stock", historyItem.Stock),
+			var criteria = CriteriaOperator.And(new BinaryOperator("Stock", historyItem.Stock),
 				new BinaryOperator("UOM", historyItem.UOM),
 				new BinaryOperator("Debtor", historyItem.Debtor),
 				new BinaryOperator("PriceType", historyItem.PriceType),
 				new BinaryOperator("DocCode", historyItem.Doc.DocCode));
 
-			var item = session.FindObject<StockSalesPriceHistory>(norm);
+			var item = session.FindObject<StockSalesPriceHistory>(criteria);
 			if (item == null)
 				return;
 
