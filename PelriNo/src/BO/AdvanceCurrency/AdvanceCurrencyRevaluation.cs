@@ -140,13 +140,13 @@ namespace PelriNo.BO.AdvanceCurrency
         /// </summary>
         private void ValidatePostingAccounts(IList<GLAccount> glaccounts)
         {
-            var apforeign = DefaultInterfaceAccounts.GetDIA(DIAType.DebtorControlForeignExchangeAccount, base.Session);
-            var arforeign = DefaultInterfaceAccounts.GetDIA(DIAType.CreditorControlForeignExchangeAccount, base.Session);
+            var debtorForeign = DefaultInterfaceAccounts.GetDIA(DIAType.DebtorControlForeignExchangeAccount, base.Session);
+            var creditorForeign = DefaultInterfaceAccounts.GetDIA(DIAType.CreditorControlForeignExchangeAccount, base.Session);
             var unrealiseds = DefaultInterfaceAccounts.GetDIA(DIAType.UnrealisedForexGain, base.Session);
             var unrealisedl = DefaultInterfaceAccounts.GetDIA(DIAType.UnrealisedForexLoss, base.Session);
             var unrealisedglg = DefaultInterfaceAccounts.GetDIA(DIAType.UnrealisedForexGainGL, base.Session);
             var unrealisedgll = DefaultInterfaceAccounts.GetDIA(DIAType.UnrealisedForexLossGL, base.Session);
-            if (apforeign == null || arforeign == null || unrealiseds == null || unrealisedl == null || unrealisedglg == null || unrealisedgll == null)
+            if (debtorForeign == null || creditorForeign == null || unrealiseds == null || unrealisedl == null || unrealisedglg == null || unrealisedgll == null)
                 throw new DefaultInterfaceAccountNotDefined(DIAType.DebtorControlForeignExchangeAccount,
                     DIAType.CreditorControlForeignExchangeAccount, DIAType.UnrealisedForexGain, DIAType.UnrealisedForexLoss, DIAType.UnrealisedForexGainGL, DIAType.UnrealisedForexLossGL);
 
