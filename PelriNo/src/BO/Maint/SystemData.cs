@@ -293,22 +293,22 @@ namespace PelriNo.BO.Maint {
             var fiscalStartMonth = GetSystemData<int>(session, SDC_FiscalStartMonth, 1);
             var fromDate = new DateTime(year, fiscalStartMonth, 1);
             var periodFrom = fromDate;
-            var periodTo = new DateTime[4, 2]; //Quarterly 4 cycles x 2 params
+            var periods = new DateTime[4, 2]; //Quarterly 4 cycles x 2 params
             for (int i = 0; i < 4; i++) {
-                periodTo[i, 0] = periodFrom;
+                periods[i, 0] = periodFrom;
                 periodFrom = periodFrom.AddMonths(3);
             }
 
             //set end date of the period
             for (var i = 0; i < 4; i++) {
                 try {
-                    periodTo[i, 1] = periodTo[i + 1, 0].AddDays(-1);
+                    periods[i, 1] = periods[i + 1, 0].AddDays(-1);
                 } catch {
-                    periodTo[i, 1] = periodFrom.AddDays(-1);
+                    periods[i, 1] = periodFrom.AddDays(-1);
                 }
             }
 
-            return periodTo;
+            return periods;
         }
 
         /// <summary>
@@ -336,22 +336,22 @@ namespace PelriNo.BO.Maint {
         public static DateTime[,] GetMonthlyPeriod(Session session, int year) {
             var fromDate = new DateTime(year, 1, 1);
             var periodFrom = fromDate;
-            var periodTo = new DateTime[12, 2]; //Monthly 12 cycles x 2 params
+            var periods = new DateTime[12, 2]; //Monthly 12 cycles x 2 params
             for (int i = 0; i < 12; i++) {
-                periodTo[i, 0] = periodFrom;
+                periods[i, 0] = periodFrom;
                 periodFrom = periodFrom.AddMonths(1);
             }
 
             //set end date of the period
             for (var i = 0; i < 12; i++) {
                 try {
-                    periodTo[i, 1] = periodTo[i + 1, 0].AddDays(-1);
+                    periods[i, 1] = periods[i + 1, 0].AddDays(-1);
                 } catch {
-                    periodTo[i, 1] = periodFrom.AddDays(-1);
+                    periods[i, 1] = periodFrom.AddDays(-1);
                 }
             }
 
-            return periodTo;
+            return periods;
         }
 
         /// <summary>
