@@ -1731,8 +1731,8 @@ TargetItems = "*", Enabled = false)]
 						// Tax the invoice can carry in all, taken out of its tax-inclusive service
 						// amount. Example: a service amount of 530 at 0.06 gives 30.00. It caps
 						// the tax paid so far plus this match.
-						decimal taxNetTrnPromote = serviceAmountInvoiceFC * taxCode.TaxRate / (1 + taxCode.TaxRate);
-						taxNetTrnPromote = AdjustmentHelper.RoundUp(taxNetTrnPromote, 2, MidpointRounding.AwayFromZero);
+						decimal maxInvoiceTax = serviceAmountInvoiceFC * taxCode.TaxRate / (1 + taxCode.TaxRate);
+						maxInvoiceTax = AdjustmentHelper.RoundUp(maxInvoiceTax, 2, MidpointRounding.AwayFromZero);
 
 						// Earlier settlements of the same invoice or AR debit note, made by any
 						// document other than this line, are summed as the amount already paid and
@@ -1783,8 +1783,8 @@ TargetItems = "*", Enabled = false)]
 							if (tax > totalTaxOutOsAmount)
 								tax = totalTaxOutOsAmount;
 
-							if (totTaxPaid + tax > taxNetTrnPromote)
-								tax = taxNetTrnPromote - totTaxPaid;
+							if (totTaxPaid + tax > maxInvoiceTax)
+								tax = maxInvoiceTax - totTaxPaid;
 
 							if (payment > NetCreditForeign)
 								payment = NetCreditForeign;
