@@ -158,7 +158,7 @@ namespace PelriNo.BO.GL
             }
         }
 
-        string fProjectmentCode;
+        string fProjectCode;
         [Browsable(false)]
         [NonPersistent()]
         public string ProjectCode
@@ -167,7 +167,7 @@ namespace PelriNo.BO.GL
             {
                 try
                 {
-                    if (string.IsNullOrEmpty(fProjectmentCode))
+                    if (string.IsNullOrEmpty(fProjectCode))
                     {
                         // Looks the project up by stored id to show its code.
                         var project=Session.Query<Others.Project>().SingleOrDefault(o => o.Id == this.Project);
@@ -178,7 +178,7 @@ namespace PelriNo.BO.GL
 
 
                     }
-                    return fProjectmentCode;
+                    return fProjectCode;
                 }
                 catch
                 {
@@ -187,14 +187,14 @@ namespace PelriNo.BO.GL
             }
             set
             {
-                fProjectmentCode = value;
+                fProjectCode = value;
                 try
                 {
-                    if (!string.IsNullOrEmpty(fProjectmentCode))
+                    if (!string.IsNullOrEmpty(fProjectCode))
                     {
                         // Codes must be unique; two matches make SingleOrDefault throw, which sets
                         // Project to null.
-                        var project = Session.Query<Others.Project>().SingleOrDefault(o => o.ProjectCode == fProjectmentCode);
+                        var project = Session.Query<Others.Project>().SingleOrDefault(o => o.ProjectCode == fProjectCode);
 
                         if (project != null)
                             Project = project.Id;
