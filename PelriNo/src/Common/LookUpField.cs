@@ -413,7 +413,7 @@ namespace PelriNo.Common
             try
             {
                 var data = (DataTable)LookUpSource.DataSource;
-                var key = keyValue as object;
+                var key = keyValue;
                 DataRow dr = null;
                 // Cached rows are checked against the current table because a refresh clears it; a
                 // stale row is removed and searched for again.

@@ -204,7 +204,7 @@ namespace PelriNo.Helpers
                     return;
             }
 
-            TransferItem(session, masterObject, (IStockTransactionItem)fromDetailObject, uom, qty, location, batchNo, unitPrice);
+            TransferItem(session, masterObject, fromDetailObject, uom, qty, location, batchNo, unitPrice);
         }
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace PelriNo.Helpers
                 }
             }
 
-            TransferItemFromSalesToPurchases(session, masterObject, (IStockTransactionItem)fromDetailObject, uom, qty, location, unitPrice);
+            TransferItemFromSalesToPurchases(session, masterObject, fromDetailObject, uom, qty, location, unitPrice);
         }
 
         /// <summary>
