@@ -243,8 +243,7 @@ namespace PelriNo.Attributes
         /// </summary>
         private string GetDepositVideoLink()
         {
-            string result = "https://youtu.be/1kYsu5zM0iQ";
-            return result;
+            return "https://youtu.be/1kYsu5zM0iQ";
         }
         private string GetInvoiceVideoLink()
         {
@@ -263,8 +262,7 @@ namespace PelriNo.Attributes
         /// </summary>
         private string GetPastARDNVideoLink()
         {
-            string result = "https://youtu.be/lWvrhojGag0";
-            return result;
+            return "https://youtu.be/lWvrhojGag0";
         }
         private string GetPastARReceiptVideoLink()
         {

@@ -413,24 +413,23 @@ namespace PelriNo.Common
             try
             {
                 var data = (DataTable)LookUpSource.DataSource;
-                var key = keyValue;
                 DataRow dr = null;
                 // Cached rows are checked against the current table because a refresh clears it; a
                 // stale row is removed and searched for again.
-                if (this.columnValuesCache.ContainsKey(key))
+                if (this.columnValuesCache.ContainsKey(keyValue))
                 {
-                    dr = this.columnValuesCache[key];
+                    dr = this.columnValuesCache[keyValue];
                     if (dr != null && data.Rows.IndexOf(dr) < 0)
                     {
-                        this.columnValuesCache.Remove(key);
+                        this.columnValuesCache.Remove(keyValue);
                         dr = null;
                     }
                 }
                 if (dr == null)
                 {
-                    dr = FindRow(data, key);
+                    dr = FindRow(data, keyValue);
                     if (dr != null)
-                        this.columnValuesCache.Add(key, dr);
+                        this.columnValuesCache.Add(keyValue, dr);
                 }
                 // Reads the Original version, so uncommitted edits to the lookup row are not
                 // reflected. The Load call in RefreshLookUpSource accepts changes, so Original

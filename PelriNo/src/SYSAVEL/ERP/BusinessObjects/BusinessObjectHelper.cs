@@ -63,13 +63,12 @@ namespace SYSAVEL.ERP.BusinessObjects
         {
             // The table and field names go straight into the SQL text; only the value is sent as a
             // parameter.
-            var field1 = field;
             using (IDbConnection cn = ConnectionHelper.CreateConnection())
             {
                 try
                 {
                     IDbCommand cmd = cn.CreateCommand();
-                    cmd.CommandText = string.Format("SELECT * FROM {0} WHERE {1} = @{1}", dataTable, field1);
+                    cmd.CommandText = string.Format("SELECT * FROM {0} WHERE {1} = @{1}", dataTable, field);
                     IDbDataParameter param = cmd.CreateParameter();
                     param.ParameterName = "@" + field;
                     param.Value = value;
