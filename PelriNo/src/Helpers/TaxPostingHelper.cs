@@ -59,7 +59,7 @@ namespace PelriNo.Helpers
                 if (taxPosting != null)
                     glTranList.AddRange(taxPosting);
             }
-            else if (taxCode.TaxType.Pos == 6)
+            else if (taxCode.TaxType.Pos == (int)Attributes.TaxType.CO)
             {
                 var taxPosting = CreateConsolidatedTaxGLTransaction(session, doc, item);
                 if (taxPosting != null)
