@@ -32,9 +32,9 @@ namespace BS.BO.POS
 		/// </summary>
 		public override void AfterConstruction()
 		{
-			var ed = from o in Session.Query<POSAccountPreset>()
+			var positions = from o in Session.Query<POSAccountPreset>()
 					 select (Int32?)o.Pos;
-			this.Pos = (ed.Max() ?? 0) + 1;
+			this.Pos = (positions.Max() ?? 0) + 1;
 			base.AfterConstruction();
 		}
 
