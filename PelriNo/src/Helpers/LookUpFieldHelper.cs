@@ -652,9 +652,9 @@ namespace PelriNo.Helpers
         {
             LookUpField _lf = null;
             string dispName = table.ToString();
-            string fn = null;
+            string sqlFilter = null;
             string fieldName = string.Empty;
-            string vmn = "Id";
+            string valueField = "Id";
             string dispField = string.Empty;
             string maintFormName = string.Empty;
             bool useDefVal = false;
@@ -673,7 +673,7 @@ namespace PelriNo.Helpers
                 case TableType.SystemUserGroups:
 
                     fieldName = "GroupId";
-                    vmn = "Oid";
+                    valueField = "Oid";
                     dispField = "Name";
                     dataTable = UserGroupLookUpSource;
                     handler = (o, e) => LoadData(_dtSysaVelUserRoles, "select * from SecuritySystemRole");
@@ -922,7 +922,7 @@ namespace PelriNo.Helpers
                     dispField = "Description";
                     columns.Add("DivisionCode");
                     columns.Add("Description");
-                    vmn = "Id";
+                    valueField = "Id";
                     dataTable = DivisionLookupSource;
                     maintFormName = "Divisions";
                     popupFilterStr = string.Empty;
@@ -945,7 +945,7 @@ namespace PelriNo.Helpers
                     dispField = "Format";
                     columns.Add("Format");
                     columns.Add("Sample");
-                    vmn = "Id";
+                    valueField = "Id";
                     dataTable = TransactionCodesChequeLookupSource;
                     maintFormName = "RunningNumbers";
                     popupFilterStr = string.Empty;
@@ -958,7 +958,7 @@ namespace PelriNo.Helpers
                     dispField = "Format";
                     columns.Add("Format");
                     columns.Add("Sample");
-                    vmn = "Id";
+                    valueField = "Id";
                     dataTable = TransactionCodesPVLookupSource;
                     maintFormName = "RunningNumbers";
                     popupFilterStr = string.Empty;
@@ -971,7 +971,7 @@ namespace PelriNo.Helpers
                     dispField = "Format";
                     columns.Add("Format");
                     columns.Add("Sample");
-                    vmn = "Id";
+                    valueField = "Id";
                     dataTable = TransactionCodesORLookupSource;
                     maintFormName = "RunningNumbers";
                     popupFilterStr = string.Empty;
@@ -1002,7 +1002,7 @@ namespace PelriNo.Helpers
             if (fieldName == string.Empty)
                 throw new Exception(string.Format("No LookUpFieldInfo was specified for table {0}", dispName));
 
-            _lf = new LookUpField(fieldName, dispName, vmn, dispField, fn, columns.ToArray()) {Table = table};
+            _lf = new LookUpField(fieldName, dispName, valueField, dispField, sqlFilter, columns.ToArray()) {Table = table};
 
             if (sql != string.Empty) _lf.LookupSql = sql;
 
