@@ -53,28 +53,28 @@ namespace PelriNo.Calculators.MasterCalculators
                     if (highestPosRecord != null && highestPosRecord is PelriNo.Interfaces.IAmountLocalAdjustment)
                     {
                         decimal amountLocalSum = 0;
-                        decimal amountSynSum = 0;
+                        decimal recomputedLocalSum = 0;
                         // Both sums use the same filter as the line chosen above, so the
                         // difference is spread over exactly the lines that could have produced it.
                         amountLocalSum = ((PelriNo.Interfaces.IMasterObject)subject).DetailsCollection.Cast<PelriNo.BO.ITaxableAccountDetailItem>()
                             .Where(o => o.GLAccount != null && o.SubAmountLocal != 0).Sum(o => o.SubAmountLocal);
                         // Each line's SubAmount is converted and rounded to two places, half away
                         // from zero. Example: 10.005 rounds to 10.01 and -10.005 to -10.01.
-                        amountSynSum = ((PelriNo.Interfaces.IMasterObject)subject).DetailsCollection.Cast<PelriNo.BO.ITaxableAccountDetailItem>()
+                        recomputedLocalSum = ((PelriNo.Interfaces.IMasterObject)subject).DetailsCollection.Cast<PelriNo.BO.ITaxableAccountDetailItem>()
                             .Where(o => o.GLAccount != null && o.SubAmountLocal != 0).Sum(o => PelriNo.Common.AdjustmentHelper.RoundUp(o.SubAmount * rate, 2, System.MidpointRounding.AwayFromZero));
 
                         // If either sum is zero there is nothing meaningful to compare, so no line
                         // is touched.
-                        if (amountLocalSum != 0 && amountSynSum != 0)
+                        if (amountLocalSum != 0 && recomputedLocalSum != 0)
                         {
                             // Object.Equals compares two boxed decimals by value, so 1.10 and 1.1
                             // count as equal.
-                            if (!Object.Equals(amountLocalSum, amountSynSum))
+                            if (!Object.Equals(amountLocalSum, recomputedLocalSum))
                             {
                                 // Example: stored local sum 100.03, recomputed sum 100.00, adj
                                 // 0.03, so the last line's SubAmountLocal drops by 0.03 and the
                                 // lines then add up to the recomputed sum.
-                                decimal adj = amountLocalSum - amountSynSum;
+                                decimal adj = amountLocalSum - recomputedLocalSum;
                                 (highestPosRecord as XPBaseObject).SetMemberValue("SubAmountLocal", highestPosRecord.SubAmountLocal - adj);
                             }
 
@@ -249,22 +249,22 @@ namespace PelriNo.Calculators.MasterCalculators
                     if (highestPosRecord != null && highestPosRecord is PelriNo.Interfaces.IAmountLocalAdjustment)
                     {
                         decimal amountLocalSum = 0;
-                        decimal amountSynSum = 0;
+                        decimal recomputedLocalSum = 0;
                         amountLocalSum = ((PelriNo.Interfaces.IMasterObject)subject).DetailsCollection.Cast<PelriNo.BO.ITaxableAccountDetailItem>()
                             .Where(o => o.GLAccount != null && o.NetAmountLocal != 0).Sum(o => o.NetAmountLocal);
                         // Each line's NetAmount is converted at the master rate and rounded to two
                         // places, half away from zero, before summing.
-                        amountSynSum = ((PelriNo.Interfaces.IMasterObject)subject).DetailsCollection.Cast<PelriNo.BO.ITaxableAccountDetailItem>()
+                        recomputedLocalSum = ((PelriNo.Interfaces.IMasterObject)subject).DetailsCollection.Cast<PelriNo.BO.ITaxableAccountDetailItem>()
                             .Where(o => o.GLAccount != null && o.NetAmountLocal != 0).Sum(o => PelriNo.Common.AdjustmentHelper.RoundUp(o.NetAmount * rate, 2, System.MidpointRounding.AwayFromZero));
 
                         // Both sums must be non-zero before any line is changed.
-                        if (amountLocalSum != 0 && amountSynSum != 0)
+                        if (amountLocalSum != 0 && recomputedLocalSum != 0)
                         {
-                            if (!Object.Equals(amountLocalSum, amountSynSum))
+                            if (!Object.Equals(amountLocalSum, recomputedLocalSum))
                             {
                                 // Example: local sum 250.02, recomputed sum 250.00, adj 0.02, so
                                 // the chosen line's NetAmountLocal is reduced by 0.02.
-                                decimal adj = amountLocalSum - amountSynSum;
+                                decimal adj = amountLocalSum - recomputedLocalSum;
                                 (highestPosRecord as XPBaseObject).SetMemberValue("NetAmountLocal", highestPosRecord.NetAmountLocal - adj);
                             }
 
