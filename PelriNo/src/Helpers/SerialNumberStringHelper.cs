@@ -65,17 +65,17 @@ namespace PelriNo.Helpers
             }
 
             // Remove unnecessary serialnumbers if only 1 serial number is inside prefixes list
-            var prefixesCount = prefixes.Count == serialNumbers.Count() ? new List<string>() : prefixes;
+            var commonPrefixes = prefixes.Count == serialNumbers.Count() ? new List<string>() : prefixes;
 
             // A prefix list made only of numbers is thrown away, so all-numeric serials such as
             // "1001" and "1002" fall back to plain numeric ranging instead of being split on a
             // shared digit.
-            foreach (var item in prefixesCount)
+            foreach (var item in commonPrefixes)
             {
                 int result;
                 if (!int.TryParse(item, out result))
                 {
-                    return prefixesCount;
+                    return commonPrefixes;
                 }
             }
 
@@ -96,43 +96,43 @@ namespace PelriNo.Helpers
             for (int i = 0; i < serialNumbers.Length; i++)
                 serialNumbers[i] = GetReversedString(serialNumbers[i]);
 
-            List<string> prefixes = new List<string>();
+            List<string> suffixes = new List<string>();
             int index = 0;
 
             for (int i = 0; i < serialNumbers.Count(); i++)
             {
                 if (i == 0)
                 {
-                    prefixes.Add(serialNumbers[i]);
+                    suffixes.Add(serialNumbers[i]);
                 }
                 else
                 {
                     StringBuilder sb = new StringBuilder();
 
-                    for (int j = 0; j < (prefixes[index]).Length && j < (serialNumbers[i]).Length; j++)
+                    for (int j = 0; j < (suffixes[index]).Length && j < (serialNumbers[i]).Length; j++)
                     {
-                        if ((prefixes[index])[j] == (serialNumbers[i])[j])
-                            sb.Append((prefixes[index])[j]);
+                        if ((suffixes[index])[j] == (serialNumbers[i])[j])
+                            sb.Append((suffixes[index])[j]);
                         else
                             break;
                     }
 
                     if (!string.IsNullOrEmpty(sb.ToString()))
-                        prefixes[index] = sb.ToString();
+                        suffixes[index] = sb.ToString();
                     else
                     {
                         index++;
-                        prefixes.Add(serialNumbers[i]);
+                        suffixes.Add(serialNumbers[i]);
                     }
                 }
             }
 
-            for (int i = 0; i < prefixes.Count; i++)
-                prefixes[i] = GetReversedString(prefixes[i]);
+            for (int i = 0; i < suffixes.Count; i++)
+                suffixes[i] = GetReversedString(suffixes[i]);
 
             // Remove unnecessary serialnumbers if only 1 serial number is inside suffixes list
-            var suffixesCount = prefixes.Count() == serialNumbers.Count() ? new List<string>() : prefixes;
-            return suffixesCount;
+            var commonSuffixes = suffixes.Count() == serialNumbers.Count() ? new List<string>() : suffixes;
+            return commonSuffixes;
         }
 
         /// <summary>
