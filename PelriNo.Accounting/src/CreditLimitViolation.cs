@@ -46,7 +46,7 @@ namespace PelriNo.Accounting
         {
             // CreditRequired is taken once, when the object is built, and every exceeded amount is
             // derived from it.
-            CreditRequired = ((ICreditControl)doc).CreditRequired;
+            CreditRequired = doc.CreditRequired;
             Doc = doc;
             _application = application;
         }
@@ -505,7 +505,7 @@ SELECT ISNULL(@DebitTotal, 0) - ISNULL(@TotalPaid,0)";
                         Math.Min(g.Key.docAmount, g.Sum(o => (o.Item3 * o.Item4 / o.Item5)))))
                     .ToArray();
                 _docAmount = itemGroupings.Sum(o => o.Item2);
-                inTransactionSOId.AddRange(itemGroupings.Select(o => (Guid)o.Item1));
+                inTransactionSOId.AddRange(itemGroupings.Select(o => o.Item1));
             }
 
             var outstands = session.Query<SalesOrderDetails>();
@@ -564,7 +564,7 @@ SELECT ISNULL(@DebitTotal, 0) - ISNULL(@TotalPaid,0)";
                         Math.Min(g.Key.docAmount, g.Sum(o => (o.Item3 * o.Item4 / o.Item5)))))
                     .ToArray();
                 _docAmount = itemGroupings.Sum(o => o.Item2);
-                inTransactionDocList.AddRange(itemGroupings.Select(o => (Guid)o.Item1));
+                inTransactionDocList.AddRange(itemGroupings.Select(o => o.Item1));
             }
 
             var outstands = session.Query<DeliveryOrderDetails>();

@@ -109,7 +109,7 @@ namespace PelriNo.Accounting.Controllers
                     // A non-persistent source shows the merged rows, which exist only in memory
                     // and could not come from a database query.
                     NonPersistentCollectionSource collection = new NonPersistentCollectionSource(ows, typeof(GLTransaction));
-                    (collection as NonPersistentCollectionSource).SetSource(allTransactions);
+                    collection.SetSource(allTransactions);
                     ListView lv = Application.CreateListView(Application.GetListViewId(typeof(GLTransaction)), collection, false);
                     e.ShowViewParameters.CreatedView = lv;
                 }
@@ -179,7 +179,7 @@ namespace PelriNo.Accounting.Controllers
 
                                 // set the collectionview with new source
                                 NonPersistentCollectionSource collection = new NonPersistentCollectionSource(ows, typeof(GLTransaction));
-                                (collection as NonPersistentCollectionSource).SetSource(allTransactions);
+                                collection.SetSource(allTransactions);
                                 lv = Application.CreateListView("GLTransaction_ListView", collection, false);
                             }
                             else
@@ -220,7 +220,7 @@ namespace PelriNo.Accounting.Controllers
                                 foreach (var amt4 in tax2)
                                     allTransactions.Add(amt4);
                                 NonPersistentCollectionSource collection = new NonPersistentCollectionSource(ows, typeof(GLTransaction));
-                                (collection as NonPersistentCollectionSource).SetSource(allTransactions);
+                                collection.SetSource(allTransactions);
                                 lv = Application.CreateListView("GLTransaction_ListView", collection, false);
                             }
                         }
