@@ -467,9 +467,8 @@ LEFT JOIN (SELECT ARMatchedId, SUM(WTaxAmount) as WTaxAmount FROM dbo.ARMatchedB
 WHERE PayForId IN(SELECT PayForId FROM @OverDue)
 
 SELECT ISNULL(@DebitTotal, 0) - ISNULL(@TotalPaid,0)";
-            var today = TransDate;
             var totalOverdue = (decimal)session.ExecuteScalar(script, new string[]{"@Months","@Days","@Today","@DebtorId", "@DocId"}, 
-                new object[]{months, days,today, debtorId, docId});
+                new object[]{months, days,TransDate, debtorId, docId});
             return totalOverdue;
         }
 

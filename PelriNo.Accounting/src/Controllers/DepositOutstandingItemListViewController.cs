@@ -79,8 +79,7 @@ namespace PelriNo.Accounting.Controllers
             decimal itemInvAmount = item.InvAmount;
             decimal otherItemTakenAmount = (ps.List.OfType<IDepositOutstandingItem>().Where(o => o != item).Sum(o => o.TakenAmt));
             decimal maxAmt = itemInvAmount - otherItemTakenAmount;
-            decimal itemOutstAmt = itemOutstanding;
-            return Math.Min(itemOutstAmt, maxAmt);
+            return Math.Min(itemOutstanding, maxAmt);
         }
 
         protected override void Dispose(bool disposing)

@@ -25,11 +25,10 @@ namespace PelriNo.Accounting.Controllers
         {
             TargetObjectType = typeof(IKnockoffObject);
 
-            ShowKnockoffDetailsViewController showKnockedOffDetailsViewController = this;
             SimpleAction paymentDetailsActionLocal = new SimpleAction((Controller)this, "Payment Details", "Info");
             paymentDetailsActionLocal.ImageName = "Info";
             paymentDetailsActionLocal.SelectionDependencyType = SelectionDependencyType.RequireSingleObject;
-            showKnockedOffDetailsViewController._ActionPaymentDetails = paymentDetailsActionLocal;
+            _ActionPaymentDetails = paymentDetailsActionLocal;
             _ActionPaymentDetails.Execute += new SimpleActionExecuteEventHandler(_ActionShowKnockoffDetails_Execute);
         }
 
