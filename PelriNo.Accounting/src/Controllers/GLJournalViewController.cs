@@ -99,11 +99,11 @@ namespace PelriNo.Accounting.Controllers
                     // Only the tax lines in a merged group's dimensions are removed, so the merged
                     // row stands in for them and other lines keep their own rows; ToList copies the
                     // matches first because the list is changed inside the loop.
-                    foreach (var amt3 in consolidTransactions)
-                        foreach (var amt4 in tax.Where(a => a.GLAccount == amt3.GLAccount && a.Project == amt3.Project && a.CostCentre == amt3.CostCentre && a.Department == amt3.Department).ToList())
-                            allTransactions.Remove(amt4);
-                    foreach (var amt5 in consolidTransactions)
-                        allTransactions.Add(amt5);
+                    foreach (var consolidated in consolidTransactions)
+                        foreach (var taxLine in tax.Where(a => a.GLAccount == consolidated.GLAccount && a.Project == consolidated.Project && a.CostCentre == consolidated.CostCentre && a.Department == consolidated.Department).ToList())
+                            allTransactions.Remove(taxLine);
+                    foreach (var consolidated in consolidTransactions)
+                        allTransactions.Add(consolidated);
 
 
                     // A non-persistent source shows the merged rows, which exist only in memory
@@ -128,7 +128,7 @@ namespace PelriNo.Accounting.Controllers
                             // otherwise the else branch merges lines by dimensions instead.
                             if (allTransactions.Where(a => a.TransactionType == TranxType.ForexGL).Any())
                             {
-                                List<GLTransaction> ff = new List<GLTransaction>();
+                                List<GLTransaction> forexTransactions = new List<GLTransaction>();
                                 // Only accounts with a line other than forex are looked at, so a
                                 // forex line with nothing to net into stays as it is.
                                 var toRemove = allTransactions.GroupBy(gl => gl.GLAccount).Where(grp => grp.Any(gl => gl.TransactionType != TranxType.ForexGL));
@@ -138,18 +138,18 @@ namespace PelriNo.Accounting.Controllers
                                     // Removing from allTransactions here is allowed because each
                                     // group was already built from the source and is enumerated on
                                     // its own, not the list itself.
-                                    foreach (var group in toRemoveItem)
+                                    foreach (var transaction in toRemoveItem)
                                     {
-                                        if (group.TransactionType == TranxType.ForexGL)
+                                        if (transaction.TransactionType == TranxType.ForexGL)
                                         {
-                                            ff.Add(group); //add the write off in a new list
-                                            allTransactions.Remove(group); // remove from the old list
+                                            forexTransactions.Add(transaction); //add the write off in a new list
+                                            allTransactions.Remove(transaction); // remove from the old list
                                         }
                                     }
                                 }
 
                                 // loop through the forex list
-                                foreach (var forexAcct in ff)
+                                foreach (var forexAcct in forexTransactions)
                                 {
                                     //find the match
                                     GLTransaction match = allTransactions.Where(a => a.GLAccount == forexAcct.GLAccount).FirstOrDefault();
@@ -186,8 +186,8 @@ namespace PelriNo.Accounting.Controllers
                             {
                                 // With no forex line present, every line is grouped by account and
                                 // dimensions, so lines sharing all four are summed into one row.
-                                var tax = allTransactions.Distinct().Select(o => o).ToList();
-                                List<GLTransaction> tax2 = tax.GroupBy(o => new { o.GLAccount, o.Project, o.CostCentre, o.Department }).Select(g => new GLTransaction(tempSession) {
+                                var distinctTransactions = allTransactions.Distinct().Select(o => o).ToList();
+                                List<GLTransaction> mergedTransactions = distinctTransactions.GroupBy(o => new { o.GLAccount, o.Project, o.CostCentre, o.Department }).Select(g => new GLTransaction(tempSession) {
                                     TransactionDate = g.Max(a => a.TransactionDate),
                                     PostingDate = g.Max(a => a.PostingDate),
                                     DocumentCode = g.Max(a => a.DocumentCode),
@@ -214,11 +214,11 @@ namespace PelriNo.Accounting.Controllers
                                 }).ToList();
                                 // Original lines are replaced by their merged rows; a group of one
                                 // still gets a new copy.
-                                foreach (var amt in tax2)
-                                    foreach (var amt2 in allTransactions.Where(a => a.GLAccount == amt.GLAccount && a.Project == amt.Project && a.CostCentre == amt.CostCentre && a.Department == amt.Department).ToList())
-                                        allTransactions.Remove(amt2);
-                                foreach (var amt4 in tax2)
-                                    allTransactions.Add(amt4);
+                                foreach (var merged in mergedTransactions)
+                                    foreach (var original in allTransactions.Where(a => a.GLAccount == merged.GLAccount && a.Project == merged.Project && a.CostCentre == merged.CostCentre && a.Department == merged.Department).ToList())
+                                        allTransactions.Remove(original);
+                                foreach (var merged in mergedTransactions)
+                                    allTransactions.Add(merged);
                                 NonPersistentCollectionSource collection = new NonPersistentCollectionSource(ows, typeof(GLTransaction));
                                 collection.SetSource(allTransactions);
                                 lv = Application.CreateListView("GLTransaction_ListView", collection, false);
@@ -258,8 +258,8 @@ namespace PelriNo.Accounting.Controllers
             if (View.ObjectTypeInfo != null)
             {
                 // Outside "MY" the action is hidden for delivery orders.
-                string e = PelriNo.Sys.GlobalData.CountryCode;
-                if (e != "MY")
+                string countryCode = PelriNo.Sys.GlobalData.CountryCode;
+                if (countryCode != "MY")
                 {
                       if (View.ObjectTypeInfo.Type == typeof(DeliveryOrders))
                           ActionShowJournal.Active.SetItemValue("HideIfDO", false);
