@@ -37,9 +37,9 @@ namespace PelriNo.Accounting.Controllers.Knockoff
 
         private void ReadKnockoffObjectValues()
         {
-            if (View.CurrentObject is IKnockoffObjectValidator iq)
+            if (View.CurrentObject is IKnockoffObjectValidator validator)
             {
-                iq.ReadKnockoffObjectValues();
+                validator.ReadKnockoffObjectValues();
             }
         }
     }

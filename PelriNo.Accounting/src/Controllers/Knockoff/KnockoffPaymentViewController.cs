@@ -113,9 +113,9 @@ namespace PelriNo.Accounting.Controllers.Knockoff
         private void Dlc_WindowTemplateChanged(object sender, EventArgs e)
         {
             DialogController dc = (DialogController)sender;
-            if (Application is ISysaVelApplication iqn)
+            if (Application is ISysaVelApplication sysaVelApplication)
             {
-                iqn.Resize(dc.Window.Template, 500, 200, true);
+                sysaVelApplication.Resize(dc.Window.Template, 500, 200, true);
             }
         }
         protected override void OnDeactivated()

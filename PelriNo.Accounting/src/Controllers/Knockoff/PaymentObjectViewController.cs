@@ -63,9 +63,9 @@ namespace PelriNo.Accounting.Controllers.Knockoff
                 if ((armatched.IsMatched(os.Session, payment) || apmatched.IsMatched(os.Session, payment)) & checkCleared)
                 {
 
-                    if (Application is ISysaVelApplication iqn)
+                    if (Application is ISysaVelApplication sysaVelApplication)
                     {
-                        var res = iqn.AskConfirmation("This record is already knock-off. Changing the account will clear all knock-off items.\r\nDo you still want to continue?");
+                        var res = sysaVelApplication.AskConfirmation("This record is already knock-off. Changing the account will clear all knock-off items.\r\nDo you still want to continue?");
                         if (res != ConfirmationResult.Yes)
                         {
                             //Restore Value to Model
