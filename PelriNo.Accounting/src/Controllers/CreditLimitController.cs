@@ -55,20 +55,20 @@ namespace PelriNo.Accounting.Controllers
             {
                 ConfirmationHelper.Instance.CustomizeComfirmation += Instance_CustomizeComfirmation;
                 this.ObjectSpace.ObjectChanged += ObjectSpace_ObjectChanged;
-                IDebtorCreditControl debtor = View.CurrentObject as IDebtorCreditControl;
+                IDebtorCreditControl debtorCreditControl = View.CurrentObject as IDebtorCreditControl;
                 if (View.CurrentObject is SalesBaseObject)
                 {
                     SalesBaseObject sales = View.CurrentObject as SalesBaseObject;
                     // The saved net total is remembered so CheckCreditLimit can skip documents
                     // whose amount has not changed since loading.
                     if (!sales.IsNew)
-                        debtor.PreviousNetTotalAmount = sales.NetTotalAmount;
+                        debtorCreditControl.PreviousNetTotalAmount = sales.NetTotalAmount;
                 }
                 else if (View.CurrentObject is ARDoc)
                 {
                     ARDoc sales = View.CurrentObject as ARDoc;
                     if (!sales.IsNew)
-                        debtor.PreviousNetTotalAmount = sales.NetTotalAmount;
+                        debtorCreditControl.PreviousNetTotalAmount = sales.NetTotalAmount;
                 }
             }
         }

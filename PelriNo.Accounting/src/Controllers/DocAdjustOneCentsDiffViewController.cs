@@ -75,10 +75,10 @@ namespace PelriNo.Accounting.Controllers
                         var oneCentsDiff = docNetTotalAmountLocal - headerNetTotalAmountLocal;
                         // Handling all different currency getting different rounding
                         // adjust at the last line item with gl account
-                        var firstDetail = allDetails.Where(o => o.GLAccount != null).OrderByDescending(o => o.Pos).FirstOrDefault();
+                        var lastDetail = allDetails.Where(o => o.GLAccount != null).OrderByDescending(o => o.Pos).FirstOrDefault();
                         // When no line has a GL account, the difference is not stored anywhere.
-                        if (firstDetail != null)
-                            firstDetail.LocalOneCentsDiff = oneCentsDiff;
+                        if (lastDetail != null)
+                            lastDetail.LocalOneCentsDiff = oneCentsDiff;
                     }
                 }
             }

@@ -32,11 +32,11 @@ namespace PelriNo.Accounting.Controllers
                 var cO = View.CurrentObject as IDocBase;
                 if (cO != null)
                 {
-                    var moduleinfo = os.FindObject<PelriNo.BO.DocumentInfo>(new BinaryOperator("DocumentId", cO.Id));
+                    var documentInfo = os.FindObject<PelriNo.BO.DocumentInfo>(new BinaryOperator("DocumentId", cO.Id));
                     // Creates one DocumentInfo per document on its first save. Later saves find
                     // that record by DocumentId and update it.
-                    if (moduleinfo == null) moduleinfo = os.CreateObject<PelriNo.BO.DocumentInfo>();
-                    moduleinfo.TrackDocumentModification(cO);
+                    if (documentInfo == null) documentInfo = os.CreateObject<PelriNo.BO.DocumentInfo>();
+                    documentInfo.TrackDocumentModification(cO);
                 }
         }
 

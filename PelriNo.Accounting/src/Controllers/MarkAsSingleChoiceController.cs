@@ -213,10 +213,10 @@ namespace PelriNo.Accounting.Controllers
         private void dc_WindowTemplateChanged(object sender, EventArgs e)
         {
             // set fixed sized window
-            DialogController window = sender as DialogController;
+            DialogController dialogController = sender as DialogController;
             if (Application is Sys.Interfaces.ISysaVelApplication)
             {
-                (Application as Sys.Interfaces.ISysaVelApplication).Resize(window.Window.Template, 300, 150, true);
+                (Application as Sys.Interfaces.ISysaVelApplication).Resize(dialogController.Window.Template, 300, 150, true);
             }
         }
 

@@ -71,9 +71,9 @@ namespace PelriNo.Accounting.Controllers
                 }
                 else if (printedControl is PelriNo.BO.Purchase.PurchaseBaseObject)
                 {
-                    PelriNo.BO.Purchase.PurchaseBaseObject salesobj = View.CurrentObject as PelriNo.BO.Purchase.PurchaseBaseObject;
+                    PelriNo.BO.Purchase.PurchaseBaseObject purchaseobj = View.CurrentObject as PelriNo.BO.Purchase.PurchaseBaseObject;
                     // Same check as the sales branch, but against the purchase permission name.
-                    object oCount = session.ExecuteScalar("select printcount from DocumentInfo where DocumentId = @p0", new QueryParameterCollection(new OperandValue(salesobj.Id)));
+                    object oCount = session.ExecuteScalar("select printcount from DocumentInfo where DocumentId = @p0", new QueryParameterCollection(new OperandValue(purchaseobj.Id)));
                     if (oCount != null)
                     {
                         string strCount = oCount.ToString();

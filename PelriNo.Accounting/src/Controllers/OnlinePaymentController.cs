@@ -66,9 +66,9 @@ namespace PelriNo.Accounting.Controllers
             // A QR code cannot be made without an ISO 4217 code on the document's currency.
             if (string.IsNullOrEmpty(document.Currency.ISOCurrencyCode))
                 throw new UserFriendlyException(string.Format("Please configure the ISO currency code for currency {0}.\r\nIf you are not sure, please refer to the link below:https://en.wikipedia.org/wiki/ISO_4217", document.Currency.CurrencyCode));
-            OnlinePaymentInfo info_1 = new OnlinePaymentInfo(cloudInfo.MerchantPaymentId, document.PayForCode);
-            info_1.GenerateQrCode();
-            DetailView paymentInfoView = Application.CreateDetailView(ObjectSpace, info_1, false);
+            OnlinePaymentInfo paymentInfo = new OnlinePaymentInfo(cloudInfo.MerchantPaymentId, document.PayForCode);
+            paymentInfo.GenerateQrCode();
+            DetailView paymentInfoView = Application.CreateDetailView(ObjectSpace, paymentInfo, false);
             ShowViewParameters svp = new ShowViewParameters(paymentInfoView);
             svp.TargetWindow = TargetWindow.NewModalWindow;
             DialogController dc = Application.CreateController<DevExpress.ExpressApp.SystemModule.DialogController>();
