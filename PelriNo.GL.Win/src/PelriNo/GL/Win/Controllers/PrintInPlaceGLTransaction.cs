@@ -279,13 +279,13 @@ namespace PelriNo.GL.Win.Controllers
 				string shortName = GetDocType(tableType);
 				Assembly assemblyName = Assembly.GetAssembly(typeof(JournalFilter));
 				Type type = Type.GetType("PelriNo.GL.Filters." + shortName + "JournalFilter, " + assemblyName.GetName());
-				if (type != (Type)null)
+				if (type != null)
 				{
 					Assembly assemblyName2 = Assembly.GetAssembly(typeof(JournalResult));
 					// Result types are named either "...JournalResult" or "...JournalResults"; the
 					// singular is tried first.
 					CurrentReportType = Type.GetType("PelriNo.GL.BO." + shortName + "JournalResult, " + assemblyName2.GetName());
-					if (CurrentReportType == (Type)null)
+					if (CurrentReportType == null)
 					{
 						CurrentReportType = Type.GetType("PelriNo.GL.BO." + shortName + "JournalResults, " + assemblyName2.GetName());
 					}

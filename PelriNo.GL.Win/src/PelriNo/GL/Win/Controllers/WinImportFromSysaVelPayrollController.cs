@@ -19,7 +19,7 @@ namespace PelriNo.GL.Win.Controllers
             {
                 if (dlg.ShowDialog() == DialogResult.OK)
                 {
-                    return (Stream)new FileStream(dlg.FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                    return new FileStream(dlg.FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 }
                 return null;
             }

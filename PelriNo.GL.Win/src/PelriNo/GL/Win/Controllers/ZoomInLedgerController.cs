@@ -122,7 +122,7 @@ namespace PelriNo.GL.Win.Controllers
             GLAccount gla = os.FindObject<GLAccount>(new BinaryOperator("GLAccountCode", ((TrialBalanceResults)obj).GLAccountCode));
             var filter = new TrialBalanceFilter(ReportDataProvider.ReportObjectSpaceProvider);
             int year = filter.Year;
-            int month = (int)filter.Month;
+            int month = filter.Month;
             // The month range runs from day 1 to the last day, e.g. February 2024 gives 1 to 29.
             int monthLastDay = DateTime.DaysInMonth(year, month);
 
