@@ -77,8 +77,7 @@ namespace PelriNo.GL.Win.Controllers
 				ConstructorInfo constructorInfo = CurrentReportType.GetConstructor(Type.EmptyTypes);
 				if (constructorInfo != null)
 				{
-					object obj = constructorInfo.Invoke(new object[0]);
-					object reportFilter = obj;
+					object reportFilter = constructorInfo.Invoke(new object[0]);
 					// Container types hand over their inner FilterObject, so the report receives
 					// the filter itself rather than the wrapper.
 					if (reportFilter is IReportFilterContainer)
@@ -256,8 +255,7 @@ namespace PelriNo.GL.Win.Controllers
 			{
 				list.Add(constructor.Invoke(new object[] {journalResult.Session,journalResult}));
 			}
-			IList list2 = list;
-			return list2;
+			return list;
 		}
 
 		/// <summary>

@@ -13,9 +13,9 @@ namespace PelriNo.GL.Win.Controllers
         /// </summary>
         protected override Stream GetFileStream()
         {
-            OpenFileDialog ofd = new OpenFileDialog();
-            ofd.Filter = "SysaVel Payrol Xml File|*.xml";
-            using (OpenFileDialog dlg = ofd)
+            OpenFileDialog dlg = new OpenFileDialog();
+            dlg.Filter = "SysaVel Payrol Xml File|*.xml";
+            using (dlg)
             {
                 if (dlg.ShowDialog() == DialogResult.OK)
                 {

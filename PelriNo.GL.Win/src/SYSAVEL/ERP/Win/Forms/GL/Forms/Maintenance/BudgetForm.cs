@@ -147,9 +147,9 @@ namespace SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance
                 // calls the All Project filter.
                 if (GenericNavBar.NavButtons["save_btn"].BarItem.Enabled)
                 {
-                    SaveFileDialog sfd = new SaveFileDialog();
-                    sfd.Filter = "XML Documents|*.xml";
-                    using (SaveFileDialog dlg = sfd)
+                    SaveFileDialog dlg = new SaveFileDialog();
+                    dlg.Filter = "XML Documents|*.xml";
+                    using (dlg)
                     {
                         if (dlg.ShowDialog(this) == DialogResult.OK)
                             ExportXml(dlg.FileName);
@@ -161,9 +161,9 @@ namespace SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance
             importXml_bbi.ItemClick += (sender, e) => {
                 if (GenericNavBar.NavButtons["save_btn"].BarItem.Enabled)
                 {
-                    OpenFileDialog sfd = new OpenFileDialog();
-                    sfd.Filter = "XML Documents|*.xml";
-                    using (OpenFileDialog dlg = sfd)
+                    OpenFileDialog dlg = new OpenFileDialog();
+                    dlg.Filter = "XML Documents|*.xml";
+                    using (dlg)
                     {
                         if (dlg.ShowDialog(this) == DialogResult.OK)
                         {
@@ -183,9 +183,9 @@ namespace SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance
             {
                 if (GenericNavBar.NavButtons["save_btn"].BarItem.Enabled)
                 {
-                    SaveFileDialog sfd = new SaveFileDialog();
-                    sfd.Filter = "MS Excel | *.XLS | MS Excel 2007 | *.XLSX";
-                    using (SaveFileDialog dlg = sfd)
+                    SaveFileDialog dlg = new SaveFileDialog();
+                    dlg.Filter = "MS Excel | *.XLS | MS Excel 2007 | *.XLSX";
+                    using (dlg)
                     {
                         if (dlg.ShowDialog(this) == DialogResult.OK)
                             ExportExcel(dlg.FileName);
@@ -199,9 +199,9 @@ namespace SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance
             {
                 if (GenericNavBar.NavButtons["save_btn"].BarItem.Enabled)
                 {
-                    OpenFileDialog sfd = new OpenFileDialog();
-                    sfd.Filter = "MS Excel|*.XLS|MS Excel 2007|*.XLSX";
-                    using (OpenFileDialog dlg = sfd)
+                    OpenFileDialog dlg = new OpenFileDialog();
+                    dlg.Filter = "MS Excel|*.XLS|MS Excel 2007|*.XLSX";
+                    using (dlg)
                     {
                         if (dlg.ShowDialog(this) == DialogResult.OK)
                         {
