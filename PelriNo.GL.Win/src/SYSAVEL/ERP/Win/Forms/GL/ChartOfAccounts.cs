@@ -325,9 +325,9 @@ namespace SYSAVEL.ERP.Win.Forms.GL {
 			if (acctId == Guid.Empty) acctId = id;
 			int type = 0;
 			int.TryParse(current.Row["SpecialAccountId"].ToString(), out type);
-			// A SpecialAccountId of 9 on the parent is not passed on; the child starts with 0.
+			// A MAC SpecialAccountId on the parent is not passed on; the child starts with 0.
 			// Empty or non-numeric values also give 0, because TryParse leaves 0.
-			if (type == 9) type = 0;
+			if (type == (int)PelriNo.Common.SAType.MAC) type = 0;
 
 			GLAccountEdit glForm = new GLAccountEdit(id, acctId, current.Row["DRCR"].ToString(), type);
 			if (glForm.ShowDialog() == DialogResult.OK) { 

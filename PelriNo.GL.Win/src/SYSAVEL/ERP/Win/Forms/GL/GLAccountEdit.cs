@@ -104,7 +104,7 @@ namespace SYSAVEL.ERP.Win.Forms.GL
 			{
 				DRCR = drcrEnd,
 				SpecialAccount = sa,
-                IncludeInCashFlowForecastAdvisor = sa?.Id == 3 || sa?.Id == 4 || sa?.Id == 5,
+                IncludeInCashFlowForecastAdvisor = sa?.Id == (int)SAType.BAC || sa?.Id == (int)SAType.BOAC || sa?.Id == (int)SAType.CAC,
                                    
                 IsActive = true,
 				IsCreditCard = false,
@@ -1011,7 +1011,7 @@ namespace SYSAVEL.ERP.Win.Forms.GL
 
 		/// <summary>
 		/// DRCR is adjusted only when the value actually changes, so reloading an account keeps its
-		/// stored side. The cash-flow flag is reset on every selection to match ids 3, 4 and 5.
+		/// stored side. The cash-flow flag is reset on every selection to match BAC, BOAC and CAC.
 		/// </summary>
 		private void specialAccountId_le_EditValueChanged(object sender, EventArgs e)
 		{
@@ -1024,7 +1024,7 @@ namespace SYSAVEL.ERP.Win.Forms.GL
 				if (specialAccountId_le.EditValue != specialAccountId_le.OldEditValue)
 					CheckDRCR((SAType)selectedRow.Id);
 
-				if (selectedRow.Id == 3 || selectedRow.Id == 4 || selectedRow.Id == 5)
+				if (selectedRow.Id == (int)SAType.BAC || selectedRow.Id == (int)SAType.BOAC || selectedRow.Id == (int)SAType.CAC)
 					IncludeInCashFlowForecastAdvisorCheckEdit.Checked = true;
 				else
 					IncludeInCashFlowForecastAdvisorCheckEdit.Checked = false;
