@@ -133,12 +133,12 @@ namespace SYSAVEL.ERP.Win.Forms.GL {
 
             #region Import From
             NavBarItemLink impbbi = navBar.AddLinkButton("Import From", ImageLoader.Instance.GetImageInfo("LoadFrom").Image);
-            SysavelNavBarItem Iqnebbi = new SysavelNavBarItem(impbbi.Item, "Write");
-            Iqnebbi.Action = new SYSAVEL.ERP.BaseAction("Write", ModuleName, FormName);
-            Iqnebbi.Action.Execute = (o, e) => {
+            SysavelNavBarItem importItem = new SysavelNavBarItem(impbbi.Item, "Write");
+            importItem.Action = new SYSAVEL.ERP.BaseAction("Write", ModuleName, FormName);
+            importItem.Action.Execute = (o, e) => {
                 ImportFrom();
             };
-            navBar.NavButtons.Add(Iqnebbi);
+            navBar.NavButtons.Add(importItem);
             #endregion //Import From
 
             #region Online Help
