@@ -460,11 +460,11 @@ namespace SYSAVEL.ERP.Win.Forms.GL
 
 			InitControls();
 			InitEvents();
-			string[] mymCountries = new string[] { "PH", "VN", "TH", "LA", "KH", "ID", "US", "LK" };
+			string[] vatCountries = new string[] { "PH", "VN", "TH", "LA", "KH", "ID", "US", "LK" };
 
 			// These countries relabel the tax group as VAT and hide the industry code field; MM
 			// uses "TAX" instead.
-			if (mymCountries.Contains(GlobalData.CountryCode))
+			if (vatCountries.Contains(GlobalData.CountryCode))
 			{
 				gst_lcg.Text = "VAT";
 				gst_lcg.CustomizationFormText = "VAT";
