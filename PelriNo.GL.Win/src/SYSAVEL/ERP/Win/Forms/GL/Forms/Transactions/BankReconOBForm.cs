@@ -253,14 +253,14 @@ namespace SYSAVEL.ERP.Win.Forms.GL.Forms.Transactions
 
             // Cleared is skipped because it is computed from ClearDate and has a value on every
             // row, so an otherwise blank row would never count as empty.
-            string x = string.Empty;
+            string rowText = string.Empty;
             foreach (GridColumn c in bankRecon_gv.Columns)
             {
                 if (c == colCleared)
                     continue;
-                x += bankRecon_gv.GetRowCellDisplayText(rowHandle, c).Trim();
+                rowText += bankRecon_gv.GetRowCellDisplayText(rowHandle, c).Trim();
             }
-            if (x.Trim() == string.Empty)
+            if (rowText.Trim() == string.Empty)
             {
                 bankRecon_gv.DeleteRow(rowHandle);
                 return true;
@@ -324,8 +324,8 @@ namespace SYSAVEL.ERP.Win.Forms.GL.Forms.Transactions
                 DateTime entryDate = DateTime.MinValue;
                 if (drValue != null)
                     DateTime.TryParse(drValue.ToString(), out entryDate);
-                var thisYear = GlobalData.AccountDate.GetCutoffDate();
-                var endOfYear = thisYear.AddDays(-1);
+                var cutoffDate = GlobalData.AccountDate.GetCutoffDate();
+                var endOfYear = cutoffDate.AddDays(-1);
                 if (entryDate <= DateTime.MinValue)
                 {
                     // The row number in the message is zero-based, so the first row shows as Row
@@ -344,8 +344,8 @@ namespace SYSAVEL.ERP.Win.Forms.GL.Forms.Transactions
                     return;
                 }
 
-                string ReceiptNo = bankRecon_gv.GetRowCellDisplayText(row, colDocumentCode);
-                if (ReceiptNo.Trim() == string.Empty)
+                string documentCode = bankRecon_gv.GetRowCellDisplayText(row, colDocumentCode);
+                if (documentCode.Trim() == string.Empty)
                 {
                     string msg = string.Format("Row {0}: Document Code cannot be blank.", row);
                     SysaVelMessageBox.Show(msg, "Save Bank Reconciliation Opening Balance", MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
