@@ -386,14 +386,14 @@ namespace SYSAVEL.ERP.Win.Forms.GL.Forms.Maintenance
         {
             if (id != null)
             {
-                int i;
-                Int32.TryParse(id.ToString(), out i);
+                int year;
+                Int32.TryParse(id.ToString(), out year);
 
                 // The id is treated as a year. Values of 1 or less, and ids that do not parse as
                 // numbers, leave the current year unchanged.
-                if (i > 1)
+                if (year > 1)
                 {
-                    year_se.Value = i;
+                    year_se.Value = year;
                     RefreshData();
                 }
             }
