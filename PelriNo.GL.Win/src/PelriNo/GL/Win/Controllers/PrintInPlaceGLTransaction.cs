@@ -275,25 +275,25 @@ namespace PelriNo.GL.Win.Controllers
 				// A TableType not mapped by GetDocType gives an empty prefix, so the lookups below
 				// search for bare "JournalFilter" types.
 				string shortName = GetDocType(tableType);
-				Assembly assemblyName = Assembly.GetAssembly(typeof(JournalFilter));
-				Type type = Type.GetType("PelriNo.GL.Filters." + shortName + "JournalFilter, " + assemblyName.GetName());
+				Assembly filterAssembly = Assembly.GetAssembly(typeof(JournalFilter));
+				Type type = Type.GetType("PelriNo.GL.Filters." + shortName + "JournalFilter, " + filterAssembly.GetName());
 				if (type != null)
 				{
-					Assembly assemblyName2 = Assembly.GetAssembly(typeof(JournalResult));
+					Assembly resultAssembly = Assembly.GetAssembly(typeof(JournalResult));
 					// Result types are named either "...JournalResult" or "...JournalResults"; the
 					// singular is tried first.
-					CurrentReportType = Type.GetType("PelriNo.GL.BO." + shortName + "JournalResult, " + assemblyName2.GetName());
+					CurrentReportType = Type.GetType("PelriNo.GL.BO." + shortName + "JournalResult, " + resultAssembly.GetName());
 					if (CurrentReportType == null)
 					{
-						CurrentReportType = Type.GetType("PelriNo.GL.BO." + shortName + "JournalResults, " + assemblyName2.GetName());
+						CurrentReportType = Type.GetType("PelriNo.GL.BO." + shortName + "JournalResults, " + resultAssembly.GetName());
 					}
 					IOrderedEnumerable<SysaVelReportData> orderedEnumerable = from o in base.ObjectSpace.GetObjects<SysaVelReportData>(new BinaryOperator("ParametersObjectType", type))
 																		  orderby o.DisplayName
 																		  select o;
-					Session val = ((XPObjectSpace)base.ObjectSpace).Session;
+					Session session = ((XPObjectSpace)base.ObjectSpace).Session;
 					// System data keyed by the filter type's full name holds the Id of the default
 					// layout, compared as a string with each layout's Id.
-					string value = PelriNo.BO.Maint.SystemData.GetSystemData<string>(val, type.FullName);
+					string value = PelriNo.BO.Maint.SystemData.GetSystemData<string>(session, type.FullName);
 					List<ChoiceActionItem> list = new List<ChoiceActionItem>();
 					foreach (SysaVelReportData item in orderedEnumerable)
 					{
@@ -324,8 +324,8 @@ namespace PelriNo.GL.Win.Controllers
 					// With no matching filter class, layouts come from the in-place reports cache
 					// under the SYSAVEL Journals type, which also becomes CurrentReportType.
 					SYSAVELInplaceReportsCacheHelper sysaVelInplaceReportsCacheHelper = SYSAVELInplaceReportsCacheHelper.FindCacheInstance(base.Application);
-					Assembly assemblyName3 = Assembly.GetAssembly(typeof(JournalFilter));
-					type = Type.GetType("SYSAVEL.ERP.Reports.GL.Files.Journals." +shortName + "Journals, " + assemblyName3.GetName());
+					Assembly reportsAssembly = Assembly.GetAssembly(typeof(JournalFilter));
+					type = Type.GetType("SYSAVEL.ERP.Reports.GL.Files.Journals." +shortName + "Journals, " + reportsAssembly.GetName());
 					CurrentReportType = type;
 					List<SYSAVELReportDataInfo> reports = sysaVelInplaceReportsCacheHelper.GetReports(null, type);
 					_actionPrintInPlaceAction.Items.Clear();
