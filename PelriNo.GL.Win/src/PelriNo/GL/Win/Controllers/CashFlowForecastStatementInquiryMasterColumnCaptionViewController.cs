@@ -53,23 +53,23 @@ namespace PelriNo.GL.Win.Controllers
         {
             if(e.PropertyName == nameof(CashFlowForecastStatementFilter.Frequency))
             {
-                PropertyEditor pEditor = View.FindItem("Frequency") as PropertyEditor;
-                if (pEditor is null) return;
-                PropertyEditor pEditor1 = View.FindItem("ColumnNumber") as PropertyEditor;
-                if (pEditor1 is null) return;
-                if((pEditor != null) && (pEditor1 != null))
+                PropertyEditor frequencyEditor = View.FindItem("Frequency") as PropertyEditor;
+                if (frequencyEditor is null) return;
+                PropertyEditor columnNumberEditor = View.FindItem("ColumnNumber") as PropertyEditor;
+                if (columnNumberEditor is null) return;
+                if((frequencyEditor != null) && (columnNumberEditor != null))
                 {
                     // Single frequency forces exactly one column and locks ColumnNumber. Other
                     // frequencies remove only this key, so any other AllowEdit items still apply.
-                    ForecastFrequency frequency = (ForecastFrequency)pEditor.ControlValue;
+                    ForecastFrequency frequency = (ForecastFrequency)frequencyEditor.ControlValue;
                     if(frequency == ForecastFrequency.Single)
                     {
-                        pEditor1.PropertyValue = 1;
-                        pEditor1.AllowEdit.SetItemValue("AllowEdit", false);
+                        columnNumberEditor.PropertyValue = 1;
+                        columnNumberEditor.AllowEdit.SetItemValue("AllowEdit", false);
                     }
                     else
                     {
-                        pEditor1.AllowEdit.RemoveItem("AllowEdit");
+                        columnNumberEditor.AllowEdit.RemoveItem("AllowEdit");
                     }    
                 }
             }    
