@@ -64,17 +64,17 @@ namespace PelriNo.GL.Win.Controllers
                         dle.SaveModel();
                         for (int column = 1; column <= obj.ColumnNumber; column++)
                         {
-                            string month;
+                            string caption;
 
                             // Column 1 is always captioned "Current"; later columns show their
                             // start date, such as 01-Mar-24.
                             if (column == 1)
-                                month = "Current";
+                                caption = "Current";
                             else
                             {
-                                month = asOfDate[column - 1, 0].Value.ToString("dd-MMM-yy");
+                                caption = asOfDate[column - 1, 0].Value.ToString("dd-MMM-yy");
                             }
-                            dle.Model.Columns["Amount" + column].Caption = month;
+                            dle.Model.Columns["Amount" + column].Caption = caption;
 
                             // Visible amount columns start at index 4, after the first four
                             // columns.
