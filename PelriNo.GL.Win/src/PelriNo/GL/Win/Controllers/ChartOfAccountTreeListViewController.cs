@@ -103,16 +103,16 @@ namespace PelriNo.GL.Win.Controllers
                 ShowMessage(message);
                 return;
             }
-            object txGLAccount;
+            object targetAccount;
             // The target is either an account-type node or another GL account, and its ID is
             // looked up as that class.
             if (targetNodeStoredDataObject.IsAccountType)
-                txGLAccount = ObjectSpace.GetObjectByKey<AccountType>(targetNodeStoredDataObject.ID);
+                targetAccount = ObjectSpace.GetObjectByKey<AccountType>(targetNodeStoredDataObject.ID);
             else
-                txGLAccount = ObjectSpace.GetObjectByKey<GLAccount>(targetNodeStoredDataObject.ID);
+                targetAccount = ObjectSpace.GetObjectByKey<GLAccount>(targetNodeStoredDataObject.ID);
             // The type match is checked only when some leaf under the dragged node is in use.
             // Otherwise the types are simply overwritten below.
-            if (IsDescentGLInUse(node) && !GLAccount.IsAccountTypeMatch(draggedGLAccount, txGLAccount))
+            if (IsDescentGLInUse(node) && !GLAccount.IsAccountTypeMatch(draggedGLAccount, targetAccount))
             {
                 ShowMessage("Can not hook a GL Account to another GL Account that has different special type or different Account type.");
                 return;
@@ -131,14 +131,14 @@ namespace PelriNo.GL.Win.Controllers
                 // On an account type, the account takes that type and loses its special account.
                 // On a GL account it inherits that account's type, and its special account unless
                 // the target is a transactable parent.
-                if (txGLAccount is AccountType)
+                if (targetAccount is AccountType)
                 {
-                    draggedGLAccount.AccountType = (AccountType)txGLAccount;
+                    draggedGLAccount.AccountType = (AccountType)targetAccount;
                     draggedGLAccount.SpecialAccount = null;
                 }
                 else
                 {
-                    GLAccount toGLAccount = (GLAccount)txGLAccount;
+                    GLAccount toGLAccount = (GLAccount)targetAccount;
                     draggedGLAccount.AccountType = toGLAccount.AccountType;
                     if (toGLAccount.SACode == PelriNo.Common.SAType.TransactableParentAccount)
                         draggedGLAccount.SpecialAccount = null;
