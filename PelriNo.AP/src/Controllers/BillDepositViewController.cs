@@ -117,7 +117,7 @@ namespace PelriNo.AP.Controllers
                 APDeposits apDepositForFX = objectSpace.GetObjectByKey<APDeposits>(item.Doc.Id);
                 // SingleOrDefault throws if a deposit's knockoff holds more than one line for the
                 // same bill.
-                KnockoffDetailItem invoiceOfDeposit = ((Knockoff)apDepositForFX.APMatch).KnockoffItems
+                KnockoffDetailItem invoiceOfDeposit = apDepositForFX.APMatch.KnockoffItems
                                                                         .Where(o => o.PayFor.KnockoffRefId == billId)
                                                                         .SingleOrDefault();
                 if (invoiceOfDeposit != null)

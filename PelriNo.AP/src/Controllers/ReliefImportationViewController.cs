@@ -425,7 +425,7 @@ namespace PelriNo.AP.Controllers
                             // value and exempt as edited, so the change is not pushed onto them.
                             relief.isDutiableValueModified = relief.isExemptModified = true;
                             relief.TotalLandedCost =  curramount;
-                            relief.VAT = (relief.TaxableGoods *( (decimal)(int)relief.VatRate / 100M));
+                            relief.VAT = (relief.TaxableGoods *( (int)relief.VatRate / 100M));
                         }
                     }
                     // Validation uses the save rule context and runs against the document's
