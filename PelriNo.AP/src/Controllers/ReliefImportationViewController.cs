@@ -115,7 +115,7 @@ namespace PelriNo.AP.Controllers
                         if (this.View.CurrentObject is BO.AP.APPayment)
                         {
                             BO.AP.APPayment payment = this.View.CurrentObject as BO.AP.APPayment;
-                            bool enableddd = false;
+                            bool enabled = false;
                             foreach (BO.AP.APMatchedData match in payment.MatchedDetails)
                             {
                                 if (match.PayForType == "BIL")
@@ -126,21 +126,21 @@ namespace PelriNo.AP.Controllers
                                   BO.AP.Bills bill =  session.Query<PelriNo.BO.AP.Bills>().Where(a => a.Id == match.PayForId).FirstOrDefault();
                                   if (bill != null && ((IMasterObject)bill).DetailsCollection.OfType<BO.ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT).Any())
                                   {
-                                      enableddd = true;
+                                      enabled = true;
                                       break;
                                   }
                                 }
                                 else if (match.PayForType == "CDN")
                                 {
-                                    BO.AP.APDN DoHeader = session.Query<PelriNo.BO.AP.APDN>().Where(a => a.Id == match.PayForId).FirstOrDefault();
-                                    if (DoHeader != null && ((IMasterObject)DoHeader).DetailsCollection.OfType<BO.ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT).Any())
+                                    BO.AP.APDN debitNote = session.Query<PelriNo.BO.AP.APDN>().Where(a => a.Id == match.PayForId).FirstOrDefault();
+                                    if (debitNote != null && ((IMasterObject)debitNote).DetailsCollection.OfType<BO.ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT).Any())
                                     {
-                                        enableddd = true;
+                                        enabled = true;
                                         break;
                                     }
                                 }
                             }
-                            _ActionReliefImportation.Enabled.SetItemValue("Enabled", enableddd);
+                            _ActionReliefImportation.Enabled.SetItemValue("Enabled", enabled);
                         }
                     }
 
@@ -291,9 +291,9 @@ namespace PelriNo.AP.Controllers
                                 }
                                 else if (match.PayForType == "CDN")
                                 {
-                                    BO.AP.APDN DoHeader = session.Query<PelriNo.BO.AP.APDN>().Where(a => a.Id == match.PayForId).FirstOrDefault();
-                                    if (DoHeader != null)
-                                        lstTaxableItems.AddRange(((IMasterObject)DoHeader).DetailsCollection.OfType<ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT));
+                                    BO.AP.APDN debitNote = session.Query<PelriNo.BO.AP.APDN>().Where(a => a.Id == match.PayForId).FirstOrDefault();
+                                    if (debitNote != null)
+                                        lstTaxableItems.AddRange(((IMasterObject)debitNote).DetailsCollection.OfType<ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT));
                                 }
                             }
                            
@@ -375,8 +375,8 @@ namespace PelriNo.AP.Controllers
                             }
                             else if (dtl.DocType == "APDN")
                             {
-                                var billdetails = session.Query<BO.AP.APDNDetails>().Where(a => a.APDN.Id == dtl.DocId && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT && !a.FromReliefImportation);
-                                foreach (var dtl2 in billdetails.GroupBy(a => new { DocDate = a.APDN.DocDate, DocCode = a.APDN.DocCode, GLAccount = a.GLAccount, Description = a.Description }))
+                                var debitNoteDetails = session.Query<BO.AP.APDNDetails>().Where(a => a.APDN.Id == dtl.DocId && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT && !a.FromReliefImportation);
+                                foreach (var dtl2 in debitNoteDetails.GroupBy(a => new { DocDate = a.APDN.DocDate, DocCode = a.APDN.DocCode, GLAccount = a.GLAccount, Description = a.Description }))
                                     relief.Details.Add(new ReliefImportationMatchDetail()
                                     {
                                         DocType = dtl.DocType,
@@ -431,11 +431,11 @@ namespace PelriNo.AP.Controllers
                     // Validation uses the save rule context and runs against the document's
                     // ObjectSpace even though the relief belongs to OS.
                     DevExpress.Persistent.Validation.Validator.RuleSet.Validate(ObjectSpace, relief,   DevExpress.Persistent.Validation.ContextIdentifier.Save);
-                    List<ReliefImportationMatchDetail>  lst2 = new List<ReliefImportationMatchDetail>();
+                    List<ReliefImportationMatchDetail>  untickedDetails = new List<ReliefImportationMatchDetail>();
                     // Unticked lines are collected first and removed afterwards, because removing
                     // from relief.Details while enumerating it would fail.
-                    lst2.AddRange(relief.Details.Where(o => !o.Match).ToList());
-                    foreach (ReliefImportationMatchDetail dtl in lst2)
+                    untickedDetails.AddRange(relief.Details.Where(o => !o.Match).ToList());
+                    foreach (ReliefImportationMatchDetail dtl in untickedDetails)
                     {
                         relief.Details.Remove(dtl);
                     }
@@ -451,8 +451,8 @@ namespace PelriNo.AP.Controllers
                         if (this.View.CurrentObject is BO.GL.Payment)
                         {
                             BO.GL.Payment payment = this.View.CurrentObject as BO.GL.Payment;
-                            var session2 = (payment as PersistentBase).Session;
-                            BO.GST.TaxCodes taxcodett = session2.Query<BO.GST.TaxCodes>().Where(a => a.TaxDescriptionPH == TaxDescriptionPH.ERT).FirstOrDefault();
+                            var documentSession = (payment as PersistentBase).Session;
+                            BO.GST.TaxCodes ertTaxCode = documentSession.Query<BO.GST.TaxCodes>().Where(a => a.TaxDescriptionPH == TaxDescriptionPH.ERT).FirstOrDefault();
                             // At most one relief VAT line is kept per document. An existing
                             // flagged line is updated in place; otherwise a new line is added.
                             if (payment.Details.Where(a => a.GLAccount != null && a.FromReliefImportation).Any())
@@ -467,7 +467,7 @@ namespace PelriNo.AP.Controllers
                                 {
                                     dtl = payment.Details.Where(a => a.FromReliefImportation).FirstOrDefault();
                                     dtl.Payment = payment;
-                                    dtl.GLAccount = taxcodett.GLAccount;
+                                    dtl.GLAccount = ertTaxCode.GLAccount;
                                     dtl.Description = itemdesc;
                                     dtl.TaxCode = null;
                                     dtl.Amount = relief.VAT;
@@ -475,19 +475,19 @@ namespace PelriNo.AP.Controllers
                             }
                             else
                             {
-                                if (taxcodett != null)
+                                if (ertTaxCode != null)
                                 {
-                                    if (taxcodett.GLAccount != null)
+                                    if (ertTaxCode.GLAccount != null)
                                     {
                                         // The new line's Pos is one more than the number of lines
                                         // that have a GL account, so it lands after them.
                                         int posnext = payment.Details.Where(a => a.GLAccount != null ).Count() + 1;
-                                        BO.GL.PaymentDetail dtlnew = new PelriNo.BO.GL.PaymentDetail(session2) { Id = Guid.NewGuid() };
+                                        BO.GL.PaymentDetail dtlnew = new PelriNo.BO.GL.PaymentDetail(documentSession) { Id = Guid.NewGuid() };
                                         dtlnew.Payment = payment;
                                         // The VAT line posts to the GL account of the first ERT
                                         // tax code. If there is no such tax code or it has no
                                         // account, no line is added.
-                                        dtlnew.GLAccount = taxcodett.GLAccount;
+                                        dtlnew.GLAccount = ertTaxCode.GLAccount;
                                         dtlnew.Description = itemdesc;
                                         dtlnew.TaxCode = null;
                                         dtlnew.Amount = relief.VAT;
@@ -501,8 +501,8 @@ namespace PelriNo.AP.Controllers
                         else if (this.View.CurrentObject is BO.AP.Bills)
                         {
                             BO.AP.Bills bill = this.View.CurrentObject as BO.AP.Bills;
-                            var session2 = (bill as PersistentBase).Session;
-                            BO.GST.TaxCodes taxcodett = session2.Query<BO.GST.TaxCodes>().Where(a => a.TaxDescriptionPH == TaxDescriptionPH.ERT).FirstOrDefault();
+                            var documentSession = (bill as PersistentBase).Session;
+                            BO.GST.TaxCodes ertTaxCode = documentSession.Query<BO.GST.TaxCodes>().Where(a => a.TaxDescriptionPH == TaxDescriptionPH.ERT).FirstOrDefault();
                             // Unlike the payment and debit note branches, this test does not
                             // require a GL account. A flagged bill line without one therefore
                             // falls into the branch that assigns the tax code's account.
@@ -518,7 +518,7 @@ namespace PelriNo.AP.Controllers
                                 {
                                     dtl = bill.Details.Where(a => a.FromReliefImportation).FirstOrDefault();
                                     dtl.Bill = bill;
-                                    dtl.GLAccount = taxcodett.GLAccount;
+                                    dtl.GLAccount = ertTaxCode.GLAccount;
                                     dtl.Description = itemdesc;
                                     dtl.TaxCode = null;
                                     dtl.Amount = relief.VAT;
@@ -526,14 +526,14 @@ namespace PelriNo.AP.Controllers
                             }
                             else
                             {
-                                if (taxcodett != null)
+                                if (ertTaxCode != null)
                                 {
-                                    if (taxcodett.GLAccount != null)
+                                    if (ertTaxCode.GLAccount != null)
                                     {
                                         int posnext = bill.Details.Where(a => a.GLAccount != null ).Count()+1;
-                                        BO.AP.BillDetails dtlnew = new PelriNo.BO.AP.BillDetails(session2) { Id = Guid.NewGuid() };
+                                        BO.AP.BillDetails dtlnew = new PelriNo.BO.AP.BillDetails(documentSession) { Id = Guid.NewGuid() };
                                         dtlnew.Bill = bill;
-                                        dtlnew.GLAccount = taxcodett.GLAccount;
+                                        dtlnew.GLAccount = ertTaxCode.GLAccount;
                                         dtlnew.Description = itemdesc;
                                         dtlnew.TaxCode = null;
                                         dtlnew.Amount = relief.VAT;
@@ -546,12 +546,12 @@ namespace PelriNo.AP.Controllers
                          }
                         else if (this.View.CurrentObject is BO.AP.APDN)
                         {
-                            BO.AP.APDN bill = this.View.CurrentObject as BO.AP.APDN;
-                            var session2 = (bill as PersistentBase).Session;
-                            BO.GST.TaxCodes taxcodett = session2.Query<BO.GST.TaxCodes>().Where(a => a.TaxDescriptionPH == TaxDescriptionPH.ERT).FirstOrDefault();
-                            if (bill.Details.Where(a => a.GLAccount != null && a.FromReliefImportation).Any())
+                            BO.AP.APDN debitNote = this.View.CurrentObject as BO.AP.APDN;
+                            var documentSession = (debitNote as PersistentBase).Session;
+                            BO.GST.TaxCodes ertTaxCode = documentSession.Query<BO.GST.TaxCodes>().Where(a => a.TaxDescriptionPH == TaxDescriptionPH.ERT).FirstOrDefault();
+                            if (debitNote.Details.Where(a => a.GLAccount != null && a.FromReliefImportation).Any())
                             {
-                                BO.AP.APDNDetails dtl = bill.Details.Where(a => a.GLAccount != null && a.FromReliefImportation).FirstOrDefault();
+                                BO.AP.APDNDetails dtl = debitNote.Details.Where(a => a.GLAccount != null && a.FromReliefImportation).FirstOrDefault();
                                 if (dtl != null)
                                 {
                                     dtl.Amount = relief.VAT;
@@ -559,9 +559,9 @@ namespace PelriNo.AP.Controllers
                                 }
                                 else
                                 {
-                                    dtl = bill.Details.Where(a => a.FromReliefImportation).FirstOrDefault();
-                                    dtl.APDN = bill;
-                                    dtl.GLAccount = taxcodett.GLAccount;
+                                    dtl = debitNote.Details.Where(a => a.FromReliefImportation).FirstOrDefault();
+                                    dtl.APDN = debitNote;
+                                    dtl.GLAccount = ertTaxCode.GLAccount;
                                     dtl.Description = itemdesc;
                                     dtl.TaxCode = null;
                                     dtl.Amount = relief.VAT;
@@ -569,20 +569,20 @@ namespace PelriNo.AP.Controllers
                             }
                             else
                             {
-                                if (taxcodett != null)
+                                if (ertTaxCode != null)
                                 {
-                                    if (taxcodett.GLAccount != null)
+                                    if (ertTaxCode.GLAccount != null)
                                     {
-                                        int posnext = bill.Details.Where(a => a.GLAccount != null ).Count() + 1;
-                                        BO.AP.APDNDetails dtlnew = new PelriNo.BO.AP.APDNDetails(session2) { Id = Guid.NewGuid() };
-                                        dtlnew.APDN = bill;
-                                        dtlnew.GLAccount = taxcodett.GLAccount;
+                                        int posnext = debitNote.Details.Where(a => a.GLAccount != null ).Count() + 1;
+                                        BO.AP.APDNDetails dtlnew = new PelriNo.BO.AP.APDNDetails(documentSession) { Id = Guid.NewGuid() };
+                                        dtlnew.APDN = debitNote;
+                                        dtlnew.GLAccount = ertTaxCode.GLAccount;
                                         dtlnew.Description = itemdesc;
                                         dtlnew.TaxCode = null;
                                         dtlnew.Amount = relief.VAT;
                                         dtlnew.FromReliefImportation = true;
                                         dtlnew.Pos = posnext;
-                                        bill.Details.Add(dtlnew);
+                                        debitNote.Details.Add(dtlnew);
                                     }
                                 }
                             }
@@ -665,17 +665,17 @@ namespace PelriNo.AP.Controllers
             if (this.View.CurrentObject is ReliefImportation)
             {
                 //refresh all data
-                ReliefImportation bill = this.View.CurrentObject as ReliefImportation;
+                ReliefImportation currentRelief = this.View.CurrentObject as ReliefImportation;
                 Session session = ((XPObjectSpace)this.ObjectSpace).Session;
                 List<ReliefImportationMatchDetail> docsall = new List<ReliefImportationMatchDetail>();
                 // The list is cleared before the supplier check, so with no supplier the list
                 // stays empty.
-                if (bill.Details != null) bill.Details.Clear();
-                if (bill.Supplier != null)
+                if (currentRelief.Details != null) currentRelief.Details.Clear();
+                if (currentRelief.Supplier != null)
                 {
                     // Inquiry uses NetAmountLocal as NetAmount, while the rebuild of saved matches
                     // uses NetAmount. The two can differ for foreign-currency documents.
-                    var details = session.Query<BO.AP.BillDetails>().Where(a => a.Bill.Creditor == bill.Supplier && !a.Bill.IsK1GoodsRemoved && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT && !a.FromReliefImportation);
+                    var details = session.Query<BO.AP.BillDetails>().Where(a => a.Bill.Creditor == currentRelief.Supplier && !a.Bill.IsK1GoodsRemoved && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT && !a.FromReliefImportation);
                     List<ReliefImportationMatchDetail> docs = details.GroupBy(o => new { Id = o.Bill.Id, DocDate = o.Bill.DocDate, DocCode = o.Bill.DocCode, GLAccount = o.GLAccount, Description = o.Description }).Select(g => new ReliefImportationMatchDetail()
                     {
                         DocType = "BIL",
@@ -693,7 +693,7 @@ namespace PelriNo.AP.Controllers
                         ReferenceNo = g.Max(a => a.ReferenceNo)
                     }).ToList();
                     docsall.AddRange(docs);
-                    var details2 = session.Query<BO.AP.APDNDetails>().Where(a => a.APDN.Creditor == bill.Supplier && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT && !a.FromReliefImportation);
+                    var details2 = session.Query<BO.AP.APDNDetails>().Where(a => a.APDN.Creditor == currentRelief.Supplier && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT && !a.FromReliefImportation);
                     List<ReliefImportationMatchDetail> docs2 = details2.GroupBy(o => new { Id = o.APDN.Id, DocDate = o.APDN.DocDate, DocCode = o.APDN.DocCode, GLAccount = o.GLAccount, Description = o.Description }).Select(g => new ReliefImportationMatchDetail()
                     {
                         DocType = "APDN",
@@ -723,7 +723,7 @@ namespace PelriNo.AP.Controllers
                         // relief.
                         if (exists.Any())
                         {
-                            if (exists.Where(a => a.ReliefImportation == bill).Any())
+                            if (exists.Where(a => a.ReliefImportation == currentRelief).Any())
                                 dtl.Match = true;
                             else
                                 docsall.Remove(dtl);
@@ -734,7 +734,7 @@ namespace PelriNo.AP.Controllers
                     // date.
                     foreach (ReliefImportationMatchDetail dtl3 in docsall.OrderByDescending(a => a.Match).ThenBy(a => a.DocDate).ToList())
                     {
-                        bill.Details.Add(dtl3);
+                        currentRelief.Details.Add(dtl3);
                     }
                     
                     this.View.Refresh();
@@ -773,7 +773,7 @@ namespace PelriNo.AP.Controllers
         void ObjectSpace_Committing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             DevExpress.ExpressApp.Xpo.XPObjectSpace os = (DevExpress.ExpressApp.Xpo.XPObjectSpace)ObjectSpace;
-            var session2 = os.Session;
+            var documentSession = os.Session;
             object obj = this.View.CurrentObject;
             if (this.ObjectSpace.IsObjectToDelete(obj) || ((obj is PelriNo.BO.ICancellable) && (obj as PelriNo.BO.ICancellable).IsCancelled))//if cancelled or deleted, remove any ReliefImportation
             {
@@ -794,12 +794,12 @@ namespace PelriNo.AP.Controllers
 
                 // This uses the same type pair as the action, so a relief stored under either type
                 // is found.
-                var existrelief =  session2.Query<ReliefImportation>().Where(a => a.TransactionId == docBase.Id && (a.TransactionType == docType || a.TransactionType == doctType2)).FirstOrDefault();
+                var existrelief =  documentSession.Query<ReliefImportation>().Where(a => a.TransactionId == docBase.Id && (a.TransactionType == docType || a.TransactionType == doctType2)).FirstOrDefault();
                 if (existrelief != null)
                 {
-                    foreach (ReliefImportationDetail dtl in session2.Query<ReliefImportationDetail>().Where(a => a.ReliefImportation == existrelief).ToList())
-                        session2.Delete(dtl);
-                    session2.Delete(existrelief);
+                    foreach (ReliefImportationDetail dtl in documentSession.Query<ReliefImportationDetail>().Where(a => a.ReliefImportation == existrelief).ToList())
+                        documentSession.Delete(dtl);
+                    documentSession.Delete(existrelief);
                 }
             }
             // Once a relief has been accepted in this view, the document is flagged IsReliefImported
@@ -831,7 +831,7 @@ namespace PelriNo.AP.Controllers
             if (this.View.CurrentObject is BO.AP.APPayment)
             {
                 BO.AP.APPayment payment = this.View.CurrentObject as BO.AP.APPayment;
-                bool enableddd = false;
+                bool enabled = false;
                 foreach (BO.AP.APMatchedData match in payment.MatchedDetails)
                 {
                     if (match.PayForType == "BIL")
@@ -839,21 +839,21 @@ namespace PelriNo.AP.Controllers
                         BO.AP.Bills bill = session.Query<PelriNo.BO.AP.Bills>().Where(a => a.Id == match.PayForId).FirstOrDefault();
                         if (bill != null && ((IMasterObject)bill).DetailsCollection.OfType<BO.ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT).Any())
                         {
-                            enableddd = true;
+                            enabled = true;
                             break;
                         }
                     }
                     else if (match.PayForType == "CDN")
                     {
-                        BO.AP.APDN DoHeader = session.Query<PelriNo.BO.AP.APDN>().Where(a => a.Id == match.PayForId).FirstOrDefault();
-                        if (DoHeader != null && ((IMasterObject)DoHeader).DetailsCollection.OfType<BO.ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT).Any())
+                        BO.AP.APDN debitNote = session.Query<PelriNo.BO.AP.APDN>().Where(a => a.Id == match.PayForId).FirstOrDefault();
+                        if (debitNote != null && ((IMasterObject)debitNote).DetailsCollection.OfType<BO.ITaxableAccountDetailItem>().Where(a => a.TaxCode != null && a.TaxCode.TaxDescriptionPH == TaxDescriptionPH.ERT).Any())
                         {
-                            enableddd = true;
+                            enabled = true;
                             break;
                         }
                     }
                 }
-                _ActionReliefImportation.Enabled.SetItemValue("Enabled", enableddd);
+                _ActionReliefImportation.Enabled.SetItemValue("Enabled", enabled);
             }
             if (relief != null && reliefAccepted)
             {
