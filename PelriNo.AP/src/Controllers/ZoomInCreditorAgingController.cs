@@ -52,9 +52,9 @@ namespace PelriNo.AP.Controllers
 
             var currentObject = gridView.GetRow(htInfo.RowHandle);
             IObjectSpace os = Application.CreateObjectSpace();
-            // The supplier is found by CompanyCode; vSel may be null when no Creditors row has
+            // The supplier is found by CompanyCode; creditor may be null when no Creditors row has
             // that code.
-            Creditors vSel = os.FindObject<Creditors>(new BinaryOperator("CompanyCode", ((CreditorAgingSummaryResult)currentObject).CompanyCode));
+            Creditors creditor = os.FindObject<Creditors>(new BinaryOperator("CompanyCode", ((CreditorAgingSummaryResult)currentObject).CompanyCode));
             DateTime asOfDateLocal = ((CreditorAgingSummaryResult)currentObject).AsOfDate;
             int MonthNoLocal = ((CreditorAgingSummaryResult)currentObject).MonthNo;
             bool includeZerolocal = ((CreditorAgingSummaryResult)currentObject).IncludeZero;
@@ -75,7 +75,7 @@ namespace PelriNo.AP.Controllers
                     var rptFilter = new CreditorAgingFilter(ReportDataProvider.ReportObjectSpaceProvider);
                     // From and To are set to the same supplier so the report covers only this
                     // row's supplier.
-                    rptFilter.SupplierFrom = rptFilter.SupplierTo = vSel;
+                    rptFilter.SupplierFrom = rptFilter.SupplierTo = creditor;
                     rptFilter.AsOfDate = asOfDateLocal;
                     if (includeZerolocal)
                         rptFilter.IncludeZero = true;
@@ -85,7 +85,7 @@ namespace PelriNo.AP.Controllers
                 else if (MonthNoLocal == 12)
                 {
                     var rptFilter = new CreditorAging12MonthsFilter(ReportDataProvider.ReportObjectSpaceProvider);
-                    rptFilter.SupplierFrom = rptFilter.SupplierTo = vSel;
+                    rptFilter.SupplierFrom = rptFilter.SupplierTo = creditor;
                     rptFilter.AsOfDate = asOfDateLocal;
                     if (includeZerolocal)
                         rptFilter.IncludeZero = true;

@@ -68,12 +68,12 @@ namespace PelriNo.AP.Controllers
             GridColumn grdCol = info.Column;
             IObjectSpace os = Application.CreateObjectSpace();
             var cmpCode  = ((CreditorControlSummaryResult)budgetLine).CompanyCode;
-            string str1 = ((CreditorControlSummaryResult)budgetLine).StartDate;
-            string str2 = ((CreditorControlSummaryResult)budgetLine).EndDate;
+            string startDateText = ((CreditorControlSummaryResult)budgetLine).StartDate;
+            string endDateText = ((CreditorControlSummaryResult)budgetLine).EndDate;
             // StartDate and EndDate are strings and are parsed with the current culture; a value
             // that does not parse throws here, before any column is checked.
-            DateTime startDate = DateTime.Parse(str1);
-            DateTime endDate = DateTime.Parse(str2);
+            DateTime startDate = DateTime.Parse(startDateText);
+            DateTime endDate = DateTime.Parse(endDateText);
             // Column names are matched exactly for the two company columns, and by substring for
             // the report columns below.
             if (grdCol.Name.Equals("Acc#"))

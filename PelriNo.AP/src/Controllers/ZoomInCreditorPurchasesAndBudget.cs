@@ -93,24 +93,24 @@ namespace PelriNo.AP.Controllers
             else if (column.Name.Contains("Month")) // clicked on a month column
             {
                 string docType = ((CreditorPurchasesAndBudgetResult)(selected)).DocType;
-                int monthNum = ((CreditorPurchasesAndBudgetResult)(selected)).months;
+                int monthsCount = ((CreditorPurchasesAndBudgetResult)(selected)).months;
                 string monthName = column.Caption.ToString();
                 
                 // The column caption must be an invariant three-letter month such as "Mar"; any
                 // other caption throws here.
-                int selectedvalue = DateTime.ParseExact(monthName, "MMM", CultureInfo.InvariantCulture).Month;
+                int monthNum = DateTime.ParseExact(monthName, "MMM", CultureInfo.InvariantCulture).Month;
                 int year = ((CreditorPurchasesAndBudgetResult)(selected)).years;
 
                 // A month later than the row's month belongs to the previous year. Example: months
                 // = 3 and years = 2024 make "Nov" resolve to November 2023.
-                if (selectedvalue > monthNum)
+                if (monthNum > monthsCount)
                 {
                     year -= 1;
                 }
 
                 // Works out the real length of the month, so February gives 29 in a leap year and
                 // 28 otherwise.
-                int monthDays = DateTime.DaysInMonth(year, selectedvalue);
+                int monthDays = DateTime.DaysInMonth(year, monthNum);
 
                 string firstDate = "1-" + monthName + "-" + year;// first day of the month
                 string lastDate = monthDays + "-" + monthName + "-" + year;// last day of the month

@@ -97,17 +97,15 @@ namespace PelriNo.AP.Controllers
                     // "29-Feb-2024", using DaysInMonth so leap years are covered.
                     string monthStartDate = "1-" + monthName + "-" + year;
                     string monthEndDate = days + "-" + monthName + "-" + year;
-                    // lastDate holds the month start and firDate the month end, despite their
-                    // names; they are passed as the report's start and end in that order.
-                    DateTime lastDate = DateTime.Parse(monthStartDate, CultureInfo.InvariantCulture);
-                    DateTime firDate = DateTime.Parse(monthEndDate, CultureInfo.InvariantCulture);
-                    Creditors CompanyName = os.FindObject<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorPurchasesAndBudgetResult)budgetLine).CompanyCode));
+                    DateTime startDate = DateTime.Parse(monthStartDate, CultureInfo.InvariantCulture);
+                    DateTime endDate = DateTime.Parse(monthEndDate, CultureInfo.InvariantCulture);
+                    Creditors creditor = os.FindObject<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorPurchasesAndBudgetResult)budgetLine).CompanyCode));
                     if (docType == "Purchases")
                     {
                         IReportModel rModel;
                         rModel = ReportTypesInfo.FindReport("SYSAVEL.ERP.Reports.Creditors.Files.Master.BillsListing");
-                    rModel.FilterParams["DocDate"].StartValue = lastDate;
-                    rModel.FilterParams["DocDate"].EndValue = firDate;
+                    rModel.FilterParams["DocDate"].StartValue = startDate;
+                    rModel.FilterParams["DocDate"].EndValue = endDate;
                     rModel.FilterParams["Creditor.CompanyCode"].StartValue = ((CreditorPurchasesAndBudgetResult)budgetLine).CompanyCode;
                     rModel.FilterParams["Creditor.CompanyCode"].EndValue = ((CreditorPurchasesAndBudgetResult)budgetLine).CompanyCode;
                     rModel.FilterParams["Creditor.CompanyCode"].Included = true;

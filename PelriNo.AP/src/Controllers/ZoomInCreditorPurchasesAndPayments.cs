@@ -89,18 +89,16 @@ namespace PelriNo.AP.Controllers
                 // DaysInMonth supplies 28 or 29 for February.
                 string monthStartDate = "1-" + monthName + "-" + year;
                 string monthEndDate = days + "-" + monthName + "-" + year;
-                // lastDate is the month start and firDate the month end; they feed the report's
-                // start and end values in that order.
-                DateTime lastDate = DateTime.Parse(monthStartDate, CultureInfo.InvariantCulture);
-                DateTime firDate = DateTime.Parse(monthEndDate, CultureInfo.InvariantCulture);
-                Creditors CompanyName = os.FindObject<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode));
+                DateTime startDate = DateTime.Parse(monthStartDate, CultureInfo.InvariantCulture);
+                DateTime endDate = DateTime.Parse(monthEndDate, CultureInfo.InvariantCulture);
+                Creditors creditor = os.FindObject<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode));
                 // A DocType other than "Purchases" or "Payments" opens nothing.
                 if (docType == "Purchases")
                 {
                     IReportModel rModel;
                     rModel = ReportTypesInfo.FindReport("SYSAVEL.ERP.Reports.Creditors.Files.Master.BillsListing");
-                    rModel.FilterParams["DocDate"].StartValue = lastDate;
-                    rModel.FilterParams["DocDate"].EndValue = firDate;
+                    rModel.FilterParams["DocDate"].StartValue = startDate;
+                    rModel.FilterParams["DocDate"].EndValue = endDate;
                     rModel.FilterParams["Creditor.CompanyCode"].StartValue = ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode;
                     rModel.FilterParams["Creditor.CompanyCode"].EndValue = ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode;
                     rModel.FilterParams["Creditor.CompanyCode"].Included = true;
@@ -110,8 +108,8 @@ namespace PelriNo.AP.Controllers
                 {
                     IReportModel rModel;
                     rModel = ReportTypesInfo.FindReport("SYSAVEL.ERP.Reports.Creditors.Files.Master.PayBillsListing");
-                    rModel.FilterParams["DocDate"].StartValue = lastDate;
-                    rModel.FilterParams["DocDate"].EndValue = firDate;
+                    rModel.FilterParams["DocDate"].StartValue = startDate;
+                    rModel.FilterParams["DocDate"].EndValue = endDate;
                     rModel.FilterParams["Creditor.CompanyCode"].StartValue = ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode;
                     rModel.FilterParams["Creditor.CompanyCode"].EndValue =((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode;
                     rModel.FilterParams["Creditor.CompanyCode"].Included = true;
