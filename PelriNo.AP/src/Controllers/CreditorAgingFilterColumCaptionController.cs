@@ -31,7 +31,7 @@ namespace PelriNo.AP.Controllers
         {
             base.OnActivated();
             if (View.CurrentObject is INotifyReportInquiry)
-                ((INotifyReportInquiry)View.CurrentObject).InquiryBegin += new EventHandler<EventArgs>(DebtorAgingFilterColumCaptionController_InquiryBegin);
+                ((INotifyReportInquiry)View.CurrentObject).InquiryBegin += new EventHandler<EventArgs>(CreditorAgingFilterColumCaptionController_InquiryBegin);
         }
         /// <summary>
         /// The handler is a method group, so removing it with a new delegate instance still
@@ -41,10 +41,10 @@ namespace PelriNo.AP.Controllers
         {
             base.OnDeactivated();
             if (View.CurrentObject is INotifyReportInquiry)
-                ((INotifyReportInquiry)View.CurrentObject).InquiryBegin -= new EventHandler<EventArgs>(DebtorAgingFilterColumCaptionController_InquiryBegin);
+                ((INotifyReportInquiry)View.CurrentObject).InquiryBegin -= new EventHandler<EventArgs>(CreditorAgingFilterColumCaptionController_InquiryBegin);
         }
 
-        private void DebtorAgingFilterColumCaptionController_InquiryBegin(object sender, EventArgs e)
+        private void CreditorAgingFilterColumCaptionController_InquiryBegin(object sender, EventArgs e)
         {
             var inquiryFilter = View.CurrentObject as CreditorAgingFilter;
             // The month captions must be recalculated before they are copied to the columns.

@@ -17,16 +17,16 @@ namespace PelriNo.AP.Controllers
             base.OnActivated();
             // The handler is attached only when the filter object raises inquiry events; the same
             // type test on deactivation keeps subscribe and unsubscribe paired.
-            if (View.CurrentObject is INotifyReportInquiry) ((INotifyReportInquiry)View.CurrentObject).InquiryBegin += MonthlySalesAnalysisReportCaptionController_InquiryBegin;
+            if (View.CurrentObject is INotifyReportInquiry) ((INotifyReportInquiry)View.CurrentObject).InquiryBegin += CreditorPurchasesAndPaymentsController_InquiryBegin;
         }
 
         protected override void OnDeactivated()
         {
             base.OnDeactivated();
-            if (View.CurrentObject is INotifyReportInquiry) ((INotifyReportInquiry)View.CurrentObject).InquiryBegin -= MonthlySalesAnalysisReportCaptionController_InquiryBegin;
+            if (View.CurrentObject is INotifyReportInquiry) ((INotifyReportInquiry)View.CurrentObject).InquiryBegin -= CreditorPurchasesAndPaymentsController_InquiryBegin;
         }
 
-        private void MonthlySalesAnalysisReportCaptionController_InquiryBegin(object sender, EventArgs e)
+        private void CreditorPurchasesAndPaymentsController_InquiryBegin(object sender, EventArgs e)
         {
             // Save-context validation runs before the inquiry starts, so an invalid filter never
             // produces captions or results.

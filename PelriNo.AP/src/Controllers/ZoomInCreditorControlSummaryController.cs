@@ -139,7 +139,7 @@ namespace PelriNo.AP.Controllers
         /// <summary>
         /// Not attached to InquiryBegin or any other event in this class.
         /// </summary>
-        void MonthlySalesAnalysisReportCaptionController_InquiryBegin(object sender, EventArgs e)
+        void ZoomInCreditorControlSummaryController_InquiryBegin(object sender, EventArgs e)
         {
             Validator.RuleSet.Validate(View.ObjectSpace, View.CurrentObject, ContextIdentifier.Save);
         }

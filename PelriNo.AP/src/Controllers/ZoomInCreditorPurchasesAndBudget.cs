@@ -149,7 +149,7 @@ namespace PelriNo.AP.Controllers
             }
         }
 
-        private void MonthlySalesAnalysisReportCaptionController_InquiryBegin(object sender, EventArgs e)
+        private void ZoomInCreditorPurchasesAndBudget_InquiryBegin(object sender, EventArgs e)
         {
             Validator.RuleSet.Validate(View.ObjectSpace, View.CurrentObject, ContextIdentifier.Save);
         }

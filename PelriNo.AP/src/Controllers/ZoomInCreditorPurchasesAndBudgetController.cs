@@ -122,7 +122,7 @@ namespace PelriNo.AP.Controllers
 
         }
 
-        private void MonthlySalesAnalysisReportCaptionController_InquiryBegin(object sender, EventArgs e)
+        private void ZoomInCreditorPurchasesAndBudgetController_InquiryBegin(object sender, EventArgs e)
         {
             Validator.RuleSet.Validate(View.ObjectSpace, View.CurrentObject, ContextIdentifier.Save);
         }

@@ -120,7 +120,7 @@ namespace PelriNo.AP.Controllers
         /// <summary>
         /// Not attached to any event in this class.
         /// </summary>
-        private void MonthlySalesAnalysisReportCaptionController_InquiryBegin(object sender, EventArgs e)
+        private void ZoomInCreditorPurchasesAndPayments_InquiryBegin(object sender, EventArgs e)
         {
             Validator.RuleSet.Validate(View.ObjectSpace, View.CurrentObject, ContextIdentifier.Save);
         }
