@@ -27,8 +27,8 @@ namespace PelriNo.AP.Controllers
         /// </summary>
         private void ObjectSpace_Committing(object sender, CancelEventArgs e)
         {
-            var detailindex = View.CurrentObject as APCN;
-            var detailCol = detailindex.Details;
+            var creditNote = View.CurrentObject as APCN;
+            var detailCol = creditNote.Details;
             if (detailCol.Count > 0)
             {
                 string deltailHoldStr = string.Empty;

@@ -43,10 +43,10 @@ namespace PelriNo.AP.Controllers
             ObjectSpace.ObjectChanged -= ObjectSpace_ObjectChanged;
             ObjectSpace.ObjectSaving -= ObjectSpace_ObjectSaving;
 
-            APBatchKnockoff validData = View.CurrentObject as APBatchKnockoff;
+            APBatchKnockoff batchKnockoff = View.CurrentObject as APBatchKnockoff;
 
-            if (validData != null)
-                validData.PropertyChanged -= Ap_PropertyChanged;
+            if (batchKnockoff != null)
+                batchKnockoff.PropertyChanged -= Ap_PropertyChanged;
 
             base.OnDeactivated();
         }
@@ -93,10 +93,10 @@ namespace PelriNo.AP.Controllers
             ObjectSpace.ObjectChanged += ObjectSpace_ObjectChanged;
             ObjectSpace.ObjectSaving += ObjectSpace_ObjectSaving;
 
-            APBatchKnockoff validData = View.CurrentObject as APBatchKnockoff;
+            APBatchKnockoff batchKnockoff = View.CurrentObject as APBatchKnockoff;
 
-            if (validData != null)
-                validData.PropertyChanged += Ap_PropertyChanged;
+            if (batchKnockoff != null)
+                batchKnockoff.PropertyChanged += Ap_PropertyChanged;
 
             base.OnActivated();
         }
@@ -236,14 +236,14 @@ namespace PelriNo.AP.Controllers
         {
             if (_RefreshCount <= 1)
             {
-                var validData = View.CurrentObject as APBatchKnockoff;
+                var batchKnockoff = View.CurrentObject as APBatchKnockoff;
 
-                if (validData != null)
+                if (batchKnockoff != null)
                 {
-                    if (validData.Creditor != null)
-                        validData.Creditor = (sender as IObjectSpace).GetObject(validData.Creditor);
+                    if (batchKnockoff.Creditor != null)
+                        batchKnockoff.Creditor = (sender as IObjectSpace).GetObject(batchKnockoff.Creditor);
                     else
-                        validData.RefreshData();
+                        batchKnockoff.RefreshData();
 
                     _RefreshCount = 0;
                 }
@@ -259,10 +259,10 @@ namespace PelriNo.AP.Controllers
         {
             if (e.PropertyName == "Payment")
             {
-                var validData = View.CurrentObject as APBatchKnockoff;
+                var batchKnockoff = View.CurrentObject as APBatchKnockoff;
 
-                if (validData != null)
-                    validData.UnmatchedAmountToDisplay = validData.UnmatchedAmountToDisplay + (decimal)e.OldValue - (decimal)e.NewValue;
+                if (batchKnockoff != null)
+                    batchKnockoff.UnmatchedAmountToDisplay = batchKnockoff.UnmatchedAmountToDisplay + (decimal)e.OldValue - (decimal)e.NewValue;
 
                 View.Refresh();
             }
@@ -280,8 +280,8 @@ namespace PelriNo.AP.Controllers
 
         private void UpdateUnmatchedAmountToDisplay()
         {
-            var validData = View.CurrentObject as APBatchKnockoff;
-            validData.UnmatchedAmountToDisplay = validData.BatchKnockoffItems.Sum(o => o.UnmatchedAmount);
+            var batchKnockoff = View.CurrentObject as APBatchKnockoff;
+            batchKnockoff.UnmatchedAmountToDisplay = batchKnockoff.BatchKnockoffItems.Sum(o => o.UnmatchedAmount);
         }
     }
 }

@@ -185,10 +185,10 @@ namespace PelriNo.AP.Controllers
                 if (!_IsNewObject)
                 {
                     Bills viewObj = View.CurrentObject as Bills;
-                    decimal dec = viewObj.Details.Where(o => o.TaxCode != null && o.TaxCode.TaxDescription == TaxDescription.TX).Sum(o => o.NetAmount);
+                    decimal standardRatedNetAmount = viewObj.Details.Where(o => o.TaxCode != null && o.TaxCode.TaxDescription == TaxDescription.TX).Sum(o => o.NetAmount);
                     // Bills with no net amount on standard-rated purchase lines skip the deposit
                     // check.
-                    if (dec == 0)
+                    if (standardRatedNetAmount == 0)
                         return;
 
                     IObjectSpace os = Application.CreateObjectSpace();

@@ -21,8 +21,8 @@ namespace PelriNo.AP.Controllers
 
         private void ObjectSpace_Committing(object sender, CancelEventArgs e)
         {
-            var detailindex = View.CurrentObject as Bills;
-            var detailCol = detailindex.Details;
+            var bill = View.CurrentObject as Bills;
+            var detailCol = bill.Details;
             if (detailCol.Count > 0)
             {
                 string deltailHoldStr = string.Empty;

@@ -59,7 +59,7 @@ namespace PelriNo.AP.Controllers
                             // index and caption changes below are made on top of it instead of
                             // being lost.
                             listEditor.SaveModel();
-                            var columnNum = View.CurrentObject as CreditorPurchasesAndBudgetFilter;
+                            var filter = View.CurrentObject as CreditorPurchasesAndBudgetFilter;
                             var report = View.CurrentObject as CreditorPurchasesAndBudgetFilter;
                             int index = 1;
 
@@ -68,10 +68,10 @@ namespace PelriNo.AP.Controllers
                             // cMonthss gets index 1 and the first entry gets index 12. Each column
                             // is looked up by "Month" plus the cMonthss value and captioned from
                             // Monthss at the same position.
-                            for (int month = columnNum.Monthss.Count(); month > 0; month--)
+                            for (int month = filter.Monthss.Count(); month > 0; month--)
                             {
                                 listEditor.Model.Columns["Month" + report.cMonthss[month - 1].ToString() + ""].Index = index;
-                                listEditor.Model.Columns["Month" + report.cMonthss[month - 1].ToString() + ""].Caption = columnNum.Monthss[month - 1];
+                                listEditor.Model.Columns["Month" + report.cMonthss[month - 1].ToString() + ""].Caption = filter.Monthss[month - 1];
                                 index++;
                             }
 

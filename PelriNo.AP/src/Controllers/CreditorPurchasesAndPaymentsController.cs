@@ -59,7 +59,7 @@ namespace PelriNo.AP.Controllers
                             // index and caption changes below are made on top of it instead of
                             // being lost.
                             listEditor.SaveModel();
-                            var columnNum = View.CurrentObject as CreditorPurchaseAndPaymentFilter;
+                            var filter = View.CurrentObject as CreditorPurchaseAndPaymentFilter;
                             var report = View.CurrentObject as CreditorPurchaseAndPaymentFilter;
                             int index = 1;
                             // Walks the months from last to first, giving column indexes 1, 2, 3
@@ -67,10 +67,10 @@ namespace PelriNo.AP.Controllers
                             // cMonthss gets index 1 and the first entry gets index 12. Each column
                             // is looked up by "Month" plus the cMonthss value and captioned from
                             // Monthss at the same position.
-                            for (int month = columnNum.Monthss.Count(); month > 0; month--)
+                            for (int month = filter.Monthss.Count(); month > 0; month--)
                             {
                                 listEditor.Model.Columns["Month" + report.cMonthss[month - 1].ToString() + ""].Index = index;
-                                listEditor.Model.Columns["Month" + report.cMonthss[month - 1].ToString() + ""].Caption = columnNum.Monthss[month - 1];
+                                listEditor.Model.Columns["Month" + report.cMonthss[month - 1].ToString() + ""].Caption = filter.Monthss[month - 1];
                                 index++;
                             }
 

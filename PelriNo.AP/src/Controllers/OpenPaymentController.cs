@@ -24,17 +24,17 @@ namespace PelriNo.AP.Controllers
 
         private void _ActionOpenPayment_Execute(object sender, SimpleActionExecuteEventArgs e)
         {
-            object vKey = ObjectSpace.GetKeyValue(View.CurrentObject);
-            if (vKey != null)
+            object key = ObjectSpace.GetKeyValue(View.CurrentObject);
+            if (key != null)
             {
                 // The payment opens in a new object space, so edits there stay apart from the
                 // current view until saved.
-                IObjectSpace vAOS = Application.CreateObjectSpace();
-                Payment selectedDocument = vAOS.GetObjectByKey<Payment>(vKey);
+                IObjectSpace objectSpace = Application.CreateObjectSpace();
+                Payment selectedDocument = objectSpace.GetObjectByKey<Payment>(key);
                 // The payment always opens in the general Payment_DetailView layout, even when
                 // started from an AP-specific view.
                 IModelDetailView rmodelView = (IModelDetailView)Application.FindModelView("Payment_DetailView");
-                e.ShowViewParameters.CreatedView = Application.CreateDetailView(vAOS, rmodelView , true , selectedDocument);
+                e.ShowViewParameters.CreatedView = Application.CreateDetailView(objectSpace, rmodelView , true , selectedDocument);
             }
         }
         protected override void UpdateActionActivity(DevExpress.ExpressApp.Actions.ActionBase action)

@@ -46,9 +46,9 @@ namespace PelriNo.AP.Controllers
                 IObjectSpace objectSpace = Application.CreateObjectSpace();
                 // The APDN key is reused as the PurchaseDN key; when no debit note has that key
                 // the action does nothing.
-                PurchaseDN view = objectSpace.GetObjectByKey<PurchaseDN>(key);
-                if (view != null)
-                    e.ShowViewParameters.CreatedView = Application.CreateDetailView(objectSpace, view, true);
+                PurchaseDN purchaseDN = objectSpace.GetObjectByKey<PurchaseDN>(key);
+                if (purchaseDN != null)
+                    e.ShowViewParameters.CreatedView = Application.CreateDetailView(objectSpace, purchaseDN, true);
             }
         }
 

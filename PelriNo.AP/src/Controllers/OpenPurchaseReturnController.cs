@@ -37,9 +37,9 @@ namespace PelriNo.AP.Controllers
             {
                 IObjectSpace objectSpace = Application.CreateObjectSpace();
                 // When no purchase return has this key the action does nothing.
-                PurchaseReturns view = objectSpace.GetObjectByKey<PurchaseReturns>(key);
-                if (view != null)
-                    e.ShowViewParameters.CreatedView = Application.CreateDetailView(objectSpace, view, true);
+                PurchaseReturns purchaseReturn = objectSpace.GetObjectByKey<PurchaseReturns>(key);
+                if (purchaseReturn != null)
+                    e.ShowViewParameters.CreatedView = Application.CreateDetailView(objectSpace, purchaseReturn, true);
             }
         }
 

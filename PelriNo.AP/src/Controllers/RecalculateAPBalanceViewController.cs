@@ -50,9 +50,9 @@ namespace PelriNo.AP.Controllers
                         // The balance is foreign debits minus foreign credits, skipping cancelled
                         // rows, post-dated cheques and transaction type 8. IsNull turns a supplier
                         // with no postings into 0.
-                        object resultX = vSession.ExecuteScalar("Select IsNull(Sum(DebitForeign),0) - IsNull(Sum(CreditForeign),0) From GLTransactions " +
+                        object result = vSession.ExecuteScalar("Select IsNull(Sum(DebitForeign),0) - IsNull(Sum(CreditForeign),0) From GLTransactions " +
                             "Where GLAccountId = @GLAccountId And IsCancelled = 0 And IsPostDatedCheque = 0 And TransactionTypeId != 8", new string[] { "@GLAccountId" }, new object[] { selectedCreditors.GLAccount.Id });
-                        if (resultX is decimal) vCurrentBalance = (decimal)resultX;
+                        if (result is decimal) vCurrentBalance = (decimal)result;
 
                         // The sign is flipped so a credit-heavy payable account reads as a
                         // positive amount owed: debits 200 and credits 500 give -300, stored as
