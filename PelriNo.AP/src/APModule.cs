@@ -294,7 +294,7 @@ namespace PelriNo.AP
             updater.AddPredefinedReport<PurchaserListing>("Purchaser Listing",
                 typeof(PelriNo.BO.AP.Purchasers), typeof(PurchaserListingFilter), false);
 
-            // 3377 bill listing reports
+            // Bill listing reports
             updater.AddPredefinedReport<BillsListing>("Bills Listing",
                 typeof(PelriNo.BO.AP.Bills), typeof(BillListingReportFilter), true);
             updater.AddPredefinedReport<BillsListingByArea>("Bills Listing By Area",
@@ -314,7 +314,7 @@ namespace PelriNo.AP
             updater.AddPredefinedReport<BillsListingByCreditorWithTax>("Bills Listing By Supplier With Tax",
                 typeof(PelriNo.BO.AP.Bills), typeof(BillListingReportFilter), true);
 
-            // 3377 APCN listing reports
+            // APCN listing reports
             updater.AddPredefinedReport<CreditorCreditNoteListing>("Credit Notes Listing",
                 typeof(PelriNo.BO.AP.APCN), typeof(APCNListingReportFilter), true);
             updater.AddPredefinedReport<CreditorCreditNoteListingByArea>("Credit Notes Listing By Area",
@@ -330,7 +330,7 @@ namespace PelriNo.AP
             updater.AddPredefinedReport<CreditorCreditNoteMatchingListing>("Credit Notes MatchingListing",
                 typeof(PelriNo.BO.AP.APCN), typeof(APCNListingReportFilter), true);
 
-            // 3377 APDN listing reports
+            // APDN listing reports
             updater.AddPredefinedReport<CreditorDebitNoteListing>("Debit Notes Listing",
                 typeof(PelriNo.BO.AP.APDN), typeof(APDNListingReportFilter), true);
             updater.AddPredefinedReport<CreditorDebitNoteListingByArea>("Debit Notes Listing By Area",
@@ -344,7 +344,7 @@ namespace PelriNo.AP
             updater.AddPredefinedReport<CreditorDebitNoteListingWithTax>("Debit Notes Listing With Tax",
                 typeof(PelriNo.BO.AP.APDN), typeof(APDNListingReportFilter), true);
 
-            // 3377 payment listing reports
+            // Payment listing reports
             updater.AddPredefinedReport<PayBillsListing>("Pay Bills Listing",
                 typeof(PelriNo.BO.GL.Payment), typeof(PayBillListingReportFilter), true);
             updater.AddPredefinedReport<PayBillsListingByArea>("Pay Bills Listing By Area",
@@ -358,13 +358,13 @@ namespace PelriNo.AP
             updater.AddPredefinedReport<PayBillsMatchingListing>("Pay Bills Matching Listing",
                 typeof(PelriNo.BO.GL.Payment), typeof(PayBillListingReportFilter), true);
 
-            // 3377 APDeposit listing reports
+            // APDeposit listing reports
             updater.AddPredefinedReport<CreditorDepositListing>("Supplier Deposit Listing",
                 typeof(SYSAVEL.ERP.Reports.Creditors.BO.CreditorDepositListingResult), typeof(SYSAVEL.ERP.Reports.Creditors.Filters.CreditorDepositListingFilter), true);
             updater.AddPredefinedReport<CreditorDepositWithOtherDetailsListing>("Supplier Deposit with Other Details Listing",
                 typeof(SYSAVEL.ERP.Reports.Creditors.BO.CreditorDepositListingResult), typeof(SYSAVEL.ERP.Reports.Creditors.Filters.CreditorDepositListingFilter), true);
 
-            // 3377 bill batch reports
+            // Bill batch reports
             updater.AddPredefinedReport<SYSAVEL.ERP.Reports.Creditors.Files.Batch.Bill>("Bills",
                 typeof(PelriNo.BO.AP.Bills), typeof(BillBatchReportFilter), true);
             updater.AddPredefinedReport<SelfBilledInvoice>("Tax Invoice (Self Billed)",
@@ -378,19 +378,19 @@ namespace PelriNo.AP
             updater.AddPredefinedReport<RemittanceAdvices>("Remittance Advices",
                 typeof(SYSAVEL.ERP.Reports.Creditors.BO.RemittanceAdvicesMasterData), typeof(RemittanceAdvicesFilter), true);
 
-            // 3377 APCN batch reports
+            // APCN batch reports
             updater.AddPredefinedReport<CreditorCreditNote>("Credit Notes", typeof(APCN), typeof(APCNBatchReportFilter), true);
             updater.AddPredefinedReport<CreditorCreditNoteWithMultiCurrency>("Credit Notes With Tax in Multi Currency", typeof(APCN), typeof(APCNBatchReportFilter), true);
             updater.AddPredefinedReport<CreditorCreditNoteWithJournalDetails>("Credit Notes With Journal Details", typeof(APCN), typeof(APCNBatchReportFilter), true);
             updater.AddPredefinedReport<CreditorCreditNoteWithJournalDetailsConsolidated>("Credit Notes With Journal Details (Consolidated)", typeof(APCN), typeof(APCNBatchReportFilter), true);
 
-            // 3377 APDN batch reports
+            // APDN batch reports
             updater.AddPredefinedReport<CreditorDebitNote>("Debit Notes", typeof(APDN), typeof(APDNBatchReportFilter), true);
             updater.AddPredefinedReport<CreditorDebitNoteWithMultiCurrency>("Debit Notes With Tax in Multi Currency", typeof(APDN), typeof(APDNBatchReportFilter), true);
             updater.AddPredefinedReport<CreditorDebitNoteWithJournalDetails>("Debit Notes With Journal Details", typeof(APDN), typeof(APDNBatchReportFilter), true);
             updater.AddPredefinedReport<CreditorDebitNoteWithJournalDetailsConsolidated>("Debit Notes With Journal Details (Consolidated)", typeof(APDN), typeof(APDNBatchReportFilter), true);
 
-            // 3377 Deposit batch reports
+            // Deposit batch reports
             updater.AddPredefinedReport<CreditorDepositPayment>("Deposit Payment",
                 typeof(PelriNo.BO.AP.CreditorDeposits), typeof(CreditorDepositFilter), true);
             updater.AddPredefinedReport<CreditorDepositPaymentFullPage_Letter_>("Deposit Payment - Full Page (Letter)",
@@ -406,7 +406,7 @@ namespace PelriNo.AP
             updater.AddPredefinedReport<CreditorDepositPaymentWithOtherDetails>("Deposit Payment with Other Details",
                 typeof(PelriNo.BO.AP.CreditorDeposits), typeof(CreditorDepositFilter), true);
 
-            // 3377 Main reports
+            // Main reports
             var creditorAgingResult = typeof(CreditorAgingResult);
             updater.AddPredefinedReport<CreditorAging>("Supplier Aging",
                 creditorAgingResult, typeof(CreditorAgingFilter));
