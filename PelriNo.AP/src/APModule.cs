@@ -496,11 +496,11 @@ namespace PelriNo.AP
             // The ledger detail reports use CreditorLedgerDetailFilter; the Supplier Ledger uses the
             // CreditorLedgerFilter that the ledger shortcut link and the Reports menu open.
             var creditorLedgerMasterData = typeof(CreditorLedgerMasterData);
-            var creditorLedgerFilter = typeof(CreditorLedgerDetailFilter);
-            updater.AddPredefinedReport<CreditorLedgerDetail>("Supplier Ledger Detail", creditorLedgerMasterData, creditorLedgerFilter);
-            updater.AddPredefinedReport<CreditorLedgerDetailByArea>("Supplier Ledger Detail By Area", creditorLedgerMasterData, creditorLedgerFilter);
-            updater.AddPredefinedReport<CreditorLedgerDetailByCategory>("Supplier Ledger Detail By Category", creditorLedgerMasterData, creditorLedgerFilter);
-            updater.AddPredefinedReport<CreditorLedgerDetailByPurchaser>("Supplier Ledger Detail By Purchaser", creditorLedgerMasterData, creditorLedgerFilter);
+            var creditorLedgerDetailFilter = typeof(CreditorLedgerDetailFilter);
+            updater.AddPredefinedReport<CreditorLedgerDetail>("Supplier Ledger Detail", creditorLedgerMasterData, creditorLedgerDetailFilter);
+            updater.AddPredefinedReport<CreditorLedgerDetailByArea>("Supplier Ledger Detail By Area", creditorLedgerMasterData, creditorLedgerDetailFilter);
+            updater.AddPredefinedReport<CreditorLedgerDetailByCategory>("Supplier Ledger Detail By Category", creditorLedgerMasterData, creditorLedgerDetailFilter);
+            updater.AddPredefinedReport<CreditorLedgerDetailByPurchaser>("Supplier Ledger Detail By Purchaser", creditorLedgerMasterData, creditorLedgerDetailFilter);
             updater.AddPredefinedReport<CreditorLedger>("Supplier Ledger", typeof(SYSAVEL.ERP.Reports.Creditors.BO.CreditorLedgerResult), typeof(CreditorLedgerFilter));
 
             var dueBillsResult = typeof(SYSAVEL.ERP.Reports.Creditors.BO.DueBillsResults);
@@ -553,22 +553,19 @@ namespace PelriNo.AP
             updater.AddPredefinedReport<CreditorPurchasesAndPaymentsByPurchaserA3>("Creditor Purchases and Payments By Purchaser A3", creditorPurchaseAndPayment, creditorPurchaseAndPaymentFilter, true);
             updater.AddPredefinedReport<CreditorPurchasesAndPayments>("Creditor Purchases and Payments", creditorPurchaseAndPayment, creditorPurchaseAndPaymentFilter, true);
 
-            // The filter type is held in the variable named creditorPurchaseAndBudget and the
-            // result type in creditorPurachseAndBudgetResult. Each call passes the result first
-            // and the filter second, matching the other registrations.
-            var creditorPurchaseAndBudget = typeof(SYSAVEL.ERP.Reports.Creditors.Filters.CreditorPurchasesAndBudgetFilter);
+            var creditorPurchaseAndBudgetFilter = typeof(SYSAVEL.ERP.Reports.Creditors.Filters.CreditorPurchasesAndBudgetFilter);
             var creditorPurachseAndBudgetResult = typeof(SYSAVEL.ERP.Reports.Creditors.BO.CreditorPurchasesAndBudgetResult);
 
-            updater.AddPredefinedReport<CreditorActualPurchasesAndBudget>("Creditor Purchases and Budget", creditorPurachseAndBudgetResult, creditorPurchaseAndBudget, true);
-            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetA3>("Creditor Purchases and Budget A3", creditorPurachseAndBudgetResult, creditorPurchaseAndBudget, true);
-            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetByArea>("Creditor Purchases and Budget By Area", creditorPurachseAndBudgetResult, creditorPurchaseAndBudget, true);
-            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetByAreaA3>("Creditor Purchases and Budget By Area A3", creditorPurachseAndBudgetResult, creditorPurchaseAndBudget, true);
-            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetByCategory>("Creditor Purchases and Budget By Category", creditorPurachseAndBudgetResult, creditorPurchaseAndBudget, true);
-            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetByCategoryA3>("Creditor Purchases and Budget By Category A3", creditorPurachseAndBudgetResult, creditorPurchaseAndBudget, true);
-            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetByProject>("Creditor Purchases and Budget By Project", creditorPurachseAndBudgetResult, creditorPurchaseAndBudget, true);
-            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetByProjectA3>("Creditor Purchases and Budget By Project A3", creditorPurachseAndBudgetResult, creditorPurchaseAndBudget, true);
-            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetByPurchaser>("Creditor Purchases and Budget By Purchaser", creditorPurachseAndBudgetResult, creditorPurchaseAndBudget, true);
-            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetByPurchaserA3>("Creditor Purchases and Budget By Purchaser A3", creditorPurachseAndBudgetResult, creditorPurchaseAndBudget, true);
+            updater.AddPredefinedReport<CreditorActualPurchasesAndBudget>("Creditor Purchases and Budget", creditorPurachseAndBudgetResult, creditorPurchaseAndBudgetFilter, true);
+            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetA3>("Creditor Purchases and Budget A3", creditorPurachseAndBudgetResult, creditorPurchaseAndBudgetFilter, true);
+            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetByArea>("Creditor Purchases and Budget By Area", creditorPurachseAndBudgetResult, creditorPurchaseAndBudgetFilter, true);
+            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetByAreaA3>("Creditor Purchases and Budget By Area A3", creditorPurachseAndBudgetResult, creditorPurchaseAndBudgetFilter, true);
+            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetByCategory>("Creditor Purchases and Budget By Category", creditorPurachseAndBudgetResult, creditorPurchaseAndBudgetFilter, true);
+            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetByCategoryA3>("Creditor Purchases and Budget By Category A3", creditorPurachseAndBudgetResult, creditorPurchaseAndBudgetFilter, true);
+            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetByProject>("Creditor Purchases and Budget By Project", creditorPurachseAndBudgetResult, creditorPurchaseAndBudgetFilter, true);
+            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetByProjectA3>("Creditor Purchases and Budget By Project A3", creditorPurachseAndBudgetResult, creditorPurchaseAndBudgetFilter, true);
+            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetByPurchaser>("Creditor Purchases and Budget By Purchaser", creditorPurachseAndBudgetResult, creditorPurchaseAndBudgetFilter, true);
+            updater.AddPredefinedReport<CreditorActualPurchasesAndBudgetByPurchaserA3>("Creditor Purchases and Budget By Purchaser A3", creditorPurachseAndBudgetResult, creditorPurchaseAndBudgetFilter, true);
         }
 
         /// <summary>
