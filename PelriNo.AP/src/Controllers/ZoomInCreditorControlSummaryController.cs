@@ -54,22 +54,22 @@ namespace PelriNo.AP.Controllers
 
         private void HandleZoomIn()
         {
-            GridListEditor grdLstEdtBudgetLineSummary = ((GridListEditor)base.View.Editor);
-            GridControl grBudgetLineSummary = ((WinColumnsListEditor)grdLstEdtBudgetLineSummary).Grid;
+            GridListEditor gridListEditor = ((GridListEditor)base.View.Editor);
+            GridControl gridControl = ((WinColumnsListEditor)gridListEditor).Grid;
             // The grid is found from the current mouse position, not the focused row, so the
             // action only does something when the pointer is over a data cell when it fires.
-            GridView grvBudgetLineSummary = (GridView)grBudgetLineSummary.GetViewAt(grBudgetLineSummary.PointToClient(Control.MousePosition));
-            if (grvBudgetLineSummary == null) return;
-            GridHitInfo info = grvBudgetLineSummary.CalcHitInfo(grBudgetLineSummary.PointToClient(Control.MousePosition));
+            GridView gridView = (GridView)gridControl.GetViewAt(gridControl.PointToClient(Control.MousePosition));
+            if (gridView == null) return;
+            GridHitInfo info = gridView.CalcHitInfo(gridControl.PointToClient(Control.MousePosition));
             // Leaves when the pointer is on a header, group row or empty space, so GetRow is only
             // called with a real row handle.
             if (!info.InRowCell || info.RowHandle == int.MinValue) return;
-            object budgetLine = grvBudgetLineSummary.GetRow(info.RowHandle);
+            object row = gridView.GetRow(info.RowHandle);
             GridColumn grdCol = info.Column;
             IObjectSpace os = Application.CreateObjectSpace();
-            var cmpCode  = ((CreditorControlSummaryResult)budgetLine).CompanyCode;
-            string startDateText = ((CreditorControlSummaryResult)budgetLine).StartDate;
-            string endDateText = ((CreditorControlSummaryResult)budgetLine).EndDate;
+            var cmpCode  = ((CreditorControlSummaryResult)row).CompanyCode;
+            string startDateText = ((CreditorControlSummaryResult)row).StartDate;
+            string endDateText = ((CreditorControlSummaryResult)row).EndDate;
             // StartDate and EndDate are strings and are parsed with the current culture; a value
             // that does not parse throws here, before any column is checked.
             DateTime startDate = DateTime.Parse(startDateText);
@@ -78,11 +78,11 @@ namespace PelriNo.AP.Controllers
             // the report columns below.
             if (grdCol.Name.Equals("Acc#"))
             {
-                ViewHelper.ShowDetailView<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorControlSummaryResult)budgetLine).CompanyCode));
+                ViewHelper.ShowDetailView<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorControlSummaryResult)row).CompanyCode));
             }
             else if (grdCol.Name.Equals("Name"))
             {
-                ViewHelper.ShowDetailView<Creditors>(new BinaryOperator(nameof(Creditors.CompanyName), ((CreditorControlSummaryResult)budgetLine).CompanyName));
+                ViewHelper.ShowDetailView<Creditors>(new BinaryOperator(nameof(Creditors.CompanyName), ((CreditorControlSummaryResult)row).CompanyName));
             }
             else
             {

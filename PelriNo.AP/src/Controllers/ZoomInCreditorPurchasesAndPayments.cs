@@ -47,38 +47,38 @@ namespace PelriNo.AP.Controllers
 
         private void HandleZoomIn()
         {
-            GridListEditor grdLstEdtBudgetLineSummary = ((GridListEditor)base.View.Editor);
-            GridControl grBudgetLineSummary = ((WinColumnsListEditor)grdLstEdtBudgetLineSummary).Grid;
+            GridListEditor gridListEditor = ((GridListEditor)base.View.Editor);
+            GridControl gridControl = ((WinColumnsListEditor)gridListEditor).Grid;
             // The cell is located from the mouse position, so nothing happens unless the pointer
             // is over a grid data cell.
-            GridView grvBudgetLineSummary = (GridView)grBudgetLineSummary.GetViewAt(grBudgetLineSummary.PointToClient(Control.MousePosition));
-            if (grvBudgetLineSummary == null) return;
-            GridHitInfo info = grvBudgetLineSummary.CalcHitInfo(grBudgetLineSummary.PointToClient(Control.MousePosition));
+            GridView gridView = (GridView)gridControl.GetViewAt(gridControl.PointToClient(Control.MousePosition));
+            if (gridView == null) return;
+            GridHitInfo info = gridView.CalcHitInfo(gridControl.PointToClient(Control.MousePosition));
             if (!info.InRowCell || info.RowHandle == int.MinValue) return;
-            object budgetLine = grvBudgetLineSummary.GetRow(info.RowHandle);
+            object row = gridView.GetRow(info.RowHandle);
             GridColumn grdCol = info.Column;
             IObjectSpace os = Application.CreateObjectSpace();
             // Separate ifs, so a column whose name matches several conditions runs each matching
             // branch.
             if (grdCol.Name.Equals("CompanyCode"))
             {
-                ViewHelper.ShowDetailView<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode));
+                ViewHelper.ShowDetailView<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorPurchaseAndPaymentsResults)row).CompanyCode));
 
             }
 
             if (grdCol.Name.Equals("Transcation"))
             {
                 // This branch looks the company up by name rather than code.
-                ViewHelper.ShowDetailView<Creditors>(new BinaryOperator(nameof(Creditors.CompanyName), ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyName));
+                ViewHelper.ShowDetailView<Creditors>(new BinaryOperator(nameof(Creditors.CompanyName), ((CreditorPurchaseAndPaymentsResults)row).CompanyName));
             }
             if (grdCol.Name.Contains("Month"))
             {
-                string docType = ((CreditorPurchaseAndPaymentsResults)budgetLine).DocType;
-                int monthsCount = ((CreditorPurchaseAndPaymentsResults)budgetLine).months;
+                string docType = ((CreditorPurchaseAndPaymentsResults)row).DocType;
+                int monthsCount = ((CreditorPurchaseAndPaymentsResults)row).months;
                 string monthName = grdCol.Caption.ToString();
                 // The caption must be an English three-letter month name; anything else throws.
                 int monthNum = DateTime.ParseExact(monthName, "MMM", CultureInfo.InvariantCulture).Month;
-                int year = ((CreditorPurchaseAndPaymentsResults)budgetLine).years;
+                int year = ((CreditorPurchaseAndPaymentsResults)row).years;
 
                 // Months after the row's months value belong to the previous year; with months = 6
                 // and years = 2024, "Aug" resolves to 2023 and "Apr" stays 2024.
@@ -91,7 +91,7 @@ namespace PelriNo.AP.Controllers
                 string monthEndDate = days + "-" + monthName + "-" + year;
                 DateTime startDate = DateTime.Parse(monthStartDate, CultureInfo.InvariantCulture);
                 DateTime endDate = DateTime.Parse(monthEndDate, CultureInfo.InvariantCulture);
-                Creditors creditor = os.FindObject<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode));
+                Creditors creditor = os.FindObject<Creditors>(new BinaryOperator(nameof(Creditors.CompanyCode), ((CreditorPurchaseAndPaymentsResults)row).CompanyCode));
                 // A DocType other than "Purchases" or "Payments" opens nothing.
                 if (docType == "Purchases")
                 {
@@ -99,8 +99,8 @@ namespace PelriNo.AP.Controllers
                     rModel = ReportTypesInfo.FindReport("SYSAVEL.ERP.Reports.Creditors.Files.Master.BillsListing");
                     rModel.FilterParams["DocDate"].StartValue = startDate;
                     rModel.FilterParams["DocDate"].EndValue = endDate;
-                    rModel.FilterParams["Creditor.CompanyCode"].StartValue = ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode;
-                    rModel.FilterParams["Creditor.CompanyCode"].EndValue = ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode;
+                    rModel.FilterParams["Creditor.CompanyCode"].StartValue = ((CreditorPurchaseAndPaymentsResults)row).CompanyCode;
+                    rModel.FilterParams["Creditor.CompanyCode"].EndValue = ((CreditorPurchaseAndPaymentsResults)row).CompanyCode;
                     rModel.FilterParams["Creditor.CompanyCode"].Included = true;
                     ReportServiceHelper.ShowReportFilterForm(rModel, true);
                 }
@@ -110,8 +110,8 @@ namespace PelriNo.AP.Controllers
                     rModel = ReportTypesInfo.FindReport("SYSAVEL.ERP.Reports.Creditors.Files.Master.PayBillsListing");
                     rModel.FilterParams["DocDate"].StartValue = startDate;
                     rModel.FilterParams["DocDate"].EndValue = endDate;
-                    rModel.FilterParams["Creditor.CompanyCode"].StartValue = ((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode;
-                    rModel.FilterParams["Creditor.CompanyCode"].EndValue =((CreditorPurchaseAndPaymentsResults)budgetLine).CompanyCode;
+                    rModel.FilterParams["Creditor.CompanyCode"].StartValue = ((CreditorPurchaseAndPaymentsResults)row).CompanyCode;
+                    rModel.FilterParams["Creditor.CompanyCode"].EndValue =((CreditorPurchaseAndPaymentsResults)row).CompanyCode;
                     rModel.FilterParams["Creditor.CompanyCode"].Included = true;
                     ReportServiceHelper.ShowReportFilterForm(rModel, true);
                 }
