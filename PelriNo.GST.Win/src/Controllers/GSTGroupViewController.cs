@@ -59,16 +59,16 @@ namespace PelriNo.GST.Win.Controllers {
         }
 
         private void _ActionGenerateGAF_Execute(Object sender, SimpleActionExecuteEventArgs e) {
-            var sp = View.CurrentObject as GSTGroupProfile;
+            var group = View.CurrentObject as GSTGroupProfile;
 
             // The session and the new object space are created here but only os is used, as the
             // root of the GAF detail view.
             var session = ((DevExpress.ExpressApp.Xpo.XPObjectSpace)this.ObjectSpace).Session;
             var os = (DevExpress.ExpressApp.IObjectSpace)Application.CreateObjectSpace();
 
-            var paymentVoucher = new GenerateGAF(sp.Id);
+            var generateGAF = new GenerateGAF(group.Id);
 
-            e.ShowViewParameters.CreatedView = Application.CreateDetailView((DevExpress.ExpressApp.IObjectSpace)os, paymentVoucher, isRoot: true);
+            e.ShowViewParameters.CreatedView = Application.CreateDetailView((DevExpress.ExpressApp.IObjectSpace)os, generateGAF, isRoot: true);
         }
 
         private void _ActionUpdateDbVersions_Execute(Object sender, SimpleActionExecuteEventArgs e) {
