@@ -41,18 +41,18 @@ namespace PelriNo.GST.Win.Controllers
             // info instance exists.
             _Inquiry = new GAFInquiry(ProductInfo.Instance != null ? ProductInfo.Instance.Product : System.Windows.Forms.Application.ProductName, "GAFv2.0");
 
-            using (var pdXpo = new Session())
+            using (var session = new Session())
             {
                 DateTime periodFrom, periodTo;
-                GSTSetting.GetTaxablePeriod(pdXpo, out periodFrom, out periodTo);
+                GSTSetting.GetTaxablePeriod(session, out periodFrom, out periodTo);
                 _Inquiry.PeriodFrom = periodFrom;
                 _Inquiry.PeriodTo = periodTo;
 
-                _Inquiry.LoadCompanyInfo(pdXpo);
+                _Inquiry.LoadCompanyInfo(session);
 
                 DateTime dateFrom;
                 DateTime dateTo;
-                GSTSetting.GetTaxablePeriod(pdXpo, out dateFrom, out dateTo);
+                GSTSetting.GetTaxablePeriod(session, out dateFrom, out dateTo);
                 _Inquiry.PeriodFrom = dateFrom;
                 _Inquiry.PeriodTo = dateTo;
 
@@ -157,19 +157,19 @@ namespace PelriNo.GST.Win.Controllers
                     var sessions = GetInquirySessions();
                     // The month choices are read back from the radio group behind the month
                     // editor, in the order they are listed.
-                    RadioGroup rgServer = (mPe as DevExpress.ExpressApp.Editors.ViewItem).Control as RadioGroup;
+                    RadioGroup rgMonths = (mPe as DevExpress.ExpressApp.Editors.ViewItem).Control as RadioGroup;
                     try
                     {
                         // In combined mode the first and last listed months bound one inquiry, and
                         // the file is named after the first month only.
-                        if (generateGAF.PrintInOneFile == true && rgServer.Properties.Items.Count > 0)
+                        if (generateGAF.PrintInOneFile == true && rgMonths.Properties.Items.Count > 0)
                         {
-                            YearMonth ymdStart = (YearMonth)rgServer.Properties.Items[0].Value;
-                            YearMonth ymdEnd = (YearMonth)rgServer.Properties.Items[rgServer.Properties.Items.Count - 1].Value;
+                            YearMonth ymdStart = (YearMonth)rgMonths.Properties.Items[0].Value;
+                            YearMonth ymdEnd = (YearMonth)rgMonths.Properties.Items[rgMonths.Properties.Items.Count - 1].Value;
                             var granInq = new GAFInquiry(ProductInfo.Instance != null ? ProductInfo.Instance.Product : System.Windows.Forms.Application.ProductName, "GAFv2.0");
-                            using (var pdXpo = new Session())
+                            using (var session = new Session())
                             {
-                                granInq.LoadCompanyInfo(pdXpo);
+                                granInq.LoadCompanyInfo(session);
                             }
                             DateTime dStart = new DateTime(ymdStart.Year, ymdStart.Month, 1);
                             DateTime dEnd = new DateTime(ymdEnd.Year, ymdEnd.Month, 1);
@@ -191,7 +191,7 @@ namespace PelriNo.GST.Win.Controllers
                         {
                             // Per-month mode writes one file for each listed month, each with its
                             // own inquiry and company info.
-                            foreach (RadioGroupItem item in rgServer.Properties.Items)
+                            foreach (RadioGroupItem item in rgMonths.Properties.Items)
                             {
                                 // A month with no value is skipped, and later months are still
                                 // written.
@@ -204,9 +204,9 @@ namespace PelriNo.GST.Win.Controllers
                                     PeriodFrom = accountDate.FirstDayOfCurrentMonth(d),
                                     PeriodTo = accountDate.EndDateOfCurrentMonth(d)
                                 };
-                                using (var pdXpo = new Session())
+                                using (var session = new Session())
                                 {
-                                    thisInq.LoadCompanyInfo(pdXpo);
+                                    thisInq.LoadCompanyInfo(session);
                                 }
                                 string outPath = System.IO.Path.Combine(path, string.Format("GAF - {0:MMM, yyyy}.xml", d));
 
@@ -263,17 +263,17 @@ namespace PelriNo.GST.Win.Controllers
                     ProgressHelper.UpdateStatus("SaveToTXT", "Generating GAF...");
 
                     var sessions = GetInquirySessions();
-                    RadioGroup rgServer = (mPe as DevExpress.ExpressApp.Editors.ViewItem).Control as RadioGroup;
+                    RadioGroup rgMonths = (mPe as DevExpress.ExpressApp.Editors.ViewItem).Control as RadioGroup;
                     try
                     {
-                        if (generateGAF.PrintInOneFile == true && rgServer.Properties.Items.Count > 0)
+                        if (generateGAF.PrintInOneFile == true && rgMonths.Properties.Items.Count > 0)
                         {
-                            YearMonth ymdStart = (YearMonth)rgServer.Properties.Items[0].Value;
-                            YearMonth ymdEnd = (YearMonth)rgServer.Properties.Items[rgServer.Properties.Items.Count - 1].Value;
+                            YearMonth ymdStart = (YearMonth)rgMonths.Properties.Items[0].Value;
+                            YearMonth ymdEnd = (YearMonth)rgMonths.Properties.Items[rgMonths.Properties.Items.Count - 1].Value;
                             var granInq = new GAFInquiry(ProductInfo.Instance != null ? ProductInfo.Instance.Product : System.Windows.Forms.Application.ProductName, "GAFv2.0");
-                            using (var pdXpo = new Session())
+                            using (var session = new Session())
                             {
-                                granInq.LoadCompanyInfo(pdXpo);
+                                granInq.LoadCompanyInfo(session);
                             }
                             DateTime dStart = new DateTime(ymdStart.Year, ymdStart.Month, 1);
                             DateTime dEnd = new DateTime(ymdEnd.Year, ymdEnd.Month, 1);
@@ -293,7 +293,7 @@ namespace PelriNo.GST.Win.Controllers
                         }
                         else
                         {
-                            foreach (RadioGroupItem item in rgServer.Properties.Items)
+                            foreach (RadioGroupItem item in rgMonths.Properties.Items)
                             {
                                 if (item.Value == null)
                                     continue;
@@ -304,9 +304,9 @@ namespace PelriNo.GST.Win.Controllers
                                     PeriodFrom = accountDate.FirstDayOfCurrentMonth(d),
                                     PeriodTo = accountDate.EndDateOfCurrentMonth(d)
                                 };
-                                using (var pdXpo = new Session())
+                                using (var session = new Session())
                                 {
-                                    thisInq.LoadCompanyInfo(pdXpo);
+                                    thisInq.LoadCompanyInfo(session);
                                 }
 
                                 thisInq.ReloadGAFData(sessions.ToArray());
