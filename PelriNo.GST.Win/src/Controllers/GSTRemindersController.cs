@@ -146,17 +146,17 @@ namespace PelriNo.GST.Win.Controllers {
                     if(reminderDays < 0 || reminderDays > 7)
                         return;
 
-                    var nextFilingDate = $"Your next GST submission is after {reminderDays} days({gstSetting.NextFilingDate.ToShortDateString()})";
+                    var message = $"Your next GST submission is after {reminderDays} days({gstSetting.NextFilingDate.ToShortDateString()})";
 
                     if(reminderDays == 0)
-                        nextFilingDate = "Your GST submission is set to today. Please prepare your GST Return Files ASAP";
+                        message = "Your GST submission is set to today. Please prepare your GST Return Files ASAP";
 
                     Action reviewGST = () => {
                         ViewHelper.ShowListView<TaxReturns>();
                     };
 
 
-                    _AlertMessaging.ShowAlert("GST Submission  Reminder", nextFilingDate, reviewGST);
+                    _AlertMessaging.ShowAlert("GST Submission  Reminder", message, reviewGST);
                 }
             }
         }
@@ -307,7 +307,7 @@ And BD.DtlId IS NULL", new string[] { "@date" }, new object[] { workingDate });
             using(Session session = new Session()) {
                 // Unlike the receivables query, Paid is not cast to two decimals and there is no
                 // TOP 1, but ExecuteScalar still reads only the first row.
-                object anyInvoice = session.ExecuteScalar(@";WITH BD AS(Select FromBillDetailId AS DtlId From BadDebtReliefDetail r1
+                object anyBill = session.ExecuteScalar(@";WITH BD AS(Select FromBillDetailId AS DtlId From BadDebtReliefDetail r1
 Join BadDebtRelief b1 On b1.Id = r1.BadDebtReliefId
 Join Journals j1 On j1.Id = b1.JournalId
 Left Join BadDebtRecoverDetail r2 On r2.FromJournalDetailId = r1.JournalDetailId
@@ -360,7 +360,7 @@ SELECT DocumentId From OT
 LEFT JOIN BD ON OT.TransactionId = BD.DtlId
 Where DocumentDate <= DATEADD(month, -6, @date)
 And BD.DtlId IS NULL", new string[] { "@date" }, new object[] { workingDate });
-                return anyInvoice != null;
+                return anyBill != null;
             }
 
         }
