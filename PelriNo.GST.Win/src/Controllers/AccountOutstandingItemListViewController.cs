@@ -106,14 +106,14 @@ namespace PelriNo.GST.Win.Controllers
         /// </summary>
         private static decimal GetMaxValidAmt(GridView view, AccountOutstandingItem item)
         {
-            var selected = item.Outstanding;
+            var outstanding = item.Outstanding;
             var source = (IEnumerable)view.DataSource;
             // Leaves out the current row so that the amount it held before the edit is not counted
             // against itself.
             var debitTaken = source.OfType<AccountOutstandingItem>()
                                    .Where(o => o != item && o.Doc.Id == item.Doc.Id)
                                    .Sum(o => o.TakenAmt);
-            var available = selected - debitTaken;
+            var available = outstanding - debitTaken;
             var maxAmt = item.ItemOutstanding;
             return Math.Min(available, maxAmt);
         }
