@@ -320,15 +320,15 @@ namespace PelriNo.GST.Win.Controllers
                         ExcludeESales = excludeESales
                     };
 
-                    var tmp = report.GetTaxDetail(filters);
+                    var taxDetails = report.GetTaxDetail(filters);
 
                     // Header totals are summed over every tax detail row, including the tax type
                     // at position 5 that the detail lines leave out below, so header and detail
                     // sums can differ.
-                    decimal exemptedSales = tmp.Sum(o => o.ExemptedSales);
-                    decimal zeroRatedSales = tmp.Sum(o => o.ZeroRatedSales);
-                    decimal vatSales = tmp.Sum(o => o.TaxableSales);
-                    decimal outputTax = tmp.Sum(o => o.TaxAmountLocal);
+                    decimal exemptedSales = taxDetails.Sum(o => o.ExemptedSales);
+                    decimal zeroRatedSales = taxDetails.Sum(o => o.ZeroRatedSales);
+                    decimal vatSales = taxDetails.Sum(o => o.TaxableSales);
+                    decimal outputTax = taxDetails.Sum(o => o.TaxAmountLocal);
 
                     var headerFile = new BIRSalesDATHeaderFile()
                     {
@@ -346,12 +346,12 @@ namespace PelriNo.GST.Win.Controllers
 
                     _outputData.Add(headerFile);
 
-                    var subTmp = tmp.Where(o => o.TaxCode.TaxType.Pos != 5);
+                    var listedTaxDetails = taxDetails.Where(o => o.TaxCode.TaxType.Pos != 5);
 
                     // Rows are grouped on GL account, company name and individual name joined as
                     // one string. Name and address fields come from the first row of each group
                     // and the amounts are summed.
-                    var groupedData = from o in subTmp
+                    var groupedData = from o in listedTaxDetails
                                       group o by ((o.DocGLAccount == null ? "" : o.DocGLAccount.ToString()) + o.BIRCompanyName + o.IndividualName) into g
                                       select new GSTTaxDetailItem(session)
                                       {
@@ -436,22 +436,22 @@ namespace PelriNo.GST.Win.Controllers
                         transactionType = 2
                     };
 
-                    var tmp = report.GetTaxDetail(filters).ToArray();
+                    var taxDetails = report.GetTaxDetail(filters).ToArray();
 
                     // Freight rows are removed before any total is taken, so they count in neither
                     // the header nor the detail lines.
-                    tmp = tmp.Where(o => o.TaxCode.TaxDescriptionPH != TaxDescriptionPH.Freight).ToArray();
+                    taxDetails = taxDetails.Where(o => o.TaxCode.TaxDescriptionPH != TaxDescriptionPH.Freight).ToArray();
 
-                    decimal nonDeductibleInput = tmp.Sum(o => o.ExemptedPurchase);
-                    decimal zeroDeductibleInput = tmp.Sum(o => o.ZeroRatedPurchase);
-                    decimal serviceInput = tmp.Sum(o => o.PurchaseOfServices);
-                    decimal capitalInput = tmp.Sum(o => o.PurchaseOfCaptialGoods);
-                    decimal otherInput = tmp.Sum(o => o.PurchaseOtherThanCapitalGoods);
+                    decimal nonDeductibleInput = taxDetails.Sum(o => o.ExemptedPurchase);
+                    decimal zeroDeductibleInput = taxDetails.Sum(o => o.ZeroRatedPurchase);
+                    decimal serviceInput = taxDetails.Sum(o => o.PurchaseOfServices);
+                    decimal capitalInput = taxDetails.Sum(o => o.PurchaseOfCaptialGoods);
+                    decimal otherInput = taxDetails.Sum(o => o.PurchaseOtherThanCapitalGoods);
 
                     // Input tax leaves out position 5 and payment-type rows, the same rows the
                     // detail lines leave out, while the purchase category totals above include
                     // payment rows.
-                    decimal totalInputTax = tmp.Where(o => o.TaxCode.TaxType.Pos != 5 && o.TaxCode.TaxDescriptionPH != TaxDescriptionPH.Payment).Sum(o => o.TaxAmountLocal);
+                    decimal totalInputTax = taxDetails.Where(o => o.TaxCode.TaxType.Pos != 5 && o.TaxCode.TaxDescriptionPH != TaxDescriptionPH.Payment).Sum(o => o.TaxAmountLocal);
 
                     // This must run before the header is built, since the header reads
                     // TotalInputTax, CreditableAmount and NonCreditableAmount back from the
@@ -480,9 +480,9 @@ namespace PelriNo.GST.Win.Controllers
 
                     // The same exclusion as the input tax total, so the summed detail tax matches
                     // the header input tax.
-                    var subTmp = tmp.Where(o => o.TaxCode.TaxType.Pos != 5 && o.TaxCode.TaxDescriptionPH != TaxDescriptionPH.Payment);
+                    var listedTaxDetails = taxDetails.Where(o => o.TaxCode.TaxType.Pos != 5 && o.TaxCode.TaxDescriptionPH != TaxDescriptionPH.Payment);
 
-                    var groupedData = from o in subTmp
+                    var groupedData = from o in listedTaxDetails
                                       group o by ((o.DocGLAccount == null ? "" : o.DocGLAccount.ToString()) + o.BIRCompanyName + o.IndividualName) into g
                                       select new GSTTaxDetailItem(session)
                                       {
@@ -630,32 +630,32 @@ namespace PelriNo.GST.Win.Controllers
         protected override void UpdateAppearance()
         {
             var obj = base.ViewCurrentObject;
-            var v1 = base.View.FindItem("NonCreditableAmount") as IAppearanceVisibility;
-            var v2 = base.View.FindItem("CreditableAmount") as IAppearanceVisibility;
-            var v3 = base.View.FindItem("TotalInputTax") as IAppearanceVisibility;
+            var nonCreditableItem = base.View.FindItem("NonCreditableAmount") as IAppearanceVisibility;
+            var creditableItem = base.View.FindItem("CreditableAmount") as IAppearanceVisibility;
+            var totalInputTaxItem = base.View.FindItem("TotalInputTax") as IAppearanceVisibility;
 
             if (obj.TransactionType == TransactionType.VATSales || obj.TransactionType == TransactionType.Importation)
             {
-                if (v1 != null)
+                if (nonCreditableItem != null)
                 {
-                    v1.Visibility = ViewItemVisibility.Show;
+                    nonCreditableItem.Visibility = ViewItemVisibility.Show;
                 }
 
-                if (v2 != null)
+                if (creditableItem != null)
                 {
-                    v2.Visibility = ViewItemVisibility.Show;
+                    creditableItem.Visibility = ViewItemVisibility.Show;
                 }
 
-                if (v3 != null)
+                if (totalInputTaxItem != null)
                 {
-                    v3.Visibility = ViewItemVisibility.Show;
+                    totalInputTaxItem.Visibility = ViewItemVisibility.Show;
                 }
             }
             else
             {
-                if (v1 != null) v1.Visibility = ViewItemVisibility.Hide;
-                if (v2 != null) v2.Visibility = ViewItemVisibility.Hide;
-                if (v3 != null) v3.Visibility = ViewItemVisibility.Hide;
+                if (nonCreditableItem != null) nonCreditableItem.Visibility = ViewItemVisibility.Hide;
+                if (creditableItem != null) creditableItem.Visibility = ViewItemVisibility.Hide;
+                if (totalInputTaxItem != null) totalInputTaxItem.Visibility = ViewItemVisibility.Hide;
             }
         }
 
