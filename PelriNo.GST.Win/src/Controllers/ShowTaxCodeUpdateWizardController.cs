@@ -63,8 +63,8 @@ namespace PelriNo.GST.Win.Controllers
 			TaxCodeUpdateWizardForm tuwForm = System.Windows.Forms.Application.OpenForms.OfType<TaxCodeUpdateWizardForm>().FirstOrDefault();
 			if (tuwForm == null)
 			{
-				var updater = new TaxCodeChecker(null);
-				var taxCodesModel = updater.GetOutDatedTaxCodes(PelriNo.Xpo.ConnectionHelper.GetSqlConnectionString(ObjectSpace));
+				var checker = new TaxCodeChecker(null);
+				var taxCodesModel = checker.GetOutDatedTaxCodes(PelriNo.Xpo.ConnectionHelper.GetSqlConnectionString(ObjectSpace));
 				tuwForm = new TaxCodeUpdateWizardForm(taxCodesModel);
 			}
 
