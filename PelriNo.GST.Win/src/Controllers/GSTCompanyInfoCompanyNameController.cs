@@ -15,15 +15,15 @@ namespace PelriNo.GST.Win.Controllers {
             base.OnViewControlsCreated();
             // FindItem returns null if the layout has no ConnectionString item, and the cast
             // returns null if it is not a property editor; either way the next line throws.
-            var config = View.FindItem(nameof(GSTDbItem.ConnectionString)) as DevExpress.ExpressApp.Editors.PropertyEditor;
-            config.ControlValueChanged += connStrEditor_ControlValueChanged;
+            var connStrEditor = View.FindItem(nameof(GSTDbItem.ConnectionString)) as DevExpress.ExpressApp.Editors.PropertyEditor;
+            connStrEditor.ControlValueChanged += connStrEditor_ControlValueChanged;
         }
 
         /// <summary>
         /// The handler looks the editor up again and uses nothing from it.
         /// </summary>
         private void connStrEditor_ControlValueChanged(Object sender, EventArgs e) {
-            var config = View.FindItem(nameof(GSTDbItem.ConnectionString)) as DevExpress.ExpressApp.Editors.PropertyEditor;
+            var connStrEditor = View.FindItem(nameof(GSTDbItem.ConnectionString)) as DevExpress.ExpressApp.Editors.PropertyEditor;
         }
     }
 }
