@@ -346,7 +346,7 @@ namespace PelriNo.GST.Win.Controllers
 
                     _outputData.Add(headerFile);
 
-                    var listedTaxDetails = taxDetails.Where(o => o.TaxCode.TaxType.Pos != 5);
+                    var listedTaxDetails = taxDetails.Where(o => o.TaxCode.TaxType.Pos != (int)PelriNo.Attributes.TaxType.NA);
 
                     // Rows are grouped on GL account, company name and individual name joined as
                     // one string. Name and address fields come from the first row of each group
@@ -451,7 +451,7 @@ namespace PelriNo.GST.Win.Controllers
                     // Input tax leaves out position 5 and payment-type rows, the same rows the
                     // detail lines leave out, while the purchase category totals above include
                     // payment rows.
-                    decimal totalInputTax = taxDetails.Where(o => o.TaxCode.TaxType.Pos != 5 && o.TaxCode.TaxDescriptionPH != TaxDescriptionPH.Payment).Sum(o => o.TaxAmountLocal);
+                    decimal totalInputTax = taxDetails.Where(o => o.TaxCode.TaxType.Pos != (int)PelriNo.Attributes.TaxType.NA && o.TaxCode.TaxDescriptionPH != TaxDescriptionPH.Payment).Sum(o => o.TaxAmountLocal);
 
                     // This must run before the header is built, since the header reads
                     // TotalInputTax, CreditableAmount and NonCreditableAmount back from the
@@ -480,7 +480,7 @@ namespace PelriNo.GST.Win.Controllers
 
                     // The same exclusion as the input tax total, so the summed detail tax matches
                     // the header input tax.
-                    var listedTaxDetails = taxDetails.Where(o => o.TaxCode.TaxType.Pos != 5 && o.TaxCode.TaxDescriptionPH != TaxDescriptionPH.Payment);
+                    var listedTaxDetails = taxDetails.Where(o => o.TaxCode.TaxType.Pos != (int)PelriNo.Attributes.TaxType.NA && o.TaxCode.TaxDescriptionPH != TaxDescriptionPH.Payment);
 
                     var groupedData = from o in listedTaxDetails
                                       group o by ((o.DocGLAccount == null ? "" : o.DocGLAccount.ToString()) + o.BIRCompanyName + o.IndividualName) into g
