@@ -93,9 +93,9 @@ namespace PelriNo.Accounting.Controllers
             bool rights = DataManipulationRight.CanRead(View.ObjectTypeInfo.Type, null, null, null, base.ObjectSpace);
             action.Active.SetItemValue("Has Rights", rights);
 
-            if ((object)base.View is DetailView && base.View.IsRoot)
+            if (base.View is DetailView && base.View.IsRoot)
             {
-                action.Enabled.SetItemValue("IsCurrentObjectNew", !base.View.ObjectSpace.IsNewObject((object)((DetailView)base.View).CurrentObject) || (object)base.View.ObjectSpace is INestedObjectSpace);
+                action.Enabled.SetItemValue("IsCurrentObjectNew", !base.View.ObjectSpace.IsNewObject((object)((DetailView)base.View).CurrentObject) || base.View.ObjectSpace is INestedObjectSpace);
             }
             else
             {
