@@ -122,113 +122,113 @@ namespace PelriNo.GL.Win.Controllers
 
 			if (reportItem.ReportData.ParametersObjectType.Name == "ConsolidatedJournalFilter")
 			{
-				BinaryOperator binaryOperator2 = new BinaryOperator("DocCode", currentObject.DocumentCode);
-				XtraReport xtraReport2 = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
-				if (xtraReport2 != null)
+				BinaryOperator binaryOperator = new BinaryOperator("DocCode", currentObject.DocumentCode);
+				XtraReport xtraReport = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
+				if (xtraReport != null)
 				{
-					XPObjectSpace xPObjectSpace2 = (XPObjectSpace)xtraReport2.GetObjectSpace(typeof(ConsolidatedJournalResult));
-					xtraReport2.DataSource = QueryHelper.GetObjectsFromView<ConsolidatedJournalResult>(xPObjectSpace2.Session, binaryOperator2);
+					XPObjectSpace xPObjectSpace = (XPObjectSpace)xtraReport.GetObjectSpace(typeof(ConsolidatedJournalResult));
+					xtraReport.DataSource = QueryHelper.GetObjectsFromView<ConsolidatedJournalResult>(xPObjectSpace.Session, binaryOperator);
 				}
-				return xtraReport2;
+				return xtraReport;
 			}
 			if (reportItem.ReportData.ParametersObjectType.Name == "InvoiceJournalFilter")
 			{
-				BinaryOperator binaryOperator3 = new BinaryOperator("InvoiceCode", currentObject.DocumentCode);
-				XtraReport xtraReport3 = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
-				if (xtraReport3 != null)
+				BinaryOperator binaryOperator = new BinaryOperator("InvoiceCode", currentObject.DocumentCode);
+				XtraReport xtraReport = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
+				if (xtraReport != null)
 				{
-					XPObjectSpace xPObjectSpace3 = (XPObjectSpace)xtraReport3.GetObjectSpace(typeof(InvoiceJournalResults));
-					xtraReport3.DataSource = QueryHelper.GetObjectsFromView<InvoiceJournalResults>(xPObjectSpace3.Session, binaryOperator3);
+					XPObjectSpace xPObjectSpace = (XPObjectSpace)xtraReport.GetObjectSpace(typeof(InvoiceJournalResults));
+					xtraReport.DataSource = QueryHelper.GetObjectsFromView<InvoiceJournalResults>(xPObjectSpace.Session, binaryOperator);
 				}
-				return xtraReport3;
+				return xtraReport;
 			}
 			if (reportItem.ReportData.ParametersObjectType.Name == "DebtorDNJournalFilter")
 			{
-				BinaryOperator binaryOperator4 = new BinaryOperator("DNCode", currentObject.DocumentCode);
-				XtraReport xtraReport4 = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
-				if (xtraReport4 != null)
+				BinaryOperator binaryOperator = new BinaryOperator("DNCode", currentObject.DocumentCode);
+				XtraReport xtraReport = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
+				if (xtraReport != null)
 				{
-					XPObjectSpace xPObjectSpace4 = (XPObjectSpace)xtraReport4.GetObjectSpace(typeof(DebtorDNJournalResults));
-					xtraReport4.DataSource = QueryHelper.GetObjectsFromView<DebtorDNJournalResults>(xPObjectSpace4.Session, binaryOperator4);
+					XPObjectSpace xPObjectSpace = (XPObjectSpace)xtraReport.GetObjectSpace(typeof(DebtorDNJournalResults));
+					xtraReport.DataSource = QueryHelper.GetObjectsFromView<DebtorDNJournalResults>(xPObjectSpace.Session, binaryOperator);
 				}
-				return xtraReport4;
+				return xtraReport;
 			}
 			if (reportItem.ReportData.ParametersObjectType.Name == "DebtorCNJournalFilter")
 			{
-				BinaryOperator binaryOperator5 = new BinaryOperator("CNCode", currentObject.DocumentCode);
-				XtraReport xtraReport5 = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
-				if (xtraReport5 != null)
+				BinaryOperator binaryOperator = new BinaryOperator("CNCode", currentObject.DocumentCode);
+				XtraReport xtraReport = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
+				if (xtraReport != null)
 				{
-					XPObjectSpace xPObjectSpace5 = (XPObjectSpace)xtraReport5.GetObjectSpace(typeof(DebtorCNJournalResults));
-					xtraReport5.DataSource = QueryHelper.GetObjectsFromView<DebtorCNJournalResults>(xPObjectSpace5.Session, binaryOperator5);
+					XPObjectSpace xPObjectSpace = (XPObjectSpace)xtraReport.GetObjectSpace(typeof(DebtorCNJournalResults));
+					xtraReport.DataSource = QueryHelper.GetObjectsFromView<DebtorCNJournalResults>(xPObjectSpace.Session, binaryOperator);
 				}
-				return xtraReport5;
+				return xtraReport;
 			}
 			if (reportItem.ReportData.ParametersObjectType.Name == "CashSalesJournalFilter")
 			{
-				BinaryOperator binaryOperator6 = new BinaryOperator("DocumentCode", currentObject.DocumentCode);
-				XtraReport xtraReport6 = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
-				if (xtraReport6 != null)
+				BinaryOperator binaryOperator = new BinaryOperator("DocumentCode", currentObject.DocumentCode);
+				XtraReport xtraReport = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
+				if (xtraReport != null)
 				{
-					XPObjectSpace xPObjectSpace6 = (XPObjectSpace)xtraReport6.GetObjectSpace(typeof(CashSalesJournalResults));
-					xtraReport6.DataSource = QueryHelper.GetObjectsFromView<CashSalesJournalResults>(xPObjectSpace6.Session, binaryOperator6);
+					XPObjectSpace xPObjectSpace = (XPObjectSpace)xtraReport.GetObjectSpace(typeof(CashSalesJournalResults));
+					xtraReport.DataSource = QueryHelper.GetObjectsFromView<CashSalesJournalResults>(xPObjectSpace.Session, binaryOperator);
 				}
-				return xtraReport6;
+				return xtraReport;
 			}
 			if (reportItem.ReportData.ParametersObjectType.Name == "PurchaseJournalFilter")
 			{
-				BinaryOperator binaryOperator7 = new BinaryOperator("BillCode", currentObject.DocumentCode);
-				XtraReport xtraReport7 = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
-				if (xtraReport7 != null)
+				BinaryOperator binaryOperator = new BinaryOperator("BillCode", currentObject.DocumentCode);
+				XtraReport xtraReport = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
+				if (xtraReport != null)
 				{
-					XPObjectSpace xPObjectSpace7 = (XPObjectSpace)xtraReport7.GetObjectSpace(typeof(PurchaseJournalResults));
-					xtraReport7.DataSource = QueryHelper.GetObjectsFromView<PurchaseJournalResults>(xPObjectSpace7.Session, binaryOperator7);
+					XPObjectSpace xPObjectSpace = (XPObjectSpace)xtraReport.GetObjectSpace(typeof(PurchaseJournalResults));
+					xtraReport.DataSource = QueryHelper.GetObjectsFromView<PurchaseJournalResults>(xPObjectSpace.Session, binaryOperator);
 				}
-				return xtraReport7;
+				return xtraReport;
 			}
 			if (reportItem.ReportData.ParametersObjectType.Name == "CreditorDNJournalFilter")
 			{
-				BinaryOperator binaryOperator8 = new BinaryOperator("DNCode", currentObject.DocumentCode);
-				XtraReport xtraReport8 = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
-				if (xtraReport8 != null)
+				BinaryOperator binaryOperator = new BinaryOperator("DNCode", currentObject.DocumentCode);
+				XtraReport xtraReport = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
+				if (xtraReport != null)
 				{
-					XPObjectSpace xPObjectSpace8 = (XPObjectSpace)xtraReport8.GetObjectSpace(typeof(CreditorDNJournalResults));
-					xtraReport8.DataSource = QueryHelper.GetObjectsFromView<CreditorDNJournalResults>(xPObjectSpace8.Session, binaryOperator8);
+					XPObjectSpace xPObjectSpace = (XPObjectSpace)xtraReport.GetObjectSpace(typeof(CreditorDNJournalResults));
+					xtraReport.DataSource = QueryHelper.GetObjectsFromView<CreditorDNJournalResults>(xPObjectSpace.Session, binaryOperator);
 				}
-				return xtraReport8;
+				return xtraReport;
 			}
 			if (reportItem.ReportData.ParametersObjectType.Name == "CreditorCNJournalFilter")
 			{
-				BinaryOperator binaryOperator9 = new BinaryOperator("CNCode", currentObject.DocumentCode);
-				XtraReport xtraReport9 = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
-				if (xtraReport9 != null)
+				BinaryOperator binaryOperator = new BinaryOperator("CNCode", currentObject.DocumentCode);
+				XtraReport xtraReport = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
+				if (xtraReport != null)
 				{
-					XPObjectSpace xPObjectSpace9 = (XPObjectSpace)xtraReport9.GetObjectSpace(typeof(CreditorCNJournalResults));
-					xtraReport9.DataSource = QueryHelper.GetObjectsFromView<CreditorCNJournalResults>(xPObjectSpace9.Session, binaryOperator9);
+					XPObjectSpace xPObjectSpace = (XPObjectSpace)xtraReport.GetObjectSpace(typeof(CreditorCNJournalResults));
+					xtraReport.DataSource = QueryHelper.GetObjectsFromView<CreditorCNJournalResults>(xPObjectSpace.Session, binaryOperator);
 				}
-				return xtraReport9;
+				return xtraReport;
 			}
 			if (reportItem.ReportData.ParametersObjectType.Name == "CashPurchaseJournalFilter")
 			{
-				BinaryOperator binaryOperator10 = new BinaryOperator("BillCode", currentObject.DocumentCode);
-				XtraReport xtraReport10 = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
-				if (xtraReport10 != null)
+				BinaryOperator binaryOperator = new BinaryOperator("BillCode", currentObject.DocumentCode);
+				XtraReport xtraReport = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
+				if (xtraReport != null)
 				{
-					XPObjectSpace xPObjectSpace10 = (XPObjectSpace)xtraReport10.GetObjectSpace(typeof(CashPurchaseJournalResults));
-					xtraReport10.DataSource = QueryHelper.GetObjectsFromView<CashPurchaseJournalResults>(xPObjectSpace10.Session, binaryOperator10);
+					XPObjectSpace xPObjectSpace = (XPObjectSpace)xtraReport.GetObjectSpace(typeof(CashPurchaseJournalResults));
+					xtraReport.DataSource = QueryHelper.GetObjectsFromView<CashPurchaseJournalResults>(xPObjectSpace.Session, binaryOperator);
 				}
-				return xtraReport10;
+				return xtraReport;
 			}
 
 			// Any other filter type is keyed on DocumentCode and wrapped by GetDataSource into
 			// CurrentReportType instances.
-			BinaryOperator binaryOperator11 = new BinaryOperator("DocumentCode", currentObject.DocumentCode);
-			XtraReport xtraReport11 = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
-			if (xtraReport11 != null)
+			BinaryOperator criteria = new BinaryOperator("DocumentCode", currentObject.DocumentCode);
+			XtraReport report = ReportLayoutHelper.CreateReport(base.Application, reportItem.ReportData);
+			if (report != null)
 			{
-				xtraReport11.DataSource = GetDataSource(binaryOperator11);
+				report.DataSource = GetDataSource(criteria);
 			}
-			return xtraReport11;
+			return report;
 		}
 
 		/// <summary>
