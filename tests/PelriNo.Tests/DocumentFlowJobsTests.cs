@@ -9,6 +9,7 @@ using PelriNo.BO.AdvanceCurrency;
 using PelriNo.BO.AP;
 using PelriNo.BO.AR;
 using PelriNo.BO.GL;
+using PelriNo.BO.GST;
 using PelriNo.BO.Maint;
 using PelriNo.BO.Posting;
 using PelriNo.BO.Purchase;
@@ -684,5 +685,24 @@ namespace PelriNo.Tests
         string[] Ledger(Guid document) => application.CreateObjectSpace().GetObjects<GLTransaction>(CriteriaOperator.Parse("DocumentId = ?", document))
             .Select(t => t.GLAccount.GLAccountCode + " " + (t.DebitLocal - t.CreditLocal).ToString("0.##") + " " + (t.DebitForeign - t.CreditForeign).ToString("0.##") + " " + t.Currency.CurrencyCode)
             .OrderBy(t => t).ToArray();
+
+        [Fact]
+        public void ATaxInclusiveDepositTakenGivesItsAmountBeforeTax()
+        {
+            MasterData();
+            Session session = ((XPObjectSpace)os).Session;
+            new GSTPresetAccount(session, GSTPresetAccountType.GSTFromDeposit) { GLAccount = Account("2200-0000") };
+            TaxCodes sr = os.CreateObject<TaxCodes>();
+            sr.TaxCode = "SR"; sr.IsOutputTax = true; sr.TaxRate = 0.06m; sr.GLAccount = Account("2300-0000");
+            sr.TaxType = os.FindObject<TaxTypes>(new BinaryOperator("TaxType", "Standard-rated"));
+            os.CommitChanges();
+
+            Deposits deposit = os.CreateObject<Deposits>();
+            deposit.Debtor = debtor;
+            deposit.TaxCode = sr;
+            deposit.Amount = 106;
+            // 53.00 taken from a deposit of 106.00 with 6% tax in it is 50.00 before tax.
+            Assert.Equal(50m, new DepositOutstandingItem(deposit, 106) { TakenAmt = 53 }.GetTakenAmountBeforeTax());
+        }
     }
 }

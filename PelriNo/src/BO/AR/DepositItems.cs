@@ -225,9 +225,9 @@ namespace PelriNo.BO.AR
 
         public decimal GetTakenAmountBeforeTax()
         {
-            // Divides by Amount, so a zero Amount on both this line and the deposit throws
-            // DivideByZeroException.
-            return AdjustmentHelper.RoundUp(_TakenAmt * Amount / Amount, 2, MidpointRounding.AwayFromZero);
+            // A deposit is tax inclusive, so the tax is taken out at the deposit's rate: TakenAmt
+            // 53 at a rate of 0.06 gives 50.00.
+            return AdjustmentHelper.RoundUp(_TakenAmt / (1 + _Doc.TaxRate), 2, MidpointRounding.AwayFromZero);
         }
 
         #endregion
