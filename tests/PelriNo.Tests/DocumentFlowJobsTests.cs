@@ -704,5 +704,19 @@ namespace PelriNo.Tests
             // 53.00 taken from a deposit of 106.00 with 6% tax in it is 50.00 before tax.
             Assert.Equal(50m, new DepositOutstandingItem(deposit, 106) { TakenAmt = 53 }.GetTakenAmountBeforeTax());
         }
+
+        [Fact]
+        public void AStatementOfAccountWithNoLinesListsItsChequesAndQueriesItsSummary()
+        {
+            MasterData();
+            StatementOfAccountData statement = os.CreateObject<StatementOfAccountData>();
+            statement.Debtor = debtor;
+            statement.DateTo = new DateTime(2026, 1, 31);
+            Assert.Null(statement.PostDatedChequeReceived);
+            statement.IncludePDCheque = true;
+            Assert.Empty(statement.PostDatedChequeReceived);
+            // The summary comes from a server function, which the in-memory store does not run.
+            Assert.Contains("FN_GetARStatementSummary", Assert.Throws<NotSupportedException>(() => statement.Summary).Message);
+        }
     }
 }

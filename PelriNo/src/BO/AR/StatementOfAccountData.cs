@@ -153,11 +153,10 @@ namespace PelriNo.BO.AR
         {
             get
             {
-                // Debtor must be set before this is read. Max over the detail lines throws if the
-                // collection is empty.
+                // Debtor must be set before this is read.
                 return GetSummaryValue(Debtor.CompanyCode,
                    Debtor.Id,
-                   StatementOfAccountDetailsCollection.Max(a => a.IsGroupCompany),
+                   StatementOfAccountDetailsCollection.Any(a => a.IsGroupCompany),
                    IncludePDCheque);
             }
         }
@@ -183,9 +182,8 @@ namespace PelriNo.BO.AR
             // lines these are null.
             string CurrencyCode = statementItem.StatementOfAccountDetailsCollection.Max(a => a.CurrencyCode);
             string CurrencyName = statementItem.StatementOfAccountDetailsCollection.Max(a => a.CurrencyName);
-            // Max over a bool is true if any detail line is flagged as a group company; it throws
-            // on an empty detail collection.
-            bool isGroupCompany = statementItem.StatementOfAccountDetailsCollection.Max(a => a.IsGroupCompany);
+            // True if any detail line is flagged as a group company; false with no detail lines.
+            bool isGroupCompany = statementItem.StatementOfAccountDetailsCollection.Any(a => a.IsGroupCompany);
 
             // Only these members are mapped from the query result, so the column list in the SQL
             // below must name each of them.
