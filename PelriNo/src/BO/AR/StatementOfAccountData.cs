@@ -45,6 +45,7 @@ namespace PelriNo.BO.AR
         private int _Project = -2;
         private List<XPMemberInfo> loadMembers;
         private List<SOASummary> debtorSummary;
+        private object[] debtorSummaryParameters;
 
         [VisibleInListView(false)]
         public bool StatementCycle { get; set; } = false;
@@ -207,16 +208,20 @@ namespace PelriNo.BO.AR
                 loadMembers.Add(cInfo.GetMember(nameof(SOASummary.OpenCredit)));
                 loadMembers.Add(cInfo.GetMember(nameof(SOASummary.AgeingBalance)));
             }
-            // The summary rows for every company are loaded once per instance and reused, so later
-            // changes to DateTo, Project or UseOpenCredit on the same object do not refresh them.
-            if (debtorSummary == null)
+            // The summary rows for every company are loaded once per instance and reused until the
+            // as-of date, Project or UseOpenCredit change, which load them again.
+            object[] parameters = { asOfDate, Project, UseOpenCredit };
+            if (debtorSummary == null || !parameters.SequenceEqual(debtorSummaryParameters))
+            {
                 debtorSummary = Session.GetObjectsFromQuery<SOASummary>(loadMembers
                         , "select companycode,currentmonth,age1month,age2months\r\n" +
                           ", age3months, age4months, age5months, age6months, age7months\r\n" +
                           ", age8months, age9months, age10months, age11months, opencredit\r\n" +
                           ", ageingbalance from [FN_GetARStatementSummary](@AsOfDate ,1, @ProjectId, @UseOpenCredit)"
                         , new string[] { "@AsOfDate", "@ProjectId", "@UseOpenCredit" }
-                        , new object[] { asOfDate, Project, UseOpenCredit }).ToList();
+                        , parameters).ToList();
+                debtorSummaryParameters = parameters;
+            }
 
             // The function returns one row per company; the debtor's own row is picked by
             // CompanyCode, and the first match wins if there are duplicates.
