@@ -209,7 +209,8 @@ namespace PelriNo.BO.AR
                 loadMembers.Add(cInfo.GetMember(nameof(SOASummary.AgeingBalance)));
             }
             // The summary rows for every company are loaded once per instance and reused until the
-            // as-of date, Project or UseOpenCredit change, which load them again.
+            // as-of date, Project or UseOpenCredit change, which load them again (as does a read
+            // for a group company, below).
             object[] parameters = { asOfDate, Project, UseOpenCredit };
             if (debtorSummary == null || !parameters.SequenceEqual(debtorSummaryParameters))
             {
@@ -284,6 +285,9 @@ namespace PelriNo.BO.AR
                     result.AgeingBalance += item.AgeingBalance;
                     result.OpenCredit += item.OpenCredit;
                 }
+                // The members were added into the loaded row itself, so the rows are loaded again
+                // on the next read rather than adding them a second time.
+                debtorSummary = null;
             }
 
             // These are set again after the merge because a row found in debtorSummary carries
