@@ -535,5 +535,27 @@ namespace PelriNo.Tests
             Assert.Equal("This account is being used as Foreign Gain/Loss account.", message);
             Assert.False(GLAccount.IsGLAccountInUse(Account(os, "100-000"), out message));
         }
+
+        [Fact]
+        public void AJournalLineKnockingOffInvoicesWithoutServiceTaxCarriesNoServiceTax()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100"), debtors = Account(os, "300-100");
+            TaxCodes service = OutputTax(os, Account(os, "400-100"));
+            service.TaxCode = "SV6"; service.TaxDescription = PelriNo.Common.TaxDescription.SVTD; service.IsActive = false;
+            Invoices invoice = Invoice(os, Customer(os, debtors), sales, 100m);
+            os.CommitChanges();
+            Journal jv = os.CreateObject<Journal>();
+            Line(os, jv, bank, 100m, 0m);
+            JournalDetail line = Line(os, jv, debtors, 0m, 100m);
+            os.CommitChanges();
+            ARMatchedData match = os.CreateObject<ARMatchedData>();
+            match.PaymentId = line.Id; match.PayForId = invoice.Id; match.Payment = 100m;
+            os.CommitChanges();
+
+            // With no active service tax code the line carries no service tax.
+            line.SetServiceTaxData();
+            Assert.Null(line.ServiceTaxCode);
+        }
     }
 }

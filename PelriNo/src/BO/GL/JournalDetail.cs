@@ -1688,9 +1688,17 @@ TargetItems = "*", Enabled = false)]
 			else
 			{
 				// The code looks the service tax code up by its code "SV6", active and with
-				// a rate above zero. The first match wins. When any AR matched data exists, every
-				// rate calculation below reads taxCode.TaxRate directly.
+				// a rate above zero. The first match wins. Without one there is no service tax to
+				// match, so the fields are reset as above; otherwise every rate calculation below
+				// reads taxCode.TaxRate directly.
 				var taxCode = Session.Query<TaxCodes>().Where(o => o.TaxCode == "SV6" && o.IsActive == true && o.TaxRate > 0).FirstOrDefault();
+				if (taxCode == null)
+				{
+					ServicePostingDate = DateTime.MinValue;
+					ServiceTaxCode = null;
+					ServiceTaxAmount = 0;
+					return;
+				}
 
 
 				decimal payment, tax;
