@@ -556,6 +556,13 @@ namespace PelriNo.Tests
             // With no active service tax code the line carries no service tax.
             line.SetServiceTaxData();
             Assert.Null(line.ServiceTaxCode);
+            // Service tax left from an earlier rebuild goes when no payment now carries any.
+            service.IsActive = true;
+            os.CommitChanges();
+            line.ServiceTaxCode = service; line.ServiceTaxAmount = 100m;
+            line.SetServiceTaxData();
+            Assert.Null(line.ServiceTaxCode);
+            Assert.Equal(0m, line.ServiceTaxAmount);
         }
     }
 }

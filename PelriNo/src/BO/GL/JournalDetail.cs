@@ -1840,13 +1840,18 @@ TargetItems = "*", Enabled = false)]
 					}
 				}
 				// The service tax fields are set only when some payment was matched. Otherwise
-				// they keep their earlier values, because the reset runs only on the branch with
-				// no AR data.
+				// they are reset as on the branch with no AR data.
 				if (totalPayment > 0)
 				{
 					ServiceTaxAmount = totalPayment;
 					ServiceTaxCode = taxCode;
 					ServicePostingDate = postingDate;
+				}
+				else
+				{
+					ServicePostingDate = DateTime.MinValue;
+					ServiceTaxCode = null;
+					ServiceTaxAmount = 0;
 				}
 			}
 		}
