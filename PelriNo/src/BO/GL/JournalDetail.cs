@@ -1783,13 +1783,13 @@ TargetItems = "*", Enabled = false)]
 							tax = AdjustmentHelper.RoundUp(payment * taxCode.TaxRate / (1 + taxCode.TaxRate), 2, MidpointRounding.AwayFromZero);
 
 							// Several caps apply in turn. The tax may not exceed this line's open
-							// tax, and the tax paid plus this tax may not exceed the invoice
+							// tax still left, and the tax paid plus this tax may not exceed the invoice
 							// total. The payment may not exceed this line's net credit, and the
 							// amount paid plus this payment may not exceed the service amount. The
 							// order matters, because the tax caps use the tax worked out before
 							// the payment is clamped.
-							if (tax > totalTaxOutOsAmount)
-								tax = totalTaxOutOsAmount;
+							if (tax > totalTaxOutOsAmount - totalTaxAmount)
+								tax = totalTaxOutOsAmount - totalTaxAmount;
 
 							if (totTaxPaid + tax > maxInvoiceTax)
 								tax = maxInvoiceTax - totTaxPaid;
