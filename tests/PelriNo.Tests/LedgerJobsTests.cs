@@ -564,5 +564,32 @@ namespace PelriNo.Tests
             Assert.Null(line.ServiceTaxCode);
             Assert.Equal(0m, line.ServiceTaxAmount);
         }
+
+        [Fact]
+        public void AClearedJournalWithNewMatchesKeepsItsBankReconOnlyWhileTheStoredJournalIsUnchanged()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), debtors = Account(os, "300-100");
+            bank.SACode = PelriNo.Common.SAType.BAC;
+            Journal jv = os.CreateObject<Journal>();
+            jv.Description = "Bank transfer";
+            Line(os, jv, bank, 100m, 0m);
+            JournalDetail line = Line(os, jv, debtors, 0m, 100m);
+            line.Description = "Customer payment";
+            os.CommitChanges();
+            using (UnitOfWork uow = new UnitOfWork(((XPObjectSpace)os).Session.DataLayer))
+            {
+                uow.FindObject<BankReconciliation>(new DevExpress.Data.Filtering.BinaryOperator("DocumentId", jv.Id)).ClearDate = jv.DocDate;
+                uow.CommitChanges();
+            }
+
+            IObjectSpace edit = application.CreateObjectSpace();
+            JournalDetail saved = edit.GetObjectByKey<JournalDetail>(line.Id);
+            edit.CreateObject<ARMatchedData>();
+            edit.CreateObject<APMatchedData>();
+            Assert.True(((PelriNo.Interfaces.ISupportBankRecon)saved).UpdateBankReconNeeded);
+            saved.Journal.Description = saved.Description;
+            Assert.False(((PelriNo.Interfaces.ISupportBankRecon)saved).UpdateBankReconNeeded);
+        }
     }
 }

@@ -1635,13 +1635,13 @@ TargetItems = "*", Enabled = false)]
 				if (!brSys)
 				{
 					// Compare Description, Details and Project of the stored journal
-					using (new Session(Session.DataLayer))
+					using (Session storedSession = new Session(Session.DataLayer))
 					{
-						// The lookup runs on this object's Session, not on the new session in the
-						// using block, so it sees the edited state of the journal.
-						var storedJournal = Session.FindObject<Journal>(new BinaryOperator("Id", this.Journal.Id));
-						if (storedJournal.Description != Description
-							|| storedJournal.Details != Journal.Details
+						// The lookup runs on the new session, so it reads the stored journal and
+						// not the edited state in this object's Session.
+						var storedJournal = storedSession.FindObject<Journal>(new BinaryOperator("Id", this.Journal.Id));
+						if (storedJournal.Description != Journal.Description
+							|| storedJournal.Details.Count != Journal.Details.Count
 							|| storedJournal.Project?.Id != Journal.Project?.Id)
 							return false;
 					}
