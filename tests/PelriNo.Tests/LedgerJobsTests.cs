@@ -591,5 +591,42 @@ namespace PelriNo.Tests
             saved.Journal.Description = saved.Description;
             Assert.False(((PelriNo.Interfaces.ISupportBankRecon)saved).UpdateBankReconNeeded);
         }
+
+        [Fact]
+        public void ClearedReceiptsMatchedInOneSaveAllKeepTheirClearDates()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100");
+            bank.SACode = PelriNo.Common.SAType.BAC;
+            Debtors debtor = Customer(os, Account(os, "300-100"));
+            os.CommitChanges();
+            var receipts = new List<ARReceipt>();
+            for (int i = 0; i < 2; i++)
+            {
+                Invoice(os, debtor, sales, 100m);
+                ARReceipt receipt = os.CreateObject<ARReceipt>();
+                receipt.Debtor = debtor; receipt.GLAccount = bank; receipt.Amount = 100m;
+                receipts.Add(receipt);
+                os.CommitChanges();
+            }
+            using (UnitOfWork uow = new UnitOfWork(((XPObjectSpace)os).Session.DataLayer))
+            {
+                foreach (ARReceipt receipt in receipts)
+                    uow.FindObject<BankReconciliation>(new DevExpress.Data.Filtering.BinaryOperator("DocumentId", receipt.Id)).ClearDate = receipt.DocDate.Date;
+                uow.CommitChanges();
+            }
+
+            IObjectSpace edit = application.CreateObjectSpace();
+            foreach (ARReceipt receipt in receipts)
+                edit.GetObjectByKey<ARReceipt>(receipt.Id).ARMatch.AutoMatch();
+            edit.CommitChanges();
+            IObjectSpace check = application.CreateObjectSpace();
+            foreach (ARReceipt receipt in receipts)
+                Assert.Equal(receipt.DocDate.Date, check.FindObject<BankReconciliation>(new DevExpress.Data.Filtering.BinaryOperator("DocumentId", receipt.Id)).ClearDate);
+            // The save empties the queue, so a later change to a cleared receipt's amount is refused.
+            IObjectSpace later = application.CreateObjectSpace();
+            later.GetObjectByKey<ARReceipt>(receipts[0].Id).Amount = 90m;
+            Assert.Throws<UserFriendlyException>(() => later.CommitChanges());
+        }
     }
 }

@@ -20,6 +20,8 @@ namespace PelriNo.ValidationRules
         {
         }
 
+        static void ClearBankReconToUpdate(object sender, EventArgs e) => BankReconciliationHelper.ClearBankReconToUpdate();
+
         protected override bool IsValidInternal(object target, out string errorMessageTemplate)
         {
             var os = (XPObjectSpace)targetObjectSpace;
@@ -31,8 +33,10 @@ namespace PelriNo.ValidationRules
             {
                 if (documentToUpdateBankRecon.UpdateBankReconNeeded)
                 {
-                    // The pending list is cleared first, so only this document stays queued.
-                    BankReconciliationHelper.ClearBankReconToUpdate();
+                    // The pending list is cleared once the save is committed, so every document
+                    // of the save stays queued until then.
+                    os.Committed -= ClearBankReconToUpdate;
+                    os.Committed += ClearBankReconToUpdate;
                     BankReconciliationHelper.AddBankReconToUpdate(documentToUpdateBankRecon.Id, documentToUpdateBankRecon.BankRecon.ClearDate);
                     return true;
                 }
