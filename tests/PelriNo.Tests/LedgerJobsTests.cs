@@ -628,5 +628,29 @@ namespace PelriNo.Tests
             later.GetObjectByKey<ARReceipt>(receipts[0].Id).Amount = 90m;
             Assert.Throws<UserFriendlyException>(() => later.CommitChanges());
         }
+
+        [Fact]
+        public void AClearedJournalEditedWithTheAllowModifyOptionKeepsItsClearDate()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), debtors = Account(os, "300-100");
+            bank.SACode = PelriNo.Common.SAType.BAC;
+            SystemData.SetSystemData(((XPObjectSpace)os).Session, "AllowModifyAfterBankRecon", true);
+            Journal jv = os.CreateObject<Journal>();
+            Line(os, jv, bank, 100m, 0m);
+            JournalDetail line = Line(os, jv, debtors, 0m, 100m);
+            os.CommitChanges();
+            using (UnitOfWork uow = new UnitOfWork(((XPObjectSpace)os).Session.DataLayer))
+            {
+                uow.FindObject<BankReconciliation>(new DevExpress.Data.Filtering.BinaryOperator("DocumentId", jv.Id)).ClearDate = jv.DocDate.Date;
+                uow.CommitChanges();
+            }
+
+            IObjectSpace edit = application.CreateObjectSpace();
+            JournalDetail saved = edit.GetObjectByKey<JournalDetail>(line.Id);
+            saved.Description = saved.Journal.Description = "Customer payment";
+            edit.CommitChanges();
+            Assert.Equal(jv.DocDate.Date, application.CreateObjectSpace().FindObject<BankReconciliation>(new DevExpress.Data.Filtering.BinaryOperator("DocumentId", jv.Id)).ClearDate);
+        }
     }
 }

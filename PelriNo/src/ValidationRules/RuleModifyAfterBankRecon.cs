@@ -27,8 +27,9 @@ namespace PelriNo.ValidationRules
             var os = (XPObjectSpace)targetObjectSpace;
             errorMessageTemplate = "System option [Allow Modify After Bank Recon] is enabled. The Bank Reconciliation's Clear Date will be reset if you are proceed to save this document!";
 
-            // A document that needs its reconciliation updated passes without the warning. Its id
-            // and current clear date are recorded first.
+            // A document that needs its reconciliation updated passes without the warning. The
+            // reconciliation's document id (a journal line's journal) and current clear date are
+            // recorded first.
             if (this.TargetObject is ISupportBankRecon documentToUpdateBankRecon)
             {
                 if (documentToUpdateBankRecon.UpdateBankReconNeeded)
@@ -37,7 +38,7 @@ namespace PelriNo.ValidationRules
                     // of the save stays queued until then.
                     os.Committed -= ClearBankReconToUpdate;
                     os.Committed += ClearBankReconToUpdate;
-                    BankReconciliationHelper.AddBankReconToUpdate(documentToUpdateBankRecon.Id, documentToUpdateBankRecon.BankRecon.ClearDate);
+                    BankReconciliationHelper.AddBankReconToUpdate(documentToUpdateBankRecon.BankRecon.DocumentId, documentToUpdateBankRecon.BankRecon.ClearDate);
                     return true;
                 }
             }
