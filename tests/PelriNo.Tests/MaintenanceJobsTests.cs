@@ -12,6 +12,7 @@ using DevExpress.ExpressApp.Security.Strategy;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Persistent.Validation;
 using PelriNo.BO.GL;
+using PelriNo.BO.GST;
 using PelriNo.BO.Maint;
 using PelriNo.BO.Others;
 using PelriNo.BO.Report;
@@ -283,6 +284,21 @@ namespace PelriNo.Tests
             Assert.Equal(Enum.GetValues(typeof(DIAType)).Length - 1, objectSpace.GetObjects<DefaultInterfaceAccounts>().Count);
             // no country is set, so no rounding options are made
             Assert.Null(RoundingOptions.GetInstance(objectSpace));
+        }
+
+        [Fact]
+        public void TheSSTBadDebtRecoverAccountIsStoredApartFromTheSSTBadDebtAccount()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace objectSpace = application.CreateObjectSpace();
+            var setting = objectSpace.CreateObject<GSTSetting>();
+            setting.SSTBadDebt = LocalAccount(objectSpace, "260-000");
+            setting.SSTBadDebtRecover = LocalAccount(objectSpace, "520-000");
+            objectSpace.CommitChanges();
+
+            var session = ((XPObjectSpace)application.CreateObjectSpace()).Session;
+            Assert.Equal("260-000", GSTSetting.GetPresetAccount(session, GSTPresetAccountType.SSTBadDebt).GLAccountCode);
+            Assert.Equal("520-000", GSTSetting.GetInstance(session).SSTBadDebtRecover.GLAccountCode);
         }
     }
 }

@@ -4,7 +4,7 @@ namespace PelriNo.BO.GST
 {
     /// <summary>
     /// Roles of the preset GST and SST accounts. Explicit values start at 1, so stored numbers must
-    /// stay fixed; add new roles after 25.
+    /// stay fixed; add new roles after 26.
     /// </summary>
     public enum GSTPresetAccountType
     {
@@ -72,7 +72,7 @@ namespace PelriNo.BO.GST
         DeferredInputVATAccount = 20,
 
         /// <summary>
-        /// Values 21 to 25 are SST accounts, after the GST ones.
+        /// Values 21 to 26 are SST accounts, after the GST ones.
         /// </summary>
         [XafDisplayName("SST Payable")]
         SSTPayable = 21,
@@ -92,5 +92,8 @@ namespace PelriNo.BO.GST
         /// </summary>
         [XafDisplayName("SST Outstanding Service Tax")]
         SSTBadDebt = 25,
+
+        [XafDisplayName("SST Bad Debt Recover")]
+        SSTBadDebtRecover = 26,
     }
 }

@@ -697,9 +697,9 @@ namespace PelriNo.BO.GST {
         [DataSourceCriteria("IsActive = True AND IsSubAccount = False AND (SpecialAccount Is Null OR SpecialAccount.Id In(1, 3, 4, 5, 9, 11, 13))")]
         [Country("MY")]
         public GLAccount SSTBadDebtRecover {
-            get { return GetPresetAccount(GSTPresetAccountType.SSTBadDebt); }
+            get { return GetPresetAccount(GSTPresetAccountType.SSTBadDebtRecover); }
             set {
-                SetPresetAccount(GSTPresetAccountType.SSTBadDebt, value);
+                SetPresetAccount(GSTPresetAccountType.SSTBadDebtRecover, value);
                 RaisePropertyChangedEvent(nameof(SSTBadDebtRecover));
             }
         }
