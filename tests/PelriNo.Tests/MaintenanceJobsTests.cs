@@ -300,5 +300,18 @@ namespace PelriNo.Tests
             Assert.Equal("260-000", GSTSetting.GetPresetAccount(session, GSTPresetAccountType.SSTBadDebt).GLAccountCode);
             Assert.Equal("520-000", GSTSetting.GetInstance(session).SSTBadDebtRecover.GLAccountCode);
         }
+
+        [Fact]
+        public void NewCurrencyRatesByPeriodTakeTheKeysTheDatabaseGenerates()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace objectSpace = application.CreateObjectSpace();
+            CurrencyRateByPeriod first = objectSpace.CreateObject<CurrencyRateByPeriod>(), second = objectSpace.CreateObject<CurrencyRateByPeriod>();
+            first.DateFrom = new DateTime(2026, 1, 1);
+            second.DateFrom = new DateTime(2026, 2, 1);
+            objectSpace.CommitChanges();
+
+            Assert.Equal(new[] { 1, 2 }, application.CreateObjectSpace().GetObjects<CurrencyRateByPeriod>().Select(r => r.Id).OrderBy(i => i));
+        }
     }
 }

@@ -33,13 +33,11 @@ namespace PelriNo.BO.Maint
         public CurrencyRateByPeriod(Session session) : base(session) { }
 
         /// <summary>
-        /// The key is preset to a random number between 100 and 4999, so it never comes from the
-        /// database. New rows can therefore collide on the key.
+        /// The key is left unset, so the database generates it when the row is saved.
         /// </summary>
         public override void AfterConstruction()
         {
             base.AfterConstruction();
-            Id = new Random().Next(100, 5000);
         }
 
         private int fId;
