@@ -5,12 +5,14 @@ using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Actions;
+using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
 using DevExpress.ExpressApp.SystemModule;
 using DevExpress.ExpressApp.Security;
 using DevExpress.ExpressApp.Security.Strategy;
 using DevExpress.ExpressApp.Xpo;
 using DevExpress.Persistent.Validation;
+using PelriNo.BO.AR;
 using PelriNo.BO.GL;
 using PelriNo.BO.GST;
 using PelriNo.BO.Maint;
@@ -312,6 +314,26 @@ namespace PelriNo.Tests
             objectSpace.CommitChanges();
 
             Assert.Equal(new[] { 1, 2 }, application.CreateObjectSpace().GetObjects<CurrencyRateByPeriod>().Select(r => r.Id).OrderBy(i => i));
+        }
+
+        [Fact]
+        public void TheTotalChequeAmountOfAReceiptSumsOnlyItsChequeLines()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace objectSpace = application.CreateObjectSpace();
+            var receipt = objectSpace.CreateObject<ARReceipt>();
+            foreach (var (method, amount) in new[] { ("Cash", 30m), ("Cheque", 70m) })
+            {
+                var line = objectSpace.CreateObject<GLARPaymentMethod>();
+                line.PaymentMethodMaintenance = objectSpace.CreateObject<PaymentMethodMaintenance>();
+                line.PaymentMethodMaintenance.MethodCode = method;
+                line.Amount = amount;
+                receipt.MultiPayments.Add(line);
+            }
+            var calculator = new PelriNo.Calculators.MasterCalculators.TotalChequeAmountCalculator();
+            ITypeInfo info = XafTypesInfo.Instance.FindTypeInfo(typeof(ARReceipt));
+            ((PelriNo.Sys.Interfaces.ISetupEvaluateExpression)calculator).Setup(info, info.FindMember(nameof(Receipt.TotalChequeAmount)), null);
+            Assert.Equal(70m, calculator.GetValue(receipt));
         }
     }
 }

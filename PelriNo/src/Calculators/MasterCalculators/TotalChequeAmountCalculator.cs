@@ -7,12 +7,11 @@ using PelriNo.Common;
 namespace PelriNo.Calculators.MasterCalculators
 {
     /// <summary>
-    /// Uses the same MultiPayments sum as the cash total, passing string.Empty as the second base
-    /// argument.
+    /// Sums the MultiPayments lines whose payment method is Cheque.
     /// </summary>
     public class TotalChequeAmountCalculator : SumCalculator
     {
-        public TotalChequeAmountCalculator() : base(nameof(IPaymentMethod.Amount), string.Empty)
+        public TotalChequeAmountCalculator() : base(nameof(IPaymentMethod.Amount), "[PaymentMethodMaintenance.MethodCode] = 'Cheque'")
         {
 
         }
