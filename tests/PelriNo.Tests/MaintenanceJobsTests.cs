@@ -335,5 +335,19 @@ namespace PelriNo.Tests
             ((PelriNo.Sys.Interfaces.ISetupEvaluateExpression)calculator).Setup(info, info.FindMember(nameof(Receipt.TotalChequeAmount)), null);
             Assert.Equal(70m, calculator.GetValue(receipt));
         }
+
+        [Fact]
+        public void EachReportColumnOfAViewPropertyDescriptorProviderGivesItsOwnFieldOfTheRow()
+        {
+            var properties = new DevExpress.Persistent.Base.ReportsV2.ViewPropertiesCollection();
+            properties.Add(new DevExpress.Persistent.Base.ReportsV2.ViewProperty { DisplayName = "Code" });
+            properties.Add(new DevExpress.Persistent.Base.ReportsV2.ViewProperty { DisplayName = "Name" });
+            var provider = new PelriNo.Components.ViewPropertyDescriptorProvider("Rows", properties);
+            var row = new object[] { "C001", "First Customer" };
+            provider.Add(row);
+            var columns = provider.GetItemProperties(null);
+            Assert.Equal("C001", columns["Code"].GetValue(row));
+            Assert.Equal("First Customer", columns["Name"].GetValue(row));
+        }
     }
 }

@@ -45,7 +45,7 @@ namespace PelriNo.Components {
                 PropertyDescriptorCollection result = new PropertyDescriptorCollection(null);
                 foreach(ViewProperty viewProperty in properties) {
                     try {
-                        result.Add(new ReportsDataSourcePropertyDescriptor(viewProperty.DisplayName));
+                        result.Add(new ReportsDataSourcePropertyDescriptor(viewProperty.DisplayName, result.Count));
                     }
                     catch {
                         // In design mode a property that fails is skipped so the designer can
@@ -61,18 +61,20 @@ namespace PelriNo.Components {
     }
 
     /// <summary>
-    /// Read-only column named by a display name. It returns the whole row object as its value,
-    /// typed as string, for rows of type object[].
+    /// Read-only column named by a display name. It returns the row's field at the column's
+    /// position, typed as string, for rows of type object[].
     /// </summary>
     sealed class ReportsDataSourcePropertyDescriptor : PropertyDescriptor {
-        public ReportsDataSourcePropertyDescriptor(string name)
+        int index;
+        public ReportsDataSourcePropertyDescriptor(string name, int index)
             : base(name, new Attribute[] { }) {
+            this.index = index;
         }
         public override bool IsReadOnly {
             get { return true; }
         }
         public override object GetValue(object component) {
-            return component;
+            return ((object[])component)[index];
         }
         public override bool CanResetValue(object component) {
             return false;
