@@ -349,5 +349,15 @@ namespace PelriNo.Tests
             Assert.Equal("C001", columns["Code"].GetValue(row));
             Assert.Equal("First Customer", columns["Name"].GetValue(row));
         }
+
+        [Fact]
+        public void ADateBeforeTheFiscalStartMonthFallsInItsFiscalQuarter()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            var session = ((XPObjectSpace)application.CreateObjectSpace()).Session;
+            SystemData.SetSystemData(session, SystemData.SDC_FiscalStartMonth, 4);
+            SystemData.SetPeriodQuarterly(session, new DateTime(2024, 2, 15), out DateTime from, out DateTime to);
+            Assert.Equal((new DateTime(2024, 1, 1), new DateTime(2024, 3, 31)), (from, to));
+        }
     }
 }

@@ -312,11 +312,11 @@ namespace PelriNo.BO.Maint {
         }
 
         /// <summary>
-        /// Quarters are built from date.Year, so with a non-January fiscal start, a date before the
-        /// start month falls outside every quarter and drops through to the fallback below.
+        /// A date before the fiscal start month falls in the quarters of the fiscal year that began
+        /// the calendar year before.
         /// </summary>
         public static void SetPeriodQuarterly(Session session, DateTime date, out DateTime periodFrom, out DateTime periodTo) {
-            var cycleDate = SystemData.GetQuarterlyPeriod(session, date.Year);     //Quarterly 4 cycles x 2 params
+            var cycleDate = SystemData.GetQuarterlyPeriod(session, date.Month < GetSystemData<int>(session, SDC_FiscalStartMonth, 1) ? date.Year - 1 : date.Year);     //Quarterly 4 cycles x 2 params
             for (int i = 0; i < 4; i++) {
                 if (date >= cycleDate[i, 0] && date <= cycleDate[i, 1]) {
                     periodFrom = cycleDate[i, 0];
