@@ -359,5 +359,16 @@ namespace PelriNo.Tests
             SystemData.SetPeriodQuarterly(session, new DateTime(2024, 2, 15), out DateTime from, out DateTime to);
             Assert.Equal((new DateTime(2024, 1, 1), new DateTime(2024, 3, 31)), (from, to));
         }
+
+        [Fact]
+        public void ADateTimeOnTheLastDayOfAMonthOrQuarterFallsInThatPeriod()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            var session = ((XPObjectSpace)application.CreateObjectSpace()).Session;
+            SystemData.SetPeriodMonthly(session, new DateTime(2024, 1, 31, 15, 30, 0), out DateTime from, out DateTime to);
+            Assert.Equal((new DateTime(2024, 1, 1), new DateTime(2024, 1, 31)), (from, to));
+            SystemData.SetPeriodQuarterly(session, new DateTime(2024, 6, 30, 15, 30, 0), out from, out to);
+            Assert.Equal((new DateTime(2024, 4, 1), new DateTime(2024, 6, 30)), (from, to));
+        }
     }
 }

@@ -313,12 +313,12 @@ namespace PelriNo.BO.Maint {
 
         /// <summary>
         /// A date before the fiscal start month falls in the quarters of the fiscal year that began
-        /// the calendar year before.
+        /// the calendar year before. The time part of the date is ignored.
         /// </summary>
         public static void SetPeriodQuarterly(Session session, DateTime date, out DateTime periodFrom, out DateTime periodTo) {
             var cycleDate = SystemData.GetQuarterlyPeriod(session, date.Month < GetSystemData<int>(session, SDC_FiscalStartMonth, 1) ? date.Year - 1 : date.Year);     //Quarterly 4 cycles x 2 params
             for (int i = 0; i < 4; i++) {
-                if (date >= cycleDate[i, 0] && date <= cycleDate[i, 1]) {
+                if (date >= cycleDate[i, 0] && date.Date <= cycleDate[i, 1]) {
                     periodFrom = cycleDate[i, 0];
                     periodTo = cycleDate[i, 1];
                     return;
@@ -355,13 +355,13 @@ namespace PelriNo.BO.Maint {
         }
 
         /// <summary>
-        /// Every date in the year falls in one of the twelve months, so the fallback is reached
-        /// only if a date carries a time part on the last day of a month.
+        /// Every date in the year falls in one of the twelve months; the time part of the date is
+        /// ignored.
         /// </summary>
         public static void SetPeriodMonthly(Session session, DateTime date, out DateTime periodFrom, out DateTime periodTo) {
             var cycleDate = SystemData.GetMonthlyPeriod(session, date.Year);
             for (int i = 0; i < 12; i++) {
-                if (date >= cycleDate[i, 0] && date <= cycleDate[i, 1]) {
+                if (date >= cycleDate[i, 0] && date.Date <= cycleDate[i, 1]) {
                     periodFrom = cycleDate[i, 0];
                     periodTo = cycleDate[i, 1];
                     return;
