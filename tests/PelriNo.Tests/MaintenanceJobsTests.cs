@@ -370,5 +370,17 @@ namespace PelriNo.Tests
             SystemData.SetPeriodQuarterly(session, new DateTime(2024, 6, 30, 15, 30, 0), out from, out to);
             Assert.Equal((new DateTime(2024, 4, 1), new DateTime(2024, 6, 30)), (from, to));
         }
+
+        [Fact]
+        public void TheFinancialPeriodOfALaterDateStartsAtTheFiscalStartMonth()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            var session = ((XPObjectSpace)application.CreateObjectSpace()).Session;
+            SystemData.SetSystemData(session, SystemData.SDC_AccountStartYear, 2023);
+            SystemData.SetSystemData(session, SystemData.SDC_AccountStartMonth, 4);
+            SystemData.SetSystemData(session, SystemData.SDC_FiscalStartYear, 2023);
+            SystemData.SetSystemData(session, SystemData.SDC_FiscalStartMonth, 4);
+            Assert.Equal(new[] { new DateTime(2024, 4, 1), new DateTime(2025, 2, 10) }, SystemData.GetFinancialPeriod(session, new DateTime(2025, 2, 10)));
+        }
     }
 }

@@ -264,16 +264,12 @@ namespace PelriNo.BO.Maint {
 
             if (asOfDate > periodTo) {
                 while (asOfDate > periodTo) {
+                    periodFrom = periodTo.AddDays(1);
                     periodTo = periodTo.AddMonths(12);
                 }
 
                 if (asOfDate < periodTo)
                     periodTo = asOfDate;
-
-                // From date is January of the end date's year, not the fiscal start month; for a
-                // non-January fiscal year this does not line up with the fiscal boundaries.
-                periodFrom = periodTo.AddMonths(-periodTo.Month + 1);
-                periodFrom = AccountDateHelper.MonthStart(periodFrom);
 
                 if (periodFrom < accountStartDate)
                     periodFrom = accountStartDate;
