@@ -595,10 +595,10 @@ namespace PelriNo.BO.Stock
         decimal INegativeStockControlItem.StockOutQty => -this.Qty;
 
         /// <summary>
-        /// Negative-stock checks use the header location, not the line's own StockLocation. This
-        /// throws if the line has no header.
+        /// Negative-stock checks use the line's own StockLocation, and the header location when the
+        /// line has none. The fallback throws if the line has no header.
         /// </summary>
-        StockLocations INegativeStockControlItem.StockLocation => this.FinishedGoodsProduce.StockLocation;
+        StockLocations INegativeStockControlItem.StockLocation => this.StockLocation ?? this.FinishedGoodsProduce.StockLocation;
 
         [ModelDefault("AllowEdit", "False")]
         [VisibleInDetailView(false)]
