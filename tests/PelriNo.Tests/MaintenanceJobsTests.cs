@@ -382,5 +382,21 @@ namespace PelriNo.Tests
             SystemData.SetSystemData(session, SystemData.SDC_FiscalStartMonth, 4);
             Assert.Equal(new[] { new DateTime(2024, 4, 1), new DateTime(2025, 2, 10) }, SystemData.GetFinancialPeriod(session, new DateTime(2025, 2, 10)));
         }
+
+        [Fact]
+        public void ClearingACashiersPasswordKeepsTheStoredOne()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace objectSpace = application.CreateObjectSpace();
+            var cashier = objectSpace.CreateObject<BS.BO.POS.POSCashier>();
+            cashier.CashierCode = "C01";
+            cashier.Name = "First Cashier";
+            cashier.DPassword = "s3cret";
+            objectSpace.CommitChanges();
+            cashier.DPassword = "";
+            objectSpace.CommitChanges();
+
+            Assert.Equal("s3cret", application.CreateObjectSpace().GetObjectByKey<BS.BO.POS.POSCashier>(cashier.Id).DPassword);
+        }
     }
 }

@@ -42,11 +42,11 @@ namespace BS.BO.POS
 		{
 			base.OnChanged(propertyName, oldValue, newValue);
 
-			// Until the next save, Password holds the entered plain text. A null new value leaves
-			// Password as it was.
+			// Until the next save, Password holds the entered plain text. A null or empty new value
+			// leaves Password as it was.
 			if (propertyName == "DPassword")
 			{
-				if (oldValue != newValue && newValue != null)
+				if (oldValue != newValue && !String.IsNullOrEmpty((string)newValue))
 				{
 					this.Password = newValue.ToString();
 				}
