@@ -474,11 +474,19 @@ namespace PelriNo.Tests
             returned.TransactionType = "CCN"; returned.TransactionId = creditNoteId; returned.TaxMonth = returned.ReleaseDate = new DateTime(2026, 3, 20);
             returned.SellerName = "Overseas Seller"; returned.TotalLandedCost = 200m; returned.Exempt = 0m; returned.VAT = 24m;
             os.CommitChanges();
+            // A second credit note matched to the same import is netted too.
+            Guid secondCreditNoteId = Guid.NewGuid();
+            var returnedAgain = os.CreateObject<PelriNo.AP.BO.ReliefImportation>();
+            returnedAgain.TransactionType = "CCN"; returnedAgain.TransactionId = secondCreditNoteId; returnedAgain.TaxMonth = returnedAgain.ReleaseDate = new DateTime(2026, 3, 22);
+            returnedAgain.SellerName = "Overseas Seller"; returnedAgain.TotalLandedCost = 100m; returnedAgain.Exempt = 0m; returnedAgain.VAT = 12m;
+            os.CommitChanges();
             var unmatched = os.CreateObject<PelriNo.AP.BO.ReliefImportation>();
             unmatched.TransactionType = "CCN"; unmatched.TransactionId = Guid.NewGuid(); unmatched.TaxMonth = unmatched.ReleaseDate = new DateTime(2026, 3, 25);
             unmatched.SellerName = "Another Seller"; unmatched.TotalLandedCost = 50m; unmatched.Exempt = 0m; unmatched.VAT = 6m;
             var match = os.CreateObject<PelriNo.BO.AP.APMatchedData>();
             match.PaymentId = creditNoteId; match.PaymentType = "CCN"; match.PayForId = invoiceId; match.PayForType = "PI";
+            var secondMatch = os.CreateObject<PelriNo.BO.AP.APMatchedData>();
+            secondMatch.PaymentId = secondCreditNoteId; secondMatch.PaymentType = "CCN"; secondMatch.PayForId = invoiceId; secondMatch.PayForType = "PI";
             os.CommitChanges();
             var dat = os.CreateObject<GenerateBIRDAT>();
             dat.TaxableMonth = 3; dat.TaxableYear = 2026; dat.TransactionType = TransactionType.Importation;
@@ -494,10 +502,10 @@ namespace PelriNo.Tests
             Assert.Equal(3, lines.Length);
             Func<int, int, decimal> value = (line, field) => decimal.Parse(lines[line].Split(',')[field], System.Globalization.CultureInfo.InvariantCulture);
             // Dutiable value, charges and VAT: an unmatched credit note's as negative amounts; the
-            // import's less its matched credit note's (1,000 - 200 and 120 - 24).
+            // import's less its matched credit notes' (1,000 - 200 - 100 and 120 - 24 - 12).
             Assert.Equal(new[] { "Another Seller", "Overseas Seller" }, lines.Skip(1).Select(l => l.Split(',')[4]));
             Assert.Equal(new[] { -50m, 0m, -6m }, new[] { 10, 11, 14 }.Select(f => value(1, f)));
-            Assert.Equal(new[] { 800m, 0m, 96m }, new[] { 10, 11, 14 }.Select(f => value(2, f)));
+            Assert.Equal(new[] { 700m, 0m, 84m }, new[] { 10, 11, 14 }.Select(f => value(2, f)));
         }
     }
 }

@@ -177,11 +177,10 @@ namespace PelriNo.GST.Win.Controllers
                         }
                         else
                         {
-                            // A non-credit-note record is reduced by the first matching credit
-                            // note only; the break stops any further matches being subtracted.
-                            // Example: landed cost 1000 and a matched credit note of 200 gives
-                            // 800. The credit-note values come from the stored records, so they
-                            // are still positive here.
+                            // A non-credit-note record is reduced by every matching credit note.
+                            // Example: landed cost 1000 and matched credit notes of 200 and 100
+                            // give 700. The credit-note values come from the stored records, so
+                            // they are still positive here.
                             var matches = q.Where(a => a.PayForId == o.TransactionId && a.PayForType == o.TransactionType);
 
                             if (matches.Count() > 0)
@@ -192,11 +191,13 @@ namespace PelriNo.GST.Win.Controllers
 
                                     if (cnImport != null)
                                     {
+                                        // The landed cost change resets the entry's dutiable value,
+                                        // exempt and VAT, so the amounts netted so far are kept first.
+                                        decimal dutiableValue = o.DutiableValue, exempt = o.Exempt, vat = o.VAT;
                                         o.TotalLandedCost -= cnImport.TotalLandedCost;
-                                        o.DutiableValue = reliefImport.DutiableValue - cnImport.DutiableValue;
-                                        o.Exempt = reliefImport.Exempt - cnImport.Exempt;
-                                        o.VAT = reliefImport.VAT - cnImport.VAT;
-                                        break;
+                                        o.DutiableValue = dutiableValue - cnImport.DutiableValue;
+                                        o.Exempt = exempt - cnImport.Exempt;
+                                        o.VAT = vat - cnImport.VAT;
                                     }
                                 }
                             }
