@@ -546,5 +546,34 @@ namespace PelriNo.Tests
                 Assert.Equal((creditor.Id, creditor.Id, aging.AsOfDate), (filter.SupplierFrom.Id, filter.SupplierTo.Id, filter.AsOfDate));
             }
         }
+
+        [Fact]
+        public void ARefusedDeleteOfABillKeepsItsPhilippineImportVATRelief()
+        {
+            IObjectSpace os = Start();
+            var provider = (PelriNo.Common.GlobalDataProvider)PelriNo.Sys.GlobalData.Instance;
+            provider.CountryCode = "PH";
+            try
+            {
+                Bills bill = Bill(os, 100m);
+                // The bill's line is declared in a payment's imported service, so its delete is refused.
+                APPayment payment = os.CreateObject<APPayment>();
+                payment.Creditor = creditor; payment.GLAccount = bank; payment.Amount = 60m;
+                var declared = os.CreateObject<ImportedServiceMatched>();
+                declared.Payment = payment;
+                declared.ImportedServiceMatchedDetails.Add(os.CreateObject<ImportedServiceMatchedDetails>());
+                declared.ImportedServiceMatchedDetails.Single().AccountItem = bill.Details.Single();
+                var relief = os.CreateObject<PelriNo.AP.BO.ReliefImportation>();
+                relief.TransactionType = "BIL"; relief.TransactionId = bill.Id; relief.TaxMonth = relief.ReleaseDate = new DateTime(2026, 3, 10);
+                relief.SellerName = creditor.CompanyName; relief.TotalLandedCost = 100m; relief.Exempt = 0m; relief.VAT = 12m;
+                os.CommitChanges();
+                Window window = OpenDetailView(application, os, bill);
+
+                Assert.Throws<DevExpress.Persistent.Validation.ValidationException>(() => window.GetController<DevExpress.ExpressApp.SystemModule.DeleteObjectsViewController>().DeleteAction.DoExecute());
+
+                Assert.Single(application.CreateObjectSpace().GetObjects<PelriNo.AP.BO.ReliefImportation>());
+            }
+            finally { provider.CountryCode = null; }
+        }
     }
 }

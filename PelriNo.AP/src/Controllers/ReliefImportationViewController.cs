@@ -81,7 +81,7 @@ namespace PelriNo.AP.Controllers
             var DeleteObjectsController = Frame.GetController<DevExpress.ExpressApp.SystemModule.DeleteObjectsViewController>();
             if (DeleteObjectsController != null)
             {
-                DeleteObjectsController.DeleteAction.Executing -= new CancelEventHandler(DeleteAction_Executing);
+                DeleteObjectsController.DeleteAction.Execute -= new SimpleActionExecuteEventHandler(DeleteAction_Execute);
             }
             base.OnDeactivated();
         }
@@ -149,45 +149,45 @@ namespace PelriNo.AP.Controllers
                 }
 
                 this.ObjectSpace.Committing += new System.EventHandler<System.ComponentModel.CancelEventArgs>(ObjectSpace_Committing);
-                // The hook goes on the standard delete action, so relief rows are removed before
-                // the document itself is deleted.
+                // The hook goes on the standard delete action and runs after its own delete, so
+                // relief rows are removed only once the document itself is deleted.
                 var DeleteObjectsController = Frame.GetController<DevExpress.ExpressApp.SystemModule.DeleteObjectsViewController>();
                 if (DeleteObjectsController != null)
                 {
-                    DeleteObjectsController.DeleteAction.Executing += new CancelEventHandler(DeleteAction_Executing);
+                    DeleteObjectsController.DeleteAction.Execute += new SimpleActionExecuteEventHandler(DeleteAction_Execute);
                 }
             }
         }
 
         /// <summary>
-        /// Removes every ReliefImportation linked to the current document, together with its
+        /// Removes every ReliefImportation linked to the deleted document, together with its
         /// ReliefImportationDetail rows, and commits through the separate object space. This runs
-        /// before the document's own delete is confirmed or committed.
+        /// after the document's own delete, so a delete that is not confirmed or fails keeps them.
         /// </summary>
-        private void DeleteAction_Executing(object sender, CancelEventArgs e)
+        private void DeleteAction_Execute(object sender, SimpleActionExecuteEventArgs e)
         {
             // If the current object is none of the listed types, id stays empty and nothing is
             // deleted.
             Guid id = Guid.Empty;
             string type = string.Empty;
-            if (this.View.CurrentObject is BO.GL.Payment)
+            if (e.CurrentObject is BO.GL.Payment)
             {
-                id = (this.View.CurrentObject as BO.GL.Payment).Id;
+                id = (e.CurrentObject as BO.GL.Payment).Id;
                 type = "PV";
             }
-            else if (this.View.CurrentObject is BO.AP.Bills)
+            else if (e.CurrentObject is BO.AP.Bills)
             {
-                id = (this.View.CurrentObject as BO.AP.Bills).Id;
+                id = (e.CurrentObject as BO.AP.Bills).Id;
                 type = "BIL";
             }
-            else if (this.View.CurrentObject is BO.AP.APDN)
+            else if (e.CurrentObject is BO.AP.APDN)
             {
-                id = (this.View.CurrentObject as BO.AP.APDN).Id;
+                id = (e.CurrentObject as BO.AP.APDN).Id;
                 type = "CDN";
             }
-            else if (this.View.CurrentObject is BO.Purchase.CashPurchases)
+            else if (e.CurrentObject is BO.Purchase.CashPurchases)
             {
-                id = (this.View.CurrentObject as BO.Purchase.CashPurchases).Id;
+                id = (e.CurrentObject as BO.Purchase.CashPurchases).Id;
                 type = "CP";
             }
             if (id != Guid.Empty && type != string.Empty)
@@ -204,8 +204,7 @@ namespace PelriNo.AP.Controllers
                         OS.Delete(dtls);
                     }
                     OS.Delete(reliefs);
-                    // This commit goes through OS, independently of the document's object space,
-                    // so it persists even if the user then cancels the delete.
+                    // This commit goes through OS, independently of the document's object space.
                     OS.CommitChanges();
                 }
             }
