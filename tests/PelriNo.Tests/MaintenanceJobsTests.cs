@@ -317,7 +317,7 @@ namespace PelriNo.Tests
         }
 
         [Fact]
-        public void TheTotalChequeAmountOfAReceiptSumsOnlyItsChequeLines()
+        public void TheTotalCashAndChequeAmountsOfAReceiptSumOnlyTheirOwnLines()
         {
             PelriNoWinApplication application = Program.CreateApplication();
             IObjectSpace objectSpace = application.CreateObjectSpace();
@@ -334,6 +334,9 @@ namespace PelriNo.Tests
             ITypeInfo info = XafTypesInfo.Instance.FindTypeInfo(typeof(ARReceipt));
             ((PelriNo.Sys.Interfaces.ISetupEvaluateExpression)calculator).Setup(info, info.FindMember(nameof(Receipt.TotalChequeAmount)), null);
             Assert.Equal(70m, calculator.GetValue(receipt));
+            var cashCalculator = new PelriNo.Calculators.MasterCalculators.TotalCashAmountCalculator();
+            ((PelriNo.Sys.Interfaces.ISetupEvaluateExpression)cashCalculator).Setup(info, info.FindMember(nameof(Receipt.TotalCashAmount)), null);
+            Assert.Equal(30m, cashCalculator.GetValue(receipt));
         }
 
         [Fact]

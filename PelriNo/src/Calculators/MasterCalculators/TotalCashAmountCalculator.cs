@@ -7,12 +7,11 @@ using PelriNo.Common;
 namespace PelriNo.Calculators.MasterCalculators
 {
     /// <summary>
-    /// Sums payment line amounts from MultiPayments, passing string.Empty as the second base
-    /// argument.
+    /// Sums the MultiPayments lines whose payment method is Cash.
     /// </summary>
     public class TotalCashAmountCalculator : SumCalculator
     {
-        public TotalCashAmountCalculator() : base(nameof(IPaymentMethod.Amount), string.Empty)
+        public TotalCashAmountCalculator() : base(nameof(IPaymentMethod.Amount), "[PaymentMethodMaintenance.MethodCode] = 'Cash'")
         {
 
         }
