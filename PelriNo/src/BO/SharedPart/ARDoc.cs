@@ -42,7 +42,7 @@ namespace PelriNo.BO.SharedPart
     UserDefaultValue(nameof(SalesPerson), nameof(SalesPerson)),
     NonPersistent,
     ]
-    public abstract class ARDoc : DocBaseObject, IGLPostingDetailDescription, IGLPostingHistory, ITaxableAccountDoc, IMasterProject, IMasterCostCentre, ICashRounding, ISupportProject, ISupportCostCentre, ISupportWTax, IGLPosting, ISupportBatchEmail, ISupportProjectHeader, ISupportNonTaxInvoice, ISupportOneCentsDiff, ISelfBearWTax, IMultiCurrency
+    public abstract class ARDoc : DocBaseObject, IGLPostingDetailDescription, IGLPostingHistory, ITaxableAccountDoc, IMasterProject, IMasterCostCentre, ICashRounding, ISupportProject, ISupportCostCentre, ISupportWTax, IGLPosting, ISupportBatchEmail, ISupportProjectHeader, ISupportNonTaxInvoice, ISupportOneCentsDiff, ISelfBearWTax, IMultiCurrency, ITaxDate
     {
         decimal _RoundingAdjustmentLocal;
         bool _IsRounding;
