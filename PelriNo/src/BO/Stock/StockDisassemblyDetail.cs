@@ -545,9 +545,9 @@ namespace PelriNo.BO.Stock
 
         StockLocations INegativeStockControlItem.StockLocation
         {
-            // Uses the header location, not the line's StockLocation, and throws if the line has
-            // no header.
-            get => StockDisassembly.StockLocation;
+            // Uses the line's StockLocation, and the header location when the line has none; the
+            // fallback throws if the line has no header.
+            get => StockLocation ?? StockDisassembly.StockLocation;
         }
 
         #endregion

@@ -565,11 +565,11 @@ namespace PelriNo.BO.Stock
             get => -Qty;
         }
 
-        // Negative-stock checks use the header's location, not the line's own StockLocation, and
-        // require StockIn to be set.
+        // Negative-stock checks use the line's own StockLocation, and the header's location when
+        // the line has none, which requires StockIn to be set.
         StockLocations INegativeStockControlItem.StockLocation
         {
-            get => StockIn.StockLocation;
+            get => StockLocation ?? StockIn.StockLocation;
         }
 
         private StockInOutSerialNoType _StockType;
