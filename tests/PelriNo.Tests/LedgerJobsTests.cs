@@ -566,6 +566,37 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void AJournalLineKnockingOffServiceTaxInvoicesMatchesNoMoreThanItsOpenTax()
+        {
+            IObjectSpace os = Start();
+            GLAccount bank = Account(os, "310-000"), sales = Account(os, "500-100"), debtors = Account(os, "300-100");
+            TaxCodes service = OutputTax(os, Account(os, "400-100"));
+            service.TaxCode = "SV6"; service.TaxDescription = PelriNo.Common.TaxDescription.SVTD;
+            Debtors debtor = Customer(os, debtors);
+            Invoices first = Invoice(os, debtor, sales, 10.01m), second = Invoice(os, debtor, sales, 10.01m);
+            foreach (Invoices invoice in new[] { first, second }) { invoice.Details[0].TaxCode = service; invoice.Details[0].TaxRate = 0.06m; }
+            Journal jv = os.CreateObject<Journal>();
+            second.TaxDate = jv.TaxDate.AddDays(3);
+            Line(os, jv, bank, 20.02m, 0m);
+            JournalDetail line = Line(os, jv, debtors, 0m, 20.02m);
+            os.CommitChanges();
+            foreach (Invoices invoice in new[] { first, second })
+            {
+                ARMatchedData match = os.CreateObject<ARMatchedData>();
+                match.PaymentId = line.Id; match.PayForId = invoice.Id; match.Payment = 10.01m;
+            }
+            os.CommitChanges();
+
+            // Each invoice's 0.57 is capped at what is left of the line's open tax, 20.02 * 0.06 / 1.06 = 1.13,
+            // and the service tax is dated on the later invoice.
+            line.SetServiceTaxData();
+            os.CommitChanges();
+            Assert.Equal(1.13m, os.GetObjects<SSTMatched>().Where(m => m.JournalDetail == line).Sum(m => m.MatchTax));
+            Assert.Equal(20.02m, line.ServiceTaxAmount);
+            Assert.Equal(second.TaxDate, line.ServicePostingDate);
+        }
+
+        [Fact]
         public void AClearedJournalWithNewMatchesKeepsItsBankReconOnlyWhileTheStoredJournalIsUnchanged()
         {
             IObjectSpace os = Start();
