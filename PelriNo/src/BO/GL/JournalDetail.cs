@@ -1745,7 +1745,7 @@ TargetItems = "*", Enabled = false)]
 						// Earlier settlements of the same invoice or AR debit note, made by any
 						// document other than this line, are summed as the amount already paid and
 						// the tax already paid.
-						var payments = Session.Query<SSTMatched>().Where(o => (o.Invoice.Id == referPayFor.KnockoffRefId && o.ARDN == null || o.ARDN.Id == referPayFor.KnockoffRefId && o.Invoice == null) &&  o.JournalDetail.Id != this.Id).ToList();
+						var payments = Session.Query<SSTMatched>().Where(o => (o.Invoice.Id == referPayFor.KnockoffRefId && o.ARDN == null || o.ARDN.Id == referPayFor.KnockoffRefId && o.Invoice == null) &&  (o.JournalDetail == null || o.JournalDetail.Id != this.Id)).ToList();
 						foreach (var settled in payments)
 						{
 							// Receipt matches take their tax again from the receipt's net amount.
