@@ -687,6 +687,35 @@ namespace PelriNo.Tests
             .OrderBy(t => t).ToArray();
 
         [Fact]
+        public void APOSSalePaidPartlyByCardPostsItsCashToTheCashAccountAgainWhenSavedAgain()
+        {
+            MasterData();
+            os.GetObjectByKey<DefaultInterfaceAccounts>((int)DIAType.CashFromCashSales).GLAccount = Account("3100-0000");
+            BS.BO.POS.POSAccountPreset card = os.CreateObject<BS.BO.POS.POSAccountPreset>();
+            card.Type = "CARD";
+            card.ReceivedAccount = Account("3200-0000");
+            os.CommitChanges();
+
+            BS.BO.POS.POSCashSales sale = os.CreateObject<BS.BO.POS.POSCashSales>();
+            sale.Term = term;
+            CashSalesDetails line = os.CreateObject<CashSalesDetails>();
+            sale.CashSalesDetailsCollection.Add(line);
+            line.Stock = stock; line.Qty = 1; line.UnitPrice = 100;
+            sale.Payment = os.CreateObject<BS.BO.POS.POSPayment>();
+            sale.Payment.Total = sale.Payment.NetTotal = 100; sale.Payment.Cash = 70; sale.Payment.Other = 30;
+            BS.BO.POS.POSPaymentDetails cardPayment = os.CreateObject<BS.BO.POS.POSPaymentDetails>();
+            cardPayment.POSAccountPreset = card; cardPayment.Amount = 30;
+            sale.Payment.POSPaymentDetailsCollection.Add(cardPayment);
+            os.CommitChanges();
+            string[] posted = Ledger(sale.Id);
+            Assert.Contains(posted, l => l.StartsWith("3100-0000 "));
+
+            sale.ChequeNo = "Edited";
+            os.CommitChanges();
+            Assert.Equal(posted, Ledger(sale.Id));
+        }
+
+        [Fact]
         public void ATaxInclusiveDepositTakenGivesItsAmountBeforeTax()
         {
             MasterData();

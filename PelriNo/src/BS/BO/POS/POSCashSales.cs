@@ -347,15 +347,17 @@ namespace BS.BO.POS {
                         if (userDefaultValueSetting != null && userDefaultValueSetting.DepositToId != null)
                             receiveAcc = uow.GetObjectByKey<GL.GLAccount>(userDefaultValueSetting.DepositToId);
                     }
-                    // Unsaved sales use the account looked up just now, which may be the user's
-                    // DepositToId. Saved sales keep their stored ReceiveAccount.
+                    // Unsaved sales, and sales with a non-cash payment (whose ReceiveAccount is set
+                    // below to that payment's account, or cleared), use the account looked up just
+                    // now, which may be the user's DepositToId. Other saved sales keep their stored
+                    // ReceiveAccount.
                     AccountDetailItem item = new AccountDetailItem(Id)
                     {
                         CostCentre = CostCentre,
                         Department = Department,
                         Description = "SALES",
                         Doc = this,
-                        GLAccount = IsNew ? receiveAcc : ReceiveAccount,
+                        GLAccount = IsNew || Payment.Other != 0 ? receiveAcc : ReceiveAccount,
                         Project = Project,
                         ReferenceNo = ReferenceNo,
                         Amount =  pAmo * -1,
