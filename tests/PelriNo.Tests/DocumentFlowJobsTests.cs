@@ -533,6 +533,25 @@ namespace PelriNo.Tests
             Assert.Equal(365m, detail.OverdueBalance);
             Assert.Equal(3.60m, Math.Round(detail.Charge, 2));
 
+            // Category and group ranges are taken by code: B is stored before A, so the keys run
+            // against the codes.
+            DebtorCategory categoryB = os.CreateObject<DebtorCategory>();
+            categoryB.CategoryCode = "B";
+            DebtorGroup groupB = os.CreateObject<DebtorGroup>();
+            groupB.GroupCode = "B";
+            os.CommitChanges();
+            debtor.Category = os.CreateObject<DebtorCategory>();
+            debtor.Category.CategoryCode = "A";
+            debtor.Group = os.CreateObject<DebtorGroup>();
+            debtor.Group.GroupCode = "A";
+            os.CommitChanges();
+            FinanceCharge byCode = new FinanceCharge(session) { AssessmentDate = charge.AssessmentDate, CategoryFrom = debtor.Category, CategoryTo = categoryB };
+            byCode.FinanceChargeInquiry(session);
+            Assert.Single(byCode.FinanceChargeDetails);
+            byCode = new FinanceCharge(session) { AssessmentDate = charge.AssessmentDate, GroupFrom = debtor.Group, GroupTo = groupB };
+            byCode.FinanceChargeInquiry(session);
+            Assert.Single(byCode.FinanceChargeDetails);
+
             // The finance charge account is offered only to a licensed installation, so the
             // interest invoice can't be raised here.
             var matrix = new DefaultInterfaceAccountMatrix();

@@ -80,14 +80,13 @@ namespace PelriNo.BO.AR
         {
             List<CriteriaOperator> cos = new List<CriteriaOperator>();
 
-            // Company codes are compared as strings, while category and group ranges are compared
-            // by Id, not by code.
+            // Company, category and group ranges are compared by code, as strings.
             if (CompanyFrom != null) cos.Add(new BinaryOperator("CompanyCode", CompanyFrom.CompanyCode, BinaryOperatorType.GreaterOrEqual));
             if (CompanyTo != null) cos.Add(new BinaryOperator("CompanyCode", CompanyTo.CompanyCode, BinaryOperatorType.LessOrEqual));
-            if (CategoryFrom != null) cos.Add(new BinaryOperator("Category", CategoryFrom.Id, BinaryOperatorType.GreaterOrEqual));
-            if (CategoryTo != null) cos.Add(new BinaryOperator("Category", CategoryTo.Id, BinaryOperatorType.LessOrEqual));
-            if (GroupFrom != null) cos.Add(new BinaryOperator("Group", GroupFrom.Id, BinaryOperatorType.GreaterOrEqual));
-            if (GroupTo != null) cos.Add(new BinaryOperator("Group", GroupTo.Id, BinaryOperatorType.LessOrEqual));
+            if (CategoryFrom != null) cos.Add(new BinaryOperator("Category.CategoryCode", CategoryFrom.CategoryCode, BinaryOperatorType.GreaterOrEqual));
+            if (CategoryTo != null) cos.Add(new BinaryOperator("Category.CategoryCode", CategoryTo.CategoryCode, BinaryOperatorType.LessOrEqual));
+            if (GroupFrom != null) cos.Add(new BinaryOperator("Group.GroupCode", GroupFrom.GroupCode, BinaryOperatorType.GreaterOrEqual));
+            if (GroupTo != null) cos.Add(new BinaryOperator("Group.GroupCode", GroupTo.GroupCode, BinaryOperatorType.LessOrEqual));
 
             // When no range is given the list is empty and the combined criteria is null, so every
             // debtor is loaded.
