@@ -387,6 +387,19 @@ namespace PelriNo.Tests
         }
 
         [Fact]
+        public void AZeroAccountStartYearAndMonthCountAsUnsetForAPastInvoicesDate()
+        {
+            PelriNoWinApplication application = Program.CreateApplication();
+            IObjectSpace objectSpace = application.CreateObjectSpace();
+            var session = ((XPObjectSpace)objectSpace).Session;
+            SystemData.SetSystemData(session, SystemData.SDC_AccountStartYear, 0);
+            SystemData.SetSystemData(session, SystemData.SDC_AccountStartMonth, 0);
+            var invoice = objectSpace.CreateObject<PelriNo.BO.AR.PastInvoices>();
+            invoice.Description = "Opening";
+            Assert.Equal(new DateTime(1999, 12, 31), invoice.DocDate);
+        }
+
+        [Fact]
         public void ClearingACashiersPasswordKeepsTheStoredOne()
         {
             PelriNoWinApplication application = Program.CreateApplication();

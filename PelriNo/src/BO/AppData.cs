@@ -19,8 +19,8 @@ namespace PelriNo.BO
             // An account-date service, when present, overrides the stored start year and month.
             if (GlobalData.AccountDate is { } accDate) return accDate.GetCutoffDate();
 
-            // Defaults give 1 January 2000 when neither setting is stored. For example, stored
-            // "2023" and "7" give 1 July 2023.
+            // Defaults give 1 January 2000 when neither setting is stored, and a stored zero
+            // counts as unset. For example, stored "2023" and "7" give 1 July 2023.
             int Year = 2000;
             int Month = 1;
 
@@ -30,6 +30,8 @@ namespace PelriNo.BO
             if (!String.IsNullOrEmpty(strYear)) Year = Convert.ToInt32(strYear);
             string strMonth = session.Query<SystemData>().Where(o => o.SystemDataCode == "AccountStartMonth").Select(o => o.SystemDataValue).FirstOrDefault();
             if (!String.IsNullOrEmpty(strMonth)) Month = Convert.ToInt32(strMonth);
+            if (Year == 0) Year = 2000;
+            if (Month == 0) Month = 1;
 
             return new DateTime(Year, Month, 1);
         }

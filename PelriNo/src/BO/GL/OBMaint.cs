@@ -47,7 +47,7 @@ namespace PelriNo.BO.GL
 
         /// <summary>
         /// Built once per instance from the AccountStartYear and AccountStartMonth settings, on day
-        /// 1 of that month.
+        /// 1 of that month; a missing or zero setting counts as unset, as in SystemData.GetCutoffDate.
         /// </summary>
         [Browsable(false)]
         public DateTime CutoffDate
@@ -55,10 +55,7 @@ namespace PelriNo.BO.GL
             get
             {
                 if (_cutoffDate == null)
-                    _cutoffDate =
-                        new DateTime(
-                            SystemData.GetSystemData<int>(Session, "AccountStartYear"),
-                            SystemData.GetSystemData<int>(Session, "AccountStartMonth"), 1);
+                    _cutoffDate = SystemData.GetCutoffDate(Session);
 
                 return _cutoffDate.Value;
             }

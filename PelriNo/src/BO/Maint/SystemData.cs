@@ -196,8 +196,8 @@ namespace PelriNo.BO.Maint {
         }
 
         /// <summary>
-        /// Zero stands for "unset" here, so year 0 becomes 2000 and month 0 becomes 1. The static
-        /// overload below relies on defaults instead, and a stored 0 there throws.
+        /// Zero stands for "unset" here, so year 0 becomes 2000 and month 0 becomes 1, as in the
+        /// static overload below.
         /// </summary>
         public DateTime GetCutoffDate() {
             var year = GetSystemData<int>(this.Session, SystemData.SDC_AccountStartYear, 0);
@@ -219,6 +219,9 @@ namespace PelriNo.BO.Maint {
         public static DateTime GetCutoffDate(Session session) {
             var year = GetSystemData<int>(session, SystemData.SDC_AccountStartYear, 2000);
             var month = GetSystemData<int>(session, SystemData.SDC_AccountStartMonth, 1);
+
+            if (year == 0) year = 2000;
+            if (month == 0) month = 1;
 
             return new DateTime(year, month, 1);
         }
